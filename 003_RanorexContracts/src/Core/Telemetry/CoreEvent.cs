@@ -1,0 +1,30 @@
+namespace Ranorex.Contracts.Core.Telemetry
+{
+    /// <summary>
+    /// Feature areas passed to the Track(CoreEvent) calls.
+    /// </summary>
+    internal enum CoreEvent
+    {
+        ApplitoolsIntegration,
+        AutomationHelpers,
+        Conditions,
+        DataDrivenTesting,
+        DebugMode,
+        JiraIntegration,
+        ImageBasedAutomation,
+        InstrumentationWizard,
+        MagicMerger,
+        MaintenanceMode,
+        MobileRemoteIntegration,
+        ObjectRepository,
+        RanorexRecorder,
+        RanorexSpy,
+        RanorexXPath,
+        RemoteAgent,
+        RuntimeAnalyticTools,
+        TestRailIntegration,
+        VideoReporting,
+        WebDriverIntegration,
+        Whitelisting
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ranorex.Contracts.Integrations.Studio.Types
+{
+    internal sealed class RxModuleGroup : RxTestSuiteItem
+    {
+        public override RxBaseType Clone()
+        {
+            // The clone gets a new child list; the child items are shared.
+            return base.CloneBaseTypeFieldsTo(new RxModuleGroup { ChildItems = ChildItems });
+        }
+    }
+}

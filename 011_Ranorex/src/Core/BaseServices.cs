@@ -1,0 +1,81 @@
+using System;
+using Ranorex.Libs;
+using Ranorex.Core.Utils.IO;
+using Ranorex.Core.Testing.Services;
+using Ranorex.Common.Util;
+using Ranorex.Core.Utils;
+using Ranorex.Common.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace Ranorex.Core
+{
+	internal static class BaseServices
+	{
+		public static IIdeService Ide { get; set; } = new NoIdeService();
+
+		public static IMaintenanceModeService MaintenanceMode { get; set; } = new NoMaintenanceModeService();
+
+		public static ISystemIO SystemIO { get; set; } = new SystemIO();
+
+		public static IFileSystemService FileSystem { get; set; } = new FileSystemService();
+
+		public static ITimeSource Time { get; private set; } = new TimeSource();
+
+		public static IWebOperationsService Web { get; private set; } = new WebOperationsService();
+
+		public static IThreadingUtil Threading { get; private set; } = new ThreadingUtil();
+
+		public static ILifecycleService Lifecycle { get; private set; } = new LifecycleService();
+
+		public static IUserKeyValueStore UserKeyValueStore { get; } = new RegistryCurrentUserKeyValueStore();
+
+		public sealed class TestOverride : IDisposable
+		{
+			private readonly object serviceImpl;
+			private readonly PropertyInfo p;
+
+			public TestOverride(object testService)
+			{
+				p = GetProp(GetMatchingInterface(testService.GetType()));
+				serviceImpl = GetValue();
+
+				SetValue(testService);
+			}
+
+			public void Dispose()
+			{
+				SetValue(serviceImpl);
+			}
+
+			private static PropertyInfo GetProp(Type t)
+			{
+				return
+					typeof(BaseServices)
+					.GetProperties()
+					.First(p => p.PropertyType == t);
+			}
+
+			private static Type GetMatchingInterface(Type t)
+			{
+				return
+					typeof(BaseServices)
+					.GetProperties()
+					.Select(p => p.PropertyType)
+					.Intersect(t.GetInterfaces())
+					.First();
+			}
+
+			private void SetValue(object o)
+			{
+				p.SetValue(null, o);
+			}
+
+			private object GetValue()
+			{
+				return p.GetValue(null);
+			}
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using System.Windows.Forms;
+
+using Ranorex.Core;
+using Ranorex.Core.Repository;
+using Ranorex.Core.Services.Configuration;
+using Ranorex.Core.Services.Configuration.MaintenanceMode;
+using Ranorex.Core.Testing;
+using Ranorex.Libs;
+
+
+namespace Ranorex.Core.Controls.MaintenanceMode
+{
+    /// <summary>
+    /// Interface for maintenance mode dialog.
+    /// </summary>
+    internal interface IMaintenanceModeDialog
+    {
+        MaintenanceModeResult ShowElementNotFound(RanorexException ex, Core.Repository.IRepositoryEntry repoItemInfo, 
+            string reportViewFilePath);
+        MaintenanceModeResult ShowExceptionMessage(RanorexException ex, 
+            string reportViewFilePath);
+        MaintenanceModeResult ShowAttributeValidation(ValidationException exception, IAttributeValidation attributeValidation, 
+            string reportViewFilePath);
+    }
+
+    internal enum MaintenanceModeResult
+    {
+        Unknown=0,
+        Continue=1,
+        Abort=2,
+        Retry=3,
+        OpenReport=4,
+        OpenSpy=5,
+        InspectInSpy =6,
+        EditAndRetry = 7,
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Ranorex.Core
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    public class DefaultActionAttribute : Attribute
+    {
+        public DefaultActionAttribute ()
+        {
+        }
+    }
+}

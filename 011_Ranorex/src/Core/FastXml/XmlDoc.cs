@@ -1,0 +1,10 @@
+using System;
+
+namespace Ranorex.Core.FastXml
+{
+	/// <summary>
+	/// Use Ranorex.Libs.XmlDoc inside the Ranorex.Libs.Util library instead.
+	/// </summary>
+	[Obsolete("This class has been moved. Please use Ranorex.Libs.XmlDoc inside the Ranorex.Libs.Util library instead. This class is here for backwards-compatibility and will be removed in the future.", true)]
+	public class XmlDoc : XmlNode {}
+}

@@ -1,0 +1,10 @@
+namespace Ranorex.Core.FastXml
+{
+	using System;
+
+	/// <summary>
+	/// Use Ranorex.Libs.Xml.XmlPrinter inside the Ranorex.Libs.Util library instead.
+	/// </summary>
+	[Obsolete("This class has been moved. Please use Ranorex.Libs.Xml.XmlPrinter inside the Ranorex.Libs.Util library instead. This class is here for backwards-compatibility and will be removed in the future.", true)]
+	public class XmlPrinter {}
+}

@@ -1,0 +1,11 @@
+namespace Ranorex.Core
+{
+    internal interface IReadOnlyCapable
+    {
+        bool IsReadOnly
+        {
+            get;
+            set;
+        }
+    }
+}

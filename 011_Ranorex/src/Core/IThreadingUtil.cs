@@ -1,0 +1,11 @@
+namespace Ranorex.Core
+{
+    internal interface IThreadingUtil
+    {
+        void DebugAssertMainThread();
+
+        void DebugAssertNotMainThread();
+
+        void DebugRegisterMainThread();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ranorex.Core
+{
+    internal interface IVisibleProperties
+    {
+        object VisibleProperties { get; }
+
+        bool IsReadOnly { get; }
+    }
+}

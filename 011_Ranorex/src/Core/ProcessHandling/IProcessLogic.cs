@@ -1,0 +1,12 @@
+using Ranorex.Core.ProcessHandling.DataTransferObjects;
+using System.Collections.Generic;
+
+namespace Ranorex.Core.ProcessHandling
+{
+    internal interface IProcessLogic
+    {
+        IEnumerable<ProcessInfo> GetRunningProcessInfos();
+        
+        IEnumerable<ProcessInfo> GetPrefilteredRunningProcessInfos();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ranorex.Core.Recorder
+{
+	/// <summary>Adapter target</summary>
+	internal enum AdapterExprType
+	{
+		Element,
+		Info,
+	}
+}

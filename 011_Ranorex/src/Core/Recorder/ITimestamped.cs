@@ -1,0 +1,9 @@
+using System;
+
+namespace Ranorex.Core.Recorder
+{
+	internal interface ITimestamped
+	{
+		DateTime Timestamp { get; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace Ranorex.Core.Recorder
+{
+    public enum PauseStatus
+    {
+        NotPaused,
+        Pausing,
+        Paused
+    };
+}

@@ -1,0 +1,13 @@
+namespace Ranorex.Core.Recorder
+{
+	/// <summary>Report Actions</summary>
+	public enum ReportAction
+	{
+		/// <summary>Log report action</summary>
+		Log,
+		/// <summary>Screenshot report action</summary>
+		Screenshot,
+		/// <summary>Snapshot report action</summary>
+		Snapshot
+	};
+}

@@ -1,0 +1,7 @@
+namespace Ranorex.Core.Remote
+{
+    internal interface ISearchable
+    {
+        bool Match(string r);
+    }
+}

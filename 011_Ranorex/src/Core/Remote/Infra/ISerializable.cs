@@ -1,0 +1,7 @@
+namespace Ranorex.Core.Remote.Infra
+{
+    internal interface ISerializable<TSemantic>
+    {
+        TSemantic ToSemantic();
+    }
+}

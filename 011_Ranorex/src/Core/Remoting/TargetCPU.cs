@@ -1,0 +1,24 @@
+namespace Ranorex.Core.Remoting
+{
+    /// <summary>
+    /// Should be kept synchronized with RxTool TargetCPU enumeration 
+    /// </summary>
+    internal enum TargetCPU
+    {
+      None,
+      /// <summary>
+      /// Any architecture
+      /// </summary>
+      Any,
+      /// <summary>
+      /// X86 architecture
+      /// </summary>
+      x86,
+      /// <summary>
+      /// X64 architecture preferred
+      /// </summary>
+      x64Preferred
+    }
+
+
+}

@@ -1,0 +1,9 @@
+using Ranorex.Libs.Xml;
+
+namespace Ranorex.Core.Reporting
+{
+  internal interface IReportItemPrintable
+  {
+    IXmlPrintable Printable { get; }
+  }
+}

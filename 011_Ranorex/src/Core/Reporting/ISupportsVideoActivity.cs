@@ -1,0 +1,7 @@
+namespace Ranorex.Core.Reporting
+{
+  internal interface ISupportsVideoActivity
+  {
+	  string VideoFilePath { get; set; }
+  }
+}

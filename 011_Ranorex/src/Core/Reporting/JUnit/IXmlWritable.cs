@@ -1,0 +1,7 @@
+namespace Ranorex.Core.Reporting.JUnit
+{
+  internal interface IXmlWritable
+  {
+    void WriteXml ( System.Xml.XmlWriter writer );
+  }
+}

@@ -1,0 +1,8 @@
+namespace Ranorex.Core.Repository
+{
+  internal interface IRepositoryFolder : IRepositoryEntry
+	{
+		bool IsRooted { get; }
+	}
+
+}

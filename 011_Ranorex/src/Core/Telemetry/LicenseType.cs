@@ -1,0 +1,14 @@
+namespace Ranorex.Core.Telemetry
+{
+  internal enum LicenseType
+  {
+    /// <summary>
+    /// Default case, license with runtime restrictions
+    /// </summary>
+    Default,
+    /// <summary>
+    /// Runtime free license, like Evaluation, Executiononly, EducationUse...
+    /// </summary>
+    NonLicensed
+  }
+}

@@ -1,0 +1,7 @@
+namespace Ranorex.Core.Testing
+{
+  public interface ITestModule
+  {
+    void Run ( );
+  }
+}

@@ -1,0 +1,19 @@
+using System.Linq;
+
+namespace Ranorex.Core.Testing
+{
+  /// <summary>
+  /// Used to tell one module type from the other.
+  /// </summary>
+  public enum ModuleType
+	{
+		/// <summary>Module type could not be detected.</summary>
+    Unknown=0,
+    /// <summary>Module type Recording.</summary>
+    Recording,
+    /// <summary>Module type User Code.</summary>
+    UserCode,
+    /// <summary>Module type Group Module.</summary>
+    Group,
+  }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Ranorex.Core.Utils
+{
+  internal interface IKeystrokeHandler
+  {
+    string GetSequenceFromKeyEvents ( IList<KeyValuePair<KeyEventArgs, bool>> keyEvents );
+
+    string GetSequenceFromKeyEvents ( IList<KeyValuePair<KeyEventArgs, bool>> keyEvents, int upDownEventRearrangeMaxDistance );
+  }
+}

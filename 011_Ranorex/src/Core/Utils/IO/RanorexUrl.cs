@@ -1,0 +1,7 @@
+namespace Ranorex.Core.Utils.IO
+{
+    internal enum RanorexUrl
+    {
+        MobileDownloadArchive,
+    }
+}

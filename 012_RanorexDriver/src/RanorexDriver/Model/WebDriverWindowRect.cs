@@ -1,0 +1,27 @@
+using Newtonsoft.Json;
+using System.Drawing;
+
+namespace RanorexDriver.Model
+{
+    public class WebDriverWindowRect
+    {
+        [JsonProperty("x")]
+        public int X { get; set; }
+
+        [JsonProperty("y")]
+        public int Y { get; set; }
+
+        [JsonProperty("width")]
+        public int Width { get; set; }
+
+        [JsonProperty("height")]
+        public int Height { get; set; }
+
+        /// <summary>
+        /// Values pass through unchecked, so a zero or negative size reaches the Rectangle
+        /// unchanged.
+        /// </summary>
+        public Rectangle ToRectangle()
+            => new Rectangle(X, Y, Width, Height);
+    }
+}

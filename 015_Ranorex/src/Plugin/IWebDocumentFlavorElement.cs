@@ -1,0 +1,9 @@
+namespace Ranorex.Plugin
+{
+	public interface IWebDocumentFlavorElement
+	{
+		int CalcWindowId();
+
+		int TabId { get; }
+	}
+}

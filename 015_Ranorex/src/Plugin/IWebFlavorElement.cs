@@ -1,0 +1,11 @@
+using Ranorex.Plugin.FirefoxIpc;
+
+namespace Ranorex.Plugin
+{
+	public interface IWebFlavorElement
+	{
+		NpPtr ElemId { get; }
+
+		long FrameElementFrameId { get; }
+	}
+}

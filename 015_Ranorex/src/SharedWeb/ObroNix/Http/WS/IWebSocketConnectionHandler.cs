@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace Ranorex.SharedWeb.ObroNix.Http.WS
+{
+	public interface IWebSocketConnectionHandler
+	{
+		bool CanAccept(WebSocketConnection connection, HttpRequest request, string origin, string host, string uri);
+
+		Task Handle(WebSocketConnection connection);
+	}
+}

@@ -1,0 +1,9 @@
+namespace Ranorex.SharedWeb.ObroNix.Web.WebApi
+{
+	internal interface IApiAttribute
+	{
+		string Verb { get; }
+
+		string Entity { get; }
+	}
+}

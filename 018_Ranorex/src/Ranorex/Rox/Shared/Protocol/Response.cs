@@ -1,0 +1,9 @@
+namespace Ranorex.Rox.Shared.Protocol
+{
+    /// <summary>
+    /// Empty base type for response bodies.
+    /// </summary>
+    public class Response
+    {
+    }
+}

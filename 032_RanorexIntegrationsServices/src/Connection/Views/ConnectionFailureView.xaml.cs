@@ -1,0 +1,20 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Windows.Controls;
+
+namespace Ranorex.Integrations.Services.Connection.Views
+{
+    /// <summary>
+    /// Interaction logic for ConnectionFailureView.xaml
+    /// </summary>
+    [SuppressMessage("IntegrationTests", "UnusedVariable", Justification = "The fields are being used")]
+    public partial class ConnectionFailureView : UserControl
+    {
+        /// <summary>
+        /// Code-behind only; the layout and any bindings are defined in the XAML.
+        /// </summary>
+        public ConnectionFailureView()
+        {
+            InitializeComponent();
+        }
+    }
+}

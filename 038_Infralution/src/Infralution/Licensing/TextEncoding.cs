@@ -1,0 +1,9 @@
+namespace Infralution.Licensing {
+    /// <summary>
+    /// How to encode binary data as text
+    /// </summary>
+    internal enum TextEncoding {
+        Hex,
+        Base32
+    }
+}

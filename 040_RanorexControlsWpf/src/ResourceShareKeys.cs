@@ -1,0 +1,24 @@
+namespace Ranorex.Controls.Wpf
+{
+	internal static class Constants
+	{
+		public const string XamlNamespace = "http://ranorex.com/xaml";
+	}
+
+	/// <summary>
+	/// Both themes use one pattern: the theme name, then that name plus _Brushes, _Colors or
+	/// _Icons.
+	/// </summary>
+	internal static class ResourceShareKeys
+	{
+		public const string LightTheme = "LightTheme";
+		public const string LightBrushes = "LightTheme_Brushes";
+		public const string LightColors = "LightTheme_Colors";
+		public const string LightIcons = "LightTheme_Icons";
+
+		public const string DarkTheme = "DarkTheme";
+		public const string DarkBrushes = "DarkTheme_Brushes";
+		public const string DarkColors = "DarkTheme_Colors";
+		public const string DarkIcons = "DarkTheme_Icons";
+	}
+}

@@ -1,0 +1,5 @@
+namespace Interop.SAPFEWSELib 
+{
+	#region SAPGUI COM library start
+	#endregion // SAPGUI COM library end
+} // end of namespace Interop.SAPFEWSELib

@@ -1,0 +1,11 @@
+namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
+{
+    /// <summary>
+    /// Selects whose jobs are listed.
+    /// </summary>
+    public enum IssuerFilter
+    {
+        MyJobs,
+        AllJobs
+    }
+}

@@ -1,0 +1,15 @@
+namespace Ranorex.Dex.Common.Dto;
+
+/// <summary>
+/// Summarized ReportType.
+/// </summary>
+public enum OverallResult {
+
+    Undefined,
+    Fatal,
+    Error,
+    Cancel,
+    Warning,
+    Success,
+    Info
+}

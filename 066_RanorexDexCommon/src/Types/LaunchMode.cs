@@ -1,0 +1,23 @@
+using System;
+
+namespace Ranorex.Dex.Common.Types;
+
+/// <summary>
+/// The launch mode of the shutdown event.
+/// </summary>
+[Flags]
+public enum LaunchMode {
+  Never = 0x0,
+  NotFoundAtLogon = 0x1,
+  NotFound = 0x2,
+
+  Always = 0x3
+}
+
+/// <summary>
+/// Showing the reason for the launch of the shutdown event.
+/// </summary>
+public enum LaunchReason {
+  NotFoundAtLogon,
+  NotFound
+}

@@ -1,0 +1,5 @@
+namespace Ranorex.Dex.Common.Util.Math;
+
+public interface IIntervalValue<T> {
+  T Interpolate (T start, T end);
+}

@@ -1,0 +1,6 @@
+namespace Ranorex.Dex.Common.Util
+{
+	internal sealed partial class NoWebIO : IWebIO
+	{
+	}
+}

@@ -1,0 +1,13 @@
+using Ranorex.Core;
+using System.Windows.Controls;
+
+namespace Ranorex.Plugin.Controls
+{
+  public partial class EndpointEditDetailsView : UserControl
+  {
+    public EndpointEditDetailsView()
+    {
+      InitializeComponent();
+    }
+  }
+}

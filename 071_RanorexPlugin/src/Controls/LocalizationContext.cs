@@ -1,0 +1,6 @@
+namespace Ranorex.Plugin.Controls
+{
+  partial class Localization
+  {
+  }
+}

@@ -1,0 +1,21 @@
+using Ranorex.Core;
+using Ranorex.Core.Configuration;
+
+namespace Ranorex.Plugin.Integrate.ConfigParams
+{
+    internal sealed class WebDriverAttachToOpenSessions :
+        WebDriverConfigParam
+    {
+        public const string AttachToOpenSessionsName = "plugin.webdriver.attachToOpenSessions";
+        public static readonly bool AttachToOpenSeesionsDefaultValue = true;
+
+        public WebDriverAttachToOpenSessions() :
+            base(AttachToOpenSessionsName,
+                Localization.AttachToOpenSessions,
+                Localization.AttachToOpenSessionsDescription,
+                AttachToOpenSeesionsDefaultValue)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Ranorex.Core;
+using Ranorex.Core.Configuration;
+
+namespace Ranorex.Plugin.Integrate.ConfigParams
+{
+    internal sealed class WebDriverTabAutomationParam :
+        WebDriverConfigParam
+    {
+        public const string TabAutomationName = "plugin.webdriver.tabautomation";
+        public static readonly bool TabAutomationDefaultValue = false;
+
+        public WebDriverTabAutomationParam() :
+            base(TabAutomationName,
+                Localization.TabAutomation,
+                Localization.TabAutomationDescription,
+                TabAutomationDefaultValue)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using ICSharpCode.Core;
+using Ranorex.Controls;
+using Ranorex.Core.Configuration;
+using System.Collections.Generic;
+namespace Ranorex.Addins;
+
+internal class InstrumentationWizardCommand : AbstractCommand
+{
+	public override void Run()
+	{
+		Dictionary<string, string> arguments = new Dictionary<string, string>();
+		if (SolutionSettings.File.HasValue)
+		{
+			arguments["ss"] = "\"" + SolutionSettings.File.Value.Value + "\"";
+		}
+		ControlsUtil.StartRanorexInstrumentationWizard((System.Windows.Forms.Control)null, "select", arguments);
+	}
+}

@@ -1,0 +1,19 @@
+using ICSharpCode.Core;
+using Ranorex.Core.RxTelemetry;
+using Ranorex.Core.RxTelemetry.Events;
+using Ranorex.Sharpdevelop;
+
+namespace RxObjectRepository
+{
+    public class AddRepositoryItemCommand : AbstractCommand
+    {
+        /// <summary>
+        /// The telemetry event is tracked as a context-menu trigger before the item is added.
+        /// </summary>
+        public override void Run()
+        {
+            Client.Track(AddTestModule.Event(AddTestModule.Type.Repository, AddTestModule.Trigger.ContextMenu));
+            RepositoryUtil.AddNewRepositoryItem();
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System.IO;
+using ICSharpCode.SharpDevelop;
+using ICSharpCode.SharpDevelop.Dom;
+using ICSharpCode.SharpDevelop.Project;
+using ICSharpCode.Core;
+using ICSharpCode.SharpDevelop.Editor;
+using ICSharpCode.SharpDevelop.Internal.Templates;
+using ICSharpCode.SharpDevelop.Util;
+using ICSharpCode.SharpDevelop.Widgets;
+using System.CodeDom;
+using System.CodeDom.Compiler;
+using Ranorex.Core.CodeDom;
+using Ranorex.Core.Recorder;
+using Ranorex.Core.Settings;
+using Ranorex.Core.Resolving;
+using Ranorex.Core.Repository;
+using Ranorex.Addins.Repository;
+using Ranorex.Libs.Other;
+using Ranorex.Core;
+using Ranorex.Core.Testing;
+using Ranorex.Core.ImageDb;
+using Ranorex.Core.Testing.TypeInfo;
+using Ranorex.Libs;
+using Ranorex.Libs.Configuration;
+using Ranorex.Controls;
+using BlueDevil.Core;
+
+namespace Ranorex.Sharpdevelop
+{
+	internal static class IProjectExtensions
+	{
+		public static ProjectData ToData(this IProject p)
+		{
+			return new ProjectData(p.Name, p.Directory, p.AssemblyName);
+		}
+	} 
+}

@@ -1,0 +1,15 @@
+using RexAssistant.Core.Settings;
+using System.Threading.Tasks;
+
+namespace RexAssistant.Core.Interop.CommandHandlers
+{
+    public class AcknowledgePrivacyHandler : ICommandHandler
+    {
+        public Task<(bool handled, InteropMessage errorMessage)> HandleAsync(InteropMessage command)
+        {
+            RexAssistantAcknowledgmentSettings.AcknowledgmentAccepted = true;
+
+            return Task.FromResult((true, (InteropMessage)null));
+        }
+    }
+}

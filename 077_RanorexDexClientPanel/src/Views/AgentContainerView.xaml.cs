@@ -1,0 +1,14 @@
+namespace Ranorex.Dex.Client.Panel.Views
+{
+	using Ranorex.Dex.Common.Util.BaseServices;
+	using System.Windows;
+	using System.Windows.Controls;
+
+	/// <summary>
+	/// Interaction logic for AgentContainerView.xaml
+	/// </summary>
+	public partial class AgentContainerView : UserControl
+	{
+		public AgentContainerView() => InitializeComponent();
+	}
+}

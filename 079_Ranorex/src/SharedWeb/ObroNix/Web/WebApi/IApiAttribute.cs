@@ -1,0 +1,8 @@
+namespace Ranorex.SharedWeb.ObroNix.Web.WebApi
+{
+	internal interface IApiAttribute
+	{
+		string Verb { get; }
+		string Entity { get; }
+	}//class
+}//nms

@@ -1,0 +1,20 @@
+using Ranorex.Core;
+
+namespace Ranorex.Plugin.Mobile.Capabilities.Actions.Arguments
+{
+	internal class DeviceArgument : Argument
+  	{
+		/// <summary>
+		/// Argument name of this argument.
+		/// </summary>
+		public const string ArgName = "device";
+
+  		/// <summary>
+    	/// Constructor for the <see cref="DeviceArgument"/> class.
+    	/// </summary>
+        public DeviceArgument()
+            : base(ArgName, typeof(object), string.Empty)
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using Ranorex.Core;
+
+namespace Ranorex.Plugin.Mobile.Capabilities.Actions.Arguments
+{
+	internal class ScrollToIndexArgument : Argument
+  	{
+		/// <summary>
+		/// Argument name of this argument.
+		/// </summary>
+		public const string ArgName = "index";
+  		/// <summary>
+    	/// Constructor for the <see cref="ScrollToIndexArgument"/> class.
+    	/// </summary>
+        public ScrollToIndexArgument()
+            : base(ArgName, typeof(int),
+            	MobileResources.DescScrollToIndexArgument, 0)
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Ranorex.Core;
+
+namespace Ranorex.Plugin.Mobile.Capabilities.Actions.Arguments
+{
+  internal class SubElementStringArgument : Argument
+  {
+    private const string ArgumentName = "subElementString";
+
+    public SubElementStringArgument()
+      : base(ArgumentName, typeof(string), "<missing>")
+    {
+    }
+  }
+}

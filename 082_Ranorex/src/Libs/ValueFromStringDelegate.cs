@@ -1,0 +1,7 @@
+namespace Ranorex.Libs
+{
+    /// <summary>
+    /// Parses a configuration value from its stored string form.
+    /// </summary>
+    internal delegate object ValueFromStringDelegate(string value);
+}

@@ -1,0 +1,17 @@
+using System.Collections.ObjectModel;
+using Ranorex.Controls.Instrumentation.Interfaces;
+using Ranorex.Controls.Instrumentation.Models;
+using Ranorex.Core;
+using Ranorex.Core.Remoting;
+using Ranorex.Core.Remoting.RecordItems;
+using Ranorex.Mvvm;
+
+namespace Ranorex.Controls.Instrumentation.ViewModels.Pages
+{
+	public class InstrumentBrowserInitialPageViewModel : WizardPageViewModel
+    {
+        private readonly IBrowsersInstrumentationService _instrumentationService;
+
+        public ObservableCollection<BrowserInfo> Browsers { get; }
+	}
+}

@@ -1,0 +1,85 @@
+using System.Drawing.Drawing2D;
+using System.Security.Principal;
+using System.Windows;
+using System.Windows.Forms;
+using Aga.Controls.Tree;
+using Aga.Controls.Tree.NodeControls;
+using Newtonsoft.Json;
+using NLog;
+using Ranorex.Common;
+using Ranorex.Contracts;
+using Ranorex.Controls.Exceptions;
+using Ranorex.Controls.Logging;
+using Ranorex.Controls.Shortcuts;
+using Ranorex.Controls.WinFormsTheme;
+using Ranorex.Core;
+using Ranorex.Core.Accessibility;
+using Ranorex.Core.Feedback;
+using Ranorex.Core.Logging;
+using Ranorex.Core.Path;
+using Ranorex.Core.Remote.Service;
+using Ranorex.Core.Repository;
+using Ranorex.Core.Resolving;
+using Ranorex.Core.Reporting;
+using Ranorex.Core.Reporting.Monitoring;
+using Ranorex.Core.Testing;
+using Ranorex.Core.Testing.VisualTesting;
+using Ranorex.Core.Threading;
+using Ranorex.Core.Utils;
+using Ranorex.Core.Utils.Help;
+using Ranorex.Core.WinFormsUI;
+using Ranorex.Device.Swipe;
+using Ranorex.Domain;
+using Ranorex.Domain.Repository;
+using Ranorex.Domain.Resolving;
+using Ranorex.Domain.Scripting;
+using Ranorex.Domain.Service;
+using Ranorex.Domain.Testing.VisualTesting;
+using Ranorex.Libs;
+using Ranorex.Player;
+using Ranorex.Plugin;
+using Ranorex.Plugin.Mobile;
+
+namespace Ranorex.Controls
+{
+	/// <summary>
+	/// Displays the contents of a <see cref="Ranorex.Core.Repository.ElementRepository">element repository</see>
+	/// </summary>
+	public partial class RepositoryEditor : UserControl, IEntriesSelectable, IReadOnlyCapable, Infrastructure.IHasPropertyContent
+	{
+		/// <summary>
+		/// Supplies a node's tooltip from the comment of its repository entry. A node with no entry
+		/// gets an empty string rather than null.
+		/// </summary>
+		internal class RepositoryCommentToolTipProvider : IToolTipProvider
+		{
+			public string GetToolTip(TreeNodeAdv node, NodeControl nodeControl)
+			{
+				var entry = RepositoryEditor.TryGetRepositoryEntry(node);
+				if (entry == null)
+				{
+					return string.Empty;
+				}
+				return entry.Comment;
+			}
+		}
+
+		private delegate void RepositoryUpdateInvoker(bool doUpdate, bool updateUndo);
+
+		private static readonly string ClipboardFormatXml =
+			RanorexEnvironment.FormatVersionName("RanorexRepositoryXml");
+
+		private static readonly string ClipboardFormatImages =
+			RanorexEnvironment.FormatVersionName("RanorexRepositoryImages");
+
+		private static readonly Logger logger = LogManager.GetCurrentClassLogger();
+
+
+		/// <summary>
+		/// Event delegate for the <see cref="RequestEditInSpy"/> event.
+		/// </summary>
+		public delegate void RequestEditInSpyEventHandler(RepositoryEntry entry, Core.Data.IDataProvider dataProvider);
+
+		private delegate bool PerformDropDefaultInvoker(ElementInfo info);
+	}
+}

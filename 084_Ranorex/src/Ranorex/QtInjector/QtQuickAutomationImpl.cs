@@ -1,0 +1,18 @@
+using Ranorex.Capabilities;
+
+namespace Ranorex.QtInjector
+{
+    public partial class QtQuickAutomationImpl : IQtQuickAutomation
+    {
+        private IQtBaseAutomation @base;
+
+        public QtQuickAutomationImpl(IQtBaseAutomation qtBase)
+        {
+            this.@base = qtBase;
+        }
+
+        public virtual void Ping()
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Common
+{
+    /// <summary>Identifies the status of a connection after an action (self defined)</summary>
+    public enum ConnectionStatus
+    {
+        /// <summary>
+        /// cstUnknown is the value before any connect attempt; cstNew is never assigned in the code
+        /// shown.
+        /// </summary>
+        cstUnknown,
+        cstConnect,
+        cstDisconnect,
+        cstNew,
+        cstConnectError
+    }
+}
