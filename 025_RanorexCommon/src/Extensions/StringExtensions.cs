@@ -49,7 +49,7 @@ namespace Ranorex.Common.Extensions
 		{
 			crop.CheckNotNull("crop");
 			length.CheckGreaterEqual(0, "length");
-			return crop.Substring(0, Math.Min(crop.Length, length));
+			return crop.Substring(0, System.Math.Min(crop.Length, length));
 		}
 
 		/// <summary>
@@ -149,7 +149,7 @@ namespace Ranorex.Common.Extensions
 		/// <returns>Returns a new string instance being the common prefix of the current string instance and the given <paramref name="other"/> string instance.</returns>
 		public static string JointPrefixWith(this string s, string other)
 		{
-			int size = Math.Min(s.Length, other.Length);
+			int size = System.Math.Min(s.Length, other.Length);
 			var builder = new StringBuilder(size);
 			for (var i = 0; i < size; ++i)
 			{

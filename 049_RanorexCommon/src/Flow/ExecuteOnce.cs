@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using Ranorex.Common.Threading;
+using JetBrains.Annotations;
 using Ranorex.Common.Validation;
 
 namespace Ranorex.Common.Flow {

@@ -7,6 +7,7 @@ using Ranorex.Common.Collections;
 using Ranorex.Common.Data;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
+using JetBrains.Annotations;
 using Ranorex.Common.Validation;
 
 namespace Ranorex.Common.Flow {

@@ -28,7 +28,7 @@ namespace Ranorex.Common.Util
                 var assembly = Assembly.GetEntryAssembly();
                 if( assembly != null )
                 {
-                    return IO.Path.GetDirectoryName(assembly.Location);
+                    return IO::Path.GetDirectoryName(assembly.Location);
                 }
 
                 return GetAssemblyPathFallback();
@@ -67,7 +67,7 @@ namespace Ranorex.Common.Util
 
         private string GetAssemblyPathFallback()
         {
-            return IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            return IO::Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         }
     }
 }

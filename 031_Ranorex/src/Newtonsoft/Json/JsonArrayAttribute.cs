@@ -5,7 +5,7 @@ using System;
 namespace Newtonsoft.Json
 {
   [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, AllowMultiple = false)]
-  public sealed class JsonArrayAttribute : JsonContainerAttribute
+  internal sealed class JsonArrayAttribute : JsonContainerAttribute
   {
     /// <summary>
     /// Stays false when the parameterless or id constructor is used.

@@ -8,7 +8,7 @@ namespace Newtonsoft.Json
   /// At most one per constructor, since AllowMultiple is false.
   /// </summary>
   [AttributeUsage(AttributeTargets.Constructor, AllowMultiple = false)]
-  public sealed class JsonConstructorAttribute : Attribute
+  internal sealed class JsonConstructorAttribute : Attribute
   {
   }
 }

@@ -6,7 +6,7 @@ namespace Newtonsoft.Json
     /// Instructs the <see cref="JsonSerializer" /> to serialize the collection.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, AllowMultiple = false)]
-    public sealed class JsonArrayAttribute : JsonContainerAttribute
+    internal sealed class JsonArrayAttribute : JsonContainerAttribute
     {
         /// <summary>
         /// Backing value for AllowNullItems. It stays false unless the property or the bool
@@ -55,7 +55,7 @@ namespace Newtonsoft.Json
     /// Specifies that a constructor should be used to create instances of the object during JSON deserialization.
     /// </summary>
     [AttributeUsage(AttributeTargets.Constructor, AllowMultiple = false)]
-    public sealed class JsonConstructorAttribute : Attribute
+    internal sealed class JsonConstructorAttribute : Attribute
     {
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using static Ranorex.Plugin.Wpf.EnumerableExtensions;
 
 namespace Ranorex.Plugin.Wpf
 {

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Ranorex.Core;
 using Ranorex.Core.Contracts;
-using Ranorex.Core.Testing;
 using Ranorex.Plugin.WinForms.Core.Automation;
 using Ranorex.Plugin.WinForms.Core.Automation.CustomControls.Mescius.FpSpread;
 using Ranorex.Plugin.WinForms.Core.Automation.CustomControls.Mescius.GcMultiRow;

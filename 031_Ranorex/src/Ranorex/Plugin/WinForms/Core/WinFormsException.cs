@@ -53,3 +53,23 @@ namespace Ranorex.Plugin.WinForms.Core
 		}
 	}
 }
+
+namespace Ranorex.Plugin.WinForms.Core
+{
+	/// <summary>
+	/// Thrown when a remote operation on a WinForms control failed.
+	/// </summary>
+	[Serializable]
+	public class WinFormsException : Exception
+	{
+		public WinFormsException(string message)
+			: base(message)
+		{
+		}
+
+		protected WinFormsException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+		}
+	}
+}

@@ -11,7 +11,7 @@ public static class CommonHelpers
 {
     public const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    public static object TryGetProperty(object target, string name, BindingFlags bindingFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+    public static object TryGetProperty(this object target, string name, BindingFlags bindingFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
     {
         if (target == null) return null;
 
@@ -22,7 +22,7 @@ public static class CommonHelpers
         catch { return null; }
     }
 
-    public static object TryGetIndexed(object collection, int index, string name = "Item")
+    public static object TryGetIndexed(this object collection, int index, string name = "Item")
     {
         if (collection == null) return null;
 
@@ -35,7 +35,7 @@ public static class CommonHelpers
         catch { return null; }
     }
 
-    public static int ToIntFromArray(object inputData, int arrayIndex)
+    public static int ToIntFromArray(this object inputData, int arrayIndex)
     {
         var arr = inputData as object[];
         if (arr == null || arr.Length <= arrayIndex) return 0;
@@ -43,7 +43,7 @@ public static class CommonHelpers
         return ToInt(arr[arrayIndex]);
     }
 
-    public static object ToObjectFromArray(object inpData, int arrayIndex)
+    public static object ToObjectFromArray(this object inpData, int arrayIndex)
     {
         var arr = inpData as object[];
         if (arr == null || arr.Length <= arrayIndex)
@@ -56,7 +56,7 @@ public static class CommonHelpers
         }
     }
 
-    public static int ToInt(object value)
+    public static int ToInt(this object value)
     {
         try
         {
@@ -93,7 +93,7 @@ public static class CommonHelpers
         catch { return -1; }
     }
 
-    public static string GetTypeFullName(object maybeType)
+    public static string GetTypeFullName(this object maybeType)
     {
         try
         {
@@ -128,7 +128,7 @@ public static class CommonHelpers
         catch { return null; }
     }
 
-    public static object ExecuteOnUiThread(Control remoteControl, Func<object> func)
+    public static object ExecuteOnUiThread(this Control remoteControl, Func<object> func)
     {
         try
         {

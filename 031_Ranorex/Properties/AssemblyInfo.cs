@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Ranorex.Core.Ipc")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.WinForms")]

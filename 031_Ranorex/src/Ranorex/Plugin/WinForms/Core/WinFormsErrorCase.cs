@@ -1,0 +1,10 @@
+namespace Ranorex.Plugin.WinForms.Core
+{
+	public enum WinFormsErrorCase
+	{
+		InvalidHandle,
+		UnknownProperty,
+		UnknownMethod,
+		InvokeException
+	}
+}

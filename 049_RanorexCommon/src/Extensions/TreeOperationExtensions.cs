@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Ranorex.Common.Extensions
+{
+    /// <summary>
+    /// Tree walks for node types that expose their children or their parent.
+    /// </summary>
+    public static class TreeOperationExtensions
+    {
+        public interface IGetChildren<TNode>
+        {
+            IEnumerable<TNode> GetChildren();
+        }
+
+        public interface IGetParent<TNode>
+        {
+            TNode GetParent();
+        }
+
+        public interface IAddChild<TNode>
+        {
+            void AddChild(TNode child);
+        }
+
+        /// <summary>
+        /// Depth-first, pre-order: the node itself comes first, then each child's subtree in turn.
+        /// </summary>
+        public static IEnumerable<TNode> Traverse<TNode>(this TNode node)
+            where TNode : IGetChildren<TNode>
+        {
+            var stack = new Stack<TNode>();
+            stack.Push(node);
+            while (stack.Count > 0)
+            {
+                var current = stack.Pop();
+                yield return current;
+                foreach (var child in current.GetChildren().Reverse())
+                    stack.Push(child);
+            }
+        }
+
+        /// <summary>
+        /// Level by level: the node itself, then its children, then their children.
+        /// </summary>
+        public static IEnumerable<TNode> TraverseBreadthFirst<TNode>(this TNode node)
+            where TNode : IGetChildren<TNode>
+        {
+            var queue = new Queue<TNode>();
+            queue.Enqueue(node);
+            while (queue.Count > 0)
+            {
+                var current = queue.Dequeue();
+                yield return current;
+                foreach (var child in current.GetChildren())
+                    queue.Enqueue(child);
+            }
+        }
+
+        /// <summary>
+        /// The parent, its parent and so on up to the root; the node itself is not included.
+        /// </summary>
+        public static IEnumerable<TNode> Parents<TNode>(this TNode node)
+            where TNode : class, IGetParent<TNode>
+        {
+            for (var parent = node.GetParent(); parent != null; parent = parent.GetParent())
+                yield return parent;
+        }
+    }
+}

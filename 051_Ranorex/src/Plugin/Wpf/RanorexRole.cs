@@ -1,0 +1,47 @@
+namespace Ranorex.Plugin.Wpf
+{
+  /// The Ranorex role detected for a WPF element.
+  public enum RanorexRole
+  {
+    Unknown,
+    Button,
+    Cell,
+    CheckBox,
+    Column,
+    ComboBox,
+    Container,
+    ContextMenu,
+    DateTime,
+    Decorator,
+    Desktop,
+    Foreign,
+    Form,
+    Grip,
+    Host,
+    Indicator,
+    Link,
+    List,
+    ListItem,
+    MenuBar,
+    MenuItem,
+    Picture,
+    ProgressBar,
+    RadioButton,
+    Row,
+    ScrollBar,
+    Separator,
+    Slider,
+    StatusBar,
+    TabPage,
+    TabPageList,
+    Table,
+    Text,
+    TitleBar,
+    ToolBar,
+    ToolTip,
+    Tree,
+    TreeItem,
+    UnindexedRelation,
+    WpfForeignObject
+  }
+}

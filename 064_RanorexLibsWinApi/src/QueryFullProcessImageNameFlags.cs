@@ -1,0 +1,9 @@
+using System;
+
+namespace Ranorex.Libs.WinApi
+{
+    [Flags]
+    enum QueryFullProcessImageNameFlags : uint
+    {
+    }
+}

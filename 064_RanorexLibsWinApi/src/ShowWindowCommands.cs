@@ -1,0 +1,7 @@
+namespace Ranorex.Libs.WinApi
+{
+    enum ShowWindowCommands : int
+    {
+        Restore = 9
+    }
+}
