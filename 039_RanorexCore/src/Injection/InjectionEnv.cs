@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.Win32;
-using Ranorex.Core.Configuration;
 
 namespace Ranorex.Core.Injection
 {

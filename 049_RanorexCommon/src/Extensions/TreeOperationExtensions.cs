@@ -26,11 +26,11 @@ namespace Ranorex.Common.Extensions
         /// <summary>
         /// Depth-first, pre-order: the node itself comes first, then each child's subtree in turn.
         /// </summary>
-        public static IEnumerable<TNode> Traverse<TNode>(this TNode node)
+        public static IEnumerable<TNode> Traverse<TNode>(this IGetChildren<TNode> node)
             where TNode : IGetChildren<TNode>
         {
             var stack = new Stack<TNode>();
-            stack.Push(node);
+            stack.Push((TNode)node);
             while (stack.Count > 0)
             {
                 var current = stack.Pop();
@@ -43,11 +43,11 @@ namespace Ranorex.Common.Extensions
         /// <summary>
         /// Level by level: the node itself, then its children, then their children.
         /// </summary>
-        public static IEnumerable<TNode> TraverseBreadthFirst<TNode>(this TNode node)
+        public static IEnumerable<TNode> TraverseBreadthFirst<TNode>(this IGetChildren<TNode> node)
             where TNode : IGetChildren<TNode>
         {
             var queue = new Queue<TNode>();
-            queue.Enqueue(node);
+            queue.Enqueue((TNode)node);
             while (queue.Count > 0)
             {
                 var current = queue.Dequeue();
@@ -60,7 +60,7 @@ namespace Ranorex.Common.Extensions
         /// <summary>
         /// The parent, its parent and so on up to the root; the node itself is not included.
         /// </summary>
-        public static IEnumerable<TNode> Parents<TNode>(this TNode node)
+        public static IEnumerable<TNode> Parents<TNode>(this IGetParent<TNode> node)
             where TNode : class, IGetParent<TNode>
         {
             for (var parent = node.GetParent(); parent != null; parent = parent.GetParent())

@@ -17,6 +17,16 @@ namespace Ranorex.Common.Types
         public static readonly Opt<T> None = new Opt<T>(default(T), false);
 
         /// <summary>
+        /// Same as <see cref="None"/>.
+        /// </summary>
+        public static readonly Opt<T> Empty = None;
+
+        /// <summary>
+        /// Same as <see cref="None"/>.
+        /// </summary>
+        public static readonly Opt<T> ClassUnit = None;
+
+        /// <summary>
         /// A null argument yields an empty Opt.
         /// </summary>
         public Opt(T value)
@@ -41,6 +51,8 @@ namespace Ranorex.Common.Types
         }
 
         public bool HasValue => hasValue;
+
+        public bool IsNone => !hasValue;
 
         public static bool operator ==(Opt<T> left, Opt<T> right)
         {
@@ -94,14 +106,6 @@ namespace Ranorex.Common.Types
             return HasValue
                 ? string.Format("Opt<{0}>{{ Value = {1} }}", typeof(T).Name, value)
                 : "Opt<" + typeof(T).Name + ">{ Empty }";
-        }
-
-        /// <summary>
-        /// This Opt if it has a value, else the one <paramref name="alternative"/> gives.
-        /// </summary>
-        public Opt<T> OrElse(Func<Opt<T>> alternative)
-        {
-            return hasValue ? this : alternative();
         }
 
         public IEnumerable<T> AsEnumerable()

@@ -13,7 +13,7 @@ namespace Ranorex.Libs.PerformanceLogger
         }
 
         /// <summary>Create new scope at thread root to give unique name and overall bucket for summary.</summary>
-        public static ICollectorScope<PerformanceData, PerformanceDataUpdate> ThreadScope(int verbosity, string name, Func<ICollectorHierarchy<PerformanceData>, object> getBucket)
+        public static ICollectorScope<PerformanceData, PerformanceDataUpdate> ThreadScope(int verbosity, string name, Func<ICollectorHierarchy<PerformanceData>, object> getBucket = null)
         {
             var hasLogging = Logger.Configuration.Verbosity >= 70;
             return hasLogging

@@ -9,7 +9,8 @@ namespace Ranorex.Core
         /// </summary>
         Unknown,            // incorrect state
         ProcessAbortListener, // externally forced test suite pause/abort
-        Keyboard            // user keyboard intervention
+        Keyboard,           // user keyboard intervention
+        None
     }
 
     internal interface IScreen

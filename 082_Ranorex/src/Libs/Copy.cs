@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using NLog;
-using Ranorex.Core.Testing;
 using Ranorex.Libs.Util;
 
 namespace Ranorex.Libs

@@ -13,7 +13,7 @@ using System.Timers;
 using Ranorex.Common;
 using Ranorex.Common.Validation;
 using Ranorex.Core.Injection;
-using Ranorex.Mvvm;
+using Ranorex.Libs.Util;
 using Timer = System.Timers.Timer;
 
 

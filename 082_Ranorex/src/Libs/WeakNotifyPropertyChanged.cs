@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using Ranorex.Common;
 
 namespace Ranorex.Libs
 {

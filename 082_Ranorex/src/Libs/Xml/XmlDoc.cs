@@ -118,7 +118,7 @@ namespace Ranorex.Libs.Xml
         public void Write(Stream target, XmlFormattingMode formattingMode = XmlFormattingMode.Multiline)
         {
             // Flushes but does not dispose the writer, so the caller's stream stays open.
-            StreamWriter sw = new StreamWriter(target, Core.StringTools2.SafeUtf8Encoding);
+            StreamWriter sw = new StreamWriter(target, StringTools2.SafeUtf8Encoding);
             if(includeHeader) {
                 sw.Write("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n");
             }
@@ -306,7 +306,7 @@ namespace Ranorex.Libs.Xml
                     #region cdata
                     if(checkCData()) {
                         if(first)
-                            Core.CoreTypes.TryThrowXmlDocException("Document must not contain #cdata nodes as children.");
+                            CoreTypes.TryThrowXmlDocException("Document must not contain #cdata nodes as children.");
                         do {
                             start = pos;
                             try {
@@ -316,7 +316,7 @@ namespace Ranorex.Libs.Xml
                                     pos++;
                             }
                             catch {
-                                Core.CoreTypes.TryThrowXmlDocException("Missing CDATA end token at position " + pos + ".");
+                                CoreTypes.TryThrowXmlDocException("Missing CDATA end token at position " + pos + ".");
                             }
                             int end = pos;
                             // 9 is the length of "<![CDATA["; end is the index of the first ']' of
@@ -337,7 +337,7 @@ namespace Ranorex.Libs.Xml
                         // came before the tag.
                         if(pos > start + 1) {
                             if(first)
-                                Core.CoreTypes.TryThrowXmlDocException("Document must not contain #text nodes as children.");
+                                CoreTypes.TryThrowXmlDocException("Document must not contain #text nodes as children.");
                             String str = doc.Substring(start, pos - start - 1);
                             XmlNode namenode = new XmlNode(XmlNodeType.Text, null, cur, HttpUtil.HtmlDecode(str.Trim()));
                             cur.AddChild(namenode);
@@ -413,7 +413,7 @@ namespace Ranorex.Libs.Xml
             catch(Exception ex) {
                 // Any failure, including index overruns, is reported with the current character
                 // position.
-                Core.CoreTypes.TryThrowXmlDocException("Supplied XML is not valid (file position " + pos + ").", ex);
+                CoreTypes.TryThrowXmlDocException("Supplied XML is not valid (file position " + pos + ").", ex);
             }
         }
         #endregion
@@ -440,7 +440,7 @@ namespace Ranorex.Libs.Xml
             {
                 var readbuf = new char[8192];
 
-                _sr = new StreamReader(stream, Core.StringTools2.SafeUtf8Encoding);
+                _sr = new StreamReader(stream, StringTools2.SafeUtf8Encoding);
             
                 try
                 {
@@ -455,7 +455,7 @@ namespace Ranorex.Libs.Xml
                     #region cdata
                     if(checkCDataS()) {
                         if(first)
-                            Core.CoreTypes.TryThrowXmlDocException("Document must not contain #cdata nodes as children.");
+                            CoreTypes.TryThrowXmlDocException("Document must not contain #cdata nodes as children.");
                         StringBuilder SB = null;
                         int c;
                         char c2 = ' ', c3 = ' ', c1;
@@ -553,7 +553,7 @@ namespace Ranorex.Libs.Xml
                     
                         if(str.Length > 0) {
                             if(first)
-                                Core.CoreTypes.TryThrowXmlDocException("Document must not contain #text nodes as children.");
+                                CoreTypes.TryThrowXmlDocException("Document must not contain #text nodes as children.");
                         
                             XmlNode namenode = new XmlNode(XmlNodeType.Text, null, cur, HttpUtil.HtmlDecode(str));
                             cur.AddChild(namenode);
@@ -647,7 +647,7 @@ namespace Ranorex.Libs.Xml
                     // Some streams cannot report a position; -1 then leaves the position out of
                     // the message.
                     var pos = TryGetStreamPosition(stream);
-                    Core.CoreTypes.TryThrowXmlDocException(
+                    CoreTypes.TryThrowXmlDocException(
                         "Supplied XML is not valid" + (pos > -1 ? " (file position " + pos + ")." : "."),
                     ex);
                 }

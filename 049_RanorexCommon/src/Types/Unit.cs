@@ -1,0 +1,13 @@
+using System;
+
+namespace Ranorex.Common.Types
+{
+    /// <summary>
+    /// The single value of a result that carries no data.
+    /// </summary>
+    [Serializable]
+    public struct Unit
+    {
+        public static readonly Unit Value = new Unit();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ranorex.Libs.LightInject
+{
+    using System;
+
+    internal class Registration
+    {
+        public Type ServiceType { get; set; }
+
+        public Type ImplementingType { get; set; }
+    }
+}
