@@ -13,7 +13,7 @@ namespace Ranorex.Common
             OnPropertyChanged(propertyName);
         }
 
-        protected virtual void OnPropertyChanged(string propertyName)
+        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             // With no subscribers the event is null and nothing is raised.
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

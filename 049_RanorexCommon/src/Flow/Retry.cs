@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using Ranorex.Common.Time;
+using ITimer = Ranorex.Common.Time.ITimer;
 using Ranorex.Common.Util;
 using Ranorex.Common.Validation;
 

@@ -159,6 +159,15 @@ namespace Ranorex.Common.Threading
             Report(value, info, TaskName);
         }
 
+        /// <summary>
+        /// Reports a new value without custom progress info.
+        /// </summary>
+        /// <param name="value">The progress value. Must be 0 &lt;= value &lt;= 1.</param>
+        public void Report(double value)
+        {
+            Report(value, default(T));
+        }
+
         private readonly double max;
         private readonly double min;
         //restricts us to create all sub tasks sequentially in the correct order

@@ -19,6 +19,11 @@ namespace Ranorex.Common.Threading
         }
 
         /// <summary>
+        /// The guarded value; read it only while holding a scope from <see cref="Access"/>.
+        /// </summary>
+        public T Value => value;
+
+        /// <summary>
         /// Blocks until the lock is free. The lock is reentrant on the same thread.
         /// </summary>
         public IWriteScope<T> Access()

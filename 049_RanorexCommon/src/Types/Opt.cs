@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Ranorex.Common.Data;
 
 namespace Ranorex.Common.Types
@@ -9,7 +8,7 @@ namespace Ranorex.Common.Types
     /// An optional value: either holds a value or is empty.
     /// </summary>
     [Serializable]
-    public struct Opt<T> : IEquatable<Opt<T>>, IComparable<Opt<T>>
+    public struct Opt<T> : IEquatable<Opt<T>>
     {
         private readonly T value;
         private readonly bool hasValue;
@@ -64,16 +63,6 @@ namespace Ranorex.Common.Types
             return !left.Equals(right);
         }
 
-        public static bool operator <(Opt<T> left, Opt<T> right)
-        {
-            return left.CompareTo(right) < 0;
-        }
-
-        public static bool operator >(Opt<T> left, Opt<T> right)
-        {
-            return left.CompareTo(right) > 0;
-        }
-
         public override int GetHashCode()
         {
             if (!hasValue) return typeof(T).GetHashCode();
@@ -91,26 +80,11 @@ namespace Ranorex.Common.Types
                 && (!HasValue || EqualityComparer<T>.Default.Equals(value, other.value));
         }
 
-        /// <summary>
-        /// An empty Opt sorts before any present value.
-        /// </summary>
-        public int CompareTo(Opt<T> other)
-        {
-            if (HasValue != other.HasValue)
-                return HasValue ? 1 : -1;
-            return HasValue ? Comparer<T>.Default.Compare(value, other.value) : 0;
-        }
-
         public override string ToString()
         {
             return HasValue
                 ? string.Format("Opt<{0}>{{ Value = {1} }}", typeof(T).Name, value)
                 : "Opt<" + typeof(T).Name + ">{ Empty }";
-        }
-
-        public IEnumerable<T> AsEnumerable()
-        {
-            return hasValue ? Seq.FromValue(value) : Enumerable.Empty<T>();
         }
     }
 

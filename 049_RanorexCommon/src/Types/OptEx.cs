@@ -21,5 +21,20 @@ namespace Ranorex.Common.Types
                 return Opt<T>.None;
             }
         }
+
+        /// <summary>
+        /// The Opt the function gives; an exception gives an empty Opt.
+        /// </summary>
+        public static Opt<T> Try<T>(Func<Opt<T>> func)
+        {
+            try
+            {
+                return func();
+            }
+            catch (Exception)
+            {
+                return Opt<T>.None;
+            }
+        }
     }
 }

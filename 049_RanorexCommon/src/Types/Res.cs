@@ -65,6 +65,14 @@ namespace Ranorex.Common.Types
             return Res<TOther, O>.FromErr(errorValue);
         }
 
+        /// <summary>
+        /// This error if this is one, else <paramref name="other"/>: combines results that must all be ok.
+        /// </summary>
+        public Res<TOther, O> And<TOther>(Res<TOther, O> other)
+        {
+            return IsErr ? FromErr<TOther>() : other;
+        }
+
         public override string ToString()
         {
             return IsOk ? string.Format("Ok({0})", okValue) : string.Format("Error({0})", errorValue);
