@@ -697,7 +697,8 @@ namespace Ranorex.Libs {
     /// <param name="unmaskedString"></param>
     /// <returns>A masked string with identical length. An empty string if the input was null
     /// or empty.</returns>
-    public static string MaskString(string unmaskedString) { 
+    public static string MaskString(string msg) { 
+      var unmaskedString = msg;
       if(String.IsNullOrEmpty(unmaskedString)) return String.Empty;
       // Counts UTF-16 code units, so a character outside the BMP shows as two circles.
       return new string('\u25CF', unmaskedString.Length);

@@ -36,8 +36,8 @@ namespace Ranorex.Libs.Xml
 
         /// <summary>Creates an empty xml document with &lt;?xml ... /&gt; in the output</summary>
         /// <param name="tagName">Root tag name</param>
-        public XmlDoc(String tagName)
-            : this(tagName, true)
+        public XmlDoc(String rootTag)
+            : this(rootTag, true)
         {
         }
     

@@ -86,8 +86,9 @@ namespace Ranorex.Libs.Xml
 		/// <returns>The printer</returns>
 		/// <exception cref="ArgumentException">The tag string is empty or null</exception>
 		/// <exception cref="InvalidOperationException">A tag cannot be opened in the current state</exception>
-		public XmlPrinter TagOpen(string tagName)
+		public XmlPrinter TagOpen(string tag)
 		{
+			var tagName = tag;
 			if(string.IsNullOrEmpty(tagName))
 				throw new ArgumentException("tagName cannot be empty or null.");
 			
@@ -141,8 +142,9 @@ namespace Ranorex.Libs.Xml
 		/// <param name="value">Attribute to be printed</param>
 		/// <exception cref="InvalidOperationException">Attribute cannot be printed now.</exception>
 		/// <exception cref="ArgumentException">Name is empty or null</exception>
-		public XmlPrinter Attribute(string name, string value)
+		public XmlPrinter Attribute(string n, string value)
 		{
+			var name = n;
 			if(string.IsNullOrEmpty(name))
 				throw new ArgumentException("name cannot be empty or null.");
 			
@@ -160,8 +162,9 @@ namespace Ranorex.Libs.Xml
 		/// <param name="innerText">Text to be printed</param>
 		/// <exception cref="InvalidOperationException">Text cannot be printed now.</exception>
 		/// <exception cref="ArgumentNullException">InnerText is null</exception>
-		public XmlPrinter Text(string innerText)
+		public XmlPrinter Text(string text)
 		{
+			var innerText = text;
 			PrepText(innerText);
 
 			XmlPrintHelper.PrintInnerText(writer, indentCount, innerText);
