@@ -1,0 +1,52 @@
+using System;
+using Newtonsoft.Json;
+using Ranorex.Common.Types;
+using Xunit;
+
+namespace Ranorex.Common.Tests
+{
+	public class PathTypesTests
+	{
+		[Fact]
+		public void FileNameRejectsAPathSeparator()
+		{
+			Assert.ThrowsAny<ArgumentException>(() => FileName.FromString("a/b.txt"));
+			Assert.Equal("report.rxlog", FileName.FromString("report.rxlog").Value);
+		}
+
+		[Fact]
+		public void AbsoluteFilePathRejectsARelativeString()
+		{
+			Assert.ThrowsAny<ArgumentException>(() => AbsoluteFilePath.FromString("file.txt"));
+			Assert.ThrowsAny<ArgumentException>(() => AbsoluteFilePath.FromString(" "));
+		}
+
+		[Fact]
+		public void FileNameSurvivesAJsonRoundTrip()
+		{
+			var name = FileName.FromString("run.rxlog");
+
+			var back = JsonConvert.DeserializeObject<FileName>(JsonConvert.SerializeObject(name));
+
+			Assert.Equal(name, back);
+			Assert.Equal(".rxlog", back.Extension.Value);
+		}
+
+		[Fact]
+		public void PortAcceptsOnlyTheValidRange()
+		{
+			Assert.Equal(8081, new Port(8081).Value);
+			Assert.ThrowsAny<ArgumentException>(() => new Port(0));
+			Assert.ThrowsAny<ArgumentException>(() => new Port(65536));
+		}
+
+		[Fact]
+		public void BinarySizeParsesUnitsAndRejectsASign()
+		{
+			Assert.Equal(1024L, BinarySize.Parse("1,024 B").Value);
+			Assert.Equal(1536L, BinarySize.Parse("1.5 KiB").Value);
+			Assert.Equal(2000L, BinarySize.Parse("2kb").Value);
+			Assert.ThrowsAny<ArgumentException>(() => BinarySize.Parse("-1 kB"));
+		}
+	}
+}
