@@ -5,7 +5,6 @@ using Ranorex.Common;
 using Ranorex.Common.Types;
 using Ranorex.Dex.Common;
 using Ranorex.Dex.Common.Dto;
-using Ranorex.Dex.Common.Errors;
 using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Types.Progress;
 using Ranorex.Dex.Common.Util;

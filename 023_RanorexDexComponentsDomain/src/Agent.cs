@@ -1,14 +1,12 @@
 using Ranorex.Common.Network;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
-using Ranorex.Dex.Common.Config;
 using Ranorex.Dex.Common.Dto;
 using Ranorex.Dex.Common.Time;
 using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Types.Progress;
 using Ranorex.Dex.Common.Util;
 using Ranorex.Dex.Components.TestExecution;
-using Ranorex.Dex.Infrastructure.IO;
 using Ranorex.Dex.LocalStorage;
 using System;
 using System.Collections.Generic;
@@ -267,7 +265,7 @@ namespace Ranorex.Dex.Components.Domain {
 
         private void DeleteJobResources(JobData j) {
             Files.TryDeleteFile(j.TestArtifactLocation);
-            foreach(var path in j.Result.GetAllResults()) {
+            foreach(var path in ResultData.GetAllResults(j.Result)) {
                 Files.TryDeleteFile(path);
             }
         }

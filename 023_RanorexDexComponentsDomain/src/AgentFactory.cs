@@ -7,8 +7,6 @@ using Ranorex.Common.Util;
 using Ranorex.Common.Validation;
 using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Util;
-using Ranorex.Dex.Components.NetworkModule;
-using Ranorex.Dex.Components.NetworkModule.RestApi;
 using Ranorex.Dex.Components.TestExecution;
 using Ranorex.Dex.Infrastructure;
 using Ranorex.Dex.LocalStorage;

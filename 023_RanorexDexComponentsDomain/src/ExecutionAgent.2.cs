@@ -167,7 +167,7 @@ namespace Ranorex.Dex.Components.Domain
 
 			// Jobs that are no longer pending (for example canceled) are dropped here, and the
 			// flag is released so the next call can start another.
-			if (job.State != JobState.Pending) {
+			if (job.State != JobState.Queued) {
 				isExecuting.Reset();
 				return;
 			}
@@ -180,12 +180,12 @@ namespace Ranorex.Dex.Components.Domain
 			try {
 				Result jobResult;
 				try {
-					ChangeJobState(job, JobState.InProgress);
+					ChangeJobState(job, JobState.Executing);
 					CurrentJob = Opt.From(job);
 
 					logger.Info("Received new job with id '{0}' issued from '{1}'", job.Id, job.Issuer);
 
-					ChangeAgentState(AgentState.Executing);
+					ChangeAgentState(AgentState.ExecutingTestSuite);
 
 					currentRunnable = Opt.From(runnableFactory.CreateRunnerFor(job));
 
@@ -202,13 +202,13 @@ namespace Ranorex.Dex.Components.Domain
 
 					logger.Info("Saving job results ...");
 
-					ChangeJob(job, jobResult, JobState.Archived);
+					ChangeJob(job, jobResult, JobState.Executed);
 
 					logger.Info("...Test results saved");
 				} catch (Exception e) {
 					logger.Error(e, "Failed to process job");
 					jobResult = Result.Fatal(e);
-					ChangeJob(job, jobResult, JobState.Archived);
+					ChangeJob(job, jobResult, JobState.Executed);
 				}
 			} finally {
 				// Cleared before the flag is reset, so the next job starts with no current job or

@@ -2,13 +2,11 @@ using Ranorex.Common.Types;
 using Ranorex.Common.Util;
 using Ranorex.Common.Validation;
 using Ranorex.Dex.Common;
-using Ranorex.Dex.Common.Config;
 using Ranorex.Dex.Common.Dto;
 using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Types.Progress;
 using Ranorex.Dex.Common.Util;
 using Ranorex.Dex.Components.TestExecution;
-using Ranorex.Dex.Infrastructure.IO;
 using System;
 
 namespace Ranorex.Dex.Components.Domain {

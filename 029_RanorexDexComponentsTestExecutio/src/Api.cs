@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Ranorex.Common.Types;
-using Ranorex.Core.Reporting.Data;
 using Ranorex.Dex.Common;
 using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Types.Progress;

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ranorex.Common.Serialization;
 using Ranorex.Common.Time;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Dex.Common.Dto;
 using Ranorex.Dex.Common.Time;
 using Ranorex.Dex.Common.Util;
-using Ranorex.Dex.Common.Util.Json;
-using Ranorex.Dex.Common.Util.Json.Model;
 using Ranorex.Dex.Localization;
 
 namespace Ranorex.Dex.Components.TestExecution
@@ -99,7 +96,7 @@ namespace Ranorex.Dex.Components.TestExecution
         {
             return new Result(new ResultData
             {
-                OverallResult = OverallResult.Canceled, ShortMessage = message
+                OverallResult = OverallResult.Cancel, ShortMessage = message
             });
         }
 

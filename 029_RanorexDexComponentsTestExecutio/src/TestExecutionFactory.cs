@@ -31,7 +31,7 @@ namespace Ranorex.Dex.Components.TestExecution
             // The TestExecutionPublish flag switches both parts together. When set, a content hash
             // packer is paired with a publisher that skips existing packages; otherwise a plain
             // packer is paired with a publisher that always uploads.
-            var isOptimized = optimizations.HasFlag(Optimizations.TestExecutionPublish);
+            var isOptimized = optimizations.HasFlag(Optimizations.DetectChangesOnUpload);
             var packer = isOptimized
                 ? new ContentHashPacker(executable, RootInterval, fileSystem, archive, network)
                 : new TestSuitePacker(executable, RootInterval, fileSystem, archive, network);

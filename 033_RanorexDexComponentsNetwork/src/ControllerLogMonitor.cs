@@ -1,4 +1,3 @@
-using Ranorex.Core.Reporting;
 using Ranorex.Dex.Common.Extensions;
 using Ranorex.Dex.Common.Time;
 using Ranorex.Dex.Infrastructure;

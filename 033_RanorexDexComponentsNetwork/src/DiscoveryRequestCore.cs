@@ -1,12 +1,10 @@
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-using Ranorex.Common.Net35;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Dex.Common.Dto;
 using Ranorex.Dex.Common.Extensions;
-using Ranorex.Dex.Common.Logging.ExtensionMethods;
 using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Util;
 using Ranorex.Dex.Infrastructure;

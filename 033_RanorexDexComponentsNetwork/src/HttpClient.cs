@@ -247,7 +247,7 @@ namespace Ranorex.Dex.Components.Network
 
     public Task ResumeJobAsync(JobData job)
     {
-      return this.PostAsync<TestExeState, JobData>(CU("jobs/{0}/status?pauseStatus={1}", job.Id, PauseStatus.NotPausing), SetIssuer(job));
+      return this.PostAsync<TestExeState, JobData>(CU("jobs/{0}/status?pauseStatus={1}", job.Id, PauseStatus.NotPaused), SetIssuer(job));
     }
 
     public Task<System.Collections.Generic.List<string>> GetAvailableFilesAsync()

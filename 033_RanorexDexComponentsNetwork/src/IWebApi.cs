@@ -1,5 +1,3 @@
-using Ranorex.Common.Net35;
-using Ranorex.Dex.Common.Http;
 using System;
 using System.Text.Json;
 using System.Text.Json.Serialization;

@@ -3,7 +3,6 @@ using Ranorex.Common.Validation;
 using Ranorex.Dex.Common.Dto;
 using System.Net.NetworkInformation;
 using System.Web.Http;
-using Ranorex.Core.Reporting;
 using Ranorex.Dex.Infrastructure;
 using Ranorex.Dex.Common.Types;
 using NetworkCommsDotNet.Tools;

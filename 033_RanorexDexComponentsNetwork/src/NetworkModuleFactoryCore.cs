@@ -169,8 +169,8 @@ namespace Ranorex.Dex.Components.Network
 				{
 					return pauseStatus switch
 					{
-						PauseStatus.Continue => Results.Json(ResumeJob(id), PascalCaseJsonOptions),
-						PauseStatus.Pause    => Results.Json(PauseJob(id),  PascalCaseJsonOptions),
+						PauseStatus.NotPaused => Results.Json(ResumeJob(id), PascalCaseJsonOptions),
+						PauseStatus.Pausing   => Results.Json(PauseJob(id),  PascalCaseJsonOptions),
 						_ => Results.BadRequest()
 					};
 				}

@@ -21,7 +21,7 @@ namespace Ranorex.Common
         /// Adds the alternate separator and angle brackets to the platform's invalid set. Union
         /// also drops duplicates, so each character appears once.
         /// </summary>
-        public static readonly char[] Invalid = System.IO.Path.GetInvalidPathChars().Union(new char[] { AltDirSepChar, '<', '>' }).ToArray();
+        public static readonly char[] Invalid = System.IO.Path.GetInvalidPathChars().Union(AltDirSepChar == DirSepChar ? new char[] { '<', '>' } : new char[] { AltDirSepChar, '<', '>' }).ToArray();
 
         // character not allowed in the middle of directory names ..
         public static readonly char[] InvalidFolderCharsNoSep = new char[] { '*', '"', ':', '=', '?' };

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using Ranorex.Common.Util;
 using Ranorex.Dex.Common.Time;
 using Ranorex.Dex.Common.Util;
@@ -17,13 +18,13 @@ namespace Ranorex.Dex.Components.Domain.Common
 		/// The context reports method entry and, when it is disposed, method exit with the elapsed
 		/// time to the profiling log.
 		/// </summary>
-		protected static StopwatchContext NewCtx(string method, string msg = "")
+		protected static StopwatchContext NewCtx([CallerMemberName] string method = "", string details = "")
 		{
-			var ctx = new StopwatchContext(t => RanorexLog.Profiling.MethodExit(method, msg, t));
+			var ctx = new StopwatchContext(t => RanorexLog.Profiling.MethodExit(method, details, t));
 			// add profiling duration to exit profile report
 
 			ctx.MessageTimeMs(t => {
-				RanorexLog.Profiling.MethodEnter(method, msg); // adding method to profiling report
+				RanorexLog.Profiling.MethodEnter(method, details); // adding method to profiling report
 			});
 
 			return ctx;
@@ -55,12 +56,12 @@ namespace Ranorex.Dex.Components.Domain.Common
 		/// Builds profiling names for properties, for example "Name" becomes "get Name" and "set
 		/// Name".
 		/// </summary>
-		protected static string Getter(string v)
+		protected static string Getter([CallerMemberName] string v = "")
 		{
 			return $"get {v}";
 		}
 
-		protected static string Setter(string v)
+		protected static string Setter([CallerMemberName] string v = "")
 		{
 			return $"set {v}";
 		}

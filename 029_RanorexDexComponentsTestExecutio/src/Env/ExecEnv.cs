@@ -6,7 +6,7 @@ using System.IO;
 using System.IO.Pipes;
 using System.Linq;
 using Ranorex.Common.Types;
-using Ranorex.Core.IpcRemotingService;
+using static Ranorex.Core.IpcRemotingService;
 using Ranorex.Core.Recorder;
 using MessagePack;
 using MessagePack.Resolvers;

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Remoting;
 using Ranorex.Common.Types;
-using Ranorex.Core.IpcRemotingService;
+using static Ranorex.Core.IpcRemotingService;
 using Ranorex.Core.Recorder;
 
 namespace Ranorex.Dex.Components.TestExecution.Env

@@ -10,7 +10,6 @@ using Ranorex.Dex.Common.Types.Progress;
 using Ranorex.Dex.Common.Util;
 using Ranorex.Dex.Common.Util.Math;
 using Ranorex.Dex.Localization;
-using Ranorex.Dex.Components.Common;
 using Ranorex.Dex.Components.TestExecution.Internal.Env;
 using static Ranorex.Common.Types.OptCombinators;
 using static Ranorex.Common.Validation.GenericValidationExtensions;

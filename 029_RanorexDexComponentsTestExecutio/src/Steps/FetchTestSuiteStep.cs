@@ -14,7 +14,6 @@ using Ranorex.Dex.Common.Types.Progress;
 using Ranorex.Dex.Common.Util;
 using Ranorex.Dex.Common.Util.Math;
 using Ranorex.Dex.Localization;
-using static Ranorex.Dex.Common.Globals;
 
 namespace Ranorex.Dex.Components.TestExecution.Steps;
 
@@ -37,7 +36,7 @@ internal sealed class FetchTestSuiteStep : ExecutionStep
 
     protected override TestExecutionStepResult ExecuteStep(StepExecutionInformation config, ProgressLogger progress)
     {
-        bool reuse = ((Optimizations)config.Optimizations).HasFlag(Optimizations.ReuseOldFilesinTestRunDir);
+        bool reuse = ((Optimizations)config.Optimizations).HasFlag(Optimizations.ReuseDirectoryForExecution);
         bool reused = false;
         var destination = GetDestinationDir(reuse, config.TestExecutionPackage);
 

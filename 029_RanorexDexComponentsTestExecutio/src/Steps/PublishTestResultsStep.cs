@@ -37,7 +37,7 @@ namespace Ranorex.Dex.Components.TestExecution.Steps
 
             var filesToPublish = config.ArtifactPattens
                             .Select(p => p.EnsureRooted(executionDir.Value))
-                            .SelectMany(p => base.fileSystem.ExpandNames(p,absolute: true,matchFolders: false))
+                            .SelectMany(p => base.fileSystem.ExpandNames(p,dirOnly: false))
                             .Select(p => AbsoluteFilePath.FromString(p))
                             .Where(p => fileSystem.File.Exists(p))
                             .OrderBy(r => GetFileEditAge(r));

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using static Ranorex.Dex.Common.DefaultLogUtil;
 
 namespace Ranorex.Dex.Components.TestExecution.Steps;
 
@@ -31,7 +30,7 @@ internal class TestSuitePacker : ITestSuitePacker
 
     public Opt<FileName> PackageName { get; private set; }
     private AbsoluteFilePath PackagePath => PackageDir / PackageName.Value;
-    private AbsoluteDirPath PackageDir => fileSystem.TempPath / DirName.FromString("Ranorex Packages") / DirName.FromString(Environment.ProcessId.ToString());
+    private AbsoluteDirPath PackageDir => fileSystem.TempPath / DirName.FromString("Ranorex Packages") / DirName.FromString(System.Diagnostics.Process.GetCurrentProcess().Id.ToString());
 
     public TestSuitePacker(AbsoluteFilePath executable, Interval<MsgProgress> interval, IFileSystemService fileSystem, IArchiveIO archive, INetworkService network)
     {

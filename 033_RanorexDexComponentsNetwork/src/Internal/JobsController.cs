@@ -8,6 +8,7 @@ using System.Web.Http;
 using Ranorex.Common.Types;
 using  Ranorex.Dex.Common.Types.Progress;
 using Ranorex.Common.Validation;
+using Ranorex.Dex.Common.Extensions;
 
 
 namespace Ranorex.Dex.Components.Network.Internal
@@ -101,9 +102,9 @@ namespace Ranorex.Dex.Components.Network.Internal
             // an undefined integer, throws before the agent is touched.
             switch (pauseStatus)
             {
-                case PauseStatus.Running:
+                case PauseStatus.NotPaused:
                     return ResumeJob(id).UnwrapOrDefault();
-                case PauseStatus.Paused:
+                case PauseStatus.Pausing:
                     return PauseJob(id).UnwrapOrDefault();
                 default:
                     throw new ArgumentOutOfRangeException("pauseStatus", pauseStatus, null);

@@ -25,5 +25,13 @@ namespace Ranorex.Common.Extensions
             // and max are handled, comes from MathEx.Clamp.
             return MathEx.Clamp(x, min, max);
         }
+
+        /// <summary>
+        /// The value, but no lower than <paramref name="min"/>.
+        /// </summary>
+        public static T LimitToMin<T>(this T x, T min) where T : IComparable<T>
+        {
+            return x.CompareTo(min) < 0 ? min : x;
+        }
     }
 }

@@ -24,20 +24,25 @@ namespace Ranorex.Common.Extensions
         }
 
         /// <summary>
-        /// Depth-first, pre-order: the node itself comes first, then each child's subtree in turn.
+        /// How a tree filter decides whether a node matches: by the node alone, or also when a child matches.
+        /// </summary>
+        public enum Mode
+        {
+            NodeResultOnly,
+            ExtendFilterResultByChildrenResult
+        }
+
+        /// <summary>
+        /// Depth-first, post-order: each child's subtree in turn, then the node itself, so children
+        /// come before their parents.
         /// </summary>
         public static IEnumerable<TNode> Traverse<TNode>(this IGetChildren<TNode> node)
             where TNode : IGetChildren<TNode>
         {
-            var stack = new Stack<TNode>();
-            stack.Push((TNode)node);
-            while (stack.Count > 0)
-            {
-                var current = stack.Pop();
-                yield return current;
-                foreach (var child in current.GetChildren().Reverse())
-                    stack.Push(child);
-            }
+            foreach (var child in node.GetChildren())
+                foreach (var descendant in child.Traverse())
+                    yield return descendant;
+            yield return (TNode)node;
         }
 
         /// <summary>

@@ -53,6 +53,8 @@ namespace Ranorex.Common.Types
 
         public bool IsNone => !hasValue;
 
+        public T UnwrapOr(T alternative) => hasValue ? value : alternative;
+
         public static bool operator ==(Opt<T> left, Opt<T> right)
         {
             return left.Equals(right);

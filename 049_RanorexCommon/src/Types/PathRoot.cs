@@ -28,6 +28,7 @@ namespace Ranorex.Common.Types
 		public PathRoot(CIString pathRoot)
 		{
 			pathRoot.CheckNotNull("pathRoot");
+			if (pathRoot.Value == "/" && PathChars.DirSepChar == '/') { value = pathRoot; return; }
 
 			// Anything shorter than "C:\" can be neither root form.
 			if (pathRoot.Value.Length < DriveLetterPrefix.Length)
@@ -204,6 +205,7 @@ namespace Ranorex.Common.Types
 		private static string TryExtractRootFrom(string s)
 		{
 			var maybeFixed = s.Trim().FixPathString();
+			if (PathChars.DirSepChar == '/' && maybeFixed.StartsWith("/")) return "/";
 			var maybeDriveLetter = maybeFixed.Crop(DriveLetterPrefix.Length);
 			// "C:\temp\a.txt" gives "C:\". Anything that does not start with a drive root is
 			// handled as a network path.

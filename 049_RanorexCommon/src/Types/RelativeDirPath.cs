@@ -277,7 +277,7 @@ namespace Ranorex.Common.Types
         /// Drops only a leading ".\"; "..\" prefixes are kept, e.g. ".\a\" gives "a\" and "..\a\"
         /// stays "..\a\".
         /// </summary>
-        internal string WithoutLocalDir => StringRep.Substring(Value.StartsWith(@".\") ? 2 : 0);
+        internal string WithoutLocalDir => StringRep.Substring(Value.StartsWith(Current) ? 2 : 0);
 
         private static string ShortenPath(string p)
         {
@@ -297,13 +297,13 @@ namespace Ranorex.Common.Types
         /// </summary>
         private static string EnsureHasLocalDirSpec(string s)
         {
-            if (s.StartsWith(@".\") || s.StartsWith(@"..\"))
+            if (s.StartsWith(Current) || s.StartsWith(Parent))
                 return s;
             if (s.StartsWith(@".."))
-                return @"..\" + s.Substring("..".Length);
+                return Parent + s.Substring("..".Length);
             if (s.StartsWith("."))
-                return @".\" + s.Substring(".".Length);
-            return @".\" + s;
+                return Current + s.Substring(".".Length);
+            return Current + s;
         }
 
         private string StringRep => value.Value;

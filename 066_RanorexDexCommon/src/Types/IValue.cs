@@ -3,6 +3,13 @@ using Ranorex.Common.Types;
 namespace Ranorex.Dex.Common.Types;
 
 /// <summary>
+/// Marks a value type of the Dex model.
+/// </summary>
+public interface IValue
+{
+}
+
+/// <summary>
 /// Interface with a message content. A message content object is usually a data transfer object.
 /// </summary>
 public interface IHasValue<T> : IValue

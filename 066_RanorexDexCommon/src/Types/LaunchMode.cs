@@ -8,16 +8,16 @@ namespace Ranorex.Dex.Common.Types;
 [Flags]
 public enum LaunchMode {
   Never = 0x0,
-  NotFoundAtLogon = 0x1,
-  NotFound = 0x2,
+  LaunchOnLogon = 0x1,
+  RecentAgentExited = 0x2,
 
-  Always = 0x3
+  Both = 0x3
 }
 
 /// <summary>
 /// Showing the reason for the launch of the shutdown event.
 /// </summary>
 public enum LaunchReason {
-  NotFoundAtLogon,
-  NotFound
+  Logon,
+  Restart
 }

@@ -7,7 +7,6 @@ using Ranorex.Mvvm;
 using Ranorex.Mvvm.Commands;
 using Ranorex.Common;
 using Ranorex.Common.Types;
-using Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge.File;
 
 namespace Ranorex.Libs.SourceControl.ViewModels.Git
 {

@@ -50,7 +50,7 @@ namespace Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge
                         precCandidate.Item2,
                         predCandidate.Item2,
                         parentCandidate.Children.Count);
-                    parentCandidate.InsertNodeAt(targetIndex, this.Added);
+                    parentCandidate.InsertNodeAt(targetIndex, this.Added, false);
                     return ConflictResolution.NotNeeded;
                 }
                 else

@@ -154,7 +154,7 @@ namespace Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge
 				new_node?.Parent.DeleteNodeAt(new_node.ChildIndex);
 				// Note: we are explicitly not reassigning the child node, so that user can assign new conflict data if he wants
 
-				new_target.InsertNodeAt(insert_pos, (new_node != null) ? new_node : Moved, isIgnorable: true);
+				new_target.InsertNodeAt(insert_pos, (new_node != null) ? new_node : Moved, withSubnodes: true);
 			}
 
 			return ConflictResolution.NotNeeded;

@@ -58,13 +58,13 @@ namespace Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge
 						new_node.Parent?.DeleteNodeAt(new_node.ChildIndex);
 						// Relies on ChildIndex and Parent still being readable after DeleteNodeAt.
 						// The replacement goes into the same slot.
-						new_node.Parent.InsertNodeAt(new_node.ChildIndex, Replaced, isIgnorable: true);
+						new_node.Parent.InsertNodeAt(new_node.ChildIndex, Replaced, withSubnodes: true);
 						break;
 					case ConflictResolution.TakeRight:
 						break;
 					case ConflictResolution.TakeBase:
 						new_node.Parent?.DeleteNodeAt(new_node.ChildIndex);
-						new_node.Parent.InsertNodeAt(new_node.ChildIndex, Original, isIgnorable: true);
+						new_node.Parent.InsertNodeAt(new_node.ChildIndex, Original, withSubnodes: true);
 						break;
 					default:
 						throw new UnresolvedMergeConflictException<T>(resolution, conflict);
@@ -75,7 +75,7 @@ namespace Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge
 			// The target is unchanged from base, so the replacement is applied without asking the
 			// resolver.
 			new_node.Parent?.DeleteNodeAt(new_node.ChildIndex);
-			new_node.Parent.InsertNodeAt(new_node.ChildIndex, Replaced, isIgnorable: true);
+			new_node.Parent.InsertNodeAt(new_node.ChildIndex, Replaced, withSubnodes: true);
 			return ConflictResolution.NotNeeded;
 		}
 	}

@@ -1,7 +1,7 @@
 using Ranorex.Dex.Common;
 using NLog;
 using Newtonsoft.Json;
-using IpcRemotingService;
+using static Ranorex.Core.IpcRemotingService;
 
 namespace Ranorex.Core.Recorder
 {

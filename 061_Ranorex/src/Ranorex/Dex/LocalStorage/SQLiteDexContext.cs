@@ -12,7 +12,7 @@ using System.Linq;
 using System.Reflection;
 using System.IO;
 using System.Data.SQLite;
-using System.Data.SQLite.Linq;
+using System.Data.SQLite.EF6;
 
 namespace Ranorex.Dex.LocalStorage
 {

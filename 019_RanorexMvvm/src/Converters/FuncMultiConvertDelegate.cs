@@ -1,0 +1,5 @@
+namespace Ranorex.Mvvm.Converters
+{
+    /// <summary>Conversion function used by <see cref="FuncMultiConverter"/>.</summary>
+    public delegate object FuncMultiConvertDelegate(object[] values, object parameter);
+}

@@ -1,0 +1,8 @@
+namespace Ranorex.Mvvm.Converters
+{
+    public enum LogicalConverterOperation
+    {
+        And,
+        Or
+    }
+}

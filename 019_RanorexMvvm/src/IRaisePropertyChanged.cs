@@ -1,0 +1,7 @@
+namespace Ranorex.Mvvm
+{
+    public interface IRaisePropertyChanged
+    {
+        void RaisePropertyChanged(string propertyName);
+    }
+}
