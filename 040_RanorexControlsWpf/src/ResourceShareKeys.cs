@@ -3,6 +3,11 @@ namespace Ranorex.Controls.Wpf
 	internal static class Constants
 	{
 		public const string XamlNamespace = "http://ranorex.com/xaml";
+
+		/// <summary>
+		/// Delay in milliseconds before typed input is passed on to the binding source.
+		/// </summary>
+		public const int InputInterval = 300;
 	}
 
 	/// <summary>

@@ -43,7 +43,7 @@ namespace Ranorex.Controls.Wpf.Generic
 		{
 			// Each new dialog starts with the default theme. SetTheme, or the copy made in the
 			// setters, replaces this value.
-			this.ThemeSourceUri = WpfThemeManager.GetThemeSourceUri(Themes.Default);
+			this.ThemeSourceUri = WpfThemeManager.GetThemeSourceUri(Libs.FormsTheme.Themes.Default);
 			// The DataContext and the field hold the same object, so bindings read exactly what
 			// the setters write.
 			this.DataContext = viewModel = vm;

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using Ranorex.Common.Extensions;
 using Ranorex.Common.Math;
 using Ranorex.Mvvm.Converters;
 
@@ -91,8 +92,7 @@ namespace Ranorex.Controls.Wpf.Themes.StyleParams
             bool inv = GetInverted(prog);
             var begin = inv ? 360.0 : 0;
             var end = inv ? 0 : 360.0;
-            return prog.Value
-                       .Interpolate(prog.Minimum, prog.Maximum, begin, end)
+            return MathEx.Interpolate(prog.Value, prog.Minimum, prog.Maximum, begin, end)
                        .Clamp(0.001, 359.999);
         }
 
