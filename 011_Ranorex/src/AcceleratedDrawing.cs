@@ -1,6 +1,7 @@
 using System.Drawing.Text;
 using System.Drawing.Imaging;
 using System.Collections.Concurrent;
+using static Ranorex.Core.WinApi.Hooks;
 
 namespace Ranorex
 {

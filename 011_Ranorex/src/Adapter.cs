@@ -9,12 +9,10 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Ranorex.Core;
-using Ranorex.Core.Actions;
 using Ranorex.Core.Recorder.Touch;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Win32;
 
 namespace Ranorex
 {

@@ -19,7 +19,7 @@ namespace Ranorex {
 	using Ranorex.Core.Utils.Domain;
 	using Ranorex.Core.WinApi;
 	using Ranorex.Libs;
-	using Ranorex.Libs.Recording;
+	using IRemoteEndpoint = Ranorex.Core.Remoting.IRemoteEndpoint;
 	using Ranorex.Libs.Threading;
 	using Ranorex.Libs.WinApi;
 
@@ -616,8 +616,8 @@ namespace Ranorex {
                 try
                 {
                     if (isWebdocument) {
-                        var startTime = DateTime.Now;
-                        while (uiRoot.Valid && DateTime.Now - startTime < gracePeriod.TimeSpan) {
+                        var startTime = System.DateTime.Now;
+                        while (uiRoot.Valid && System.DateTime.Now - startTime < gracePeriod.TimeSpan) {
                             ThreadOps.TracedSleep(10);
                         }
                         if (!uiRoot.Valid) {
@@ -1247,8 +1247,8 @@ namespace Ranorex {
 
 		private static void WaitForProcRemoved(int pid) {
 			try {
-				var startWait = DateTime.Now;
-				while (Process.GetProcessById (pid) != null && DateTime.Now - startWait < new TimeSpan (0, 0, 2))
+				var startWait = System.DateTime.Now;
+				while (Process.GetProcessById (pid) != null && System.DateTime.Now - startWait < new TimeSpan (0, 0, 2))
 					ThreadOps.TracedSleep (1);
 			} catch(Exception) {
 

@@ -1078,7 +1078,7 @@ namespace Ranorex
 
             var searchOptions = options.Clone();
             searchOptions.Timeout = searchOptions.Timeout * Core.Configuration.Current.Adapter.TimeoutFactor;
-            DateTime endTime = System.DateTime.Now + Duration.ToTimeSpan(searchOptions.Timeout);
+            System.DateTime endTime = System.DateTime.Now + Duration.ToTimeSpan(searchOptions.Timeout);
             bool result;
 
             using (var skipScope = SkipScope.Create())
@@ -1095,7 +1095,7 @@ namespace Ranorex
 
                     ThreadOps.TracedSleep(ElementEngine.Instance.timeoutEpsilon);
                 }
-                while (!skipScope.SkipRequested && DateTime.Now < endTime && imageSource.Refresh());
+                while (!skipScope.SkipRequested && System.DateTime.Now < endTime && imageSource.Refresh());
             }
             return result;
         }
@@ -1226,7 +1226,7 @@ namespace Ranorex
 
             var searchOptions = options.Clone();
             searchOptions.Timeout = searchOptions.Timeout * Core.Configuration.Current.Adapter.TimeoutFactor;
-            DateTime endTime = System.DateTime.Now + Duration.ToTimeSpan(searchOptions.Timeout);
+            System.DateTime endTime = System.DateTime.Now + Duration.ToTimeSpan(searchOptions.Timeout);
             List<Match> list;
             using (var skipScope = SkipScope.Create())
             {
@@ -1242,7 +1242,7 @@ namespace Ranorex
 
                     ThreadOps.TracedSleep(ElementEngine.Instance.timeoutEpsilon);
                 }
-                while (!skipScope.SkipRequested && DateTime.Now < endTime && imageSource.Refresh());
+                while (!skipScope.SkipRequested && System.DateTime.Now < endTime && imageSource.Refresh());
             }
             return list;
         }
@@ -1467,12 +1467,15 @@ namespace Ranorex
             }
         }
 
+        [System.Runtime.InteropServices.DllImport("kernel32.dll", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+        private static extern int GetPackageFullName(IntPtr hProcess, ref int packageFullNameLength, System.Text.StringBuilder packageFullName);
+
         private static bool IsUWPApp(int processId)
         {
             var proc = System.Diagnostics.Process.GetProcessById(processId);
             var _appModelId = 255;
             var sb = new System.Text.StringBuilder(_appModelId);
-            int ret = Libs.WinApi.NativeMethods.GetPackageFullName(proc.Handle, ref _appModelId, sb);
+            int ret = GetPackageFullName(proc.Handle, ref _appModelId, sb);
             if (ret == 0)
             {
                 return true;
@@ -2224,7 +2227,7 @@ namespace Ranorex
                 
                 if (format == "s" || format == "r")
                 {
-                    const char separator = ';';
+                    const string separator = ";";
                     return string.Join(separator, ValueConverter.ToString(similarity),
                                                   ValueConverter.ToString(Preprocessing),
                                                   ValueConverter.ToString(Clipping),

@@ -7,7 +7,7 @@ namespace Ranorex
 /// </summary>
 	public class KeyEventArgs : System.Windows.Forms.KeyEventArgs
 	{
-		internal KeyEventArgs(Keys keyData, int scanCode, bool simulated, DateTime time, Keyboard.ModifierState modifierState) : base(keyData)
+		internal KeyEventArgs(Keys keyData, int scanCode, bool simulated, System.DateTime time, Keyboard.ModifierState modifierState) : base(keyData)
         {
 	        ScanCode = scanCode;
 	        Simulated = simulated;
@@ -29,7 +29,7 @@ namespace Ranorex
         /// <summary>
         /// The time stamp of the event.
         /// </summary>
-        public DateTime Time { get; private set; }
+        public System.DateTime Time { get; private set; }
 
         /// <summary>
         /// The current state of modifier keys.

@@ -119,7 +119,7 @@ namespace Ranorex
             {
                 Report.Log(ReportLevel.Info, ReportCategory, "Click on item '" + clickedItem.FullName + "'.", clickedItem);
     
-                var target = clickedItem.CreateAdapter<IClickableItem>(false);
+                var target = clickedItem.CreateAdapter<Unknown>(false);
                 if(target != null) {
                     target.Click();
                 }

@@ -12,7 +12,6 @@ using System.Text;
 using System.Xml;
 using Ranorex.Common.Extensions;
 using Ranorex.Core;
-using Ranorex.Core.ElementTable;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
@@ -40,6 +39,13 @@ namespace Ranorex
     public class Report
     {
         private static readonly NLog.Logger nlogger = NLog.LogManager.GetCurrentClassLogger();
+
+        /// <summary>Report categories used by the core.</summary>
+        internal static class Categories
+        {
+            /// <summary>Messages of the plug-ins (technology specific element handling).</summary>
+            public const string Plugins = "Plugins";
+        }
 
         internal static string? NormalizeReportMessagePath(string path)
         {
@@ -1112,7 +1118,7 @@ namespace Ranorex
 
             sb.AppendLine("Thread Count: " + p.Threads.Count);
             sb.AppendLine("Total CPU Time: " + p.TotalProcessorTime.TotalSeconds.ToString("0.0") + "s");
-            var uptime = (DateTime.Now - p.StartTime).TotalSeconds;
+            var uptime = (System.DateTime.Now - p.StartTime).TotalSeconds;
             sb.AppendLine("Avg. CPU Usage: " + ((100.0 * p.TotalProcessorTime.TotalSeconds) / uptime).ToString("0.0") + "%");
 
             // info level to ensure visibility in report
@@ -1347,7 +1353,7 @@ namespace Ranorex
             Activity act = (Activity)sender;
             string message = null;
 
-            ReportLevel reportLevel = (act.Status == ActivityStatus.Passed) ? ReportLevel.Success : (act.Status == ActivityStatus.Failed) ? ReportLevel.Failure : ReportLevel.Info;
+            ReportLevel reportLevel = (act.Status == ActivityStatus.Success) ? ReportLevel.Success : (act.Status == ActivityStatus.Failed) ? ReportLevel.Failure : ReportLevel.Info;
             Dictionary<string, string> skipMeta = new Dictionary<string, string>() { { "result", act.Status.ToString() } };
             string displayName = null;
             TestContainerActivity tca = act as TestContainerActivity;
@@ -1369,7 +1375,7 @@ namespace Ranorex
             }
 
             ITestIterableActivity ia = act as ITestIterableActivity;
-            if (ia != null && ia.ExecuteType != ActivityExecType.None)
+            if (ia != null && ia.ExecuteType != ActivityExecType.Execute)
             {
                 displayName = displayName ?? ia.FullDisplayName;
                 displayName += ": " + (ia.ExecuteType == ActivityExecType.DataIteration ? "data" : "run");
@@ -1423,7 +1429,7 @@ namespace Ranorex
             }
 
             ITestIterableActivity ia = act as ITestIterableActivity;
-            if (ia != null && ia.ExecuteType != ActivityExecType.None)
+            if (ia != null && ia.ExecuteType != ActivityExecType.Execute)
             {
                 displayName = displayName ?? ia.FullDisplayName;
                 displayName += ": " + (ia.ExecuteType == ActivityExecType.DataIteration ? "data" : "run");

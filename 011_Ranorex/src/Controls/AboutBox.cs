@@ -18,6 +18,10 @@ using LogManager = NLog.LogManager;
 
 namespace Ranorex.Controls
 {
+    using Form = System.Windows.Forms.Form;
+    using Button = System.Windows.Forms.Button;
+    using Container = System.ComponentModel.Container;
+    using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
     /// <summary>
     /// Describes a dialog box containing information about Ranorex.
     /// </summary>
@@ -432,7 +436,7 @@ namespace Ranorex.Controls
         }
         #endregion
 
-        private void listViewPlugins_KeyDown(object sender, KeyEventArgs e)
+        private void listViewPlugins_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             if (e.Shift && e.Control && e.KeyCode == Keys.F)
             {

@@ -11,6 +11,8 @@ using NLog;
 
 namespace Ranorex.Controls
 {
+    using Form = System.Windows.Forms.Form;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
     /// <summary/>
     internal sealed class DropDownControl : UserControl, IDataGridViewEditingControl
     {

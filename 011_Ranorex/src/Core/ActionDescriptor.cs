@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Linq;
-using Ranorex.Core.SmartTags;
 using Ranorex.Common.Extensions;
 using Ranorex.Common;
 using Ranorex.Core.Resolver;

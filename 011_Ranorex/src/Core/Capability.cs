@@ -119,7 +119,7 @@ public class Capability : Descriptor, IEquatable<Capability> {
         CoreResources.CheckBox, false,
         new ActionDescriptor[] { },
         new AttributeDescriptor[] {
-            new AttributeDescriptor("Checked", "True if the element is checked.", typeof(bool), AccessMode.ReadWrite, false)
+            new AttributeDescriptor("Checked", "True if the element is checked.", typeof(bool), 9, false)
         }, null, "checked");
 
     /// <summary>

@@ -40,8 +40,8 @@ namespace Ranorex.Core
 
         public void SetFile(AbsoluteFilePath value)
         {
-            watcher.Path = Path.GetDirectoryName(value.Value);
-            watcher.Filter = Path.GetFileName(value.Value);
+            watcher.Path = System.IO.Path.GetDirectoryName(value.Value);
+            watcher.Filter = System.IO.Path.GetFileName(value.Value);
         }
 
         public void Dispose()

@@ -60,7 +60,7 @@ internal sealed class CodeGenerator
         return fixedName;
     }
 
-    public string EscapeNameCached(string name, bool splitByDots) {
+    public string EscapeNameCached(string name, bool splitByDots = false) {
         if (!escapedNameCache.TryGetValue(name, out var escapedName)) {
             if (splitByDots) {
                 if (!RootNamespace.IsNullOrEmpty()) {

@@ -4,6 +4,7 @@ using Ranorex.Libs;
 
 namespace Ranorex.Core
 {
+    using DateTime = System.DateTime;
 	/// <summary>
 	/// Simple logger implementation, logging to the console (STDOUT).
 	/// </summary>

@@ -1,4 +1,5 @@
 namespace Ranorex.Core {
+    using DateTime = System.DateTime;
     using System;
 
     /// <summary>

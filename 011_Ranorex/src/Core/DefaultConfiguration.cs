@@ -3,9 +3,9 @@ using System;
 using Ranorex.Core.Tracing;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
-using Ranorex.Imaging;
 using Ranorex.Libs.Xml;
 using Ranorex.Core.Path;
+using static Ranorex.Imaging;
 
 using Size = System.Drawing.Size;
 using Rectangle = System.Drawing.Rectangle;
@@ -698,11 +698,19 @@ namespace Ranorex.Core
 				configuration.Plugins.Win32.EnableBitBridgeKey,
 				true,
 				false));
+			configuration.AddConfigParam(new Configuration.ConfigurationParam(
+				Configuration.PluginsConfig.Win32Config.WhitelistedProcessesKey,
+				Array.Empty<string>(),
+				false));
+			configuration.AddConfigParam(new Configuration.ConfigurationParam(
+				Configuration.PluginsConfig.Win32Config.BlacklistedProcessesKey,
+				Array.Empty<string>(),
+				false));
 			// A new empty rawtextconfig tag node is created on each Create call. Its only guard is
 			// CheckNotNull, so any later node is accepted if it is not null.
 			configuration.AddConfigParam(new Configuration.ConfigurationParam(
 				configuration.Plugins.RawTextWhiteListKey,
-				new XmlNode(XmlNodeType.Tag, "rawtextconfig", null),
+				new XmlNode(XmlNodeType.Element, "rawtextconfig", null),
 				CheckNotNull,
 				false));
 			configuration.AddConfigParam(new Configuration.ConfigurationParam(

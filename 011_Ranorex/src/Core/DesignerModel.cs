@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
-using Ranorex.Core.Resolving;
 
 namespace Ranorex.Core
 {
@@ -104,7 +103,7 @@ namespace Ranorex.Core
 		/// attribute.Name.
 		/// </summary>
 		public ElementAttributePropertyDescriptor(AttributeDescriptor attribute, string category)
-			: base(attribute.DisplayName, new [] { new CategoryAttribute(category), new DescriptionAttribute(attribute.Description) })
+			: base(attribute.DisplayName, new Attribute[] { new CategoryAttribute(category), new DescriptionAttribute(attribute.Description) })
 		{
 			this.attribute = attribute;
 		}

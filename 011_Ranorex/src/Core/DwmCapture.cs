@@ -219,7 +219,7 @@ namespace Ranorex.Core
             {
                 logger.Trace (() => "begin CheckDisplayConfig");
                 for (uint id = 0;
-                    NativeMethods.EnumDisplayDevices (null, id, ref d, 0);
+                    Win32.EnumDisplayDevices (null, id, ref d, 0);
                     ++id)
                 {
                     // Copies for the deferred trace lambda; the for variable and d are shared and

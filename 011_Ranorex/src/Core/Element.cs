@@ -1707,7 +1707,7 @@ namespace Ranorex.Core
 								"failed on FlavorElement with flavor '{0}'.", uidDomainRoot.FlavorName), ex);
 						}
 
-						if (findStatus == UidFindResult.Ok && curLineageList != null && curLineageList.Count > 0)
+						if (findStatus == UidFindResult.Found && curLineageList != null && curLineageList.Count > 0)
 						{//try to find the uid lineage starting from current element or above (to find the root flavor element)
 							List<FlavorElement> checkedLineage = new List<FlavorElement>();
 							var lineageNode = curLineageList.Last;

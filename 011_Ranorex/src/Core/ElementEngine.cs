@@ -16,7 +16,6 @@ using NLog;
 using Ranorex.Common.Process;
 using Ranorex.Common.Time;
 using Ranorex.Common.Types;
-using Ranorex.Common.Utils.Base;
 using Ranorex.Controls;
 using Ranorex.Core.License;
 using Ranorex.Core.Remote.Service;
@@ -26,7 +25,6 @@ using Ranorex.Core.WinApi;
 using Ranorex.Libs;
 using Ranorex.Libs.Collections;
 using Ranorex.Libs.PerformanceLogger;
-using Ranorex.Libs.Service;
 using Ranorex.Libs.Threading;
 using Ranorex.Libs.Util;
 using PerformanceData = Ranorex.Libs.PerformanceLogger.PerformanceData;
@@ -36,6 +34,7 @@ using PerformanceDataUpdate = Ranorex.Libs.PerformanceLogger.PerformanceDataUpda
 
 namespace Ranorex.Core
 {
+    using DateTime = System.DateTime;
 	/// <summary>The core engine that manages flavors, capabilities, adapters and lineage glue rules.</summary>
 	public sealed class ElementEngine : MarshalByRefObject
 	{
@@ -43,7 +42,7 @@ namespace Ranorex.Core
 		private static ElementEngine engine = null;
 		private static readonly object engineLock = new object();
 
-		private static ProductFeatures<ElementEngine> _features = ProductFeatures<ElementEngine>.Create(ProductFeaturesFlags.None);
+		private static ProductFeatures<ElementEngine> _features = ProductFeatures<ElementEngine>.Create(ProductFeaturesFlags.Default);
 
 		private readonly IDictionary<string, Flavor> flavors;
 		private readonly IDictionary<string, Capability> capabilities;
@@ -551,13 +550,13 @@ namespace Ranorex.Core
 				using (LicenseExpiredDialog ed = new LicenseExpiredDialog("Ranorex2", LicenseHelper.EvaluationPassword, null))
 				{
 					LicenseExpiredDialogResult dialogResult = ed.ShowDialog();
-					if (dialogResult == LicenseExpiredDialogResult.ActivateLicense)
+					if (dialogResult == LicenseExpiredDialogResult.InstallLicense)
 					{
 						// Instead of showing the NodeLockedLicense or Settings.LicenseManager or subscription license dialog,
 						// the following and only this dialog is opened for a KeyGen license
 						return ShowLicensingDialog();
 					}
-					if (dialogResult == LicenseExpiredDialogResult.Cancel)
+					if (dialogResult == LicenseExpiredDialogResult.Exit)
 					{
 						return false;
 					}
@@ -737,15 +736,15 @@ namespace Ranorex.Core
 			{
 				ed.AboutDialog = new AboutBox();
 				EvaluationDialogResult dialogResult = ed.ShowDialog();
-				if (dialogResult == EvaluationDialogResult.ActivateLicense)
+				if (dialogResult == EvaluationDialogResult.InstallLicense)
 				{
 					return ShowLicensingDialog();
 				}
-				if (dialogResult == EvaluationDialogResult.Cancel)
+				if (dialogResult == EvaluationDialogResult.Exit)
 				{
 					return false;
 				}
-				if (dialogResult == EvaluationDialogResult.ContinueEvaluation)
+				if (dialogResult == EvaluationDialogResult.Continue)
 				{
 					_features = ProductFeatures<ElementEngine>.Create(ProductFeaturesFlags.DomainBasedProApiAccess | ProductFeaturesFlags.Trial);
 					return true;
@@ -824,7 +823,7 @@ namespace Ranorex.Core
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool IsValidFloatingLicense(AuthenticatedLicense lic, out ProductFeatures<ElementEngine> features)
 		{
-			features = ProductFeatures<ElementEngine>.Create(ProductFeaturesFlags.None);
+			features = ProductFeatures<ElementEngine>.Create(ProductFeaturesFlags.Default);
 			if (lic == null)
 			{
 				return false;
@@ -850,7 +849,7 @@ namespace Ranorex.Core
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static NodeLockedLicenseStatus GetNodeLockedLicenseStatus(AuthenticatedLicense lic, out ProductFeatures<ElementEngine> features)
 		{
-			features = ProductFeatures<ElementEngine>.Create(ProductFeaturesFlags.None);
+			features = ProductFeatures<ElementEngine>.Create(ProductFeaturesFlags.Default);
 			if (lic == null)
 			{
 				return NodeLockedLicenseStatus.FailedNoLicense;
@@ -1059,7 +1058,7 @@ namespace Ranorex.Core
 		private static bool ShowLicensingDialog()
 		{
 			using (AuthenticatedLicenseInstallForm licForm = LicenseInfo.CreateLicensingForm())
-				((Form)licForm).ShowDialog();
+				((System.Windows.Forms.Form)licForm).ShowDialog();
 
 			return CheckLicense(true);
 		}

@@ -229,7 +229,7 @@ namespace Ranorex.Core
                                         string sourceName,
                                         bool includeDynamicAttributeValues)
         {
-			using (Performance.ThreadScope(Performance.PerformanceComponent.Logic, "ElementInfo.Create"))
+			using (Performance.ThreadScope(30, "ElementInfo.Create"))
             using (new CacheSessionContext())
             {
                 RxPath relativePath = null;
@@ -243,7 +243,7 @@ namespace Ranorex.Core
 
                     if (rootElement != null && rootElement.Parent != null)
                     {
-                        relativePath = context.BuildElementPath(rootElement, target);
+                        relativePath = context.BuildElementPath(rootElement, target, PathBuildMode.Default);
                     }
                 }
                 else
@@ -402,7 +402,7 @@ namespace Ranorex.Core
         private void OnSerializing(StreamingContext context)
         {
             elementSerializationData = ElementSnapshot.GetElementXmlNode(new XmlDoc(""), element, element)
-                                                       .ToXmlString(XmlFormattingMode.NoFormatting);
+                                                       .ToXmlString(XmlFormattingMode.None);
             if (ReferenceImage != null)
             {
                 refScreenshotSerializationData = new CompressedImage(ReferenceImage).ToBase64String();

@@ -13,12 +13,13 @@ using Ranorex.Libs.Domain;
 using Ranorex.Libs.PerformanceLogger;
 using Ranorex.Libs.Xml;
 using ICSharpCode.SharpZipLib.Zip;
-using Ranorex.Util;
+using static Ranorex.Core.Util;
 
 #endregion
 
 using System.Text;
 namespace Ranorex.Core {
+    using DateTime = System.DateTime;
 
     /// <summary>
     /// Creates a snapshot of a Ranorex element.
@@ -111,7 +112,7 @@ namespace Ranorex.Core {
                                 elemImage = CaptureImage(element);
 
                             if(includeImage || topLevelSnapshot) {
-                                while(ancestor.Parent.NotNull() && ancestor.Parent.Parent.NotNull())
+                                while(ancestor.Parent != null && ancestor.Parent.Parent != null)
                                     ancestor = ancestor.Parent;
                             }
 
@@ -151,7 +152,7 @@ namespace Ranorex.Core {
         /// Serializes this ElementSnapshot instance to xml.
         /// </summary>
         public string SerializeXml() {
-            return SerializeXmlDoc().ToXmlString(XmlFormattingMode.IndentAttributes);
+            return SerializeXmlDoc().ToXmlString(XmlFormattingMode.Multiline);
         }
 
         /// <summary>
@@ -236,7 +237,7 @@ namespace Ranorex.Core {
         /// <returns>New ElementSnapshot instance.</returns>
         public static ElementSnapshot CreateFromFile(string fileName) {
             try {
-                using(var sr = fileName.CreateFileStream(true))
+                using(var sr = StringTools.CreateFileStream(fileName, true))
                 {
                   return DeserializeXml(new XmlDoc(sr));
                 }
@@ -254,7 +255,7 @@ namespace Ranorex.Core {
               var doc = SerializeXmlDoc();
               StringTools.WriteUtf8StringToFileOrStream(fileName, null, (s) =>
               {
-                doc.Write(s, XmlFormattingMode.IndentAttributes);
+                doc.Write(s, XmlFormattingMode.Multiline);
               }, false, compress);
             }
             catch(Exception exc) {
@@ -380,7 +381,7 @@ namespace Ranorex.Core {
             var capabilities = new Capability[capNames.Length];
             for(var i = 0; i < capNames.Length; i++) { capabilities[i] = GetCapFromString(capNames[i].Trim()); }
 
-            var rect = node["rect"].FromString<Rectangle>();
+            var rect = ValueConverter.FromString<Rectangle>(node["rect"]);
             if(rect.Width < 0) {
                 logger.Info(() => "Snapshotted element rect with parent " + parent + " is degenerate: " + rect);
                 rect.Width = 0;
@@ -402,7 +403,7 @@ namespace Ranorex.Core {
                       Type type = null;
                       Exception ex = null;
                       try {
-                          type = _node.ExtractType("type");
+                          type = _node["type"] == null ? null : CoreTypes.LoadType(_node["type"]);
                           if(type != null && (attribute || _node.Children != null))
                               value = ValueConverter.FromString(_node.InnerText, type);
                       } catch(Exception _ex) {
@@ -448,9 +449,9 @@ namespace Ranorex.Core {
               parent: parent,
               role: GetCapFromString(role) as Role,
               capabilities: capabilities,
-              prefCap: GetCapFromString(prefCapName),
-              flavor: node["flavor"],
-              rect: rect,
+              preferredCapability: GetCapFromString(prefCapName),
+              flavorName: node["flavor"],
+              screenRectangle: rect,
               visible: node.Get<bool>("visible"),
               enabled: node.Get<bool>("enabled"),
               hasFocus: node.Get<bool>("hasfocus"),

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using Ranorex.Core.Settings;
 using Ranorex.Libs;
 using Ranorex.Libs.PerformanceLogger;
 
@@ -243,7 +242,7 @@ namespace Ranorex.Core
         {
 	        get
 	        {
-                using (var scope = Performance.ThreadScope(PerformanceLogLevel.Low, "FlavorElement.Token", privateData: _ => this.GetType().Name))
+                using (var scope = Performance.ThreadScope(70, "FlavorElement.Token", getBucket: _ => this.GetType().Name))
                 {
                     var token = new RuntimeToken(flavor, GetRuntimeTokenValues());
                     if (scope != null && (int)scope.Verbosity >= 100)
@@ -378,7 +377,7 @@ namespace Ranorex.Core
         /// <returns></returns>
         public virtual bool IsEqual(FlavorElement flavorElem)
         {
-            using (Performance.ThreadScope(PerformanceLogLevel.Low, "FlavorElement.IsEqual"))
+            using (Performance.ThreadScope(70, "FlavorElement.IsEqual"))
             {
                 // quick check without object equals
                 if (flavorElem == null)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Ranorex.Core.WinApi;
+using Ranorex.Libs.WinApi;
 
 namespace Ranorex.Core
 {
@@ -217,7 +218,7 @@ namespace Ranorex.Core
         internal static bool IsFullScreenWindow(IntPtr windowHandle)
         {
             Rectangle rect;
-            return 0 == ((WindowStyles.WS_THICKFRAME & Win32.GetWindowStyle(windowHandle)))
+            return 0 == (((WindowStyles)0x00040000 /* WS_THICKFRAME */ & Win32.GetWindowStyle(windowHandle)))
                    && Win32.GetWindowRect(windowHandle, out rect)
                    && rect.Contains(Screen.FromHandle(windowHandle).Bounds);
         }

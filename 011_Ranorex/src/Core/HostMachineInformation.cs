@@ -155,7 +155,7 @@ namespace Ranorex.Core
         {
 	        try
 	        {
-		        var kernel32DllVersion = new Version(FileVersionInfo.GetVersionInfo(Path.Combine(Environment.SystemDirectory, "kernel32.dll")).ProductVersion);
+		        var kernel32DllVersion = new Version(FileVersionInfo.GetVersionInfo(System.IO.Path.Combine(Environment.SystemDirectory, "kernel32.dll")).ProductVersion);
 		        return kernel32DllVersion;
 	        }
 	        catch (Exception ex)

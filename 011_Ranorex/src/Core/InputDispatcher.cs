@@ -1,5 +1,6 @@
 namespace Ranorex.Core
 {
+    using DateTime = System.DateTime;
 	using System;
 	using System.Collections.Generic;
 	using System.Threading;

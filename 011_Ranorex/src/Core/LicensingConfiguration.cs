@@ -101,7 +101,7 @@ namespace Ranorex.Core
 
 		public string GetCreateFilePath_License()
 		{
-			return pathService.GetCreateFilePath(Ranorex.Libs.IO.RanorexFile.License);
+			return pathService.GetCreateFilePath(Ranorex.Libs.IO.RanorexFile.RanorexLicenseFile);
 		}
 
 		public string RanorexVersionInfoTagName
@@ -122,17 +122,17 @@ namespace Ranorex.Core
 
 		public string GetCreateFilePath_ManagerFile()
 		{
-			return pathService.GetCreateFilePath(Ranorex.Libs.IO.RanorexFile.ManagerFile);
+			return pathService.GetCreateFilePath(Ranorex.Libs.IO.RanorexFile.RanorexLicenseManagerFile);
 		}
 
 		public string GetExistingOrCreateFilePath_License()
 		{
-			return pathService.GetExistingOrCreateFilePath(Ranorex.Libs.IO.RanorexFile.License);
+			return pathService.GetExistingOrCreateFilePath(Ranorex.Libs.IO.RanorexFile.RanorexLicenseFile);
 		}
 
 		public Opt<string> TryGetExistingFilePath_ManagerFile()
 		{
-			return pathService.TryGetExistingFilePath(Ranorex.Libs.IO.RanorexFile.ManagerFile);
+			return pathService.TryGetExistingFilePath(Ranorex.Libs.IO.RanorexFile.RanorexLicenseManagerFile);
 		}
 
 		public bool IsFileSignatureCheckRequired(System.ComponentModel.License license)

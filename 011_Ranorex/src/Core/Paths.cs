@@ -31,7 +31,7 @@ namespace Ranorex.Core
 
         internal static string GetRanorexInstrumentationWizardPath()
         {
-            var wizardExe = Path.Combine(RanorexEnvironment.GetRanorexBinPath(),
+            var wizardExe = System.IO.Path.Combine(RanorexEnvironment.GetRanorexBinPath(),
                 "Ranorex.InstrumentationWizard.exe");
             if (!File.Exists(wizardExe))
             {
@@ -60,10 +60,10 @@ namespace Ranorex.Core
                 ranorexBinPath = string.Empty;
             }
 
-            fullDocPath = Path.Combine(ranorexBinPath, fileName);
+            fullDocPath = System.IO.Path.Combine(ranorexBinPath, fileName);
             if (!File.Exists(fullDocPath))
             {
-                fullDocPath = Path.Combine(ranorexBinPath, @"..\" + fileName);
+                fullDocPath = System.IO.Path.Combine(ranorexBinPath, @"..\" + fileName);
                 if (!File.Exists(fullDocPath))
                 {
                     fullDocPath = docFileName;
@@ -92,7 +92,7 @@ namespace Ranorex.Core
                 var entryAssembly = Assembly.GetEntryAssembly();
                 if (entryAssembly != null)
                 {
-                    rnxDirSearchPaths.Add(Path.GetDirectoryName(entryAssembly.Location)!);
+                    rnxDirSearchPaths.Add(System.IO.Path.GetDirectoryName(entryAssembly.Location)!);
                 }
             }
             catch (Exception e)
@@ -121,7 +121,7 @@ namespace Ranorex.Core
                 return new RanorexCoreException(message);
             }
 
-            launcherPath = Path.GetFullPath(launcherPath);
+            launcherPath = System.IO.Path.GetFullPath(launcherPath);
             return null;
         }
 
@@ -133,10 +133,10 @@ namespace Ranorex.Core
             launcherPath = null;
             if (dir == null) return false;
 
-            var loose = Path.Combine(dir, exeName);
+            var loose = System.IO.Path.Combine(dir, exeName);
             if (File.Exists(loose)) { launcherPath = loose; return true; }
 
-            var x64 = Path.Combine(dir, "x64", exeName);
+            var x64 = System.IO.Path.Combine(dir, "x64", exeName);
             if (File.Exists(x64)) { launcherPath = x64; return true; }
 
             return false;
@@ -152,7 +152,7 @@ namespace Ranorex.Core
             if (string.IsNullOrEmpty(dir) || !IsNet10Tree(dir)) return null;
             foreach (var p in new[] { ".", "..", @"..\.." })
             {
-                var sib = Path.GetFullPath(Path.Combine(Path.Combine(dir, p), "net48"));
+                var sib = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.Combine(dir, p), "net48"));
                 if (Directory.Exists(sib) && !IsNet10Tree(sib)) return sib;
             }
 
@@ -164,8 +164,8 @@ namespace Ranorex.Core
         /// bootstrap).</summary>
         private static bool IsNet10Tree(string? dir) =>
             !string.IsNullOrEmpty(dir) &&
-            (File.Exists(Path.Combine(dir, "Ranorex.Core.deps.json")) ||
-             File.Exists(Path.Combine(dir, "ijwhost.dll")));
+            (File.Exists(System.IO.Path.Combine(dir, "Ranorex.Core.deps.json")) ||
+             File.Exists(System.IO.Path.Combine(dir, "ijwhost.dll")));
 
         internal static string GetUiaLauncherPath(bool x86) => GetToolPath(GetUiaLauncherName(x86));
 
@@ -204,7 +204,7 @@ namespace Ranorex.Core
 
         internal static string GetTestSuitesDirectory()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
+            return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
                 "Ranorex\\TestSuites");
         }
 
@@ -213,11 +213,11 @@ namespace Ranorex.Core
             if (containerType != null)
             {
                 var asmLocation = containerType.Assembly.Location;
-                return Path.GetDirectoryName(asmLocation);
+                return System.IO.Path.GetDirectoryName(asmLocation);
             }
             else if (Assembly.GetEntryAssembly() is { } entryAssembly)
             {
-                return Path.GetDirectoryName(entryAssembly.Location);
+                return System.IO.Path.GetDirectoryName(entryAssembly.Location);
             }
 
             return AppDomain.CurrentDomain.BaseDirectory;

@@ -3,12 +3,6 @@ using System.Text.RegularExpressions;
 
 namespace Ranorex.Core
 {
-  enum PluginClassification
-  {
-    Plugin,
-    None
-  }
-
   static class PluginClassifier
   {
     static readonly Regex contractsRegex = new Regex(@"^Ranorex\.Plugin\..*Contracts.*\.dll$", RegexOptions.IgnoreCase | RegexOptions.Compiled);

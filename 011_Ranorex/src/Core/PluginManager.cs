@@ -6,7 +6,6 @@ using Ranorex.Core.Remote;
 using Ranorex.Core.Remote.Service;
 using Ranorex.Libs;
 using Ranorex.Libs.Threading;
-using Ranorex.Plugin;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -279,14 +278,14 @@ namespace Ranorex.Core
 		/// <returns>the number of plugins loaded.</returns>
 		public int LoadPluginsFromDirectory()
 		{
-			return LoadPluginsFromDirectory(Path.GetDirectoryName(this.GetType().Assembly.Location));
+			return LoadPluginsFromDirectory(System.IO.Path.GetDirectoryName(this.GetType().Assembly.Location));
 		}
 
 		internal static string GetPluginDirectoryName()
 		{
-			var adminSettingsDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
+			var adminSettingsDir = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
 				RanorexEnvironment.FormatVersionName("Ranorex", 1));
-			return Path.Combine(adminSettingsDir, PLUGINS_DIR_NAME);
+			return System.IO.Path.Combine(adminSettingsDir, PLUGINS_DIR_NAME);
 		}
 
 		/// <summary>
@@ -464,7 +463,7 @@ namespace Ranorex.Core
 		private static bool IsWithinWindowsDirectory(string directory)
 		{
 			AbsoluteDirPath windowsDir = AbsoluteDirPath.FromString(Environment.GetFolderPath(Environment.SpecialFolder.Windows));
-			AbsoluteDirPath plugInDir = AbsoluteDirPath.FromString(Path.GetFullPath(directory));
+			AbsoluteDirPath plugInDir = AbsoluteDirPath.FromString(System.IO.Path.GetFullPath(directory));
 			return windowsDir.IsAncestorOf(plugInDir);
 		}
 
@@ -559,7 +558,7 @@ namespace Ranorex.Core
 			foreach (string assemblyPath in assemblyPaths)
 			{
 				// skip default plugins
-				if (ignoredFileNames.Contains(Path.GetFileName(assemblyPath)))
+				if (ignoredFileNames.Contains(System.IO.Path.GetFileName(assemblyPath)))
 					continue;
 
 				if (PluginClassifier.Classify(assemblyPath) == PluginClassification.Plugin)
@@ -810,7 +809,7 @@ namespace Ranorex.Core
 
 			foreach (string dir in dirs)
 			{
-				string pluginDirInLocationAssemblyBinPath = Path.Combine(dir, PLUGINS_DIR_NAME);
+				string pluginDirInLocationAssemblyBinPath = System.IO.Path.Combine(dir, PLUGINS_DIR_NAME);
 				if (Directory.Exists(pluginDirInLocationAssemblyBinPath))
 				{
 					return LoadPluginsFromDirectory(pluginDirInLocationAssemblyBinPath);
@@ -852,10 +851,10 @@ namespace Ranorex.Core
 			{
 				var candidatePaths = new[]
 				{
-					Path.Combine(AppDomain.CurrentDomain.BaseDirectory, assemblyName + ".dll"),
-					Path.Combine(Environment.CurrentDirectory, assemblyName + ".dll"),
-					Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "net48", assemblyName + ".dll"),
-					Path.Combine(Environment.CurrentDirectory, "net48", assemblyName + ".dll")
+					System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, assemblyName + ".dll"),
+					System.IO.Path.Combine(Environment.CurrentDirectory, assemblyName + ".dll"),
+					System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "net48", assemblyName + ".dll"),
+					System.IO.Path.Combine(Environment.CurrentDirectory, "net48", assemblyName + ".dll")
 				};
 
 				foreach (var probePath in candidatePaths)

@@ -1,5 +1,4 @@
 using Ranorex.Core.Repository;
-using Ranorex.Imaging;
 using Ranorex.Libs;
 using System;
 using System.Collections.Generic;
@@ -7,9 +6,11 @@ using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using static Ranorex.Imaging;
 
 namespace Ranorex.Core
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// A capability that provides a standard and centralized categorization for UI elements.
     /// </summary>

@@ -624,12 +624,12 @@ namespace Ranorex.Core
           path.LocationSteps.RemoveAt(removeInfo.StartIndex);
         if (removeInfo.Action == PathRemoveAction.ReplaceWith2Opt)
         {
-          path.LocationSteps.Insert(removeInfo.StartIndex, new LocationStep(Axis.Child, NodeTest.NameAll, string.Empty, isOptimized: true, parentPath: path));
-          path.LocationSteps.Insert(removeInfo.StartIndex + 1, new LocationStep(Axis.Child, NodeTest.NameAll, string.Empty, isOptimized: true, parentPath: path));
+          path.LocationSteps.Insert(removeInfo.StartIndex, new LocationStep(Axis.Child, NodeTest.NameAll, string.Empty, optional: true, owner: path));
+          path.LocationSteps.Insert(removeInfo.StartIndex + 1, new LocationStep(Axis.Child, NodeTest.NameAll, string.Empty, optional: true, owner: path));
         }
         else if (removeInfo.Action == PathRemoveAction.ReplaceWithDescOrSelf)
         {
-          path.LocationSteps.Insert(removeInfo.StartIndex, new LocationStep(Axis.DescendantOrSelf, NodeTest.TypeNode, null, isOptimized: false, parentPath: path));
+          path.LocationSteps.Insert(removeInfo.StartIndex, new LocationStep(Axis.DescendantOrSelf, NodeTest.TypeNode, null, optional: false, owner: path));
         }
       }
       return path;

@@ -224,7 +224,7 @@ namespace Ranorex.Core
             pstatstg = new System.Runtime.InteropServices.ComTypes.STATSTG
             {
                 cbSize = _stream.CanSeek ? _stream.Length : 0,
-                type = (int)System.Runtime.InteropServices.ComTypes.STGTY.STGTY_STREAM
+                type = 2 /* STGTY_STREAM */
             };
         }
 

@@ -9,6 +9,11 @@ namespace Ranorex.Core
 {
 	internal static class SystemIOExtensions
 	{
+		public static bool FileExists(this ISystemIO io, AbsoluteFilePath file)
+		{
+			return file != null && System.IO.File.Exists(file.Value);
+		}
+
 		public static string HostName(this ISystemIO io)
 		{
 			return System.Environment.MachineName;

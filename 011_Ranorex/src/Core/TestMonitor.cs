@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Testing.TestMonitor;
+using Ranorex.Core.Recorder;
 
 namespace Ranorex.Core
 {

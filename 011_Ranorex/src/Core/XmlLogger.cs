@@ -11,6 +11,7 @@ using System.Drawing;
 
 namespace Ranorex.Core
 {
+    using DateTime = System.DateTime;
 	/// <summary>
 	/// XML Logger is a default report logger that logs all reporting to an Xml
 	/// file that can be viewed using a browser.
@@ -115,7 +116,7 @@ namespace Ranorex.Core
 			}
 			set
 			{
-				logFileName = Path.GetFullPath( value );
+				logFileName = System.IO.Path.GetFullPath( value );
 			}
 		}
 
@@ -167,12 +168,12 @@ namespace Ranorex.Core
 				filesCount = 1;
 
 				if( workingFileName == null )
-					workingFileName = Path.GetFullPath( logFileName ) + tempFileSuffix;
+					workingFileName = System.IO.Path.GetFullPath( logFileName ) + tempFileSuffix;
 				
 				// create directory for workingfilename if necessary
 				try
 				{
-					string dir = Path.GetDirectoryName( workingFileName );
+					string dir = System.IO.Path.GetDirectoryName( workingFileName );
 					if( !string.IsNullOrEmpty( dir ) && !Directory.Exists( dir ) )
 						Directory.CreateDirectory( dir );
 				}
@@ -210,7 +211,7 @@ namespace Ranorex.Core
 				WriteToWorkingFile( xmlHeaderReplaced, FileMode.Create );
 
 				// write RanorexReport.xsl style sheet to file system				
-				File.WriteAllBytes( Path.Combine( System.IO.Path.GetDirectoryName( Path.GetFullPath( workingFileName ) ), xslFileName ), RanorexReportXsl );
+				File.WriteAllBytes( System.IO.Path.Combine( System.IO.Path.GetDirectoryName( System.IO.Path.GetFullPath( workingFileName ) ), xslFileName ), RanorexReportXsl );
 			}
 		}
 		
@@ -225,7 +226,7 @@ namespace Ranorex.Core
 					return;
 
 				// write RanorexReport.xsl style sheet to file system				
-				File.WriteAllBytes( Path.Combine( System.IO.Path.GetDirectoryName( Path.GetFullPath( logFileName ) ), xslFileName ), RanorexReportXsl );
+				File.WriteAllBytes( System.IO.Path.Combine( System.IO.Path.GetDirectoryName( System.IO.Path.GetFullPath( logFileName ) ), xslFileName ), RanorexReportXsl );
 
 				if(File.Exists( logFileName ))
 					File.Delete( logFileName );
@@ -336,8 +337,8 @@ namespace Ranorex.Core
                 fileNoExtCounted = fileNoExt;
                 if (appendImageCount) { fileNoExtCounted = fileNoExtCounted + "_" + imgCnt.ToString(); imgCnt++; }
 
-                imgFileName = Path.Combine(folder, ShortenScreenshotFilename(fileNoExtCounted) + fullImgSuffix);
-                imgThumbFileName = Path.Combine(folder, ShortenScreenshotFilename(fileNoExtCounted) + thumbImgSuffix);
+                imgFileName = System.IO.Path.Combine(folder, ShortenScreenshotFilename(fileNoExtCounted) + fullImgSuffix);
+                imgThumbFileName = System.IO.Path.Combine(folder, ShortenScreenshotFilename(fileNoExtCounted) + thumbImgSuffix);
             } while (appendImageCount && !overwriteExisting && (File.Exists(imgFileName) || File.Exists(imgThumbFileName)));
 
             if (overwriteExisting || !File.Exists(imgFileName))
@@ -345,8 +346,8 @@ namespace Ranorex.Core
             if (overwriteExisting || !File.Exists(imgThumbFileName))
                 thumb.Save(imgThumbFileName, ImageFormat.Jpeg);
 
-            imgFileName = Path.Combine(reportEnv.ReportScreenshotRelativPath, ShortenScreenshotFilename(fileNoExtCounted) + fullImgSuffix);
-            imgThumbFileName = Path.Combine(reportEnv.ReportScreenshotRelativPath, ShortenScreenshotFilename(fileNoExtCounted) + thumbImgSuffix);
+            imgFileName = System.IO.Path.Combine(reportEnv.ReportScreenshotRelativPath, ShortenScreenshotFilename(fileNoExtCounted) + fullImgSuffix);
+            imgThumbFileName = System.IO.Path.Combine(reportEnv.ReportScreenshotRelativPath, ShortenScreenshotFilename(fileNoExtCounted) + thumbImgSuffix);
             return true;
         }
 
@@ -364,7 +365,7 @@ namespace Ranorex.Core
             {
                 fileNoExtCounted = fileNoExt;
                 if (appendFileCount) { fileNoExtCounted = fileNoExtCounted + "_" + filesCount.ToString(); filesCount++; }
-                fileName = Path.Combine(folder, fileNoExtCounted + snapshotSuffix);
+                fileName = System.IO.Path.Combine(folder, fileNoExtCounted + snapshotSuffix);
             } while (appendFileCount && !overwriteExisting && File.Exists(fileName));
 
             if (overwriteExisting || !File.Exists(fileName))
@@ -373,13 +374,13 @@ namespace Ranorex.Core
                 StringTools.WriteUtf8StringToFileOrStream(fileName, null,
                     s =>
                     {
-                        snapshot.SerializeXmlDoc().Write(s, XmlFormattingMode.TagPerLine);
+                        snapshot.SerializeXmlDoc().Write(s, XmlFormattingMode.Multiline);
                     },
                     false, true
                 );
             }
 
-            return Path.Combine(reportEnv.ReportSnapshotRelativPath, fileNoExtCounted + snapshotSuffix);
+            return System.IO.Path.Combine(reportEnv.ReportSnapshotRelativPath, fileNoExtCounted + snapshotSuffix);
         }
 
         private static void SaveScreenshot(Bitmap img, int thumbWidth, string logFileName, string fullImgSuffix, string thumbImgSuffix, bool appendImageCount, ref int imgCnt, bool overwriteExisting, out string imgFileName, out string imgThumbFileName)

@@ -10,7 +10,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.CSharp;
 using Microsoft.VisualBasic;
 using NLog;
-using Ranorex.Core.Logs;
 using Recording = Ranorex.Core.Recorder;
 using Ranorex.Libs.Domain;
 
@@ -415,7 +414,7 @@ namespace Ranorex.Core
         /// </summary>
         /// <param name="fileName">A file name whose content should be read. File is closed after operation. Is ignored if a stream is given.</param>
         /// <param name="stream">A stream object whose content should be read. The stream is automatically closed, when it was supplied by the given filename.</param>
-        public static string ReadUtf8StringFromFileOrStream(string fileName, Stream stream)
+        public static string ReadUtf8StringFromFileOrStream(string fileName, Stream stream = null)
         {
             return ReadUtf8StringFromFileOrStream(fileName, stream, false);
         }
@@ -601,7 +600,7 @@ namespace Ranorex.Core
                 if (compress)
                 {
                     zipOutputStream = new ZipOutputStream(stream) { IsStreamOwner = false };
-                    var zipEntry = new ZipEntry(Path.GetFileName(fileName ?? "file")) { IsUnicodeText = true }; // do not specify directory name at compress
+                    var zipEntry = new ZipEntry(System.IO.Path.GetFileName(fileName ?? "file")) { IsUnicodeText = true }; // do not specify directory name at compress
                     zipOutputStream.PutNextEntry(zipEntry);
                 }
                 using (zipOutputStream)

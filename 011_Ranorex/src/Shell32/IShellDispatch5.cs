@@ -7,7 +7,7 @@ namespace Shell32
     [Guid("866738B9-6CF2-4DE8-8767-F794EBE74F4E")]
     [ComImport]
     [TypeIdentifier]
-    public interface IShellDispatch5 : IShellDispatch4
+    public interface IShellDispatch5
     {
         [SpecialName]
         void _VtblGap1_2();

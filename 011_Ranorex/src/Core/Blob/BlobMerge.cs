@@ -53,14 +53,14 @@ namespace Ranorex.Core.Blob
 
       try
       {
-        baseStore = new BlobStore(baseFile, readWrite : false);
-        myStore = new BlobStore(myFile, readWrite : false);
-        theirStore = new BlobStore(theirFile, readWrite : false);
-        copyStore = new BlobStore(targetFile, readWrite : true);
+        baseStore = new BlobStore(baseFile, createIfNotFound : false);
+        myStore = new BlobStore(myFile, createIfNotFound : false);
+        theirStore = new BlobStore(theirFile, createIfNotFound : false);
+        copyStore = new BlobStore(targetFile, createIfNotFound : true);
 
-        baseStore.BeginUpdate(compact : true);
-        myStore.BeginUpdate(compact : true);
-        theirStore.BeginUpdate(compact : true);
+        baseStore.BeginUpdate(readOnly : true);
+        myStore.BeginUpdate(readOnly : true);
+        theirStore.BeginUpdate(readOnly : true);
 
         Dictionary<Guid, BlobCopySource> targetSet = new Dictionary<Guid, BlobCopySource>();
         CollectGuids(targetSet, baseStore, BlobCopySource.Base );
@@ -90,7 +90,7 @@ namespace Ranorex.Core.Blob
         }
 
         //Now start copying all missing Guids
-        copyStore.BeginUpdate(compact : false);
+        copyStore.BeginUpdate(readOnly : false);
         foreach (var pair in targetSet)
         {
           Guid guid = pair.Key;

@@ -25,6 +25,12 @@ namespace Ranorex.Core.CmdLine
             LongName = longName;
         }
 
+        public OptionAttribute(string shortName, string longName, bool required)
+            : this(shortName, longName)
+        {
+            Required = required;
+        }
+
         /// <summary>Gets or sets the short name of the option.</summary>
         /// <value>The short name.</value>
         public string ShortName { get; private set; }

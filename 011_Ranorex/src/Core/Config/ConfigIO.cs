@@ -42,7 +42,7 @@ namespace Ranorex.Core.Config
         /// <inheritdoc/>
         public void ToFile(string file, XmlNode node)
         {
-            string content = node.ToXmlString(XmlFormattingMode.Indent);
+            string content = node.ToXmlString(XmlFormattingMode.Multiline);
             StringTools.WriteUtf8String(file, content);
             // The IDE is notified only after the write has completed, with the path made absolute.
             BaseServices.Ide.NotifyFileSaved(FilePath.FromString(file).ToAbsolute());

@@ -7,7 +7,7 @@ using Ranorex.Common.Threading;
 using Ranorex.Libs.Domain;
 using Ranorex.Libs.Xml;
 
-using static Ranorex.Core.Config.Configuration;
+using static Ranorex.Core.Configuration;
 
 namespace Ranorex.Core.Config
 {

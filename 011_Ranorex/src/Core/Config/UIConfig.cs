@@ -1,11 +1,9 @@
 using Ranorex.Core.Utils.Xml;
 using System.Security;
-using Ranorex.Core.Extensions;
 using Ranorex.Core.Utils;
 using Ranorex.Core.Utils.Xml;
 using Ranorex.Libs.IO;
 using Ranorex.Libs.Xml;
-using Ranorex.Libs.Xml.Linq;
 
 namespace Ranorex.Core.Config
 {
@@ -19,7 +17,7 @@ namespace Ranorex.Core.Config
             get
             {
                 if (uiConfigInstance == null)
-                    uiConfigInstance = new KeyValueStore(new FileStringStore(pathService.GetExistingOrCreateFilePath(RanorexFile.UiConfigFile)), new IdentityDataWrapper());
+                    uiConfigInstance = new KeyValueStore(new FileStringStore(pathService.GetExistingOrCreateFilePath(RanorexFile.RanorexUIConfig)), new IdentityDataWrapper());
                 return uiConfigInstance;
             }
         }

@@ -1,4 +1,3 @@
-using Ranorex.Core.Settings;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;

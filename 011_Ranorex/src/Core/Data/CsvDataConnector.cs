@@ -14,6 +14,7 @@ using NLog;
 
 namespace Ranorex.Core.Data
 {
+    using Path = System.IO.Path;
     /// <summary>
     /// This class provides methods to read and write CSV files.
     /// </summary>
@@ -224,7 +225,7 @@ namespace Ranorex.Core.Data
             var values = new List<string>();
             for (int i = 0; i < text.Length + 1; i++)
             {
-                char c = text.SafeGetChar(i);
+                char c = StringTools2.SafeGetChar(text, i);
                 // begin of simple data field (e.g. abc,def,...) - do not quote data
                 if (!quote && !noQuote && c != 0 && c != '\"' && !field)
                 {
@@ -275,7 +276,7 @@ namespace Ranorex.Core.Data
                 }
                 if (!quote && IsEndOrNewLine(c))
                 {
-                    if (c != '\r' || text.SafeGetChar(i + 1) != '\n')
+                    if (c != '\r' || StringTools2.SafeGetChar(text, i + 1) != '\n')
                     {
                         bool addedRow = false;
                         if (!lineHeaders)
@@ -312,7 +313,7 @@ namespace Ranorex.Core.Data
         // lookahead for escaped quotes
         static bool LaQuote(string text, int i)
         {
-            return text.SafeGetChar(i + 1) == '\"';
+            return StringTools2.SafeGetChar(text, i + 1) == '\"';
         }
 
         static bool IsEndOrNewLine(char c)

@@ -115,7 +115,7 @@ namespace Ranorex.Core.Data
                 var context = TargetContext;
                 if (context.Source.Connector.MaskedColumnNames.Contains(Name))
                 {
-                    return context.Get(this).MaskString();
+                    return StringTools2.MaskString(context.Get(this));
                 }
 
                 return null;

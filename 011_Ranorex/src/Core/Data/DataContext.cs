@@ -209,7 +209,7 @@ namespace Ranorex.Core.Data
                     {
                         if (maskedColumns.Contains(currentRowValue.Key))
                         {
-                            row[currentRowValue.Key] = currentRowValue.Value.MaskString();
+                            row[currentRowValue.Key] = StringTools2.MaskString(currentRowValue.Value);
                         }
                         else
                         {

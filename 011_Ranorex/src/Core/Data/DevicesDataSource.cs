@@ -6,7 +6,6 @@ namespace Ranorex.Core.Data {
 	using Ranorex.Core.Testing;
 	using Ranorex.Libs;
 	using Ranorex.Libs.Xml;
-	using Ranorex.Localization;
 
 	/// <summary>
 	/// Represents a read-only data source listing the known remote devices.

@@ -6,7 +6,6 @@ using WinForms = System.Windows.Forms;
 
 using Ranorex.Core.Testing;
 using Ranorex.Core.Repository;
-using Ranorex.Core.IO;
 using Ranorex.Libs;
 
 namespace Ranorex.Core.Data

@@ -2,7 +2,6 @@ namespace Ranorex.Core.Data {
 	using System;
 	using Ranorex.Core.Testing;
 	using Ranorex.Libs;
-	using Ranorex.Localization;
 
 	/// <summary>
 	/// A subclass of DataBindingInfoBase dealing with the binding info for test case parameters 

@@ -7,7 +7,6 @@ namespace Ranorex.Core.Data
 	using Ranorex.Libs;
 	using Ranorex.Libs.IO;
 	using Ranorex.Libs.Xml;
-	using Ranorex.Core.CodeModel;
 
 	/// <summary>
 	/// Holds the variables of one container, keyed by case-insensitive name. Each entry has a Guid

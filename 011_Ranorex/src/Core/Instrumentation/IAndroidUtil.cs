@@ -4,27 +4,16 @@ using System.Windows.Forms;
 using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.Resolver;
-using Ranorex.Core.Configuration;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Controls;
-using Ranorex.Core.Agent;
 using Ranorex.Core.Repository;
-using Ranorex.Common.Logging;
 
 using Ranorex.Core.Data;
 using Ranorex.Core.Remoting;
-using Ranorex.Services.Java;
-using Ranorex.Services.Sap;
 using Ranorex.Libs.IO;
-using Ranorex.Core.DotNet;
-using Ranorex.Core.InstrumentationAgent;
-using Ranorex.Core.Testing.Attributes;
 using Ranorex.Core.Utils;
 using Ranorex.Core.Instrumentation;
-using Ranorex.Core.Settings;
-using Ranorex.Host.Drivers;
 using Ranorex.Contracts;
-using Ranorex.Host.Drivers.Java;
 
 namespace Ranorex.Core.Instrumentation
 {

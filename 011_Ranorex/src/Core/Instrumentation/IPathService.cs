@@ -1,6 +1,5 @@
 using System.IO;
 using Ranorex.Core.Controls;
-using Ranorex.Core.IO;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Messaging;
@@ -8,15 +7,8 @@ using System.Runtime.CompilerServices;
 using System.Diagnostics.CodeAnalysis;
 using Ranorex.Libs;
 using PluginResources = Ranorex.Core.CoreResources;
-using Ranorex.Common.Utl;
-using Ranorex.Core.Remoting.Messages;
 using Ranorex.Core.Utils;
 using System.Diagnostics.CodeAnalysis;
-using Ranorex.Core.Controls.ReportView;
-using Ranorex.Common.Net35.Utl;
-using Ranorex.Common.Utl;
-using Ranorex.Core.ProcessUtil;
-using Ranorex.Core.Propeller.Sturgeon.Json;
 
 namespace Ranorex.Core.Instrumentation
 {

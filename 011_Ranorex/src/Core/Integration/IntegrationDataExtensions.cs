@@ -1,5 +1,4 @@
 using Ranorex.Core.Testing;
-using Ranorex.Core.TestUtils;
 using Types = Ranorex.Contracts.Integrations.Studio.Types;
 
 namespace Ranorex.Core.Integration

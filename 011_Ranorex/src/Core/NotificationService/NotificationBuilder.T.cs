@@ -78,6 +78,10 @@ namespace Ranorex.Core.NotificationService
             return this;
         }
 
+        INotificationDefinition IConfiguredBuilder.Build() => this;
+
+        INotificationDefinition IConfiguredBuilder<T>.Build() => this;
+
         internal override Ranorex.Contracts.Core.NotificationService.Notification Create(object arg)
         {
             T typedArg = (T)arg;

@@ -32,7 +32,7 @@ namespace Ranorex.Core.NotificationService
 
     internal interface IConfiguredBuilder<T>
     {
-        INotificationDefinition<T> Build ();
+        INotificationDefinition Build ();
     }
 
     internal interface INotificationDefinition

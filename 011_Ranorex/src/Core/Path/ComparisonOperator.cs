@@ -34,6 +34,12 @@ namespace Ranorex.Core.Path
 		/// <summary>Check if attribute is the unique id</summary>
 		UniqueId,
 		/// <summary>Not Like</summary>
-		NotLike
+		NotLike,
+		/// <summary>Index in the candidate set of a step (an index predicate that is not the first one)</summary>
+		RawIndex,
+		/// <summary>Starts with (regular expression prefix match)</summary>
+		RegexMatchPrefix = StartsWithString,
+		/// <summary>Ends with</summary>
+		EndsWith = EndsWithString
 	}
 }

@@ -125,7 +125,7 @@ namespace Ranorex.Core.Path
                 {
                     object val = element.GetAttributeValue(desc.Name);
                     if (val != null)
-                        result.Add(desc, val.ToFriendlyString());
+                        result.Add(desc, ValueConverter.ToFriendlyString(val));
                 }
                 catch (Exception ex)
                 {

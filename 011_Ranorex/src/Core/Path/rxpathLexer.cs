@@ -14,7 +14,6 @@ using HashMap		= System.Collections.Generic.Dictionary<object, object>;
 
 
 
-using Ranorex.Contract;
 
 namespace  Ranorex.Core.Path
 {

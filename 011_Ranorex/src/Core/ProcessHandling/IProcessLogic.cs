@@ -1,4 +1,5 @@
 using Ranorex.Core.ProcessHandling.DataTransferObjects;
+using ProcessInfo = Ranorex.Core.ProcessHandling.DataTransferObjects.ProcessInfo;
 using System.Collections.Generic;
 
 namespace Ranorex.Core.ProcessHandling

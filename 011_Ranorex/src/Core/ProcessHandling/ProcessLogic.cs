@@ -1,3 +1,4 @@
+using Ranorex.Common.Extensions;
 namespace Ranorex.Core.ProcessHandling
 {
     using System;
@@ -12,6 +13,7 @@ namespace Ranorex.Core.ProcessHandling
     using Ranorex.Common.Validation;
     using global::Ranorex.Core.Injection;
     using global::Ranorex.Core.ProcessHandling.DataTransferObjects;
+    using ProcessInfo = global::Ranorex.Core.ProcessHandling.DataTransferObjects.ProcessInfo;
     using global::Ranorex.Core.WinApi;
     using Ranorex.Core.Utils.Help;
 

@@ -439,7 +439,7 @@ namespace Ranorex.Core.Recorder
     public RepositoryEntry BindToRepository(ElementRepository repo)
     {
       return IsValueTypeOfRepoEntry && repo != null
-        ? repo.GetEntryByInfo(Info, noThrowIfNotFound: true)
+        ? repo.GetEntryByInfo(Info, true)
         : null;
     }
 

@@ -59,7 +59,7 @@ namespace Ranorex.Core.Recorder
 			get { return Owner.IsReadOnly; }
 		}
 		internal Arguments(IArguments ownerRecordItem)
-			: this(ownerRecordItem, null)
+			: this(ownerRecordItem, (Arguments)null)
 		{
 		}
 		internal Arguments(Arguments args)

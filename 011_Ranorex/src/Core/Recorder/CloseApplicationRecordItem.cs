@@ -291,11 +291,11 @@ public class CloseApplicationRecordItem : ElementRecordItem, IRecordItem, IValid
         bool success = true;
         switch (fieldName) {
             case CloseMethodFieldName:
-                RecordItemHelpers.UpdateRecordItemProperty(this, editorText, null, selectedVariable,
+                RecordItemHelpers.UpdateRecordItemProperty<CloseApplicationRecordItem, string>(this, editorText, null, selectedVariable,
                                                           (o, v) => { o.CloseMethod = ValueConverter.FromString<AppCloseMethod>(v); });
                 break;
             case GracePeriodFieldName:
-                RecordItemHelpers.UpdateRecordItemProperty(this, editorText, GracePeriodTarget, selectedVariable,
+                RecordItemHelpers.UpdateRecordItemProperty<CloseApplicationRecordItem, string>(this, editorText, GracePeriodTarget, selectedVariable,
                                                           (o, v) => {
                                                               try {
                                                                   o.GracePeriod = Duration.Parse(v);
@@ -314,7 +314,7 @@ public class CloseApplicationRecordItem : ElementRecordItem, IRecordItem, IValid
                                                           });
                 break;
             case ProcessIDFieldName:
-                RecordItemHelpers.UpdateRecordItemProperty(this, editorText, ProcessIDTarget, selectedVariable,
+                RecordItemHelpers.UpdateRecordItemProperty<CloseApplicationRecordItem, string>(this, editorText, ProcessIDTarget, selectedVariable,
                                                           (o, v) => { ((CloseApplicationRecordItem)o).ProcessID = int.Parse(v); });
                 break;
             default:

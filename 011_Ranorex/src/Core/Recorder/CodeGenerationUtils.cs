@@ -184,15 +184,15 @@ internal sealed class CodeGenerationUtils : ICodeGenerationUtils {
 
     /// <summary />
     public string MakeExpression(RecordItem item, string targetName,
-                                Recorder.Touch.GestureDirection constant,
+                                Core.Recorder.Touch.GestureDirection constant,
                                 CodeGenLanguage language) {
-        return TypeConversionTemplate<Recorder.Touch.GestureDirection>(item, targetName, MakeLiteral(constant.ToString(), language), language, addConverterForConstantExpression: true);
+        return TypeConversionTemplate<Core.Recorder.Touch.GestureDirection>(item, targetName, MakeLiteral(constant.ToString(), language), language, addConverterForConstantExpression: true);
     }
 
     /// <summary />
     public string MakeExpression(RecordItem item, string targetName,
-                                Ranorex.Distance constant, CodeGenLanguage language) {
-        return TypeConversionTemplate<Ranorex.Distance>(item, targetName, MakeLiteral(constant.ToString(), language), language, addConverterForConstantExpression: true);
+                                Ranorex.Core.Distance constant, CodeGenLanguage language) {
+        return TypeConversionTemplate<Ranorex.Core.Distance>(item, targetName, MakeLiteral(constant.ToString(), language), language, addConverterForConstantExpression: true);
     }
 
     /// <summary />

@@ -15,7 +15,7 @@ namespace Ranorex.Core.Recorder
             const string VbFmt = "DirectCast([Enum].Parse(GetType(RunAppFlags), {0}), RunAppFlags)";
             const string CsFmt = "(RunAppFlags)Enum.Parse(typeof(RunAppFlags), {0})";
 
-            var fmt = language == CodeGenLanguage.CS ? CsFmt : VbFmt;
+            var fmt = language == CodeGenLanguage.CSharp ? CsFmt : VbFmt;
             var constValStr = StringTools.MakeEnumLiteral( constantValue, language );
             var expr = utils.MakeConstantOrVarExpr( item, targetName, fmt, constValStr );
 

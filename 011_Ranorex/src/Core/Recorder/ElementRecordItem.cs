@@ -7,11 +7,8 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Testing.ADL;
-using Ranorex.Core.Testing.XmlAdapter;
 using Ranorex.Core.Validation;
 using Ranorex.Libs;
-using Ranorex.Libs.Validation;
 using Ranorex.Libs.Xml;
 
 #endregion Using directives
@@ -76,7 +73,7 @@ namespace Ranorex.Core.Recorder
         /// <param name="owner">Owning RecordTable object.</param>
         /// <param name="screenshotName">The name of the feature.</param>
         /// <param name="selectionRectangle">Selection rectangle that was used to generate the feature.</param>
-        protected ElementRecordItem(Duration time, ElementInfo info, string comment, RecordTable owner, string screenshotName, Rectangle selectionRectangle)
+        protected ElementRecordItem(Duration time, ElementInfo info, string comment, RecordTable owner, string screenshotName = null, Rectangle selectionRectangle = default(Rectangle))
                 : base(time, comment, owner)
         {
             Info = info;
@@ -312,7 +309,7 @@ namespace Ranorex.Core.Recorder
         }
 
         [Browsable(false)]
-        internal Recorder.Argument RepoItemArg { get; set; }
+        internal Core.Recorder.Argument RepoItemArg { get; set; }
 
         [Browsable(false)]
         protected internal string RepoItemMsgName

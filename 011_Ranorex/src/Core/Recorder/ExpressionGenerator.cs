@@ -9,9 +9,7 @@ using Ranorex.Common;
 using Ranorex.Common.Validation;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Testing.Recording;
 using Ranorex.Core.Validation;
-using Ranorex.Libs.Validation;
 
 namespace Ranorex.Core.Recorder
 {

@@ -19,7 +19,7 @@ namespace Ranorex.Core.Recorder
         public bool IsAutoResult { get; private set; }
 
         public static GeneratedLinesResult AutoAppendCodeLines(string[] reportLine,
-            List<string[]> itemLines, bool forceNoDelay)
+            List<string[]> itemLines, bool forceNoDelay = false)
         {
             return new GeneratedLinesResult(reportLine, itemLines, forceNoDelay, true);
         }

@@ -3,10 +3,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
-using Ranorex.Core.Recorder.Core;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Testing.ADL;
-using Ranorex.Core.Testing.XmlAdapter;
 using Ranorex.Libs;
 using Ranorex.Libs.Xml;
 

@@ -18,7 +18,7 @@ namespace Ranorex.Core.Recorder
 		Control CreateCustomEditComboBox(string selectedText, CaseInsensitiveString variableName, Rectangle rectangle, IEnumerable values, bool withVariables, Control dropDown, EventHandler extButtonClicked, string displayMember, string extButtonText);
 		Control CreateCustomEditComboBox(string selectedText, CaseInsensitiveString variableName, Rectangle rectangle, IEnumerable values, bool withVariables, Control dropDown, EventHandler extButtonClicked, string displayMember, string extButtonText, bool dropDownOnly);
 
-		Control CreateEditComboBox(string text, CaseInsensitiveString variableName, Rectangle rectangle, IEnumerable values, bool withVariables, bool dropDownOnly);
+		Control CreateEditComboBox(string text, CaseInsensitiveString variableName, Rectangle rectangle, IEnumerable values = null, bool withVariables = true, bool dropDownOnly = false);
 		Control CreateEditComboBox(string text, CaseInsensitiveString variableName, Rectangle rectangle, IEnumerable values, bool withVariables, bool dropDownOnly, string displayMember);
 
 		Control CreateEditTextBox(string text, Rectangle rectangle);

@@ -1,4 +1,4 @@
-using IpcRemotingService;
+using static Ranorex.Core.IpcRemotingService;
 
 
 namespace Ranorex.Core.Recorder

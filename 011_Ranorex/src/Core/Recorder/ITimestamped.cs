@@ -2,6 +2,7 @@ using System;
 
 namespace Ranorex.Core.Recorder
 {
+    using DateTime = System.DateTime;
 	internal interface ITimestamped
 	{
 		DateTime Timestamp { get; }

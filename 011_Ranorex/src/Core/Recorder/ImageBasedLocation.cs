@@ -4,10 +4,7 @@ using System.Drawing;
 using Ranorex.Core.Repository;
 using Ranorex.Controls;
 using Ranorex.Libs;
-using Ranorex.Core.Recorder.Resolver;
 using Ranorex.Core.Resolver;
-using Ranorex.Core.Resolver.ItemConfiguration;
-using Ranorex.Imaging;
 using Ranorex.Libs.Xml;
 
 namespace Ranorex.Core.Recorder

@@ -6,9 +6,9 @@ using System.Drawing.Design;
 using Ranorex.Core.Repository;
 using Ranorex.Controls;
 using Ranorex.Core.Recorder;
-using Ranorex.Imaging;
 using Ranorex.Libs;
 using Ranorex.Libs.Xml;
+using static Ranorex.Imaging;
 
 namespace Ranorex.Core.Recorder
 {

@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Ranorex.Core.WinApi.Hooks;
+using static Ranorex.Core.WinApi.Hooks;
 
 namespace Ranorex.Core.Recorder
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// RecordItem representing ImeMessage raw data
     /// </summary>

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Ranorex.Core.Libs.Base.Descriptors;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Validation;
 using Ranorex.Libs.Xml;
 using Ranorex.Libs;
-using Argument = Ranorex.Core.Actions.Argument;
+using Argument = Ranorex.Core.Recorder.Argument;
 
 namespace Ranorex.Core.Recorder
 {

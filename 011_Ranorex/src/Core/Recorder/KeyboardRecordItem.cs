@@ -8,6 +8,7 @@ using Ranorex.Libs;
 
 namespace Ranorex.Core.Recorder
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Recorder item that represents a keyboard interaction.
     /// </summary>
@@ -91,11 +92,11 @@ namespace Ranorex.Core.Recorder
                 keyboardRecordItem.scanCode, keyboardRecordItem.setModifiers, keyboardRecordItem.modifierState, keyboardRecordItem.timestamp);
         }
 
-        internal KeyboardRecordItem(Ranorex.Duration duration, Keys keyData, KeyAction action, Ranorex.Duration pressTime,
-            Int32 scanCode, string comment, RecordTable owner, bool setModifiers, Ranorex.Keyboard.ModifierState modifierState, ElementInfo focusElementInfo, DateTime timestamp) :
-            base(duration, focusElementInfo, comment, owner)
+        internal KeyboardRecordItem(Ranorex.Duration duration, Keys data, KeyAction action, Ranorex.Duration actionTime,
+            Int32 scanCode, string comment, RecordTable owner, bool assist, Ranorex.Keyboard.ModifierState modifierState, ElementInfo info, DateTime shotTimestamp) :
+            base(duration, info, comment, owner)
         {
-            Initialize(keyData, action, pressTime, scanCode, setModifiers, modifierState, timestamp);
+            Initialize(data, action, actionTime, scanCode, assist, modifierState, shotTimestamp);
         }
 
         internal KeyboardRecordItem(XmlNode node, RecordTable owner)

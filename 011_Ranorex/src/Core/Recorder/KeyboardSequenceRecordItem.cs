@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Ranorex.Core.Design;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Validation;
 using Ranorex.Libs.Xml;

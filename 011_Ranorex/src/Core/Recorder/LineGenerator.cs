@@ -7,15 +7,11 @@ using System.Windows.Forms;
 using System.Reflection;
 using Ranorex.Common.Extensions;
 using Ranorex.Core;
-using Ranorex.Core.ActionCallbacks;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Resolver;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
-using Ranorex.Core.UserData;
-using Ranorex.Plugin.Recorder;
-using Ranorex.Plugin.Recorder.AnnotatedVideoRecording;
 
 namespace Ranorex.Core.Recorder
 {

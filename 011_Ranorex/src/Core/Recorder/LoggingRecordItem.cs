@@ -7,13 +7,10 @@ using System.Drawing.Design;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Resolver;
-using Ranorex.Core.Undo;
 #if !IPY_COMPAT
 using Ranorex.Core.Validation;
 #endif
-using Ranorex.Libs.Cache;
 using Ranorex.Libs.Xml;
-using Ranorex.LocalActivation;
 
 namespace Ranorex.Core.Recorder
 {

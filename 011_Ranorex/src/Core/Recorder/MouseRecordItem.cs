@@ -8,9 +8,7 @@ using Ranorex.Core.Repository;
 #if !IPY_COMPAT
 using Ranorex.Core.Validation;
 #endif
-using Ranorex.Libs.Cache;
 using Ranorex.Libs.Xml;
-using Ranorex.LocalActivation;
 
 namespace Ranorex.Core.Recorder
 {
@@ -40,24 +38,24 @@ namespace Ranorex.Core.Recorder
         /// <summary>
         /// Instantiates a new MouseRecordItem object.
         /// </summary>
-        /// <param name="time">Duration of the original recording, defining the playback speed.</param>
+        /// <param name="duration">Duration of the original recording, defining the playback speed.</param>
         /// <param name="button">Left, Right or MiddleButton.</param>
-        /// <param name="moveTime">Time for the automatic cursor movement to the test item's click position.</param>
+        /// <param name="mouseMoveTime">Time for the automatic cursor movement to the test item's click position.</param>
         /// <param name="screenLocation">The mouse position in absolute screen pixel coordinates.</param>
         /// <param name="elementLocation">Action spot on the test item.</param>
         /// <param name="info">ElementInfo of the item.</param>
         /// <param name="action">The mouse action action: Click, DoubleClick, ...</param>
         /// <param name="comment">Comment added to the record.</param>
         /// <param name="owner">The owner record table.</param>
-        /// <param name="screenshotName">Screenshot assigned to this record item.</param>
+        /// <param name="screenShotName">Screenshot assigned to this record item.</param>
         /// <param name="selectionRectangle">The selection rectangle of this record item relative to the screenshot.</param>
-        public MouseRecordItem(Duration time, MouseButtons button,
-                               Duration moveTime, Point screenLocation, Location elementLocation, ElementInfo info,
-                               MouseAction action, string comment, RecordTable owner, string screenshotName,
+        public MouseRecordItem(Duration duration, MouseButtons button,
+                               Duration mouseMoveTime, Point screenLocation, Location elementLocation, ElementInfo info,
+                               MouseAction action, string comment, RecordTable owner, string screenShotName,
                                Rectangle selectionRectangle)
-            : base(time, info, comment, owner, screenshotName, selectionRectangle)
+            : base(duration, info, comment, owner, screenShotName, selectionRectangle)
         {
-            Initialize(button, moveTime, screenLocation, elementLocation, action, false);
+            Initialize(button, mouseMoveTime, screenLocation, elementLocation, action, false);
         }
 
         internal MouseRecordItem(XmlNode node, RecordTable owner)

@@ -6,10 +6,8 @@ using System.Windows.Forms;
 #if !IPY_COMPAT
 using Ranorex.Core.Controls;
 using Ranorex.Core.Validation;
-using Ranorex.Libs.Cache;
 #endif
 using Ranorex.Libs.Xml;
-using Ranorex.LocalActivation;
 
 namespace Ranorex.Core.Recorder
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
-using Ranorex.Core.Recording.Actions;
 using Ranorex.Core.Repository;
 #if !IPY_COMPAT
 using Ranorex.Core.Utils.Domain;
@@ -429,11 +428,11 @@ namespace Ranorex.Core.Recorder
             switch (fieldName)
             {
                 case UrlFieldName:
-                    RecordItemHelpers.UpdateRecordItemProperty(this, editorText, UrlTarget, selectedVariable, (o, v) => o.Url = v);
+                    RecordItemHelpers.UpdateRecordItemProperty<OpenWebsiteRecordItem, string>(this, editorText, UrlTarget, selectedVariable, (o, v) => o.Url = v);
                     break;
 
                 case BrowserFieldName:
-                    RecordItemHelpers.UpdateRecordItemProperty(this, editorText, BrowserNameTarget, selectedVariable, (o, v) => o.BrowserName = v);
+                    RecordItemHelpers.UpdateRecordItemProperty<OpenWebsiteRecordItem, string>(this, editorText, BrowserNameTarget, selectedVariable, (o, v) => o.BrowserName = v);
                     break;
 
                 case MaximizedFieldName:

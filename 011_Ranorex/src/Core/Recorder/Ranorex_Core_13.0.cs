@@ -325,12 +325,12 @@ namespace Ranorex.Core.Recorder
 
         public override bool RenameVariableInBindings(CaseInsensitiveString oldName, CaseInsensitiveString newName)
         {
-            return this.RenameReturnValue(oldName, newName) || base.RenameVariableInBindings(oldName, newName);
+            return RecordItemIArgumentsBindingHelper.RenameReturnValue(this, oldName, newName) || base.RenameVariableInBindings(oldName, newName);
         }
 
         public override System.Collections.Generic.ICollection<CaseInsensitiveString> GetBoundVariableNames()
         {
-            return this.GetBoundReturnVariable().Union(base.GetBoundVariableNames()).ToArray();
+            return RecordItemIArgumentsBindingHelper.GetBoundReturnVariable(this).Union(base.GetBoundVariableNames()).ToArray();
         }
 
         /// <summary>

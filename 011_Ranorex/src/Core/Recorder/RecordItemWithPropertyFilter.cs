@@ -32,8 +32,8 @@ namespace Ranorex.Core.Recorder
 			ElementInfo info,
 			string comment,
 			RecordTable owner,
-			string screenshotName,
-			System.Drawing.Rectangle selectionRectangle ) :
+			string screenshotName = null,
+			System.Drawing.Rectangle selectionRectangle = default(System.Drawing.Rectangle) ) :
 			base( time, info, comment, owner, screenshotName, selectionRectangle )
 		{
 		}

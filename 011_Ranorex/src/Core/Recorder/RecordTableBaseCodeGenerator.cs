@@ -194,6 +194,14 @@ public abstract class RecordTableBaseCodeGenerator
             get;
         }
 
+        private LineGenerator lineGenerator;
+
+        /// <summary>Gets the generator of the code lines of the record items (created on first use).</summary>
+        internal LineGenerator LineGenerator
+        {
+            get { return lineGenerator ?? (lineGenerator = new LineGenerator(this)); }
+        }
+
         public CodeGenParams(CodeGenerator codeGenerator, ImageHelper imageHelper,
                              List<RecordItem> effectiveRecordItems, RecordTable recordTable, Configuration configuration,
                              CodeGenerationUtils codeGenerationUtils,ExpressionGenerator expressionGenerator,

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Ranorex.Core.Data;
-using Ranorex.Core.Repository.Imaging;
 
 namespace Ranorex.Core.Recorder;
 
@@ -62,7 +61,7 @@ internal sealed class RecordTableCodeGenerator : RecordTableBaseCodeGenerator
 
 	private string GetTemplate()
 	{
-		if (Params.Language == CodeGenLanguage.VB)
+		if (Params.Language == CodeGenLanguage.VBNet)
 			return StringTools.SafeUtf8Encoding.GetString(CodeGeneration.CodeGen_Recording_VB);
 
 		return StringTools.SafeUtf8Encoding.GetString(CodeGeneration.CodeGen_Recording_CS);
@@ -279,7 +278,7 @@ internal sealed class RecordTableCodeGenerator : RecordTableBaseCodeGenerator
 					}
 				}
 
-				e.Result = ExpressionGenerator.MakeImageFeatureExpression(e, Params, usingImageResource);
+				e.Result = ExpressionGenerator.MakeImageFeatureExpression(e, Params, usingImageResource, false);
 				break;
 		}
 	}
@@ -289,7 +288,7 @@ internal sealed class RecordTableCodeGenerator : RecordTableBaseCodeGenerator
 		if (IsRepoInSameNamespace)
 			return repoClassName;
 
-		return (Params.Language == CodeGenLanguage.VB
+		return (Params.Language == CodeGenLanguage.VBNet
 		        	? "Global." + Params.RootNamespace + "."
 		        	: "global::") + repoClassName;
 	}

@@ -7,6 +7,7 @@ using Ranorex.Common.Validation;
 
 namespace Ranorex.Core.Recorder
 {
+    using DateTime = System.DateTime;
     internal sealed class RecordTableUserCodeGenerator : RecordTableBaseCodeGenerator
     {
         private bool isGeneratingMethodOnly;
@@ -113,19 +114,19 @@ namespace Ranorex.Core.Recorder
                 var strArray = e.UserItem as string[];
                 e.Result = (strArray != null) && (strArray[0] == "MERGED_LITERAL_CODE");
             }
-            else if (e.Label == "REC_HAS_USER_CODE_BLOCKS" && e.UserItem is Recorder.UserCodeRecordItem)
+            else if (e.Label == "REC_HAS_USER_CODE_BLOCKS" && e.UserItem is Core.Recorder.UserCodeRecordItem)
             {
-                var userCodeRecordItem = (Recorder.UserCodeRecordItem)e.UserItem;
+                var userCodeRecordItem = (Core.Recorder.UserCodeRecordItem)e.UserItem;
                 e.Result = userCodeRecordItem.InternalRecordItems.Count > 0 || userCodeRecordItem.CachedCode != null;
             }
             else if (e.Label == "REC_HAS_IMG_DATA")
             {
-                var userCodeRecordItem = (Recorder.UserCodeRecordItem) e.UserItem;
+                var userCodeRecordItem = (Core.Recorder.UserCodeRecordItem) e.UserItem;
                 e.Result = UserCodeItemHasImageProperties(userCodeRecordItem);
             }
             else if (e.Label == "REC_HAS_RETURN_TYPE")
             {
-                var userCodeRecordItem = e.UserItem as Recorder.UserCodeRecordItem;
+                var userCodeRecordItem = e.UserItem as Core.Recorder.UserCodeRecordItem;
                 if (userCodeRecordItem != null)
                 {
                     e.Result = userCodeRecordItem.HasReturnValue;
@@ -219,9 +220,9 @@ namespace Ranorex.Core.Recorder
                     e.Result = string.Empty;
                 }
             }
-            else if (e.Label == "REC_ITEM_RETURN_TYPE" && e.UserItem is Recorder.IReturnVariable)
+            else if (e.Label == "REC_ITEM_RETURN_TYPE" && e.UserItem is Core.Recorder.IReturnVariable)
             {
-                var item = (Recorder.IReturnVariable)e.UserItem;
+                var item = (Core.Recorder.IReturnVariable)e.UserItem;
                 
                 string type;
                 string res;
@@ -240,7 +241,7 @@ namespace Ranorex.Core.Recorder
             }
             else if (e.Label == "USER_CODE_ITEM_ARGS")
             {
-                var argumentItem = e.UserItem as Recorder.IArguments;
+                var argumentItem = e.UserItem as Core.Recorder.IArguments;
                 if (argumentItem != null && argumentItem.Arguments.Count > 0)
                 {
                     var buffer = new StringBuilder();
@@ -262,7 +263,7 @@ namespace Ranorex.Core.Recorder
             }
             else if (e.Label == "REC_IMG_DATA_EXPR")
             {
-                var userCodeRecordItem = e.UserItem as Recorder.UserCodeRecordItem;
+                var userCodeRecordItem = e.UserItem as Core.Recorder.UserCodeRecordItem;
                 e.Result = BuildUserCodeImageProperties(userCodeRecordItem);
             }
         }

@@ -10,6 +10,8 @@ using Ranorex.Common.Extensions;
 
 namespace Ranorex.Core.Recorder
 {
+    using DateTime = System.DateTime;
+    using Path = System.IO.Path;
   /// <summary>
   /// Class ReplayRunner.
   /// </summary>

@@ -18,6 +18,8 @@ using Ranorex.Libs.Domain;
 
 namespace Ranorex.Core.Recorder
 {
+    using DateTime = System.DateTime;
+    using Path = System.IO.Path;
     public abstract class ReplayRunnerBase : IReplayRunner
     {
         /// <summary>
@@ -562,7 +564,7 @@ namespace Ranorex.Core.Recorder
             }
 
             // escape it to use it as a string literal in code
-            refAssembliesString = refAssembliesString.MakeStringLiteral(Language);
+            refAssembliesString = StringTools.MakeStringLiteral(refAssembliesString, Language);
 
             // make it available to the code
             startUpCode = startUpCode.Replace("@@REFERENCEDASSEMBLIES@@", refAssembliesString);

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NLog;
-using Ranorex.Common.Extensions.Linq;
-using Ranorex.Core.Actions;
 using Ranorex.Core.Data;
-using Ranorex.Core.Imaging;
 using Ranorex.Core.Path;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
@@ -174,7 +171,7 @@ namespace Ranorex.Core.Recorder
             }
 
             // find path from other rooted folders, e.g. not the current app
-            var entry = repo.GetItemByPath(info.Path);
+            RepositoryEntry entry = repo.GetItemByPath(info.Path);
             if (entry == null && checkForEquivalentPaths)
             {
                 var referencePath = info.ReferencePath != null ? RxPath.Parse(info.ReferencePath) : info.Path;
@@ -384,7 +381,7 @@ namespace Ranorex.Core.Recorder
                         parentFolder,
                         ElementRepository.MakeUniqueName(parentFolder,
                             RepositoryItemNameResolver.ResolveIdentifierLabel(info)),
-                        info.Element?.PreferredCapability.Name ?? Role.Unknown.ShortName, p, robustPath, config.Repository.ItemTimeout);
+                        info.Element?.PreferredCapability.Name ?? Role.Unknown.ShortName, p, robustPath, config.Repository.ItemTimeout, null);
 
                     ((RepositoryItem)entry).ReferencePath = info.ReferencePath;
                     SetAdditionalCapsForEntry(info, entry);

@@ -8,6 +8,7 @@ using Ranorex.Libs.Xml;
 
 namespace Ranorex.Core.Recorder
 {
+    using DateTime = System.DateTime;
 	/// <summary>
 	/// Recorder item for Set value actions.
 	/// </summary>

@@ -11,7 +11,6 @@ using Ranorex.Libs;
 using Ranorex.Libs.Xml;
 using System.Windows.Forms;
 using Ranorex.Core.Validation;
-using Ranorex.Core.Repository.DragnDropHandling;
 using System.Linq;
 using NLog;
 #region UserCodeRecordItem
@@ -881,7 +880,7 @@ namespace Ranorex.Core.Recorder
 			if (eri != null)
 			{
 				ImageSelectionEditorMode mode = ((recordItem as MouseRecordItem != null) || (recordItem as TouchRecordItem != null)) ?
-					ImageSelectionEditorMode.PointEdit : ImageSelectionEditorMode.ReferenceBoxEdit;
+					ImageSelectionEditorMode.ClickEditMode : ImageSelectionEditorMode.ValidationEditModeRecorder;
 				AddImageBasedLocation(
 					new ImageBasedLocation(this,
 					                       eri.ImageBasedLocation,
@@ -1166,7 +1165,7 @@ namespace Ranorex.Core.Recorder
 			if (String.IsNullOrEmpty(Method))
 				throw new RanorexException("Cannot generate user code because the method name is not valid");
 
-			var retVal = GeneratedLinesResult.ManualGeneratedCodeLines(showActionReporting: false);
+			var retVal = GeneratedLinesResult.ManualGeneratedCodeLines(false);
 
 			{
 				string commentOfRecordItem = null;

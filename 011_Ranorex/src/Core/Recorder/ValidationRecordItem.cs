@@ -5,10 +5,8 @@ using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 
-using Ranorex.Core.RepoBrowser;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Validation;
-using Ranorex.Imaging;
 using Ranorex.Libs;
 using Ranorex.Libs.Xml;
 

@@ -6,10 +6,7 @@ using Ranorex.Core.Validation;
 using Ranorex.Libs.Xml;
 using System.Drawing;
 using System.Windows.Forms;
-using Ranorex.Core.Reports;
 using Ranorex.Libs;
-using Ranorex.Libs.Errors;
-using Ranorex.Ipc.Protocol;
 using System.Collections;
 
 namespace Ranorex.Core.Recorder

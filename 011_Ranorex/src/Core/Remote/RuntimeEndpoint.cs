@@ -110,7 +110,8 @@ namespace Ranorex.Core.Remote
         {
             if (this.Endpoint.HasValue)
             {
-                return this.Endpoint.Value.ReconnectAsync();
+                var endpoint = this.Endpoint.Value;
+                return endpoint.DisconnectAsync().ContinueWith(_ => endpoint.ConnectAsync()).Unwrap();
             }
             else
             {

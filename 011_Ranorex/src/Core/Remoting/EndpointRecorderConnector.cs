@@ -183,8 +183,8 @@ namespace Ranorex.Core.Remoting
 
         private bool NoAppRunning()
         {
-            return recorder != null && remoteEndpoint != null && remoteEndpoint.Status <= 
-                RemoteStatus.AgentStopped;
+            return recorder != null && remoteEndpoint != null && remoteEndpoint.Status <=
+                ChannelState.DeviceConnected;
         }
 
 		private void UnregisterEndpointEvents()
@@ -199,10 +199,10 @@ namespace Ranorex.Core.Remoting
 		private void OnRemoteEndpointRecordItemEvent(object sender, RemoteRecordEventArgs e)
 		{
 			// Only add record items if recording is active
-			if (recorder != null && recorder.RecMode == RecordingModes.Normal)
+			if (recorder != null && recorder.RecMode == Ranorex.Core.Recorder.Recorder.RecordingMode.Normal)
 			{
                 if (e.RecordItem is ElementRecordItem)
-                    this.Recorder.CurrentElementImage = ((ElementRecordItem)e.RecordItem).HelperScreenshot.ToImage();
+                    this.Recorder.CurrentElementImage = CompressedImage.ToImage(((ElementRecordItem)e.RecordItem).HelperScreenshot);
 
 				e.RecordItem.Owner = recorder.RecordTable;
 				recorder.AddRecordItem(e.RecordItem);

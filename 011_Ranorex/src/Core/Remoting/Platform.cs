@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
 using System.Linq;
 using Ranorex.Libs;
-using Ranorex.Libs.Serialization;
 
 namespace Ranorex.Core.Remoting
 {

@@ -8,6 +8,8 @@ namespace Ranorex.Core.Reporting
 		/// <summary>Activity has finished with an error.</summary>
 		Failed = 1,
 		/// <summary>Activity has been ignored during running.</summary>
-		Ignored = 2
+		Ignored = 2,
+		/// <summary>Activity is running and no result has been set yet.</summary>
+		Pending = 3
 	}
 }

@@ -10,6 +10,7 @@ using System.Windows.Forms;
 
 namespace Ranorex.Core.Reporting
 {
+    using Path = System.IO.Path;
     internal sealed class FfMpegVideoRecordingProvider : IVideoRecordingProvider
     {
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace Ranorex.Core.Reporting
 {
+    using DateTime = System.DateTime;
   /// <summary>Interface that describes an activity (e.g. module or smart folder start).</summary>
   public interface IActivity
 	{

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using Ranorex.Common.Validation;
 using Ranorex.Contracts.Integrations;
 using Ranorex.Libs;
+using Ranorex.Core.Testing;
 
 namespace Ranorex.Core.Reporting
 {
@@ -53,7 +54,7 @@ namespace Ranorex.Core.Reporting
                     // Only test cases run in Normal execution mode queue results.
                     if (sender is ITestContainerActivity testContainerActivity
                         && testContainerActivity.ContainerActivityType == TestContainerActivityType.TestCase
-                        && testContainerActivity.ExecuteType == Testing.ModuleExecType.Normal)
+                        && testContainerActivity.ExecuteType == ActivityExecType.Execute)
                     {
                         reportingService.QueueResults(integratableActivity.CreateResults());
                     }

@@ -4,10 +4,10 @@ using System.Xml;
 using Ranorex.Core.Testing;
 using Ranorex.Libs.Domain;
 
-using Path = System.IO.Path;
 
 namespace Ranorex.Core.Reporting
 {
+    using Path = System.IO.Path;
     /// <summary>
     /// Every path is recomputed from ReportName, ReportExtension and ReportFileDirectory on each
     /// read. Nothing is cached, so replacing GetZipReportFileName takes effect on the next

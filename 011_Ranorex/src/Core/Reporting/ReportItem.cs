@@ -6,6 +6,7 @@ using Ranorex.Libs.Xml;
 
 namespace Ranorex.Core.Reporting
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// One report entry. Its times are captured once, in the constructor, and never change.
     /// </summary>

@@ -14,6 +14,7 @@ using Ranorex.Libs.Xml;
 
 namespace Ranorex.Core.Reporting
 {
+    using DateTime = System.DateTime;
     internal sealed class RootActivity : Activity
     {
         internal interface IEndpointReportInformation
@@ -120,7 +121,7 @@ namespace Ranorex.Core.Reporting
             if (childActivities.Any())
                 Status = childActivities.Any((ca) => ca.Status == ActivityStatus.Failed)
                              ? ActivityStatus.Failed
-                             : ActivityStatus.Passed;
+                             : ActivityStatus.Success;
 
             if (TestSuiteRunner.RunAborted && TotalFailedTestCaseCount == 0)
             {

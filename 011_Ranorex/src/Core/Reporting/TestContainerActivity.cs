@@ -19,7 +19,7 @@ using Ranorex.Libs.Xml;
 namespace Ranorex.Core.Reporting
 {
     [DebuggerDisplay("TestContainerActivity: {" + nameof(FullDisplayName) + "}")]
-    public sealed class TestContainerActivity : Activity, ITestContainerActivity, IIntegratableActivity,
+    public sealed class TestContainerActivity : Activity, ITestContainerActivity, ITestIterableActivity, IIntegratableActivity,
                                                 ISupportsVideoActivity
     {
         private readonly string id;
@@ -52,8 +52,8 @@ namespace Ranorex.Core.Reporting
             {
                 ConditionState =
                     conditionResult.IsOk == false || conditionResult.Ok.Value.HasPassed == false
-                        ? ConditionState.Failed
-                        : ConditionState.Passed;
+                        ? ConditionState.NotMet
+                        : ConditionState.Met;
                 if (conditionResult.IsOk)
                     ConditionMsg = conditionResult.Ok.Value.Message;
             }
@@ -157,17 +157,17 @@ namespace Ranorex.Core.Reporting
         {
             var rootTestsuite = (TestSuite)((TestSuiteEntry)TestContainer).Root;
             var superId = rootTestsuite != null
-                ? SuperId.NewId(parentId: SuperId.NewRootId(id: rootTestsuite.Id), childId: id)
-                : SuperId.NewRootId(id: id);
+                ? SuperId.NewId(SuperId.NewRootId(rootTestsuite.Id), id)
+                : SuperId.NewRootId(id);
 
             var capsule = ToXmlString();
             return new IntegratableResult(
-                superId: superId,
-                overallResult: Status,
+                id: superId,
+                status: Status,
                 duration: TimeSpan.FromMilliseconds(value: TotalDuration),
-                capsule: capsule,
-                moduleName: ContainerName,
-                repositoryItemIdentifier: ContainerName).ToEnumerable();
+                content: capsule,
+                header: ContainerName,
+                testCaseName: ContainerName).ToEnumerable();
         }
 
         internal ModuleGroupTable ActiveModuleGroupTable { get; set; }
@@ -179,7 +179,7 @@ namespace Ranorex.Core.Reporting
         {
             base.CalculateTotalErrorAndWarningCount();
 
-            if (Status == ActivityStatus.Passed)
+            if (Status == ActivityStatus.Success)
             {
                 TotalSuccessCount++;
                 if (ContainerActivityType == TestContainerActivityType.TestCase)
@@ -356,7 +356,7 @@ namespace Ranorex.Core.Reporting
             }
 
             return sb.ToString()
-                     .TrimEnd(trimChar: '.');
+                     .TrimEnd('.');
         }
 
         private string BuildResultSummary()

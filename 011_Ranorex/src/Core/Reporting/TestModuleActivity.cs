@@ -8,7 +8,7 @@ using Ranorex.Libs.Xml                   ;
 namespace Ranorex.Core.Reporting
 {
     [DebuggerDisplay("TestModuleActivity: [{" + nameof(iterationIndex) + "}] {" + nameof(TestModuleName) + "}")]
-    public sealed class TestModuleActivity : Activity , ITestModuleActivity
+    public sealed class TestModuleActivity : Activity , ITestModuleActivity, ITestIterableActivity
     {
         private readonly CaseInsensitiveString id;
         private readonly ModuleType type;

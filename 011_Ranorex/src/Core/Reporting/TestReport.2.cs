@@ -9,7 +9,6 @@ using Ranorex.Core.Testing;
 using Ranorex.Libs;
 using NLog;
 using Ranorex.Core.Tracing;
-using Ranorex.Libs.Logging;
 
 namespace Ranorex.Core.Reporting
 {
@@ -403,7 +402,7 @@ IterationExecType iterationExecuteType, TestEntryActivityType entryActivityType,
          // An unexpected status is treated as "Success"
          ActivityStatus status = ActivityStatus.Success;
 
-         if (result == TestResult.Success)
+         if (result == TestResult.Passed)
          {
             status = ActivityStatus.Success;
          }

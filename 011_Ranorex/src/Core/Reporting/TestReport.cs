@@ -16,11 +16,8 @@ using Ranorex.Core.Testing;
 using Ranorex.Core.Tracing;
 using Ranorex.Libs;
 using Ranorex.Libs.LightInject;
-using Ranorex.Libs.Reporting;
-using Ranorex.Libs.Core.Platform.WinApi;
 using Ranorex.Core.Remote;
 using Ranorex.Core.Remoting;
-using Ranorex.Core.Remoting.Recording;
 using Ranorex.Core.Recorder;
 using Ranorex.Libs.Xml;
 using System.Xml.Serialization;
@@ -31,6 +28,8 @@ using Ranorex.Libs.Domain;
 
 namespace Ranorex.Core.Reporting
 {
+    using DateTime = System.DateTime;
+    using Path = System.IO.Path;
    public partial class TestReport
    {
       /// <summary>
@@ -924,7 +923,7 @@ namespace Ranorex.Core.Reporting
                using (XmlWriter xmlWriter = XmlWriter.Create(fileStream, settings))
                {
                   // create report writer from data root activity
-                  JUnitReportWriter junitWriter = JUnitReportWriter.CreateWritable(root);
+                  IXmlWritable junitWriter = JUnitReportWriter.CreateWritable(root);
                   // write junit xml file
                   junitWriter.WriteXml(xmlWriter);
                }

@@ -9,6 +9,8 @@ using Ranorex.Core.Utils.Xml;
 
 namespace Ranorex.Core.Reporting
 {
+    using DateTime = System.DateTime;
+    using Path = System.IO.Path;
     /// <summary>
     /// Encapsulate report file information
     /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Xml.XPath;
 using Ranorex.Common.Types;
-using Ranorex.Libs.Exceptions;
 using Ranorex.Libs.Xml;
 
 namespace Ranorex.Core.Reporting
@@ -59,7 +58,7 @@ namespace Ranorex.Core.Reporting
                 return null;
 
             //check for failed asserts
-            if (resType == ActivityStatus.Passed && int.TryParse(XmlTools.PreviewXmlAttribute(fileName.Value, new PreviewXmlData("activity","totalerrorcount")), out int parsedValue) && parsedValue != default(int))
+            if (resType == ActivityStatus.Success && int.TryParse(XmlTools.PreviewXmlAttribute(fileName.Value, new PreviewXmlData("activity","totalerrorcount")), out int parsedValue) && parsedValue != default(int))
             {
                 resType = ActivityStatus.Failed;
                 ResultTypeString = resType.ToString();

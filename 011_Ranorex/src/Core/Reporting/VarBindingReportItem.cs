@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Ranorex.Libs.Xml;
-using Ranorex.Testing.Types;
 
 namespace Ranorex.Core.Reporting
 {

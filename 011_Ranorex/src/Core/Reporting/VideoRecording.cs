@@ -4,10 +4,10 @@ using Ranorex.Core.Testing;
 using NLog;
 using System.Text;
 using Ranorex.Common.Extensions;
-using RxTelemetry = Ranorex.Contracts.Core.Telemetry.Telemetry;
 
 namespace Ranorex.Core.Reporting
 {
+    using Path = System.IO.Path;
 	/// <summary> Provides methods for recording videos of test executions for the report. </summary>
 	public sealed class VideoRecording
 	{
@@ -57,7 +57,7 @@ namespace Ranorex.Core.Reporting
             if (TestSuite.Current?.ReportSettings.VideoRecordingMode != null
                 && TestSuite.Current.ReportSettings.VideoRecordingMode != TestReport.VideoRecordingMode.Off)
             {
-                RxTelemetry.Client.CoreEvents.Track(Contracts.Core.Telemetry.CoreEvent.VideoRecordingEnabled);
+                RxTelemetry.Client.CoreEvents.Track(Contracts.Core.Telemetry.CoreEvent.VideoReporting);
                 
                 this.recordingProvider.Initialize();
 

@@ -10,21 +10,19 @@ using ICSharpCode.SharpZipLib.Zip;
 using Ranorex.Common;
 using Ranorex.Core.Blob;
 using Ranorex.Core.Data;
-using Ranorex.Core.Licensing;
 using Ranorex.Core.Path;
-using Ranorex.Core.Repository.Trace;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
 using Ranorex.Libs.Domain;
 using Ranorex.Libs.Xml;
 using XmlNames = Ranorex.Libs.Domain.XmlNodeNames.ElementRepository;
 using XmlAttrNames = Ranorex.Libs.Domain.XmlAttributeNames;
-using Ranorex.Core.Repository.CodeGen;
 using Ranorex.Common.Types;
 using Ranorex.Common.IO;
 
 namespace Ranorex.Core.Repository
 {
+    using DateTime = System.DateTime;
 	/// <summary>
 	/// A Repository containing <see cref="RepositoryEntry">RepositoryEntries</see>.
 	/// </summary>
@@ -34,6 +32,7 @@ namespace Ranorex.Core.Repository
 	public class ElementRepository : ICloneable, IVariableBindingContainer
 	{
 		internal static readonly string RepositoryNameXmlAttributeName = "name";
+		internal static readonly string RepositoryXmlNodeName = XmlNames.Repository;
 		internal static readonly string RootFolderXmlNodeName = "rootfolder";
 		internal static readonly string FolderXmlNodeName = "folder";
 		internal static readonly string ItemXmlNodeName = "item";
@@ -678,7 +677,7 @@ namespace Ranorex.Core.Repository
 		/// </summary>
 		public string ToXmlString()
 		{
-			return ToXmlDoc(true, RefScreenshotStoreMode.IncludeUnflushed, false).ToXmlString(XmlFormattingMode.Line);
+			return ToXmlDoc(true, RefScreenshotStoreMode.IncludeUnflushed, false).ToXmlString(XmlFormattingMode.Multiline);
 		}
 
 		/// <summary>
@@ -839,7 +838,7 @@ namespace Ranorex.Core.Repository
 				using (var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None, 65536))
 				{
 					stream = fileStream;
-					doc.Write(stream, XmlFormattingMode.Line);
+					doc.Write(stream, XmlFormattingMode.Multiline);
 				}
 				if (oldFileName != null && fileName != oldFileName)
 				{
@@ -854,7 +853,7 @@ namespace Ranorex.Core.Repository
 				}
 			}
 			else
-				doc.Write(stream, XmlFormattingMode.Line);
+				doc.Write(stream, XmlFormattingMode.Multiline);
 
 			return true;
 		}
@@ -950,7 +949,7 @@ namespace Ranorex.Core.Repository
 		/// </summary>
 		public void RefreshApplicationFolderTokens()
 		{
-			using (PerformanceLogger.Performance.ThreadScope(30, "Repository.RefreshApplicationFolderTokens"))
+			using (Ranorex.Libs.PerformanceLogger.Performance.ThreadScope(30, "Repository.RefreshApplicationFolderTokens"))
 			{
 				using (new CacheSessionContext())
 				{
@@ -962,7 +961,7 @@ namespace Ranorex.Core.Repository
 							{
 								try
 								{
-									var resolved = appFolder.AbsolutePath.Apply(Host.Current.Element, 2000.Milliseconds());
+									var resolved = appFolder.AbsolutePath.Apply(Host.Current.Element, Duration.FromMilliseconds(2000));
 									if (resolved.Count > 0)
 									{
 										appFolder.Token = resolved[0].FlavorElement.Token;

@@ -5,6 +5,7 @@ using System.Linq;
 
 namespace Ranorex.Core.Repository
 {
+    using Path = System.IO.Path;
     using Ranorex;
     using Ranorex.Core.Data;
     using Ranorex.Core.Reporting;

@@ -8,7 +8,6 @@ using Ranorex.Core.Recorder;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Resolver;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Testing.Legacy;
 using Ranorex.Core.Tracing;
 using Ranorex.Libs;
 using Ranorex.Libs.Threading;
@@ -674,7 +673,7 @@ namespace Ranorex.Core.Repository
         true);
 
       do {
-        Unknown unk;
+        Adapter unk;
         RanorexException rexcep;
         errstr = Validate.ExistsInternal(this, out unk, out rexcep);
         if (!string.IsNullOrEmpty(errstr)) {
@@ -800,7 +799,7 @@ namespace Ranorex.Core.Repository
           }
         }
       }
-      throw new ImageNotFoundException(string.Format("Could not locate image for ID '{0}'.", id));
+      throw new ImageNotFoundException(string.Format("Could not locate image for ID '{0}'.", id), null);
     }
   }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Ranorex.Core.Data;
 using Ranorex.Core.Resolver;
 using Ranorex.Libs;
+using Ranorex.Common.Extensions;
 
 namespace Ranorex.Core.Repository
 {
@@ -75,7 +76,7 @@ namespace Ranorex.Core.Repository
 
 			foreach(var item in repo.AllFolders)
 			{
-				var baseName = item.Name.UpCaseFirst();
+				var baseName = StringTools2.UpCaseFirst(item.Name);
 				int instance;
 				if(generatedNames.TryGetValue(baseName, out instance))
 					instance++;
@@ -444,7 +445,7 @@ namespace Ranorex.Core.Repository
 			else
 				instance = string.Empty;
 
-			var typeName = (f.Name + ((f is RepositoryAppFolder) ? "AppFolder" : "Folder") + instance).UpCaseFirst();
+			var typeName = StringTools2.UpCaseFirst(f.Name + ((f is RepositoryAppFolder) ? "AppFolder" : "Folder") + instance);
 			return FixNameSimpleCached(typeName);
 		}
 

@@ -217,7 +217,7 @@ namespace Ranorex.Core.Repository
             set {
                 if (value == null)
                     throw new RanorexException(CoreResources.RepositoryEntryNameNotNull);
-                var newName = StringTools2.FixName(value, false);
+                var newName = StringTools2.FixName(value, false, string.Empty);
                 if (newName.Trim() == string.Empty)
                     throw new RanorexException(CoreResources.RepositoryEntryInvalidName);
                 if (newName.Length > MaxRepoNameLen) {
@@ -489,7 +489,7 @@ namespace Ranorex.Core.Repository
                 return new KeyValuePair<string, CompressedImage>();
 
             foreach (var kv in images) {
-                if (Imaging.Compare(screenShot, kv.Value.Image)) {
+                if (Imaging.Compare(screenShot, kv.Value.Image, 1.0)) {
                     wasDuplicate = true;
                     return kv;
                 }
@@ -678,7 +678,7 @@ namespace Ranorex.Core.Repository
         /// </summary>
         private void Init(string name, string capabilityName, bool? useEnsureVisible)
         {
-            this.name = StringTools2.FixName(name, false);
+            this.name = StringTools2.FixName(name, false, string.Empty);
             this.capabilityName = capabilityName;
             this.useEnsureVisible = useEnsureVisible;
         }
@@ -708,7 +708,7 @@ namespace Ranorex.Core.Repository
             }
             if (node.HasAttribute("addcaps")) {
                 additionalCapabilities = new List<string>(
-                    node.Get<string>("addcaps").Split(',', StringSplitOptions.RemoveEmptyEntries));
+                    node.Get<string>("addcaps").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
             }
             useEnsureVisible = node.Get<bool?>("ensurevisible", null);
             foreach (var imgNode in node.GetChildren(ImageXmlNodeName)) {

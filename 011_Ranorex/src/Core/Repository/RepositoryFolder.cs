@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using NLog;
 using Ranorex.Libs;
-using Ranorex.Libs.Drawing;
 using Ranorex.Libs.Xml;
 
 namespace Ranorex.Core.Repository

@@ -6,7 +6,6 @@ using Ranorex.Core;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
-using Ranorex.Libs.Drawing;
 using Ranorex.Libs.Xml;
 using NLog;
 

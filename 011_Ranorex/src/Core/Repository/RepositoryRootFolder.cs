@@ -1,5 +1,4 @@
 using System;
-using Ranorex.Core.Repository.Capabilities;
 using Ranorex.Libs.Util;
 
 using Ranorex.Libs.Xml;

@@ -8,7 +8,6 @@ using Ranorex.Core.Repository;
 using Ranorex.Libs.Xml;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Resolver;
-using Ranorex.Libs.Output;
 
 namespace Ranorex.Core.Repository
 {
@@ -47,7 +46,7 @@ namespace Ranorex.Core.Repository
 				basePathValidFromXml = true;
 			}
 
-            SearchTimeout = node.Get<Duration>("searchtimeout", Ranorex.Configuration.Current.Repository.FolderTimeout);
+            SearchTimeout = node.Get<Duration>("searchtimeout", Ranorex.Core.Configuration.Current.Repository.FolderTimeout);
 			
 			if(basePathValidFromXml)
 			{

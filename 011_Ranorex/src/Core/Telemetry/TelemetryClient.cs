@@ -7,10 +7,7 @@ using Microsoft.ApplicationInsights.Extensibility.Implementation;
 using NLog;
 using Ranorex.Contracts.Core.Telemetry;
 using Ranorex.Libs;
-using Ranorex.Libs.FeatureFlagFramework;
 using Ranorex.Libs.LightInject;
-using Ranorex.Libs.Telemetry;
-using Ranorex.Core.Environment;
 using Ranorex.Core.Telemetry.Util;
 using Ranorex.Core.Utils;
 

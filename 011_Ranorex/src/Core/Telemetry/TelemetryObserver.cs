@@ -10,6 +10,7 @@ using Ranorex.Core.Testing;
 using Ranorex.Libs.Linq;
 
 namespace Ranorex.Core.Telemetry;
+using DateTime = System.DateTime;
 
 /// <summary>
 /// Observes the activity stack and sends telemetry events

@@ -128,7 +128,7 @@ namespace Ranorex.Core.Testing
                 var xmlTree = TestSuiteEntrySerializer.SerializeCurrentAndDescendantsForCopy(selectedEntry);
                 root.AddChild(xmlTree);
             }
-            return root.ToXmlString(XmlFormattingMode.Indented);
+            return root.ToXmlString(XmlFormattingMode.Multiline);
         }
 
         static CaseInsensitiveString GetId(ITestSuiteEntryRoot owner)

@@ -32,10 +32,10 @@ namespace Ranorex.Core.Testing
 
         private static ModuleGroupNode HaxxActiveModuleGroupNode
         {
-            get { return TestReport.CurrentTestModuleGroupActivity?.ActiveModuleGroupNode; }
+            get { return (TestReport.CurrentTestModuleGroupActivity as TestModuleGroupActivity)?.ActiveModuleGroupNode; }
             set
             {
-                var currentTestModuleGroup = TestReport.CurrentTestModuleGroupActivity;
+                var currentTestModuleGroup = TestReport.CurrentTestModuleGroupActivity as TestModuleGroupActivity;
                 if (currentTestModuleGroup != null)
                 {
                     currentTestModuleGroup.ActiveModuleGroupNode = value;

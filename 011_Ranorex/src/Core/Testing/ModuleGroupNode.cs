@@ -280,7 +280,7 @@ namespace Ranorex.Core.Testing
                         groupVariableId = HackGetAdequateGuid(groupVariableId, cloneMode, owner);
                         var defaultValue = groupVariableNode.Get<string>("defaultvalue", string.Empty);
                         var groupVariable = new ModuleGroupVariable(groupVariableName,
-                            groupVariableId, ownerId: null, ownerName: mgn.Name, defaultValue: defaultValue);
+                            groupVariableId, moduleId: null, moduleName: mgn.Name, defaultValue: defaultValue);
                         mgn.ModuleGroupVariableBindings[groupVariable] = mvItems;
                     }
                 }
@@ -303,7 +303,7 @@ namespace Ranorex.Core.Testing
                         var id = constantValueNode.Get<CaseInsensitiveString>("id", null);
                         id = HackGetAdequateGuid(id, cloneMode, owner);
                         var groupVariable = new ModuleGroupConstantValue(value,
-                            id, ownerId: null, ownerName: mgn.Name);
+                            id, moduleId: null, moduleName: mgn.Name);
                         mgn.ConstantValueBindings[groupVariable] = mvItems;
                     }
                 }
@@ -518,7 +518,7 @@ namespace Ranorex.Core.Testing
             foreach ( var module in AllModules )
             {
                 var testModuleInstance = module.GetTestModuleInstance( runTargetLeaf );
-                dict.Add( module.Id, testModuleInstance.CollectModuleVarGuids() );
+                dict.Add( module.Id, TestModuleExtensions.CollectModuleVarGuids(testModuleInstance) );
             }
             return dict;
         }

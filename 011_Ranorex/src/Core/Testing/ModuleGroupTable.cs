@@ -6,7 +6,7 @@ using Ranorex.Common.Types;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing.Interfaces;
 using Ranorex.Libs.Domain;
-using Ranorex.Libs.FileSystem;
+using Ranorex.Libs;
 using Ranorex.Libs.Xml;
 using Ranorex.Common.Extensions;
 using static Ranorex.Core.Testing.TestSuiteEntryHierarchy;
@@ -19,12 +19,12 @@ namespace Ranorex.Core.Testing
 
         public IList<ModuleGroupNode> ModuleGroups
         {
-            get { return GetDescendants(TestSuiteEntry).OfType<ModuleGroupNode>().ToList(); }
+            get { return TestSuiteEntryHierarchy.GetDescendants(TestSuiteEntry).OfType<ModuleGroupNode>().ToList(); }
         }
 
         #region ITestSuiteEntryRootInternal Members
 
-        FlatEntryListByIdManager ITestSuiteEntryRootInternal.EntryManager { get; }
+        FlatEntryListByIdManager ITestSuiteEntryRootInternal.EntryManager { get; } = new FlatEntryListByIdManager();
 
         #endregion ITestSuiteEntryRootInternal Members
 
@@ -67,6 +67,25 @@ namespace Ranorex.Core.Testing
         public string DefaultOwnerName
         {
             get { return string.Empty; }
+        }
+
+        /// <summary>Creates a new, empty module group table with the given name.</summary>
+        public ModuleGroupTable(string name)
+        {
+            NameInternal = name ?? string.Empty;
+        }
+
+        /// <summary>Creates a new, empty module group table with the name and file of <paramref name="other"/>.</summary>
+        public ModuleGroupTable(ModuleGroupTable other)
+        {
+            if (other == null) throw new ArgumentNullException("other");
+            NameInternal = other.Name;
+            fileName = other.FileName;
+        }
+
+        // Called by the deserialization
+        internal ModuleGroupTable(CaseInsensitiveString id, XmlNode node) : base(id, node)
+        {
         }
 
         #region internal/private members
@@ -192,7 +211,7 @@ namespace Ranorex.Core.Testing
                 HasDirtyModules = false;
 
                 XmlDoc doc = ToXmlDoc();
-                StringTools.WriteUtf8StringToFileOrStream(saveName, stream, doc.ToXmlString(XmlFormattingMode.Pretty) );
+                StringTools.WriteUtf8StringToFileOrStream(saveName, stream, doc.ToXmlString(XmlFormattingMode.Multiline) );
             }
         }
 
@@ -272,7 +291,7 @@ namespace Ranorex.Core.Testing
 
         string ITestSuiteEntryRootInternal.ToMinimalXmlString()
         {
-            return ToXmlDoc().ToXmlString(XmlFormattingMode.Minimal);
+            return ToXmlDoc().ToXmlString(XmlFormattingMode.None);
         }
 
         #endregion

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Ranorex.Common.Extensions;
 using System.Linq;
-using Ranorex.Common.Monitoring;
 using Ranorex.Common.Types;
 using Ranorex.Contracts.Credential;
 using Ranorex.Core.Reporting;
@@ -11,6 +10,7 @@ using Ranorex.Core.Resolver;
 
 namespace Ranorex.Core.Testing
 {
+    using Path = System.IO.Path;
     class RunParams
     {
         public readonly Dictionary<string, string> Parameters = new Dictionary<string, string>();

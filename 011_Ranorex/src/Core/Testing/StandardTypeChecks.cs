@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text;
 using Ranorex.Core.Testing.Interfaces;
+using Ranorex.Common.Validation;
 
 namespace Ranorex.Core.Testing
 {

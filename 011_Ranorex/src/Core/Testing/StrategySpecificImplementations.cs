@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ranorex.Core.Testing.Interfaces;
 using Ranorex.Common.Validation;
+using Ranorex.Common.Extensions;
 
 namespace Ranorex.Core.Testing
 {

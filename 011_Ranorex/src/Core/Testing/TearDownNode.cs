@@ -36,9 +36,9 @@ namespace Ranorex.Core.Testing
         /// Run teardown method having all modules...
         /// </summary>
         /// <param name="parentDataContext">parent data context</param>
-        /// <param name="_childSkip">unused</param>
+        /// <param name="childSkip">unused</param>
         /// <returns>test result</returns>
-        public TestResult Run(DataContext parentDataContext, bool _childSkip)
+        public TestResult Run(DataContext parentDataContext, bool childSkip)
         {
             ITestSuiteMonitorSink monitorSink;
             var endAction = (TestResult res) => res;

@@ -13,11 +13,8 @@ using Ranorex.Core.Tracing;
 using Ranorex.Core.Monitoring;
 using Ranorex.Core.Testing.Conditions;
 using Ranorex.Core.Testing.Interfaces;
-using Ranorex.Core.Testing.Monitor;
 using Ranorex.Libs;
 using Ranorex.Libs.Domain;
-using Ranorex.Libs.Logging;
-using Ranorex.Libs.Parse;
 using Ranorex.Libs.Xml;
 using XmlAttributeNames = Ranorex.Libs.Domain.XmlAttributeNames;
 
@@ -231,7 +228,7 @@ namespace Ranorex.Core.Testing
                 {
                     CheckableEntry.CheckState = CheckState.Unchecked;
                 }
-                RunConfigurationManager.RefreshRunConfigStates(TestSuite);
+                TestSuite.RunConfigurationManager.RefreshRunConfigStates(TestSuite);
             }
         }
 
@@ -780,13 +777,13 @@ namespace Ranorex.Core.Testing
         /// Gets a dictionary of all parameter that live in the data context.
         /// </summary>
         [Browsable(false)]
-        public IDictionary<string, string> Parameters { get { return DataContext?.Parameters ?? new Dictionary<string, string>(); } }
+        public IDictionary<string, string> Parameters { get { return (IDictionary<string, string>)DataContext?.Parameters ?? new Dictionary<string, string>(); } }
 
         /// <summary>
         /// Gets a dictionary of all parameter masks that live in the data context.
         /// </summary>
         [Browsable(false)]
-        public IDictionary<string, string> ParameterMasks { get { return DataContext?.ParameterMasks ?? new Dictionary<string, string>(); } }
+        public IDictionary<string, string> ParameterMasks { get { return (IDictionary<string, string>)DataContext?.ParameterMasks ?? new Dictionary<string, string>(); } }
 
         /// <summary>
         /// Gets the data source of the test case node.
@@ -1365,7 +1362,7 @@ namespace Ranorex.Core.Testing
                         return result;
                     }
                     childSkip = childSkip || result == TestResult.Skipped;
-                    result = RunChildren(childSkip, retry: runRetry);
+                    result = RunChildren(childSkip, retryInfo: runRetry);
 
                     if (childSkip)
                     {

@@ -9,6 +9,7 @@ using Ranorex.Core.Resolver;
 
 namespace Ranorex.Core.Testing
 {
+    using Path = System.IO.Path;
     /// <summary>
     /// Provides the activation logic for test modules using an attribute based IoC
     /// approach. Test module implementations must be marked with the TestModuleAttribute.

@@ -11,12 +11,13 @@ using Ranorex.Core.Monitoring;
 using Ranorex.Core.Telemetry.Util;
 using System.Windows.Forms;
 using Ranorex.Core.Telemetry;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Ranorex.Core.Testing;
 using Ranorex.Common.Extensions;
 
 namespace Ranorex.Core.Testing
 {
+    using Path = System.IO.Path;
 	/// <summary>The test module.</summary>
 	public class TestModuleLeaf : TestSuiteEntry, IModule, IIterable, ISerializableCloneInfo, Testing.Interfaces.ISerializableToXmlNode, Testing.Interfaces.IRunnable
 	{
@@ -804,7 +805,7 @@ namespace Ranorex.Core.Testing
 				iteration == 0 ? DisplayName : $"{DisplayName} (Iteration: {iteration}/{iterationCount})",
 				ModuleGuid, 
 				iteration == 0 ? Comment : string.Empty, Type, 
-				iteration == 0 ? ActivityExecType.ContainerExecution : ActivityExecType.RunIteration, iteration == 0 ? 1 : iteration);
+				iteration == 0 ? ActivityExecType.Execute : ActivityExecType.RunIteration, iteration == 0 ? 1 : iteration);
 
 			using (rootReportActivity ? null : ActivityContext.Begin(Activity = activity))
 			{

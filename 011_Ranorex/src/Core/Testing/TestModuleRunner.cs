@@ -6,6 +6,8 @@ using Ranorex.Core.Recorder;
 using Ranorex.Core.Remote.Service;
 using Ranorex.Core.Reporting;
 using NLog;
+using Ranorex.Common.Types;
+using Ranorex.Common.Extensions;
 
 namespace Ranorex.Core.Testing
 {

@@ -33,7 +33,7 @@ namespace Ranorex.Core.Testing
 			var metaData = new SimpleReportMetadata("stacktrace", ex.StackTrace);
 			string code;
 			int codeLine;
-			if (Libs.ExceptionHelper.GetFileInfoFromException(ex, out code, out codeLine, ".RepoItemInfo", "RepositoryFolders", "Repository.get"))
+			if (Libs.ExceptionHelper.GetFileInfoFromException(ex, out code, out codeLine, new[] { ".RepoItemInfo", "RepositoryFolders", "Repository.get" }))
 			{
 				metaData = metaData.Add("codefile", code).Add("codeline", codeLine.ToString());
 			}

@@ -11,16 +11,18 @@ using Ranorex.Core.Utils.IO;
 using Ranorex.Libs;
 using Ranorex.Libs.Domain;
 using Ranorex.Libs.LightInject;
+using Ranorex.Common.Extensions;
 
 namespace Ranorex.Core.Testing
 {
+    using Path = System.IO.Path;
 	internal static class TestSequenceUtil
 	{
 		private static IIdeService IdeService
-			=> Services.Locator.GetInstance<IIdeService>();
+			=> Ranorex.Libs.Services.Locator.GetInstance<IIdeService>();
 
 		private static IFileSystemService io
-			=> Services.Locator.GetInstance<IFileSystemService>();
+			=> Ranorex.Libs.Services.Locator.GetInstance<IFileSystemService>();
 
 		internal static IEnumerable<TestSuiteRunParameters> ReadFrom(String filePath)
 		{
@@ -80,10 +82,10 @@ namespace Ranorex.Core.Testing
 			|| findInProject(GetLegacyFile(project).Value);
 
 		private static AbsoluteFilePath GetLegacyFile(ProjectData p)
-			=> p.Directory / GetFileName(nameof(TestSequence));
+			=> p.Directory / GetFileName("TestSequence");
 
 		private static AbsoluteFilePath GetLegacyFile(Type containerType)
-			=> GetAssemblyDir(containerType.Assembly) / GetFileName(nameof(TestSequence));
+			=> GetAssemblyDir(containerType.Assembly) / GetFileName("TestSequence");
 
 		private static AbsoluteFilePath GetFile(Type containerType)
 		{

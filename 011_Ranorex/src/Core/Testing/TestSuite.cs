@@ -8,14 +8,13 @@ namespace Ranorex.Core.Testing
   using System.Windows.Forms;
   using NLog;
   using Ranorex.Common.Types;
-  using Ranorex.Config;
   using Ranorex.Core.Data;
   using Ranorex.Core.Monitoring;
   using Ranorex.Core.Reporting;
   using Ranorex.Core.Testing.Interfaces;
   using Ranorex.Libs.Domain;
   using Ranorex.Libs.Extensions.Internal;
-  using Ranorex.Libs.FileSystem;
+  using Ranorex.Libs;
   using Ranorex.Libs.Xml;
   using SystemConsole = System.Console;
 
@@ -23,7 +22,7 @@ namespace Ranorex.Core.Testing
   /// A class which represents a Ranorex testsuite.
   /// </summary>
   [TypeDescriptionProvider("Ranorex.Controls.TestSuiteDescriptionProvider, Ranorex.Controls")]
-  public sealed class TestSuite : TestSuiteEntryContainer, ITestSuiteEntryRootInternal, ITestSuiteEntryRoot, ITestSuite, ISerializableToXmlDoc, ISerializableToXmlNode
+  public sealed partial class TestSuite : TestSuiteEntryContainer, ITestSuiteEntryRootInternal, ITestSuiteEntryRoot, ITestSuite, ISerializableToXmlDoc, ISerializableToXmlNode
   {
     private static class TestSuitePostChildDeserializationHelpers
     {
@@ -162,8 +161,8 @@ namespace Ranorex.Core.Testing
     private string RxVersion { get; set; }
 
     private TestSuiteActivity activity = null;
-    internal readonly RunConfigurationManager rcm;
-    private readonly List<string> referencedAssemblies;
+    internal readonly RunConfigurationManager rcm = new RunConfigurationManager();
+    private readonly List<string> referencedAssemblies = new List<string>();
 
     /// <summary>
     /// Gets the currently running test suite.
@@ -187,19 +186,19 @@ namespace Ranorex.Core.Testing
     /// Returns the data connector manager for the test suite.
     /// </summary>
     [Browsable(false)]
-    public DataConnectorManager DataConnectorManager { get; }
+    public DataConnectorManager DataConnectorManager { get; } = new DataConnectorManager();
     
     /// <summary>
     /// Returns the data binding manager for the test suite.
     /// </summary>
     [Browsable(false)]
-    public DataBindingManager DataBindingManager { get; }
+    public DataBindingManager DataBindingManager { get; } = new DataBindingManager();
     
     /// <summary>
     /// Returns the report settings for the test suite.
     /// </summary>
     [Browsable(false)]
-    public ReportSettings ReportSettings { get; }
+    public ReportSettings ReportSettings { get; } = new ReportSettings();
 
     /// <summary> Gets or sets a flag indicating whether to show the progress dialog. </summary>
     [DisplayName("Show progress dialog")]
@@ -294,7 +293,7 @@ namespace Ranorex.Core.Testing
 
     /// <summary> Gets the id registry. </summary>
     [Browsable(false)]
-    FlatEntryListByIdManager ITestSuiteEntryRootInternal.EntryManager { get; }
+    FlatEntryListByIdManager ITestSuiteEntryRootInternal.EntryManager { get; } = new FlatEntryListByIdManager();
 
     #endregion
 
@@ -396,6 +395,47 @@ namespace Ranorex.Core.Testing
     }
 
     private ITestSuiteEntryRootInternal Impl => this;
+
+    /// <summary>
+    /// Creates a new test suite with the given name; it holds one (root) test case that carries the
+    /// global parameters, and a default run configuration.
+    /// </summary>
+    /// <param name="name">The name of the test suite.</param>
+    public TestSuite(string name)
+    {
+      DataBindingManager.EntryManager = Impl.EntryManager;
+      NameInternal = name;
+      var root = new TestCaseNode();
+      root.NameInternal = name;
+      AddChildInternalWithoutStrategyValidation(root);
+      root.SetDataContext(null, this);
+      rcm.EnsureRunConfigsNotEmpty(this);
+      WarnUnboundVariables = true;
+      ShowProgressDialog = true;
+    }
+
+    // Called by the deserialization: the data connectors and assembly references are read from the
+    // document before the entries (test cases look up their data connector by name).
+    internal TestSuite(CaseInsensitiveString id, XmlNode node) : base(id, node)
+    {
+      DataBindingManager.EntryManager = Impl.EntryManager;
+      ((IXmlDeserializable)ReportSettings).DeserializeFromXml(node);
+      ShowProgressDialog = node.Get("progressdialog", true);
+      UserRunLabel = node.Get<string>("UserRunLabel", null);
+      ShowTestModuleFullPath = node.Get("showtestmodulefullpath", false);
+
+      var doc = node.Root;
+      XmlNode dataSources;
+      if (doc != null && doc.Child(DataConnectorManager.DataSourcesXmlNodeName, out dataSources))
+      {
+        ((IXmlDeserializable)DataConnectorManager).DeserializeFromXml(dataSources);
+      }
+      if (doc != null && doc.Name == XmlNodeNames.TestSuite.TestSuiteDoc && doc.HasChild(XmlNodeNames.TestSuite.References))
+      {
+        DeSerializeAssemblyReferences(node);
+      }
+    }
+
     
     /// <summary>
     /// Creates a test suite from a file.
@@ -532,12 +572,12 @@ namespace Ranorex.Core.Testing
       {
         using (stream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
         {
-          doc.Write(stream, XmlFormattingMode.Indent);
+          doc.Write(stream, XmlFormattingMode.Multiline);
         }
       }
       else
       {
-        doc.Write(stream, XmlFormattingMode.Indent);
+        doc.Write(stream, XmlFormattingMode.Multiline);
       }
       
       this.HasDirtyModules = false;
@@ -835,7 +875,7 @@ namespace Ranorex.Core.Testing
     /// <param name="overallResult">The current value of the overall result.</param>
     /// <param name="childResult">The result of the last child of the test suite.</param>
     /// <param name="entry">The child for which the results should be combined.</param>
-    internal static TestResult InferResult(TestResult overallResult, TestResult childResult, TestSuiteEntry entry)
+    internal static TestResult InferResult(TestResult overallResult, TestResult childResult, TestSuiteEntry entry = null)
     {
       TestResult result = overallResult;
       

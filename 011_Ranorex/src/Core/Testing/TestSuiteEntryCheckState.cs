@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
+using Ranorex.Common.Extensions;
 
 namespace Ranorex.Core.Testing
 {

@@ -27,7 +27,7 @@ namespace Ranorex.Core.Testing
 		private ITestSuiteEntryRoot owner;
 		private List<TestSuiteEntry> entryCreationOrder;
 
-		public TestSuiteEntryDeSerializer(bool cloneMode, ITestSuiteEntryRoot owner, bool performInsertionValidation = true, bool updateGroupBindings = false)
+		public TestSuiteEntryDeSerializer(bool cloneMode = false, ITestSuiteEntryRoot owner = null, bool performInsertionValidation = true, bool updateGroupBindings = false)
 		{
 			this.cloneMode = cloneMode;
 			this.owner = owner;

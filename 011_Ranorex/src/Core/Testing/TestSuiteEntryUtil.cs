@@ -9,6 +9,7 @@ using Ranorex.Common.Validation;
 using Ranorex.Libs.Xml;
 using Ranorex.Core.Testing.Interfaces;
 using Ranorex.Libs;
+using Ranorex.Common.Extensions;
 
 namespace Ranorex.Core.Testing
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using Ranorex.Core.Xml;
 using Ranorex.Libs.Domain;
 using Ranorex.Libs.Xml;
 
@@ -17,7 +16,7 @@ namespace Ranorex.Core.Testing
             {
                 while (reader.Read()) // read all nodes
                 {
-                    if (reader.NodeType != XmlNodeType.Element)
+                    if (reader.NodeType != System.Xml.XmlNodeType.Element)
                         continue;
 
                     if (String.Equals(reader.Name, "testsuite", StringComparison.Ordinal))

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
 using Ranorex.Core.Testing.Interfaces;
-using Ranorex.Core.Xml;
 using Ranorex.Libs;
 using Ranorex.Libs.Xml;
 

@@ -29,6 +29,7 @@ using System.Text.RegularExpressions;
 
 namespace Ranorex.Core.Testing
 {
+    using Path = System.IO.Path;
     /// <summary>
     /// Encapsulates a TestSuite run.
     /// </summary>
@@ -36,7 +37,7 @@ namespace Ranorex.Core.Testing
     {
         static TestSuiteRunner()
         {
-            LoggerFactory.EnsureRanorexLogFileTargetConfigured();
+            LoggerFactory.EnsureRanorexLogFileTargetConfigured(null);
             logger = LogManager.GetCurrentClassLogger();
         }
 
@@ -369,7 +370,7 @@ namespace Ranorex.Core.Testing
             catch (Exception ex)
             {
                 ProcessAbortListener.IsUserAbortException(ex);
-                Report.Log(ReportLevel.Failure, "TestSuite", ex.GetExceptionFullMessage(),
+                Report.Log(ReportLevel.Failure, "TestSuite", ExceptionHelper.GetExceptionFullMessage(ex),
                     new SimpleReportMetadata("stacktrace", ex.StackTrace));
                 ActivityStack.Instance.RootActivity.Status = ActivityStatus.Failed;
 
@@ -379,7 +380,7 @@ namespace Ranorex.Core.Testing
             {
                 Report.End();
                 TestRunCompleted?.Invoke(null, EventArgs.Empty);
-                Services.Locator.GetInstance<ILifecycleService>()?.RaiseGracefulExit();
+                Ranorex.Libs.Services.Locator.GetInstance<ILifecycleService>()?.RaiseGracefulExit();
             }
         }
 
@@ -398,7 +399,7 @@ namespace Ranorex.Core.Testing
             RunTestRailsParams trParams = runParams.TestRailParam;
             if (trParams == null)
             {
-                var autoSync = Services.Locator.TryGetInstance<ITestRailParamProvider>()
+                var autoSync = Ranorex.Libs.Services.Locator.TryGetInstance<ITestRailParamProvider>()
                                                 ?.TryCreateFromAutoSync(testSuite, runParams.TrYamlFile);
 
                 if (autoSync == null)
@@ -450,7 +451,7 @@ namespace Ranorex.Core.Testing
         /// <param name="trParam">TestRail parameters holding the api credentials and upload options</param>
         private static IReportingServiceBuilder CreateReportingService(RunTestRailsParams trParam)
         {
-            var factory = Services.Locator.GetInstance<IReportingServiceBuilderFactory>();
+            var factory = Ranorex.Libs.Services.Locator.GetInstance<IReportingServiceBuilderFactory>();
             if (factory == null)
             {
                 throw new InvalidOperationException(string.Format(
@@ -801,7 +802,7 @@ namespace Ranorex.Core.Testing
                     activityContexts.Add(ActivityContext.Begin(rootActivity));
                     break;
                 case TestCaseNode tc:
-                    var execType = tc.DataContext?.Source == null ? ActivityExecType.Normal : ActivityExecType.DataIteration;
+                    var execType = tc.DataContext?.Source == null ? ActivityExecType.Execute : ActivityExecType.DataIteration;
                     var paramsDict = execType == ActivityExecType.DataIteration
                         ? new Dictionary<string, string>(tc.DataContext.CurrentMaskedRowData)
                         : new Dictionary<string, string>(tc.Parameters);
@@ -818,7 +819,7 @@ namespace Ranorex.Core.Testing
                     }
 
                     Activity tcActivity = new TestContainerActivity(tc, null, execType, 1, string.Empty, RetryInfo.Empty,
-                        paramsDict, maskDict, execType == ActivityExecType.Normal ? tc.Comment : string.Empty);
+                        paramsDict, maskDict, execType == ActivityExecType.Execute ? tc.Comment : string.Empty);
                     activities.Add(tcActivity);
                     activityContexts.Add(ActivityContext.Begin(tcActivity));
 

@@ -7,6 +7,8 @@ using Ranorex.Core.Repository;
 
 namespace Ranorex.Core.Tracing
 {
+    using DateTime = System.DateTime;
+    using Path = System.IO.Path;
     /// <summary>
     /// Each action is chained as a continuation of the previous one, so actions run one at a time,
     /// in queue order, on the thread pool. With TaskContinuationOptions.None a continuation also

@@ -203,7 +203,7 @@ namespace Ranorex.Core.Tracing
             // ActiveTracers read.
             if (tracers != PerfTracers.None)
             {
-                RxTelemetry.Client.CoreEvents.Track(CoreEvent.UsingPerfTracers);
+                RxTelemetry.Client.CoreEvents.Track(CoreEvent.RuntimeAnalyticTools);
 
                 var dir = Configuration.Current.Get<string>(TraceDirectoryKey);
                 SetupCsv(tracers, dir);

@@ -10,6 +10,7 @@ using System.Reflection;
 
 namespace Ranorex.Core.Variables
 {
+    using DateTime = System.DateTime;
    internal sealed class VariableService : IVariableService
    {
       private static readonly NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();

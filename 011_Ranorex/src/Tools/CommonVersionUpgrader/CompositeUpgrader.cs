@@ -2,8 +2,8 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Ranorex.Common.Types;
-using Ranorex.Core.Upgrading.CommonUpgrader;
 using Ranorex.Tools.CommonVersionUpgrader.Parser;
+using Ranorex.Common.Validation;
 
 namespace Ranorex.Tools.CommonVersionUpgrader
 {

@@ -1,6 +1,5 @@
 using System;
 using Ranorex.Common.Types;
-using Ranorex.Core.Upgrading.CommonUpgrader;
 
 namespace Ranorex.Tools.CommonVersionUpgrader
 {

@@ -4,8 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Ranorex.Common.Threading;
 using Ranorex.Common.Types;
-using Ranorex.Core.Upgrading.CommonUpgrader;
-using Ranorex.Core.Upgrading.CommonUpgrader.Dialog;
+using Ranorex.Common.Extensions;
 
 namespace Ranorex.Tools.CommonVersionUpgrader
 {
@@ -101,7 +100,7 @@ namespace Ranorex.Tools.CommonVersionUpgrader
             // messages.
             if (!info.FilesToUpgrade.Any())
             {
-                return TaskEx.FromResult(info.Messages.Merge(new UpgraderResult(root: info.Root)));
+                return Task.FromResult(info.Messages.Merge(new UpgraderResult(root: info.Root)));
             }
 
             if (upgradeSettings.AskUserForUpgrade)
@@ -112,7 +111,7 @@ namespace Ranorex.Tools.CommonVersionUpgrader
                 if (!shouldUpgrade)
                 {
                     // If the dialog is closed without a choice, this counts as cancelling.
-                    return TaskEx.FromResult(UpgraderResult.CreateCanceledByUser());
+                    return Task.FromResult(UpgraderResult.CreateCanceledByUser());
                 }
             }
             // we do not want to lock the UI while upgrading.

@@ -1,11 +1,11 @@
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
-using Ranorex.Core.Settings;
 using System;
 using System.IO;
 
 namespace Ranorex.Tools.CommonVersionUpgrader
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Paths for report and backup are fixed once at construction and share one timestamp.
     /// </summary>

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ranorex.Common.Serializing;
 using Ranorex.Common.Types;
 using Ranorex.Common.Util;
-using Ranorex.Libs.Check;
 using Ranorex.Libs.Collections;
-using Ranorex.Libs.Error;
+using Ranorex.Core;
 
 namespace Ranorex.Tools.CommonVersionUpgrader
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ranorex.Common.Serializing;
 using Ranorex.Common.Types;
 using Ranorex.Libs.Collections;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Ranorex.Common.Types;
-using Ranorex.Core.Upgrading.Report;
+using Ranorex.Common.Extensions;
 using Ranorex.Libs.Linq;
 
 namespace Ranorex.Tools.CommonVersionUpgrader
@@ -90,24 +90,24 @@ namespace Ranorex.Tools.CommonVersionUpgrader
             IEnumerable<AbsoluteFilePath> deletedFiles = null,
             IEnumerable<MovedFile> movedFiles = null,
             IEnumerable<AbsoluteFilePath> upgradedFiles = null,
-            IEnumerable<Message> otherMessages = null,
+            IEnumerable<Message> messages = null,
             AbsoluteFilePath? report = null,
-            AbsoluteFilePath? fileToUpgrade = null,
+            AbsoluteFilePath? root = null,
             bool canceledByUser = false)
         {
             this.CanceledByUser = canceledByUser;
             this.Report = report;
-            this.FileToUpgrade = fileToUpgrade;
-            if (!addedFiles.NullOrEmpty())
+            this.FileToUpgrade = root;
+            if (!addedFiles.IsNullOrEmpty())
                 this.AddedFiles = new HashSet<AbsoluteFilePath>(addedFiles);
-            if (!deletedFiles.NullOrEmpty())
+            if (!deletedFiles.IsNullOrEmpty())
                 this.DeletedFiles = new HashSet<AbsoluteFilePath>(deletedFiles);
-            if (!movedFiles.NullOrEmpty())
+            if (!movedFiles.IsNullOrEmpty())
                 this.MovedFiles = new HashSet<MovedFile>(movedFiles);
-            if (!upgradedFiles.NullOrEmpty())
+            if (!upgradedFiles.IsNullOrEmpty())
                 this.UpgradedFiles = new HashSet<AbsoluteFilePath>(upgradedFiles);
-            if (!otherMessages.NullOrEmpty())
-                this.OtherMessages = new List<Message>(otherMessages);
+            if (!messages.IsNullOrEmpty())
+                this.OtherMessages = new List<Message>(messages);
         }
 
         /// <summary>

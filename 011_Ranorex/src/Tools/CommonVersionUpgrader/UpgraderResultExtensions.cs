@@ -1,5 +1,4 @@
 using System.IO;
-using Ranorex.Core.Upgrading.Report;
 
 namespace Ranorex.Tools.CommonVersionUpgrader
 {
@@ -10,10 +9,10 @@ namespace Ranorex.Tools.CommonVersionUpgrader
         /// </summary>
         public static void WriteReportToFile(this UpgraderResult upgraderResult)
         {
-            string htmlString = new UpgradeReportTemplate(upgraderResult, upgraderResult.FileToUpgrade.Value).TransformText();
+            string htmlString = new UpgradeReportTemplate(upgraderResult, upgraderResult.FileToUpgrade).TransformText();
 
             // Write the string to a file
-            File.WriteAllText(upgraderResult.Report.Value.Value, htmlString);
+            File.WriteAllText(upgraderResult.Report.Value, htmlString);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using Ranorex.Common.Extensions;
 
 namespace Ranorex.Tools.CommonVersionUpgrader
 {

@@ -2,6 +2,7 @@ using Ranorex.Core;
 using System;
 using System.Linq;
 using System.Text;
+using Ranorex.Common.Data;
 
 namespace Ranorex.Tools.CommonVersionUpgrader
 {
@@ -135,7 +136,7 @@ namespace Ranorex.Tools.CommonVersionUpgrader
 
         public override int GetHashCode()
         {
-            return HashHelper.GetHashCode<int, int>(From.GetHashCode(), To.GetHashCode());
+            return HashHelper.HashCode(From.GetHashCode(), To.GetHashCode());
         }
 
         private static void CheckArguments(VersionChoice from, VersionChoice to)

@@ -6,6 +6,7 @@ using Ranorex.Libs;
 using Ranorex.Libs.TestSuite;
 using Ranorex.Libs.Xml;
 using Ranorex.Tools.CommonVersionUpgrader;
+using Ranorex.Core.Testing;
 
 namespace Ranorex.Tools.Version6Upgrader {
   static class CommonXmlUpgrading {
@@ -13,7 +14,14 @@ namespace Ranorex.Tools.Version6Upgrader {
     {
       if(node == null) throw new ArgumentNullException("node");
       // Throws on a null node. A file stamped exactly with version 6 counts as already upgraded.
-      return XmlTools.GetRxVersion(node) < UpgraderVersions.RanorexVersion6;
+      return GetRxVersion(node) < UpgraderVersions.RanorexVersion6;
+    }
+
+    private static Version GetRxVersion(XmlNode node)
+    {
+      Version version;
+      var text = node.Get<string>("rxversion", null) ?? node.Get<string>("version", null);
+      return Version.TryParse(text, out version) ? version : null;
     }
 
     internal struct TestSuiteEntryHierarchy {

@@ -6,6 +6,8 @@ using Ranorex.Core;
 using Ranorex.Libs;
 using Ranorex.Libs.Xml;
 using Ranorex.Tools.CommonVersionUpgrader;
+using Ranorex.Common.Extensions;
+using Ranorex.Common.Validation;
 
 namespace Ranorex.Tools.Version6Upgrader
 {
@@ -71,14 +73,16 @@ namespace Ranorex.Tools.Version6Upgrader
 				return;
 			}
 
-            if (newNode.NodeType == XmlNodeType.ElementWithCData
+            if (newNode.NodeType == XmlNodeType.Element
+                && newNode.Children != null && newNode.Children.Count == 1
+                && newNode.Children[0].NodeType == XmlNodeType.CData
                 && oldNode.Parent != null)
             {
                 var parentName = oldNode.Parent.Name;
                 if (parentName == "item" || parentName == "basepath")
                 {
                     // the C&P java code generation fails for <name><![CDATA[hello]]></name> but not for <name>hello</name>
-                    newNode.NodeType = XmlNodeType.ElementWithoutCData;
+                    newNode.Children[0].NodeType = XmlNodeType.Text;
                     return;
                 }
                 

@@ -6,6 +6,8 @@ using Ranorex.Core;
 using Ranorex.Libs.TestSuite;
 using Ranorex.Libs.Xml;
 using Ranorex.Tools.CommonVersionUpgrader;
+using Ranorex.Common.Extensions;
+using Ranorex.Core.Testing;
 
 namespace Ranorex.Tools.Version6Upgrader {
   /// <summary>

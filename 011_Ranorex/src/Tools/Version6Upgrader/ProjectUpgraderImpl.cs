@@ -6,6 +6,8 @@ using Ranorex.Common.Types;
 using Ranorex.Core;
 using Ranorex.Tools.CommonVersionUpgrader;
 using Ranorex.Tools.CommonVersionUpgrader.Parser;
+using Ranorex.Libs.Xml;
+using Ranorex.Common.Extensions;
 
 namespace Ranorex.Tools.Version6Upgrader {
   static class ProjectUpgraderImpl {

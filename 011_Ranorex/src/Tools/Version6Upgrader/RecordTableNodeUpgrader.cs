@@ -5,6 +5,8 @@ using Ranorex.Core;
 using Ranorex.Libs;
 using Ranorex.Libs.Xml;
 using Ranorex.Tools.CommonVersionUpgrader;
+using Ranorex.Common.Extensions;
+using Ranorex.Common.Validation;
 
 namespace Ranorex.Tools.Version6Upgrader
 {
@@ -156,7 +158,7 @@ namespace Ranorex.Tools.Version6Upgrader
                                     && oldNode.Parent.Parent.Name == "recordtable")
                                 {
                                     var fileName = file.File.Name.Value;
-                                    fileName = StringTools2.FixName(fileName, false);
+                                    fileName = StringTools2.FixName(fileName, false, string.Empty);
                                     if (fileName != oldNode.Parent.InnerText)
                                         newNode = new XmlNode(XmlNodeType.Text, null, null, fileName);
                                 }

@@ -2,6 +2,7 @@ using System;
 using Ranorex.Common.Types;
 using Ranorex.Core;
 using Ranorex.Tools.CommonVersionUpgrader;
+using Ranorex.Libs.Xml;
 
 namespace Ranorex.Tools.Version6Upgrader
 {

@@ -3,6 +3,7 @@ using System.IO;
 using Ranorex.Common.Types;
 using Ranorex.Core;
 using Ranorex.Tools.CommonVersionUpgrader;
+using Ranorex.Common.Extensions;
 
 namespace Ranorex.Tools.Version6Upgrader {
   internal sealed class SolutionUpgrader : Upgrader {

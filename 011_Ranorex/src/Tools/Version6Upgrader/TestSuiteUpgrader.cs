@@ -10,6 +10,9 @@ using Ranorex.Libs.Linq;
 using Ranorex.Libs.TestSuite;
 using Ranorex.Libs.Xml;
 using Ranorex.Tools.CommonVersionUpgrader;
+using Ranorex.Core.Testing;
+using Ranorex.Libs.Domain;
+using Ranorex.Common.Data;
 using HttpUtil = Ranorex.Libs.Xml.HttpUtil;
 
 namespace Ranorex.Tools.Version6Upgrader
@@ -409,14 +412,14 @@ namespace Ranorex.Tools.Version6Upgrader
 	{
 		public static IEnumerable <XmlNode> FlatList (XmlNode xmlToUpgrade)
 		{
-			return xmlToUpgrade.FromValue ()
+			return Seq.FromValue (xmlToUpgrade)
 				.Flatten (x => x?.Children)
 				.Choose ()
 				.Where (TestSuiteEntryXmlHelper.NodeRepresentsTestSuiteEntry);
 		}
 		public static List<XmlNode> FlatListOfDeeplyClonedNodes (XmlNode xmlToUpgrade)
 		{
-			return xmlToUpgrade.FromValue ()
+			return Seq.FromValue (xmlToUpgrade)
 				.Flatten (x => x?.Children)
 				.Choose ()
 				.Where (TestSuiteEntryXmlHelper.NodeRepresentsTestSuiteEntry)
@@ -452,7 +455,7 @@ namespace Ranorex.Tools.Version6Upgrader
 	{
 		public static IEnumerable <XmlNode> FlatListOfNodes (XmlNode xmlToUpgrade)
 		{
-			return xmlToUpgrade.FromValue ().Flatten (x => x?.Children);
+			return Seq.FromValue (xmlToUpgrade).Flatten (x => x?.Children);
 		}
 	}
 }

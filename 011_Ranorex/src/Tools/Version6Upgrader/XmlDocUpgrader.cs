@@ -5,6 +5,8 @@ using Ranorex.Common.Types;
 using Ranorex.Core;
 using Ranorex.Libs.Xml;
 using Ranorex.Tools.CommonVersionUpgrader;
+using Ranorex.Common.Extensions;
+using Ranorex.Common.Validation;
 
 namespace Ranorex.Tools.Version6Upgrader
 {
@@ -79,7 +81,7 @@ namespace Ranorex.Tools.Version6Upgrader
             CopyAndUpgradeNode(oldDoc, newDoc);
 
             XmlHelper.WriteXmlToFile(newDoc, File);
-            return new UpgraderResult(filesWithChanges: File.ToEnumerable(), messages: messages);
+            return new UpgraderResult(upgradedFiles: File.ToEnumerable(), messages: messages);
         }
 
         /// <summary>

@@ -8,6 +8,12 @@ namespace Ranorex.Core.Injection.Pipes
     /// </summary>
     internal static class RemoteExceptionReconstructor
     {
+        /// <summary>The error text for an exception: "AssemblyQualifiedTypeName: message" (read by <see cref="Reconstruct"/>).</summary>
+        internal static string Encode(Exception exception)
+        {
+            return exception == null ? null : exception.GetType().AssemblyQualifiedName + ": " + exception.Message;
+        }
+
         internal static Exception Reconstruct(string remoteError, string message)
         {
             var separator = remoteError == null ? -1 : remoteError.IndexOf(": ", StringComparison.Ordinal);

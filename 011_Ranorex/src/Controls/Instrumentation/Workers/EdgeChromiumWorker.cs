@@ -74,7 +74,7 @@ namespace Ranorex.Controls.Instrumentation.Workers
             // Open the extension page so the user can enable the extension
             if (installMode == EdgeChromiumOptions.InstallModes.MessageHostAndExtension && installAddonWithUiInteraction)
             {
-                Host.Current.OpenBrowser("https://chrome.google.com/webstore/detail/ranorex-automation/" + ChromiumBasedWorker.ChromeExtensionID, "edgechromium", String.Empty);
+                Host.Current.OpenBrowser("https://chrome.google.com/webstore/detail/ranorex-automation/" + ChromiumBasedWorker.ChromeExtensionID, "edgechromium");
             }
 
             if (installMode == EdgeChromiumOptions.InstallModes.MessageHost || installMode == EdgeChromiumOptions.InstallModes.MessageHostAndExtension)

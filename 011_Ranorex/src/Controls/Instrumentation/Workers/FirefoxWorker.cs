@@ -10,7 +10,7 @@ using Ranorex.Core.Instrumentation;
 using Ranorex.Core.Instrumentation.Workers;
 using Ranorex.Core.Messaging;
 
-using static Ranorex.Common.Types;
+using Ranorex.Common.Types;
 
 namespace Ranorex.Controls.Instrumentation.Workers
 {

@@ -10,6 +10,7 @@ using NLog;
 using Ranorex.Core;
 using Ranorex.Core.Instrumentation;
 using Ranorex.Core.Messaging;
+using Message = Ranorex.Core.Messaging.Message;
 using Ranorex.Core.WinApi;
 using Ranorex.Libs;
 using Ranorex.Libs.Threading;
@@ -17,6 +18,7 @@ using HostMachineInformation = Ranorex.Core.HostMachineInformation;
 
 namespace Ranorex.Controls.Instrumentation.Workers
 {
+    using DateTime = System.DateTime;
     internal class FlexWorker : MessagePublisher, IWorker
     {
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();

@@ -2,8 +2,6 @@ using System.Windows.Forms;
 
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Services.Configuration;
-using Ranorex.Core.Services.Configuration.MaintenanceMode;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
 

@@ -4,7 +4,6 @@ using System.IO;
 using Ranorex.Core.Resolver;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Services.Configuration;
 
 namespace Ranorex.Core.Controls.MaintenanceMode
 {

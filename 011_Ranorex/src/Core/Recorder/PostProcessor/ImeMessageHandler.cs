@@ -1,6 +1,7 @@
 using System;
 using Ranorex.Core.Injection;
 using Ranorex.Libs.Util;
+using static Ranorex.Core.WinApi.Hooks;
 
 namespace Ranorex.Core.Recorder.PostProcessor
 {

@@ -44,7 +44,7 @@ namespace Ranorex.Core.Recorder.PostProcessor
 				    	if (down.ElementLocation.IsFixed) {
 				    		mouseMove.ElementLocation = new Location(down.ElementLocation.FixedLocation + new Size(8, -8));
 				    	} else {
-				    		if (Configuration.Current.Recorder.CoordinateMode == CoordinateMode.CalculateFrequently) {
+				    		if (Configuration.Current.Recorder.CoordinateMode == Core.Recorder.Recorder.CoordinateMode.CalculateFrequently) {
 				    			mouseMove.ElementLocation = Location.UpperRight;
 				    		} else {
 				    			var loc = down.ElementLocation.ProportionalLocation;

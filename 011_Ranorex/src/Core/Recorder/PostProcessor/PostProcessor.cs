@@ -7,7 +7,6 @@ using Ranorex.Core.Remoting.RecordItems;
 
 namespace Ranorex.Core.Recorder.PostProcessor
 {
-  internal delegate void PostProcessHandler(PostProcessState state);
 
   internal class RecordItemPostProcessor : IRecordItemPostProcessor
   {

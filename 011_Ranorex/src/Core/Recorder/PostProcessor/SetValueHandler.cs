@@ -2,7 +2,6 @@
 
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Ranorex.Core.Support;
 
 #endregion
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Ranorex.Core.Code;
 using Ranorex.Core.Controls;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Validation;
@@ -194,15 +193,15 @@ namespace Ranorex.Core.Recorder.Touch
 			switch (fieldName)
 			{
 			case FieldDirection:
-				RecordItemHelpers.UpdateRecordItemProperty(this, editorText, DirectionBindingTarget, selectedVariable,
+				RecordItemHelpers.UpdateRecordItemProperty<SwipeRecordItem, GestureDirection>(this, editorText, DirectionBindingTarget, selectedVariable,
 				                                           (o, v) => o.SwipeDirection = v);
 				break;
 			case FieldSwipeDuration:
-				RecordItemHelpers.UpdateRecordItemProperty(this, editorText, SwipeDurationBindingTarget, selectedVariable,
+				RecordItemHelpers.UpdateRecordItemProperty<SwipeRecordItem, Duration>(this, editorText, SwipeDurationBindingTarget, selectedVariable,
 				                                           (o, v) => o.SwipeDuration = v);
 				break;
 			case FieldDistance:
-				RecordItemHelpers.UpdateRecordItemProperty(this, editorText, DistanceBindingTarget, selectedVariable,
+				RecordItemHelpers.UpdateRecordItemProperty<SwipeRecordItem, Distance>(this, editorText, DistanceBindingTarget, selectedVariable,
 				                                           (o, v) => o.Distance = v);
 				break;
 			default:

@@ -9,10 +9,8 @@ using Ranorex.Core.Utils.Xml;
 using Ranorex.Common.Extensions;
 using Ranorex.Core.Remote.Store;
 using Ranorex.Common;
-using Ranorex.Common.RDL.Reference;
 using Ranorex.Libs;
 #if !RANOREX_SELENIUM_PLUGIN
-using Ranorex.Adapter.Extensions;
 #endif
 
 namespace Ranorex.Core.Remote.Service
@@ -383,12 +381,12 @@ namespace Ranorex.Core.Remote.Service
             switch (techname)
             {
                 case "WebDriver":
-                    RxTelemetry.Client.CoreEvents.Track(Contracts.Core.Telemetry.CoreEvent.SelectWebEndpoint);
+                    RxTelemetry.Client.CoreEvents.Track(Contracts.Core.Telemetry.CoreEvent.WebDriverIntegration);
                     break;
 
                 case "iOS":
                 case "Android":
-                    RxTelemetry.Client.CoreEvents.Track(Contracts.Core.Telemetry.CoreEvent.SelectMobileEndpoint);
+                    RxTelemetry.Client.CoreEvents.Track(Contracts.Core.Telemetry.CoreEvent.MobileRemoteIntegration);
                     break;
             }
         }

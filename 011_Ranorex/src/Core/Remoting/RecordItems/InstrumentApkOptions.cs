@@ -7,10 +7,7 @@ using System.Text;
 using Ranorex.Core.CmdLine;
 using Ranorex.Core.Config;
 using Ranorex.Libs;
-using Ranorex.Libs.Json;
 using Ranorex.Libs.Xml;
-using Ranorex.Libs.Xml.Extensions;
-using Ranorex.Core.Support;
 
 namespace Ranorex.Core.Remoting.RecordItems
 {

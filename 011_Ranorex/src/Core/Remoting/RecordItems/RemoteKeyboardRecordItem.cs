@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Ranorex.Core.Cell;
-using Ranorex.Core.Configuration;
 using Ranorex.Core.Controls;
 using Ranorex.Core.Recorder;
-using Ranorex.Core.Support;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Validation;
 using Ranorex.Libs;
 using Ranorex.Libs.Xml;
-using Ranorex.Libs.Xml.Extensions;
 
 namespace Ranorex.Core.Remoting.RecordItems
 {
@@ -247,7 +243,7 @@ namespace Ranorex.Core.Remoting.RecordItems
 			if(fieldName == FieldTagKey)
             {
                 var keyBindingVariableName = GetBoundVariableName(KeyBindingTarget);
-                return controlFactory.CreatePlatformHintEditComboBox(Key, keyBindingVariableName, subItem.Bounds, SupportedKeyValues, isAutomationRecorded: Info != null);
+                return controlFactory.CreatePlatformHintEditComboBox(Key, keyBindingVariableName, subItem.Bounds, SupportedKeyValues, true, Info != null);
             }
 			return null;
 		}
@@ -265,7 +261,7 @@ namespace Ranorex.Core.Remoting.RecordItems
 		{
 			if (fieldName == FieldTagKey)
 			{
-                this.UpdateRecordItemProperty(editorText, KeyBindingTarget, selectedVariable,
+                RecordItemHelpers.UpdateRecordItemProperty<RemoteKeyboardRecordItem, string>(this, editorText, KeyBindingTarget, selectedVariable,
                     (o, v) => o.Key = v);
 			}
 			else

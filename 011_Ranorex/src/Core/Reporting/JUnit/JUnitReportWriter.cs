@@ -4,14 +4,13 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using Ranorex.Common.Extensions;
-using Ranorex.Common.Path;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
 using Ranorex.Libs.Xml;
-using Reporting;
 
 namespace Ranorex.Core.Reporting.JUnit
 {
+    using DateTime = System.DateTime;
 	internal sealed class JUnitReportWriter
 	{
 		#region JUnit XML namespace
@@ -272,7 +271,7 @@ namespace Ranorex.Core.Reporting.JUnit
 
 					if (testCaseActivity.Status == ActivityStatus.Ignored)
 					{
-						if (testCaseActivity.ConditionState == ConditionState.Failed)
+						if (testCaseActivity.ConditionState == ConditionState.NotMet)
 						{
 							string errorBehavior = testCase != null ? testCase.ErrorBehavior.ToString() : "Unknown";
 							SkippedMessage = new Skipped($"Skipped [Error Behavior: {errorBehavior}].");

@@ -5,6 +5,7 @@ using Constants = Ranorex.Core.Constants;
 
 namespace Ranorex.Core.Reporting.JUnit
 {
+    using DateTime = System.DateTime;
     /// <summary>
     /// Method extensions for writing JUnit reports.
     /// </summary>

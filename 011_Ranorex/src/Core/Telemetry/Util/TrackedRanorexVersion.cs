@@ -3,6 +3,7 @@ using System.Reflection;
 using Ranorex.Libs;
 
 namespace Ranorex.Core.Telemetry.Util;
+using Path = System.IO.Path;
 
 internal static class TrackedRanorexVersion
 {

@@ -1,9 +1,6 @@
 using System;
-using Ranorex.Common.Extensions.EnumExtensions;
-using Ranorex.Common.Extensions.LookupTableExtensions;
-using Ranorex.Common.Extensions.TreeOperationExtensions;
+using static Ranorex.Common.Extensions.TreeOperationExtensions;
 using Ranorex.Common.Types;
-using Ranorex.Core.Resources;
 using Ranorex.Core.Testing.Interfaces;
 using Ranorex.Libs;
 using Ranorex.Libs.Xml;

@@ -1,10 +1,6 @@
 using System;
 using System.Diagnostics.Contracts;
-using Ranorex.Common.Extensions.EnumExtensions;
-using Ranorex.Common.Extensions.LookupTableExtensions;
-using Ranorex.Common.Extensions.TreeOperationExtensions;
 using Ranorex.Common.Types;
-using Ranorex.Core.Resources;
 using Ranorex.Core.Testing.Interfaces;
 using Ranorex.Libs;
 using Ranorex.Libs.Xml;

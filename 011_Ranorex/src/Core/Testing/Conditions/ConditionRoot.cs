@@ -5,7 +5,7 @@ using Ranorex.Core.Testing.Interfaces;
 using Ranorex.Libs.Domain;
 using Ranorex.Libs.Xml;
 using Ranorex.Common.Extensions;
-using Res = Ranorex.Common.Types.Res<Ranorex.Core.Testing.Conditions.EvaluationResult, Ranorex.Core.Testing.Conditions.Error>;
+using Res = Ranorex.Common.Types.Res<Ranorex.Core.Testing.EvaluationResult, Ranorex.Core.Testing.Conditions.Error>;
 
 namespace Ranorex.Core.Testing.Conditions
 {

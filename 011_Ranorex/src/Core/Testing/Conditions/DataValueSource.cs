@@ -112,7 +112,7 @@ namespace Ranorex.Core.Testing.Conditions
         /// </summary>
         Res IValidateable.Validate()
         {
-            var exceptionMessage = (Common.Types.OptCombinators.UnwrapOrDefault(bindingType) == DataBindingType.DataSource)
+            var exceptionMessage = (Common.Types.OptCombinators.UnwrapOrDefault(bindingType) == DataBindingType.DataConnector)
                 ? CoreResources.InvalidDataSourceNameMessage 
                 : CoreResources.InvalidParamSourceNameMessage;
             if (this.Binding == null)
@@ -148,7 +148,7 @@ namespace Ranorex.Core.Testing.Conditions
                 {
                     ErrorCase = ErrorCase.ArgumentNull,
                     ExceptionObj = new ArgumentException("'Name' not set"),
-                    Message = (Common.Types.OptCombinators.UnwrapOrDefault(bindingType) == DataBindingType.DataSource)
+                    Message = (Common.Types.OptCombinators.UnwrapOrDefault(bindingType) == DataBindingType.DataConnector)
                         ? CoreResources.InvalidDataValueSourceMessage
                         : CoreResources.InvalidParamValueSourceMessage
                 });
@@ -159,7 +159,7 @@ namespace Ranorex.Core.Testing.Conditions
                 {
                     ErrorCase = ErrorCase.LeftArgumentInvalid,
                     ExceptionObj = new ArgumentException("'Binding' not valid"),
-                    Message = (Common.Types.OptCombinators.UnwrapOrDefault(bindingType) == DataBindingType.DataSource)
+                    Message = (Common.Types.OptCombinators.UnwrapOrDefault(bindingType) == DataBindingType.DataConnector)
                         ? CoreResources.InvalidDataValueSourceMessage
                         : CoreResources.InvalidParamValueSourceMessage
                 });

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
-using Ranorex.Common.Extensions.OutputTypeExtensions;
 using Ranorex.Common.Types;
 using Ranorex.Core.Testing.Interfaces;
 using Ranorex.Libs;

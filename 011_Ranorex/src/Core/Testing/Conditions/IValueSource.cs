@@ -1,13 +1,9 @@
 using System;
 using System.Diagnostics.Contracts;
-using Ranorex.Common.Extensions.OutputTypeExtensions;
 using Ranorex.Common.Types;
 using Ranorex.Core.Data;
-using Ranorex.Core.Resources;
 using Ranorex.Core.Testing.Interfaces;
 using Ranorex.Libs.Xml;
-using Ranorex.Core.Extensions.EnumerableExtensions;
-using Ranorex.Core.Logging;
 using Ranorex.Core.Utils;
 using Ranorex.Libs;
 

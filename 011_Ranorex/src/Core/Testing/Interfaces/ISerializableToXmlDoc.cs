@@ -1,7 +1,6 @@
 using Ranorex.Common.Types;
 using Ranorex.Core.Data;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Xml;
 using Ranorex.Libs.Xml;
 
 namespace Ranorex.Core.Testing.Interfaces

@@ -10,7 +10,7 @@ namespace Ranorex.Core.Testing.Interfaces
             // The root is the test suite document, and the node writes itself beneath it.
             XmlDoc doc = new(XmlNodeNames.TestSuite.TestSuiteDoc);
             node.SerializeToXml(doc);
-            return doc.ToXmlString(XmlFormattingMode.Indented);
+            return doc.ToXmlString(XmlFormattingMode.Multiline);
         }
     }
 }

@@ -1,11 +1,9 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using Ranorex.Core.Controls.MaintenanceMode;
-using Ranorex.Core.Logging.Media;
 using Ranorex.Core.Messaging;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.UISearch;
 using Ranorex.Core.Resolver;
 
 namespace Ranorex.Core.Testing.Services

@@ -6,8 +6,9 @@ using Ranorex.Core.Repository;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Telemetry.Util;
 using Ranorex.Libs;
-using Ranorex.Common.Polly;
+using Polly;
 using Ranorex.Common.Validation;
+using Ranorex.Core.Controls;
 
 namespace Ranorex.Core.Testing.Services
 {

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Ranorex.Core.IO;
 
 namespace Ranorex.Core.Utils.Domain
 {

@@ -5,6 +5,7 @@ using Ranorex.Libs;
 
 namespace Ranorex.Core.Utils.Domain
 {
+    using Path = System.IO.Path;
     internal static class StandaloneApplications
     {
         /// <summary>

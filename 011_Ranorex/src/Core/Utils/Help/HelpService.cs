@@ -1,6 +1,5 @@
 using System;
 using Ranorex.Common.Validation;
-using Ranorex.Libs.Logging;
 
 namespace Ranorex.Core.Utils.Help
 {

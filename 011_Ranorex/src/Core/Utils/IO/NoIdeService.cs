@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Ranorex.Common.Types;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Utils.Domain;
 using Ranorex.Libs;
 using Ranorex.Libs.FormsTheme;
-using Ranorex.Libs.FormsTheme.Styles.Contracts;
 
 namespace Ranorex.Core.Utils.IO
 {

@@ -76,7 +76,7 @@ namespace Ranorex.Core.Utils.IO
 
 		private static IEnumerable<string> Path(string key)
 		{
-			return key.Split(seperator).Reverse().Skip(1).Reverse();
+			return key.Split(seperator).AsEnumerable().Reverse().Skip(1).Reverse();
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using Ranorex.Core.Utils.Domain;
-using Ranorex.Libs.Logging;
 
 namespace Ranorex.Core.Utils.IO
 {

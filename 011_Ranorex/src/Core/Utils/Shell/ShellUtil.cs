@@ -54,7 +54,7 @@ namespace Ranorex.Core.Utils.Shell
             try
             {
                 var file = Shell.Value.NameSpace(linkFile.Directory.Value)?.Items()?.Item(linkFile.File.Value);
-                return (ShellLinkObject)file?.GetLink;
+                return (IShellLinkDual)file?.GetLink;
             }
             catch (Exception ex)
             {

@@ -96,7 +96,7 @@ namespace Ranorex.Tools.CommonVersionUpgrader.Parser
 
             foreach (var projectItem in relevantItems)
             {
-                ProcessProjectItem(projectDirectory.Value, projectItem);
+                ProcessProjectItem(projectDirectory, projectItem);
             }
 
           
@@ -110,14 +110,14 @@ namespace Ranorex.Tools.CommonVersionUpgrader.Parser
                 fp = FilePath.FromString(projectItem.EvaluatedInclude);
                 // Relative includes resolve against the project directory, for example "Sub\A.cs"
                 // under C:\P becomes C:\P\Sub\A.cs.
-                var absoluteFilePath = fp.Value.IsAbsolute ? fp.Value.ToAbsolute() : fp.Value.ToAbsolute(projectDirectory);
+                var absoluteFilePath = fp.IsAbsolute ? fp.ToAbsolute() : fp.ToAbsolute(projectDirectory);
                 results.Add(absoluteFilePath);
             }
             catch (Exception ex)
             {
                 // If parsing failed, fp is still null and the warning shows the raw include text
                 // instead.
-                var foundFp = fp.HasValue ? fp.Value.Value : projectItem.EvaluatedInclude;
+                var foundFp = fp != null ? fp.Value : projectItem.EvaluatedInclude;
                 var msg = new Message(Message.MessageLevel.Warning, ex.Message, foundFp);
                 messages.Add(msg);
             }

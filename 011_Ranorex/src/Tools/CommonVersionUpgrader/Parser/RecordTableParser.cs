@@ -5,6 +5,8 @@ using Ranorex.Core.Repository;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ranorex.Libs.Xml;
+using Ranorex.Common.Extensions;
 
 namespace Ranorex.Tools.CommonVersionUpgrader.Parser
 {
@@ -51,15 +53,15 @@ namespace Ranorex.Tools.CommonVersionUpgrader.Parser
                 try
                 {
                     fp = FilePath.FromString(word);
-                    if (fp.Value.IsAbsolute)
-                        return GenericExtensions.ToEnumerable(fp.Value.ToAbsolute());
+                    if (fp.IsAbsolute)
+                        return GenericExtensions.ToEnumerable(fp.ToAbsolute());
 
                     // Relative repository paths resolve against the recording's own directory.
-                    return GenericExtensions.ToEnumerable(fp.Value.ToAbsolute(recordTableFile.Directory));
+                    return GenericExtensions.ToEnumerable(fp.ToAbsolute(recordTableFile.Directory));
                 }
                 catch (Exception ex)
                 {
-                    var foundFp = fp.HasValue ? fp.Value.Value : word;
+                    var foundFp = fp != null ? fp.Value : word;
                     var msg = new Message(Message.MessageLevel.Warning, ex.Message, foundFp);
                     messages.Add(msg);
                 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
+using Ranorex.Common.Validation;
 
 namespace Ranorex.Tools.CommonVersionUpgrader.Parser
 {
@@ -80,9 +81,9 @@ namespace Ranorex.Tools.CommonVersionUpgrader.Parser
                         else if (guidProject == ProjectTypeGuids.CSharp || guidProject == ProjectTypeGuids.VBNet)
                         {
                             var absoluteFp = GetAbsolutePath(location);
-                            if (absoluteFp.HasValue)
+                            if (absoluteFp != null)
                             {
-                                results.Add(absoluteFp.Value);
+                                results.Add(absoluteFp);
                             }
                         }
                     }
@@ -117,9 +118,9 @@ namespace Ranorex.Tools.CommonVersionUpgrader.Parser
                 {
                     var location = match.Result("${Value}");
                     var absoluteFp = GetAbsolutePath(location);
-                    if (absoluteFp.HasValue)
+                    if (absoluteFp != null)
                     {
-                        results.Add(absoluteFp.Value);
+                        results.Add(absoluteFp);
                     }
                 }
             }
@@ -132,7 +133,7 @@ namespace Ranorex.Tools.CommonVersionUpgrader.Parser
             {
                 fp = FilePath.FromString(location);
                 // Relative locations resolve against the solution directory.
-                var absoluteFp = fp.Value.IsAbsolute ? fp.Value.ToAbsolute() : fp.Value.ToAbsolute(solutionFilePath.Directory);
+                var absoluteFp = fp.IsAbsolute ? fp.ToAbsolute() : fp.ToAbsolute(solutionFilePath.Directory);
                 return absoluteFp;
             }
             catch (Exception ex)

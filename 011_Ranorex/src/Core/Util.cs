@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Ranorex.Core.Utils.Domain;
+
+namespace Ranorex.Core
+{
+    /// <summary>
+    /// Helpers and names shared by the core and the tools.
+    /// </summary>
+    public static class Util
+    {
+        public const string APP_LAUNCHER_NAME = "Ranorex.AppLauncher.exe";
+        public const string UIA_LAUNCHER_NAME = "Ranorex.UiaLauncher";
+        public const string REMOTE_HOST_NAME = "Ranorex.RemoteHost";
+        public const string TESTSUITE_RUNNER_LAUNCHER_NAME = "TestSuiteRunner.exe";
+        public const string TEST_EXEC_MONITOR_NAME = "TestExecMonitor.exe";
+        public static readonly string SPY_LAUNCHER_NAME = AppNames.SpyExe;
+
+        /// <summary>Returns the capabilities of the element including its dynamic capability.</summary>
+        public static IEnumerable<Capability> GetStaticAndDynamicCapabilities(Element element)
+        {
+            var result = element.Capabilities.ToList();
+            var dynamic = element.DynamicCapability;
+            if (dynamic != null && !result.Contains(dynamic))
+                result.Add(dynamic);
+            return result;
+        }
+
+        /// <summary>Waits; on a UI thread the messages are processed meanwhile.</summary>
+        public static void SafeThreadSleep(int milliseconds)
+        {
+            if (Application.MessageLoop)
+            {
+                var end = Environment.TickCount + milliseconds;
+                do
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(Math.Min(10, Math.Max(0, end - Environment.TickCount)));
+                }
+                while (Environment.TickCount - end < 0);
+            }
+            else
+            {
+                Thread.Sleep(milliseconds);
+            }
+        }
+
+        /// <summary>Shows a cursor until disposed.</summary>
+        public sealed class CursorContext : IDisposable
+        {
+            private readonly Cursor previous;
+
+            public CursorContext(Cursor cursor)
+            {
+                previous = Cursor.Current;
+                Cursor.Current = cursor;
+            }
+
+            public void Dispose()
+            {
+                Cursor.Current = previous;
+            }
+        }
+
+        /// <summary>Hides the visible forms of this process that overlap an area until disposed.</summary>
+        public sealed class HideFormsContext : IDisposable
+        {
+            private readonly List<System.Windows.Forms.Form> hidden = new List<System.Windows.Forms.Form>();
+
+            public HideFormsContext(Rectangle area)
+            {
+                foreach (var form in Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
+                {
+                    if (form.Visible && form.Bounds.IntersectsWith(area))
+                    {
+                        form.Hide();
+                        hidden.Add(form);
+                    }
+                }
+                if (hidden.Count > 0)
+                    Application.DoEvents();
+            }
+
+            public void Dispose()
+            {
+                foreach (var form in hidden)
+                {
+                    if (!form.IsDisposed)
+                        form.Show();
+                }
+            }
+        }
+    }
+}
