@@ -3,7 +3,6 @@ using Ranorex.Common.Util;
 using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Util;
 using Ranorex.Dex.Components;
-using Ranorex.Dex.Files;
 using System;
 using System.Collections.Generic;
 

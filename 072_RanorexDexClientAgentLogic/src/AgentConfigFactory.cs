@@ -5,7 +5,6 @@ using Ranorex.Common.Util;
 using Ranorex.Dex.Common;
 using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Util;
-using Ranorex.Dex.Files;
 using Ranorex.Dex.Infrastructure;
 using Ranorex.Dex.Infrastructure.Config;
 using Nett;

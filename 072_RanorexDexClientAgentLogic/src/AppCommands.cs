@@ -1,8 +1,6 @@
 using Ranorex.Common.Data;
-using Ranorex.Dex.Client.Agent.Logic.ViewModel;
 using Ranorex.Dex.Client.Common;
 using Ranorex.Dex.Client.Common.Mvvm;
-using Ranorex.Dex.Files;
 using System.Linq;
 
 namespace Ranorex.Dex.Client.Agent.Logic

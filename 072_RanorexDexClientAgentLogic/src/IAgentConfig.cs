@@ -1,4 +1,3 @@
-using Ranorex.Dex.Common.Constants.Endpoint;
 using System;
 using System.Collections.Generic;
 using Ranorex.Common.Types;

@@ -932,5 +932,19 @@ namespace Ranorex.Common.Extensions
 
 		#endregion Implementations
 
+
+		/// <summary>
+		/// Calls the action with the first element, if there is one.
+		/// </summary>
+		/// <returns>Whether there was a first element.</returns>
+		public static bool HasFirstThen<T>(this IEnumerable<T> source, Action<T> action)
+		{
+			foreach (var first in source)
+			{
+				action(first);
+				return true;
+			}
+			return false;
+		}
 	}
 }

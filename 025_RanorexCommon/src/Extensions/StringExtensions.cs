@@ -172,5 +172,13 @@ namespace Ranorex.Common.Extensions
 		{
 			return starts.Any(s => value.StartsWith(s));
 		}
+
+		/// <summary>
+		/// The string as option; null and empty strings give none.
+		/// </summary>
+		public static Types.Opt<string> NotEmptyAsOpt(this string value)
+		{
+			return string.IsNullOrEmpty(value) ? Types.Opt<string>.None : new Types.Opt<string>(value);
+		}
 	}
 }

@@ -117,5 +117,19 @@ namespace Ranorex.Common.Extensions
             foreach (var k in dictionary.Keys.Where(k => predicate(k)).ToArray())
                 dictionary.Remove(k);
         }
+
+        /// <summary>
+        /// The values joined by the separator.
+        /// </summary>
+        public static string ToValueString<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, string separator) {
+            return string.Join(separator, dictionary.Values);
+        }
+
+        /// <summary>
+        /// One line "key{separator}value" per entry, in the order of the given sort key.
+        /// </summary>
+        public static string ToReadableString<TKey, TValue, TOrder>(this IDictionary<TKey, TValue> dictionary, Func<KeyValuePair<TKey, TValue>, TOrder> orderBy, string separator) {
+            return string.Join(Environment.NewLine, dictionary.OrderBy(orderBy).Select(kv => $"{kv.Key}{separator}{kv.Value}"));
+        }
     }
 }

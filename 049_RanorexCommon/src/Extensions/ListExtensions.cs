@@ -58,5 +58,22 @@ namespace Ranorex.Common.Extensions {
 
             return true;
         }
+
+        /// <summary>
+        /// Adds every value of the enum type and returns the same set.
+        /// </summary>
+        public static HashSet<T> AddAllValues<T>(this HashSet<T> set) where T : struct, Enum {
+            set.UnionWith(Enum.GetValues(typeof(T)).Cast<T>());
+            return set;
+        }
+
+        /// <summary>
+        /// A new set holding all items except the given one.
+        /// </summary>
+        public static HashSet<T> ReturnAllBut<T>(this HashSet<T> set, T item) {
+            var result = new HashSet<T>(set);
+            result.Remove(item);
+            return result;
+        }
     }
 }

@@ -4,7 +4,6 @@ using Ranorex.Dex.Client.Panel.Logic;
 using Ranorex.Dex.Client.Panel.Logic.Environment;
 using Ranorex.Dex.Client.Panel.Logic.ViewModels;
 using Ranorex.Dex.Common;
-using Ranorex.Dex.Common.Network;
 using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Util;
 using Ranorex.Dex.Components;

@@ -10,24 +10,13 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using ICSharpCode.AvalonEdit;
-using Ranorex.Dex.Client.Agent.Logic.Extensions;
 using Ranorex.Dex.Client.Common;
 using Ranorex.Dex.Common.Util;
-using Ranorex.Dex.Common.Util.Error;
-using Ranorex.Dex.Common.Util.Info;
 using NLog;
-using CalroRix.Properties;
 using Ranorex.Dex.Localization;
 using NLog.Config;
 using NLog.Targets;
-using Ranorex.Dex.Agent.Networking;
-using Ranorex.Common.Settings;
-using Ranorex.Dex.Client.Agent.Networking;
-using Ranorex.Dex.Client.Common.Interfaces.UserMessages;
-using Ranorex.Dex.Client.Common.Security;
-using Ranorex.Dex.Common.Components;
 using Ranorex.Dex.Infrastructure;
-using Ranorex.Dex.Services.Players.Infrastructure;
 using Ranorex.Common;
 
 namespace Ranorex.Dex.Client.Agent.Views
@@ -116,7 +105,7 @@ namespace Ranorex.Dex.Client.Agent.Views
 					return;
 
 				// Remove from parent (if it has one)
-				(VisualTreeHelper.GetParent(editorInstance) as Panel)?.Children.Remove(editorInstance);
+				(VisualTreeHelper.GetParent(editorInstance) as System.Windows.Controls.Panel)?.Children.Remove(editorInstance);
 
 				editorGrid.Children.Clear();
 				editorGrid.Children.Add(editorInstance);
@@ -131,7 +120,7 @@ namespace Ranorex.Dex.Client.Agent.Views
 
 		private void HandleHyperlinkClick(object sender, RoutedEventArgs e)
 		{
-			BaseServices.WebIO.OpenWebsite(CommonUrls.AgentWebsite);
+			BaseServices.WebIO.OpenWebsite(CommonUrls.LinkRanorexRemoteLandingPage);
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace Ranorex.Dex.Client.Agent.Views
 		/// </summary>
 		private void OnDownloadManually(object sender, RoutedEventArgs e)
 		{
-			BaseServices.WebIO.OpenWebsite(CommonUrls.InstallRuntimeManual);
+			BaseServices.WebIO.OpenWebsite(CommonUrls.LinkRanorexDownloadArchive);
 		}
 	}
 }

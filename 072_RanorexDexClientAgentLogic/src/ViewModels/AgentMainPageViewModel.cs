@@ -1,7 +1,9 @@
+using Ranorex.Common.Flow;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Dex.Client.Common;
 using Ranorex.Dex.Client.ViewModels;
+using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Util;
 using Ranorex.Dex.Components.Domain;
 using Ranorex.Dex.Infrastructure;
@@ -10,7 +12,7 @@ using System.Windows.Input;
 
 namespace Ranorex.Dex.Client.Agent.Logic.ViewModels
 {
-    internal sealed class AgentMainPageViewModel : PageNavigationViewModel, IAgentMainPageViewModel
+    internal sealed class AgentMainPageViewModel : PageNavigationViewModel, IAgentMainPageViewModel, IPageViewModel
     {
         #region Fields, properties
 

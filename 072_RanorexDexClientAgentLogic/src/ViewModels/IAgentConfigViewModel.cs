@@ -1,4 +1,3 @@
-using Ranorex.Dex.Common.Constants.Endpoint;
 using Ranorex.Dex.Client.ViewModels;
 namespace Ranorex.Dex.Client.Agent.Logic.ViewModels
 {

@@ -1,6 +1,4 @@
 using Ranorex.Common.Validation;
-using Ranorex.Dex.Common.Chain;
-using Ranorex.Dex.Common.Net;
 using Ranorex.Dex.Common.Types;
 using System.Windows.Input;
 

@@ -8,14 +8,11 @@ using System.Windows.Input;
 using NLog;
 
 using Ranorex.Common;
-using Ranorex.Common.Net35;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 
 using Ranorex.Dex.Client.Common;
 using Ranorex.Dex.Client.ViewModels;
-using Ranorex.Dex.Common.Chain;
-using Ranorex.Dex.Common.Constants.Endpoint;
 using Ranorex.Dex.Common.Dto;
 using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Util;
@@ -126,7 +123,7 @@ namespace Ranorex.Dex.Client.Agent.Logic.ViewModels
 
         private void ShowWarningIfJobsAreRunning()
         {
-            if( agent.QueuedJobs.Count() > 0 || Agent.State == AgentState.Executing )
+            if( agent.QueuedJobs.Count() > 0 || Agent.State == AgentState.ExecutingTestSuite )
             {
                 AppCommands.ShowExitWarning.Execute();
             }
@@ -168,7 +165,7 @@ namespace Ranorex.Dex.Client.Agent.Logic.ViewModels
         {
             get
             {
-                return agent.Info.State == AgentState.Executing && agent.CurrentJob.HasValue
+                return agent.Info.State == AgentState.ExecutingTestSuite && agent.CurrentJob.HasValue
                            ? String.Format(Localization.CommonViews.LocalAgentViewModelLongStatusExecuting1A, 
                                            CreateJobViewModel( agent.CurrentJob.Value ).DisplayText )
                            : agent.Info.State.ToString();
@@ -178,7 +175,7 @@ namespace Ranorex.Dex.Client.Agent.Logic.ViewModels
         /// Relies on the declaration order of AgentState: only states declared after Connected show
         /// progress.
         /// </summary>
-        public bool ShowProgress => Agent.State > AgentState.Connected;
+        public bool ShowProgress => Agent.State > AgentState.Idle;
         public Client.ViewModels.StatusViewModel Status
         {
             get => status;

@@ -18,7 +18,7 @@ namespace Ranorex.Dex.Client.Panel.DesignTime
                 Id          = 1,
                 Metadata    = new Dictionary<string, string>(),
                 Name        = "SomePc0123",
-                State       = AgentState.Executing,
+                State       = AgentState.ExecutingTestSuite,
                 StateDetail = "Agent StateDetail",
                 Tags        = "Windows 10, WPF"
             }.ToData();

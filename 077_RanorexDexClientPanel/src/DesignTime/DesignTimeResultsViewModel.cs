@@ -18,7 +18,7 @@ namespace Ranorex.Dex.Client.Panel.DesignTime
             DisplayName = "DesignTimeTestSuite0",
             Result = new ResultData
             {
-                OverallResult = OverallResult.Passed,
+                OverallResult = OverallResult.Success,
                 ResultUri = @"reportserver001.example\transfe\report.rxzlog",
                 ShortMessage = "Test run finished sucessfully",
                 DetailedMessage = "Test suite expects runtime 5.3.1.22726 but no runtime is installed.",
@@ -27,13 +27,13 @@ namespace Ranorex.Dex.Client.Panel.DesignTime
                 {
                     new ResultData
                     {
-                        OverallResult = OverallResult.Failed,
+                        OverallResult = OverallResult.Error,
                         ShortMessage = "Oh there was some error",
                         Results = new List<ResultData>
                         {
                             new ResultData
                             {
-                                OverallResult = OverallResult.Unknown,
+                                OverallResult = OverallResult.Undefined,
                                 ShortMessage = "Oooh another level of results"
                             }
                         }
@@ -47,7 +47,7 @@ namespace Ranorex.Dex.Client.Panel.DesignTime
             DisplayName = "DesignTimeTestSuite1",
             Result = new ResultData
             {
-                OverallResult = OverallResult.Waiting,
+                OverallResult = OverallResult.Undefined,
                 ResultUri = @"reportserver001.example\transfe\report.rxzlog",
                 ShortMessage = "Test run finished sucessfully",
                 DetailedMessage = "Test run finshed in 100h on friday 01.05.2055",
@@ -56,13 +56,13 @@ namespace Ranorex.Dex.Client.Panel.DesignTime
                 {
                     new ResultData
                     {
-                        OverallResult = OverallResult.Failed,
+                        OverallResult = OverallResult.Error,
                         ShortMessage = "Oh there was some error",
                         Results = new List<ResultData>
                         {
                             new ResultData
                             {
-                                OverallResult = OverallResult.Unknown,
+                                OverallResult = OverallResult.Undefined,
                                 ShortMessage = "Oooh another level of results"
                             }
                         }
@@ -76,7 +76,7 @@ namespace Ranorex.Dex.Client.Panel.DesignTime
             DisplayName = "DesignTimeTestSuite2",
             Result = new ResultData
             {
-                OverallResult = OverallResult.Waiting,
+                OverallResult = OverallResult.Undefined,
                 ResultUri = @"reportserver001.example\transfe\report.rxzlog",
                 ShortMessage = "Test run finished sucessfully",
                 DetailedMessage = "Test run finshed in 100h on friday 01.05.2055",
@@ -86,13 +86,13 @@ namespace Ranorex.Dex.Client.Panel.DesignTime
                 {
                     new ResultData
                     {
-                        OverallResult = OverallResult.Failed,
+                        OverallResult = OverallResult.Error,
                         ShortMessage = "Oh there was some error",
                         Results = new List<ResultData>
                         {
                             new ResultData
                             {
-                                OverallResult = OverallResult.Unknown,
+                                OverallResult = OverallResult.Undefined,
                                 ShortMessage = "Oooh another level of results"
                             }
                         }
@@ -104,7 +104,7 @@ namespace Ranorex.Dex.Client.Panel.DesignTime
         public DesignTimeResultsViewModel()
         {
             FilteredJobs = new List<DesignTimeFinishedJobViewModel>(FinishedJobs);
-            OutcomeFilter = new HashSet<OverallResult> { OverallResult.Waiting };
+            OutcomeFilter = new HashSet<OverallResult> { OverallResult.Undefined };
         }
 
 

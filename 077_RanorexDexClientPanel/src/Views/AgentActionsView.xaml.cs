@@ -10,7 +10,7 @@ namespace Ranorex.Dex.Client.Panel.Views
 
 	public partial class AgentActionsView : UserControl
 	{
-		public static readonly FuncConvertDelegate PauseStatusToTooltipConverter = (v, _) => v is PauseStatus status && status == PauseStatus.Paused ? Localization.Panel.ToolTipResume : Localization.Panel.ToolTipPause;
+		public static readonly FuncConvertDelegate PauseStatusToTooltipConverter = (v, _) => v is PauseStatus status && status == PauseStatus.Paused ? Ranorex.Dex.Localization.Panel.ToolTipResume : Ranorex.Dex.Localization.Panel.ToolTipPause;
 
 		public AgentActionsView() => InitializeComponent();
 	}

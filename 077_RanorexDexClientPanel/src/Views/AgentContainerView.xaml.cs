@@ -1,6 +1,5 @@
 namespace Ranorex.Dex.Client.Panel.Views
 {
-	using Ranorex.Dex.Common.Util.BaseServices;
 	using System.Windows;
 	using System.Windows.Controls;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Ranorex.Dex.Client.Panel.Logic.CompositionRoot;
+using Ranorex.Common.Extensions;
 using Ranorex.Dex.Client.Panel.Logic.ViewModels;
 using Ranorex.Dex.Client.Wpf.ValueConverters;
 using Ranorex.Dex.Common.Dto;

@@ -7,7 +7,6 @@ namespace Ranorex.Dex.Client.Panel.Views
 	using System.Windows.Input;
 	using Ranorex.Common.Types;
 	using Ranorex.Dex.Common.Util;
-	using Ranorex.Dex.Common.Util.BaseServices;
 	using Logic.ViewModels;
 
 	/// <summary>
@@ -34,9 +33,9 @@ namespace Ranorex.Dex.Client.Panel.Views
 		{
 		}
 
-		private void OnDownloadAgent(object sender, RoutedEventArgs e) => WebIO.OpenWebsite(CommonUrls.DownloadAgent);
+		private void OnDownloadAgent(object sender, RoutedEventArgs e) => BaseServices.WebIO.OpenWebsite(CommonUrls.LinkRanorexDownloadArchive);
 
-		private void OnTroubleshooting(object sender, RoutedEventArgs e) => WebIO.OpenWebsite(CommonUrls.Troubleshooting);
+		private void OnTroubleshooting(object sender, RoutedEventArgs e) => BaseServices.WebIO.OpenWebsite(CommonUrls.LinkRanorexRemoteTroubleshooting);
 
 		private void DoubleClickAddAction(object sender, MouseButtonEventArgs e) => WhenDoubleClickOnEndpointContext(sender, e, ep =>
 								  {

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Ranorex.Dex.Common.Util;
-using Ranorex.Dex.Common.Util.BaseServices;
-using Ranorex.Dex.Common.Util.DefaultServices;
 
 namespace Ranorex.Dex.Client.Panel.Views
 {
@@ -18,7 +16,7 @@ namespace Ranorex.Dex.Client.Panel.Views
 
     private void OnFindOutMore(object sender, RoutedEventArgs e)
     {
-      WebIO.OpenWebsite(CommonUrls.Dex);
+      BaseServices.WebIO.OpenWebsite(CommonUrls.LinkRanorexRemoteLandingPage);
     }
   }
 }

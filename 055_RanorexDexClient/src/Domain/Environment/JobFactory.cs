@@ -96,7 +96,7 @@ namespace Ranorex.Dex.Client.Domain.Environment
         {
             var job = new JobData
             {
-                State = JobState.Ready,
+                State = JobState.Queued,
                 DisplayName = CreateName(project),
                 TestExecutionArguments = CreateArguments(project),
                 TestArtifactLocation = uploaded.Value.ToString(),

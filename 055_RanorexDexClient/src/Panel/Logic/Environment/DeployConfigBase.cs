@@ -54,7 +54,7 @@ namespace Ranorex.Dex.Client.Panel.Logic.Environment
 
         public string RemoteBaseAddress { get; private set; } = "api/";
 
-        public UserId.Type UserIdFormat { get; private set; } = UserId.Type.Full;
+        public UserId.Type UserIdFormat { get; private set; } = UserId.Type.Combined;
 
         protected abstract void SaveJson(string json);
 

@@ -37,7 +37,7 @@ namespace Ranorex.Dex.Client.Panel.Logic.Environment
         /// <summary>
         /// Throws if ProjectExecutable is unset, as after the parameterless constructor.
         /// </summary>
-        public string Details => $"Executable: {ProjectExecutable.File.Value}" + (Optimizations == Optimizations.none ? string.Empty : $"\nOptimizations: {OptimizationsDisplayString}");
+        public string Details => $"Executable: {ProjectExecutable.File.Value}" + (Optimizations == Optimizations.None ? string.Empty : $"\nOptimizations: {OptimizationsDisplayString}");
 
         public string ProjectName { get; set; }
         public string ProjectRunLabel { get; set; }
@@ -52,7 +52,7 @@ namespace Ranorex.Dex.Client.Panel.Logic.Environment
         {
             get
             {
-                if (Optimizations == Optimizations.none)
+                if (Optimizations == Optimizations.None)
                 {
                     return string.Empty;
                 }

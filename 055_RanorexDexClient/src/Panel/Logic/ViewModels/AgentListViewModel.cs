@@ -9,12 +9,12 @@ using Ranorex.Common.Extensions;
 using Ranorex.Dex.Client.Panel.Logic.Environment;
 using Ranorex.Dex.Client.ViewModels;
 using Ranorex.Dex.Common;
-using Ranorex.Dex.Utils;
 using Ranorex.Dex.Client.Panel.Logic.Internal.Events;
 using Ranorex.Dex.Common.Dto;
 using Ranorex.Dex.Localization;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
+using Ranorex.Common.Prism;
 using System.Collections.ObjectModel;
 
 namespace Ranorex.Dex.Client.Panel.Logic.ViewModels

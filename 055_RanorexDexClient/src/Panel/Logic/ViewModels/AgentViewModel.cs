@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ranorex.Common.Extensions;
 using Ranorex.Common.Validation;
 using Ranorex.Dex.Client.ViewModels;
 using Ranorex.Dex.Common.Dto;

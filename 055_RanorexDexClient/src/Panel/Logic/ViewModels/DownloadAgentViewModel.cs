@@ -38,7 +38,7 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
         /// </summary>
         private void DownloadAgent()
         {
-            webIO.OpenWebsite(CommonUrls.LinuxAndPi);
+            webIO.OpenWebsite(CommonUrls.LinkRanorexDownloadArchive);
         }
     }
 }

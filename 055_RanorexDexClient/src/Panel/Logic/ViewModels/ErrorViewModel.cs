@@ -29,7 +29,7 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
         /// </summary>
         private void Download()
         {
-            webIO.OpenWebsite(CommonUrls.UpdatePanel);
+            webIO.OpenWebsite(CommonUrls.LinkRanorexDownloadArchive);
         }
     }
 }

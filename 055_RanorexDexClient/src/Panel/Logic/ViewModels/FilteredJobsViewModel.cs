@@ -13,7 +13,6 @@ using Ranorex.Common.Util;
 using Ranorex.Dex.Localization;
 using Ranorex.Dex.Common.Dto;
 using Ranorex.Dex.Common.Util;
-using Ranorex.Utilities;
 
 namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
 {
@@ -129,12 +128,12 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
         private static OverallResult ResultFromJobOrFallback(FinishedJobViewModel j)
         {
             // A job with no result is counted as Passed for outcome filtering.
-            return j.Job.Result == null ? OverallResult.Passed : j.Job.Result.OverallResult;
+            return j.Job.Result == null ? OverallResult.Success : j.Job.Result.OverallResult;
         }
 
         private bool FilterIssuer(FinishedJobViewModel j)
         {
-            return IssuerFilter == IssuerFilter.EVERYONE || WasIssuedByMe(j.Job);
+            return IssuerFilter == IssuerFilter.AllJobs || WasIssuedByMe(j.Job);
         }
 
         private bool WasIssuedByMe(JobData j)

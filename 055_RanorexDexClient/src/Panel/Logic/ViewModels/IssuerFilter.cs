@@ -5,6 +5,7 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
     /// </summary>
     public enum IssuerFilter
     {
+        None = -1,
         MyJobs,
         AllJobs
     }

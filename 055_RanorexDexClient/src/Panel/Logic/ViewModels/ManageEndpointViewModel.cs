@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Ranorex.Common.Validation;
 using Ranorex.Dex.Client.ViewModels;
-using Ranorex.Dex.Common.Annotations;
 using Ranorex.Dex.Common.Dto;
 using Ranorex.Dex.Common.Types;
 

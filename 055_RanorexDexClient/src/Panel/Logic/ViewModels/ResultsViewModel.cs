@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Ranorex.Dex.Client.Common;
 using Ranorex.Dex.Client.Common.Mvvm;
 using Ranorex.Dex.Client.Common.Types;
-using Ranorex.Dex.Client.Common.Util;
 using Ranorex.Dex.Client.Panel.Logic.Environment;
 using Ranorex.Dex.Client.ViewModels;
 using Ranorex.Dex.Common.Dto;
@@ -189,7 +188,7 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
         private void PrepareJobsList()
         {
             var finished = agent.Jobs
-                .Where(j => j.State >= AutotestJobState.RecorderFinished)
+                .Where(j => j.State >= JobState.Executed)
                 .OrderByDescending(f => f.CreationDate)
                 .Select(j => new FinishedJobViewModel(j) { IsNew = IsSeenFirstTime(j) });
             jobs.Update(finished);

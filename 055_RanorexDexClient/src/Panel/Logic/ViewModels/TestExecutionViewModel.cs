@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
+using Ranorex.Common.Prism;
 using Ranorex.Dex.Client.Common.Mvvm;
 using Ranorex.Dex.Client.Panel.Logic.Environment;
 using Ranorex.Dex.Client.Panel.Logic.Internal.Events;

@@ -1,7 +1,7 @@
 using Ranorex.Common.Types;
 using Ranorex.Dex.Client.Domain.Environment;
 using Ranorex.Dex.Client.Panel.Logic.Environment;
-using Ranorex.Dex.Common.Prism;
+using Ranorex.Common.Prism;
 
 namespace Ranorex.Dex.Client.Panel.Logic.Internal.Events
 {

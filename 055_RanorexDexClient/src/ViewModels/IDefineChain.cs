@@ -1,0 +1,7 @@
+namespace Ranorex.Dex.Client.ViewModels
+{
+    public interface IDefineChain
+    {
+        IDefineChain ThenAlsoNotify(string propertyName);
+    }
+}

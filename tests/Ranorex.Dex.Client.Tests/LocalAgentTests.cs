@@ -1,0 +1,147 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using LightInject;
+using Ranorex.Common.Network;
+using Ranorex.Common.Types;
+using Ranorex.Dex.Client.Agent.Logic;
+using Ranorex.Dex.Client.Agent.Logic.ViewModels;
+using Ranorex.Dex.Client.Panel.Logic.Environment;
+using Ranorex.Dex.Client.Panel.Logic.ViewModels;
+using Ranorex.Dex.Client.ViewModels;
+using Ranorex.Dex.Common.Types;
+using Ranorex.Dex.Common.Util;
+using Ranorex.Dex.Components.Domain;
+using Ranorex.Dex.Components.Network;
+using Xunit;
+
+namespace Ranorex.Dex.Client.Tests
+{
+    /// <summary>
+    /// The agent program's models as its BootStrapper wires them (072 models, 033 network module), with the
+    /// program's data folder under a temporary folder and free loopback ports in its config file; the panel's
+    /// view models talk to that agent.
+    /// </summary>
+    public sealed class LocalAgentTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "DexClientTests", Guid.NewGuid().ToString("N"));
+        private readonly int apiPort = FreePort();
+        private IAgentMainPageViewModel mainPage;
+
+        [Fact]
+        public async Task MainWindow_StartsLocalAgent_WhichRemoteClientReaches()
+        {
+            await StartAgentProgramAsync();
+
+            var factory = new RemoteAgentFactory();
+            var api = factory.CreateAgentApi(ApiFactory.Create(new UserId(BaseServices.Network, UserId.Type.HostName))
+                .CreateAgentApi(new CreateAgentApiOptions(new Uri($"http://localhost:{apiPort}/api/"))));
+            using (var remote = await factory.CreateAgentAsync(api))
+            {
+                Assert.Equal("Lab Agent", remote.Data.DisplayName.Value);
+            }
+        }
+
+        [Fact]
+        public async Task ManageAgents_AddsAgentEnteredByAddress_WhenItAnswers()
+        {
+            await StartAgentProgramAsync();
+            var config = new PanelConfig();
+            var networkUtil = ApiFactory.Create(new UserId(BaseServices.Network, config.UserIdFormat))
+                .CreateNetworkUtil(config.ApiPort, config.DiscoveryPort);
+            var manageAgents = new ManageAgentsViewModel(networkUtil, config);
+
+            manageAgents.EnterServerUrl.ServerUrl = $"localhost:{apiPort}";
+            for (var i = 0; i < 100 && !manageAgents.EnterServerUrl.ValidManualInfo.HasValue; i++)
+            {
+                await Task.Delay(100);
+            }
+            manageAgents.CommandAddManually.Execute(null);
+
+            var added = Assert.Single(config.ConfiguredAgents);
+            Assert.Equal(new Uri($"http://localhost:{apiPort}/api/"), added.Location);
+            Assert.Equal("Lab Agent", added.DisplayName);
+            Assert.Contains("Lab Agent", config.SavedJson);
+        }
+
+        private async Task StartAgentProgramAsync()
+        {
+            Directory.CreateDirectory(root);
+            File.WriteAllText(Path.Combine(root, "config.toml"),
+                $"Name = \"Lab Agent\"\nShowWizard = false\nApiPort = {apiPort}\nDiscoveryPort = {FreePort()}\n");
+
+            var container = new ServiceContainer();
+            container.RegisterInstance<IServiceFactory>(container);
+            container.RegisterInstance<IServiceRegistry>(container);
+            container.RegisterInstance<IPathService>(new TempPathService(root));
+            Agent.Logic.Bootstrap.RegisterModels(container, container);
+            Components.Network.Bootstrap.Register(container);
+
+            var window = (PageNavigationViewModel)container.GetInstance<IAgentMainWindowViewModel>();
+            mainPage = (IAgentMainPageViewModel)window.CurrentPage;
+            // As the bound view does; the page's notifications (and their timers) start with the first listener.
+            ((System.ComponentModel.INotifyPropertyChanged)mainPage).PropertyChanged += delegate { };
+            for (var i = 0; i < 100 && mainPage.AgentDisplayName != "Lab Agent"; i++)
+            {
+                await Task.Delay(100);
+            }
+
+            Assert.Equal("Lab Agent", mainPage.AgentDisplayName);
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            mainPage?.Dispose();
+            try
+            {
+                Directory.Delete(root, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        private sealed class PanelConfig : DeployConfigBase
+        {
+            public string SavedJson { get; private set; } = string.Empty;
+
+            protected override void SaveJson(string json) => SavedJson = json;
+
+            protected override string LoadJson() => SavedJson;
+        }
+
+        private sealed class TempPathService : IPathService
+        {
+            private readonly AbsoluteDirPath root;
+
+            public TempPathService(string root)
+            {
+                this.root = AbsoluteDirPath.FromString(root);
+            }
+
+            public AbsoluteFilePath ConfigFile => root / FileName.FromString("config.toml");
+            public AbsoluteDirPath AppDataStore => root;
+            public AbsoluteDirPath DownloadLocation => Ensure(root / DirName.FromString("Downloads"));
+            public AbsoluteDirPath UploadLocation => Ensure(root / DirName.FromString("Uploads"));
+            public AbsoluteFilePath LegacyConfigFile => ConfigFile;
+
+            private static AbsoluteDirPath Ensure(AbsoluteDirPath dir)
+            {
+                Directory.CreateDirectory(dir.Value);
+                return dir;
+            }
+        }
+    }
+}
