@@ -93,7 +93,7 @@ namespace Ranorex.AgentExecutor
         public AdvancedDiscovery(RemoteConfig config)
         {
             var ide = new IdeService(config);
-            var apiFactory = ApiFactory.Create(users: new UserId(new NetworkService(), ide.UIConfig.UserIdFormat));
+            var apiFactory = ApiFactory.Create(id: new UserId(new NetworkService(), ide.UIConfig.UserIdFormat));
             util = apiFactory.CreateNetworkUtil(config.ApiPort, config.DiscoveryPort);
             discovery = new AgentDiscovery(util, config);
         }

@@ -48,7 +48,7 @@ namespace Ranorex.AgentExecutor
         /// </summary>
         public Arguments(IOutputWriter outputWriter)
         {
-            Optimizations = Optimizations.ALL;
+            Optimizations = Optimizations.ReuseDirectoryForExecution | Optimizations.DetectChangesOnUpload;
             output = outputWriter;
         }
 

@@ -62,7 +62,7 @@ namespace Ranorex.AgentExecutor
                 new NetworkService(),
                 config.UIConfig.UserIdFormat);
 
-            var apiFactory = ApiFactory.Create(users: userId);
+            var apiFactory = ApiFactory.Create(id: userId);
             var arg = new CreateAgentApiOptions(uri);
             var internalapi = apiFactory.CreateAgentApi(arg);
 

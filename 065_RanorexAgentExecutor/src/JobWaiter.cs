@@ -75,8 +75,8 @@ namespace Ranorex.AgentExecutor
             // If the job is no longer in the agent's list, the last known state is kept.
             jobReference = GetJob(jobReference.Id) ?? jobReference;
             if (jobReference == null) return false; // should never happen, just in case the Job is removed or something
-            if (jobReference.State == JobState.Running
-                || jobReference.State == JobState.Pending) return false;
+            if (jobReference.State == JobState.Executing
+                || jobReference.State == JobState.Queued) return false;
             return true;
         }
 
