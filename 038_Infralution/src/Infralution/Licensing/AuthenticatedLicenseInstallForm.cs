@@ -9,11 +9,11 @@ namespace Infralution.Licensing
     using System.Text;
     using System.Windows.Forms;
 
-    using Infralution.Licensing.Properties;
 
     using Ranorex.Common.Support;
     using Ranorex.Common.Util;
     using Ranorex.Core.License;
+    using Ranorex.Libs;
     using Ranorex.Licensing;
     using Ranorex.Tools.LicenseService;
 
@@ -1596,7 +1596,7 @@ namespace Infralution.Licensing
                 using (var context = new LicensorContext())
                 {
                     var status = context.Service.RequestTransfer(license.SerialNo, license.LicenseKey, license.ComputerID, String.Empty, out message);
-                    if (status == TransferStatus.Ok)
+                    if (status == TransferStatus.Success)
                     {
                         MessageBox.Show(this, LicenseResources.UninstallSucceededMessage, LicenseResources.UninstallSucceededTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
                         return;

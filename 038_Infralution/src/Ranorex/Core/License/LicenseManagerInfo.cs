@@ -1,5 +1,4 @@
 using System;
-using Ranorex.Core.Feature;
 
 namespace Ranorex.Core.License
 {

@@ -36,6 +36,31 @@ namespace Ranorex.Core.License {
         /// <summary>
         /// Usual flags which may be specfied for RanorexLicenses
         /// </summary>
-        FeaturesMask = LabView
+        FeaturesMask = LabView,
+
+        /// <summary>
+        /// License is a trial license
+        /// </summary>
+        Trial = 0x100,
+
+        /// <summary>
+        /// License is a 7 days trial license
+        /// </summary>
+        Trial7Days = Trial | 0x200,
+
+        /// <summary>
+        /// License grants access to the pro API within the licensed domain
+        /// </summary>
+        DomainBasedProApiAccess = 0x400,
+
+        /// <summary>
+        /// HTTPS monitoring is switched on
+        /// </summary>
+        HttpsMonitoringOn = 0x800,
+
+        /// <summary>
+        /// AutoCorrect is restricted
+        /// </summary>
+        FeatureRestrictedAutoCorrectOn = 0x1000
     }    //ProductFeaturesFlags
 }  //Ranorex.Core.License

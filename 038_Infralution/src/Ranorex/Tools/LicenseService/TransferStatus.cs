@@ -29,6 +29,16 @@ namespace Ranorex.Tools.LicenseService {
         /// <summary>
         /// Request failed due to some internal error (agent service not running etc.)
         /// </summary>
-        InternalError
+        InternalError,
+
+        /// <summary>
+        /// The transfer succeeded
+        /// </summary>
+        Success,
+
+        /// <summary>
+        /// The transfer failed for an unknown reason
+        /// </summary>
+        UnknownError
     }
 }

@@ -1,0 +1,13 @@
+namespace Ranorex.Licensing.IpcRemotingService
+{
+    /// <summary>
+    /// Object that can be pinged.
+    /// </summary>
+    public interface IPingable
+    {
+        /// <summary>
+        /// Ping this instance.
+        /// </summary>
+        void Ping();
+    }
+}
