@@ -1614,8 +1614,12 @@ internal class rxpathLexer : Lexer {
     static readonly short[] DFA2_special = DFA.UnpackEncodedString(DFA2_specialS);
     static readonly short[][] DFA2_transition = DfaCompat.UnpackEncodedStringArray(DFA2_transitionS);
 
-    protected class DFA2 : DFA
+    protected class DFA2 : SpeculativeDfa
     {
+        protected override int Alternatives => 8;
+        protected override RecognizerSharedState State => ((rxpathLexer)recognizer).state;
+        protected override void RunRule() => ((rxpathLexer)recognizer).mStrongOp();
+
         public DFA2(BaseRecognizer recognizer)
             : this(recognizer, null)
         {
@@ -1814,8 +1818,12 @@ internal class rxpathLexer : Lexer {
     static readonly short[] DFA15_special = DFA.UnpackEncodedString(DFA15_specialS);
     static readonly short[][] DFA15_transition = DfaCompat.UnpackEncodedStringArray(DFA15_transitionS);
 
-    protected class DFA15 : DFA
+    protected class DFA15 : SpeculativeDfa
     {
+        protected override int Alternatives => 34;
+        protected override RecognizerSharedState State => ((rxpathLexer)recognizer).state;
+        protected override void RunRule() => ((rxpathLexer)recognizer).mTokens();
+
         public DFA15(BaseRecognizer recognizer)
             : this(recognizer, null)
         {

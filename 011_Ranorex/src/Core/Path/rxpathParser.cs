@@ -3206,8 +3206,12 @@ protected DFA12 dfa12;
     static readonly short[] DFA10_special = Antlr.Runtime.DFA.UnpackEncodedString(DFA10_specialS);
     static readonly short[][] DFA10_transition = DfaCompat.UnpackEncodedStringArray(DFA10_transitionS);
 
-    protected class DFA10 : Antlr.Runtime.DFA
+    protected class DFA10 : SpeculativeDfa
     {
+        protected override int Alternatives => 10;
+        protected override RecognizerSharedState State => ((rxpathParser)recognizer).state;
+        protected override void RunRule() => ((rxpathParser)recognizer).predExpr();
+
 
 
         public DFA10( Antlr.Runtime.BaseRecognizer recognizer )
@@ -3263,8 +3267,12 @@ protected DFA12 dfa12;
     static readonly short[] DFA12_special = Antlr.Runtime.DFA.UnpackEncodedString(DFA12_specialS);
     static readonly short[][] DFA12_transition = DfaCompat.UnpackEncodedStringArray(DFA12_transitionS);
 
-    protected class DFA12 : Antlr.Runtime.DFA
+    protected class DFA12 : SpeculativeDfa
     {
+        protected override int Alternatives => 7;
+        protected override RecognizerSharedState State => ((rxpathParser)recognizer).state;
+        protected override void RunRule() => ((rxpathParser)recognizer).atom();
+
 
 
         public DFA12( Antlr.Runtime.BaseRecognizer recognizer )

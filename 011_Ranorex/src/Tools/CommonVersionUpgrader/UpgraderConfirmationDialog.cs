@@ -18,7 +18,7 @@ namespace Ranorex.Tools.CommonVersionUpgrader
     {
         public UpgraderConfirmationDialog(FileGraph info)
         {
-            Title = "Ranorex Upgrade";
+            Title = "Upgrade";
             Width = 560;
             Height = 380;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
@@ -30,7 +30,7 @@ namespace Ranorex.Tools.CommonVersionUpgrader
             {
                 TextWrapping = TextWrapping.Wrap,
                 Margin = new Thickness(0, 0, 0, 8),
-                Text = "The following files were created with an older version of Ranorex and have to be upgraded " +
+                Text = "The following files were created with an older version and have to be upgraded " +
                        "before they can be opened. A backup of all linked files will be created. Do you want to upgrade now?"
             };
             DockPanel.SetDock(text, Dock.Top);

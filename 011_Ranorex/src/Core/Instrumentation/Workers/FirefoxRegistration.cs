@@ -13,8 +13,8 @@ namespace Ranorex.Core.Instrumentation.Workers
     internal static class FirefoxRegistration
     {
         private const string UserJsFileName = "user.js";
-        private const string BeginMarker = "// Ranorex extension registration - begin";
-        private const string EndMarker = "// Ranorex extension registration - end";
+        private const string BeginMarker = "// extension registration - begin";
+        private const string EndMarker = "// extension registration - end";
 
         /// <summary>
         /// Writes the Ranorex preferences (from the FirefoxExtensionJs resource, with the extension

@@ -19,7 +19,7 @@ namespace Ranorex.Core.Instrumentation.Workers
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();
 
         /// <summary>Id of the Ranorex extension (also its file name inside Firefox, plus ".xpi").</summary>
-        internal const string ExtensionId = "ranorex@ranorex.com";
+        internal const string ExtensionId = "firefox_extension@com.ranorex";
 
         /// <summary>File name of the extension package in the Ranorex bin folder.</summary>
         internal const string ExtensionFileName = "Ranorex.Plugin.FirefoxExtension.xpi";
