@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using Antlr.Runtime;
 
 namespace Ranorex.Core.Path
@@ -9,6 +10,9 @@ namespace Ranorex.Core.Path
     /// </summary>
     internal abstract class SpeculativeDfa : DFA
     {
+        // Lexer alternatives known to fail on a first character (the lexer rules decide on it alone).
+        private static readonly ConcurrentDictionary<(System.Type, int, int), bool> FailsOnFirstChar = new ConcurrentDictionary<(System.Type, int, int), bool>();
+
         private int forcedAlt;
 
         protected abstract int Alternatives { get; }
@@ -34,10 +38,14 @@ namespace Ranorex.Core.Path
             var text = state.text;
             var fsp = state._fsp;
             var start = input.Index;
+            var firstChar = recognizer is Lexer ? input.LA(1) : -2;
             var best = 0;
             var bestLength = -1;
+            var furthest = start;
             for (var alt = 1; alt <= Alternatives; alt++)
             {
+                if (FailsOnFirstChar.ContainsKey((GetType(), alt, firstChar)))
+                    continue;
                 var marker = input.Mark();
                 try
                 {
@@ -49,8 +57,12 @@ namespace Ranorex.Core.Path
                         bestLength = input.Index - start;
                     }
                 }
-                catch (RecognitionException)
+                catch (RecognitionException e)
                 {
+                    if (firstChar != -2 && e.Index == start)
+                        FailsOnFirstChar[(GetType(), alt, firstChar)] = true;
+                    if (input.Index > furthest)
+                        furthest = input.Index;
                 }
                 finally
                 {
@@ -66,6 +78,8 @@ namespace Ranorex.Core.Path
 
             if (best == 0)
             {
+                // an enclosing trial sees how far this decision looked
+                input.Seek(furthest);
                 var nvae = new NoViableAltException(Description, decisionNumber, 0, input);
                 Error(nvae);
                 throw nvae;

@@ -412,6 +412,8 @@ namespace Ranorex.Core.Testing
       rcm.EnsureRunConfigsNotEmpty(this);
       WarnUnboundVariables = true;
       ShowProgressDialog = true;
+      ReportSettings.ApplyDefaultSettings();
+      RxVersion = RanorexEnvironment.FormatVersionName(string.Empty, 4);
     }
 
     // Called by the deserialization: the data connectors and assembly references are read from the

@@ -33,13 +33,19 @@ namespace Ranorex.Core.Testing
         /// <summary>The node holding the flat list of entries, or <c>null</c>.</summary>
         public static XmlNode GetFlatChildNode(this XmlNode node)
         {
-            return node?.Child(XmlNodeNames.TestSuite.FlatListOfChildren);
+            return node == null ? null : EntryHierarchy(node).Child(XmlNodeNames.TestSuite.FlatListOfChildren);
         }
 
         /// <summary>The node holding the entry hierarchy, or <c>null</c>.</summary>
         public static XmlNode GetChildHierarchyNode(this XmlNode node)
         {
-            return node?.Child(XmlNodeNames.TestSuite.ChildHierarchy);
+            return node == null ? null : EntryHierarchy(node).Child(XmlNodeNames.TestSuite.ChildHierarchy);
+        }
+
+        // Documents (test suite, module group table) hold the hierarchy node; copies pass it directly.
+        private static XmlNode EntryHierarchy(XmlNode node)
+        {
+            return node.HasChild(XmlNodeNames.TestSuite.TestSuiteEntryHiearchy) ? node.Child(XmlNodeNames.TestSuite.TestSuiteEntryHiearchy) : node;
         }
     }
 }
