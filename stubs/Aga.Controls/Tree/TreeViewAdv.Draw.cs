@@ -434,7 +434,11 @@ namespace Aga.Controls.Tree
                 using (var brush = new SolidBrush(Focused || !InactiveSelection ? SystemColors.Highlight : SystemColors.InactiveBorder))
                     g.FillRectangle(brush, rowRect);
             }
+            // the row handlers draw in column coordinates: x = 0 is the left of the first column
+            var state = g.Save();
+            g.TranslateTransform(-offsetX, 0);
             OnRowDraw(e, node, context, node.Row, rowRect);
+            g.Restore(state);
             if (GridLineStyle.HasFlag(GridLineStyle.Horizontal))
             {
                 using (var pen = new Pen(LineColor))
@@ -451,10 +455,10 @@ namespace Aga.Controls.Tree
                 if (cell.Bounds.Width <= 0 || cell.Control == CurrentEditorOwner && node == EditingNode)
                     continue;
                 context.Bounds = cell.Bounds;
-                var state = g.Save();
+                var cellState = g.Save();
                 g.SetClip(cell.Bounds);
                 cell.Control.Draw(node, context);
-                g.Restore(state);
+                g.Restore(cellState);
             }
             if (context.DrawFocus && FullRowSelect)
                 ControlPaint.DrawFocusRectangle(g, rowRect);

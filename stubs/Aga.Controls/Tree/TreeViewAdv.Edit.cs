@@ -29,8 +29,10 @@ namespace Aga.Controls.Tree
             CurrentEditorOwner = owner;
             EditingNode = node;
             UpdateEditorBounds();
-            if (editor.Parent == null && !(editor is ToolStripDropDown))
+            // the edit control is placed on the tree, also when it was built inside another container
+            if (editor.Parent != this && !(editor is Form) && !(editor is ToolStripDropDown))
                 Controls.Add(editor);
+            editor.BringToFront();
             editor.Show();
             editor.Focus();
             Invalidate();
