@@ -104,6 +104,8 @@ namespace Aga.Controls.Tree
             get { return RowMap.Count; }
         }
 
+        /// <summary>Children are read from the model when a node is first expanded; else the whole model is read at
+        /// once, so that AllNodes and FindNodeByTag see collapsed nodes too.</summary>
         public bool LoadOnDemand { get; set; }
 
         public void BeginUpdate()
@@ -247,29 +249,50 @@ namespace Aga.Controls.Tree
 
         private void ReadChildren(TreeNodeAdv parent)
         {
-            var oldChildren = parent.ChildList.ToList();
+            var oldChildren = new Dictionary<object, Queue<TreeNodeAdv>>();
+            foreach (var child in parent.ChildList)
+            {
+                if (child.Tag == null)
+                    continue;
+                Queue<TreeNodeAdv> queue;
+                if (!oldChildren.TryGetValue(child.Tag, out queue))
+                    oldChildren[child.Tag] = queue = new Queue<TreeNodeAdv>();
+                queue.Enqueue(child);
+            }
+            var removed = new HashSet<TreeNodeAdv>(parent.ChildList);
             parent.ChildList.Clear();
             parent.IsExpandedOnce = true;
-            if (model == null)
-                return;
-            foreach (var tag in model.GetChildren(GetPath(parent)))
+            if (model != null)
             {
-                // nodes already read keep their state (expanded, selected, children)
-                var node = oldChildren.FirstOrDefault(c => Equals(c.Tag, tag));
-                if (node != null)
+                foreach (var tag in model.GetChildren(GetPath(parent)))
                 {
-                    oldChildren.Remove(node);
-                    node.ResetLeaf();
+                    // nodes already read keep their state (expanded, selected, children)
+                    Queue<TreeNodeAdv> queue;
+                    TreeNodeAdv node;
+                    if (tag != null && oldChildren.TryGetValue(tag, out queue) && queue.Count > 0)
+                    {
+                        node = queue.Dequeue();
+                        removed.Remove(node);
+                        node.ResetLeaf();
+                    }
+                    else
+                    {
+                        node = new TreeNodeAdv(this, tag);
+                    }
+                    node.Parent = parent;
+                    parent.ChildList.Add(node);
                 }
-                else
-                {
-                    node = new TreeNodeAdv(this, tag);
-                }
-                node.Parent = parent;
-                parent.ChildList.Add(node);
             }
-            foreach (var removed in oldChildren)
-                Forget(removed);
+            foreach (var node in removed)
+                Forget(node);
+            if (!LoadOnDemand)
+            {
+                foreach (var child in parent.ChildList)
+                {
+                    if (!child.IsExpandedOnce && !child.IsLeaf)
+                        ReadChildren(child);
+                }
+            }
         }
 
         private void Forget(TreeNodeAdv node)
@@ -323,7 +346,13 @@ namespace Aga.Controls.Tree
                         parent.ChildList.Insert(index, node);
                     else
                         parent.ChildList.Add(node);
+                    if (!LoadOnDemand && !node.IsLeaf)
+                        ReadChildren(node);
                 }
+            }
+            else if (!LoadOnDemand)
+            {
+                ReadChildren(parent);
             }
             FullUpdate();
             RaiseSelectionChangedIfNeeded();
