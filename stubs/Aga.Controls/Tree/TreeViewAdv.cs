@@ -262,9 +262,10 @@ namespace Aga.Controls.Tree
             var removed = new HashSet<TreeNodeAdv>(parent.ChildList);
             parent.ChildList.Clear();
             parent.IsExpandedOnce = true;
-            if (model != null)
+            var tags = model != null ? model.GetChildren(GetPath(parent)) : null;
+            if (tags != null)
             {
-                foreach (var tag in model.GetChildren(GetPath(parent)))
+                foreach (var tag in tags)
                 {
                     // nodes already read keep their state (expanded, selected, children)
                     Queue<TreeNodeAdv> queue;
@@ -285,6 +286,8 @@ namespace Aga.Controls.Tree
             }
             foreach (var node in removed)
                 Forget(node);
+            // a model may learn only now that the node has no children
+            parent.ResetLeaf();
             if (!LoadOnDemand)
             {
                 foreach (var child in parent.ChildList)
