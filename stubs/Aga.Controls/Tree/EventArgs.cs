@@ -16,16 +16,6 @@ namespace Aga.Controls.Tree
         public TreeNodeAdv Node { get; private set; }
     }
 
-    public class TreeViewAdvCancelEventArgs : TreeViewAdvEventArgs
-    {
-        public TreeViewAdvCancelEventArgs(TreeNodeAdv node)
-            : base(node)
-        {
-        }
-
-        public bool Cancel { get; set; }
-    }
-
     public class TreeNodeAdvMouseEventArgs : MouseEventArgs
     {
         public TreeNodeAdvMouseEventArgs(MouseEventArgs args)
@@ -37,13 +27,9 @@ namespace Aga.Controls.Tree
 
         public NodeControl Control { get; internal set; }
 
-        public Point ViewLocation { get; internal set; }
-
         public Keys ModifierKeys { get; internal set; }
 
         public bool Handled { get; set; }
-
-        public Rectangle ControlBounds { get; internal set; }
     }
 
     public class TreeViewRowDrawEventArgs : PaintEventArgs

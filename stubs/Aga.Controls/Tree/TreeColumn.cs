@@ -29,16 +29,12 @@ namespace Aga.Controls.Tree
             set { header = value; Changed(); }
         }
 
-        public string TooltipText { get; set; }
-
         public int Width
         {
             get { return width; }
             set
             {
                 value = Math.Max(MinColumnWidth, value);
-                if (MaxColumnWidth > 0)
-                    value = Math.Min(MaxColumnWidth, value);
                 if (width != value)
                 {
                     width = value;
@@ -50,8 +46,6 @@ namespace Aga.Controls.Tree
 
         public int MinColumnWidth { get; set; }
 
-        public int MaxColumnWidth { get; set; }
-
         public HorizontalAlignment TextAlign { get; set; }
 
         public SortOrder SortOrder
@@ -60,14 +54,7 @@ namespace Aga.Controls.Tree
             set { sortOrder = value; Changed(); }
         }
 
-        public bool Sortable { get; set; }
-
         public bool IsVisible { get; set; } = true;
-
-        public int Index
-        {
-            get { return Owner != null ? Owner.Columns.IndexOf(this) : -1; }
-        }
 
         private void Changed()
         {

@@ -54,7 +54,7 @@ namespace Aga.Controls.Tree
             get { return Parent != null ? Parent.children.IndexOf(this) : -1; }
         }
 
-        public int Level
+        internal int Level
         {
             get { return Parent == null ? 0 : Parent.Level + 1; }
         }
@@ -118,15 +118,6 @@ namespace Aga.Controls.Tree
             {
                 int index = Index;
                 return index >= 0 && index + 1 < Parent.children.Count ? Parent.children[index + 1] : null;
-            }
-        }
-
-        public TreeNodeAdv PreviousNode
-        {
-            get
-            {
-                int index = Index;
-                return index > 0 ? Parent.children[index - 1] : null;
             }
         }
 

@@ -36,11 +36,6 @@ namespace Aga.Controls.Tree
             get { return path; }
         }
 
-        public object FirstNode
-        {
-            get { return path.Length > 0 ? path[0] : null; }
-        }
-
         public object LastNode
         {
             get { return path.Length > 0 ? path[path.Length - 1] : null; }

@@ -363,16 +363,6 @@ namespace Aga.Controls.Tree
             return cells;
         }
 
-        internal int GetCellWidth(TreeNodeAdv node, NodeControl control)
-        {
-            foreach (var cell in GetCells(node))
-            {
-                if (cell.Control == control)
-                    return cell.Bounds.Width;
-            }
-            return 0;
-        }
-
         private DrawContext CreateDrawContext(Graphics graphics, TreeNodeAdv node, Rectangle bounds)
         {
             var mode = DrawSelectionMode.None;

@@ -8,17 +8,14 @@ namespace Aga.Controls.Tree
 {
     public partial class TreeViewAdv
     {
-        [Browsable(false)]
-        public TreeNodeAdv EditingNode { get; private set; }
+        internal TreeNodeAdv EditingNode { get; private set; }
 
         [Browsable(false)]
         public Control CurrentEditor { get; private set; }
 
-        [Browsable(false)]
-        public EditableControl CurrentEditorOwner { get; private set; }
+        internal EditableControl CurrentEditorOwner { get; private set; }
 
-        [Browsable(false)]
-        public bool IsEditing
+        internal bool IsEditing
         {
             get { return CurrentEditor != null; }
         }

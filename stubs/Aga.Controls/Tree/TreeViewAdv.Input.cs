@@ -17,7 +17,6 @@ namespace Aga.Controls.Tree
         private bool selectOnMouseUp;
         private TreeColumn resizingColumn;
         private int resizeStartX, resizeStartWidth;
-        private TreeColumn clickedColumn;
         private DropPosition dropPosition;
         private ToolTip toolTip;
         private string toolTipText;
@@ -25,8 +24,6 @@ namespace Aga.Controls.Tree
         public event EventHandler<TreeNodeAdvMouseEventArgs> NodeMouseClick;
 
         public event EventHandler<TreeNodeAdvMouseEventArgs> NodeMouseDoubleClick;
-
-        public event EventHandler<TreeColumnEventArgs> ColumnClicked;
 
         public event EventHandler<TreeColumnEventArgs> ColumnWidthChanged;
 
@@ -70,8 +67,6 @@ namespace Aga.Controls.Tree
             {
                 Node = info.Node,
                 Control = info.Control,
-                ControlBounds = info.Bounds,
-                ViewLocation = new Point(e.X + offsetX, e.Y),
                 ModifierKeys = ModifierKeys
             };
         }
@@ -100,10 +95,6 @@ namespace Aga.Controls.Tree
                 {
                     resizeStartX = e.X;
                     resizeStartWidth = resizingColumn.Width;
-                }
-                else
-                {
-                    clickedColumn = GetColumnBounds().Where(c => c.Value.Contains(e.Location)).Select(c => c.Key).FirstOrDefault();
                 }
                 return;
             }
@@ -180,13 +171,6 @@ namespace Aga.Controls.Tree
             if (resizingColumn != null)
             {
                 resizingColumn = null;
-                return;
-            }
-            if (clickedColumn != null)
-            {
-                var column = clickedColumn;
-                clickedColumn = null;
-                ColumnClicked?.Invoke(this, new TreeColumnEventArgs(column));
                 return;
             }
             var info = GetNodeControlInfoAt(e.Location);

@@ -322,9 +322,18 @@ namespace Aga.Controls.Tree
             }
         }
 
+        /// <summary>The node of an event's path; a path that does not start at the root names its node last.</summary>
+        private TreeNodeAdv FindEventNode(TreePath path)
+        {
+            var node = FindNode(path);
+            if (node == null && path.LastNode != null)
+                node = FindNodeByTag(path.LastNode);
+            return node;
+        }
+
         private void Model_NodesChanged(object sender, TreeModelEventArgs e)
         {
-            var parent = FindNode(e.Path);
+            var parent = FindEventNode(e.Path);
             if (parent != null)
             {
                 foreach (var child in parent.ChildList)
@@ -335,7 +344,7 @@ namespace Aga.Controls.Tree
 
         private void Model_NodesInserted(object sender, TreeModelEventArgs e)
         {
-            var parent = FindNode(e.Path);
+            var parent = FindEventNode(e.Path);
             if (parent == null)
                 return;
             parent.ResetLeaf();
@@ -363,7 +372,7 @@ namespace Aga.Controls.Tree
 
         private void Model_NodesRemoved(object sender, TreeModelEventArgs e)
         {
-            var parent = FindNode(e.Path);
+            var parent = FindEventNode(e.Path);
             if (parent == null)
                 return;
             parent.ResetLeaf();
@@ -382,7 +391,7 @@ namespace Aga.Controls.Tree
 
         private void Model_StructureChanged(object sender, TreePathEventArgs e)
         {
-            var node = FindNode(e.Path);
+            var node = FindEventNode(e.Path);
             if (node != null)
             {
                 node.ResetLeaf();

@@ -21,8 +21,6 @@ namespace Aga.Controls.Tree.NodeControls
 
         public bool TrimMultiLine { get; set; }
 
-        public bool DisplayHiddenContentInToolTip { get; set; } = true;
-
         public bool UseCompatibleTextRendering { get; set; }
 
         public bool IncrementalSearchEnabled { get; set; }
@@ -97,19 +95,6 @@ namespace Aga.Controls.Tree.NodeControls
         protected virtual void OnDrawText(DrawEventArgs args)
         {
             DrawText?.Invoke(this, args);
-        }
-
-        public override string GetToolTip(TreeNodeAdv node)
-        {
-            var text = base.GetToolTip(node);
-            if (text == null && DisplayHiddenContentInToolTip && Parent != null)
-            {
-                var label = GetLabel(node);
-                var info = node.Row >= 0 ? Parent.GetCellWidth(node, this) : 0;
-                if (info > 0 && TextRenderer.MeasureText(label, Font).Width > info)
-                    text = label;
-            }
-            return text;
         }
     }
 }
