@@ -434,6 +434,8 @@ namespace Aga.Controls.Tree
                 using (var pen = new Pen(LineColor))
                     g.DrawLine(pen, 0, rowRect.Bottom - 1, rowRect.Right, rowRect.Bottom - 1);
             }
+            if (ShowLines && ShowPlusMinus)
+                DrawLines(g, node, rowRect);
             var plusMinusBounds = GetPlusMinusBounds(node);
             if (!plusMinusBounds.IsEmpty)
             {
@@ -452,6 +454,28 @@ namespace Aga.Controls.Tree
             }
             if (context.DrawFocus && FullRowSelect)
                 ControlPaint.DrawFocusRectangle(g, rowRect);
+        }
+
+        /// <summary>Dotted lines joining a node to its parent and to its following siblings.</summary>
+        private void DrawLines(Graphics g, TreeNodeAdv node, Rectangle rowRect)
+        {
+            int columnX = GetColumnBounds().First().Value.X;
+            int mid = rowRect.Y + rowRect.Height / 2;
+            using (var pen = new Pen(LineColor) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dot })
+            {
+                int x = columnX + (node.Level - 1) * Indent + Indent / 2;
+                bool first = node.Parent == root && node.Index == 0;
+                g.DrawLine(pen, x, first ? mid : rowRect.Y, x, node.NextNode != null ? rowRect.Bottom : mid);
+                g.DrawLine(pen, x, mid, x + Indent / 2, mid);
+                for (var parent = node.Parent; parent != null && parent != root; parent = parent.Parent)
+                {
+                    if (parent.NextNode != null)
+                    {
+                        int px = columnX + (parent.Level - 1) * Indent + Indent / 2;
+                        g.DrawLine(pen, px, rowRect.Y, px, rowRect.Bottom);
+                    }
+                }
+            }
         }
 
         private void DrawHeaders(Graphics g)

@@ -351,6 +351,38 @@ namespace Aga.Controls.Tree
             ScrollTo(target);
         }
 
+        private string searchText = string.Empty;
+        private DateTime lastSearchKey;
+
+        /// <summary>Typing letters selects the next row whose text (of a node control with incremental search) starts with them.</summary>
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            base.OnKeyPress(e);
+            if (e.Handled || EditingNode != null || char.IsControl(e.KeyChar))
+                return;
+            var controls = NodeControls.OfType<BaseTextControl>().Where(c => c.IncrementalSearchEnabled).ToList();
+            if (controls.Count == 0)
+                return;
+            e.Handled = true;
+            if ((DateTime.Now - lastSearchKey).TotalSeconds > 1)
+                searchText = string.Empty;
+            lastSearchKey = DateTime.Now;
+            searchText += e.KeyChar;
+            EnsureRowMap();
+            int start = CurrentNode != null && CurrentNode.Row >= 0 ? CurrentNode.Row : 0;
+            if (searchText.Length == 1)
+                start++;
+            for (int i = 0; i < rowMap.Count; i++)
+            {
+                var node = rowMap[(start + i) % rowMap.Count];
+                if (controls.Any(c => c.GetLabel(node).StartsWith(searchText, StringComparison.CurrentCultureIgnoreCase)))
+                {
+                    SelectedNode = node;
+                    return;
+                }
+            }
+        }
+
         protected override void OnGotFocus(EventArgs e)
         {
             base.OnGotFocus(e);
