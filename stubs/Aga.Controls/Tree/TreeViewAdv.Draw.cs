@@ -15,6 +15,7 @@ namespace Aga.Controls.Tree
         private const int HeaderHeight = 20;
         private readonly NodePlusMinus plusMinus = new NodePlusMinus();
         private VScrollBar vScrollBar;
+        private bool showVScroll, showHScroll;
         private HScrollBar hScrollBar;
         private int firstVisibleRow;
         private int offsetX;
@@ -110,7 +111,7 @@ namespace Aga.Controls.Tree
                 if (firstVisibleRow == value)
                     return;
                 firstVisibleRow = value;
-                if (vScrollBar.Visible && vScrollBar.Value != value && value <= vScrollBar.Maximum)
+                if (showVScroll && vScrollBar.Value != value && value <= vScrollBar.Maximum)
                     vScrollBar.Value = value;
                 UpdateEditorBounds();
                 Invalidate();
@@ -138,12 +139,12 @@ namespace Aga.Controls.Tree
 
         private int ViewHeight
         {
-            get { return ClientSize.Height - ColumnHeaderHeight - (hScrollBar.Visible ? hScrollBar.Height : 0); }
+            get { return ClientSize.Height - ColumnHeaderHeight - (showHScroll ? hScrollBar.Height : 0); }
         }
 
         private int ViewWidth
         {
-            get { return ClientSize.Width - (vScrollBar.Visible ? vScrollBar.Width : 0); }
+            get { return ClientSize.Width - (showVScroll ? vScrollBar.Width : 0); }
         }
 
         private void InitScrollBars()
@@ -164,19 +165,27 @@ namespace Aga.Controls.Tree
 
         private void UpdateScrollBars()
         {
+            if (vScrollBar == null)
+                return; // base constructor
             EnsureRowMap();
+            // own flags: a scroll bar's Visible reads false while the form is not shown yet
             int contentWidth = UseColumns ? Columns.Where(c => c.IsVisible).Sum(c => c.Width) : 0;
-            hScrollBar.Visible = UseColumns && contentWidth > ClientSize.Width;
+            showHScroll = UseColumns && contentWidth > ClientSize.Width;
             int pageRows = PageRowCountUpTo(rowMap.Count - 1);
-            vScrollBar.Visible = rowMap.Count > 0 && pageRows < rowMap.Count;
-            if (UseColumns && !hScrollBar.Visible && vScrollBar.Visible && contentWidth > ViewWidth)
-                hScrollBar.Visible = true;
+            showVScroll = rowMap.Count > 0 && pageRows < rowMap.Count;
+            if (UseColumns && !showHScroll && showVScroll && contentWidth > ViewWidth)
+            {
+                showHScroll = true;
+                pageRows = PageRowCountUpTo(rowMap.Count - 1);
+            }
+            vScrollBar.Visible = showVScroll;
+            hScrollBar.Visible = showHScroll;
 
             vScrollBar.SetBounds(ClientSize.Width - vScrollBar.Width, 0, vScrollBar.Width,
-                ClientSize.Height - (hScrollBar.Visible ? hScrollBar.Height : 0));
+                ClientSize.Height - (showHScroll ? hScrollBar.Height : 0));
             hScrollBar.SetBounds(0, ClientSize.Height - hScrollBar.Height, ViewWidth, hScrollBar.Height);
 
-            if (vScrollBar.Visible)
+            if (showVScroll)
             {
                 vScrollBar.LargeChange = Math.Max(1, PageRowCountFrom(firstVisibleRow));
                 vScrollBar.Maximum = Math.Max(0, rowMap.Count - 1);
@@ -188,7 +197,7 @@ namespace Aga.Controls.Tree
             {
                 firstVisibleRow = 0;
             }
-            if (hScrollBar.Visible)
+            if (showHScroll)
             {
                 hScrollBar.LargeChange = Math.Max(1, ViewWidth);
                 hScrollBar.Maximum = contentWidth;
@@ -315,7 +324,7 @@ namespace Aga.Controls.Tree
             set
             {
                 FirstVisibleRow = value.Y;
-                if (hScrollBar.Visible)
+                if (showHScroll)
                     hScrollBar.Value = Math.Max(hScrollBar.Minimum, Math.Min(value.X, hScrollBar.Maximum));
                 else
                     OffsetX = 0;
