@@ -118,7 +118,10 @@ namespace Aga.Controls.Tree
             if (updateCount > 0)
                 updateCount--;
             if (updateCount == 0)
+            {
                 FullUpdate();
+                RaiseSelectionChangedIfNeeded();
+            }
         }
 
         /// <summary>Lays the rows and scroll bars out anew and redraws.</summary>
