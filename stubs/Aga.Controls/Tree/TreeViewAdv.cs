@@ -243,11 +243,15 @@ namespace Aga.Controls.Tree
 
         private void ReadRoot()
         {
+            CancelEdit();
             ClearSelectionCore();
+            CurrentNode = null;
+            SelectionStart = null;
             root.ChildList.Clear();
             root.IsExpandedOnce = false;
             ReadChildren(root);
             FullUpdate();
+            RaiseSelectionChangedIfNeeded();
         }
 
         private void ReadChildren(TreeNodeAdv parent)
