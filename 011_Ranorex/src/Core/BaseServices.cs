@@ -31,6 +31,21 @@ namespace Ranorex.Core
 
 		public static IUserKeyValueStore UserKeyValueStore { get; } = new RegistryCurrentUserKeyValueStore();
 
+		/// <summary>
+		/// Puts the services that the core resolves from <see cref="Services.Locator"/> there, unless a program
+		/// registered its own before.
+		/// </summary>
+		internal static void RegisterInLocator()
+		{
+			var locator = Services.Locator;
+			if (!locator.CanGetInstance(typeof(IIdeService), string.Empty))
+				locator.RegisterInstance(Ide);
+			if (!locator.CanGetInstance(typeof(IFileSystemService), string.Empty))
+				locator.RegisterInstance(FileSystem);
+			if (!locator.CanGetInstance(typeof(ILifecycleService), string.Empty))
+				locator.RegisterInstance(Lifecycle);
+		}
+
 		public sealed class TestOverride : IDisposable
 		{
 			private readonly object serviceImpl;

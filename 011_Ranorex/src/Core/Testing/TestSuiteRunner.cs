@@ -94,6 +94,7 @@ namespace Ranorex.Core.Testing
             SapBridgeManager.Clear();
             SapBridgeManager.Initialize();
 
+            BaseServices.RegisterInLocator();
             FeatureFlags.TryDefaultInitializationIfNotAlreadyInitialized();
 
             RunParams rp = new RunParams(new CommandLine(cmdLineArgs));

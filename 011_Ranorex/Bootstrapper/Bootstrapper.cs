@@ -1,0 +1,27 @@
+using Ranorex.Core;
+
+namespace Ranorex
+{
+    /// <summary>
+    /// Sets up the services of a program's process before its first use of the core.
+    /// The core's test-run path (<see cref="Ranorex.Core.Testing.TestSuiteRunner"/>) resolves them from the
+    /// process-wide locator; tools call <c>Bootstrapper.SetupCore()</c> first and chain their own setup to it.
+    /// </summary>
+    public sealed class Bootstrapper
+    {
+        private static readonly Bootstrapper instance = new Bootstrapper();
+
+        private Bootstrapper()
+        {
+        }
+
+        /// <summary>
+        /// Registers the core's services in the locator.
+        /// </summary>
+        public static Bootstrapper SetupCore()
+        {
+            BaseServices.RegisterInLocator();
+            return instance;
+        }
+    }
+}
