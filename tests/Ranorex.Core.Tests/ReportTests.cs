@@ -25,8 +25,8 @@ namespace Ranorex.Core.Tests
             Report.Debug("hidden");
             Report.End();
 
-            // (the <log> header line names the OS through GetVersionEx of kernel32: under Mono it stays out)
             var log = File.ReadAllText(file);
+            Assert.Matches("<log title=\"[^\"]*\" rxversion=\"[^\"]+\" osversion=\"[^\"]+ (32|64)bit\"", log);
             Assert.Contains("level=\"INFO\" category=\"Greeting\"", log);
             Assert.Contains("<![CDATA[hello report]]>", log);
             Assert.Contains("level=\"WARN\"", log);
