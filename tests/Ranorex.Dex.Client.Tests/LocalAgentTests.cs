@@ -1,8 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading.Tasks;
 using LightInject;
 using Ranorex.Common.Network;
@@ -12,6 +14,7 @@ using Ranorex.Dex.Client.Agent.Logic.ViewModels;
 using Ranorex.Dex.Client.Panel.Logic.Environment;
 using Ranorex.Dex.Client.Panel.Logic.ViewModels;
 using Ranorex.Dex.Client.ViewModels;
+using Ranorex.Dex.Common.Dto;
 using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Util;
 using Ranorex.Dex.Components.Domain;
@@ -67,6 +70,38 @@ namespace Ranorex.Dex.Client.Tests
             Assert.Contains("Lab Agent", config.SavedJson);
         }
 
+        [Fact]
+        public async Task AgentExecutor_RunsTestExecutableOnAgent_UntilTheWindowsProcessStart()
+        {
+            await StartAgentProgramAsync();
+            var executorDir = Path.GetFullPath(Metadata("AgentExecutorDir"));
+            var suite = Path.Combine(Path.GetFullPath(Metadata("SampleTestSuiteDir")), "SampleTestSuite.exe");
+
+            // the net48 executor under Mono, started from its folder with a relative path to the test executable
+            var start = new ProcessStartInfo("mono")
+            {
+                WorkingDirectory = executorDir,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            start.ArgumentList.Add("Ranorex.AgentExecutor.exe");
+            start.ArgumentList.Add("/agenttestexe:" + Path.GetRelativePath(executorDir, suite));
+            start.ArgumentList.Add($"/agent:127.0.0.1:{apiPort}");
+            using var process = Process.Start(start);
+            var errors = process.StandardError.ReadToEndAsync();
+            var output = await process.StandardOutput.ReadToEndAsync();
+            await process.WaitForExitAsync();
+
+            // the job is posted and the agent's log echoed; the agent fails it where it starts the Windows executable
+            var api = ApiFactory.Create(new UserId(BaseServices.Network, UserId.Type.HostName))
+                .CreateAgentApi(new CreateAgentApiOptions(new Uri($"http://localhost:{apiPort}/api/")));
+            var job = Assert.Single(await api.GetJobsAsync(TimeSpan.FromDays(1)));
+            Assert.StartsWith("SampleTestSuite.exe", job.TestExecutionArguments);
+            Assert.True(job.Result.OverallResult.FailedOrAborted(), await errors);
+            Assert.Contains("Searching for binary test executable", output);
+            Assert.Equal(255, process.ExitCode);
+        }
+
         private async Task StartAgentProgramAsync()
         {
             Directory.CreateDirectory(root);
@@ -91,6 +126,9 @@ namespace Ranorex.Dex.Client.Tests
 
             Assert.Equal("Lab Agent", mainPage.AgentDisplayName);
         }
+
+        private static string Metadata(string key) =>
+            typeof(LocalAgentTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == key).Value;
 
         private static int FreePort()
         {
