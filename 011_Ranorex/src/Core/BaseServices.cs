@@ -5,6 +5,8 @@ using Ranorex.Core.Testing.Services;
 using Ranorex.Common.Util;
 using Ranorex.Core.Utils;
 using Ranorex.Common.IO;
+using Ranorex.Core.Monitoring;
+using Ranorex.Core.Recorder;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -44,6 +46,14 @@ namespace Ranorex.Core
 				locator.RegisterInstance(FileSystem);
 			if (!locator.CanGetInstance(typeof(ILifecycleService), string.Empty))
 				locator.RegisterInstance(Lifecycle);
+			if (!locator.CanGetInstance(typeof(ITestSuiteMonitor), string.Empty))
+			{
+				// one monitor: the run's nodes report to it, the replay service (progress, pause) reads it
+				var monitor = new TestSuiteMonitor();
+				locator.RegisterInstance<ITestSuiteMonitor>(monitor);
+				locator.RegisterInstance<ITestSuiteMonitorSink>(monitor);
+				locator.RegisterInstance<IPauseResumeService>(new PauseResumeService(monitor));
+			}
 		}
 
 		public sealed class TestOverride : IDisposable
