@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Core")]
 [assembly: InternalsVisibleTo("Ranorex.Controls")]
 [assembly: InternalsVisibleTo("Ranorex.Libs.Util")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Win32")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.WinForms")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Cef")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.CefHost")]

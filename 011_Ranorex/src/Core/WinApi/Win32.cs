@@ -12,7 +12,7 @@ namespace Ranorex.Core.WinApi
     /// <summary>
     /// Windows API functions the core uses (declarations and thin wrappers).
     /// </summary>
-    internal static class Win32
+    internal static partial class Win32
     {
         /// <summary>The kind of Windows installation (OSVERSIONINFOEX.wProductType).</summary>
         public enum WindowsProductType : byte
