@@ -13,7 +13,7 @@ namespace Ranorex.Plugin
 		/// Contructor for the MsaaChildRule
 		/// </summary>
 		public MsaaChildRule()
-			: base("msaa_child", "Creates child elements for msaa elements.", MsaaFlavor.name, MsaaFlavor.name, Action.Down)
+			: base("msaa_child", "Creates child elements for msaa elements.", MsaaFlavor.name, MsaaFlavor.name, Action.Create)
 		{
 		}
 

@@ -1394,7 +1394,7 @@ namespace Ranorex.Plugin
                 return new LinkedList<FlavorElement>();
 
             if (MsaaFlavor.Instance.FromPointRefineEnabled)
-                refineMode = FindRefineMode.RefineGeometry;
+                refineMode = FindRefineMode.SearchHierarchy;
 
             var lineage = new LinkedList<FlavorElement>();
             var startEle = new MsaaFlavorElement(obj, childId, bucketInfo);
@@ -1406,7 +1406,7 @@ namespace Ranorex.Plugin
                 if (lineage.Count > 0 || startEle.ElementRectangle.Contains(screenLocation))
                     lineage.AddFirst(startEle);
                 else
-                    refineMode = FindRefineMode.RefineGeometry;
+                    refineMode = FindRefineMode.SearchHierarchy;
                 startEle = startEle.Parent;
                 if (startEle == null)
                 {
@@ -1415,7 +1415,7 @@ namespace Ranorex.Plugin
                 // Below an outline, the hit test may land on a container instead of the item, so
                 // the search is told to try the first child.
                 if( startEle.AccessibleRole == AccessibleRole.Outline )
-                    refineMode = FindRefineMode.TrySearchFirstChild;
+                    refineMode = FindRefineMode.SearchAll;
             }
 
             return lineage;
