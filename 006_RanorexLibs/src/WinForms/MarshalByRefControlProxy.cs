@@ -50,6 +50,10 @@ namespace Ranorex.Libs.WinForms {
 			GC.SuppressFinalize(this);
 		}
 		
+		private void ForwardHandleChanged(SerializableIntPtr value0) {
+			OnHandleChanged(value0);
+		}
+		
 		public virtual string GetClassName() {
 			updateAccessTime();
 			return localProxy.GetClassName();
