@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.WinApi;
 using Ranorex.Libs.Xml;
 
@@ -244,14 +244,14 @@ namespace Ranorex.Plugin
 						/* actions */ new ActionDescriptor[] {},
 						/* attributes */ new AttributeDescriptor[]
 						{
-							new AttributeDescriptor("RawText", "The captured raw text.", typeof(string), AttributeType.String, true, int.MaxValue),
-							new AttributeDescriptor("Column", "The inferred text column.", typeof(int), AttributeType.Int, true, int.MaxValue),
-							new AttributeDescriptor("Row", "The inferred text row.", typeof(int), AttributeType.Int, true, int.MaxValue),
-							new AttributeDescriptor("TextColor", "The text foreground color.", typeof(string), AttributeType.Text, true, int.MaxValue),
-							new AttributeDescriptor("FontName", "The font name.", typeof(string), AttributeType.Text, true, int.MaxValue),
-							new AttributeDescriptor("FontSize", "The font size in logical units.", typeof(int), AttributeType.Text, true, int.MaxValue),
-							new AttributeDescriptor("FontStyle", "The font style.", typeof(string), AttributeType.Text, true, int.MaxValue),
-							new AttributeDescriptor("Origin", "The origin of the captured text.", typeof(string), AttributeType.Text, true, int.MaxValue)
+							new AttributeDescriptor("RawText", "The captured raw text.", typeof(string), 130, true, int.MaxValue),
+							new AttributeDescriptor("Column", "The inferred text column.", typeof(int), 120, true, int.MaxValue),
+							new AttributeDescriptor("Row", "The inferred text row.", typeof(int), 120, true, int.MaxValue),
+							new AttributeDescriptor("TextColor", "The text foreground color.", typeof(string), 0, true, int.MaxValue),
+							new AttributeDescriptor("FontName", "The font name.", typeof(string), 0, true, int.MaxValue),
+							new AttributeDescriptor("FontSize", "The font size in logical units.", typeof(int), 0, true, int.MaxValue),
+							new AttributeDescriptor("FontStyle", "The font style.", typeof(string), 0, true, int.MaxValue),
+							new AttributeDescriptor("Origin", "The origin of the captured text.", typeof(string), 0, true, int.MaxValue)
 						/* preview provider name */
 						}, null, /*role*/ "rawtext"),
 					new Capability(
@@ -263,8 +263,8 @@ namespace Ranorex.Plugin
 						/* actions */ new ActionDescriptor[] {},
 						/* attributes */ new AttributeDescriptor[]
 						{
-							new AttributeDescriptor("Id", "The generated image id.", typeof(string), AttributeType.Color, true, int.MaxValue),
-							new AttributeDescriptor("Origin", "The origin of the captured image.", typeof(string), AttributeType.Text, true, int.MaxValue)
+							new AttributeDescriptor("Id", "The generated image id.", typeof(string), 100, true, int.MaxValue),
+							new AttributeDescriptor("Origin", "The origin of the captured image.", typeof(string), 0, true, int.MaxValue)
 						/* preview provider name */
 						}, "id", /*role*/ null),
 					new Capability(
@@ -276,7 +276,7 @@ namespace Ranorex.Plugin
 						/* actions */ new ActionDescriptor[] {},
 						/* attributes */ new AttributeDescriptor[]
 						{
-							new AttributeDescriptor("RawText", "The captured raw text.", typeof(string), AttributeType.String, true, int.MaxValue)
+							new AttributeDescriptor("RawText", "The captured raw text.", typeof(string), 130, true, int.MaxValue)
 						/* preview provider name */
 						}, null, /*role*/ "rawtext")
 				},
