@@ -13,5 +13,10 @@ namespace Ranorex.Plugin.RawText
             technologyLimitation = null;
             return new List<TextRect>();
         }
+
+        public static string CaptureString(Element element)
+        {
+            return null;
+        }
     }
 }
