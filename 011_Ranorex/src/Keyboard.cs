@@ -99,6 +99,18 @@ namespace Ranorex
             }
         }
 
+        /// <summary>Presses the key down without releasing it.</summary>
+        public static void Down(Keys key)
+        {
+            SendKey(key, false);
+        }
+
+        /// <summary>Releases the key.</summary>
+        public static void Up(Keys key)
+        {
+            SendKey(key, true);
+        }
+
         private static void SendKey(Keys key, bool up)
         {
             var vk = (ushort)(key & Keys.KeyCode);

@@ -3,7 +3,6 @@ using NLog;
 using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Validations;
 
 namespace Ranorex.Plugin
 {

@@ -13,8 +13,9 @@ namespace Ranorex.Plugin
                 "Creates root elements if needed.",
                 null,
                 UiaFlavor.name,
-                LineageGlueRule.Action.AddElement,
-                new [] { "win32_root_windows" }
+                LineageGlueRule.Action.Create,
+                new [] { "win32_root_windows" },
+                null
             ) {}
 
         protected override void ExecuteUia(GlueRuleExecutionState state)
@@ -37,13 +38,13 @@ namespace Ranorex.Plugin
     {
         internal const string NAME = "uia_silverlight_web";
 
-        public UiaSilverlightWebRule() : base(NAME, WebFlavor.name, new [] { "web_object_child_elements" }) { }
+        public UiaSilverlightWebRule() : base(NAME, "web", new [] { "web_object_child_elements" }) { }
     }
 
     public class UiaSilverlightChromeWebRule : UiaSilverlightBaseRule
     {
         internal const string NAME = "uia_silverlight_chrome_web";
 
-        public UiaSilverlightChromeWebRule() : base(NAME, ChromeFlavor.name, new string[0]) { }
+        public UiaSilverlightChromeWebRule() : base(NAME, "chromeweb", new string[0]) { }
     }
 }

@@ -1248,6 +1248,20 @@ public class UiaFlavorElement : FlavorElement
 			}
 		}
 
+		internal T TryGetCurrentPattern<T>(AutomationPattern pattern) where T : BasePattern
+		{
+			object patternObj;
+			return UiElement.TryGetCurrentPattern(pattern, out patternObj) ? patternObj as T : null;
+		}
+
+		internal T GetPattern<T>(AutomationPattern pattern) where T : BasePattern
+		{
+			T result = TryGetCurrentPattern<T>(pattern);
+			if(result == null)
+				throw new ActionFailedException("The element does not support the UI Automation pattern '" + pattern.ProgrammaticName + "'.", null, null);
+			return result;
+		}
+
 		internal AutomationElement UiElement
 		{
 			get
@@ -1553,7 +1567,7 @@ public class UiaFlavorElement : FlavorElement
 
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.StopHere;
+			refineMode = FindRefineMode.None;
 
 			AutomationElement element;
 
@@ -1593,7 +1607,7 @@ public class UiaFlavorElement : FlavorElement
 					{
 						if(topLevelAncestor is SystemWinAppFlavorElement)
 						{
-							refineMode = FindRefineMode.ForceSystemWinAppFlavorReplacement;
+							refineMode = FindRefineMode.None;
 						}
 
 						return null;

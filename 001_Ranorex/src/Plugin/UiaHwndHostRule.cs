@@ -49,13 +49,13 @@ namespace Ranorex.Plugin
     {
         public UiaHwndHostRule() :
             base(
-                name: "uia_hwndhost",
-                description: "Creates elements for native windows that are hosted by a WPF application.",
-                sourceFlavor: UiaFlavor.Instance.Name,
-                targetFlavor: "win32",
-                action: LineageGlueRule.Action.None,
-                beforeRules: new string[] { "uia_child" },
-                afterRules: new string[] { })
+                "uia_hwndhost",
+                "Creates elements for native windows that are hosted by a WPF application.",
+                UiaFlavor.Instance.Name,
+                "win32",
+                LineageGlueRule.Action.Create,
+                new string[] { },
+                new string[] { "uia_child" })
         {
         }
 

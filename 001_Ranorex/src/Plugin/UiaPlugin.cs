@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Automation;
 using Ranorex;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Repository;
 
@@ -166,7 +166,7 @@ namespace Ranorex.Plugin
                             {
                                 new ActionDescriptor(            // action descriptor
                                     UIAutomationInvokeInvokeDisplayName,
-                                    "Sends a request to the element to initiate its action.")
+                                    "Sends a request to the element to initiate its action.", null, new ActionDescriptor.Argument[0])
                             },
                             new AttributeDescriptor[0]
                         ),
@@ -183,7 +183,7 @@ namespace Ranorex.Plugin
                             {
                                 new ActionDescriptor(            // action descriptor
                                     UIAutomationScrollItemInvokeDisplayName,
-                                    "Sends a request to the element to scroll into view.")
+                                    "Sends a request to the element to scroll into view.", null, new ActionDescriptor.Argument[0])
                             },
                             new AttributeDescriptor[0]
                         ),
@@ -200,14 +200,14 @@ namespace Ranorex.Plugin
                             {
                                 new ActionDescriptor(            // action descriptor
                                     UIAutomationToggleToggleDisplayName,
-                                    "Cycles through the toggle states of the element.")
+                                    "Cycles through the toggle states of the element.", null, new ActionDescriptor.Argument[0])
                             },
                             new AttributeDescriptor[]
                             {
                                 new AttributeDescriptor(
                                     UIAutomationToggleToggleStateDisplayName,
                                     "The value of the element.",
-                                    typeof(ToggleState))
+                                    typeof(ToggleState), 5)
                             }
                         ),
 
@@ -225,7 +225,7 @@ namespace Ranorex.Plugin
                                 new AttributeDescriptor(        // boolean attribute
                                     UIAutomationRangeValueIsReadOnlyDisplayName,
                                     "A value that specifies whether the value attribute is read-only.",
-                                    typeof(bool)),
+                                    typeof(bool), 5),
                                 new AttributeDescriptor(
                                     UIAutomationRangeValueValueDisplayName,
                                     "The value of the element.",
@@ -249,7 +249,7 @@ namespace Ranorex.Plugin
                                 new AttributeDescriptor(        // boolean attribute
                                     UIAutomationValueIsReadOnlyDisplayName,
                                     "A value that specifies whether the value attribute is read-only.",
-                                    typeof(bool)),
+                                    typeof(bool), 5),
                                 new AttributeDescriptor(
                                     UIAutomationValueValueDisplayName,
                                     "The value of the element.",
@@ -271,7 +271,7 @@ namespace Ranorex.Plugin
                             {
                                 new ActionDescriptor(
                                     UIAutomationVirtualizedItemRealizeDisplayName,
-                                    "Realizes the virtual item to make it and its children fully accessible.")
+                                    "Realizes the virtual item to make it and its children fully accessible.", null, new ActionDescriptor.Argument[0])
                             },
                             new AttributeDescriptor[0]
                         ),
@@ -317,9 +317,7 @@ namespace Ranorex.Plugin
                     { 
                         new UiaRootRule(),
                         new UiaChildRule(),
-                        new Ranorex.Plugin.WinApp.WinAppWithFrameRule(),
-                        new PowerApps.Rules.PowerAppsRootRule(),
-                        new PowerApps.Rules.PowerAppsChildRule()
+                        new Ranorex.Plugin.WinApp.WinAppWithFrameRule()
                     },
                     
 
@@ -511,19 +509,19 @@ namespace Ranorex.Plugin
                     ElementEngine.Instance.Capabilities[NativeWindowCapabilityName].Attributes["class"].WeightResolving += ClassWeightResolving;
                 }
 
-                if (!uiaSilverlightWebRuleLoaded && UiaPlugin.IsFlavorRegistered(WebFlavor.name))
+                if (!uiaSilverlightWebRuleLoaded && UiaPlugin.IsFlavorRegistered("web"))
                 {
                     ElementEngine.Instance.Register(new UiaSilverlightWebRule());
                     uiaSilverlightWebRuleLoaded = true;
                 }
 
-                if (!uiaSilverlightChromeWebRuleLoaded && UiaPlugin.IsFlavorRegistered(ChromeFlavor.name))
+                if (!uiaSilverlightChromeWebRuleLoaded && UiaPlugin.IsFlavorRegistered("chromeweb"))
                 {
                     ElementEngine.Instance.Register(new UiaSilverlightChromeWebRule());
                     uiaSilverlightChromeWebRuleLoaded = true;
                 }
 
-                if (!uiaSilverlightFirefoxWebRuleLoaded && UiaPlugin.IsFlavorRegistered(FirefoxFlavor.name))
+                if (!uiaSilverlightFirefoxWebRuleLoaded && UiaPlugin.IsFlavorRegistered("firefoxweb"))
                 {
                     ElementEngine.Instance.Register(new UiaSilverlightFirefoxWebRule());
                     uiaSilverlightFirefoxWebRuleLoaded = true;

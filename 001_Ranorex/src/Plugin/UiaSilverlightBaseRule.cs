@@ -6,7 +6,7 @@
  using Ranorex.Core.Repository;
  using Ranorex;
  using WinApi=Ranorex.Core.WinApi;
- using Ranorex.Imaging;
+ using static Ranorex.Imaging;
  
  namespace Ranorex.Plugin
  {

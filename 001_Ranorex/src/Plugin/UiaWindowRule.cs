@@ -22,7 +22,7 @@
 		/// Creates a new WindowRule.
 		/// </summary>
 		public UiaWindowRule() :
-			base(NAME, "Creates elements for UIA WPF windows.", Win32Flavor.Instance.Name, UiaFlavor.name, LineageGlueRule.Action.None)
+			base(NAME, "Creates elements for UIA WPF windows.", Win32Flavor.Instance.Name, UiaFlavor.name, LineageGlueRule.Action.Replace)
 			{}
 
 		/// <summary>
@@ -34,7 +34,7 @@
 			UiaPlugin.UpdateFocusChangedEventHandler();
 			
 			UiaFlavorElement replacement;
-			if(UiaFlavorElement.GetReplacement(state.SourceElement, out replacement))
+			if(UiaFlavorElement.GetReplacement((Element)state.SourceElement, out replacement))
 			{
 				if(!(replacement is WinAppFlavorElement) || !WinAppFlavorElement.IsWinAppHiddenByImmersiveSplashScreenWindow())
 				{

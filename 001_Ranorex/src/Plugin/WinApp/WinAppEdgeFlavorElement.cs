@@ -62,7 +62,7 @@ namespace Ranorex.Plugin.WinApp
 
             try
             {
-                var screen = Screen.FromRectangle(associatedRect);
+                var screen = System.Windows.Forms.Screen.FromRectangle(associatedRect);
                 var name = screen.DeviceName.Replace("\\\\.\\", string.Empty);
 
                 var screenBounds = screen.Bounds;

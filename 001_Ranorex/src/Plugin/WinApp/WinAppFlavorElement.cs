@@ -294,7 +294,7 @@ namespace Ranorex.Plugin.WinApp
 			if (winApp != null)
 			{
 				winAppStateHelper = StateHelper.Create(winApp);
-				Exception resumeEx = winAppStateHelper.EnsureAppNotSuspended(autoResume: true);
+				Exception resumeEx = winAppStateHelper.EnsureAppNotSuspended(true);
 				if (resumeEx != null)
 				{
 				    logger.Warn(() => "Failed to resume app from package '" + winAppStateHelper.PackageFullName
@@ -367,7 +367,7 @@ namespace Ranorex.Plugin.WinApp
 
 		internal override void EnsureNotBlocking()
 		{
-			Exception resumeEx = winAppStateHelper.EnsureAppNotSuspended(autoResume: false);
+			Exception resumeEx = winAppStateHelper.EnsureAppNotSuspended(false);
 			if (resumeEx != null)
 				throw new ApplicationNotRespondingException("Failed to resume app '" + winAppInfo.AppUserModelId + "'.", resumeEx);
 		}

@@ -3,6 +3,7 @@ using Ranorex.Core;
 using Ranorex.Core.ProcessHandling;
 using Ranorex.Core.Testing;
 using Ranorex.Core.WinApi;
+using Ranorex.Plugin.WinApp.Interop;
 using Size = System.Drawing.Size;
 using Win32 = Ranorex.Core.WinApi.Win32;
 using System.Collections.Generic;

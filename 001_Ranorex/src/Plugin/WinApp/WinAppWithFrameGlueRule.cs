@@ -24,7 +24,7 @@ namespace Ranorex.Plugin.WinApp
             : base(RuleName,
                 "Adds elements from the Windows Application Frame to a WinApp window.",
                 UiaFlavor.Instance.Name, UiaFlavor.Instance.Name,
-                Action.Merge,
+                Action.Create,
                 new[] { "uia_child" },
                 null)
         {

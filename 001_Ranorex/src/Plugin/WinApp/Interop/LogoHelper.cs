@@ -5,7 +5,7 @@ using System.IO;
 using Microsoft.Win32;
 using NLog;
 using Ranorex.Core.WinApi;
-using Ranorex.Imaging;
+using static Ranorex.Imaging;
 
 namespace Ranorex.Plugin.WinApp.Interop
 {

@@ -6,6 +6,8 @@ using Ranorex.Core.WinApi;
 
 namespace Ranorex.Plugin.WinApp.Interop
 {
+	using DateTime = System.DateTime;
+
 	internal class StateHelper
 	{
 		/// <summary>

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Wpf")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Wpf.Core")]

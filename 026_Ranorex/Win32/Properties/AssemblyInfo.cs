@@ -1,0 +1,7 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Uia")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.WinForms")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.WinForms.Core")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.RawText")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Delphi")]
