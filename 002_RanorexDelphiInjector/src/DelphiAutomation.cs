@@ -1,7 +1,7 @@
 using Ranorex.Core;
 using Ranorex.Core.Injection;
 using Ranorex.Core.Injection.Tools;
-using Ranorex.Core.IpcRemotingService;
+using static Ranorex.Core.IpcRemotingService;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

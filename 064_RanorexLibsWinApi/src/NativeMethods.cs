@@ -13,6 +13,11 @@ namespace Ranorex.Libs.WinApi
     {
         public static readonly IntPtr HWND_TOP = IntPtr.Zero;
 
+        public const int NM_CLICK = -2;
+
+        [DllImport("user32.dll")]
+        public static extern int GetDlgCtrlID(IntPtr hWnd);
+
         public delegate bool EnumWindowProc(IntPtr hwnd, IntPtr lParam);
 
         public delegate bool EnumWindowsProc(IntPtr hWnd, ref SearchData data);

@@ -1,0 +1,10 @@
+using System;
+
+namespace Ranorex.DelphiInjector {
+    [Serializable]
+    public class DelphiMethodDescriptor {
+        public string Name;
+        public Type Returns;
+        public DelphiParameterDescriptor[] Params;
+    }
+}

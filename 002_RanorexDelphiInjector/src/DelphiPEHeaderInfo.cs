@@ -1,0 +1,8 @@
+using System;
+
+namespace Ranorex.DelphiInjector {
+    [Serializable]
+    public struct DelphiPEHeaderInfo {
+        public EmbarcaderoLanguage LanguageVersion;
+    }
+}

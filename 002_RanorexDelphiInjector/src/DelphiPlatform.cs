@@ -1,0 +1,6 @@
+namespace Ranorex.DelphiInjector {
+    public enum DelphiPlatform {
+        X86,
+        X64
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ranorex.DelphiInjector {
+    public enum EmbarcaderoLanguage {
+        Unknown,
+        Delphi,
+        CPlusPlusBuilder
+    }
+}
