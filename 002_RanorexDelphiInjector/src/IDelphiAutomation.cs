@@ -5,7 +5,7 @@ namespace Ranorex.DelphiInjector {
     /// <summary>
     /// The automation interface that the injector offers inside a Delphi application.
     /// </summary>
-    public interface IDelphiAutomation {
+    public interface IDelphiAutomation : IpcRemotingService.IPingable {
         Result<DelphiRootElement> GetRoot(IntPtr hwnd, DelphiInjectInfo injectInfo, IntPtr objPtr);
         Result<DelphiElement[]> GetChildren(IntPtr hwnd, IntPtr parentPtr, DelphiFetchOptions? fetchOptions = null);
         Result<DelphiPropertyDescriptor[]> GetPropertyDescriptors(IntPtr hwnd, IntPtr objPtr, DelphiFetchOptions? fetchOptions = null);

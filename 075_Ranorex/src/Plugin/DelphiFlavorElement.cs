@@ -9,7 +9,6 @@ using Ranorex.Core;
 using Ranorex.Core.Injection;
 using Ranorex.Core.Repository;
 using Ranorex.DelphiInjector;
-using Ranorex.Core.Repository.GeneratorTemplates;
 using Ranorex.Core.Testing;
 
 namespace Ranorex.Plugin
@@ -250,12 +249,12 @@ namespace Ranorex.Plugin
         /// </summary>
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.NoRefineNeeded;
+            refineMode = FindRefineMode.None;
             LinkedList<FlavorElement> ll = new LinkedList<FlavorElement>();
             var lineage = Proxy.GetLineageFromPoint(InvokeHwnd, RemoteObjPtr, screenLocation.X, screenLocation.Y);
             if (lineage.HasError || lineage.Value == null)
             {
-                refineMode = FindRefineMode.Failed;
+                refineMode = FindRefineMode.None;
                 return null;
             }
             DelphiFlavorElement lastElem = null;

@@ -30,6 +30,18 @@ namespace Ranorex.Plugin
             // backupHwnd is set to the same handle as InvokeHwnd.
             return new DelphiRootFlavorElement(hwnd, element, proxy, win32) { backupHwnd = hwnd };
         }
+        protected override object GetDelphiValue(Element element, string name)
+        {
+            switch (name.ToLowerInvariant())
+            {
+                case "delphiversion": return rootElement.Version.ToString();
+                case "technology": return rootElement.Technology.ToString();
+                case "delphiplatform": return rootElement.Platform.ToString();
+                case "language": return rootElement.PEHeaderInfo.LanguageVersion.ToString();
+            }
+            return base.GetDelphiValue(element, name);
+        }
+
         /// <summary>
         /// The root's rectangle always comes from its window, never from the proxy.
         /// </summary>
