@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Contracts;
 using Ranorex.Core.Injection;
-using Ranorex.Core.Resolving;
 
 namespace Ranorex.Plugin
 {
@@ -37,47 +36,48 @@ namespace Ranorex.Plugin
     /// "controltext" is also relevant. Display weights rank the attributes, so name (150) outranks
     /// type name (105), text (100), lineage (90) and full type (50).
     /// </summary>
-    public WinFormsCorePlugin() : base(name:"WinForms.Core", 
-                                        description:"A plugin for .NET Core Windows Forms controls.", 
-                                        copyright:"http://www.vendor.example",
-                                        supportedCapabilities: new[] 
+    public WinFormsCorePlugin() : base("WinForms.Core", 
+                                        "A plugin for .NET Core Windows Forms controls.", 
+                                        "http://www.vendor.example",
+                                        new[] 
                                         { 
-                                          new Capability(name: WinFormsCoreCapabilityDisplayName, 
-                                                          displayName: WinFormsCoreCapabilityDisplayName,
-                                                          description: "Capability of a .NET Core Windows Forms control.",
-                                                          icon: WinFormsCapIcons.WinForm, optional: false,
-                                                          actions: new []
+                                          new Capability(WinFormsCoreCapabilityDisplayName, 
+                                                          WinFormsCoreCapabilityDisplayName,
+                                                          "Capability of a .NET Core Windows Forms control.",
+                                                          WinFormsCapIcons.WinForm, false,
+                                                          new []
                                                                     {
-                                                                      new ActionDescriptor(name: "GetPropertyValue",
-                                                                                           description: "Gets the (serializable) value of the specified control property.",
-                                                                                           returns: new ActionDescriptor.Argument("returns", typeof(object), "The value of the property."),
-                                                                                           arguments: new[]
+                                                                      new ActionDescriptor("GetPropertyValue",
+                                                                                           "Gets the (serializable) value of the specified control property.",
+                                                                                           new ActionDescriptor.Argument("returns", typeof(object), "The value of the property."),
+                                                                                           new[]
                                                                                                         {
                                                                                                           new ActionDescriptor.Argument("flags", typeof(BindingFlags), "A combination of flags that further specify which property to get."),
                                                                                                           new ActionDescriptor.Argument("name", typeof(string), "The name of the property.")
                                                                                                         }),
-                                                                      new ActionDescriptor(name: "SetPropertyValue",
-                                                                                           description: "Sets the (serializable) value of the specified control property.",
-                                                                                           arguments: new[]
+                                                                      new ActionDescriptor("SetPropertyValue",
+                                                                                           "Sets the (serializable) value of the specified control property.",
+                                                                                           null,
+                                                                                            new[]
                                                                                                         {
                                                                                                           new ActionDescriptor.Argument("flags", typeof(BindingFlags), "A combination of flags that further specify which property to set."),
                                                                                                           new ActionDescriptor.Argument("name", typeof(string), "The name of the property."),
                                                                                                           new ActionDescriptor.Argument("value", typeof(object), "The value (must be serializable) to set the property to.")
                                                                                                         }),
-                                                                      new ActionDescriptor(name: "InvokeMethod",
-                                                                                           description: "Invokes the specified method on the control. All parameters and the return value need to be serializable.",
-                                                                                           returns: new ActionDescriptor.Argument("returns", typeof(object), "The (serializable) return value of the invoked method."),
-                                                                                           arguments:new[]
+                                                                      new ActionDescriptor("InvokeMethod",
+                                                                                           "Invokes the specified method on the control. All parameters and the return value need to be serializable.",
+                                                                                           new ActionDescriptor.Argument("returns", typeof(object), "The (serializable) return value of the invoked method."),
+                                                                                           new[]
                                                                                                      {
                                                                                                        new ActionDescriptor.Argument("flags", typeof(BindingFlags), "A combination of flags that further specify which method to invoke."),
                                                                                                        new ActionDescriptor.Argument("name", typeof(string), "The name of the method to invoke."),
                                                                                                        new ActionDescriptor.Argument("args", typeof(object[]), "The (serializable) values passed as parameters to the method."),
                                                                                                        new ActionDescriptor.Argument("timeout", typeof(Duration), "The timeout for this action. The action will return after the timeout even if the method has not yet finished executing.")
                                                                                                      }),
-                                                                       new ActionDescriptor(name: "InvokeRemotely",
-                                                                                           description: "Invokes the delegate remotely at the control. All parameters and the return value need to be serializable.",
-                                                                                           returns: new ActionDescriptor.Argument("returns", typeof(object), "The (serializable) return value of the remotely invoked delegate."),
-                                                                                           arguments:new[]
+                                                                       new ActionDescriptor("InvokeRemotely",
+                                                                                           "Invokes the delegate remotely at the control. All parameters and the return value need to be serializable.",
+                                                                                           new ActionDescriptor.Argument("returns", typeof(object), "The (serializable) return value of the remotely invoked delegate."),
+                                                                                           new[]
                                                                                                      {
                                                                                                        new ActionDescriptor.Argument("assemblyPath", typeof(string), "The full path to the assembly which contains the remote method to be called at the remote control."),
                                                                                                        new ActionDescriptor.Argument("fullTypeName", typeof(string), "The full name of the type which contains the remote method to be called at the remote control."),
@@ -86,34 +86,31 @@ namespace Ranorex.Plugin
                                                                                                        new ActionDescriptor.Argument("timeout", typeof(Duration), "The timeout for this action. The action will return after the timeout even if the delegate has not yet finished executing.")
                                                                                                      })
                                                                     },
-                                                          attributes: new []
+                                                          new []
                                                                       {
-                                                                        new AttributeDescriptor(name:"ControlName", description:"The name of the Windows Forms control.", type:typeof(string), displayWeight: 150),
-                                                                        new AttributeDescriptor(name:"ControlText", description:"The text of the Windows Forms control.", type:typeof(string), displayWeight: 100, caseSensitive:false),
-                                                                        new AttributeDescriptor(name:"ControlType", description:"The full type name of the Windows Forms control.", type:typeof(string), displayWeight: 50),
-                                                                        new AttributeDescriptor(name:"ControlTypeName", description:"The (short) type name of the Windows Forms control.", type:typeof(string), displayWeight: 105),
-                                                                        new AttributeDescriptor(name:"FullTypeLineage", description:"The full type name lineage of the Windows Forms control.", type:typeof(string[]), displayWeight:90)
+                                                                        new AttributeDescriptor("ControlName", "The name of the Windows Forms control.", typeof(string), 150),
+                                                                        new AttributeDescriptor("ControlText", "The text of the Windows Forms control.", typeof(string), 100),
+                                                                        new AttributeDescriptor("ControlType", "The full type name of the Windows Forms control.", typeof(string), 50),
+                                                                        new AttributeDescriptor("ControlTypeName", "The (short) type name of the Windows Forms control.", typeof(string), 105),
+                                                                        new AttributeDescriptor("FullTypeLineage", "The full type name lineage of the Windows Forms control.", typeof(string[]), 90)
                                                                       },
-                                                          primaryAttribute: "controlname", relevantAttributes: "controltext")
+                                                          "controlname", "controltext")
                                         },
-                                        supportedFlavors: new[]
+                                        new[]
                                                           {
                                                             WinFormsCoreFlavor.Instance
                                                           },
-                                        glueRules: new LineageGlueRule[]
+                                        new LineageGlueRule[]
                                                    {
                                                      new WinFormsCoreRule(),
                                                      new WinFormsListViewDetailsRule(),
-                                                     // FP Spread rule
-                                                     new Ranorex.Plugin.CustomControls.Mescius.FpSpread.Rules.WinFormsCoreFpSpreadRule(),
-                                                     new Ranorex.Plugin.CustomControls.Mescius.FpSpread.Rules.WinFormsCoreFpSpreadChildrenRule(),
                                                      // GcMultiRow rule
                                                      new Ranorex.Plugin.CustomControls.Mescius.GcMultiRow.Rules.WinFormsCoreGcMultiRowRule(),
                                                      new Ranorex.Plugin.CustomControls.Mescius.GcMultiRow.Rules.WinFormsCoreGcMultiRowChildrenRule()
 
                                                   },
-                                        knownProxies: new[] { new KeyValuePair<string, Type>(WinFormsCoreCapabilityDisplayName, typeof(WinformsCoreControl)) },
-                                        configuration: WinFormsCoreConfiguration.Parameters.ToList())
+                                        new[] { new KeyValuePair<string, Type>(WinFormsCoreCapabilityDisplayName, typeof(WinformsCoreControl)) },
+                                        WinFormsCoreConfiguration.Parameters.ToList())
     {
 
     }

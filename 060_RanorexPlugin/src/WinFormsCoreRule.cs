@@ -21,7 +21,7 @@ namespace Ranorex.Plugin
     /// Merge action: the source win32 element is replaced by, or merged with, the element this rule
     /// produces.
     /// </summary>
-    public WinFormsCoreRule() : base(name: "winforms_core", description: "Replaces native window elements with .NET Core Windows Forms elements.", sourceFlavor: "win32", targetFlavor: WinFormsCoreFlavor.FlavorName, action: Action.Merge)
+    public WinFormsCoreRule() : base("winforms_core", "Replaces native window elements with .NET Core Windows Forms elements.", "win32", WinFormsCoreFlavor.FlavorName, Action.Replace)
     {
     }
 
@@ -90,7 +90,7 @@ namespace Ranorex.Plugin
       }
       else
       {
-        resultElement = state.SourceElement;
+        resultElement = (Element)state.SourceElement;
       }
 
       // Attach the limitations to the resulting element

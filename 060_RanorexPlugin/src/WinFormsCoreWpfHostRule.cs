@@ -10,12 +10,13 @@ namespace Ranorex.Plugin
     /// Runs before the UIA child rule, so control elements can be placed ahead of the UIA children
     /// of a WindowsFormsHost.
     /// </summary>
-    public WinFormsCoreWpfHostRule() : base(name: "winforms_core_wpfhost",
-                                             description: $"Creates elements for .NET Core Windows Forms controls that are hosted by a WPF Core application.",
-                                             sourceFlavor: UiaFlavor.Instance.Name,
-                                             targetFlavor: WinFormsCoreFlavor.FlavorName,
-                                             action: Action.Before,
-                                             predecessorRuleNames: new [] { "uia_child" })
+    public WinFormsCoreWpfHostRule() : base("winforms_core_wpfhost",
+                                             $"Creates elements for .NET Core Windows Forms controls that are hosted by a WPF Core application.",
+                                             UiaFlavor.Instance.Name,
+                                             WinFormsCoreFlavor.FlavorName,
+                                             Action.Create,
+                                             new string[0],
+                                             new [] { "uia_child" })
     {
     }
 

@@ -15,7 +15,7 @@ namespace Ranorex.Plugin
         public WinFormsListViewDetailsRule()
             : base("winforms_listview_details",
                    "Creates elements for .NET Core Windows Forms ListView controls in details mode.",
-                   WinFormsCoreFlavor.FlavorName, WinFormsCoreFlavor.FlavorName)
+                   WinFormsCoreFlavor.FlavorName, WinFormsCoreFlavor.FlavorName, Action.Create)
         {
         }
 

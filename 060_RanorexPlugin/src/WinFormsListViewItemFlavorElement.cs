@@ -97,11 +97,11 @@ namespace Ranorex.Plugin
 
             attributes.Add(new AttributeDescriptor("GroupName", 
                 "The name of the group a list item belongs to.", 
-                typeof(string), AttributeFlags.None));
+                typeof(string), 0));
 
             attributes.Add(new AttributeDescriptor("GroupHeader", 
                 "The header of the group a list item belongs to.", 
-                typeof(string), AttributeFlags.None));
+                typeof(string), 0));
         }
 
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 
 namespace Ranorex.Core.Injection
 {
@@ -20,5 +21,23 @@ namespace Ranorex.Core.Injection
 		public bool IsIgnored { get; set; }
 
 		public Dictionary<string, object> Data { get; } = new Dictionary<string, object>();
+
+		/// <summary>
+		/// The path of the process's main module; null when the process is gone or cannot be read.
+		/// </summary>
+		public string GetExecutablePath()
+		{
+			try
+			{
+				using (var process = Process.GetProcessById(ProcessId))
+				{
+					return process.MainModule?.FileName;
+				}
+			}
+			catch (System.Exception)
+			{
+				return null;
+			}
+		}
 	}
 }

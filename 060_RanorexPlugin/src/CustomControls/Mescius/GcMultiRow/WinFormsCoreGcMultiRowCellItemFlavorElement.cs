@@ -380,7 +380,7 @@ namespace Ranorex.Plugin.CustomControls.Mescius.GcMultiRow
 		/// <param name="refineMode">The refine mode.</param>
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.ChildAsCandidate;
+			refineMode = FindRefineMode.SearchHierarchy;
 			// A cell is a leaf, so hit-testing never goes below it.
 			return null;
 		}

@@ -37,6 +37,12 @@ namespace Ranorex.Plugin.CustomControls.Mescius.GcMultiRow
         /// </summary>
         public WinFormsCoreFlavorElement Wfe { get; private set; }
 
+        internal WinFormsCoreGcMultiRowItemFlavorElement(WinFormsCoreFlavorElement wfe)
+            : base(WinFormsCoreFlavor.FlavorName)
+        {
+            Wfe = wfe;
+        }
+
         /// <summary>
         /// Gets the valid.
         /// </summary>
@@ -131,7 +137,7 @@ namespace Ranorex.Plugin.CustomControls.Mescius.GcMultiRow
         /// <returns></returns>
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.ChildAsCandidate;
+            refineMode = FindRefineMode.SearchHierarchy;
 
             try
             {

@@ -33,8 +33,9 @@ namespace Ranorex.Plugin.CustomControls.Mescius.GcMultiRow.Rules
             "Rule for GcMultiRow children controls.",
             WinFormsCoreFlavor.Instance.Name,
             WinFormsCoreFlavor.Instance.Name,
-            Action.Children,
-            new String[] { "winforms_core" })
+            Action.Create,
+            new String[] { "winforms_core" },
+            null)
         { }
 
         /// <summary>
@@ -316,8 +317,9 @@ namespace Ranorex.Plugin.CustomControls.Mescius.GcMultiRow.Rules
             "Rule for GcMultiRow (GrapeCity) controls.",
             WinFormsCoreFlavor.Instance.Name,
             WinFormsCoreFlavor.Instance.Name,
-            Action.Convert,
-            new String[] { "winforms_core" })
+            Action.Replace,
+            new String[] { "winforms_core" },
+            null)
         { }
 
         public override void Execute(GlueRuleExecutionState state)
