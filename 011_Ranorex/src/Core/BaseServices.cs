@@ -5,6 +5,8 @@ using Ranorex.Core.Testing.Services;
 using Ranorex.Common.Util;
 using Ranorex.Core.Utils;
 using Ranorex.Common.IO;
+using Ranorex.Core.Monitoring;
+using Ranorex.Core.Recorder;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -30,6 +32,29 @@ namespace Ranorex.Core
 		public static ILifecycleService Lifecycle { get; private set; } = new LifecycleService();
 
 		public static IUserKeyValueStore UserKeyValueStore { get; } = new RegistryCurrentUserKeyValueStore();
+
+		/// <summary>
+		/// Puts the services that the core resolves from <see cref="Services.Locator"/> there, unless a program
+		/// registered its own before.
+		/// </summary>
+		internal static void RegisterInLocator()
+		{
+			var locator = Services.Locator;
+			if (!locator.CanGetInstance(typeof(IIdeService), string.Empty))
+				locator.RegisterInstance(Ide);
+			if (!locator.CanGetInstance(typeof(IFileSystemService), string.Empty))
+				locator.RegisterInstance(FileSystem);
+			if (!locator.CanGetInstance(typeof(ILifecycleService), string.Empty))
+				locator.RegisterInstance(Lifecycle);
+			if (!locator.CanGetInstance(typeof(ITestSuiteMonitor), string.Empty))
+			{
+				// one monitor: the run's nodes report to it, the replay service (progress, pause) reads it
+				var monitor = new TestSuiteMonitor();
+				locator.RegisterInstance<ITestSuiteMonitor>(monitor);
+				locator.RegisterInstance<ITestSuiteMonitorSink>(monitor);
+				locator.RegisterInstance<IPauseResumeService>(new PauseResumeService(monitor));
+			}
+		}
 
 		public sealed class TestOverride : IDisposable
 		{
