@@ -99,6 +99,29 @@ namespace Ranorex
             }
         }
 
+        public static void Press(string sequence)
+        {
+            Press(sequence, DefaultKeyPressTime);
+        }
+
+        /// <summary>Presses <paramref name="key"/> without releasing it.</summary>
+        public static void Down(Keys key)
+        {
+            SendKey(key, false);
+        }
+
+        /// <summary>Releases <paramref name="key"/>.</summary>
+        public static void Up(Keys key)
+        {
+            SendKey(key, true);
+        }
+
+        /// <summary>Escapes braces so that <paramref name="text"/> is typed as it stands.</summary>
+        public static string EscapeSequence(string text)
+        {
+            return text?.Replace("{", "{{");
+        }
+
         private static void SendKey(Keys key, bool up)
         {
             var vk = (ushort)(key & Keys.KeyCode);

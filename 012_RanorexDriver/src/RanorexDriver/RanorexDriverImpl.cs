@@ -33,7 +33,7 @@ namespace RanorexDriver
         private readonly WebDriverSession session;
         private readonly List<System.Diagnostics.Process> processes = new List<System.Diagnostics.Process>();
         private readonly ElementMap elementMap = new ElementMap();
-        private readonly RingBuffer<Element> seenElements = new RingBuffer<Element>(NumberOfFocusedTrackedElements, byRef: true);
+        private readonly RingBuffer<Element> seenElements = new RingBuffer<Element>(NumberOfFocusedTrackedElements, allowOverflow: true);
         private readonly UserAgentService userAgentService = ServiceContainer.Get<UserAgentService>();
 
         public RanorexDriverImpl(WebDriverSession webDriverSession)
@@ -169,7 +169,7 @@ namespace RanorexDriver
         {
             return Sta.Call(() =>
             {
-                var activeElement = seenElements.ToArray().Reverse().Where(e => e.HasFocus).FirstOrDefault();
+                var activeElement = seenElements.ToArray().AsEnumerable().Reverse().Where(e => e.HasFocus).FirstOrDefault();
                 return new WebDriverElement(elementMap.Add(session.Id, activeElement), userAgentService.IsW3CStandard);
             });
         }

@@ -8,6 +8,7 @@ using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.Resolver;
 using Ranorex.Plugin;
+using DateTime = System.DateTime;
 using ListLogger = System.Collections.Generic.IList<RanorexDriver.DriverLogMessage>;
 
 namespace RanorexDriver

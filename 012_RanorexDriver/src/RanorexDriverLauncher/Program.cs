@@ -247,8 +247,8 @@ namespace RanorexDriverLauncher
         private static HttpServer SetupServer(DriverConfig config)
         {
             var webApp = new WebApp("ranorexdriver",
-                requestHandler: null,
-                errorHandler: null,
+                userAuthenticator: null,
+                sessionStore: null,
                 settings: new WebAppSettings
                 {
                     WebBaseDirectory = null, ShowErrorStackTrace = true

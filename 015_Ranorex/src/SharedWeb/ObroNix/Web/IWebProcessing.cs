@@ -1,5 +1,9 @@
 namespace Ranorex.SharedWeb.ObroNix.Web
 {
+    public interface IWebProcessing
+    {
+    }
+
     public interface IHttpRequestFilter : IWebProcessing
     {
         Http.HttpRequest Filter(WebApp webApp, Http.HttpRequest request, string relativeUri);
