@@ -104,13 +104,13 @@ namespace Ranorex
             Press(sequence, DefaultKeyPressTime);
         }
 
-        /// <summary>Presses <paramref name="key"/> without releasing it.</summary>
+        /// <summary>Presses the key down without releasing it.</summary>
         public static void Down(Keys key)
         {
             SendKey(key, false);
         }
 
-        /// <summary>Releases <paramref name="key"/>.</summary>
+        /// <summary>Releases the key.</summary>
         public static void Up(Keys key)
         {
             SendKey(key, true);
