@@ -6,3 +6,21 @@ int SetProcessDPIAware(void)
 {
     return 1;
 }
+
+/* The driver parents its invoke window to the message-only parent: there is no such parent here. */
+void *SetParent(void *child, void *newParent)
+{
+    return 0;
+}
+
+/* Synthesized input is accepted; no window is there to receive it. */
+unsigned int SendInput(unsigned int count, void *inputs, int size)
+{
+    return count;
+}
+
+/* No keyboard layout is loaded: no translation. */
+unsigned int MapVirtualKey(unsigned int code, unsigned int mapType)
+{
+    return 0;
+}
