@@ -2,7 +2,6 @@ using System.CodeDom.Compiler;
 using System.Drawing;
 using Ranorex;
 using Ranorex.Core;
-using Ranorex.Core.Accessibility;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
 

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.Capabilities;
-using Ranorex.Core.Converter;
 
 namespace Ranorex
 {

@@ -2,7 +2,6 @@ namespace Ranorex
 {
     using System;
     using Ranorex.Core;
-    using Ranorex.Core.Resolving;
     using Ranorex.Core.Repository;
 #region Ranorex Legacy Design Imports
 

@@ -1,7 +1,6 @@
 namespace Ranorex
 {
     using Ranorex.Core;
-    using Ranorex.Core.Resolving;
     using Ranorex.Core.Repository;
 #region Ranorex Legacy Design Imports
 

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.Capabilities;
 
 namespace Ranorex
 {

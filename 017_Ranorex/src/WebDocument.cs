@@ -303,11 +303,11 @@ namespace Ranorex
             double timeoutFactor = Configuration.Current.Adapter.TimeoutFactor;
             timeout *= timeoutFactor;
 
-            DateTime startTime = DateTime.Now;
+            System.DateTime startTime = System.DateTime.Now;
 
             // If the page reports being loaded less than 1s ago, check it again
             string state = State;
-            while ((state == "complete" || state == "interactive") && (DateTime.Now - startTime).TotalMilliseconds <= 1000)
+            while ((state == "complete" || state == "interactive") && (System.DateTime.Now - startTime).TotalMilliseconds <= 1000)
             {
                 ThreadOps.TracedSleep(10);
                 state = State;
@@ -318,7 +318,7 @@ namespace Ranorex
                 if (String.IsNullOrEmpty(state) && !Element.Valid || state == "invalid")
                     return;
 
-                if (DateTime.Now - startTime > timeout)
+                if (System.DateTime.Now - startTime > timeout)
                 {
                     throw new RanorexException("Timeout elapsed while waiting for webdocument to be loaded.");
                 }

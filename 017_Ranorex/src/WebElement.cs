@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Ranorex.Plugin;
 
 namespace Ranorex
 {

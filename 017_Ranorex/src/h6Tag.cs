@@ -1,7 +1,6 @@
 using System.CodeDom.Compiler;
 using Ranorex;
 using Ranorex.Core;
-using Ranorex.Core.Accessibility;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using Ranorex;
 using Ranorex.Core;
-using Ranorex.Core.Accessibility;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
 

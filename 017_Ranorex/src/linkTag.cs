@@ -2,7 +2,6 @@ using System;
 using System.CodeDom.Compiler;
 using Ranorex;
 using Ranorex.Core;
-using Ranorex.Core.Accessibility;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
 

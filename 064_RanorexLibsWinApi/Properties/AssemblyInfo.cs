@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Controls")]
 [assembly: InternalsVisibleTo("Ranorex.Libs.Util")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Win32")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Web")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Uia")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Delphi")]
 [assembly: InternalsVisibleTo("Ranorex.DelphiInjector")]

@@ -142,6 +142,22 @@ namespace Ranorex.Core
         }
 
         /// <summary>
+        /// Constructor for an action with no return value and no arguments.
+        /// </summary>
+        public ActionDescriptor(string name, string description)
+            : this(name, description, null, new Argument[0])
+        {
+        }
+
+        /// <summary>
+        /// Constructor with the arguments listed one by one.
+        /// </summary>
+        public ActionDescriptor(string name, string description, Argument returns, params Argument[] arguments)
+            : this(name, description, returns, (IList<Argument>)arguments)
+        {
+        }
+
+        /// <summary>
         /// Children named "argument" are added in document order and other tags are ignored. If
         /// several "returns" nodes exist, the last one wins. With no children, the argument list is
         /// empty and Returns stays null.

@@ -32,6 +32,14 @@ namespace Ranorex.Core
         }
 
         /// <summary>
+        /// Creates a new instance of the AttributeDescriptor class with the provided name and type, no weight and write access.
+        /// </summary>
+        public AttributeDescriptor(string name, string description, Type valueType)
+            : this(name, description, valueType, 0)
+        {
+        }
+
+        /// <summary>
         /// Creates a new instance of the AttributeDescriptor class with the provided name and type, possibly allowing write access.
         /// </summary>
         /// <param name="name">The attribute’s name.</param>

@@ -28,6 +28,15 @@ public class Capability : Descriptor, IEquatable<Capability> {
     }
 
     /// <summary>
+    /// Initializes a new instance of the <see cref="Capability"/> class with a label attribute and no content attribute.
+    /// </summary>
+    public Capability(string displayName, string shortName, string description,
+                      Image icon, bool isUsefulContainer, IList<ActionDescriptor> actions,
+                      IList<AttributeDescriptor> attributes, string labelAttributeName)
+        : this(displayName, shortName, description, icon, isUsefulContainer, actions, attributes, labelAttributeName, null) {
+    }
+
+    /// <summary>
     /// Initializes a new instance of the <see cref="Capability"/> class.
     /// </summary>
     /// <param name="displayName">The display name of the capability. The short name will equal the display name.</param>

@@ -67,7 +67,7 @@ namespace Ranorex.Plugin
             var result = new List<BrowserWindow>();
             foreach (var window in windows)
             {
-                var formHwnd = Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.GaRoot);
+                var formHwnd = Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.GetRoot);
                 Rectangle wr;
                 Win32.GetWindowRect(formHwnd, out wr);
                 if (window.HasTabWithMatchingSize(wr))

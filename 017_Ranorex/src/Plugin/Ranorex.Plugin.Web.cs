@@ -548,7 +548,7 @@ namespace Ranorex.Plugin
                 catch (Exception tlex)
                 {
                     string formattedMessage;
-                    logger.Trace(() => "Failed to get hosted interface proxy from hwnd " + hwnd.ToString() + ": " + tlex.PrettyExceptionToString(out formattedMessage));
+                    logger.Trace(() => "Failed to get hosted interface proxy from hwnd " + hwnd.ToString() + ": " + ExceptionHelper.PrettyExceptionToString(tlex, out formattedMessage));
                     proxy = null;
                 }
             }
@@ -786,7 +786,7 @@ namespace Ranorex.Plugin
 
         internal static LinkedList<FlavorElement> GetDocumentChildLineageFromUid(string uidValue, IHTMLDocument3 rootDocument, WebDocumentFlavorElement superParent, WebFlavorElement parentFrameElement, out UidFindResult result)
         {
-            result = UidFindResult.Exception;
+            result = UidFindResult.Failed;
             var uidLineage = new LinkedList<FlavorElement>();
             var el = rootDocument.getElementById(uidValue);
 
@@ -801,7 +801,7 @@ namespace Ranorex.Plugin
                     el = el.parentElement;
                 }
 
-                result = UidFindResult.Success;
+                result = UidFindResult.Found;
             }
             else
             {
@@ -825,7 +825,7 @@ namespace Ranorex.Plugin
             // empty list.
             if (lineage == null)
             {
-                result = UidFindResult.Exception;
+                result = UidFindResult.Failed;
                 return null;
             }
 
@@ -836,7 +836,7 @@ namespace Ranorex.Plugin
             }
             else
             {
-                result = UidFindResult.Success;
+                result = UidFindResult.Found;
             }
 
             // The lineage order is kept, and only the Key of each pair is used as the element
@@ -844,11 +844,13 @@ namespace Ranorex.Plugin
             foreach (var pair in lineage)
             {
                 var remoteFlavorElement = new WebRemoteFlavorElement(
-                    uidDomRef: pair.Key,
-                    browserRef: browserRef,
-                    parentFrameRefs: parentFrameRefs,
+                    elementRef: pair.Key,
+                    superBrowserRef: browserRef,
+                    parentFrameElemRefs: parentFrameRefs,
                     ieHandle: ieHandle,
-                    proxy: proxy);
+                    proxy: proxy,
+                    initialValues: null,
+                    doRemoteRefCnt: true);
 
                 knownWebFlavorElements.AddLast(remoteFlavorElement);
             }
@@ -1170,6 +1172,12 @@ namespace Ranorex.Plugin
             // padding plus 3px border at z = 1.5 gives 7.5, which becomes 8; 3px at 1.5 gives 4.5,
             // which becomes 4.
             return new Point((int)Math.Round(x * z), (int)Math.Round(y * z));
+        }
+
+        /// <summary>Moves the rectangle by the offset of the frame's content (its padding and border).</summary>
+        internal static void ApplyFrameContentOffset(ref Rectangle bound, IHTMLElement parentFrameElement)
+        {
+            bound.Offset(GetFrameContentOffset(parentFrameElement, 1.0));
         }
 
         internal static Point GetFrameContentOffset(IHTMLElement parentFrameElement, double z)
@@ -1582,7 +1590,7 @@ namespace Ranorex.Plugin
                 // Windows directly under the desktop and sidebar hosts are left to Win32.
                 if (parent != Win32.GetDesktopWindow() && Win32Flavor.GetClassName(parent) != "SideBar_HTMLHostWindow")
                 {
-                    e.AbortRefineMode = FindRefineMode.AbortDescent;
+                    e.AbortRefineMode = FindRefineMode.None;
                     e.Abort = true;
                 }
             }

@@ -2,7 +2,6 @@ namespace Ranorex.Plugin
 {
     using System.Reflection;
 
-    using Ranorex.Core.Resources;
 
     /// <summary>
     /// Lazily loaded icon bitmaps, each read once from an embedded resource and then kept in a

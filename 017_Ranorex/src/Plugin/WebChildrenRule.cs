@@ -10,7 +10,6 @@ namespace Ranorex.Plugin
     using NLog;
 
     using Ranorex.Core;
-    using Ranorex.Core.Adapter;
     using Ranorex.Core.Repository;
     using Ranorex.Plugin.TridentIpc;
     using Ranorex.Core.WinApi;
@@ -58,7 +57,7 @@ namespace Ranorex.Plugin
                             "IEAddon",
                             "Internet Explorer",
                             CoreResourcesLimitationWarnings.IELimitation)
-                        .Help(Utils.Help.HelpKeywords.LimitationBrowser)
+                        .Help(Core.Utils.Help.HelpKeywords.LimitationBrowser)
                         .MaybeProcessInfo(state.SourceElement)
                         .Create();
                         state.SourceElement.Limitations.Add(limitation);
@@ -124,7 +123,7 @@ namespace Ranorex.Plugin
                                     flavWebElement.HtmlParentDoc : (root.document as IHTMLDocument2);
 
                                 var htmlElement = WebFlavorElement.CallJsFunctionInternal(
-                                    parent ?? root, curDoc, "_rx_getchildelem", new object[] { i }, true) as IHTMLElement;
+                                    (object)parent ?? root, curDoc, "_rx_getchildelem", new object[] { i }, true) as IHTMLElement;
                                 if (htmlElement != null)
                                 {
                                     // Crossing into a frame makes the current element the parent

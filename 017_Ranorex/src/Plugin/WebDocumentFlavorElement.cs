@@ -6,10 +6,8 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using Ranorex.Core;
-using Ranorex.Core.InjectionTasks.Win32;
 using Ranorex.Core.Testing;
 using Ranorex.Core.WinApi;
-using Ranorex.Core.Actions.Input;
 
 namespace Ranorex.Plugin
 {
@@ -40,7 +38,7 @@ namespace Ranorex.Plugin
 
             if (!isEdge && Core.Configuration.Current.Get<bool>("plugins.web.EnableJsAcceleration"))
             {
-                var doc = (browserDocument ?? browser.Document) as mshtml.IHTMLDocument6;
+                var doc = (browserDocument ?? browser.Document) as IHTMLDocument6;
                 int version;
                 isSaneDocumentMode = (doc != null && int.TryParse(doc.documentMode.ToString(), out version) && version >= 9);
             }
@@ -657,14 +655,14 @@ namespace Ranorex.Plugin
                     logger.Trace(() => "FromPoint: element was not null");
                     if (!(element is mshtml.IHTMLElement2))
                     {
-                        refineMode = FindRefineMode.Enumerable | FindRefineMode.None;
+                        refineMode = FindRefineMode.SearchAll;
                         return null;
                     }
 
                     // Don't return the Winforms control as the deepest element.
                     if (WebFlavor.IsWinformsEmbed(element))
                     {
-                        refineMode = FindRefineMode.Enumerable | FindRefineMode.None;
+                        refineMode = FindRefineMode.SearchAll;
                         return null;
                     }
 
@@ -751,7 +749,7 @@ namespace Ranorex.Plugin
                 if (lastInLineage != null &&
                     (lastInLineage.Tag == "select"))
                 {
-                    refineMode = FindRefineMode.Clicker;
+                    refineMode = FindRefineMode.SearchHierarchy;
                 }
             }
 
@@ -780,7 +778,7 @@ namespace Ranorex.Plugin
                 return lineage;
             }
 
-            result = UidFindResult.CallAgain;
+            result = UidFindResult.Failed;
             return null;
         }
 

@@ -51,7 +51,7 @@ namespace Ranorex.Plugin
 
 		public override Rectangle ElementRectangle {
 			get {
-				if (Win32.IsIconic(Win32.GetAncestor(ieHandle, Win32.GetAncestorFlag.Root))) {
+				if (Win32.IsIconic(Win32.GetAncestor(ieHandle, Win32.GetAncestorFlag.GetRoot))) {
 					return Rectangle.Empty;
 				}
 				return Win32.GetClientScreenRectangle(ieHandle);
@@ -81,7 +81,7 @@ namespace Ranorex.Plugin
 		}
 
 		public override bool Visible {
-			get { var root = Win32.GetAncestor(ieHandle, Win32.GetAncestorFlag.Root);
+			get { var root = Win32.GetAncestor(ieHandle, Win32.GetAncestorFlag.GetRoot);
 				var parent = ieHandle;
 				while (true) {
 					var tmp = Win32.GetAncestor(parent, Win32.GetAncestorFlag.GetParent);
@@ -89,14 +89,14 @@ namespace Ranorex.Plugin
 					if (tmp == IntPtr.Zero || parent == root) {
 						break;
 					}
-					if ((Win32.GetWindowStyle(parent) & Win32.WindowStyles.WS_VISIBLE) == 0) {
+					if ((Win32.GetWindowStyle(parent) & Win32.WS_VISIBLE) == 0) {
 						return false;
 					}
 				}
 				if (Win32.IsIconic(root)) {
 					return false;
 				}
-				return (Win32.GetWindowStyle(root) & Win32.WindowStyles.WS_VISIBLE) != 0;
+				return (Win32.GetWindowStyle(root) & Win32.WS_VISIBLE) != 0;
 			}
 		}
 
@@ -239,7 +239,7 @@ namespace Ranorex.Plugin
 
 		public override bool EnsureVisible()
 		{
-			var ieRoot = Win32.GetAncestor(ieHandle, Win32.GetAncestorFlag.Root);
+			var ieRoot = Win32.GetAncestor(ieHandle, Win32.GetAncestorFlag.GetRoot);
 			Win32.BringToForeground(ieRoot);
 			WebFlavor.SelectIeTab(ieRoot, ieHandle, Title, Url, false);
 			return true;
@@ -252,7 +252,7 @@ namespace Ranorex.Plugin
 
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.Skip;
+			refineMode = FindRefineMode.None;
 			var table = new LinkedList<FlavorElement>();
 			
 			if (!Visible) return null;
@@ -263,7 +263,7 @@ namespace Ranorex.Plugin
 			}
 			var lineage = proxy.GetChildLineageFromPoint(browserRef, screenLocation, ieHandle);
 			if (lineage == null) {
-				refineMode = FindRefineMode.Discard; return null;
+				refineMode = FindRefineMode.None; return null;
 			}
 			IntPtr prev = IntPtr.Zero;
 			var fullLineage = new List<IntPtr>();
@@ -281,7 +281,7 @@ namespace Ranorex.Plugin
 			if (table.Last != null) {
 				var remoteElem = table.Last.Value as WebRemoteFlavorElement;
 				if (remoteElem != null && remoteElem.Tag == "select") {
-					refineMode = FindRefineMode.RefineParentWithShrinkChildsRectangle;
+					refineMode = FindRefineMode.SearchHierarchy;
 				}
 			}
 			

@@ -1,3 +1,4 @@
+using System;
 using Ranorex.Core;
 using Ranorex.Core.WinApi;
 
@@ -9,7 +10,7 @@ namespace Ranorex.Plugin
     public class WebDocumentRule : LineageGlueRule
     {
         public WebDocumentRule()
-            : base("web_documents", "Creates the default top level web document.", "win32", "web", LineageGlueRule.Action.Add)
+            : base("web_documents", "Creates the default top level web document.", "win32", "web", LineageGlueRule.Action.Replace)
         {
         }
         /// <summary>
@@ -21,7 +22,7 @@ namespace Ranorex.Plugin
             if (statev != null &&
                 statev.ClassName == "Internet Explorer_Server" &&
                 !Win32Flavor.Instance.IsFilteredWindow(statev.Handle, false) &&
-                (Win32.GetWindowStyle(statev.Handle) & 0x80000000) == 0)
+                ((uint)Win32.GetWindowStyle(statev.Handle) & 0x80000000) == 0)
             {
                 var ieElement = Configuration.Current.Get<bool>("plugins.web.EnableIeAddon") ? WebFlavor.GetIEProxyElement(statev, out _, out _) : null;
                 if (ieElement != null)

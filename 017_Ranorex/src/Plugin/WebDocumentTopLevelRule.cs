@@ -2,8 +2,6 @@ using System;
 using Ranorex.Core;
 using Ranorex.Core.WinApi;
 using Ranorex.Plugin;
-using Ranorex.Core.InjectionTasks.Win32;
-using Ranorex.Core.Actions.Input;
 
 namespace Ranorex.Plugin
 {
@@ -13,7 +11,7 @@ namespace Ranorex.Plugin
     public class WebDocumentTopLevelRule : LineageGlueRule
     {
         public WebDocumentTopLevelRule()
-            : base("web_documents_toplevel", "Handles top level windows spawned by IE.", "win32", "win32", LineageGlueRule.Action.Add)
+            : base("web_documents_toplevel", "Handles top level windows spawned by IE.", "win32", "win32", LineageGlueRule.Action.Replace)
         {
         }
 

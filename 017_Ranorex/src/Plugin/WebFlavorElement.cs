@@ -495,7 +495,7 @@ namespace Ranorex.Plugin
       if (!IsEdgeOrSaneDocumentMode)// inherited actions are used for IsEdgeOrSaneDocumentMode
       {
         // add dynamic attributes
-        string[] dynAttributes = WebFlavor.GetDynamicAttributes(htmlElement as IHTMLDOMNode);
+        string[] dynAttributes = WebFlavor.GetDynamicAttributes(htmlElement as IHTMLDOMNode).ToArray();
         foreach (string attrName in dynAttributes)
           attributes.Add(new AttributeDescriptor(attrName, "Dynamic HTML attribute.", typeof(string)));
       }
@@ -707,7 +707,7 @@ namespace Ranorex.Plugin
     /// <inheritdoc/>
     public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
     { // deeper elements not handled here
-      refineMode = FindRefineMode.TopMostOnly;
+      refineMode = FindRefineMode.None;
       return new LinkedList<FlavorElement>();
     }
 
@@ -716,7 +716,7 @@ namespace Ranorex.Plugin
     {
       if (this.tag != "frame" && this.tag != "iframe")
       {
-        result = UidFindResult.NoMatch;
+        result = UidFindResult.NotFound;
         return null;
       }
 
@@ -733,7 +733,7 @@ namespace Ranorex.Plugin
       }
 
       // unable to traverse document
-      result = UidFindResult.UncomparableDomain;
+      result = UidFindResult.NotSupported;
       return null;
     }
 

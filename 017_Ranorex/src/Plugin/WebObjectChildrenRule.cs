@@ -81,7 +81,7 @@ namespace Ranorex.Plugin
             // passed over but the walk goes on.
             while (parentWnd != ieHandle)
             {
-                var p = Win32.GetAncestor(parentWnd, Win32.GetAncestorFlag.GAFPARENT);
+                var p = Win32.GetAncestor(parentWnd, Win32.GetAncestorFlag.GetParent);
                 logger.Trace(() => $"Looking at hwnd:{p} class:{Win32Flavor.GetClassName(p)}");
                 if (p == IntPtr.Zero || Win32Flavor.GetClassName(p) == "Internet Explorer_Server")
                 {

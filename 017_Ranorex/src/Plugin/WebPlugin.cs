@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 
 namespace Ranorex.Plugin
 {

@@ -311,7 +311,7 @@ namespace Ranorex.Plugin
 				AssertArgumentTypes(new[]{typeof(string)}, args);
 				return GetStyleAttribute((string)args[0]);
 			} else if (name == "setstyle") {
-				AssertArgumentTypes(new[]{typeof(string), typeof(string)}, args, false, true);
+				AssertArgumentTypes(new[]{typeof(string), typeof(string)}, args, new[]{false, true});
 				SetStyleAttribute((string)args[0], args[1] as string);
 				return null;
 			} else if (name == "performclick") {
@@ -364,7 +364,7 @@ namespace Ranorex.Plugin
 
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.SetUsablePropertiesToElements;
+			refineMode = FindRefineMode.None;
 			return new LinkedList<FlavorElement>();
 		}
 

@@ -1,7 +1,6 @@
 using Ranorex.Core;
 using System;
 using Ranorex.Core.WinApi;
-using Ranorex.Core.Actions.Input;
 
 namespace Ranorex.Plugin
 {

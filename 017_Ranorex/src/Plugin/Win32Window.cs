@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Ranorex.Core.WinApi;
+using Ranorex.Libs.WinApi;
 
 namespace Ranorex.Plugin
 {
@@ -11,10 +12,10 @@ namespace Ranorex.Plugin
 			var className = Win32Flavor.GetClassName(hwnd);
 			return 
 				targetClasses.Any(c => className == c)
-				&& HasStyle(hwnd, Win32.WindowStyles.WS_VISIBLE)
-				&& !HasStyle(hwnd, Win32.WindowStyles.WS_POPUP)
-				&& HasStyle(Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.GetParent), Win32.WindowStyles.WS_VISIBLE)
-				&& HasStyle(Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.Root), Win32.WindowStyles.WS_VISIBLE);
+				&& HasStyle(hwnd, WindowStyles.WS_VISIBLE)
+				&& !HasStyle(hwnd, WindowStyles.WS_POPUP)
+				&& HasStyle(Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.GetParent), WindowStyles.WS_VISIBLE)
+				&& HasStyle(Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.GetRoot), WindowStyles.WS_VISIBLE);
 		}
 
 		public static bool MatchesEndingRootWindowText(IntPtr hwnd, params string[] targetProcessNames)
@@ -26,13 +27,13 @@ namespace Ranorex.Plugin
 			}
 			return
 				targetProcessNames.Any(t => procName.Equals(t))
-				&& HasStyle(hwnd, Win32.WindowStyles.WS_VISIBLE)
-				&& !HasStyle(hwnd, Win32.WindowStyles.WS_POPUP)
-				&& HasStyle(Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.GetParent), Win32.WindowStyles.WS_VISIBLE)
-				&& HasStyle(Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.Root), Win32.WindowStyles.WS_VISIBLE);
+				&& HasStyle(hwnd, WindowStyles.WS_VISIBLE)
+				&& !HasStyle(hwnd, WindowStyles.WS_POPUP)
+				&& HasStyle(Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.GetParent), WindowStyles.WS_VISIBLE)
+				&& HasStyle(Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.GetRoot), WindowStyles.WS_VISIBLE);
 		}
 
-		private static bool HasStyle(IntPtr hwnd, Win32.WindowStyles flag)
+		private static bool HasStyle(IntPtr hwnd, WindowStyles flag)
 		{
 			return ((Win32.GetWindowStyle(hwnd) & flag) != 0);
 		}

@@ -118,4 +118,17 @@ namespace SHDocVw
             get;
         }
     }
+
+    [ComImport]
+    [Guid("EAB22AC1-30C1-11CF-A7EB-0000C05BAE0B")]
+    [TypeIdentifier]
+    public interface IWebBrowser
+    {
+    }
+
+    [TypeIdentifier("eab22ac0-30c1-11cf-a7eb-0000c05bae0b", "SHDocVw.OLECMDID")]
+    public enum OLECMDID
+    {
+        OLECMDID_OPTICAL_ZOOM = 63,
+    }
 }

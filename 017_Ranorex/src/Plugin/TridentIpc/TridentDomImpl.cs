@@ -1,4 +1,3 @@
-extern alias TridentIpc;
 using System;
 using System.Drawing;
 using System.Collections.Generic;
@@ -7,7 +6,7 @@ using System.Text;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using Ranorex.Core.IpcRemotingService;
+using static Ranorex.Core.IpcRemotingService;
 using Ranorex.Core;
 using Ranorex.Core.WinApi;
 using WinInterop = Ranorex.Core.WinApi;
@@ -451,10 +450,10 @@ namespace Ranorex.Plugin.TridentIpc
             var obj = GetObjectForHandle(browserRef);
             // local referenced Shell.Explorer controls return not only the browser but also the document itself,
             // and not an IHTMLWindow to treat.
-            var webBrowser = obj as TridentIpc::SHDocVw.IWebBrowser2;
+            var webBrowser = obj as global::SHDocVw.IWebBrowser2;
             if (webBrowser != null)
             {
-                mshtml.IHTMLDocument2 doc = webBrowser.Document;
+                mshtml.IHTMLDocument2 doc = (mshtml.IHTMLDocument2)webBrowser.Document;
                 return doc;
             }
             else
@@ -654,7 +653,7 @@ namespace Ranorex.Plugin.TridentIpc
             }
             else if (name == "fullscreen")
             {
-                var shell = GetObjectForHandle(browserRef) as TridentIpc::SHDocVw.IWebBrowser2;
+                var shell = GetObjectForHandle(browserRef) as global::SHDocVw.IWebBrowser2;
                 return shell != null ? shell.TheaterMode.ToString() : "False";
             }
             else if (name == "valid")
@@ -942,7 +941,7 @@ namespace Ranorex.Plugin.TridentIpc
 
         public bool SetDocumentValue(IntPtr browserRef, string name, string val)
         {
-            var browser = GetObjectForHandle(browserRef) as TridentIpc::SHDocVw.IWebBrowser2;
+            var browser = GetObjectForHandle(browserRef) as global::SHDocVw.IWebBrowser2;
             var doc = GetDocumentFromBrowserOrWindow(browserRef);
             if (name == "url")
             {

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using Ranorex.Core;
+using Ranorex.Core.WinApi;
 
 namespace Ranorex.Plugin
 {
@@ -30,6 +32,12 @@ namespace Ranorex.Plugin
 			{
 				if (!Win32Flavor.Instance.IsFilteredWindow(child, false))
 				{
+					var topLevelElements = new List<FlavorElement>();
+					if (window.Handle == Win32.GetDesktopWindow() && Win32Flavor.Instance.TopLevelRule.TryCreate(child, topLevelElements))
+					{
+						topLevelElements.ForEach(state.AddElement);
+						continue;
+					}
 					state.AddElement(new Win32FlavorElement(child));
 				}
 			}

@@ -52,6 +52,19 @@ namespace Ranorex.Plugin
 		}
 
 		/// <summary>
+		/// Lets other flavors create the elements of top-level windows.
+		/// </summary>
+		public Win32TopLevelRule TopLevelRule { get; } = new Win32TopLevelRule();
+
+		/// <summary>
+		/// Returns the name of the process that owns the window, or null when it is not known.
+		/// </summary>
+		public string GetProcessName(IntPtr handle)
+		{
+			return new Win32FlavorElement(handle).ProcessName;
+		}
+
+		/// <summary>
 		/// Lets other flavors take over the search for the element at a screen location inside a native window.
 		/// </summary>
 		public event EventHandler<GetChildLineageFromPointExtensionEventArgs> GetChildLineageFromPointExtension;

@@ -1,0 +1,144 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using Ranorex.Libs.WinApi;
+
+namespace Ranorex.Core.WinApi
+{
+    /// <summary>
+    /// Window, focus and message functions the web plug-ins use.
+    /// </summary>
+    internal static partial class Win32
+    {
+        /// <summary>The visible window style, as <see cref="GetWindowStyle"/> reports it.</summary>
+        public const WindowStyles WS_VISIBLE = WindowStyles.WS_VISIBLE;
+
+        /// <summary>Flags of <see cref="SendMessageWithTimeout"/>.</summary>
+        [Flags]
+        public enum SendMessageTimeoutFuFlags : uint
+        {
+            SmtoNormal = 0x0,
+            SmtoBlock = 0x1,
+            SmtoAbortIfHung = 0x2,
+            SmtoNoTimeoutIfNotHung = 0x8
+        }
+
+        /// <summary>The relation asked for by <see cref="GetWindow"/>.</summary>
+        public enum GetWindowCommand : uint
+        {
+            GetFirst = 0,
+            GetLast = 1,
+            GetNext = 2,
+            GetPrevious = 3,
+            GetOwner = 4,
+            GetChild = 5
+        }
+
+        /// <summary>Called for each child window; returning false stops the enumeration.</summary>
+        public delegate bool EnumWindowsProc(IntPtr hwnd, IntPtr lParam);
+
+        public static int GetCurrentProcessId()
+        {
+            return Process.GetCurrentProcess().Id;
+        }
+
+        public static IntPtr WindowFromPoint(Point point, IntPtr hwnd, bool withWorkaround)
+        {
+            return NativeUtilityMethods.WindowFromPoint(point, hwnd, withWorkaround);
+        }
+
+        /// <summary>The window at the screen point, when it is <paramref name="parent"/> or one of its descendants; else zero.</summary>
+        public static IntPtr WindowFromPointEx(Point point, IntPtr parent)
+        {
+            var hwnd = WebNativeMethods.WindowFromPoint(point);
+            for (var cur = hwnd; cur != IntPtr.Zero; cur = GetAncestor(cur, GetAncestorFlag.GetParent))
+            {
+                if (cur == parent)
+                    return hwnd;
+            }
+            return IntPtr.Zero;
+        }
+
+        /// <summary>The deepest visible descendant of <paramref name="parent"/> that holds the screen point, or zero.</summary>
+        public static IntPtr DeepestDescendantFromPoint(Point point, IntPtr parent)
+        {
+            var result = IntPtr.Zero;
+            var cur = ChildWindowFromPoint(parent, point);
+            while (cur != IntPtr.Zero && cur != parent && cur != result)
+            {
+                result = cur;
+                cur = ChildWindowFromPoint(cur, point);
+            }
+            return result;
+        }
+
+        public static IntPtr GetFocus()
+        {
+            return WebNativeMethods.GetFocus();
+        }
+
+        public static IntPtr SetFocus(IntPtr hwnd)
+        {
+            return WebNativeMethods.SetFocus(hwnd);
+        }
+
+        public static IntPtr GetWindow(IntPtr hwnd, GetWindowCommand command)
+        {
+            return WebNativeMethods.GetWindow(hwnd, command);
+        }
+
+        public static bool EnumChildWindows(IntPtr parent, EnumWindowsProc callback, object lParam)
+        {
+            return WebNativeMethods.EnumChildWindows(parent, callback, IntPtr.Zero);
+        }
+
+        public static uint RegisterWindowMessage(string message)
+        {
+            return WebNativeMethods.RegisterWindowMessage(message);
+        }
+
+        public static bool SendMessageWithTimeout(IntPtr hwnd, uint message, IntPtr wParam, IntPtr lParam,
+            SendMessageTimeoutFuFlags flags, int timeout, out IntPtr result)
+        {
+            return WebNativeMethods.SendMessageTimeout(hwnd, message, wParam, lParam, flags, (uint)timeout, out result) != IntPtr.Zero;
+        }
+
+        public static object ObjectFromLresult(IntPtr lResult, ref Guid riid, IntPtr wParam)
+        {
+            object result;
+            var hr = WebNativeMethods.ObjectFromLresult(lResult, ref riid, wParam, out result);
+            return hr == 0 ? result : null;
+        }
+
+        private static class WebNativeMethods
+        {
+            [DllImport("user32.dll")]
+            public static extern IntPtr WindowFromPoint(Point point);
+
+            [DllImport("user32.dll")]
+            public static extern IntPtr GetFocus();
+
+            [DllImport("user32.dll")]
+            public static extern IntPtr SetFocus(IntPtr hwnd);
+
+            [DllImport("user32.dll")]
+            public static extern IntPtr GetWindow(IntPtr hwnd, GetWindowCommand command);
+
+            [DllImport("user32.dll")]
+            [return: MarshalAs(UnmanagedType.Bool)]
+            public static extern bool EnumChildWindows(IntPtr parent, EnumWindowsProc callback, IntPtr lParam);
+
+            [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+            public static extern uint RegisterWindowMessage(string message);
+
+            [DllImport("user32.dll")]
+            public static extern IntPtr SendMessageTimeout(IntPtr hwnd, uint message, IntPtr wParam, IntPtr lParam,
+                SendMessageTimeoutFuFlags flags, uint timeout, out IntPtr result);
+
+            [DllImport("oleacc.dll")]
+            public static extern int ObjectFromLresult(IntPtr lResult, [In] ref Guid riid, IntPtr wParam,
+                [MarshalAs(UnmanagedType.Interface)] out object result);
+        }
+    }
+}
