@@ -99,6 +99,11 @@ namespace Ranorex
             }
         }
 
+        public static void Press(string sequence)
+        {
+            Press(sequence, DefaultKeyPressTime);
+        }
+
         /// <summary>Presses the key down without releasing it.</summary>
         public static void Down(Keys key)
         {
@@ -109,6 +114,12 @@ namespace Ranorex
         public static void Up(Keys key)
         {
             SendKey(key, true);
+        }
+
+        /// <summary>Escapes braces so that <paramref name="text"/> is typed as it stands.</summary>
+        public static string EscapeSequence(string text)
+        {
+            return text?.Replace("{", "{{");
         }
 
         private static void SendKey(Keys key, bool up)
