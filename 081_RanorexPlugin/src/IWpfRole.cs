@@ -1,9 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using Ranorex.Core;
-using Ranorex.Core.Ipc.TransportProtocols;
 using Ranorex.Core.Repository;
-using Ranorex.Plugin.Wpf.Contracts.Core;
 
 namespace Ranorex.Plugin
 {

@@ -64,7 +64,7 @@ internal sealed class WpfAutomationWrapper {
     }
 
     private WpfTypeInfo GetStaticTypeInfo(IWriteScope<Context> ctxS, WpfType wpfType) {
-        if (!ctxS.Value.CachedTypeInfo.TryGetValue(wpfType, out WpfTypeInfo? typeInfo)) {
+        if (!ctxS.Value.CachedTypeInfo.TryGetValue(wpfType, out WpfTypeInfo typeInfo)) {
             typeInfo = Wpf.GetTypeInfo(wpfType).Result.UnwrapWpf();
             ctxS.Value.CachedTypeInfo[wpfType] = typeInfo;
             ctxS.Value.CachedPropertyInfo[wpfType] = typeInfo.Properties.ToDictionary(x => x.Name, x => x);

@@ -4,9 +4,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Automation;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Testing;
-using Ranorex.Drawing;
 using Ranorex.Plugin.Wpf;
 
 namespace Ranorex.Plugin;
@@ -111,13 +110,13 @@ internal static class WpfCapabilities
 		return
 		[
 			new ActionDescriptor(
-				name: "UiaDisconnectAllProviders",
-				description: "Releases all Microsoft UI Automation resources that are held by all providers associated with the calling process.",
-				returnValue: new ActionDescriptor.Argument(
-					name: "returns",
-					type: typeof(bool),
-					comment: "Returns true if native function UiaDisconnectAllProviders returns success code(0), otherwise false"),
-				parameters: Array.Empty<ActionDescriptor.Argument>())
+				"UiaDisconnectAllProviders",
+				"Releases all Microsoft UI Automation resources that are held by all providers associated with the calling process.",
+				new ActionDescriptor.Argument(
+					"returns",
+					typeof(bool),
+					"Returns true if native function UiaDisconnectAllProviders returns success code(0), otherwise false"),
+				Array.Empty<ActionDescriptor.Argument>())
 		];
 	}
 
@@ -127,29 +126,19 @@ internal static class WpfCapabilities
 		{
 			new(AutomationProperties.AutomationIdProperty.Name,
 				"Identifies the System.Windows.Automation.AutomationProperties.AutomationId attached property",
-				typeof(string),
-				order: 160,
-				isVolatile: true),
+				typeof(string), 160),
 			new(NameAttributeName,
 				$"Name of the instance",
-				typeof(string),
-				order: 150,
-				isVolatile: true),
+				typeof(string), 150),
 			new(DependencyObjectFullTypeAttributeName,
 				$"FQTN of DependencyObject instance",
-				typeof(string),
-				order: 0,
-				isVolatile: true),
+				typeof(string), 0),
 			new(DependencyObjectShortTypeAttributeName,
 				$"Short type-name of DependencyObject instance",
-				typeof(string),
-				order: 0,
-				isVolatile: true),
+				typeof(string), 0),
 			new(DependencyObjectBaseTypeAttributeName,
 				$"FQTN of first known WPF type of DependencyObject instance's base-types",
-				typeof(string),
-				order: 0,
-				isVolatile: true)
+				typeof(string), 0)
 		}.Concat(GetAutomationProperties()).ToList();
 	}
 
@@ -158,52 +147,52 @@ internal static class WpfCapabilities
 		yield return new(
 			$"{nameof(AutomationProperties)}_{AutomationProperties.AcceleratorKeyProperty.Name}",
 			"Identifies the System.Windows.Automation.AutomationProperties.AcceleratorKey attached property",
-			typeof(string));
+			typeof(string), 0);
 
 		yield return new(
 			$"{nameof(AutomationProperties)}_{AutomationProperties.AccessKeyProperty.Name}",
 			"Identifies the System.Windows.Automation.AutomationProperties.AccessKey attached property",
-			typeof(string));
+			typeof(string), 0);
 
 		yield return new(
 			$"{nameof(AutomationProperties)}_{AutomationProperties.HelpTextProperty.Name}",
 			"Identifies the System.Windows.Automation.AutomationProperties.HelpText attached property",
-			typeof(string));
+			typeof(string), 0);
 
 		yield return new(
 			$"{nameof(AutomationProperties)}_{AutomationProperties.IsColumnHeaderProperty.Name}",
 			"Identifies the System.Windows.Automation.AutomationProperties.IsColumnHeader attached property",
-			typeof(bool));
+			typeof(bool), 0);
 
 		yield return new(
 			$"{nameof(AutomationProperties)}_{AutomationProperties.IsRequiredForFormProperty.Name}",
 			"Identifies the System.Windows.Automation.AutomationProperties.IsRequiredForForm attached property",
-			typeof(bool));
+			typeof(bool), 0);
 
 		yield return new(
 			$"{nameof(AutomationProperties)}_{AutomationProperties.IsRowHeaderProperty.Name}",
 			"The identifier for the System.Windows.Automation.AutomationProperties.IsRowHeader dependency property",
-			typeof(bool));
+			typeof(bool), 0);
 
 		yield return new(
 			$"{nameof(AutomationProperties)}_{AutomationProperties.ItemStatusProperty.Name}",
 			"Identifies the System.Windows.Automation.AutomationProperties.ItemStatus attached property",
-			typeof(string));
+			typeof(string), 0);
 
 		yield return new(
 			$"{nameof(AutomationProperties)}_{AutomationProperties.ItemTypeProperty.Name}",
 			"The identifier for the System.Windows.Automation.AutomationProperties.ItemType dependency property",
-			typeof(string));
+			typeof(string), 0);
 
 		yield return new(
 			$"{nameof(AutomationProperties)}_{AutomationProperties.LabeledByProperty.Name}",
 			"Identifies the System.Windows.Automation.AutomationProperties.LabeledBy attached property",
-			typeof(object));
+			typeof(object), 0);
 
 		yield return new(
 			$"{nameof(AutomationProperties)}_{AutomationProperties.NameProperty.Name}",
 			"Identifies the System.Windows.Automation.AutomationProperties.Name attached property",
-			typeof(string));
+			typeof(string), 0);
 	}
 
 	private static IList<AttributeDescriptor> GetWpfWin32Attributes()
@@ -212,19 +201,13 @@ internal static class WpfCapabilities
 		[
 			new(IsWpfNativeAttributeName,
 				$"Indicates that the element is created by the native WPF plug-in. Used for path disambiguation when also using UIA.",
-				typeof(bool),
-				order: 0,
-				isVolatile: true),
+				typeof(bool), 0),
 			new(Win32ParentWindowLevelAttributeName,
 				$"Number of parent windows",
-				typeof(int),
-				order: 102,
-				isVolatile: true),
+				typeof(int), 102),
 			new(Win32OwnerWindowLevelAttributeName,
 				$"Number of owning windows",
-				typeof(int),
-				order: 102,
-				isVolatile: true)
+				typeof(int), 102)
 		];
 	}
 
@@ -234,19 +217,13 @@ internal static class WpfCapabilities
 		[
 			new("Ranorex" + DepoGroupCore.GroupObjectIDAttributeName.Replace(DepoMapCore.RanorexDependencyPropertyPrefix, ""),
 				$"GUID used to identify DependencyObjectGroup",
-				typeof(Guid),
-				order: 0,
-				isVolatile: true),
+				typeof(Guid), 0),
 			new("Ranorex" + DepoGroupCore.GroupLeaderIDAttributeName.Replace(DepoMapCore.RanorexDependencyPropertyPrefix, ""),
 				$"GUID used to identify the leader of a DependencyObjectGroup",
-				typeof(Guid),
-				order: 0,
-				isVolatile: true),
+				typeof(Guid), 0),
 			new("Ranorex" + DepoGroupCore.GroupMemberIdsAttributeName.Replace(DepoMapCore.RanorexDependencyPropertyPrefix, ""),
 				$"GUIDs used to identify the members of a DependencyObjectGroup",
-				typeof(Guid[]),
-				order: 0,
-				isVolatile: true)
+				typeof(Guid[]), 0)
 		];
 	}
 
@@ -266,15 +243,15 @@ internal static class WpfCapabilities
 		string contentAttributeName)
 	{
 		return new(
-			name: type.Name,
-			type: type.Name,
-			description: description,
-			icon: UiaCapIcons.UIAutomation,
-			isContainer: default,
-			actions: actions,
-			attributes: attributes,
-			labelAttributeName: labelAttributeName?.ToLowerInvariant(),
-			contentAttributeName: contentAttributeName?.ToLowerInvariant());
+			type.Name,
+			type.Name,
+			description,
+			UiaCapIcons.UIAutomation,
+			default,
+			actions,
+			attributes,
+			labelAttributeName?.ToLowerInvariant(),
+			contentAttributeName?.ToLowerInvariant());
 	}
 
 	private static KeyValuePair<string, Type> CreateAdapterEntry(Type type)

@@ -11,11 +11,13 @@ namespace Ranorex.Plugin
 	{
 		public WpfCoreChildWin32Rule()
 			: base(
-				   Name: "wpf_core_child_win32",
-				   Description: "Creates elements for WPF components that are wrappers for some other technologies.",
-				   FromFlavor: WpfCoreConstants.FlavorName,
-				   ToFlavor: "win32",
-				   dependencies: new[] { "wpf_core_hwndhost" })
+				   "wpf_core_child_win32",
+				   "Creates elements for WPF components that are wrappers for some other technologies.",
+				   WpfCoreConstants.FlavorName,
+				   "win32",
+				   Action.Create,
+				   new[] { "wpf_core_hwndhost" },
+				   new string[0])
 		{
 		}
 

@@ -11,10 +11,11 @@ namespace Ranorex.Plugin
 	{
 		public WpfCoreChildrenRule()
 			: base(
-				   Name: "wpf_core_children",
-				   Description: "Created WPF nodes for fun and profit.",
-				   FromFlavor: WpfCoreConstants.FlavorName,
-				   ToFlavor: WpfCoreConstants.FlavorName)
+				   "wpf_core_children",
+				   "Created WPF nodes for fun and profit.",
+				   WpfCoreConstants.FlavorName,
+				   WpfCoreConstants.FlavorName,
+				   Action.Create)
 		{
 		}
 

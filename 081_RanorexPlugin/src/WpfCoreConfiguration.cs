@@ -178,33 +178,33 @@ namespace Ranorex.Plugin
 		private static readonly IList<CustomConfigurationParam> parameters =
 		[
 			new(
-				displayNameId: EnableWpfDebugID,
+				name: EnableWpfDebugID,
 				displayName: "Enable WpfDebug capability",
-				groupNameId: "WPF.Core",
+				category: "WPF.Core",
 				description: "Enable the WpfDebug capability for all WPF elements.  This capability provides attributes and dynamic actions that are useful for analyzing issue in the element tree.",
 				defaultValue: false)
 			{
 				VisibilityFilter = (_, __) => false,
 			},
 			flagParameter = new(
-				displayNameId: EnableWpfCoreID,
+				name: EnableWpfCoreID,
 				displayName: "WPF Core Plugin enabled",
-				groupNameId: "WPF.Core",
+				category: "WPF.Core",
 				description: "Set to 'false' to completely deactivate this plug-in, making all other settings obsolete.\n",
 				defaultValue: true),
 			new(
-				displayNameId: IgnoreProcessesID,
+				name: IgnoreProcessesID,
 				displayName: "Disable WPF plug-in for processes",
-				groupNameId: "WPF.Core",
+				category: "WPF.Core",
 				description: "Do not use the native WPF plug-in for any process specified in the list; keep using UIAutomation for WPF as in Ranorex version up to 5.2.",
 				defaultValue: System.Array.Empty<string>())
 			{
 				VisibilityFilter = AnyWpf
 			},
 			new(
-				displayNameId: IgnoreAttributesID,
+				name: IgnoreAttributesID,
 				displayName: "Ignore attributes starting with",
-				groupNameId: "WPF.Core",
+				category: "WPF.Core",
 				description: "Reduce clutter in the list of dynamic attributes.",
 				defaultValue: new[]
 				{
@@ -220,9 +220,9 @@ namespace Ranorex.Plugin
 			{
 				VisibilityFilter = AnyWpf
 			},
-			new(displayNameId: AllowInstancePropertiesID,
+			new(name: AllowInstancePropertiesID,
 				displayName: "Allow selected instance properties",
-				groupNameId: "WPF.Core",
+				category: "WPF.Core",
 				description:
 				"Extend the dynamic attribute list with entries for plain .NET properties.  Each line specifies a full-type name and the attribute name, separated by a pipe, like: Ranorex.ExampleType|IsAvailable",
 				defaultValue: AllowInstanceProperties_General)
@@ -230,17 +230,17 @@ namespace Ranorex.Plugin
 				VisibilityFilter = AnyWpf
 			},
 			new(
-				displayNameId: ShowAllID,
+				name: ShowAllID,
 				displayName: "Show all elements",
-				groupNameId: "WPF.Core",
+				category: "WPF.Core",
 				description: "Show the complete element tree, incorporating all visual and logical WPF elements. This option disables any other filtering, and is useful for analyzing the structure of WPF applications when elements cannot be accessed.",
 				defaultValue: false)
 			{
 				VisibilityFilter = AnyWpf
 			},
-			new(displayNameId: RealizeVirtualizedItemsID,
+			new(name: RealizeVirtualizedItemsID,
 				displayName: "Realize items in virtualizing containers",
-				groupNameId: "WPF.Core",
+				category: "WPF.Core",
 				description:
 				"Many WPF containers only show children which are also visible on the screen; to show all child-items, set this option to true.  By default this is false, as the performance impact for large grids can be very high.",
 				defaultValue: false)
@@ -248,9 +248,9 @@ namespace Ranorex.Plugin
 				VisibilityFilter = AnyWpf
 			},
 			new(
-				displayNameId: UseLegacySerializationMechanism,
+				name: UseLegacySerializationMechanism,
 				displayName: "Use a legacy serialization mechanism",
-				groupNameId: "WPF.Core",
+				category: "WPF.Core",
 				description: "A new faster serialization mechanism is being used. " +
 				             "Please use the legacy serialization mechanism in case of any issues caused by the new one. " +
 				             "Make sure to restart an AUT after changing this setting.",
@@ -259,9 +259,9 @@ namespace Ranorex.Plugin
 				VisibilityFilter = AnyWpf
 			},
 			new(
-				displayNameId: EnableSerializationTracing,
+				name: EnableSerializationTracing,
 				displayName: "Enable tracing logs for the new serialization",
-				groupNameId: "WPF.Core",
+				category: "WPF.Core",
 				description: "Enable tracing logs for the new serialization mechanism. " +
 				             @"This option can be used to gather serialization logs for support analysis, logs are gathered into 2 files: C:\Temp\Ranorex\RanorexLogs_Server.txt and C:\Temp\Ranorex\RanorexLogs_Client.txt.",
 				defaultValue: false)
@@ -269,9 +269,9 @@ namespace Ranorex.Plugin
 				VisibilityFilter = AnyWpf
 			},
 			new(
-				displayNameId: RemoveContentPresenterFromTree,
+				name: RemoveContentPresenterFromTree,
 				displayName: "Legacy paths without ContentPresenter elements",
-				groupNameId: "WPF.Core",
+				category: "WPF.Core",
 				description: "Set this setting to True if you want to build legacy RxPaths without ContentPresenter elements. This can result in having similar paths as in versions earlier than Ranorex Studio 10.7.6.",
 				defaultValue: false)
 			{
@@ -292,7 +292,7 @@ namespace Ranorex.Plugin
 				AllowedInstanceProperties.ToArray(),
 				Flags.ToArray(),
 				WpfRoleConfiguration.ToArray(),
-				keepContentPresenterInTree: !RemoveContentPresenterFromElementsTree);
+				includeContentPresenter: !RemoveContentPresenterFromElementsTree);
 		}
 
 		private static bool? AnyWpf(string changedParamName, object newValue)

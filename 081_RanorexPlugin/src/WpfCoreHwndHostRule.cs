@@ -10,11 +10,13 @@ namespace Ranorex.Plugin
 	{
 		public WpfCoreHwndHostRule()
 			: base(
-				   Name: "wpf_core_hwndhost",
-				   Description: "Creates elements for native windows that are hosted by a WPF application.",
-				   FromFlavor: WpfCoreConstants.FlavorName,
-				   ToFlavor: "win32",
-				   dependencies: new[] { "wpf_core_children" })
+				   "wpf_core_hwndhost",
+				   "Creates elements for native windows that are hosted by a WPF application.",
+				   WpfCoreConstants.FlavorName,
+				   "win32",
+				   Action.Create,
+				   new[] { "wpf_core_children" },
+				   new string[0])
 		{
 		}
 

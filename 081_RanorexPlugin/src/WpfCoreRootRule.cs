@@ -30,7 +30,7 @@ namespace Ranorex.Plugin
                 "Creates WPF root elements if needed.",
                 "win32", // Starting flavor
                 WpfCoreConstants.FlavorName,
-                Action.AddOrUpdate,
+                Action.Replace,
                 Array.Empty<string>(),
                 new[] { "wpf_root", "uia_window", "msaa_window" })
         {
@@ -161,7 +161,7 @@ namespace Ranorex.Plugin
 
 			using (Performance.ThreadScope(30, "WpfCoreRootRule.AddWpfUia"))
 			{
-				var uiaState = GlueRuleExecutionStateImpl.Copy(state, GlueRuleCopyOptions.Buckets);
+				var uiaState = GlueRuleExecutionStateImpl.Copy(state, GlueRuleCopyOptions.NewBucket | GlueRuleCopyOptions.NewRecentlyInserted);
 
 				uiaWindowRule.Execute(uiaState);
 				if (uiaState.Bucket.Count > 1 || (uiaState.Bucket.Count == 1 && uiaState.Bucket[0] != null))

@@ -73,7 +73,7 @@ namespace Ranorex.Plugin
 
 		LinkedList<FlavorElement> IWpfElementStrategy.GetLineageToPoint(WpfCoreFlavorElement root, Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.SkipAll;
+			refineMode = FindRefineMode.None;
 			return null;
 		}
 
@@ -231,11 +231,11 @@ namespace Ranorex.Plugin
 				{
 					// Here the SkipSiblings mode should be used to propagate the not-found result
 					// (instead of skipping all siblings and a repeated lineage search being run)
-					refineMode = FindRefineMode.SkipSiblings;
+					refineMode = FindRefineMode.None;
 					return null;
 				}
 
-				refineMode = FindRefineMode.SkipAll;
+				refineMode = FindRefineMode.None;
 				return null;
 			}
 
@@ -247,7 +247,7 @@ namespace Ranorex.Plugin
 				var newElement =
 					new WpfCoreFlavorElement(
 						wpfRemoteObject: new WpfObjectAutomation(
-							wpfAutomation: root.WpfRemoteObject.Remote.WpfAutomation,
+							wpf: root.WpfRemoteObject.Remote.WpfAutomation,
 							handle: handle),
 						containingElement: root.ContainingElement,
 						apparentParent: parent,
@@ -266,7 +266,7 @@ namespace Ranorex.Plugin
 				if (hitTestResults.Count > 0 &&
 				    ((WpfCoreFlavorElement)hitTestResults.Last.Value).WpfRemoteObject.TypeLineage.Contains(typeof(System.Windows.Interop.HwndHost).FullName))
 				{
-					refineMode = FindRefineMode.RefineChildren;
+					refineMode = FindRefineMode.ContinueForeignChildren;
 					return hitTestResults;
 				}
 
@@ -275,7 +275,7 @@ namespace Ranorex.Plugin
 			}
 
 			// Point could not be found.
-			refineMode = FindRefineMode.SkipAll;
+			refineMode = FindRefineMode.None;
 			return null;
 		}
 

@@ -13,6 +13,6 @@ namespace Ranorex.Plugin
 
 		public override Role Role => Role.Container;
 
-		public override EnsureVisibleBehaviorType EnsureVisibleBehaviorType => EnsureVisibleBehaviorType.None;
+		public override EnsureVisibleBehaviorType EnsureVisibleBehaviorType => EnsureVisibleBehaviorType.Never;
 	}
 }

@@ -11,10 +11,11 @@ namespace Ranorex.Plugin
 
 		public WpfGcSpreadGridChildrenRule(WpfCoreFlavor flavor)
 			: base(
-				   Name: "wpf_gcspreadgridchildren",
-				   Description: "Creates elements for GrapeCity WPF SpreadGrid children controls.",
-				   FromFlavor: WpfCoreConstants.FlavorName,
-				   ToFlavor: WpfCoreConstants.FlavorName)
+				   "wpf_gcspreadgridchildren",
+				   "Creates elements for GrapeCity WPF SpreadGrid children controls.",
+				   WpfCoreConstants.FlavorName,
+				   WpfCoreConstants.FlavorName,
+				   Action.Create)
 		{
 			this.flavor = flavor;
 		}
@@ -31,7 +32,7 @@ namespace Ranorex.Plugin
 			{
 				for (int c = 0; c < colCount; c++)
 				{
-					var cellFlavorElement = new WpfGcSpreadGridCellFlavorElement(columnIndex: c, rowIndex: r, isRoot: false, element: sourceElement.WpfRemoteObject, parentElement: sourceElement.ContainingElement, spreadGrid: sourceElement);
+					var cellFlavorElement = new WpfGcSpreadGridCellFlavorElement(columnIndex: c, rowIndex: r, isHeader: false, proxy: sourceElement.WpfRemoteObject, containingElement: sourceElement.ContainingElement, parent: sourceElement);
 					state.AddElement(cellFlavorElement);
 				}
 			}

@@ -12,11 +12,11 @@ namespace Ranorex.Plugin
 
 		public WpfGcSpreadGridRule(WpfCoreFlavor flavor)
 			: base(
-				   Name: "wpf_gcspreadgrid",
-				   Description: "Creates element for GrapeCity WPF SpreadGrid control",
-				   FromFlavor: WpfCoreConstants.FlavorName,
-				   ToFlavor: WpfCoreConstants.FlavorName,
-				   action: Action.Translate)
+				   "wpf_gcspreadgrid",
+				   "Creates element for GrapeCity WPF SpreadGrid control",
+				   WpfCoreConstants.FlavorName,
+				   WpfCoreConstants.FlavorName,
+				   Action.Replace)
 		{
 			this.flavor = flavor;
 		}

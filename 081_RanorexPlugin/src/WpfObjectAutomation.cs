@@ -89,19 +89,19 @@ namespace Ranorex.Plugin
 
         public Res<bool, WpfError> IsVisible() => FromCache<bool>("IsVisible") ?? WpfAutomation.Wpf.IsVisible(Handle).Result;
 
-        public Res<string, WpfError> GetXaml(string propertyName) => WpfAutomation.Wpf.GetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.Xaml, propertyName)).Result.Map(x => x as string);
+        public Res<string, WpfError> GetXaml(string propertyName) => WpfAutomation.Wpf.GetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.XamlProperty, propertyName)).Result.Map(x => x as string);
 
-        public Res<Unit, WpfError> SetXaml(string propertyName, string xamlText) => WpfAutomation.Wpf.SetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.Xaml, propertyName), xamlText).Result;
+        public Res<Unit, WpfError> SetXaml(string propertyName, string xamlText) => WpfAutomation.Wpf.SetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.XamlProperty, propertyName), xamlText).Result;
 
         public Res<object, WpfError> GetPropertyValue(string name)
         {
             var desc = TryGetPropertyDescription(name);
             if (desc != null) switch (desc.Value.PropertyType)
                 {
-                    case WpfPropertyType.DependencyOrDependencyProperty: break;
-                    case WpfPropertyType.Instance: return GetInstancePropertyValue(name);
-                    case WpfPropertyType.Synthetic: return GetSyntheticPropertyValue(name);
-                    case WpfPropertyType.Xaml: return GetXaml(name).Map(x => x as object);
+                    case WpfPropertyType.DependencyProperty: break;
+                    case WpfPropertyType.InstanceProperty: return GetInstancePropertyValue(name);
+                    case WpfPropertyType.SyntheticProperty: return GetSyntheticPropertyValue(name);
+                    case WpfPropertyType.XamlProperty: return GetXaml(name).Map(x => x as object);
                 }
             return GetDependencyPropertyValue(name);
         }
@@ -118,22 +118,22 @@ namespace Ranorex.Plugin
         {
             if (localProperties.TryGetValue(name, out var desc)) switch (desc.PropertyType)
                 {
-                    case WpfPropertyType.DependencyOrDependencyProperty: return SetDependencyPropertyValue(name, value);
-                    case WpfPropertyType.Instance: return SetInstancePropertyValue(name, value);
-                    case WpfPropertyType.Synthetic: return SetSyntheticPropertyValue(name, value);
-                    case WpfPropertyType.Xaml: if (!(value is string)) throw new ArgumentOutOfRangeException("value", "value must be a string"); return SetXaml(name, value as string);
+                    case WpfPropertyType.DependencyProperty: return SetDependencyPropertyValue(name, value);
+                    case WpfPropertyType.InstanceProperty: return SetInstancePropertyValue(name, value);
+                    case WpfPropertyType.SyntheticProperty: return SetSyntheticPropertyValue(name, value);
+                    case WpfPropertyType.XamlProperty: if (!(value is string)) throw new ArgumentOutOfRangeException("value", "value must be a string"); return SetXaml(name, value as string);
                     default: throw new NotSupportedException();
                 }
             return SetDependencyPropertyValue(name, value);
         }
 
-        public Res<Unit, WpfError> SetSyntheticPropertyValue(string name, object value) => WpfAutomation.Wpf.SetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.Synthetic, name), value).Result;
+        public Res<Unit, WpfError> SetSyntheticPropertyValue(string name, object value) => WpfAutomation.Wpf.SetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.SyntheticProperty, name), value).Result;
 
-        public Res<object, WpfError> GetSyntheticPropertyValue(string name) => WpfAutomation.Wpf.GetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.Synthetic, name)).Result;
+        public Res<object, WpfError> GetSyntheticPropertyValue(string name) => WpfAutomation.Wpf.GetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.SyntheticProperty, name)).Result;
 
-        public Res<object, WpfError> GetInstancePropertyValue(string name) => WpfAutomation.Wpf.GetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.Instance, name)).Result;
+        public Res<object, WpfError> GetInstancePropertyValue(string name) => WpfAutomation.Wpf.GetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.InstanceProperty, name)).Result;
 
-        public Res<Unit, WpfError> SetInstancePropertyValue(string name, object value) => WpfAutomation.Wpf.SetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.Instance, name), value).Result;
+        public Res<Unit, WpfError> SetInstancePropertyValue(string name, object value) => WpfAutomation.Wpf.SetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.InstanceProperty, name), value).Result;
 
         public Res<object, WpfError> GetDependencyPropertyValue(string name)
         {
@@ -142,10 +142,10 @@ namespace Ranorex.Plugin
                 var res = FromCache<object>(name);
                 if (res != null) return res;
             }
-            return WpfAutomation.Wpf.GetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.DependencyOrDependencyProperty, name)).Result;
+            return WpfAutomation.Wpf.GetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.DependencyProperty, name)).Result;
         }
 
-        public Res<Unit, WpfError> SetDependencyPropertyValue(string name, object value) => WpfAutomation.Wpf.SetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.DependencyOrDependencyProperty, name), value).Result;
+        public Res<Unit, WpfError> SetDependencyPropertyValue(string name, object value) => WpfAutomation.Wpf.SetPropertyValue(Handle, new WpfPropertyRef(WpfPropertyType.DependencyProperty, name), value).Result;
 
         public Res<object, WpfError> InvokeMethod(string name, params object[] arguments) => WpfAutomation.Wpf.InvokeMethod(Handle, name, AutomationArgumentInfo.From(arguments)).Result;
 
@@ -184,12 +184,12 @@ namespace Ranorex.Plugin
                 var desc = TryGetPropertyDescription(localName);
                 if (desc != null) switch (desc.Value.PropertyType)
                     {
-                        case WpfPropertyType.Instance: yield return new WpfPropertyRef(WpfPropertyType.Instance, localName); continue;
-                        case WpfPropertyType.Synthetic: yield return new WpfPropertyRef(WpfPropertyType.Synthetic, localName); continue;
-                        case WpfPropertyType.Xaml: yield return new WpfPropertyRef(WpfPropertyType.Xaml, localName); continue;
+                        case WpfPropertyType.InstanceProperty: yield return new WpfPropertyRef(WpfPropertyType.InstanceProperty, localName); continue;
+                        case WpfPropertyType.SyntheticProperty: yield return new WpfPropertyRef(WpfPropertyType.SyntheticProperty, localName); continue;
+                        case WpfPropertyType.XamlProperty: yield return new WpfPropertyRef(WpfPropertyType.XamlProperty, localName); continue;
                         default: break;
                     }
-                yield return new WpfPropertyRef(WpfPropertyType.DependencyOrDependencyProperty, localName);
+                yield return new WpfPropertyRef(WpfPropertyType.DependencyProperty, localName);
             }
         }
 

@@ -12,7 +12,7 @@ namespace Ranorex.Plugin
 	{
 		public abstract Role Role { get; }
 
-		public virtual EnsureVisibleBehaviorType EnsureVisibleBehaviorType => EnsureVisibleBehaviorType.Image;
+		public virtual EnsureVisibleBehaviorType EnsureVisibleBehaviorType => EnsureVisibleBehaviorType.Always;
 
 		public static IWpfRole From(DetectedRole role)
 		{

@@ -22,7 +22,7 @@ namespace Ranorex.Plugin
         		else if( rect.Height > 2 * rect.Width )
         			return Role.ScrollBarStyle.Vertical;
         		else
-        			return Role.ScrollBarStyle.Normal;
+        			return Role.ScrollBarStyle.Custom;
 	        }
 	        
         	return base.GetAttributeValue( element, name );

@@ -11,7 +11,7 @@ namespace Ranorex.Plugin
     {
         public static WpfSlimForm Instance { get; } = new WpfSlimForm();
         public override Role Role { get { return Role.Form; } }
-        public override EnsureVisibleBehaviorType EnsureVisibleBehaviorType { get { return EnsureVisibleBehaviorType.InternalOnly; } }
+        public override EnsureVisibleBehaviorType EnsureVisibleBehaviorType { get { return EnsureVisibleBehaviorType.TargetOnly; } }
 
         public override object  GetAttributeValue(WpfCoreFlavorElement element, string name)
         {
@@ -67,7 +67,7 @@ namespace Ranorex.Plugin
     {
         public static WpfForm Instance { get; } = new WpfForm();
         public override Role Role { get { return Role.Form; } }
-        public override EnsureVisibleBehaviorType EnsureVisibleBehaviorType { get { return EnsureVisibleBehaviorType.InternalOnly; } }
+        public override EnsureVisibleBehaviorType EnsureVisibleBehaviorType { get { return EnsureVisibleBehaviorType.TargetOnly; } }
 
         public override object  GetAttributeValue(WpfCoreFlavorElement element, string name)
         {

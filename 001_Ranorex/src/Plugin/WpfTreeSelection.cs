@@ -22,6 +22,22 @@ namespace Ranorex.Plugin
     /// <summary>The UIA tree beside the improved WPF tree; UIA elements are returned for tracking.</summary>
     UiaPreferred_WpfImproved,
     /// <summary>The improved WPF tree with the classic one kept invisible.</summary>
-    WpfImproved_WpfClassicInvisible
+    WpfImproved_WpfClassicInvisible,
+    /// <summary>The improved native WPF tree, set once as the default after installation.</summary>
+    UseWpfImprovedApplicationTree,
+    /// <summary>WPF.Core tree; UIA where WPF.Core gives none.</summary>
+    WPF_adaptive,
+    /// <summary>WPF.Core tree only.</summary>
+    WPF_silent,
+    /// <summary>WPF.Core tree first, then the UIA tree.</summary>
+    WPF_both,
+    /// <summary>WPF.Core and UIA trees, without warnings.</summary>
+    WPF_both_silent,
+    /// <summary>UIA tree first, then the WPF.Core tree.</summary>
+    UIA_adaptive,
+    /// <summary>UIA tree first, then the WPF.Core tree, without warnings.</summary>
+    UIA_silent,
+    /// <summary>No WPF.Core tree.</summary>
+    UIA_release
   }
 }

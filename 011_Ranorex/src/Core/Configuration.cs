@@ -805,9 +805,12 @@ namespace Ranorex.Core
             public string Category { get; }
             public string Description { get; }
 
+            /// <summary>Decides from a changed parameter's name and new value whether this one is shown; null leaves it as it is.</summary>
+            public Func<string, object, bool?> VisibilityFilter { get; set; }
+
             internal override ConfigurationParam Clone()
             {
-                var result = new CustomConfigurationParam(Name, DisplayName, Category, Description, DefaultValue);
+                var result = new CustomConfigurationParam(Name, DisplayName, Category, Description, DefaultValue) { VisibilityFilter = VisibilityFilter };
                 CopyStateTo(result);
                 return result;
             }

@@ -24,5 +24,7 @@ namespace Ranorex.Plugin.Wpf
     /// The reference does not keep toRef alive; callers have to check TryGetTarget.
     /// </summary>
     public static WeakReference<T> ToWeakRef<T>(this T toRef) where T : class => new WeakReference<T>(toRef);
+
+    public static TResult Apply<T, TResult>(this T value, Func<T, TResult> func) => func(value);
   }
 }

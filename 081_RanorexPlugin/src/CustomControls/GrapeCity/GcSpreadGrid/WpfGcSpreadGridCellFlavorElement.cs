@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using Ranorex.Plugin.Wpf.Contracts.Core;
 
 namespace Ranorex.Plugin.CustomControls.GrapeCity.GcSpreadGrid
 {
@@ -104,7 +103,7 @@ namespace Ranorex.Plugin.CustomControls.GrapeCity.GcSpreadGrid
 
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.RefineLastScope;
+            refineMode = FindRefineMode.SearchHierarchy;
             return null;
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Ranorex.Common.Extensions;
 using Ranorex.Core;
-using Ranorex.Plugin.Wpf.Contracts.Core;
 
 namespace Ranorex.Plugin.CustomControls.GrapeCity.GcSpreadGrid
 {
@@ -66,7 +65,7 @@ namespace Ranorex.Plugin.CustomControls.GrapeCity.GcSpreadGrid
 
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.RefineAll;
+            refineMode = FindRefineMode.SearchAll;
             return null;
         }
 
