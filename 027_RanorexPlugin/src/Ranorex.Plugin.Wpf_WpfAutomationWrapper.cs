@@ -9,7 +9,7 @@ using Ranorex.Common.Threading;
 using Ranorex.Core;
 using Ranorex.Core.Injection;
 using Ranorex.Core.Injection.Pipes;
-using Ranorex.Core.IpcRemotingService;
+using IPingable = Ranorex.Core.IpcRemotingService.IPingable;
 using Ranorex.Plugin.Wpf;
 using Ranorex.Plugin.Wpf.Common;
 using NLog;

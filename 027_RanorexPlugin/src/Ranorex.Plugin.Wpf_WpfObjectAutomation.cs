@@ -40,7 +40,8 @@ namespace Ranorex.Plugin
 			role = handle.Aux.DetectedRole;
 			WpfType = handle.Aux.WpfType;
 			localProperties = EnumerableExtensions.ToDictionaryWithConflictHandler<string, WpfPropertyDescription, WpfPropertyDescription>(
-				handle.Aux.LocalDependencyProperties,
+				handle.Aux.LocalProperties,
+				StringComparer.InvariantCultureIgnoreCase,
 				x => x.Name,
 				x => x,
 				(dict, value) =>
@@ -133,13 +134,13 @@ namespace Ranorex.Plugin
 		  public Res<string, WpfError> GetXaml(string propertyName)
 		{
 			return ResCombinators.Map<object, WpfError, string>(
-				wpf.Wpf.GetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.Xaml, propertyName)),
+				wpf.Wpf.GetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.XamlProperty, propertyName)),
 				x => x as string);
 		}
 		
 		  public Res<Unit, WpfError> SetXaml(string propertyName, string xamlText)
 		{
-			return wpf.Wpf.SetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.Xaml, propertyName), xamlText);
+			return wpf.Wpf.SetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.XamlProperty, propertyName), xamlText);
 		}
 		
 		  public Res<object, WpfError> GetPropertyValue(string name)
@@ -149,11 +150,11 @@ namespace Ranorex.Plugin
 			{
 				switch (description.Value.PropertyType)
 				{
-					case WpfPropertyType.Instance:
+					case WpfPropertyType.InstanceProperty:
 						return GetInstancePropertyValue(name);
-					case WpfPropertyType.Synthetic:
+					case WpfPropertyType.SyntheticProperty:
 						return GetSyntheticPropertyValue(name);
-					case WpfPropertyType.Xaml:
+					case WpfPropertyType.XamlProperty:
 						return ResCombinators.Map<string, WpfError, object>(GetXaml(name), x => x);
 				}
 			}
@@ -167,11 +168,11 @@ namespace Ranorex.Plugin
 			{
 				switch (description.PropertyType)
 				{
-					case WpfPropertyType.Instance:
+					case WpfPropertyType.InstanceProperty:
 						return SetInstancePropertyValue(name, value);
-					case WpfPropertyType.Synthetic:
+					case WpfPropertyType.SyntheticProperty:
 						return SetSyntheticPropertyValue(name, value);
-					case WpfPropertyType.Xaml:
+					case WpfPropertyType.XamlProperty:
 						if (!(value is string))
 						{
 							throw new ArgumentOutOfRangeException(nameof(value), "value must be a string");
@@ -184,22 +185,22 @@ namespace Ranorex.Plugin
 		
 		  public Res<Unit, WpfError> SetSyntheticPropertyValue(string name, object value)
 		{
-			return wpf.Wpf.SetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.Synthetic, name), value);
+			return wpf.Wpf.SetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.SyntheticProperty, name), value);
 		}
 		
 		  public Res<object, WpfError> GetSyntheticPropertyValue(string name)
 		{
-			return wpf.Wpf.GetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.Synthetic, name));
+			return wpf.Wpf.GetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.SyntheticProperty, name));
 		}
 		
 		  public Res<object, WpfError> GetInstancePropertyValue(string name)
 		{
-			return wpf.Wpf.GetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.Instance, name));
+			return wpf.Wpf.GetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.InstanceProperty, name));
 		}
 		
 		  public Res<Unit, WpfError> SetInstancePropertyValue(string name, object value)
 		{
-			return wpf.Wpf.SetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.Instance, name), value);
+			return wpf.Wpf.SetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.InstanceProperty, name), value);
 		}
 		
 		  public Res<object, WpfError> GetDependencyPropertyValue(string name)
@@ -212,12 +213,12 @@ namespace Ranorex.Plugin
 					return cached;
 				}
 			}
-			return wpf.Wpf.GetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.Dependency, name));
+			return wpf.Wpf.GetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.DependencyProperty, name));
 		}
 		
 		  public Res<Unit, WpfError> SetDependencyPropertyValue(string name, object value)
 		{
-			return wpf.Wpf.SetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.Dependency, name), value);
+			return wpf.Wpf.SetPropertyValue(Tid, handle, new WpfPropertyRef(WpfPropertyType.DependencyProperty, name), value);
 		}
 		
 		  public Res<object, WpfError> InvokeMethod(string name, params object[] arguments)
@@ -243,6 +244,11 @@ namespace Ranorex.Plugin
 				return WpfResult.From((TValue)cached);
 			}
 			return null;
+		}
+
+		  private string GetKey(string name)
+		{
+			return handle.Value + "-" + name;
 		}
 	}
 }

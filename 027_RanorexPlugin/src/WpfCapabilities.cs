@@ -8,12 +8,12 @@ using Ranorex.Core;
 
 namespace Ranorex.Plugin {
 
-	using static DepoMap;
-	using static DepoGroup;
+	using static DepoMapCore;
+	using static DepoGroupCore;
 	using static UiaConfiguration;
-	using static UiaPropertyMap;
+//	using static UiaPropertyMap;
 
-	using static WpfCommon;
+	using static WpfTreeSelection;
 	using static WpfConfiguration;
 
 	static class WpfCapabilities {
@@ -42,10 +42,10 @@ namespace Ranorex.Plugin {
 		internal const string IsWpfNativeLookupName = "WPFNATIVE";
 
 		internal static readonly string Win32ParentWindowLevelAttributeName =
-			DepoTypeDescriber.Win32ParentWindowLevelPropertyName;
+			DepoTypeDescriberCore.Win32ParentWindowLevelPropertyName;
 
 		internal static readonly string Win32OwnerWindowLevelAttributeName =
-			DepoTypeDescriber.Win32OwnerWindowLevelPropertyName;
+			DepoTypeDescriberCore.Win32OwnerWindowLevelPropertyName;
 
 		#endregion
 
@@ -174,7 +174,7 @@ namespace Ranorex.Plugin {
 						0,
 						true),
                     (_, e) => {
-						switch (WpfApplicationTrees) {
+						switch (WpfConfiguration.WpfApplicationTrees) {
 						case TopWindows:
 						case TopWindowHandles:
 						case WpfOnly:

@@ -32,9 +32,9 @@ namespace Ranorex.Plugin {
 		{
 			switch (roleAttributeName.ToUpperInvariant()) {
 				case "COLUMNINDEX":
-					return DepoHelper.RxColumnIndexPropertyName;
+					return DepoHelperCore.RxColumnIndexPropertyName;
 				case "ROWINDEX":
-					return DepoHelper.RxRowIndexPropertyName;
+					return DepoHelperCore.RxRowIndexPropertyName;
 				case "TEXT":
 					return "Content";
 				case "SELECTED":

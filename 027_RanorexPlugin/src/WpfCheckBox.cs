@@ -36,9 +36,9 @@ namespace Ranorex.Plugin
 				case "CHECKSTATE": {
 					var isChecked = element.WpfRemoteObject.Get<bool?>("IsChecked");
 					if (isChecked == null) {
-						return WinForms.CheckState.Indeterminate;
+						return System.Windows.Forms.CheckState.Indeterminate;
 					}
-					return isChecked.Value ? WinForms.CheckState.Checked : WinForms.CheckState.Unchecked;
+					return isChecked.Value ? System.Windows.Forms.CheckState.Checked : System.Windows.Forms.CheckState.Unchecked;
 				}
 			}
 			return base.GetAttributeValue(element, name);
@@ -47,16 +47,16 @@ namespace Ranorex.Plugin
 		public override void SetAttributeValue(WpfFlavorElement element, String name, Object value)
 		{
 			if (name.ToUpperInvariant() == "CHECKSTATE") {
-				if (!(value is WinForms.CheckState)) {
+				if (!(value is System.Windows.Forms.CheckState)) {
 					throw new ArgumentException("invalid type", nameof(value));
 				}
 				bool? isChecked = null;
-				var state = (WinForms.CheckState)value;
+				var state = (System.Windows.Forms.CheckState)value;
 				switch (state) {
-					case WinForms.CheckState.Checked:
+					case System.Windows.Forms.CheckState.Checked:
 						isChecked = true;
 						break;
-					case WinForms.CheckState.Unchecked:
+					case System.Windows.Forms.CheckState.Unchecked:
 						isChecked = false;
 						break;
 				}

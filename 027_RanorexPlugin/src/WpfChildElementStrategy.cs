@@ -82,7 +82,7 @@ namespace Ranorex.Plugin
         LinkedList<FlavorElement> IWpfElementStrategy.GetLineageToPoint(
             WpfFlavorElement self, Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.Zoom;
+            refineMode = FindRefineMode.SearchForElement;
             return null;
         }
 

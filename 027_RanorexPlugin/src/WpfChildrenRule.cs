@@ -22,7 +22,7 @@ namespace Ranorex.Plugin
         public WpfChildrenRule(WpfFlavor flavor)
             : base(RuleName, RuleDescription,
             Constants.WpfCategoryName, "wpf",
-            Action.ExtendElementWithChildren)
+            Action.Create)
         {
             this.flavor = flavor;
         }

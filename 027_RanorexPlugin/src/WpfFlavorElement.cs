@@ -1,15 +1,8 @@
 using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.Reporting;
-using Ranorex.Plugin.Msaa;
-using Ranorex.Plugin.Uia;
 using Ranorex.Plugin.Wpf;
 using Ranorex.Plugin.Wpf.Common;
-using Ranorex.Plugin.Wpf.Extensions;
-using Ranorex.Plugin.Wpf.Roles;
-using Ranorex.Plugin.Wpf.Strategies;
-using Ranorex.Plugin.Win32;
-using Ranorex.Plugin.WpfProxy;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -200,7 +193,7 @@ namespace Ranorex.Plugin
         public override void GetElementCapabilities(Element parent, out Role role, out string[] capabilities, out string preferredCap)
         {
             role = this.role.Role;
-            capabilities = this.strategy.CapabilityNames.Concat(Seq.FromValue(WpfCapabilities.wpfCapability.Name)).Concat(this.proxy.TypeName.StartsWith(typeof(DepoGroup).FullName) ? Seq.FromValue(WpfCapabilities.wpfGroupCapability.Name) : Enumerable.Empty<string>()).ToArray();
+            capabilities = this.strategy.CapabilityNames.Concat(Ranorex.Common.Data.Seq.FromValue(WpfCapabilities.wpfCapability.Name)).Concat(this.proxy.TypeName.StartsWith("Ranorex.Plugin.Wpf.DepoGroup") ? Ranorex.Common.Data.Seq.FromValue(WpfCapabilities.wpfGroupCapability.Name) : Enumerable.Empty<string>()).ToArray();
             preferredCap = null;
         }
 
@@ -269,28 +262,28 @@ namespace Ranorex.Plugin
                             .AppendValue(this.WpfRemoteObject.TypeName).ToArray();
                         break;
                     case RemoveFromNeverDescendVisualTreeActionName:
-                        WpfConfiguration.NeverShowVisual = WpfConfiguration.NeverShowVisual
-                            .SkipValue(this.WpfRemoteObject.TypeName).ToArray();
+                        WpfConfiguration.NeverShowVisual = WpfEnumerableExtensions.SkipValue(WpfConfiguration.NeverShowVisual,
+                            this.WpfRemoteObject.TypeName).ToArray();
                         break;
                     case RemoveFromDescendVisualTreeActionName:
-                        WpfConfiguration.AlwaysShowVisual = WpfConfiguration.AlwaysShowVisual
-                            .SkipValue(this.WpfRemoteObject.TypeName).ToArray();
+                        WpfConfiguration.AlwaysShowVisual = WpfEnumerableExtensions.SkipValue(WpfConfiguration.AlwaysShowVisual,
+                            this.WpfRemoteObject.TypeName).ToArray();
                         break;
                     case RemoveFromSkipActionName:
-                        WpfConfiguration.Skip = WpfConfiguration.Skip
-                            .SkipValue(this.WpfRemoteObject.TypeName).ToArray();
+                        WpfConfiguration.Skip = WpfEnumerableExtensions.SkipValue(WpfConfiguration.Skip,
+                            this.WpfRemoteObject.TypeName).ToArray();
                         break;
                     case RemoveFromSkipOverChildrenActionName:
-                        WpfConfiguration.SkipAndDescend = WpfConfiguration.SkipAndDescend
-                            .SkipValue("|" + this.WpfRemoteObject.TypeName).ToArray();
+                        WpfConfiguration.SkipAndDescend = WpfEnumerableExtensions.SkipValue(WpfConfiguration.SkipAndDescend,
+                            "|" + this.WpfRemoteObject.TypeName).ToArray();
                         break;
                     case RemoveFromSkipToChildrenActionName:
-                        WpfConfiguration.SkipAndDescend = WpfConfiguration.SkipAndDescend
-                            .SkipValue(this.WpfRemoteObject.TypeName).ToArray();
+                        WpfConfiguration.SkipAndDescend = WpfEnumerableExtensions.SkipValue(WpfConfiguration.SkipAndDescend,
+                            this.WpfRemoteObject.TypeName).ToArray();
                         break;
                     case RemoveFromSkipToSingleChildActionName:
-                        WpfConfiguration.SkipAndDescendToSingleChild = WpfConfiguration.SkipAndDescendToSingleChild
-                            .SkipValue(this.WpfRemoteObject.TypeName).ToArray();
+                        WpfConfiguration.SkipAndDescendToSingleChild = WpfEnumerableExtensions.SkipValue(WpfConfiguration.SkipAndDescendToSingleChild,
+                            this.WpfRemoteObject.TypeName).ToArray();
                         break;
                     default:
 
@@ -361,12 +354,12 @@ namespace Ranorex.Plugin
 
         private string AdjustNameForGroupAttributes(string name)
         {
-            if (name == ("Ranorex" + DepoGroup.GroupLeaderIdAttribute).ToLowerInvariant())
-                return DepoGroup.GroupLeaderIDAttributeName.ToLowerInvariant();
-            if (name == ("Ranorex" + DepoGroup.GroupMemberIdsAttribute).ToLowerInvariant())
-                return DepoGroup.GroupMemberIdsAttributeName.ToLowerInvariant();
-            if (name == ("Ranorex" + DepoGroup.GroupObjectIdAttribute).ToLowerInvariant())
-                return DepoGroup.GroupObjectIDAttributeName.ToLowerInvariant();
+            if (name == ("Ranorex" + DepoGroupCore.GroupLeaderIdAttribute).ToLowerInvariant())
+                return DepoGroupCore.GroupLeaderIDAttributeName.ToLowerInvariant();
+            if (name == ("Ranorex" + DepoGroupCore.GroupMemberIdsAttribute).ToLowerInvariant())
+                return DepoGroupCore.GroupMemberIdsAttributeName.ToLowerInvariant();
+            if (name == ("Ranorex" + DepoGroupCore.GroupObjectIdAttribute).ToLowerInvariant())
+                return DepoGroupCore.GroupObjectIDAttributeName.ToLowerInvariant();
 
             return name;
         }

@@ -17,7 +17,7 @@ namespace Ranorex.Plugin
 		}
 
 		public override EnsureVisibleBehaviorType EnsureVisibleBehaviorType {
-			get { return EnsureVisibleBehaviorType.None; }
+			get { return EnsureVisibleBehaviorType.Never; }
 		}
 	}
 }

@@ -25,7 +25,7 @@ namespace Ranorex.Plugin
 		/// Gets the <see cref="EnsureVisibleBehaviorType"/> of this element
 		/// </summary>
 		public override EnsureVisibleBehaviorType EnsureVisibleBehaviorType
-			=> EnsureVisibleBehaviorType.NoScroll;
+			=> EnsureVisibleBehaviorType.TargetOnly;
 
 		public override object GetAttributeValue(WpfFlavorElement element, string name)
 		{
@@ -74,7 +74,7 @@ namespace Ranorex.Plugin
 		/// Gets the <see cref="EnsureVisibleBehaviorType"/> of this element
 		/// </summary>
 		public override EnsureVisibleBehaviorType EnsureVisibleBehaviorType
-			=> EnsureVisibleBehaviorType.NoScroll;
+			=> EnsureVisibleBehaviorType.TargetOnly;
 		
 		public override object GetAttributeValue(WpfFlavorElement element, string name)
 		{

@@ -16,7 +16,7 @@ namespace Ranorex.Plugin
         public WpfGcSpreadGridChildrenRule(WpfFlavor flavor)
             : base(RuleName, RuleDescription,
                 Constants.WpfCategoryName, "wpf",
-                Action.ExtendElementWithChildren)
+                Action.Create)
         {
             this.flavor = flavor;
         }

@@ -11,10 +11,10 @@ namespace Ranorex.Plugin
                 "Creates elements for native windows that are hosted " +
                 "by a WPF application.",
                 Constants.WpfCategoryName, Constants.Win32CategoryName,
-                Action.ExtendElementWithChildren, new[]
+                Action.Create, new[]
                 {
                     "wpf_children"
-                })
+                }, new string[0])
         {
         }
 

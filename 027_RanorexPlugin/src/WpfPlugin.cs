@@ -80,8 +80,8 @@ namespace Ranorex.Plugin
                    WpfCapabilities.Capabilities,
                    wpf.WpfFlavors,
                    wpf.LineageRules,
-                   capabilityAdapters: WpfCapabilities.Adapters,
-                   configParams: WpfConfiguration.Parameters.ToList())
+                   WpfCapabilities.Adapters,
+                   WpfConfiguration.Parameters.ToList())
         {
             // RegisterWeightResolver indexes the nativewindow capability, so it runs only once the
             // win32 flavor is present. Otherwise it waits for a later plugin load.
@@ -181,7 +181,7 @@ namespace Ranorex.Plugin
                     // With a flavor element, the value's runtime type decides. Remote objects,
                     // non-remoteable values and by-ref proxies get zero weight.
                     object attValue = e.Element.GetAttributeValue(e.Descriptor.Name);
-                    if (attValue is WpfRemoteObject || attValue is WpfUnremoteable || attValue is WpfMarshalByRefProxy)
+                    if (attValue is WpfRemoteObject || attValue is WpfUnremoteable || attValue is MarshalByRefObject)
                     {
                         e.Weight = 0;
                     }

@@ -237,7 +237,7 @@ namespace Ranorex.Plugin
 				let pi = new PropertyInfo {
 					DisplayName = dp.Name,
 					InternalName = dp.Name,
-					InternalType = dp.WpfType.AssemblyQualifiedTypeName,
+					InternalType = dp.WpfType.ToString(),
 					ReadOnly = dp.ReadOnly,
 					Type = dp.WpfType.ToType(),
 					DefaultWeight = GetWeightForAttribute(dp.Name),
@@ -252,11 +252,11 @@ namespace Ranorex.Plugin
 					DisplayName = mi.Name,
 					InternalName = mi.Name,
 					ReturnType = mi.ResultType.ToType(),
-					InternalReturnType = mi.ResultType.AssemblyQualifiedTypeName,
+					InternalReturnType = mi.ResultType.ToString(),
 					Args = mi.Arguments.Select(x => new ArgumentInfo {
 						Name = x.Name,
 						Type = x.Type.ToType(),
-						InternalType = x.Type.AssemblyQualifiedTypeName,
+						InternalType = x.Type.ToString(),
 					}).ToArray(),
 				}
 				where m.ReturnType != null && m.Args.All(a => a.Type != null)

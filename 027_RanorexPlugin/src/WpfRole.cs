@@ -23,7 +23,7 @@ namespace Ranorex.Plugin
 		public abstract Role Role { get; }
 
 		public virtual EnsureVisibleBehaviorType EnsureVisibleBehaviorType {
-			get { return EnsureVisibleBehaviorType.Modify; }
+			get { return EnsureVisibleBehaviorType.Always; }
 		}
 
 		public static IWpfRole From(DetectedRole role)

@@ -38,7 +38,7 @@ namespace Ranorex.Plugin
 				case "SELECTED":
 					return "IsSelected";
 				case "INDEX":
-					return Wpf.DepoHelper.RxRowIndexPropertyName;
+					return Wpf.DepoHelperCore.RxRowIndexPropertyName;
 			}
 			return roleAttributeName;
 		}

@@ -36,7 +36,7 @@ namespace Ranorex.Plugin
 				{
 					return Core.Role.ScrollBarStyle.Vertical;
 				}
-				return Core.Role.ScrollBarStyle.Default;
+				return Core.Role.ScrollBarStyle.Custom;
 			}
 			return base.GetAttributeValue(element, name);
 		}

@@ -40,7 +40,7 @@ namespace Ranorex.Plugin
 				case "SELECTED":
 					return "IsSelected";
 				case "INDEX":
-					return Wpf.DepoHelper.RxItemIndexPropertyName;
+					return Wpf.DepoHelperCore.RxItemIndexPropertyName;
 			}
 			return roleAttributeName;
 		}

@@ -1,8 +1,6 @@
 using System;
 using Ranorex.Core;
-using Ranorex.Plugin.Msaa.Logic;
 using Ranorex.Plugin.Wpf.Common;
-using Ranorex.Plugin.Wpf.Proxy;
 
 namespace Ranorex.Plugin
 {

@@ -38,6 +38,20 @@ namespace Ranorex.Plugin
     /// <summary>UIA tree first, then the WPF.Core tree, without warnings.</summary>
     UIA_silent,
     /// <summary>No WPF.Core tree.</summary>
-    UIA_release
+    UIA_release,
+    /// <summary>Classic WPF tree of the top-level windows.</summary>
+    TopWindows,
+    /// <summary>Classic WPF tree of the top-level windows, identified by their handles.</summary>
+    TopWindowHandles,
+    /// <summary>Only the native WPF tree, identified by handles.</summary>
+    WpfOnlyHandles,
+    /// <summary>Classic WPF tree as given on the command line.</summary>
+    CommandLine,
+    /// <summary>Classic WPF children follow the type-name lineage of the apparent parent.</summary>
+    TypeNameLineage,
+    /// <summary>As TypeNameLineage; children are left out when the lineage is not found.</summary>
+    IgnoreChildrenSinceTypeNameLineageNotFound,
+    /// <summary>As TypeNameLineage; the lineage is left out when the window belongs to another process.</summary>
+    IgnoreLineageIfHwndHasDifferentProcess
   }
 }

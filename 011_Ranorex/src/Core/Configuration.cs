@@ -143,6 +143,33 @@ namespace Ranorex.Core
         }
 
         /// <summary>
+        /// Sets the value of the registered parameter with that display name in the current configuration and lets
+        /// every parameter's visibility filter react to it; returns true when a parameter's visibility changed.
+        /// </summary>
+        public static bool UpdateCustomConfigurationParameterValue(string displayName, object value)
+        {
+            CustomConfigurationParam[] parameters;
+            lock (staticLock)
+                parameters = customParams.ToArray();
+
+            var changedParam = parameters.FirstOrDefault(p => p.DisplayName == displayName);
+            if (changedParam != null)
+                Current[changedParam.Name] = value;
+
+            bool visibilityChanged = false;
+            foreach (var param in parameters)
+            {
+                bool? visible = param.VisibilityFilter?.Invoke(displayName, value);
+                if (visible.HasValue && visible.Value != param.Visible)
+                {
+                    param.Visible = visible.Value;
+                    visibilityChanged = true;
+                }
+            }
+            return visibilityChanged;
+        }
+
+        /// <summary>
         /// Applies the configuration parameters given on the command line; returns true if the
         /// program is to end (the parameters were only listed).
         /// </summary>
@@ -807,6 +834,9 @@ namespace Ranorex.Core
 
             /// <summary>Decides from a changed parameter's name and new value whether this one is shown; null leaves it as it is.</summary>
             public Func<string, object, bool?> VisibilityFilter { get; set; }
+
+            /// <summary>Whether the parameter is shown, as its visibility filter last decided.</summary>
+            public bool Visible { get; set; } = true;
 
             internal override ConfigurationParam Clone()
             {

@@ -11,5 +11,15 @@ namespace Ranorex.Core
 		/// Version of the code generator.
 		/// </summary>
 		public const string CodeGenVersion = "13.0";
+
+		/// <summary>
+		/// Name of the WPF flavor.
+		/// </summary>
+		public const string WpfCategoryName = "wpf";
+
+		/// <summary>
+		/// Name of the Win32 flavor.
+		/// </summary>
+		public const string Win32CategoryName = "win32";
 	}
 }

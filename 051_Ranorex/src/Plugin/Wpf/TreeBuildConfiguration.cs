@@ -10,6 +10,7 @@ namespace Ranorex.Plugin.Wpf {
   public class TreeBuildConfiguration {
     public CommonTreeBuildConfiguration Common;
     public RemaginedTreeBuildConfiguration Remagined;
+    public ClassicalTreeBuildConfiguration Classical;
 
     public TreeBuildConfiguration()
     {
@@ -30,6 +31,18 @@ namespace Ranorex.Plugin.Wpf {
       new RemaginedTreeBuildConfiguration(configuredRoles, includeContentPresenter)
     );
 
+    public static TreeBuildConfiguration CreateClassical(
+      bool showAll, bool realizeVirtualizedItems,
+      string[] allowInstanceProperties,
+      string[] flags,
+      string[] neverShowVisual, string[] alwaysShowVisual,
+      string[] skip, string[] skipAndDescend, string[] skipAndDescendToSingleChild
+    ) => new TreeBuildConfiguration(
+      new CommonTreeBuildConfiguration(showAll, realizeVirtualizedItems, allowInstanceProperties, flags), null
+    ) {
+      Classical = new ClassicalTreeBuildConfiguration(neverShowVisual, alwaysShowVisual, skip, skipAndDescend, skipAndDescendToSingleChild)
+    };
+
     public override bool Equals(object obj)
     {
       var cfg = obj as TreeBuildConfiguration;
@@ -38,7 +51,8 @@ namespace Ranorex.Plugin.Wpf {
       }
 
       // object.Equals treats two null parts as equal.
-      return object.Equals(cfg.Common, Common) && object.Equals(cfg.Remagined, Remagined);
+      return object.Equals(cfg.Common, Common) && object.Equals(cfg.Remagined, Remagined)
+        && object.Equals(cfg.Classical, Classical);
     }
 
     public override int GetHashCode()
@@ -135,6 +149,36 @@ namespace Ranorex.Plugin.Wpf {
 
         return cfg.Roles.SequenceEqual(Roles) && cfg.IncludeContentPresenter.Equals(IncludeContentPresenter);
       }
+    }
+
+    /// <summary>
+    /// The type-name lists of the classic tree: types whose visual tree is never or always shown, and types that
+    /// are skipped, skipped with their children taken, or skipped for a single child.
+    /// </summary>
+    [Serializable]
+    public sealed class ClassicalTreeBuildConfiguration {
+      public readonly string[] NeverShowVisual;
+      public readonly string[] AlwaysShowVisual;
+      public readonly string[] Skip;
+      public readonly string[] SkipAndDescend;
+      public readonly string[] SkipAndDescendToSingleChild;
+
+      public ClassicalTreeBuildConfiguration(string[] neverShowVisual, string[] alwaysShowVisual, string[] skip,
+        string[] skipAndDescend, string[] skipAndDescendToSingleChild)
+      {
+        NeverShowVisual = neverShowVisual ?? new string[0];
+        AlwaysShowVisual = alwaysShowVisual ?? new string[0];
+        Skip = skip ?? new string[0];
+        SkipAndDescend = skipAndDescend ?? new string[0];
+        SkipAndDescendToSingleChild = skipAndDescendToSingleChild ?? new string[0];
+      }
+
+      public override int GetHashCode() => NeverShowVisual.Length + 31 * (AlwaysShowVisual.Length + 31 * (Skip.Length + 31 * SkipAndDescend.Length));
+
+      public override bool Equals(object obj) => obj is ClassicalTreeBuildConfiguration cfg
+        && cfg.NeverShowVisual.SequenceEqual(NeverShowVisual) && cfg.AlwaysShowVisual.SequenceEqual(AlwaysShowVisual)
+        && cfg.Skip.SequenceEqual(Skip) && cfg.SkipAndDescend.SequenceEqual(SkipAndDescend)
+        && cfg.SkipAndDescendToSingleChild.SequenceEqual(SkipAndDescendToSingleChild);
     }
   }
 }

@@ -84,7 +84,7 @@ namespace Ranorex.Plugin.CustomControls.GrapeCity.GcSpreadGrid
         /// </summary>
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(System.Drawing.Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.Refine;
+            refineMode = FindRefineMode.SearchAll;
             return null;
         }
 

@@ -65,7 +65,7 @@ namespace Ranorex.Plugin.CustomControls.GrapeCity.GcSpreadGrid
 
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.Refine;
+            refineMode = FindRefineMode.SearchAll;
             return null;
         }
 
