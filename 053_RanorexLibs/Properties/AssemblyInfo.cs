@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Libs.Licensing")]
 [assembly: InternalsVisibleTo("Ranorex.Controls")]
 [assembly: InternalsVisibleTo("Ranorex.Controls.Wpf")]
+[assembly: InternalsVisibleTo("Ranorex.Settings")]
 [assembly: InternalsVisibleTo("Ranorex.Libs.SourceControl")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Win32")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Delphi")]

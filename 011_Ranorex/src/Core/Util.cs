@@ -94,5 +94,20 @@ namespace Ranorex.Core
                 }
             }
         }
+
+        /// <summary>
+        /// Sets the application user model id of the process ("Ranorex." and the tool's name, with the short
+        /// version where <paramref name="perVersion"/> is set), under which the Windows taskbar groups its windows.
+        /// </summary>
+        public static void SetAppUserModelId(string appName, bool perVersion = false)
+        {
+            var id = "Ranorex." + appName;
+            if (perVersion)
+                id += "." + Ranorex.Libs.RanorexVersionInfo.ShortVersion;
+            SetCurrentProcessExplicitAppUserModelID(id);
+        }
+
+        [System.Runtime.InteropServices.DllImport("shell32.dll", CharSet = System.Runtime.InteropServices.CharSet.Unicode, PreserveSig = false)]
+        private static extern void SetCurrentProcessExplicitAppUserModelID(string appId);
     }
 }

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Resources;
@@ -6,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms.VisualStyles;
 using Aga.Controls.Tree;
 using Ranorex.Controls.Telemetry;
+using Ranorex.Controls.WinFormsTheme.Interfaces;
 using Ranorex.Controls.WinFormsTheme.Strategies;
 using Ranorex.Controls.Wpf;
 using Ranorex.Core.Utils.IO;

@@ -1,0 +1,26 @@
+using Ranorex.Controls;
+using Ranorex.Controls.WinFormsTheme;
+using Ranorex.Libs;
+
+namespace Ranorex
+{
+	/// <summary>
+	/// The controls' part of a tool's start: <c>Bootstrapper.SetupCore().SetupControls()</c>.
+	/// </summary>
+	public static class ControlsBootstrapper
+	{
+		private static bool controlsSetUp;
+
+		/// <summary>
+		/// Registers the controls' theme initializer in the locator, where the theme manager's setup finds it.
+		/// </summary>
+		public static Bootstrapper SetupControls (this Bootstrapper bootstrapper)
+		{
+			if (!controlsSetUp) {
+				controlsSetUp = true;
+				Services.Locator.Register<IThemeInitializer, ControlsThemeInit> ();
+			}
+			return bootstrapper;
+		}
+	}
+}
