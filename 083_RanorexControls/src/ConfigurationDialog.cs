@@ -5,11 +5,9 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;
 using Ranorex.Core;
-using Ranorex.Core.Design;
 using Ranorex.Core.Path;
-using Ranorex.Imaging;
-using Ranorex.Plugin;
-using Ranorex.Validate;
+using static Ranorex.Imaging;
+using static Ranorex.Validate;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Recorder;
 using Path = System.IO.Path;
@@ -23,10 +21,11 @@ using Ranorex.Controls.Properties;
 
 namespace Ranorex.Controls
 {
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
     /// <summary>
     /// This dialog is used to control Ranorex configuration.
     /// </summary>
-    public partial class ConfigurationDialog : Form
+    public partial class ConfigurationDialog : System.Windows.Forms.Form
     {
         private static readonly List<Core.CaseInsensitiveString> IgnoreSetPropertyGridValuesFilter
             = new List<Core.CaseInsensitiveString>
@@ -232,10 +231,10 @@ namespace Ranorex.Controls
 
             object[] options = new object[]
             {
-                ResultOption.No,
-                ResultOption.Yes,
-                ResultOption.OnlyFailures,
-                ResultOption.OnlySuccesses
+                ResultOption.Never,
+                ResultOption.Always,
+                ResultOption.OnFail,
+                ResultOption.OnSuccess
             };
             comboBoxDifferenceImages.Items.Clear();
             comboBoxDifferenceImages.Items.AddRange(options);

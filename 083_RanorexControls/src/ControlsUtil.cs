@@ -12,7 +12,6 @@ using Ranorex.Core;
 using Ranorex.Core.Instrumentation;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Resources;
 using Ranorex.Core.Utils.IO;
 using Ranorex.Core.WinApi;
 using Button=System.Windows.Forms.Button;
@@ -21,16 +20,14 @@ using MouseEventArgs=System.Windows.Forms.MouseEventArgs;
 using System.ComponentModel.Design;
 using Ranorex.Core.Testing;
 using Ranorex.Controls.Models;
-using Ranorex.Dialogs;
 using Ranorex.Libs.Util;
-using Ranorex.Core.Recording;
 using Color = System.Drawing.Color;
-using Ranorex.Core.Storage;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Controls.WinFormsTheme;
 
 namespace Ranorex.Controls
 {
+	using Form = System.Windows.Forms.Form;
 	/// <summary>
 	/// Ranorex Controls' Util class
 	/// </summary>
@@ -333,7 +330,7 @@ namespace Ranorex.Controls
 			while(handle != IntPtr.Zero) {
 				handle = Win32.GetWindow(handle, Win32.GetWindowCommand.GwHwndPrev);
 				
-				Win32.WindowStyles style = Win32.GetWindowStyle(handle);
+				Ranorex.Libs.WinApi.WindowStyles style = Win32.GetWindowStyle(handle);
 				// covering windows must not be invisible or iconized
 				if (Win32.IsIconic(handle) || ((int) style & 0x10000000) == 0) {
 					continue;

@@ -9,7 +9,7 @@ namespace Ranorex.Controls
         using System.Drawing.Drawing2D;
         using Ranorex.Controls.WinFormsTheme;
         using Ranorex.Core;
-        using Ranorex.Core.AttributeWeightConfig;
+        using static Ranorex.Core.AttributeWeightConfig;
 
         public class WeightRuleConditionEditor : UserControl
         {

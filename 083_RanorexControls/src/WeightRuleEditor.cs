@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Ranorex.Core;
 using System.Drawing;
-using Ranorex.Core.AttributeWeightConfig;
+using static Ranorex.Core.AttributeWeightConfig;
 using System.ComponentModel;
 
 namespace Ranorex.Controls

@@ -16,6 +16,7 @@ using Ranorex.Controls;
 
 namespace Ranorex.Controls
 {
+    using Form = System.Windows.Forms.Form;
     /// <summary>
     /// Dialog that edits the attribute weight rules. The list works on its own RuleItem wrappers,
     /// and only CommitChanges hands them back to AttributeWeightConfig.Instance, so Cancel just

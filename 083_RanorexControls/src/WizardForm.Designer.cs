@@ -1,5 +1,6 @@
 namespace Ranorex.Controls
 {
+    using Form = System.Windows.Forms.Form;
     partial class WizardForm
     {
         private System.ComponentModel.IContainer components = null;

@@ -9,7 +9,7 @@ using Ranorex.Controls.Instrumentation.Workers;
 using Ranorex.Controls.Properties;
 using Ranorex.Core;
 using Ranorex.Core.CmdLine;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Instrumentation;
 using Ranorex.Core.Utils.Help;
 using Ranorex.Core.WinApi;
@@ -17,6 +17,7 @@ using Ranorex.Libs.IO;
 
 namespace Ranorex.Controls
 {
+    using Form = System.Windows.Forms.Form;
     partial class WizardForm: Form
     {
         /// <summary>

@@ -65,7 +65,7 @@ namespace Ranorex.Core
             Tools = new ToolsConfig(this);
             Plugins = new PluginsConfig(this);
             SqlConnector = new SqlConnectorConfig(this);
-            Telemetry = new TelemetryConfig(this);
+            Telemetry = new TelemetryConfiguration(this);
             DebuggerConfig = new DebuggerConfiguration(this);
             TestCase = new TestCaseConfiguration(this);
             ExcelDataLoading = new ExcelDataLoadingRuntimeConfiguration(this);
@@ -142,6 +142,57 @@ namespace Ranorex.Core
             }
         }
 
+        /// <summary>Gets the registered custom parameters (those of the plug-ins), their values being the defaults.</summary>
+        public static IList<CustomConfigurationParam> CustomConfigurationParameters
+        {
+            get
+            {
+                lock (staticLock)
+                    return customParams.ToList();
+            }
+        }
+
+        /// <summary>
+        /// Returns copies of the custom parameters with their values in effect; the user settings and the solution
+        /// settings (<paramref name="local"/> or not) share the one configuration in effect.
+        /// </summary>
+        public static IList<CustomConfigurationParam> GetCustomConfigurationParameters(bool local)
+        {
+            using (var s = Current.state.Access())
+                return s.Value.configParams.Values.OfType<CustomConfigurationParam>().Select(p => (CustomConfigurationParam)p.Clone()).ToList();
+        }
+
+        /// <summary>
+        /// Sets the value of the custom parameter shown under <paramref name="displayName"/> in the configuration in
+        /// effect; returns whether the value differs from what it was.
+        /// </summary>
+        public static bool UpdateCustomConfigurationParameterValue(string displayName, object value)
+        {
+            var config = Current;
+            CustomConfigurationParam param;
+            using (var s = config.state.Access())
+                param = s.Value.configParams.Values.OfType<CustomConfigurationParam>().FirstOrDefault(p => p.DisplayName == displayName);
+            if (param == null)
+                return false;
+            var before = param.Value;
+            config[param.Name] = value;
+            return !Equals(before, config[param.Name]);
+        }
+
+        /// <summary>Reads the parameters of a settings file into the configuration in effect.</summary>
+        public static void Import(string fileName)
+        {
+            var node = configIO.FromFile(fileName);
+            Current.state.Update(node, ConfigSections.All);
+            ConfigurationFileChanged.Raise(Current, EventArgs.Empty);
+        }
+
+        /// <summary>Writes the parameters of the configuration in effect to a settings file.</summary>
+        public static void Export(string fileName)
+        {
+            configIO.ToFile(fileName, Current.ToXmlNode(new XmlNode("root"), ConfigSections.All));
+        }
+
         /// <summary>
         /// Applies the configuration parameters given on the command line; returns true if the
         /// program is to end (the parameters were only listed).
@@ -216,6 +267,23 @@ namespace Ranorex.Core
         {
             var value = this[name];
             return value is T ? (T)value : (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Gets whether a parameter was changed since the configuration was loaded or saved.</summary>
+        public bool Dirty
+        {
+            get
+            {
+                using (var s = state.Access())
+                    return s.Value.configParams.Values.Any(p => p.Dirty);
+            }
+        }
+
+        /// <summary>Returns the parameters of the configuration.</summary>
+        public IList<ConfigurationParam> GetConfigParams()
+        {
+            using (var s = state.Access())
+                return s.Value.configParams.Values.ToList();
         }
 
         /// <summary>Adds a parameter with its default value.</summary>
@@ -328,7 +396,7 @@ namespace Ranorex.Core
         public ToolsConfig Tools { get; }
         public PluginsConfig Plugins { get; }
         public SqlConnectorConfig SqlConnector { get; }
-        public TelemetryConfig Telemetry { get; }
+        public TelemetryConfiguration Telemetry { get; }
         public DebuggerConfiguration DebuggerConfig { get; }
         public TestCaseConfiguration TestCase { get; }
         public ExcelDataLoadingRuntimeConfiguration ExcelDataLoading { get; }
@@ -392,12 +460,14 @@ namespace Ranorex.Core
             public CaseInsensitiveString AsynchronousDispatchingKey { get; } = "input.asynchronousdispatching";
             public CaseInsensitiveString EnableImeHookKey { get; } = "input.enableimehook";
             public bool AsynchronousDispatching { get => Get<bool>(AsynchronousDispatchingKey); set => Set(AsynchronousDispatchingKey, value); }
+            public bool EnableImeHook { get => Get<bool>(EnableImeHookKey); set => Set(EnableImeHookKey, value); }
         }
 
         public sealed class KeyboardConfiguration : Section
         {
             internal KeyboardConfiguration(Configuration config) : base(config) { }
             public CaseInsensitiveString PressSequencePreDelayKey { get; } = "keyboard.pressseq.predelay";
+            public int PressSequencePreDelay { get => Get<int>(PressSequencePreDelayKey); set => Set(PressSequencePreDelayKey, value); }
         }
 
         /// <summary>Keys of the keyboard parameters registered as custom parameters.</summary>
@@ -411,6 +481,7 @@ namespace Ranorex.Core
         {
             internal PointerConfig(Configuration config) : base(config) { }
             public CaseInsensitiveString CheckIsValidLocationKey { get; } = "pointer.validatemouselocation";
+            public bool CheckIsValidLocation { get => Get<bool>(CheckIsValidLocationKey); set => Set(CheckIsValidLocationKey, value); }
         }
 
         public sealed class RecorderConfig : Section
@@ -452,6 +523,8 @@ namespace Ranorex.Core
             public FormWindowState FormState { get => Get<FormWindowState>(FormStateKey); set => Set(FormStateKey, value); }
             public bool ScreenshotPanelVisible { get => Get<bool>(ScreenshotPanelVisibleKey); set => Set(ScreenshotPanelVisibleKey, value); }
             public bool EnableHighlight { get => Get<bool>(EnableHighlightKey); set => Set(EnableHighlightKey, value); }
+            public bool EnableCoordinates { get => Get<bool>(EnableCoordinatesKey); set => Set(EnableCoordinatesKey, value); }
+            public bool EnableScreenshots { get => Get<bool>(EnableScreenshotsKey); set => Set(EnableScreenshotsKey, value); }
             public bool EnableValidationWarnings { get => Get<bool>(EnableValidationWarningsKey); set => Set(EnableValidationWarningsKey, value); }
         }
 
@@ -542,6 +615,7 @@ namespace Ranorex.Core
             public CaseInsensitiveString InvalidFileNamesKey { get; } = "tools.validate.invalidfilenames";
             public bool DisableAllExpensiveFlavorAttributes { get => Get<bool>(DisableAllExpensiveFlavorAttributesKey); set => Set(DisableAllExpensiveFlavorAttributesKey, value); }
             public bool UseUiaLauncher { get => Get<bool>(UseUiaLauncherKey); set => Set(UseUiaLauncherKey, value); }
+            public bool SyncRepoSelectionWithSpy { get => Get<bool>(SyncRepoSelectionWithSpyKey); set => Set(SyncRepoSelectionWithSpyKey, value); }
             public string[] IgnoredTechnologyLimitations { get => Get<string[]>(IgnoredTechnologyLimitationsKey); set => Set(IgnoredTechnologyLimitationsKey, value); }
             public string[] IgnoredDialogs { get => Get<string[]>(IgnoredDialogsKey); set => Set(IgnoredDialogsKey, value); }
         }
@@ -579,9 +653,13 @@ namespace Ranorex.Core
             public CaseInsensitiveString DialogDataSourceKey { get; } = "sql.dlgdatasource";
         }
 
-        public sealed class TelemetryConfig : Section
+        public sealed class TelemetryConfiguration : Section
         {
-            internal TelemetryConfig(Configuration config) : base(config) { }
+            internal TelemetryConfiguration(Configuration config) : base(config) { }
+
+            /// <summary>Whether telemetry may not be turned off; the settings then show it enabled and locked.</summary>
+            public static bool IsMandatory { get; internal set; }
+
             public CaseInsensitiveString TelemetryEnabledKey { get; } = "telemetry.enabled";
             public CaseInsensitiveString TelemetryLoggingEnabledKey { get; } = "telemetry.logging.enabled";
             public bool Enabled { get => Get<bool>(TelemetryEnabledKey); set => Set(TelemetryEnabledKey, value); }
@@ -804,6 +882,18 @@ namespace Ranorex.Core
             public string DisplayName { get; }
             public string Category { get; }
             public string Description { get; }
+            public Type Type => ValueType;
+
+            /// <summary>Whether the settings dialog lists the parameter.</summary>
+            public bool Visible { get; set; } = true;
+
+            /// <summary>Returns the value as the parameter would keep it (converted and checked).</summary>
+            public object CheckValue(object value)
+            {
+                var probe = Clone();
+                probe.SetValue(value, false);
+                return probe.Value;
+            }
 
             internal override ConfigurationParam Clone()
             {

@@ -107,6 +107,31 @@ namespace Ranorex.Core
             SetCurrentProcessExplicitAppUserModelID(id);
         }
 
+        /// <summary>
+        /// Starts the instrumentation wizard program on the page <paramref name="pageName"/> (its "pagename" option),
+        /// the properties given as further options; returns false where the program is not installed.
+        /// </summary>
+        public static bool StartRanorexInstrumentationWizard(string pageName, IDictionary<string, string> props)
+        {
+            string wizardExe;
+            try
+            {
+                wizardExe = Paths.GetRanorexInstrumentationWizardPath();
+            }
+            catch (RanorexException)
+            {
+                return false;
+            }
+
+            var args = new List<string>();
+            if (!string.IsNullOrEmpty(pageName))
+                args.Add("--pagename \"" + pageName + "\"");
+            if (props != null)
+                args.AddRange(props.Select(p => "--" + p.Key + " \"" + p.Value + "\""));
+            System.Diagnostics.Process.Start(wizardExe, string.Join(" ", args));
+            return true;
+        }
+
         [System.Runtime.InteropServices.DllImport("shell32.dll", CharSet = System.Runtime.InteropServices.CharSet.Unicode, PreserveSig = false)]
         private static extern void SetCurrentProcessExplicitAppUserModelID(string appId);
     }

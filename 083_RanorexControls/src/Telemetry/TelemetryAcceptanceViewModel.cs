@@ -8,6 +8,7 @@ using Ranorex.Mvvm.Commands;
 
 namespace Ranorex.Controls.Telemetry
 {
+	using Services = Ranorex.Libs.Services;
 	/// <summary>
 	/// Viewmodel of the TelemetryAcceptanceWindow
 	/// </summary>

@@ -14,7 +14,6 @@ using Ranorex.Core.Utils.IO;
 using Ranorex.Libs;
 using Ranorex.Libs.FormsTheme;
 using Ranorex.Libs.LightInject;
-using Ranorex.Properties;
 
 
 #nullable enable
@@ -22,6 +21,11 @@ using Ranorex.Properties;
 // ReSharper disable
 
 namespace Ranorex.Controls.WinFormsTheme;
+using Button = System.Windows.Forms.Button;
+using RadioButton = System.Windows.Forms.RadioButton;
+using ScrollBar = System.Windows.Forms.ScrollBar;
+using WinFormsTheme = Ranorex.Libs.FormsTheme.WinFormsTheme;
+using Services = Ranorex.Libs.Services;
 
 public static class WinFormsThemeManager
 {

@@ -67,6 +67,10 @@ namespace Ranorex.Core.Recorder
         public bool IsReadOnly { get; set; }
         public int RepeatCount { get; set; }
         public double SpeedFactor { get; set; }
+        /// <summary>Largest speed factor the recording's settings accept.</summary>
+        public const double MaxSpeedFactor = 100000.0;
+        /// <summary>Whether the module's items use the default logging unless they set their own.</summary>
+        public bool UseDefaultItemLogging { get; set; } = true;
         public bool ReplayEnableTurboMode { get; set; }
         public bool ReplayGenerateReport { get; set; }
         public RecorderMode RecordingMode { get; set; }

@@ -5,6 +5,7 @@ using Ranorex.Libs.FormsTheme;
 
 namespace Ranorex.Controls.WinFormsTheme.Strategies
 {
+	using Button = System.Windows.Forms.Button;
 	internal sealed class ButtonStrategy : IControlThemeStrategy
 	{
 		public ThemeStratApplyResult Apply (Control c)

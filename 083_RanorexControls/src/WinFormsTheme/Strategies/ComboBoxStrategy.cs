@@ -5,6 +5,7 @@ using Ranorex.Libs.FormsTheme;
 
 namespace Ranorex.Controls.WinFormsTheme.Strategies
 {
+	using ComboBox = System.Windows.Forms.ComboBox;
 	internal sealed class ComboBoxStrategy : IControlThemeStrategy
 	{
 		public ThemeStratApplyResult Apply (Control c)

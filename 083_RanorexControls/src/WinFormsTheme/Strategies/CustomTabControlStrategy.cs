@@ -5,6 +5,7 @@ using Ranorex.Libs.FormsTheme;
 
 namespace Ranorex.Controls.WinFormsTheme.Strategies
 {
+	using TabPage = System.Windows.Forms.TabPage;
 	internal sealed class CustomTabControlStrategy : IControlThemeStrategy
 	{
 		public ThemeStratApplyResult Apply (Control c)

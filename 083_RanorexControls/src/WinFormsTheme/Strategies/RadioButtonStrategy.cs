@@ -3,6 +3,7 @@ using Ranorex.Controls.WinFormsTheme.Interfaces;
 
 namespace Ranorex.Controls.WinFormsTheme.Strategies
 {
+	using RadioButton = System.Windows.Forms.RadioButton;
 	internal sealed class RadioButtonStrategy : IControlThemeStrategy
 	{
 		public ThemeStratApplyResult Apply (Control c)

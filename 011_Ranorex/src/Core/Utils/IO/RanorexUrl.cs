@@ -3,5 +3,6 @@ namespace Ranorex.Core.Utils.IO
     internal enum RanorexUrl
     {
         MobileDownloadArchive,
+        Download,
     }
 }

@@ -7,7 +7,8 @@ namespace Ranorex.Core.Utils.IO
 	internal sealed class WebOperationsService : IWebOperationsService
 	{
 		private readonly Dictionary<RanorexUrl, string> map = new Dictionary<RanorexUrl, string>
-		{ { RanorexUrl.MobileDownloadArchive, "https://support.vendor.example/hc/en-us/articles/studio-downloads" } };
+		{ { RanorexUrl.MobileDownloadArchive, "https://support.vendor.example/hc/en-us/articles/studio-downloads" },
+		  { RanorexUrl.Download, "https://support.vendor.example/hc/en-us/articles/studio-downloads" } };
 
 		/// <summary>
 		/// Gets the Url instance of the specified url.
