@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace Ranorex.Controls
 {
 	/// <summary>
-	/// Edits a flags enum value as a list of check boxes, one for each flag of the enum.
+	/// Edits a flags enum value as a list of check boxes, one for each named value of the enum.
 	/// </summary>
 	public class FlagsEnumEditor : CheckedListBox
 	{
@@ -50,8 +50,6 @@ namespace Ranorex.Controls
 					var flagBits = Convert.ToUInt64 (flag);
 					if (flagBits == 0 && !ShowZeroFlag)
 						continue;
-					if (flagBits != 0 && (flagBits & (flagBits - 1)) != 0)
-						continue;
 					var isSet = flagBits == 0 ? bits == 0 : (bits & flagBits) == flagBits;
 					Items.Add (new FlagItem (flag, flagBits), isSet);
 				}
@@ -67,16 +65,30 @@ namespace Ranorex.Controls
 				return;
 
 			var item = (FlagItem)Items[ice.Index];
-			var bits = Convert.ToUInt64 (value);
+			var before = Convert.ToUInt64 (value);
+			var bits = before;
 			if (item.Bits == 0)
 				bits = ice.NewValue == CheckState.Checked ? 0 : bits;
 			else if (ice.NewValue == CheckState.Checked)
 				bits |= item.Bits;
-			else
-				bits &= ~item.Bits;
+			else {
+				// the flags set before stay set, except the removed one and those that include it
+				// (a flag made of several bits, e.g. edges, includes grayscale)
+				ulong listed = 0;
+				foreach (FlagItem other in Items)
+					listed |= other.Bits;
+				bits = before & ~listed;
+				foreach (FlagItem other in Items)
+					if (other != item && other.Bits != 0 && (before & other.Bits) == other.Bits && (other.Bits & item.Bits) != item.Bits)
+						bits |= other.Bits;
+			}
 
 			value = (Enum)Enum.ToObject (value.GetType (), bits);
-			BeginInvoke (new MethodInvoker (SyncChecks));
+			// the other boxes follow once the clicked one has changed
+			if (IsHandleCreated)
+				BeginInvoke (new MethodInvoker (SyncChecks));
+			else
+				SyncChecks ();
 			ValueChanged?.Invoke (this, EventArgs.Empty);
 		}
 
