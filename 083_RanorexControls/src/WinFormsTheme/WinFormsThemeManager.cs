@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Resources;
@@ -6,13 +7,13 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms.VisualStyles;
 using Aga.Controls.Tree;
 using Ranorex.Controls.Telemetry;
+using Ranorex.Controls.WinFormsTheme.Interfaces;
 using Ranorex.Controls.WinFormsTheme.Strategies;
 using Ranorex.Controls.Wpf;
 using Ranorex.Core.Utils.IO;
 using Ranorex.Libs;
 using Ranorex.Libs.FormsTheme;
 using Ranorex.Libs.LightInject;
-using Ranorex.Properties;
 
 
 #nullable enable
@@ -20,6 +21,11 @@ using Ranorex.Properties;
 // ReSharper disable
 
 namespace Ranorex.Controls.WinFormsTheme;
+using Button = System.Windows.Forms.Button;
+using RadioButton = System.Windows.Forms.RadioButton;
+using ScrollBar = System.Windows.Forms.ScrollBar;
+using WinFormsTheme = Ranorex.Libs.FormsTheme.WinFormsTheme;
+using Services = Ranorex.Libs.Services;
 
 public static class WinFormsThemeManager
 {
