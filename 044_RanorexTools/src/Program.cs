@@ -64,7 +64,7 @@ namespace Ranorex.Tools
 			while(true)
 			{
 				// Idle since last direct call?
-				TimeSpan idleSinceCall = DateTime.Now - LocalCommonControls.Instance.LastAccessTime;
+				TimeSpan idleSinceCall = System.DateTime.Now - LocalCommonControls.Instance.LastAccessTime;
 
 				bool shouldExit =
 					(idleSinceCall >= lifetimeThreshold)              // idle deadline
