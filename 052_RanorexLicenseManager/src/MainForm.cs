@@ -17,7 +17,7 @@ using Ranorex.Core.License;
 using Ranorex.Core.Utils.Help;
 using Ranorex.Licensing;
 using Ranorex.Tools.LicenseService;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using System.Collections.Generic;
 using Data = System.Data;
 
@@ -289,7 +289,7 @@ namespace Ranorex.LicenseManager {
 					// A missing expiry shows as empty.
 					item.SubItems[5].Text = !finfo.ExpirationDate.HasValue
 					                            ? string.Empty
-					                            : DateTime.SpecifyKind(finfo.ExpirationDate.Value, DateTimeKind.Utc)
+					                            : System.DateTime.SpecifyKind(finfo.ExpirationDate.Value, DateTimeKind.Utc)
 					                                      .ToLocalTime()
 					                                      .ToString("d");
 					var status = finfo.Status;
@@ -617,7 +617,7 @@ namespace Ranorex.LicenseManager {
 						        // A status other than Success falls through to the dialog below,
 						        // together with the service's errorMsg.
 						        var result = ServerInterface.TransferLicense(licenseToUninstall.Key, out errorMsg);
-								if (result == Licensor.TransferStatus.Success) {
+								if (result == TransferStatus.Success) {
 									MessageBox.Show(this, string.Format(Localization.UninstallSuccessfulMessage1A, licenseToUninstall.Value),
 										Localization.UninstallSuccessfulTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
 									continue;

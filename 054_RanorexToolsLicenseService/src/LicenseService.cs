@@ -16,6 +16,7 @@ using System.Threading.Tasks;
 
 using Infralution.Licensing;
 
+using Ranorex.Core;
 using Ranorex.Core.License;
 using Ranorex.Libs;
 using Ranorex.Licensing;
@@ -755,7 +756,7 @@ namespace Ranorex.Tools.LicenseService
                         }
                         catch (Exception ex)
                         {
-                            return LicenseHelper.EncodeMessage(protocolVersion, MessageType.LeaseError, "Failed to parse LeaseLicense message. " + ex.GetExceptionFullMessage());
+                            return LicenseHelper.EncodeMessage(protocolVersion, MessageType.LeaseError, "Failed to parse LeaseLicense message. " + ExceptionHelper.GetExceptionFullMessage(ex));
                         }
 
                         Client client = new Client(ipAddress, computerId, sessionId) { Info = { UserName = userName } };
@@ -966,7 +967,7 @@ namespace Ranorex.Tools.LicenseService
             return result;
         }
 
-        private Licensor.TransferStatus TransferLicense(int serialNo, out string errorMessage)
+        private TransferStatus TransferLicense(int serialNo, out string errorMessage)
         {
             lock (stateLock)
             {
@@ -982,9 +983,9 @@ namespace Ranorex.Tools.LicenseService
             }
         }
 
-        private Licensor.TransferStatus TransferLicense(LicenseInfo licInfo, AuthenticatedLicense lic, out string errorMessage)
+        private TransferStatus TransferLicense(LicenseInfo licInfo, AuthenticatedLicense lic, out string errorMessage)
         {
-            var tStatus = Licensor.TransferStatus.UnknownError;
+            var tStatus = TransferStatus.UnknownError;
             try
             {
                 using (var licCon = new LicensorContext())
@@ -994,7 +995,7 @@ namespace Ranorex.Tools.LicenseService
             }
             finally
             {
-                if (tStatus != Licensor.TransferStatus.Success)
+                if (tStatus != TransferStatus.Success)
                 {
                     ReinstallLincense(licInfo, lic);
                 }
@@ -1060,7 +1061,7 @@ namespace Ranorex.Tools.LicenseService
                 return LicenseService.service.IsInvalidatedLicense(licenseText);
             }
 
-            public Licensor.TransferStatus TransferLicense(int serialNo, out string errorMessage)
+            public TransferStatus TransferLicense(int serialNo, out string errorMessage)
             {
                 return LicenseService.service.TransferLicense(serialNo, out errorMessage);
             }

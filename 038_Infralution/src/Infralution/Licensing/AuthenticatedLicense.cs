@@ -55,6 +55,8 @@ namespace Infralution.Licensing
 
         public AuthenticatedLicenseStatus Status { get; internal set; }
 
+        public LicenseMetaData LicenseMetaData { get; } = new LicenseMetaData();
+
         public override void Dispose()
         {
         }

@@ -18,6 +18,21 @@ namespace Ranorex.Core.License {
         ReleaseOk                    = 0x05,
         HelloServer                  = 0x0A,
         HelloClient                  = 0x0B,
-        Unknown                      = 0x00
+        Unknown                      = 0x00,
+
+        // the license server's names of the same codes
+        Error                        = InvalidProtocolVersion,
+        VersionQuery                 = HelloServer,
+        Version                      = HelloClient,
+        LeaseError                   = LeaseFailed,
+        ErrorClientNotAllowed        = LeaseFailedNotAllowed,
+        NoStockError                 = LeaseFailedOutOfLicenses,
+        LicenseLeased                = LeaseOk,
+        ReleaseError                 = ReleaseFailed,
+        HeartBeat                    = Ping,
+        HeartBeatAck                 = Pong,
+        BeatError                    = Fail,
+        ReleaseTimeOutQuery          = ClientTimeoutValueRequest,
+        ReleaseTimeOutResponse       = ClientTimeoutValueRequest
     }
 }  //Ranorex.Core.License

@@ -14,6 +14,11 @@ namespace Ranorex.Core.License {
         Default = 0x0,
 
         /// <summary>
+        /// No flag (the license server's name of <see cref="Default"/>)
+        /// </summary>
+        None = Default,
+
+        /// <summary>
         /// License allows using the RanorexRemote with LabView
         /// </summary>
         LabView = 0x1,
@@ -37,6 +42,16 @@ namespace Ranorex.Core.License {
         /// Usual flags which may be specfied for RanorexLicenses
         /// </summary>
         FeaturesMask = LabView,
+
+        /// <summary>
+        /// The feature bits that floating leases are matched by
+        /// </summary>
+        F0 = FeaturesMask,
+
+        /// <summary>
+        /// The bits that give the number of concurrent leases of a floating license (shifted right by two)
+        /// </summary>
+        Concurrent = 0x3C,
 
         /// <summary>
         /// License is a trial license

@@ -3,7 +3,7 @@ namespace Ranorex.Licensing.IpcRemotingService
     /// <summary>
     /// Object that can be pinged.
     /// </summary>
-    public interface IPingable
+    public interface IPingable : Ranorex.Core.IpcRemotingService.IPingable
     {
         /// <summary>
         /// Ping this instance.
