@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Microsoft.Build.Framework;
 using Microsoft.Build.Utilities;
 using Ranorex.Common.Types;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
 using Ranorex.Libs.Domain;
+using Ranorex.Tools.CommonVersionUpgrader.Parser;
 
 namespace Ranorex.MSBuildTasks
 {
@@ -55,7 +57,7 @@ namespace Ranorex.MSBuildTasks
                         {
                             // We have to consider that the item is a single element from a external repository!
                             // ==> resolve the path to the repository and add this as an entry to the list!
-                            repositoryName = RecordTable.ResolveExternalRepositoryFilename(filePath);
+                            repositoryName = new RecordTableParser(AbsoluteFilePath.FromString(filePath)).ResolveExternalRepositoryFilename().Select(f => f.Value).FirstOrDefault();
                         }
                         else
                         {

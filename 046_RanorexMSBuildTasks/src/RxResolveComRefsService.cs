@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Microsoft.Build.Tasks;
-using Ranorex.Core.IpcRemotingService;
+using static Ranorex.Core.IpcRemotingService;
 
 namespace Ranorex.MSBuildTasks
 {

@@ -5,7 +5,7 @@ using Ranorex.Common;
 using Ranorex.Common.Types;
 using System.IO;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 
 namespace Ranorex.MSBuildTasks
 {

@@ -30,3 +30,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Plugin.CefHost")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.WebDriver")]
 [assembly: InternalsVisibleTo("Ranorex.Tools.LicenseService")]
+[assembly: InternalsVisibleTo("Ranorex.MSBuildTasks")]

@@ -35,3 +35,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Plugin.CefHost")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.WebDriver")]
 [assembly: InternalsVisibleTo("Ranorex.LicenseManager")]
+[assembly: InternalsVisibleTo("Ranorex.MSBuildTasks")]
