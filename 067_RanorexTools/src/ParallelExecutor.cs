@@ -10,6 +10,7 @@ using Ranorex.Common.Time;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Tools.Data;
+using ParallelRunner;
 
 namespace Ranorex.Tools
 {
