@@ -109,6 +109,11 @@ namespace Ranorex
             }
         }
 
+        public static void Click(Element element)
+        {
+            Click(element, MouseButtons.Left, Location.Center, 1, DefaultMoveTime);
+        }
+
         public static void DoubleClick(Element element, MouseButtons buttons, Location location, Duration moveTime)
         {
             Click(element, buttons, location, 2, moveTime);

@@ -148,7 +148,7 @@ namespace FensaVio
             // After Install there is a fixed 5000 ms wait before checking for the no-licence box.
             // The check uses the repository folder's own search timeout, and OK is clicked only if
             // the box is present.
-            if (Validate.Exists(repo.Popups.NoLicenseInfo.SelfInfo) == true)
+            if (Validate.Exists(repo.Popups.NoLicenseInfo.SelfInfo, null, true) == true)
                 Mouse.Click(".//button[@text='OK']");
         }
 

@@ -63,36 +63,36 @@ public class Recording1 : ITestModule
 		Validate.Exists(repo.Popups.DiskSpaceInfo.SelfInfo);
 		Delay.Milliseconds(10000);
 
-		Report.Log(ReportLevel.Info, "Mouse", "Mouse Left Click item 'SetupGCore.Accept' at Center.", repo.SetupGCore.AcceptInfo, new RecordItemIndex(2));
-		repo.SetupGCore.Accept.Click();
+		Report.Log(ReportLevel.Info, "Mouse", "Mouse Left Click item 'SetupGCore.Accept' at Center.", repo.SetupSelroLix.AcceptInfo, new RecordItemIndex(2));
+		repo.SetupSelroLix.Accept.Click();
 		Delay.Milliseconds(500);
 
-		Report.Log(ReportLevel.Info, "Validation", "Validating AttributeEqual (CheckState='Checked') on item 'SetupGCore.CreateADesktopIcon'.", repo.SetupGCore.CreateADesktopIconInfo, new RecordItemIndex(3));
-		Validate.Attribute(repo.SetupGCore.CreateADesktopIconInfo, "CheckState", "Checked");
+		Report.Log(ReportLevel.Info, "Validation", "Validating AttributeEqual (CheckState='Checked') on item 'SetupGCore.CreateADesktopIcon'.", repo.SetupSelroLix.CreateADesktopIconInfo, new RecordItemIndex(3));
+		Validate.Attribute(repo.SetupSelroLix.CreateADesktopIconInfo, "CheckState", "Checked");
 		Delay.Milliseconds(0);
 
-		Report.Log(ReportLevel.Info, "Mouse", "Mouse Left Click item 'SetupGCore.CreateADesktopIcon' at Center.", repo.SetupGCore.CreateADesktopIconInfo, new RecordItemIndex(4));
-		repo.SetupGCore.CreateADesktopIcon.Click();
+		Report.Log(ReportLevel.Info, "Mouse", "Mouse Left Click item 'SetupGCore.CreateADesktopIcon' at Center.", repo.SetupSelroLix.CreateADesktopIconInfo, new RecordItemIndex(4));
+		repo.SetupSelroLix.CreateADesktopIcon.Click();
 		Delay.Milliseconds(500);
 
-		Report.Log(ReportLevel.Info, "Mouse", "Mouse Left Click item 'SetupGCore.Install' at Center.", repo.SetupGCore.InstallInfo, new RecordItemIndex(5));
-		repo.SetupGCore.Install.Click();
+		Report.Log(ReportLevel.Info, "Mouse", "Mouse Left Click item 'SetupGCore.Install' at Center.", repo.SetupSelroLix.InstallInfo, new RecordItemIndex(5));
+		repo.SetupSelroLix.Install.Click();
 		Delay.Milliseconds(500);
 
-		Report.Log(ReportLevel.Info, "Validation", "Validating AttributeEqual (Checked='True') on item 'SetupGCore.YesRestart'.", repo.SetupGCore.YesRestartInfo, new RecordItemIndex(6));
-		Validate.Attribute(repo.SetupGCore.YesRestartInfo, "Checked", "True");
+		Report.Log(ReportLevel.Info, "Validation", "Validating AttributeEqual (Checked='True') on item 'SetupGCore.YesRestart'.", repo.SetupSelroLix.YesRestartInfo, new RecordItemIndex(6));
+		Validate.Attribute(repo.SetupSelroLix.YesRestartInfo, "Checked", "True");
 		Delay.Milliseconds(0);
 
-		Report.Log(ReportLevel.Info, "Mouse", "Mouse Left Move item 'SetupGCore.NoRestart' at Center.", repo.SetupGCore.NoRestartInfo, new RecordItemIndex(7));
-		repo.SetupGCore.NoRestart.MoveTo();
+		Report.Log(ReportLevel.Info, "Mouse", "Mouse Left Move item 'SetupGCore.NoRestart' at Center.", repo.SetupSelroLix.NoRestartInfo, new RecordItemIndex(7));
+		repo.SetupSelroLix.NoRestart.MoveTo();
 		Delay.Milliseconds(500);
 
-		Report.Log(ReportLevel.Info, "Mouse", "Mouse Left Click item 'SetupGCore.NoRestart' at Center.", repo.SetupGCore.NoRestartInfo, new RecordItemIndex(8));
-		repo.SetupGCore.NoRestart.Click();
+		Report.Log(ReportLevel.Info, "Mouse", "Mouse Left Click item 'SetupGCore.NoRestart' at Center.", repo.SetupSelroLix.NoRestartInfo, new RecordItemIndex(8));
+		repo.SetupSelroLix.NoRestart.Click();
 		Delay.Milliseconds(500);
 
-		Report.Log(ReportLevel.Info, "Mouse", "Mouse Left Click item 'SetupGCore.Finish' at Center.", repo.SetupGCore.FinishInfo, new RecordItemIndex(9));
-		repo.SetupGCore.Finish.Click();
+		Report.Log(ReportLevel.Info, "Mouse", "Mouse Left Click item 'SetupGCore.Finish' at Center.", repo.SetupSelroLix.FinishInfo, new RecordItemIndex(9));
+		repo.SetupSelroLix.Finish.Click();
 		Delay.Milliseconds(500);
 	}
 	
