@@ -35,3 +35,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Cef")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.CefHost")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.WebDriver")]
+[assembly: InternalsVisibleTo("Ranorex.LicenseManager")]
+[assembly: InternalsVisibleTo("Ranorex.MSBuildTasks")]
