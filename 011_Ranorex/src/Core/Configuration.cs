@@ -162,23 +162,6 @@ namespace Ranorex.Core
                 return s.Value.configParams.Values.OfType<CustomConfigurationParam>().Select(p => (CustomConfigurationParam)p.Clone()).ToList();
         }
 
-        /// <summary>
-        /// Sets the value of the custom parameter shown under <paramref name="displayName"/> in the configuration in
-        /// effect; returns whether the value differs from what it was.
-        /// </summary>
-        public static bool UpdateCustomConfigurationParameterValue(string displayName, object value)
-        {
-            var config = Current;
-            CustomConfigurationParam param;
-            using (var s = config.state.Access())
-                param = s.Value.configParams.Values.OfType<CustomConfigurationParam>().FirstOrDefault(p => p.DisplayName == displayName);
-            if (param == null)
-                return false;
-            var before = param.Value;
-            config[param.Name] = value;
-            return !Equals(before, config[param.Name]);
-        }
-
         /// <summary>Reads the parameters of a settings file into the configuration in effect.</summary>
         public static void Import(string fileName)
         {
@@ -910,9 +893,6 @@ namespace Ranorex.Core
             public string Category { get; }
             public string Description { get; }
             public Type Type => ValueType;
-
-            /// <summary>Whether the settings dialog lists the parameter.</summary>
-            public bool Visible { get; set; } = true;
 
             /// <summary>Returns the value as the parameter would keep it (converted and checked).</summary>
             public object CheckValue(object value)

@@ -32,7 +32,13 @@ namespace Ranorex.Core.WinApi
             GetNext = 2,
             GetPrevious = 3,
             GetOwner = 4,
-            GetChild = 5
+            GetChild = 5,
+            GwHwndFirst = GetFirst,
+            GwHwndLast = GetLast,
+            GwHwndNext = GetNext,
+            GwHwndPrev = GetPrevious,
+            GwOwner = GetOwner,
+            GwChild = GetChild
         }
 
         /// <summary>Called for each child window; returning false stops the enumeration.</summary>

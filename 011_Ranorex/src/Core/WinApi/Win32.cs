@@ -51,40 +51,6 @@ namespace Ranorex.Core.WinApi
             return NativeUtilityMethods.GetWindowStyle(hWnd);
         }
 
-        /// <summary>Which ancestor <see cref="GetAncestor"/> returns.</summary>
-        public enum GetAncestorFlag
-        {
-            GetParent = 1,
-            GetRoot = 2,
-            GetRootOwner = 3
-        }
-
-        /// <summary>Which window <see cref="GetWindow"/> returns, relative to the given one.</summary>
-        public enum GetWindowCommand : uint
-        {
-            GwHwndFirst = 0,
-            GwHwndLast = 1,
-            GwHwndNext = 2,
-            GwHwndPrev = 3,
-            GwOwner = 4,
-            GwChild = 5
-        }
-
-        public static IntPtr GetAncestor(IntPtr hWnd, GetAncestorFlag flag)
-        {
-            return NativeMethods.GetAncestor(hWnd, (GetAncestorFlags)flag);
-        }
-
-        public static IntPtr GetWindow(IntPtr hWnd, GetWindowCommand command)
-        {
-            return NativeMethods.GetWindow(hWnd, (GetWindow_Cmd)command);
-        }
-
-        public static bool IsIconic(IntPtr hWnd)
-        {
-            return NativeMethods.IsIconic(hWnd);
-        }
-
         public static bool GetWindowRect(IntPtr hWnd, out Rectangle rect)
         {
             RECT r;
