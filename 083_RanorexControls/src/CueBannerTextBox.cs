@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Ranorex.Libs.WinApi;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 
 namespace Ranorex.Controls
 {

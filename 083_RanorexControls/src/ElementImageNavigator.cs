@@ -10,7 +10,7 @@ using NLog;
 using Ranorex.Core.WinApi;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Core;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Ranorex.Libs;
 using System.Threading;
 using Ranorex.Libs.Threading;

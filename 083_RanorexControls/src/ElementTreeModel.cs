@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Ranorex.Core;
 using System.Drawing;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Aga.Controls.Tree;
 using Ranorex.Controls.Utils;
 

@@ -38,7 +38,7 @@ using Ranorex.Core.Repository.IO;
 using Ranorex.Core.Utils;
 
 using RemoteInfo = Ranorex.Core.Remoting.RemoteInfo;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Utils.Content;
 using Ranorex.Core.Utils.Threading;
 using Ranorex.Controls.Behaviors;
@@ -50,7 +50,7 @@ using Ranorex.Core.Common.Api.Ide;
 using Ranorex.Core.LineUtil;
 using Ranorex.Core.Localization;
 using Ranorex.Core.Recorder.Repository;
-using Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry;
 using Ranorex.Core.RxTelemetry.Events;
 using Ranorex.Core.ScriptProject;
 using Ranorex.Libs.BaseUtils;

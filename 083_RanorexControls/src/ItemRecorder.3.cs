@@ -24,7 +24,7 @@ using Ranorex.Core.PlayThread;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Reports;
 using Ranorex.Core.Repository;
-using Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry;
 using Ranorex.Core.RxTelemetry.Events;
 using Ranorex.Core.Settings;
 using Ranorex.Core.Testing;

@@ -23,7 +23,7 @@ using Ranorex.Plugin.Mobile.Recorder;
 using Ranorex.Core.Recorder.RecordItems;
 using Ranorex.Plugin.Mobile.Gestures;
 using Ranorex.Core.Data.Variables;
-using Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry;
 using RxTrackedEvents = Ranorex.Core.RxTelemetry.Events;
 using Ranorex.Core.Resolution;
 using Ranorex.Core.Utils.IO;

@@ -9,7 +9,7 @@ using Ranorex.Core.Recorder;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Resolver;
-using Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry;
 using Ranorex.Core.RxTelemetry.Events;
 using System.Drawing.Design;
 using Ranorex;

@@ -11,7 +11,7 @@ using Ranorex.Core;
 using Ranorex.Core.Actions;
 using Ranorex.Core.Injection;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Ranorex.Controls.Data.ViewModels;
 using Ranorex.Controls.Data.Views;
 using Ranorex.Controls.Drawing;

@@ -1,6 +1,6 @@
 using NLog;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Data;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.RxTelemetry.Client;

@@ -24,7 +24,7 @@ using Ranorex.Controls.ToolTipProviders;
 using Ranorex.Controls.Utils;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Data;
 using Ranorex.Core.Recording;
 using Ranorex.Core.Testing;

@@ -15,7 +15,7 @@ using Ranorex.Core.Data;
 using Ranorex.Core.Recorder.RecordTable;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
-using Ranorex.Imaging;
+using static Ranorex.Imaging;
 using Ranorex.Controls.ModuleTreeView;
 using Ranorex.Controls.RepositoryTreeView;
 using Ranorex.Plugin.Office.Excel.Spreadsheet;

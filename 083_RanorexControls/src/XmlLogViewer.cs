@@ -17,7 +17,7 @@ using Ranorex.Core;
 using Ranorex.Core.License;
 using Ranorex.Core.Reporting;
 using Ranorex.Common;
-using Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry;
 using Ranorex.Core.Utils.Domain;
 using Ranorex.Core.Utils.Help;
 using Ranorex.Libs;

@@ -1,6 +1,6 @@
 using System.Windows.Input;
 
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Mvvm;
 using Ranorex.Mvvm.Commands;
 

@@ -6,7 +6,7 @@ using Aga.Controls.Tree;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Libs;
 using Ranorex.Libs.LightInject;
 

@@ -1,7 +1,7 @@
 using System.Windows.Input;
 using Ranorex.Common.Types;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Libs.LightInject;
 using Ranorex.Mvvm;
 using Ranorex.Mvvm.Commands;

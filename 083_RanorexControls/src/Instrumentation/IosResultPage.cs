@@ -9,7 +9,7 @@ using Ranorex.Core.CmdLine;
 using Ranorex.Core.Instrumentation;
 using Ranorex.Core.Messaging;
 using Ranorex.Core.Remoting;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Ranorex.Libs;
 
 namespace Ranorex.Controls.Instrumentation

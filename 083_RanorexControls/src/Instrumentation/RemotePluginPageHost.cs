@@ -4,7 +4,7 @@ using System.Windows.Forms.Integration;
 using Ranorex.Core;
 using Ranorex.Core.Instrumentation;
 using Ranorex.Core.Remoting;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Ranorex.Libs;
 
 namespace Ranorex.Controls.Instrumentation

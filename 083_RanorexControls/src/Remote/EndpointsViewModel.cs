@@ -10,7 +10,7 @@ using Ranorex.Controls.Wpf;
 using Ranorex.Core;
 using Ranorex.Core.Remote;
 using Ranorex.Core.Remote.Service;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Ranorex.Libs;
 using Ranorex.Mvvm;
 using Ranorex.Mvvm.Commands;

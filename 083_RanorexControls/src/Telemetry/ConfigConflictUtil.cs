@@ -2,7 +2,7 @@ using System;
 using Ranorex.Controls.Repository;
 using Ranorex.Core;
 using Ranorex.Core.CWTestExecution.Remote;
-using Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Testing.Remote;
 using Ranorex.Libs;

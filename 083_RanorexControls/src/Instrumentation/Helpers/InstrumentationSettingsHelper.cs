@@ -1,7 +1,7 @@
 using System;
 using Ranorex.Common.Types;
 using Ranorex.Core.Config;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Remoting.RecordItems;
 using Ranorex.Core.Utils.Xml;
