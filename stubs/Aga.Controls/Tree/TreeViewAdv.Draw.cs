@@ -15,6 +15,7 @@ namespace Aga.Controls.Tree
         private const int HeaderHeight = 20;
         private readonly NodePlusMinus plusMinus = new NodePlusMinus();
         private VScrollBar vScrollBar;
+        private bool showVScroll, showHScroll;
         private HScrollBar hScrollBar;
         private int firstVisibleRow;
         private int offsetX;
@@ -110,7 +111,7 @@ namespace Aga.Controls.Tree
                 if (firstVisibleRow == value)
                     return;
                 firstVisibleRow = value;
-                if (vScrollBar.Visible && vScrollBar.Value != value && value <= vScrollBar.Maximum)
+                if (showVScroll && vScrollBar.Value != value && value <= vScrollBar.Maximum)
                     vScrollBar.Value = value;
                 UpdateEditorBounds();
                 Invalidate();
@@ -138,12 +139,12 @@ namespace Aga.Controls.Tree
 
         private int ViewHeight
         {
-            get { return ClientSize.Height - ColumnHeaderHeight - (hScrollBar.Visible ? hScrollBar.Height : 0); }
+            get { return ClientSize.Height - ColumnHeaderHeight - (showHScroll ? hScrollBar.Height : 0); }
         }
 
         private int ViewWidth
         {
-            get { return ClientSize.Width - (vScrollBar.Visible ? vScrollBar.Width : 0); }
+            get { return ClientSize.Width - (showVScroll ? vScrollBar.Width : 0); }
         }
 
         private void InitScrollBars()
@@ -164,19 +165,27 @@ namespace Aga.Controls.Tree
 
         private void UpdateScrollBars()
         {
+            if (vScrollBar == null)
+                return; // base constructor
             EnsureRowMap();
+            // own flags: a scroll bar's Visible reads false while the form is not shown yet
             int contentWidth = UseColumns ? Columns.Where(c => c.IsVisible).Sum(c => c.Width) : 0;
-            hScrollBar.Visible = UseColumns && contentWidth > ClientSize.Width;
+            showHScroll = UseColumns && contentWidth > ClientSize.Width;
             int pageRows = PageRowCountUpTo(rowMap.Count - 1);
-            vScrollBar.Visible = rowMap.Count > 0 && pageRows < rowMap.Count;
-            if (UseColumns && !hScrollBar.Visible && vScrollBar.Visible && contentWidth > ViewWidth)
-                hScrollBar.Visible = true;
+            showVScroll = rowMap.Count > 0 && pageRows < rowMap.Count;
+            if (UseColumns && !showHScroll && showVScroll && contentWidth > ViewWidth)
+            {
+                showHScroll = true;
+                pageRows = PageRowCountUpTo(rowMap.Count - 1);
+            }
+            vScrollBar.Visible = showVScroll;
+            hScrollBar.Visible = showHScroll;
 
             vScrollBar.SetBounds(ClientSize.Width - vScrollBar.Width, 0, vScrollBar.Width,
-                ClientSize.Height - (hScrollBar.Visible ? hScrollBar.Height : 0));
+                ClientSize.Height - (showHScroll ? hScrollBar.Height : 0));
             hScrollBar.SetBounds(0, ClientSize.Height - hScrollBar.Height, ViewWidth, hScrollBar.Height);
 
-            if (vScrollBar.Visible)
+            if (showVScroll)
             {
                 vScrollBar.LargeChange = Math.Max(1, PageRowCountFrom(firstVisibleRow));
                 vScrollBar.Maximum = Math.Max(0, rowMap.Count - 1);
@@ -188,7 +197,7 @@ namespace Aga.Controls.Tree
             {
                 firstVisibleRow = 0;
             }
-            if (hScrollBar.Visible)
+            if (showHScroll)
             {
                 hScrollBar.LargeChange = Math.Max(1, ViewWidth);
                 hScrollBar.Maximum = contentWidth;
@@ -315,7 +324,7 @@ namespace Aga.Controls.Tree
             set
             {
                 FirstVisibleRow = value.Y;
-                if (hScrollBar.Visible)
+                if (showHScroll)
                     hScrollBar.Value = Math.Max(hScrollBar.Minimum, Math.Min(value.X, hScrollBar.Maximum));
                 else
                     OffsetX = 0;
@@ -361,16 +370,6 @@ namespace Aga.Controls.Tree
                 }
             }
             return cells;
-        }
-
-        internal int GetCellWidth(TreeNodeAdv node, NodeControl control)
-        {
-            foreach (var cell in GetCells(node))
-            {
-                if (cell.Control == control)
-                    return cell.Bounds.Width;
-            }
-            return 0;
         }
 
         private DrawContext CreateDrawContext(Graphics graphics, TreeNodeAdv node, Rectangle bounds)
@@ -444,6 +443,8 @@ namespace Aga.Controls.Tree
                 using (var pen = new Pen(LineColor))
                     g.DrawLine(pen, 0, rowRect.Bottom - 1, rowRect.Right, rowRect.Bottom - 1);
             }
+            if (ShowLines && ShowPlusMinus)
+                DrawLines(g, node, rowRect);
             var plusMinusBounds = GetPlusMinusBounds(node);
             if (!plusMinusBounds.IsEmpty)
             {
@@ -462,6 +463,28 @@ namespace Aga.Controls.Tree
             }
             if (context.DrawFocus && FullRowSelect)
                 ControlPaint.DrawFocusRectangle(g, rowRect);
+        }
+
+        /// <summary>Dotted lines joining a node to its parent and to its following siblings.</summary>
+        private void DrawLines(Graphics g, TreeNodeAdv node, Rectangle rowRect)
+        {
+            int columnX = GetColumnBounds().First().Value.X;
+            int mid = rowRect.Y + rowRect.Height / 2;
+            using (var pen = new Pen(LineColor) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dot })
+            {
+                int x = columnX + (node.Level - 1) * Indent + Indent / 2;
+                bool first = node.Parent == root && node.Index == 0;
+                g.DrawLine(pen, x, first ? mid : rowRect.Y, x, node.NextNode != null ? rowRect.Bottom : mid);
+                g.DrawLine(pen, x, mid, x + Indent / 2, mid);
+                for (var parent = node.Parent; parent != null && parent != root; parent = parent.Parent)
+                {
+                    if (parent.NextNode != null)
+                    {
+                        int px = columnX + (parent.Level - 1) * Indent + Indent / 2;
+                        g.DrawLine(pen, px, rowRect.Y, px, rowRect.Bottom);
+                    }
+                }
+            }
         }
 
         private void DrawHeaders(Graphics g)

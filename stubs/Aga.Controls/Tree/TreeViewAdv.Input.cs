@@ -17,7 +17,6 @@ namespace Aga.Controls.Tree
         private bool selectOnMouseUp;
         private TreeColumn resizingColumn;
         private int resizeStartX, resizeStartWidth;
-        private TreeColumn clickedColumn;
         private DropPosition dropPosition;
         private ToolTip toolTip;
         private string toolTipText;
@@ -25,8 +24,6 @@ namespace Aga.Controls.Tree
         public event EventHandler<TreeNodeAdvMouseEventArgs> NodeMouseClick;
 
         public event EventHandler<TreeNodeAdvMouseEventArgs> NodeMouseDoubleClick;
-
-        public event EventHandler<TreeColumnEventArgs> ColumnClicked;
 
         public event EventHandler<TreeColumnEventArgs> ColumnWidthChanged;
 
@@ -70,8 +67,6 @@ namespace Aga.Controls.Tree
             {
                 Node = info.Node,
                 Control = info.Control,
-                ControlBounds = info.Bounds,
-                ViewLocation = new Point(e.X + offsetX, e.Y),
                 ModifierKeys = ModifierKeys
             };
         }
@@ -100,10 +95,6 @@ namespace Aga.Controls.Tree
                 {
                     resizeStartX = e.X;
                     resizeStartWidth = resizingColumn.Width;
-                }
-                else
-                {
-                    clickedColumn = GetColumnBounds().Where(c => c.Value.Contains(e.Location)).Select(c => c.Key).FirstOrDefault();
                 }
                 return;
             }
@@ -180,13 +171,6 @@ namespace Aga.Controls.Tree
             if (resizingColumn != null)
             {
                 resizingColumn = null;
-                return;
-            }
-            if (clickedColumn != null)
-            {
-                var column = clickedColumn;
-                clickedColumn = null;
-                ColumnClicked?.Invoke(this, new TreeColumnEventArgs(column));
                 return;
             }
             var info = GetNodeControlInfoAt(e.Location);
@@ -365,6 +349,38 @@ namespace Aga.Controls.Tree
             else
                 SelectedNode = target;
             ScrollTo(target);
+        }
+
+        private string searchText = string.Empty;
+        private DateTime lastSearchKey;
+
+        /// <summary>Typing letters selects the next row whose text (of a node control with incremental search) starts with them.</summary>
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            base.OnKeyPress(e);
+            if (e.Handled || EditingNode != null || char.IsControl(e.KeyChar))
+                return;
+            var controls = NodeControls.OfType<BaseTextControl>().Where(c => c.IncrementalSearchEnabled).ToList();
+            if (controls.Count == 0)
+                return;
+            e.Handled = true;
+            if ((DateTime.Now - lastSearchKey).TotalSeconds > 1)
+                searchText = string.Empty;
+            lastSearchKey = DateTime.Now;
+            searchText += e.KeyChar;
+            EnsureRowMap();
+            int start = CurrentNode != null && CurrentNode.Row >= 0 ? CurrentNode.Row : 0;
+            if (searchText.Length == 1)
+                start++;
+            for (int i = 0; i < rowMap.Count; i++)
+            {
+                var node = rowMap[(start + i) % rowMap.Count];
+                if (controls.Any(c => c.GetLabel(node).StartsWith(searchText, StringComparison.CurrentCultureIgnoreCase)))
+                {
+                    SelectedNode = node;
+                    return;
+                }
+            }
         }
 
         protected override void OnGotFocus(EventArgs e)

@@ -118,7 +118,10 @@ namespace Aga.Controls.Tree
             if (updateCount > 0)
                 updateCount--;
             if (updateCount == 0)
+            {
                 FullUpdate();
+                RaiseSelectionChangedIfNeeded();
+            }
         }
 
         /// <summary>Lays the rows and scroll bars out anew and redraws.</summary>
@@ -240,11 +243,15 @@ namespace Aga.Controls.Tree
 
         private void ReadRoot()
         {
+            CancelEdit();
             ClearSelectionCore();
+            CurrentNode = null;
+            SelectionStart = null;
             root.ChildList.Clear();
             root.IsExpandedOnce = false;
             ReadChildren(root);
             FullUpdate();
+            RaiseSelectionChangedIfNeeded();
         }
 
         private void ReadChildren(TreeNodeAdv parent)
@@ -322,9 +329,18 @@ namespace Aga.Controls.Tree
             }
         }
 
+        /// <summary>The node of an event's path; a path that does not start at the root names its node last.</summary>
+        private TreeNodeAdv FindEventNode(TreePath path)
+        {
+            var node = FindNode(path);
+            if (node == null && path.LastNode != null)
+                node = FindNodeByTag(path.LastNode);
+            return node;
+        }
+
         private void Model_NodesChanged(object sender, TreeModelEventArgs e)
         {
-            var parent = FindNode(e.Path);
+            var parent = FindEventNode(e.Path);
             if (parent != null)
             {
                 foreach (var child in parent.ChildList)
@@ -335,7 +351,7 @@ namespace Aga.Controls.Tree
 
         private void Model_NodesInserted(object sender, TreeModelEventArgs e)
         {
-            var parent = FindNode(e.Path);
+            var parent = FindEventNode(e.Path);
             if (parent == null)
                 return;
             parent.ResetLeaf();
@@ -363,7 +379,7 @@ namespace Aga.Controls.Tree
 
         private void Model_NodesRemoved(object sender, TreeModelEventArgs e)
         {
-            var parent = FindNode(e.Path);
+            var parent = FindEventNode(e.Path);
             if (parent == null)
                 return;
             parent.ResetLeaf();
@@ -382,7 +398,7 @@ namespace Aga.Controls.Tree
 
         private void Model_StructureChanged(object sender, TreePathEventArgs e)
         {
-            var node = FindNode(e.Path);
+            var node = FindEventNode(e.Path);
             if (node != null)
             {
                 node.ResetLeaf();
