@@ -1,5 +1,4 @@
 using Ranorex.Core;
-using Ranorex.Core.Designer.Configuration;
 using Ranorex.Core.Testing;
 using Ranorex.Plugin.Mobile.Capabilities.Actions;
 using Ranorex.Plugin.Mobile.Capabilities.Attributes;

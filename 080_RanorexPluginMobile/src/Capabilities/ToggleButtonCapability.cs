@@ -1,6 +1,5 @@
 using Ranorex.Core;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Resources;
 using Ranorex.Plugin.Mobile.Capabilities.Attributes;
 
 namespace Ranorex.Plugin.Mobile.Capabilities

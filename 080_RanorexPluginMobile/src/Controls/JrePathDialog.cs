@@ -12,7 +12,7 @@ namespace Ranorex.Plugin.Mobile.Controls
     /// <summary>
     ///  Jre Path selection dialog.
     /// </summary>
-    public class JrePathDialog : Form
+    public class JrePathDialog : System.Windows.Forms.Form
     {
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();
 

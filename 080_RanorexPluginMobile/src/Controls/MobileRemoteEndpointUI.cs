@@ -7,10 +7,8 @@ using Ranorex.Core.Recorder;
 using Ranorex.Plugin.Mobile.Device;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Remoting.Controls;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Microsoft.Win32;
-using Ranorex.Plugin.Mobile.Technologies.Android;
-using Ranorex.Plugin.Mobile.Technologies.Ios;
 using Ranorex.Libs;
 
 namespace Ranorex.Plugin.Mobile.Controls

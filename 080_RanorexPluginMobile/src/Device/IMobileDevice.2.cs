@@ -6,11 +6,10 @@ using Ranorex.Core;
 using Ranorex.Core.Remoting;
 using Ranorex.Plugin.Mobile.Device.Channels;
 using Ranorex.Plugin.Mobile.JalvaLor.Elements;
-using Ranorex.Plugin.Mobile.Tools.Objects;
 
 namespace Ranorex.Plugin.Mobile.Device
 {
-	internal interface IMobileDevice
+	internal partial interface IMobileDevice
 	{
 		/// <summary>
 		/// Gets the display name of the device.

@@ -11,31 +11,24 @@ using Ranorex.Core;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Remoting.Data;
-using Ranorex.Core.Repository.AttributeMap;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
 using Ranorex.Libs.Threading;
-using Ranorex.Plugin.Mobile.Device.Actions;
 using Ranorex.Plugin.Mobile.Device.Channels;
 using Ranorex.Plugin.Mobile.Device.Compatibility;
 using Ranorex.Plugin.Mobile.Device.RequestHandlers;
 using Ranorex.Plugin.Mobile.Device.State;
 using Ranorex.Plugin.Mobile.Discovery;
-using Ranorex.Plugin.Mobile.Extensions;
 using Ranorex.Plugin.Mobile.PlatformComponents;
 using Ranorex.Plugin.Mobile.PlatformComponents.Conversion;
-using Ranorex.Plugin.Mobile.PlatformComponents.Feedback;
-using Ranorex.Plugin.Mobile.PlatformComponents.Ios.Recording;
-using Ranorex.Plugin.Mobile.PlatformComponents.Recording;
-using Ranorex.Plugin.Mobile.PlatformComponents.RemotingUtils;
 using Ranorex.Plugin.Mobile.PlatformComponents.Tools;
 using Ranorex.Plugin.Mobile.JalvaLor;
 using Ranorex.Plugin.Mobile.JalvaLor.Elements;
-using Ranorex.Plugin.Mobile.JalvaLor.Extensions;
 using Ranorex.Plugin.Mobile.Tools;
-using Ranorex.Plugin.Mobile.Tools.Objects;
 using Ranorex.Plugin.Mobile.Utils;
 using Ranorex.Plugin.Mobile.XmlRpc;
+
+using IRemoteEndpoint = Ranorex.Core.Remoting.IRemoteEndpoint;
 
 namespace Ranorex.Plugin.Mobile.Device
 {
@@ -412,7 +405,7 @@ namespace Ranorex.Plugin.Mobile.Device
 		{
 			try
 			{
-				bool iOSWifi = RemoteInfo.Platform.MobilePlatform == RemotePlatform.iOS && RemoteInfo.ConnectionType == RemoteConnectionType.Usb;
+				bool iOSWifi = RemoteInfo.Platform.MobilePlatform == RemotePlatform.Ios && RemoteInfo.ConnectionType == RemoteConnectionType.Usb;
 				if (NotFetchStartableApp || !iOSWifi)
 				{
 					currentState.UpdateAppList();
@@ -441,7 +434,7 @@ namespace Ranorex.Plugin.Mobile.Device
 			}
 
 			if ((RemoteInfo.Platform.MobilePlatform == RemotePlatform.Android && (RemoteInfo.ConnectionType == RemoteConnectionType.Usb || RemoteInfo.ConnectionType == RemoteConnectionType.UsbRanorexScripting)) ||
-				(RemoteInfo.Platform.MobilePlatform == RemotePlatform.iOS && RemoteInfo.ConnectionType == RemoteConnectionType.Usb))
+				(RemoteInfo.Platform.MobilePlatform == RemotePlatform.Ios && RemoteInfo.ConnectionType == RemoteConnectionType.Usb))
 			{
 				RaiseDeployProgressChanged(progressChanged, 10, "Deploying application via USB.");
 				toolRunner.InstallApp(RemoteInfo.Metadata, binaryPackagePath);
@@ -462,7 +455,7 @@ namespace Ranorex.Plugin.Mobile.Device
 				}
 				return;
 			}
-			else if (RemoteInfo.Platform.MobilePlatform == RemotePlatform.iOS)
+			else if (RemoteInfo.Platform.MobilePlatform == RemotePlatform.Ios)
 			{
 				throw new NotSupportedException($"Failed to deploy application to iOS device '{RemoteInfo.DisplayName}'. Please make sure device was added as a USB connected device.");
 			}
@@ -634,7 +627,7 @@ namespace Ranorex.Plugin.Mobile.Device
 				case RemotePlatform.Android:
 					return Channel.InvokeAction<AndroidDeviceInfo>(methodName, null);
 
-				case RemotePlatform.iOS:
+				case RemotePlatform.Ios:
 					return Channel.InvokeAction<IosDeviceInfo>(methodName, null);
 
 				default:

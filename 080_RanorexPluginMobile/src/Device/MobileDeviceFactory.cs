@@ -3,6 +3,7 @@ using Ranorex.Plugin.Mobile.Device.State;
 using Ranorex.Plugin.Mobile.Device.Storage;
 using Ranorex.Plugin.Mobile.Discovery;
 using Ranorex.Plugin.Mobile.PlatformComponents.Tools;
+using Ranorex.Plugin.Mobile.Device.Compatibility;
 using Ranorex.Plugin.Mobile.Utils;
 
 namespace Ranorex.Plugin.Mobile.Device

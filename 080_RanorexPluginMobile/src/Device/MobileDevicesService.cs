@@ -8,7 +8,6 @@ using Ranorex.Core.Instrumentation;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Remoting.Controls;
 using Ranorex.Core.Utils.Domain;
-using Ranorex.Core.Utils.Net;
 using Ranorex.Core.Utils.Threading;
 using Ranorex.Plugin.Mobile.Controls;
 using Ranorex.Plugin.Mobile.Device.Storage;
@@ -20,7 +19,8 @@ using Ranorex.Plugin.Mobile.Tools;
 using Ranorex.Plugin.Mobile.Tools.Android;
 using Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation;
 using Ranorex.Plugin.Mobile.Utils;
-using Ranorex.Plugins.Mobile.Util;
+
+using IRemoteEndpoint = Ranorex.Core.Remoting.IRemoteEndpoint;
 
 namespace Ranorex.Plugin.Mobile.Device
 {
@@ -273,7 +273,7 @@ namespace Ranorex.Plugin.Mobile.Device
          foreach (EndpointInformation info in knownEndpoints)
          {
             if (info.Platform.MobilePlatform == RemotePlatform.Android ||
-                info.Platform.MobilePlatform == RemotePlatform.iOS)
+                info.Platform.MobilePlatform == RemotePlatform.Ios)
             {
                try
                {

@@ -46,7 +46,7 @@ namespace Ranorex.Plugin.Mobile.Discovery
                         }
                         break;
                     }
-                case RemotePlatform.IOS:
+                case RemotePlatform.Ios:
                     {
                         switch (connectionType)
                         {

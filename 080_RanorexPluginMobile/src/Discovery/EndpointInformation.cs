@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Security.Cryptography;
 using Ranorex.Common.Data;
-using Ranorex.Common.Xml;
 using Ranorex.Core.Remoting;
 using Ranorex.Plugin.Mobile.JalvaLor;
 using Ranorex.Plugin.Mobile.Utils;
@@ -91,7 +90,7 @@ namespace Ranorex.Plugin.Mobile.Discovery
                 case RemotePlatform.Android:
                     readableOSName = "Android";
                     break;
-                case RemotePlatform.IOS:
+                case RemotePlatform.Ios:
                     readableOSName = "iOS";
                     break;
                 default:

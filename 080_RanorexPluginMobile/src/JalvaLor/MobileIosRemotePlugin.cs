@@ -53,7 +53,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor
         {
             var vm = new AddMobileEndpointViewModel(MobilePlugin.DeviceService.Resolve<IDeviceDiscoveryServiceFactory>(),
                 RemotePluginService.Instance,
-                RemotePlatform.IOS);
+                RemotePlatform.Ios);
 
             return new AddMobileEndpoint { Plugin = this, DataContext = vm };
         }

@@ -4,7 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 using Ranorex.Core.Repository;
 using Ranorex.Core;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Ranorex.Plugin.Mobile.Device;
 
 namespace Ranorex.Plugin.Mobile.Utils

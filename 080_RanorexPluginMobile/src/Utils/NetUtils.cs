@@ -12,7 +12,7 @@ using Ranorex.Core;
 namespace Ranorex.Plugin.Mobile.Utils
 {
     using Threading = System.Threading;
-    using Core.BaseServices;
+    using static Core.BaseServices;
 
     internal static class NetUtils
     {

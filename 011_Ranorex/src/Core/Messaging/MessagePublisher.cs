@@ -5,7 +5,7 @@ namespace Ranorex.Core.Messaging
     /// <summary>
     /// Delivers published messages to the registered subscribers.
     /// </summary>
-    public abstract class MessagePublisher : IMessagePublisher
+    public class MessagePublisher : IMessagePublisher
     {
         private readonly List<IMessageSubscriber> subscribers = new List<IMessageSubscriber>();
 
@@ -24,7 +24,7 @@ namespace Ranorex.Core.Messaging
                 return subscribers.Remove(s);
         }
 
-        protected void PublishMessage(Message msg)
+        public void PublishMessage(Message msg)
         {
             IMessageSubscriber[] current;
             lock (subscribers)

@@ -23,6 +23,10 @@ namespace Ranorex.Core.Remoting
 		/// <summary>
 		/// iOS (Apple) OS
 		/// </summary>
-		Ios = 0x00000002
+		Ios = 0x00000002,
+		/// <summary>
+		/// Windows, the host that runs the mobile tools
+		/// </summary>
+		Windows = 0x00000004
   }
 }

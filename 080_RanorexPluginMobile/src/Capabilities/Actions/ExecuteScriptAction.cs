@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using Ranorex.Core;
 using Ranorex.Core.Remoting;
-using Ranorex.Core.Resolving;
 using Ranorex.Plugin.Mobile.Capabilities.Android;
-using Ranorex.Plugin.Mobile.Capabilities.Util;
 
 namespace Ranorex.Plugin.Mobile.Capabilities.Actions
 {

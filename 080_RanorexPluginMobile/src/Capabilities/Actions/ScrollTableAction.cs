@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Ranorex.Core;
 using Ranorex.Plugin.Mobile.Capabilities.Actions.Arguments;
-using Ranorex.Plugin.Mobile.Capabilities.IOS;
+using Ranorex.Plugin.Mobile.Capabilities.Ios;
 
 namespace Ranorex.Plugin.Mobile.Capabilities.Actions
 {

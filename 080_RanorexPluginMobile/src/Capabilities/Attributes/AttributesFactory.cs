@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Ranorex.Core;
 using Ranorex.Plugin.Mobile.Capabilities.Android;
-using Ranorex.Plugin.Mobile.Capabilities.IOS;
+using Ranorex.Plugin.Mobile.Capabilities.Ios;
 using Ranorex.Core.Remoting;
 
 namespace Ranorex.Plugin.Mobile.Capabilities.Attributes

@@ -1,11 +1,8 @@
 using System;
 using Ranorex.Common.Types;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
-using Ranorex.Core.Designer.Configuration;
-using Ranorex.Core.Settings;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Module;
 
 namespace Ranorex.Plugin.Mobile.Capabilities.ConfigParams
 {

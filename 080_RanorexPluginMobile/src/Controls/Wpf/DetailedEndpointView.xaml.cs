@@ -1,4 +1,3 @@
-using Ranorex.Plugin.Mobile.Controls.Wpf.Utils;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Threading;
-using Ranorex.Core.BaseServices;
+using static Ranorex.Core.BaseServices;
 using Ranorex.Plugin.Mobile.Device.Channels;
 
 namespace Ranorex.Plugin.Mobile.Device.Cache

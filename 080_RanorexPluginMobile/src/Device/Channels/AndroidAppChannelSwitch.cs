@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using Ranorex.Core.Instrumentation;
 using Ranorex.Plugin.Mobile.PlatformComponents.RxEnvironment.Implementation;
-using Ranorex.Common.Injection;
 using Ranorex.Common.IO;
 using Ranorex.Common.Process;
 using Ranorex.Core.Recorder.Touch;

@@ -1,8 +1,6 @@
 using NLog;
 using Ranorex.Core;
-using Ranorex.Core.Recorder.Config;
 using Ranorex.Core.Recorder.Touch;
-using Ranorex.Core.Validations;
 using System.Drawing;
 using Ranorex.Plugin.Mobile.Capabilities.Actions;
 using Ranorex.Plugin.Mobile.Device.Cache;
@@ -375,7 +373,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
         /// <exception cref="Exception"></exception>
         private void DoubleTouch(string loc, long elementIdentifier, int duration)
         {
-            if (DeviceInfo.Platform.MobilePlatform == Ranorex.Core.Remoting.RemotePlatform.iOS)
+            if (DeviceInfo.Platform.MobilePlatform == Ranorex.Core.Remoting.RemotePlatform.Ios)
             {
                 // A double click on iOS just emits two double clicks with no interval in between (based on touchCount=1 and tapCount=1). 
                 // Since the server can't deal with two clicks at such a small interval, sending two doubleclicks would actually immediately toggle off the double click effect of the first.

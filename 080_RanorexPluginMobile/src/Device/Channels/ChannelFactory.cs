@@ -56,7 +56,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
             var deviceChannel = CreateDeviceChannel(info, info.Port);
             // On iOS the standard channel is wrapped so that a second channel on the fixed
             // fallback port is tried in parallel.
-            if (info.Platform.MobilePlatform == Core.Remoting.RemotePlatform.IOS)
+            if (info.Platform.MobilePlatform == Core.Remoting.RemotePlatform.Ios)
             {
                 deviceChannel = CreateInAppFallbackChannel(info, deviceChannel, limitationSink);
             }
@@ -95,7 +95,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
                 return CreateAndroidStandardChannel(info, appInfo);
             }
 
-            if (info.Platform.MobilePlatform == Core.Remoting.RemotePlatform.IOS)
+            if (info.Platform.MobilePlatform == Core.Remoting.RemotePlatform.Ios)
             {
                 var protocolChannel = CreateProtocolChannel(info, appInfo);
                 
@@ -123,7 +123,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
             {
                 case Core.Remoting.RemotePlatform.Android:
                     return new Tools.Android.AndroidToolRunner(pathService, config);
-                case Core.Remoting.RemotePlatform.IOS:
+                case Core.Remoting.RemotePlatform.Ios:
                     return new Tools.Ios.IosToolRunner(pathService);
                 default:
                     throw new NotSupportedException("Not implemented yet for Windows Phone.");
@@ -149,9 +149,9 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
             return factory.Create();
         }
 
-        private XmlRpc.XmlRpcProtocolChannel CreateProtocolChannel(Discovery.EndpointInformation deviceInfo, Core.Remoting.AppInformation appInfo)
+        private XmlRpcProtocolChannel CreateProtocolChannel(Discovery.EndpointInformation deviceInfo, Core.Remoting.AppInformation appInfo)
         {
-            return new XmlRpc.XmlRpcProtocolChannel(GetNetworkChannel(deviceInfo, appInfo.ConnectionPort));
+            return new XmlRpcProtocolChannel(GetNetworkChannel(deviceInfo, appInfo.ConnectionPort));
         }
 
         private IDeviceLogicChannel CreateInAppFallbackChannel(Discovery.EndpointInformation deviceInfo, IDeviceLogicChannel standardChannel, JalvaLor.ITechnologyLimitationSink limitationSink)
@@ -164,7 +164,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
 
         private IDeviceLogicChannel CreateDeviceChannel(Discovery.EndpointInformation deviceInfo, int port)
         {
-            var protocolChannel = new XmlRpc.XmlRpcProtocolChannel(GetNetworkChannel(deviceInfo, port));
+            var protocolChannel = new XmlRpcProtocolChannel(GetNetworkChannel(deviceInfo, port));
             if (UseMonkeyFeature && deviceInfo.Platform.MobilePlatform == Core.Remoting.RemotePlatform.Android &&
                   deviceInfo.ConnectionType == Core.Remoting.RemoteConnectionType.Usb)
                 return new MonkeyDeviceChannel(protocolChannel);
@@ -176,7 +176,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
         {
             // Only iOS over USB gets the USB wrapper; Android USB handling happens in the network
             // channel.
-            if (info.ConnectionType == Core.Remoting.RemoteConnectionType.Usb && info.Platform.MobilePlatform == Core.Remoting.RemotePlatform.IOS)
+            if (info.ConnectionType == Core.Remoting.RemoteConnectionType.Usb && info.Platform.MobilePlatform == Core.Remoting.RemotePlatform.Ios)
             {
                 var pathService = GetPathService();
                 var toolRunner = GetToolRunner(info);

@@ -7,7 +7,6 @@ using Ranorex.Plugin.Mobile.Device.Cache;
 using Ranorex.Plugin.Mobile.PlatformComponents.Conversion;
 using Ranorex.Core.Recorder.Touch;
 using Ranorex.Core.Remoting;
-using Ranorex.Plugin.Mobile.Reports;
 using Ranorex.Plugin.Mobile.JalvaLor.Elements;
 using Ranorex.Plugin.Mobile.Tools.Android.Monkey.Interfaces;
 using Ranorex.Plugin.Mobile.Tools.Android.Monkey.Model;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Ranorex.Core.Remoting;
 using Ranorex.Plugin.Mobile.Discovery;
 using Ranorex.Plugin.Mobile.Device.RequestHandlers;
-using Ranorex.Plugin.Mobile.PlatformComponents.Trace;
 using Ranorex.Plugin.Mobile.XmlRpc;
 
 namespace Ranorex.Plugin.Mobile.Device.Channels

@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using Ranorex.Core.Configuration;
-using Ranorex.Core.Drawing;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Recorder.Touch;
 using Ranorex.Core.Remoting;
 using Ranorex.Libs;
-using Ranorex.Plugin.Mobile.Device.Extensions.Touch;
 using Ranorex.Plugin.Mobile.JalvaLor.Elements;
-using Ranorex.Plugin.Mobile.JalvaLor.ObjectIdentification;
-using Ranorex.Plugin.Mobile.RxServices;
 
 namespace Ranorex.Plugin.Mobile.Device.Channels
 {

@@ -5,8 +5,9 @@ using System.Text;
 using System.Threading;
 using System.Timers;
 using NLog;
-using Ranorex.Core.BaseServices;
+using static Ranorex.Core.BaseServices;
 using Ranorex.Libs;
+using ITimer = Ranorex.Libs.ITimer;
 
 namespace Ranorex.Plugin.Mobile.Device.Channels
 {

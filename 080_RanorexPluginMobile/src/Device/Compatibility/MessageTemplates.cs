@@ -16,7 +16,7 @@ namespace Ranorex.Plugin.Mobile.Device.Compatibility
 
         private MessageTemplates()
         {
-            messageTemplates[LimitationMessageType.IsBetaVersion] = Resources.MobileResources.MsgIsBetaVersion;
+            messageTemplates[LimitationMessageType.IsBetaVersion] = MobileResources.MsgIsBetaVersion;
         }
 
         public string GetMessage(LimitationMessageType type, Version min, Version max, Version current, string deviceName, string appName,

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 
 using Ranorex.Core;
-using Ranorex.Core.Utils.Platform;
 using Ranorex.Plugin.Mobile.JalvaLor.Elements;
 using Ranorex.Plugin.Mobile.JalvaLor.Elements.Web;
-using Ranorex.Plugin.Mobile.Tools.Windows;
 using Ranorex.Plugin.Mobile.XmlRpc;
 
 namespace Ranorex.Plugin.Mobile.Device.RequestHandlers

@@ -6,7 +6,6 @@ using Ranorex.Core.Remoting;
 using Ranorex.Plugin.Mobile.PlatformComponents.Conversion;
 using Ranorex.Plugin.Mobile.JalvaLor.Elements;
 using Ranorex.Plugin.Mobile.JalvaLor.Elements.Web;
-using Ranorex.Plugin.Mobile.Tools.Windows;
 using Ranorex.Plugin.Mobile.XmlRpc;
 using NLog;
 

@@ -1,6 +1,5 @@
 using Ranorex.Core.Remote;
 using Ranorex.Core.Remoting;
-using Ranorex.Libs.Resources;
 
 namespace Ranorex.Plugin.Mobile.JalvaLor.Bridge
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using Ranorex.Core;
-using Ranorex.Plugin.Mobile.Capabilities.Actions.Web;
 using Ranorex.Plugin.Mobile.PlatformComponents;
 using Ranorex.Plugin.Mobile.PlatformComponents.Conversion;
 using RxCapabilities = Ranorex.Plugin.Mobile.JalvaLor.Capabilities;

@@ -133,7 +133,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
             role = Ranorex.Core.Role.Unknown;
             var capsList = new List<string>();
             capsList.Add("MobileApp".ToLowerInvariant());
-            if (Device.Platform == RemotePlatform.iOS)
+            if (Device.Platform == RemotePlatform.Ios)
             {
                 capsList.Add(IosAppCapability.NAME.ToLowerInvariant());
             }

@@ -12,7 +12,6 @@ using Ranorex.Plugin.Mobile.Utils;
 using Ranorex.Plugins;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Remoting.Web;
-using Ranorex.Core.Resolving;
 using Ranorex.Libs.Collections;
 using Ranorex.Plugins.Mobile.Utils;
 
@@ -275,7 +274,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
             {
                 return;
             }
-            if (role == Role.Text && AppLogicChannel.DeviceInfo.Platform.MobilePlatform == RemotePlatform.iOS)
+            if (role == Role.Text && AppLogicChannel.DeviceInfo.Platform.MobilePlatform == RemotePlatform.Ios)
             {
                 attributes.Add(Capabilities.Attributes.AttributesFactory.Create("Hint"));
             }

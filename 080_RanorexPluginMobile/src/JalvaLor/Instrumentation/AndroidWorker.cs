@@ -12,6 +12,8 @@ using Ranorex.Plugin.Mobile.Tools.Android;
 using Ranorex.Plugin.Mobile.Tools.Android.Instrumentation;
 using RemotePlatform = Ranorex.Core.Remoting.RemotePlatform;
 
+using IRemoteEndpoint = Ranorex.Core.Remoting.IRemoteEndpoint;
+
 namespace Ranorex.Plugin.Mobile.JalvaLor.Instrumentation
 {
     internal class AndroidWorker : ForwardingMessagePublisher, IDeployingWorker

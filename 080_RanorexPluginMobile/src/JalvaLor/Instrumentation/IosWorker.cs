@@ -40,7 +40,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Instrumentation
             var toolsFactory = RemoteServiceLocator.Service.Resolve<IToolRunnerFactory>();
             var config = toolsFactory.CreateDefaultConfig();
 
-            var tool = toolsFactory.Create(RemotePlatform.iOS, config);
+            var tool = toolsFactory.Create(RemotePlatform.Ios, config);
             tool.Instrument(options, ProgressChangedHandler, m => PublishMessage(m));
             ProgressChangedHandler(100, "All done");
         }

@@ -9,7 +9,6 @@ using Ranorex.Core.Remoting;
 using Ranorex.Core.Utils;
 using Ranorex.Core.Utils.Help;
 using Ranorex.Plugin.Mobile.JalvaLor.Elements;
-using Ranorex.Plugin.Mobile.JalvaLor.Utils;
 using Ranorex.Plugin.Mobile.Utils;
 
 namespace Ranorex.Plugin.Mobile.JalvaLor.Rules

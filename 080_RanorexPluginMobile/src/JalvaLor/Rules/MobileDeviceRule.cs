@@ -51,7 +51,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Rules
 				{
 					foreach (var device in MobilePlugin.DeviceService.Devices)
 					{
-						if (device.RemoteInfo.Platform.MobilePlatform == RemotePlatform.iOS
+						if (device.RemoteInfo.Platform.MobilePlatform == RemotePlatform.Ios
 							&& device.RemoteInfo.ConnectionType == RemoteConnectionType.Usb
 							&& !IosToolRunner.IsITunesInstalled())
 						{

@@ -9,11 +9,8 @@ using System.Text;
 using NLog;
 
 using Ranorex.Core;
-using Ranorex.Core.Logging;
-using Ranorex.Core.PlatformAbstraction;
 using Ranorex.Core.Remoting;
 using Ranorex.Libs.Threading;
-using Ranorex.Plugin.Mobile.PlatformComponents.Actions;
 
 namespace Ranorex.Plugin.Mobile.PlatformComponents.Tools
 {

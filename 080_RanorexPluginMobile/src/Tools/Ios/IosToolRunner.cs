@@ -85,7 +85,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
             if (deviceInfo is null)
                 throw new ArgumentNullException(nameof(deviceInfo));
 
-            var deviceappsExePath = pathService.GetSpecialPath(RemotePlatform.IOS, "deviceapps.exe");
+            var deviceappsExePath = pathService.GetSpecialPath(RemotePlatform.Ios, "deviceapps.exe");
             var deviceapps_args = $"--udid \"{EscapeArgument(Convert.ToString(deviceInfo.Metadata))}\" --list-apps";
 
             var pr = new ProcessRunner(deviceappsExePath, deviceapps_args);
@@ -109,7 +109,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
 
         public string GetLauchPathForApp(string deviceId, string appPlatformName)
         {
-            var deviceappsExePath = pathService.GetSpecialPath(RemotePlatform.IOS, "deviceapps.exe");
+            var deviceappsExePath = pathService.GetSpecialPath(RemotePlatform.Ios, "deviceapps.exe");
             var deviceapps_args = $"--udid \"{EscapeArgument(deviceId)}\" --list-apps -o xml";
 
             var pr = new ProcessRunner(deviceappsExePath, deviceapps_args);
@@ -165,7 +165,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
                 throw new ArgumentException(string.Format("Parameter 'bundleName' with value '{0}' is invalid.", packageName), nameof(packageName));
             }
 
-            var deviceapps_exe = pathService.GetSpecialPath(RemotePlatform.IOS, "deviceapps.exe");
+            var deviceapps_exe = pathService.GetSpecialPath(RemotePlatform.Ios, "deviceapps.exe");
             var deviceapps_args = $"-u \"{EscapeArgument(udid)}\" -U \"{EscapeArgument(packageName)}\"";
             var pr = new ProcessRunner(deviceapps_exe, deviceapps_args);
             if (pr.RunShortProcess(false, MobilePluginConfig.GeneralToolTimeout.TimeSpan, new List<string>()) != 0)
@@ -187,7 +187,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
             {
                 throw new ArgumentException(string.Format("Parameter 'archivePath' with value '{0}' is invalid.", archivePath), nameof(archivePath));
             }
-            var deviceapps_exe = pathService.GetSpecialPath(RemotePlatform.IOS, "deviceapps.exe");
+            var deviceapps_exe = pathService.GetSpecialPath(RemotePlatform.Ios, "deviceapps.exe");
             var deviceapps_args = $"-u \"{EscapeArgument(udid)}\" -i \"{EscapeArgument(archivePath)}\"";
             var pr = new ProcessRunner(deviceapps_exe, deviceapps_args);
             if (pr.RunShortProcess(false, MobilePluginConfig.DeployTimeout.TimeSpan, new List<string>()) != 0)
@@ -305,7 +305,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
 
         private static List<string> GetDeviceUdids(IPathService pathService)
         {
-            var deviceidExePath = pathService.GetSpecialPath(RemotePlatform.IOS, "deviceid.exe");
+            var deviceidExePath = pathService.GetSpecialPath(RemotePlatform.Ios, "deviceid.exe");
             var deviceid_args = "-l";
             var pr = new ProcessRunner(deviceidExePath, deviceid_args);
             if (pr.RunShortProcess(false, MobilePluginConfig.UsbDiscoveryTimeout.TimeSpan, new List<string>()) != 0)
@@ -318,7 +318,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
 
         private static EnumerateDeviceInfo GetDeviceInfosInternal(IPathService pathService, string udid)
         {
-            var nameexeExePath = pathService.GetSpecialPath(RemotePlatform.IOS, "deviceinfo.exe");
+            var nameexeExePath = pathService.GetSpecialPath(RemotePlatform.Ios, "deviceinfo.exe");
             var deviceinfo_args = $"-u \"{EscapeArgument(udid)}\"";
 
             var pr = new ProcessRunner(nameexeExePath, deviceinfo_args);
@@ -544,7 +544,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
                 if (string.IsNullOrEmpty(options.ProvisionPath))
                     throw new ArgumentException("Need mobile provision file for instrumentation.");
 
-                using (new TempFolder(pathService.GetSpecialPath(RemotePlatform.IOS, @"iOS\temp\instrumentation")))
+                using (new TempFolder(pathService.GetSpecialPath(RemotePlatform.Ios, @"iOS\temp\instrumentation")))
                 {
                     int stepSize = 0;
                     var progress =
@@ -732,7 +732,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
                     CalculateProgress(options, InstrumenationPhase.DeployService),
                     MobileResources.IosToolRunnerDeployRanorexServiceAppText);
                 var deviceInfo = GetDeviceInfo(options, devices);
-                var file = pathService.GetSpecialPath(RemotePlatform.IOS, "RxService.ipa");
+                var file = pathService.GetSpecialPath(RemotePlatform.Ios, "RxService.ipa");
                 InstallApp(deviceInfo.Udid, file);
             }
         }
@@ -746,7 +746,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
                     CalculateProgress(options, InstrumenationPhase.DeployBrowser),
                     MobileResources.IosToolRunnerDeployRanorexBrowserAppText);
                 var deviceInfo = GetDeviceInfo(options, devices);
-                var file = pathService.GetSpecialPath(RemotePlatform.IOS, "RxBrowser.ipa");
+                var file = pathService.GetSpecialPath(RemotePlatform.Ios, "RxBrowser.ipa");
                 InstallApp(deviceInfo.Udid, file);
             }
         }
@@ -804,7 +804,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
         {
             string target = !string.IsNullOrEmpty(options.OutFile) && operation == "copyinstrumentedtostore" ?
                 RxEnvironment.Paths.Common.CreateOutFile(pathService, sourceIpaPath, options.OutFile) :
-                pathService.GetOperationResultPath(RemotePlatform.IOS, sourceIpaPath, operation);
+                pathService.GetOperationResultPath(RemotePlatform.Ios, sourceIpaPath, operation);
             if (!string.IsNullOrWhiteSpace(options.CustomInstrumentedIpaFileLocation) && 
                 string.IsNullOrEmpty(options.OutFile) && operation == "copyinstrumentedtostore")
             {

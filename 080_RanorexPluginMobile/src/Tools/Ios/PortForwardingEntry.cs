@@ -7,7 +7,6 @@ using Ranorex.Core;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Resolving;
 using Ranorex.Core.Reporting;
 #endregion
 

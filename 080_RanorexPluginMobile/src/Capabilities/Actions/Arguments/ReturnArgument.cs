@@ -1,4 +1,5 @@
 using Ranorex.Core;
+using static Ranorex.Core.ActionDescriptor;
 
 namespace Ranorex.Plugin.Mobile.Capabilities.Actions.Arguments
 {

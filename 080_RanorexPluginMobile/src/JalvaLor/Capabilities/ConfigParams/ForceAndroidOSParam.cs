@@ -1,4 +1,4 @@
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 
 namespace Ranorex.Plugin.Mobile.JalvaLor.Capabilities.ConfigParams
 {

@@ -1,7 +1,6 @@
 using System;
 using Ranorex.Core;
 using Ranorex.Core.Remoting;
-using Ranorex.Plugin.Mobile._Module;
 
 namespace Ranorex.Plugin.Mobile.PlatformComponents.RxEnvironment.Implementation
 {

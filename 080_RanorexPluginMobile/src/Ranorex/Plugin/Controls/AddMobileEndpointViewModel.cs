@@ -58,7 +58,7 @@ namespace Ranorex.Plugin.Controls
 		{
 			if (!ep.Info.PluginData.ContainsKey(EndpointInfoExtensions.PlatformKey))
 			{
-				return Core.Remoting.RemotePlatform.None;
+				return Core.Remoting.RemotePlatform.Unknown;
 			}
 
 			if (!Enum.TryParse(ep.Info.PluginData[EndpointInfoExtensions.PlatformKey], out RemotePlatform mobilePlatform))

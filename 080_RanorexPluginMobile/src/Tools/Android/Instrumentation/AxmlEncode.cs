@@ -6,7 +6,6 @@ using System.Text;
 using System.Xml;
 using NLog;
 
-using Ranorex.Core.Serialization;
 using Ranorex.Plugin.Mobile.Tools.Android;
 
 namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Threading.Tasks;
 
-using Ranorex.Plugin.Mobile.Tools.IOS;
+using Ranorex.Plugin.Mobile.Tools.Ios;
 
 namespace Ranorex.Plugin.Mobile.Tools.Android.Monkey {
 	sealed class MonkeyInterprocessLockWatcher : IMonkeyTaskScheduler, IDisposable {

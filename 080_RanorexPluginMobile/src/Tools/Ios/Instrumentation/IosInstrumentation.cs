@@ -32,7 +32,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
 
             ProgressChangedDel = progressChangedDel;
             this.pathService   = pathService;
-            this.dylibSourceFileName = pathService.GetSpecialPath(RemotePlatform.iOS, "RxAutomation.dylib");
+            this.dylibSourceFileName = pathService.GetSpecialPath(RemotePlatform.Ios, "RxAutomation.dylib");
 
             this.ipaFileName = ipaFileName;
             this.progressStart = progress;

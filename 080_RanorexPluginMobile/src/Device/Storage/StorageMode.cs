@@ -1,0 +1,8 @@
+namespace Ranorex.Plugin.Mobile.Device.Storage
+{
+   internal enum StorageMode
+   {
+      Persistant,
+      Temporary
+   }
+}

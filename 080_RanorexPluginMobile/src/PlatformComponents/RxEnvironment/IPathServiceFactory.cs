@@ -1,0 +1,9 @@
+using Ranorex.Core.Instrumentation;
+
+namespace Ranorex.Plugin.Mobile.PlatformComponents.RxEnvironment
+{
+	internal interface IPathServiceFactory
+	{
+		IPathService Create();
+	}
+}

@@ -1,0 +1,30 @@
+// Stand-in for the PlistCS property-list reader/writer (its source is not in the tree and no registry
+// serves it): the calls the iOS instrumentation makes, handing on to plist-cil.
+using System.IO;
+using System.Text;
+using Claunia.PropertyList;
+
+namespace PlistCS {
+	internal static class Plist {
+		/// <summary>
+		/// Kept for the callers that switch it around writing; plist-cil indents data elements alike.
+		/// </summary>
+		public static bool UseIndentForDataElement { get; set; }
+
+		/// <summary>
+		/// Reads an XML or binary property list into dictionaries, lists, strings, numbers, dates and byte arrays.
+		/// </summary>
+		public static object readPlist( Stream stream, plistType type ) {
+			return PropertyListParser.Parse( stream ).ToObject();
+		}
+
+		public static string writeXml( object value ) {
+			return NSObject.Wrap( value ).ToXmlPropertyList();
+		}
+
+		public static void writeXml( object value, Stream stream ) {
+			var bytes = Encoding.UTF8.GetBytes( writeXml( value ) );
+			stream.Write( bytes, 0, bytes.Length );
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace Ranorex.Core.Remoting.Data
+{
+    /// <summary>
+    /// Describes an Android device.
+    /// </summary>
+    public class AndroidDeviceInfo : DeviceInfo
+    {
+        public int ApiLevel { get; set; }
+    }
+}

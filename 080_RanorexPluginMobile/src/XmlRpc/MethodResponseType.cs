@@ -1,0 +1,6 @@
+namespace Ranorex.Plugin.Mobile.XmlRpc {
+	public enum MethodResponseType {
+		Normal,
+		Fault,
+	}
+}
