@@ -3,6 +3,7 @@
    Exports only the entry points that a program's start or a job's run reaches here; each answers as a
    Windows desktop with no other windows and no other processes would. */
 
+#include <errno.h>
 #include <string.h>
 
 /* OSVERSIONINFOEX (narrow or wide strings: the caller's dwOSVersionInfoSize tells): a fixed Windows 10
@@ -44,4 +45,11 @@ int IsWow64Process(void *process, int *wow64)
         return 0;
     *wow64 = 0;
     return 1;
+}
+
+/* no native library other than the system's exists: the module is not found (ERROR_MOD_NOT_FOUND) */
+void *LoadLibraryW(const unsigned short *name)
+{
+    errno = 126;
+    return 0;
 }

@@ -2,7 +2,47 @@
    Exports only the entry points that a program's start or a job's run reaches here; each answers as a
    Windows desktop with no other windows and no other processes would. */
 
+#include <stdlib.h>
+#include <string.h>
+
 int SetProcessDPIAware(void)
 {
     return 1;
+}
+
+/* no window exists besides the desktop's, which no job here asks about by handle */
+int IsWindow(void *hwnd)
+{
+    return 0;
+}
+
+/* registered message ids (0xC000..0xFFFF), one per distinct UTF-16 name, as Windows hands them out */
+static unsigned short *registered_names[0x4000];
+static int registered_count;
+
+static int same_name(const unsigned short *a, const unsigned short *b)
+{
+    while (*a && *a == *b) {
+        a++;
+        b++;
+    }
+    return *a == *b;
+}
+
+unsigned int RegisterWindowMessageW(const unsigned short *name)
+{
+    int i, len;
+
+    if (name == 0 || *name == 0)
+        return 0;
+    for (i = 0; i < registered_count; i++)
+        if (same_name(registered_names[i], name))
+            return 0xC000 + i;
+    if (registered_count == 0x4000)
+        return 0;
+    for (len = 0; name[len]; len++)
+        ;
+    registered_names[registered_count] = malloc((len + 1) * sizeof *name);
+    memcpy(registered_names[registered_count], name, (len + 1) * sizeof *name);
+    return 0xC000 + registered_count++;
 }
