@@ -80,7 +80,7 @@ namespace Ranorex.Plugin.Wpf.Core
 		{
 			return Task.FromResult(DipoHelper.DispatchOn(hwnd, (visual) =>
 			{
-				var res = FromPointHelper.GetDependencyObjectLineageFromPointPlain(context, visual, point.ToPoint());
+				var res = TreeBuilding.Base.FromPointHelper.GetDependencyObjectLineageFromPointPlain(context, visual, point.ToPoint());
 				// A null lineage means nothing was found. Elements without a handle are dropped,
 				// so an empty array still counts as success.
 				var handleList = res?.Choose(depo => GetHandleWithAux(context, depo)).ToArray();

@@ -2,3 +2,4 @@ using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Wpf")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Wpf.Core")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Wpf.Core.Automation")]

@@ -11,3 +11,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Plugin.WinForms.Core")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Cef")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.CefHost")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Wpf.Core.Automation")]

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Interop;
-using Ranorex.Libs.ConfigDefaults;
+using static Ranorex.Libs.ConfigDefaults;
 
 namespace Ranorex.Plugin.Wpf.Core.Roles.Rules
 {

@@ -12,7 +12,7 @@ namespace Ranorex.Plugin.Wpf.Core.Roles.Rules
         /// </summary>
         public static IEnumerable<Type> GetInheritanceHierarchy(this Type type)
         {
-            return ReflectionHelper.CreateTypeLineageIterator(type);
+            return ReflectionHelper.CreateTypeLineageIterator(type, Type.EmptyTypes);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Ranorex.Plugin.Wpf.Core.Tools.Base
         /// Yields the element and its logical ancestors, stopping at null or at the first object
         /// that is neither a FrameworkElement nor a FrameworkContentElement.
         /// </summary>
-        public static IEnumerable<DependencyObject> GetLogicalLineage( DependencyObject depo )
+        public static IEnumerable<DependencyObject> GetLogicalLineage( this DependencyObject depo )
         {
             while( depo is not null && IsLogical( depo ) )
             {

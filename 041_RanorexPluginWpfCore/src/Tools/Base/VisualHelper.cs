@@ -11,12 +11,12 @@ namespace Ranorex.Plugin.Wpf.Core.Tools.Base
         /// <summary>
         /// Visual3D is not a Visual, so it is checked separately.
         /// </summary>
-        public static bool IsVisual( DependencyObject depo ) => depo is Visual || depo is SDV3;
+        public static bool IsVisual( this DependencyObject depo ) => depo is Visual || depo is SDV3;
 
         /// <summary>
         /// Yields the element and its visual ancestors until null or a non-visual object.
         /// </summary>
-        public static IEnumerable<DependencyObject> GetVisualLineage( DependencyObject depo )
+        public static IEnumerable<DependencyObject> GetVisualLineage( this DependencyObject depo )
         {
             while( depo is not null && IsVisual( depo ) )
             {

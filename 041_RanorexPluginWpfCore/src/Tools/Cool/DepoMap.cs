@@ -74,7 +74,7 @@ namespace Ranorex.Plugin.Wpf.Core.Tools.Cool
     public WpfHandle? HandleFromDepo(DependencyObject value)
     {
       Guid? handle = GetOrSetRanorexObjectId(value);
-      return handle.HasValue ? new WpfHandle(handle.Value) : default(WpfHandle?);
+      return handle.HasValue ? new WpfHandle(handle.Value, null) : default(WpfHandle?);
     }
 
     internal static Guid GetRanorexObjectId(DependencyObject value)

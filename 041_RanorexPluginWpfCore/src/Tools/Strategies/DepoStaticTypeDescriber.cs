@@ -85,7 +85,7 @@ namespace Ranorex.Plugin.Wpf.Core.Tools.Strategies
 			return new WpfTypeInfo(
 				GetTypeLineage(type),
 				GetPropertiesOf(type),
-				type.GetMethodsOf());
+				ReflectionHelper.GetMethodsOf(type));
 		}
 
 		internal static WpfTypeInfo CreateUnknown(WpfType type)

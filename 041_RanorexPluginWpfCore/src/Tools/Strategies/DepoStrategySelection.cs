@@ -18,7 +18,7 @@ namespace Ranorex.Plugin.Wpf.Core.Tools.Strategies
             return depo is DepoGroup ? DogChildrenEnumerator.Instance : DepoChildrenEnumerator.Instance;
         }
 
-        public static IVisualOperator GetVisualOperator(DependencyObjectHandle depo)
+        public static IVisualOperator GetVisualOperator(this DependencyObjectHandle depo)
         {
             if (depo == null) return NullVisualOperator.Instance;
             return depo is DepoGroup ? (IVisualOperator)DogVisualOperator.Instance : (IVisualOperator)DepoVisualOperator.Instance;
@@ -58,7 +58,7 @@ namespace Ranorex.Plugin.Wpf.Core.Tools.Strategies
             return type.IsDepoGroup ? (IStaticTypeDescriber)new DogStaticTypeDescriber(std) : std;
         }
 
-        public static IRoleDetector GetHeuristicRoleDetector(RoleTypeGuesser rtg, DependencyObjectHandle depo)
+        public static IRoleDetector GetHeuristicRoleDetector(this RoleTypeGuesser rtg, DependencyObjectHandle depo)
         {
             if (depo == null) return NullRoleDetector.Instance;
             return depo is DepoGroup ? (IRoleDetector)new HeuristicDogRoleDetector(rtg) : new HeuristicDepoRoleDetector(rtg);

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Collections.Generic;
 
 using Ranorex.Plugin.Wpf.Core.Tools.Cool;
-using Ranorex.Plugin.Wpf.Core.Tools.Base.Adapters;
 using Ranorex.Plugin.Wpf.Core.Extensions;
 using Ranorex.Core.Contracts;
 

@@ -4,7 +4,6 @@ using System.Reflection;
 using Ranorex.Core;
 using Ranorex.Plugin.Wpf.Core.Common;
 using Ranorex.Plugin.Wpf.Core.Tools.Cool;
-using Ranorex.Plugin.Wpf.Core.Tools.StaticHelpers.Wpf;
 using Ranorex.Plugin.Wpf.Core.Tools.Strategies;
 
 namespace Ranorex.Plugin.Wpf.Core.Tools.StrategyTools

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Automation;
-using Ranorex.Plugin.Wpf.Core.Api;
 using Ranorex.Plugin.Wpf.Core.Tools.Base;
-using Ranorex.Plugin.Wpf.Core.Wrappers;
 using ItemsControl = System.Windows.Controls.ItemsControl;
 
 namespace Ranorex.Plugin.Wpf.Core.TreeBuilding.Base {

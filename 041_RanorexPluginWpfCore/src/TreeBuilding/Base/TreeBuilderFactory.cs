@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Automation;
-using Ranorex.Core.Track;
 using Ranorex.Plugin.Wpf.Core.Common;
 using Ranorex.Plugin.Wpf.Core.Tools.Base;
 using Ranorex.Plugin.Wpf.Core.Tools.Cool;

@@ -18,6 +18,8 @@ namespace Ranorex.Plugin.Wpf
             return Res<WpfError>.Ok(value);
         }
 
+        public static Res<T, WpfError> ErrorFrom<T>(WpfErrorCase value) => ErrorFrom<T>(value, null);
+
         public static Res<T, WpfError> ErrorFrom<T>(WpfErrorCase value, string message)
         {
             return Res<T>.Err(new WpfError()

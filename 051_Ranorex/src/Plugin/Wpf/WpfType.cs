@@ -84,7 +84,7 @@ namespace Ranorex.Plugin.Wpf
 
     /// Json constructor.
     [Newtonsoft.Json.JsonConstructor]
-    public TypeLineage(WpfType[] value)
+    public TypeLineage(params WpfType[] value)
     {
       value.CheckNotNull(nameof(value));
       value.CheckNotEmpty(nameof(value));

@@ -45,6 +45,13 @@ namespace System.Diagnostics.CodeAnalysis
         public AllowNullAttribute() { }
     }
 
+    /// <summary>Specifies that <see langword="null"/> is disallowed as an input even if the corresponding type allows it.</summary>
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Parameter | AttributeTargets.Property, Inherited = false)]
+    internal sealed class DisallowNullAttribute : Attribute
+    {
+        public DisallowNullAttribute() { }
+    }
+
     /// <summary>Specifies that the method will not return if the associated
     /// Boolean parameter is set to the specified value.</summary>
     [AttributeUsage(AttributeTargets.Parameter, Inherited = false)]
