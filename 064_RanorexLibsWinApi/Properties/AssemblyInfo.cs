@@ -5,6 +5,8 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Libs.Util")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Win32")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Web")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.FirefoxWeb")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.ChromeWeb")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Uia")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Delphi")]
 [assembly: InternalsVisibleTo("Ranorex.DelphiInjector")]

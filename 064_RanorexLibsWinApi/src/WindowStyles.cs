@@ -9,6 +9,7 @@ namespace Ranorex.Libs.WinApi
         WS_POPUP = 0x80000000,
         WS_MAXIMIZE = 0x01000000,
         WS_VISIBLE = 0x10000000,
+        WS_DISABLED = 0x08000000,
         /// <summary>
         /// WS_POPUP | WS_BORDER | WS_SYSMENU
         /// </summary>

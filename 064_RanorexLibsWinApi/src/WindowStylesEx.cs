@@ -5,6 +5,7 @@ namespace Ranorex.Libs.WinApi
     [Flags]
     enum WindowStylesEx : uint
     {
-        WS_EX_MDICHILD = 0x00000040
+        WS_EX_MDICHILD = 0x00000040,
+        WS_EX_NOACTIVATE = 0x08000000
     }
 }

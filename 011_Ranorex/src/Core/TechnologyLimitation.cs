@@ -471,6 +471,11 @@ public sealed class TechnologyLimitation
       return copy;
     }
 
+    /// <summary>Names the wizard page shown for the limitation, without page properties.</summary>
+    public Builder WizardInfo( [CanBeNull] string pageName ) {
+      return WizardInfo( pageName, null );
+    }
+
     /// <summary>
     /// Specify a configuration/properties wizard to fix the limitation.
     /// </summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Ranorex.Core;
 using Ranorex.Core.Injection;
-using Ranorex.Core.Injection.Web;
 using Win = Ranorex.Core.WinApi;
 using Ranorex;
 
@@ -74,7 +73,7 @@ namespace Ranorex.Plugin
 
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.ALL;
+            refineMode = FindRefineMode.SearchAll;
             return new LinkedList<FlavorElement>();
         }
 

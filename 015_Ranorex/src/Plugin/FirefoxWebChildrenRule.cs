@@ -18,7 +18,7 @@ namespace Ranorex.Plugin
         /// </summary>
         public FirefoxWebChildrenRule()
             : base("firefox_web_child_elements", "Creates the default child elements in the Firefox DOM.",
-            "firefoxweb", "firefoxweb", Action.Add)
+            "firefoxweb", "firefoxweb", Action.Create)
         { }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Ranorex.Plugin
         /// </summary>
         public FirefoxWebObjectChildrenRule()
             : base("firefox_web_object_child_elements", "Creates the win32 child element for embedded object tags in Firefox.",
-            "firefoxweb", "win32", Action.Add, new string[0], new string[0])
+            "firefoxweb", "win32", Action.Create, new string[0], new string[0])
         { }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Ranorex.Core;
-using Ranorex.Core.Injection.Web;
 using Win = Ranorex.Core.WinApi;
 
 namespace Ranorex.Plugin
@@ -39,7 +38,7 @@ namespace Ranorex.Plugin
             this.firefoxTabIndex = firefoxTabIndex;
             this.rootHwnd = Win.Win32.GetAncestor(
                 firefoxPluginHwnd != IntPtr.Zero ? firefoxPluginHwnd : firefoxTabHwnd,
-                Win.Win32.GetAncestorFlag.Root);
+                Win.Win32.GetAncestorFlag.GetRoot);
         }
 
         public IDom Proxy
@@ -109,9 +108,9 @@ namespace Ranorex.Plugin
             get
             {
                 var hwnd = firefoxTabHwnd;
-                for (int i = 0; i < 4 && hwnd != IntPtr.Zero; hwnd = Win.Win32.GetAncestor(hwnd, Win.Win32.GetAncestorFlag.Parent), i++)
+                for (int i = 0; i < 4 && hwnd != IntPtr.Zero; hwnd = Win.Win32.GetAncestor(hwnd, Win.Win32.GetAncestorFlag.GetParent), i++)
                 {
-                    if ((Win.Win32.GetWindowStyle(hwnd) & Win.Win32.WindowStyles.WS_VISIBLE) == 0)
+                    if ((Win.Win32.GetWindowStyle(hwnd) & Win.Win32.WS_VISIBLE) == 0)
                         return false;
                     if (Win.Win32.IsIconic(hwnd))
                         return false;
@@ -342,7 +341,7 @@ namespace Ranorex.Plugin
             {
                 Win.Win32.EnumChildWindows(rootHwnd, (h, s) =>
                 {
-                    Win.Win32.SendMessageWithTimeout(h, 0x003D, IntPtr.Zero, (IntPtr)1, Win.Win32.SendMessageTimeoutFuFlags.SMTO_ABORTIFHUNG, 10, out var _);
+                    Win.Win32.SendMessageWithTimeout(h, 0x003D, IntPtr.Zero, (IntPtr)1, Win.Win32.SendMessageTimeoutFuFlags.SmtoAbortIfHung, 10, out var _);
                     return true;
                 }, null);
                 return null;
@@ -380,7 +379,7 @@ namespace Ranorex.Plugin
 
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.NONE;
+            refineMode = FindRefineMode.None;
 
             if (!Visible)
                 return null;
@@ -430,14 +429,14 @@ namespace Ranorex.Plugin
                 if (!string.IsNullOrEmpty(usemap) && usemap.Length > 1)
                 {
                     retVal.RemoveLast();
-                    refineMode = FindRefineMode.XY;
+                    refineMode = FindRefineMode.SearchHierarchy;
                 }
             }
 
             if (lastAdded != null)
             {
                 if (lastAdded.Tag == "map" || lastAdded.Tag == "option")
-                    refineMode = FindRefineMode.ALL;
+                    refineMode = FindRefineMode.SearchAll;
             }
 
             // The last element has to be removed if etype "option" was found, 
@@ -509,7 +508,7 @@ namespace Ranorex.Plugin
 
         private bool IsRootDisabled()
         {
-            return (Win.Win32.GetWindowStyle(rootHwnd) & Win.Win32.WindowStyles.WS_DISABLED) != 0;
+            return (Win.Win32.GetWindowStyle(rootHwnd) & Win.Win32.WS_DISABLED) != 0;
         }
 
         protected override object[] GetRuntimeTokenValues()

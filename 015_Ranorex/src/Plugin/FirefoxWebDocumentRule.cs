@@ -1,6 +1,6 @@
 using System;
 using Ranorex.Core;
-using Ranorex.Core.IpcRemotingService;
+using static Ranorex.Core.IpcRemotingService;
 using Ranorex.Libs;
 using Win = Ranorex.Core.WinApi;
 
@@ -10,7 +10,7 @@ namespace Ranorex.Plugin
 	{
 		public FirefoxWebDocumentRule() : base("firefox_web_documents", 
             "Creates the default top level web document for the Firefox DOM.",
-            "win32", "firefoxweb", Action.CreateAddElement)
+            "win32", "firefoxweb", Action.Replace)
 		{
 		}
 
@@ -23,9 +23,9 @@ namespace Ranorex.Plugin
 				// collect all top-level windows
 				if (className == "MozillaWindowClass")
 				{
-					var isTopLevel = Win.Win32.GetAncestor(srcElem.Handle, Win.Win32.GetAncestorFlag.Parent) == Win.Win32.GetDesktopWindow();
-                    var isDropDown = (Win.Win32.GetWindowStyle(srcElem.Handle) & Win.Win32.WindowStyles.WS_POPUP) != 0 &&
-                                     (Win.Win32.GetWindowExtendedStyle(srcElem.Handle) & Win.Win32.WindowExtendedStyles.WS_EX_NOACTIVATE) != 0;
+					var isTopLevel = Win.Win32.GetAncestor(srcElem.Handle, Win.Win32.GetAncestorFlag.GetParent) == Win.Win32.GetDesktopWindow();
+                    var isDropDown = (Win.Win32.GetWindowStyle(srcElem.Handle) & Win.Win32.WS_POPUP) != 0 &&
+                                     (Win.Win32.GetWindowExtendedStyle(srcElem.Handle) & Win.Win32.WS_EX_NOACTIVATE) != 0;
 
 					if (IsFirefoxPluginActive(srcElem.ProcessId))
 					{
@@ -52,7 +52,7 @@ namespace Ranorex.Plugin
 				// collect all top-level windows
 				if (className == "WebKit2WebPopupMenuProxyWindowClass")
 				{
-					var isTopLevel = Win.Win32.GetAncestor(srcElem.Handle, Win.Win32.GetAncestorFlag.Parent) == Win.Win32.GetDesktopWindow();
+					var isTopLevel = Win.Win32.GetAncestor(srcElem.Handle, Win.Win32.GetAncestorFlag.GetParent) == Win.Win32.GetDesktopWindow();
 
 					if (isTopLevel)
 					{

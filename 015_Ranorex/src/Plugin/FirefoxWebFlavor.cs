@@ -105,7 +105,7 @@ namespace Ranorex.Plugin
             IntPtr hwnd,
             IDom proxy)
         {
-            var firefoxTabHwnd = Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.Parent);
+            var firefoxTabHwnd = Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.GetParent);
             return matchedWindow.Tabs.Select(t => new FirefoxWebDocumentFlavorElement(
                 proxy, firefoxTabHwnd, hwnd, t.WindowId, t.Index, t.Id, HwndToForm.GetFormForHwnd(hwnd))).ToList();
         }

@@ -26,7 +26,7 @@ namespace Ranorex.Plugin
 
         internal FirefoxWebFlavorElement(FirefoxWebDocumentFlavorElement parentDocument,
             FirefoxWebFlavorElement parentElement, FirefoxWebFlavorElement parentFrameElement,
-            NpPtr elemId, string tag)
+            NpPtr elemId, string tag = null)
             : base("firefoxweb")
         {
             this.parentDocument = parentDocument;
@@ -439,7 +439,7 @@ namespace Ranorex.Plugin
                     return GetStyleAttribute((string)args[0]);
 
                 case "setstyle":
-                    AssertArgumentTypes(new Type[] { typeof(string), typeof(string) }, args, false, true);
+                    AssertArgumentTypes(new Type[] { typeof(string), typeof(string) }, args, new[] { false, true });
                     SetStyleAttribute((string)args[0], (string)args[1]);
                     return null;
 
@@ -566,7 +566,7 @@ namespace Ranorex.Plugin
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
             //By default always ignore children
-            refineMode = FindRefineMode.Ignore;
+            refineMode = FindRefineMode.None;
             return new LinkedList<FlavorElement>();
         }
 

@@ -1,6 +1,6 @@
 using Ranorex.Core;
 using Ranorex.Core.Ipc;
-using Ranorex.Core.IpcRemotingService;
+using static Ranorex.Core.IpcRemotingService;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;

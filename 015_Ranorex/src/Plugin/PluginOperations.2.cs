@@ -37,16 +37,16 @@ namespace Ranorex.Plugin
                         flavorResult.AddLast(fChild as FlavorElement);
                     }
 
-                    result = UidFindResult.Success;
+                    result = UidFindResult.Found;
                     return flavorResult;
                 }
 
-                result = UidFindResult.Error;
+                result = UidFindResult.Failed;
                 return null;
             }
             catch (Exception)
             {
-                result = UidFindResult.Error;
+                result = UidFindResult.Failed;
                 return null;
             }
         }

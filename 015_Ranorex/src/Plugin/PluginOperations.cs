@@ -3,6 +3,7 @@ using Ranorex.Core.WinApi;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ranorex.Libs.WinApi;
 
 namespace Ranorex.Plugin
 {
@@ -39,7 +40,7 @@ namespace Ranorex.Plugin
             {
                if (element.ElementRectangle.Contains(e.ScreenLocation) && element.Visible)
                {
-                  e.AbortRefineMode = FindRefineMode.WalkDown;
+                  e.AbortRefineMode = FindRefineMode.SearchHierarchy;
                   e.Abort = true;
                   return;
                }

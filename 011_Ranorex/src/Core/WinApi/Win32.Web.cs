@@ -14,6 +14,15 @@ namespace Ranorex.Core.WinApi
         /// <summary>The visible window style, as <see cref="GetWindowStyle"/> reports it.</summary>
         public const WindowStyles WS_VISIBLE = WindowStyles.WS_VISIBLE;
 
+        /// <summary>The pop-up window style.</summary>
+        public const WindowStyles WS_POPUP = WindowStyles.WS_POPUP;
+
+        /// <summary>The disabled window style.</summary>
+        public const WindowStyles WS_DISABLED = WindowStyles.WS_DISABLED;
+
+        /// <summary>The extended style of windows that do not become active when clicked.</summary>
+        public const WindowStylesEx WS_EX_NOACTIVATE = WindowStylesEx.WS_EX_NOACTIVATE;
+
         /// <summary>Flags of <see cref="SendMessageWithTimeout"/>.</summary>
         [Flags]
         public enum SendMessageTimeoutFuFlags : uint
@@ -37,6 +46,11 @@ namespace Ranorex.Core.WinApi
 
         /// <summary>Called for each child window; returning false stops the enumeration.</summary>
         public delegate bool EnumWindowsProc(IntPtr hwnd, IntPtr lParam);
+
+        public static WindowStylesEx GetWindowExtendedStyle(IntPtr hwnd)
+        {
+            return NativeUtilityMethods.GetWindowExtendedStyle(hwnd);
+        }
 
         public static int GetCurrentProcessId()
         {

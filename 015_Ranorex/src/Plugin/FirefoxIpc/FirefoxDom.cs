@@ -1,5 +1,5 @@
 using Ranorex.Core.Ipc;
-using Ranorex.Core.IpcRemotingService;
+using static Ranorex.Core.IpcRemotingService;
 using System;
 using System.Collections.Generic;
 
