@@ -4,7 +4,6 @@ using System.Drawing;
 using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.WinApi;
-using WinStructs = Ranorex.Core.WinApi.Structs;
 
 using Ranorex.Plugin.ChromeIpc;
 using NLog;
@@ -72,7 +71,7 @@ namespace Ranorex.Plugin {
 			this.chromeTabIndex = chromeTabIndex;
 			this.browser = browser;
 
-			rootHwnd = Ranorex.Core.WinApi.Win32.GetAncestor(chromePluginHwnd != IntPtr.Zero ? chromePluginHwnd : chromeTabHwnd, Win32.GetAncestorFlag.GaRoot);
+			rootHwnd = Ranorex.Core.WinApi.Win32.GetAncestor(chromePluginHwnd != IntPtr.Zero ? chromePluginHwnd : chromeTabHwnd, Win32.GetAncestorFlag.GetRoot);
 		}
 
 		/// <summary>
@@ -171,9 +170,9 @@ namespace Ranorex.Plugin {
 			get {
 				RefreshChromePluginWindow();
 				var hwnd = chromeTabHwnd;
-				for(int i = 0; i < 4 && (hwnd != IntPtr.Zero); ++i, hwnd = Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.GaParent)) {
+				for(int i = 0; i < 4 && (hwnd != IntPtr.Zero); ++i, hwnd = Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.GetParent)) {
 					var ws = Win32.GetWindowStyle(hwnd);
-					if((ws & Win32.WindowStyles.WS_VISIBLE) == 0)
+					if((ws & Win32.WS_VISIBLE) == 0)
 						return false;
 					if(Win32.IsIconic(hwnd))
 						return false;
@@ -215,7 +214,7 @@ namespace Ranorex.Plugin {
 					Win32.GetWindowRect(chromePluginHwnd, out rect);
 				} else {
 					// Since Q4 2015 chrome added a surface container element so that this findpath always works
-					if(tabFallbackElement == null && !Ranorex.Host.Local.TryFindSingle(RxPath.Parse("/form[@handle='" + this.rootHwnd.ToInt32() + "']/container/container/container/container?/container[@accessiblerole='Document']"), out tabFallbackElement))
+					if(tabFallbackElement == null && !Ranorex.Host.Local.TryFindSingle(RxPath.Parse("/form[@handle='" + ((IntPtr)this.rootHwnd).ToInt32() + "']/container/container/container/container?/container[@accessiblerole='Document']"), out tabFallbackElement))
 						tabFallbackElement = null;
 					if(tabFallbackElement != null)
 						rect = tabFallbackElement.Parent.ScreenRectangle;
@@ -441,7 +440,7 @@ namespace Ranorex.Plugin {
 
 			if(name == "enableaccessiblerenderer") {
 				Win32.EnumChildWindows(this.rootHwnd, delegate(IntPtr h, object s) {
-					Win32.SendMessageWithTimeout(h, 0x003d, IntPtr.Zero, new IntPtr(1), Win32.SendMessageTimeoutFuFlags.SMTO_ABORTIFHUNG, 10, out var pRes);
+					Win32.SendMessageWithTimeout(h, 0x003d, IntPtr.Zero, new IntPtr(1), Win32.SendMessageTimeoutFuFlags.SmtoAbortIfHung, 10, out var pRes);
 					return true;
 				}, null);
 				return null;
@@ -490,7 +489,7 @@ namespace Ranorex.Plugin {
 		/// <param name="screenLocation">The coordinates to search for</param>
 		/// <param name="refineMode">The refine mode.</param>
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode) {
-			refineMode = FindRefineMode.Full;
+			refineMode = FindRefineMode.SearchAll;
 
 			if(!Visible)
 				return null;
@@ -552,14 +551,14 @@ namespace Ranorex.Plugin {
 				var usemap = this.chromeProxy.GetElementValue(current.ElemId, "usemap");
 				if(usemap != null && usemap.Length > 1) {
 					list.RemoveLast();
-					refineMode = FindRefineMode.RemoveLeftRefineRight;
+					refineMode = FindRefineMode.SearchHierarchy;
 				}
 			}
 			
 			// special case: <map> elements can contain <area> elements which are more precise. we don't know, however, until we actually search.
 			if(current != null) {
 				if(current.Tag == "map" || current.Tag == "option") {
-					refineMode = FindRefineMode.RefineLeft;
+					refineMode = FindRefineMode.SearchHierarchy;
 				}
 			}
 
@@ -633,14 +632,14 @@ namespace Ranorex.Plugin {
 			if(!Win32.IsWindow(this.chromeTabHwnd) || !Win32.IsWindow(this.chromePluginHwnd)) {
 				this.chromePluginHwnd = this.chromeTabHwnd = ChromeWebFlavor.GetChildWindowByClassName(rootHwnd, "Chrome_RenderWidgetHostHWND",
 					hwnd =>
-						(Win32.GetWindowStyle(hwnd) & Win32.WindowStyles.WS_VISIBLE) > 0 && Win32.GetClientRect(hwnd, out var r) && r.Width > 0);
+						(Win32.GetWindowStyle(hwnd) & Win32.WS_VISIBLE) > 0 && Win32.GetClientRect(hwnd, out var r) && r.Width > 0);
 				if(this.chromeTabHwnd == IntPtr.Zero)
 					this.chromeTabHwnd = rootHwnd;
 			}
 		}
 
 		private bool IsRootDisabled() {
-			return (Win32.GetWindowStyle(rootHwnd) & Win32.WindowStyles.WS_DISABLED) != 0;
+			return (Win32.GetWindowStyle(rootHwnd) & Win32.WS_DISABLED) != 0;
 		}
 
 		private TabWindowInfo GetTabInfo() {

@@ -5,7 +5,6 @@ using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.WinApi;
 using Ranorex.Libs.Extensions;
-using Ranorex.Plugin.Web;
 using Ranorex.Plugin.ChromeIpc;
 
 namespace Ranorex.Plugin
@@ -207,7 +206,7 @@ namespace Ranorex.Plugin
                     var root = GetRoot(e.FlavorElement.Handle);
                     if (!popup && !IsPopup(root))
                     {
-                        e.AbortRefineMode = FindRefineMode.IgnoreMatchModeAndIndex;
+                        e.AbortRefineMode = FindRefineMode.SearchAll;
                         e.Abort = true;
                     }
                 }

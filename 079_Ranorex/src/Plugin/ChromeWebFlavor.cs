@@ -24,7 +24,7 @@ namespace Ranorex.Plugin {
 				"Creates the default top level web document for the chrome DOM.",
 				"win32",
 				"chromeweb",
-				Action.Append
+				Action.Replace
 			) {
 		}
 
@@ -97,14 +97,14 @@ namespace Ranorex.Plugin {
 		}
 
 		private static bool IsPopupWindow(Win32FlavorElement wfe) {
-			if((Win32.GetWindowStyle(wfe.Handle) & Win32.WindowStyles.WS_POPUP) == 0)
+			if((Win32.GetWindowStyle(wfe.Handle) & Win32.WS_POPUP) == 0)
 				return false;
 
-			return (Win32.GetWindowExtendedStyle(wfe.Handle) & Win32.ExtendedWindowStyles.WS_EX_NOACTIVATE) != 0;
+			return (Win32.GetWindowExtendedStyle(wfe.Handle) & Win32.WS_EX_NOACTIVATE) != 0;
 		}
 
 		private static bool IsTopLevelWindow(Win32FlavorElement wfe) {
-			return Win32.GetAncestor(wfe.Handle, Win32.GetAncestorFlag.GaParent) == Ranorex.Core.WinApi.Win32.GetDesktopWindow();
+			return Win32.GetAncestor(wfe.Handle, Win32.GetAncestorFlag.GetParent) == Ranorex.Core.WinApi.Win32.GetDesktopWindow();
 		}
 	}
 
@@ -121,8 +121,8 @@ namespace Ranorex.Plugin {
 				"Creates MSAA child elements for Chrome dropdown popups.",
 				"chromeweb",
 				MsaaFlavor.Instance.Name,
-				Action.Prepend,
-				new[] { "chrome_web_child_elements" }) {
+				Action.Create,
+				new[] { "chrome_web_child_elements" }, new string[0]) {
 		}
 
 		/// <summary>

@@ -264,7 +264,7 @@ namespace Ranorex.Plugin
                 {
                     //we cannot support pluginspecific attributes because 
                     //we need the tag (static) to query them, dynamic cap is not available when SetAttributeValue has to do its job
-                    attributes.Add(new AttributeDescriptor (expando, "Dynamic HTML attribute."));
+                    attributes.Add(new AttributeDescriptor (expando, "Dynamic HTML attribute.", typeof(string)));
                 }
             }
         }
@@ -421,7 +421,7 @@ namespace Ranorex.Plugin
                 AssertArgumentTypes(new Type[0], args);
                 if (this.IsFrameElement)
                 {
-                    var elemIdInFrame = new NpPtr(elemId.WndId, elemId.TabId, this.FrameElementFrameId);
+                    var elemIdInFrame = new NpPtr(elemId.WndId, elemId.TabId, this.FrameElementFrameId, 0);
                     var ret = Proxy.GetElementValue(elemIdInFrame, "#FRAMEOUTERHTML");
                     return ret;
                 }
@@ -506,7 +506,7 @@ namespace Ranorex.Plugin
 
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.ContinueIfMultipleResults;
+            refineMode = FindRefineMode.None;
             return new LinkedList<FlavorElement>();
         }
 

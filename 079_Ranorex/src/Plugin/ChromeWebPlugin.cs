@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 
 namespace Ranorex.Plugin
 {

@@ -44,8 +44,8 @@ namespace Ranorex.Core.WinApi
             GetChild = 5
         }
 
-        /// <summary>Called for each child window; returning false stops the enumeration.</summary>
-        public delegate bool EnumWindowsProc(IntPtr hwnd, IntPtr lParam);
+        /// <summary>Called for each child window with the caller's state; returning false stops the enumeration.</summary>
+        public delegate bool EnumWindowsProc(IntPtr hwnd, object state);
 
         public static WindowStylesEx GetWindowExtendedStyle(IntPtr hwnd)
         {
@@ -102,9 +102,20 @@ namespace Ranorex.Core.WinApi
             return WebNativeMethods.GetWindow(hwnd, command);
         }
 
-        public static bool EnumChildWindows(IntPtr parent, EnumWindowsProc callback, object lParam)
+        public static bool EnumChildWindows(IntPtr parent, EnumWindowsProc callback, object state)
         {
-            return WebNativeMethods.EnumChildWindows(parent, callback, IntPtr.Zero);
+            WebNativeMethods.EnumProc proc = (hwnd, lParam) => callback(hwnd, state);
+            var result = WebNativeMethods.EnumChildWindows(parent, proc, IntPtr.Zero);
+            GC.KeepAlive(proc);
+            return result;
+        }
+
+        public static bool GetClientRect(IntPtr hwnd, out Rectangle rect)
+        {
+            RECT r;
+            var ok = WebNativeMethods.GetClientRect(hwnd, out r);
+            rect = ok ? Rectangle.FromLTRB(r.Left, r.Top, r.Right, r.Bottom) : Rectangle.Empty;
+            return ok;
         }
 
         public static uint RegisterWindowMessage(string message)
@@ -127,6 +138,12 @@ namespace Ranorex.Core.WinApi
 
         private static class WebNativeMethods
         {
+            public delegate bool EnumProc(IntPtr hwnd, IntPtr lParam);
+
+            [DllImport("user32.dll")]
+            [return: MarshalAs(UnmanagedType.Bool)]
+            public static extern bool GetClientRect(IntPtr hwnd, out RECT rect);
+
             [DllImport("user32.dll")]
             public static extern IntPtr WindowFromPoint(Point point);
 
@@ -141,7 +158,7 @@ namespace Ranorex.Core.WinApi
 
             [DllImport("user32.dll")]
             [return: MarshalAs(UnmanagedType.Bool)]
-            public static extern bool EnumChildWindows(IntPtr parent, EnumWindowsProc callback, IntPtr lParam);
+            public static extern bool EnumChildWindows(IntPtr parent, EnumProc callback, IntPtr lParam);
 
             [DllImport("user32.dll", CharSet = CharSet.Unicode)]
             public static extern uint RegisterWindowMessage(string message);
