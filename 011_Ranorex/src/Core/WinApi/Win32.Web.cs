@@ -14,6 +14,15 @@ namespace Ranorex.Core.WinApi
         /// <summary>The visible window style, as <see cref="GetWindowStyle"/> reports it.</summary>
         public const WindowStyles WS_VISIBLE = WindowStyles.WS_VISIBLE;
 
+        /// <summary>The pop-up window style.</summary>
+        public const WindowStyles WS_POPUP = WindowStyles.WS_POPUP;
+
+        /// <summary>The disabled window style.</summary>
+        public const WindowStyles WS_DISABLED = WindowStyles.WS_DISABLED;
+
+        /// <summary>The extended style of windows that do not become active when clicked.</summary>
+        public const WindowStylesEx WS_EX_NOACTIVATE = WindowStylesEx.WS_EX_NOACTIVATE;
+
         /// <summary>Flags of <see cref="SendMessageWithTimeout"/>.</summary>
         [Flags]
         public enum SendMessageTimeoutFuFlags : uint
@@ -41,8 +50,13 @@ namespace Ranorex.Core.WinApi
             GwChild = GetChild
         }
 
-        /// <summary>Called for each child window; returning false stops the enumeration.</summary>
-        public delegate bool EnumWindowsProc(IntPtr hwnd, IntPtr lParam);
+        /// <summary>Called for each child window with the caller's state; returning false stops the enumeration.</summary>
+        public delegate bool EnumWindowsProc(IntPtr hwnd, object state);
+
+        public static WindowStylesEx GetWindowExtendedStyle(IntPtr hwnd)
+        {
+            return NativeUtilityMethods.GetWindowExtendedStyle(hwnd);
+        }
 
         public static int GetCurrentProcessId()
         {
@@ -94,9 +108,20 @@ namespace Ranorex.Core.WinApi
             return WebNativeMethods.GetWindow(hwnd, command);
         }
 
-        public static bool EnumChildWindows(IntPtr parent, EnumWindowsProc callback, object lParam)
+        public static bool EnumChildWindows(IntPtr parent, EnumWindowsProc callback, object state)
         {
-            return WebNativeMethods.EnumChildWindows(parent, callback, IntPtr.Zero);
+            WebNativeMethods.EnumProc proc = (hwnd, lParam) => callback(hwnd, state);
+            var result = WebNativeMethods.EnumChildWindows(parent, proc, IntPtr.Zero);
+            GC.KeepAlive(proc);
+            return result;
+        }
+
+        public static bool GetClientRect(IntPtr hwnd, out Rectangle rect)
+        {
+            RECT r;
+            var ok = WebNativeMethods.GetClientRect(hwnd, out r);
+            rect = ok ? Rectangle.FromLTRB(r.Left, r.Top, r.Right, r.Bottom) : Rectangle.Empty;
+            return ok;
         }
 
         public static uint RegisterWindowMessage(string message)
@@ -119,6 +144,12 @@ namespace Ranorex.Core.WinApi
 
         private static class WebNativeMethods
         {
+            public delegate bool EnumProc(IntPtr hwnd, IntPtr lParam);
+
+            [DllImport("user32.dll")]
+            [return: MarshalAs(UnmanagedType.Bool)]
+            public static extern bool GetClientRect(IntPtr hwnd, out RECT rect);
+
             [DllImport("user32.dll")]
             public static extern IntPtr WindowFromPoint(Point point);
 
@@ -133,7 +164,7 @@ namespace Ranorex.Core.WinApi
 
             [DllImport("user32.dll")]
             [return: MarshalAs(UnmanagedType.Bool)]
-            public static extern bool EnumChildWindows(IntPtr parent, EnumWindowsProc callback, IntPtr lParam);
+            public static extern bool EnumChildWindows(IntPtr parent, EnumProc callback, IntPtr lParam);
 
             [DllImport("user32.dll", CharSet = CharSet.Unicode)]
             public static extern uint RegisterWindowMessage(string message);
