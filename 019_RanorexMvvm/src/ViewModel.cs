@@ -165,6 +165,16 @@ namespace Ranorex.Mvvm
             }
         }
 
+        protected bool SetProperty<T>(ref T backingField, T value, System.Linq.Expressions.Expression<Func<T>> property)
+        {
+            return SetProperty(ref backingField, value, ((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+        }
+
+        protected void OnPropertyChanged<T>(System.Linq.Expressions.Expression<Func<T>> property)
+        {
+            OnPropertyChanged(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+        }
+
         public void ShowMessage(Binding.Message message)
         {
             // Each dismissal clears the current message, whichever message is shown at that time.

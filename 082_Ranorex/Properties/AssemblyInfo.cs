@@ -31,3 +31,6 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Plugin.WebDriver")]
 [assembly: InternalsVisibleTo("Ranorex.Tools.LicenseService")]
 [assembly: InternalsVisibleTo("Ranorex.MSBuildTasks")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.Jira")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Core")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.ADO")]

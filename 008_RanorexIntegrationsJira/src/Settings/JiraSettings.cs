@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ranorex.Common;
-using Ranorex.Common.Contracts;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
 using Ranorex.Contracts.Integrations;

@@ -5,7 +5,6 @@ using Ranorex.Contracts.Core;
 using Ranorex.Contracts.Integrations.Jira;
 using Ranorex.Contracts.Integrations.Jira.JiraModel;
 using Ranorex.Contracts.Integrations.Studio;
-using Ranorex.Contracts.Integrations.Studio.Wizard;
 
 namespace Ranorex.Integrations.Jira.Settings
 {

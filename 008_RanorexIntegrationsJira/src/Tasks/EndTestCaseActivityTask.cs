@@ -1,7 +1,7 @@
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Contracts.Integrations;
-using Ranorex.Core.BaseServices;
+using static Ranorex.Core.BaseServices;
 using Ranorex.Core.Monitoring;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;

@@ -39,7 +39,7 @@ namespace Ranorex.Integrations.Jira.Tasks
         private readonly IJqlBuilder jqlBuilder;
 
         public UpdateJiraIssueTask(
-            IDataStore<JiraSettingsDto> settings,
+            Contracts.Integrations.IDataStore<JiraSettingsDto> settings,
             IJiraApi api,
             IVariableService vars,
             IJqlBuilder jqlBuilder,

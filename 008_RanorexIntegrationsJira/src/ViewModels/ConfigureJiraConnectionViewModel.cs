@@ -4,7 +4,7 @@ namespace Ranorex.Integrations.Jira.ViewModels
   using Ranorex.Mvvm.ViewModels.Navigation;
   using Resources;
   using Contracts.Credential;
-  using Services.Connection.ViewModels;
+  using Ranorex.Integrations.Services.Connection.ViewModels;
   using Settings;
   using Contracts.Integrations.Jira;
   using Common.Types;

@@ -10,6 +10,7 @@ namespace Ranorex.Integrations.Jira.ViewModels
   using Settings;
   using Contracts.Integrations.Jira;
   using Common.Types;
+  using JiraModel = Ranorex.Contracts.Integrations.Jira.JiraModel;
 
   /// <summary>
   /// Contains all relevant information and actions to be operated on

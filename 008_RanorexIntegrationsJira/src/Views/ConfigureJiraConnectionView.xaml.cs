@@ -5,6 +5,8 @@ using System.Windows.Input;
 
 namespace Ranorex.Integrations.Jira.Views
 {
+    using KeyEventArgs = System.Windows.Input.KeyEventArgs;
+
     internal partial class ConfigureJiraConnectionView
     {
         /// <summary>

@@ -37,3 +37,6 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Plugin.WebDriver")]
 [assembly: InternalsVisibleTo("Ranorex.LicenseManager")]
 [assembly: InternalsVisibleTo("Ranorex.MSBuildTasks")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.Jira")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Core")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.ADO")]

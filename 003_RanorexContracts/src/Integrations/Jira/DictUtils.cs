@@ -15,7 +15,7 @@ namespace Ranorex.Contracts.Integrations.Jira
             return (IReadOnlyDictionary<TKey, TValue>)dict[key];
         }
 
-        public static Dictionary<TKey, TValue> CopyDict<TKey, TValue>(IReadOnlyDictionary<TKey, TValue> src)
+        public static Dictionary<TKey, TValue> CopyDict<TKey, TValue>(this IReadOnlyDictionary<TKey, TValue> src)
         {
             var dict = new Dictionary<TKey, TValue>(src.Count);
             foreach (var keyValuePair in src)

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace Ranorex.Integrations.Jira.Services
+{
+    internal interface IJiraUserIdResolver
+    {
+        Task<string> GetUserIdAsync(string username);
+    }
+}
