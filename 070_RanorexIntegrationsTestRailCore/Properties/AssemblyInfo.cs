@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Controls")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Service")]
