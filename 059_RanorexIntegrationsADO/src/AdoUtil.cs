@@ -1,6 +1,6 @@
 using System.IO;
 using Ranorex.Contracts.Integrations.ADO;
-using Ranorex.Libs.Services;
+using static Ranorex.Libs.Services;
 
 namespace Ranorex.Integrations.ADO;
 
