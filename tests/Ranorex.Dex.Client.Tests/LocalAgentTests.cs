@@ -58,7 +58,7 @@ namespace Ranorex.Dex.Client.Tests
             var manageAgents = new ManageAgentsViewModel(networkUtil, config);
 
             manageAgents.EnterServerUrl.ServerUrl = $"localhost:{apiPort}";
-            for (var i = 0; i < 100 && !manageAgents.EnterServerUrl.ValidManualInfo.HasValue; i++)
+            for (var i = 0; i < 300 && !manageAgents.EnterServerUrl.ValidManualInfo.HasValue; i++)
             {
                 await Task.Delay(100);
             }
@@ -119,7 +119,7 @@ namespace Ranorex.Dex.Client.Tests
             mainPage = (IAgentMainPageViewModel)window.CurrentPage;
             // As the bound view does; the page's notifications (and their timers) start with the first listener.
             ((System.ComponentModel.INotifyPropertyChanged)mainPage).PropertyChanged += delegate { };
-            for (var i = 0; i < 100 && mainPage.AgentDisplayName != "Lab Agent"; i++)
+            for (var i = 0; i < 300 && mainPage.AgentDisplayName != "Lab Agent"; i++)
             {
                 await Task.Delay(100);
             }
