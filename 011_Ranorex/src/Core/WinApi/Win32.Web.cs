@@ -105,13 +105,13 @@ namespace Ranorex.Core.WinApi
 
         public static IntPtr GetWindow(IntPtr hwnd, GetWindowCommand command)
         {
-            return WebNativeMethods.GetWindow(hwnd, command);
+            return NativeMethods.GetWindow(hwnd, (GetWindow_Cmd)command);
         }
 
         public static bool EnumChildWindows(IntPtr parent, EnumWindowsProc callback, object state)
         {
-            WebNativeMethods.EnumProc proc = (hwnd, lParam) => callback(hwnd, state);
-            var result = WebNativeMethods.EnumChildWindows(parent, proc, IntPtr.Zero);
+            NativeMethods.EnumWindowProc proc = (hwnd, lParam) => callback(hwnd, state);
+            var result = NativeMethods.EnumChildWindows(parent, proc, IntPtr.Zero);
             GC.KeepAlive(proc);
             return result;
         }
@@ -119,7 +119,7 @@ namespace Ranorex.Core.WinApi
         public static bool GetClientRect(IntPtr hwnd, out Rectangle rect)
         {
             RECT r;
-            var ok = WebNativeMethods.GetClientRect(hwnd, out r);
+            var ok = GetClientRect(hwnd, out r);
             rect = ok ? Rectangle.FromLTRB(r.Left, r.Top, r.Right, r.Bottom) : Rectangle.Empty;
             return ok;
         }
@@ -132,7 +132,7 @@ namespace Ranorex.Core.WinApi
         public static bool SendMessageWithTimeout(IntPtr hwnd, uint message, IntPtr wParam, IntPtr lParam,
             SendMessageTimeoutFuFlags flags, int timeout, out IntPtr result)
         {
-            return WebNativeMethods.SendMessageTimeout(hwnd, message, wParam, lParam, flags, (uint)timeout, out result) != IntPtr.Zero;
+            return NativeMethods.SendMessageTimeout(hwnd, message, wParam, lParam, (SendMessageTimeoutFlags)flags, (uint)timeout, out result) != IntPtr.Zero;
         }
 
         public static object ObjectFromLresult(IntPtr lResult, ref Guid riid, IntPtr wParam)
@@ -144,12 +144,6 @@ namespace Ranorex.Core.WinApi
 
         private static class WebNativeMethods
         {
-            public delegate bool EnumProc(IntPtr hwnd, IntPtr lParam);
-
-            [DllImport("user32.dll")]
-            [return: MarshalAs(UnmanagedType.Bool)]
-            public static extern bool GetClientRect(IntPtr hwnd, out RECT rect);
-
             [DllImport("user32.dll")]
             public static extern IntPtr WindowFromPoint(Point point);
 
@@ -159,19 +153,8 @@ namespace Ranorex.Core.WinApi
             [DllImport("user32.dll")]
             public static extern IntPtr SetFocus(IntPtr hwnd);
 
-            [DllImport("user32.dll")]
-            public static extern IntPtr GetWindow(IntPtr hwnd, GetWindowCommand command);
-
-            [DllImport("user32.dll")]
-            [return: MarshalAs(UnmanagedType.Bool)]
-            public static extern bool EnumChildWindows(IntPtr parent, EnumProc callback, IntPtr lParam);
-
             [DllImport("user32.dll", CharSet = CharSet.Unicode)]
             public static extern uint RegisterWindowMessage(string message);
-
-            [DllImport("user32.dll")]
-            public static extern IntPtr SendMessageTimeout(IntPtr hwnd, uint message, IntPtr wParam, IntPtr lParam,
-                SendMessageTimeoutFuFlags flags, uint timeout, out IntPtr result);
 
             [DllImport("oleacc.dll")]
             public static extern int ObjectFromLresult(IntPtr lResult, [In] ref Guid riid, IntPtr wParam,
