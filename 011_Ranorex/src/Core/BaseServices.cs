@@ -54,6 +54,13 @@ namespace Ranorex.Core
 				locator.RegisterInstance<ITestSuiteMonitorSink>(monitor);
 				locator.RegisterInstance<IPauseResumeService>(new PauseResumeService(monitor));
 			}
+			if (!locator.CanGetInstance(typeof(Reporting.Activities.Interfaces.IPdfCreator), string.Empty))
+			{
+				// the PDF report engine is its own assembly beside the core's; registered where it is deployed
+				var pdfCreator = Type.GetType("Ranorex.PDFReport.PDF.PDFCreator, Ranorex.PDFReport", false);
+				if (pdfCreator != null)
+					locator.RegisterInstance((Reporting.Activities.Interfaces.IPdfCreator)Activator.CreateInstance(pdfCreator, true));
+			}
 		}
 
 		public sealed class TestOverride : IDisposable

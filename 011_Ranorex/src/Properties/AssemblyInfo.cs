@@ -4,6 +4,8 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Bootstrapper")]
 [assembly: InternalsVisibleTo("Ranorex.Controls")]
 [assembly: InternalsVisibleTo("Ranorex.Controls.Wpf")]
+[assembly: InternalsVisibleTo("Ranorex.PDFReport")]
+[assembly: InternalsVisibleTo("Ranorex.PDFReport.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]
 [assembly: InternalsVisibleTo("Ranorex.AgentExecutor")]
 [assembly: InternalsVisibleTo("Ranorex.Libs.SourceControl")]

@@ -5,6 +5,10 @@ using MigraDoc.DocumentObjectModel.Tables;
 
 namespace Ranorex.PDFReport.PDF
 {
+    using Cell = MigraDoc.DocumentObjectModel.Tables.Cell;
+    using DateTime = System.DateTime;
+    using Row = MigraDoc.DocumentObjectModel.Tables.Row;
+
     /// <summary>
     /// Builds the table of contents rows in PDFCreator.headerTable, each linked both ways with the
     /// heading it points to.

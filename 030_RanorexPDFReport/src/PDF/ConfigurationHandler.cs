@@ -7,6 +7,7 @@ using MigraDoc.DocumentObjectModel;
 using System.IO;
 using System.Drawing.Text;
 using Ranorex.PDFReport.Resources;
+using Ranorex.Core.Testing;
 
 namespace Ranorex.PDFReport.PDF
 {

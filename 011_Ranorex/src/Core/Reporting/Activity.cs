@@ -271,9 +271,11 @@ namespace Ranorex.Core.Reporting
                 var a = activity;
                 printer.TagOpen("activity")
                        .Attribute("type", a.TypeName)
-                       .Attribute("result", (a.Status == ActivityStatus.Pending ? ActivityStatus.Success : a.Status).ToString())
-                       .Attribute("timestamp", a.BeginTime.ToString(CultureInfo.InvariantCulture))
-                       .Attribute("duration", a.TotalDuration.ToString(CultureInfo.InvariantCulture) + "ms")
+                       .Attribute("result", (a.Status == ActivityStatus.Pending ? ActivityStatus.Success : a.Status).ToString());
+                // the root writes its own timestamp (with the ISO form beside it)
+                if (!(a is RootActivity))
+                    printer.Attribute("timestamp", a.BeginTime.ToString(CultureInfo.InvariantCulture));
+                printer.Attribute("duration", a.TotalDuration.ToString(CultureInfo.InvariantCulture) + "ms")
                        .Attribute("totalerrorcount", a.TotalErrorCount.ToString(CultureInfo.InvariantCulture))
                        .Attribute("totalwarningcount", a.TotalWarningCount.ToString(CultureInfo.InvariantCulture))
                        .Attribute("totalsuccesscount", a.TotalSuccessCount.ToString(CultureInfo.InvariantCulture))

@@ -62,6 +62,10 @@ namespace Ranorex.Core.Testing
 
             public static readonly string SingleReportPDFDirectory = "SingleReportPDF";
 
+            public static readonly int ImageSizeInPercentage = 100;
+
+            public static readonly long ImageQuality = 75;
+
             public static readonly string ReportDescription = "";
 
             public static readonly bool FilterSuccess = true;
@@ -272,6 +276,8 @@ namespace Ranorex.Core.Testing
             IncludeImages = Defaults.IncludeImages;
             IncludeRecordings = Defaults.IncludeRecordings;
             SingleReportPDFDirectory = Defaults.SingleReportPDFDirectory;
+            ImageSizeInPercentage = Defaults.ImageSizeInPercentage;
+            ImageQuality = Defaults.ImageQuality;
             ReportDescription = Defaults.ReportDescription;
             FilterSuccess = Defaults.FilterSuccess;
             FilterFailed = Defaults.FilterFailed;
@@ -460,6 +466,16 @@ namespace Ranorex.Core.Testing
         /// the directory, where the pdf report should be written to
         /// </summary>
         public string SingleReportPDFDirectory { get; set; }
+
+        /// <summary>
+        /// the size of the images in the pdf, in percent of the page width (0 - 100)
+        /// </summary>
+        public int ImageSizeInPercentage { get; set; } = Defaults.ImageSizeInPercentage;
+
+        /// <summary>
+        /// the quality of the images in the pdf (0 - 100)
+        /// </summary>
+        public long ImageQuality { get; set; } = Defaults.ImageQuality;
 
         /// <summary>
         /// the general description of a report
