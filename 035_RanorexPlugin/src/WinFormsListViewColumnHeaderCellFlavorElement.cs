@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Ranorex.Core;
-using Ranorex.Plugin.WinForms.RemotelyInvokedMethods;
+using static Ranorex.Plugin.WinForms.RemotelyInvokedMethods;
 using Ranorex.Plugin.WinForms;
 
 using ListViewMethods = Ranorex.Plugin.WinForms.RemotelyInvokedMethods.ListView;

@@ -4,11 +4,10 @@ using System.Reflection;
 using System.Windows.Forms;
 
 using Ranorex.Core;
-using Ranorex.Core.Win32.Native;
 using Ranorex.Plugin.WinForms;
 using Ranorex.Plugin.WinForms.ControlTypes;
 using Win32ListViewColumnFlavorElement = Ranorex.Plugin.Win32ListViewColumnFlavorElement;
-using Ranorex.Plugin.WinForms.RemotelyInvokedMethods;
+using static Ranorex.Plugin.WinForms.RemotelyInvokedMethods;
 
 using ListView = Ranorex.Plugin.WinForms.RemotelyInvokedMethods.ListView;
 
@@ -21,7 +20,7 @@ namespace Ranorex.Plugin
 		public WinFormsListViewDetailsRule()
 			: base("winforms_listview_details",
                 "Creates elements for .NET Windows Forms ListView controls in Details mode.",
-                WinFormsFlavor.name, WinFormsFlavor.name)
+                WinFormsFlavor.name, WinFormsFlavor.name, Action.Create)
 		{
 		}
 

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 using Ranorex.Core;
 using Ranorex.Plugin.WinForms;
-using Ranorex.Plugin.WinForms.RemotelyInvokedMethods;
+using static Ranorex.Plugin.WinForms.RemotelyInvokedMethods;
 
 using ListViewMethods = Ranorex.Plugin.WinForms.RemotelyInvokedMethods.ListView;
 

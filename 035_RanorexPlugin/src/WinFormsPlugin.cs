@@ -5,11 +5,8 @@ using System.Reflection;
 using NLog;
 
 using Ranorex.Core;
-using Ranorex.Core.Hosting;
-using Ranorex.Core.IPC;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Utils.Help;
-using Ranorex.Plugin.CustomControls.Mescius.FpSpread.Rules;
 using Ranorex.Plugin.CustomControls.Mescius.GcMultiRow.Rules;
 using Ranorex.Plugin.CustomControls.PosListBox.Rules;
 using Ranorex.Plugin.WinForms;
@@ -45,28 +42,28 @@ namespace Ranorex.Plugin
                             "Capability of a .NET Windows Forms control.",
                             WinFormsCapIcons.WinForm,
                             false,
-                            actions: new[] {
+                            new[] {
                                 new ActionDescriptor("GetPropertyValue",
                                                  "Gets the (serializable) value of the specified control property.",
                                                  new ActionDescriptor.Argument("returns", typeof(object),
-                                                                               "The value of the property."),
+                                                                               "The value of the property."), new[] {
                                                  new ActionDescriptor.Argument("flags", typeof(BindingFlags),
                                                                                "A combination of flags that further specify which property to get."),
                                                  new ActionDescriptor.Argument("name", typeof(string),
-                                                                               "The name of the property.")),
+                                                                               "The name of the property.")}),
                                 new ActionDescriptor("SetPropertyValue",
                                                  "Sets the (serializable) value of the specified control property.",
-                                                 null,
+                                                 null, new[] {
                                                  new ActionDescriptor.Argument("flags", typeof(BindingFlags),
                                                                                "A combination of flags that further specify which property to set."),
                                                  new ActionDescriptor.Argument("name", typeof(string),
                                                                                "The name of the property."),
                                                  new ActionDescriptor.Argument("value", typeof(object),
-                                                                               "The value (must be serializable) to set the property to.")),
+                                                                               "The value (must be serializable) to set the property to.")}),
                                 new ActionDescriptor("InvokeMethod",
                                                 "Invokes the specified method on the control. All parameters and the return value need to be serializable.",
                                                 new ActionDescriptor.Argument("returns", typeof(object),
-                                                                               "The (serializable) return value of the invoked method."),
+                                                                               "The (serializable) return value of the invoked method."), new[] {
                                                  new ActionDescriptor.Argument("flags", typeof(BindingFlags),
                                                                                "A combination of flags that further specify which method to invoke."),
                                                  new ActionDescriptor.Argument("name", typeof(string),
@@ -74,19 +71,19 @@ namespace Ranorex.Plugin
                                                  new ActionDescriptor.Argument("args", typeof(object[]),
                                                                                "The (serializable) values passed as parameters to the method."),
                                                  new ActionDescriptor.Argument("timeout", typeof(Duration),
-                                                                               "The timeout for this action. The action will return after the timeout even if the method has not yet finished executing.")),
+                                                                               "The timeout for this action. The action will return after the timeout even if the method has not yet finished executing.")}),
                                 new ActionDescriptor("InvokeRemotely",
                                                 "Invokes the delegate remotely at the control. All parameters and the return value need to be serializable.",
                                                 new ActionDescriptor.Argument("returns", typeof(object),
-                                                                               "The (serializable) return value of the remotely invoked delegate."),
+                                                                               "The (serializable) return value of the remotely invoked delegate."), new[] {
                                                  new ActionDescriptor.Argument("deleg", typeof(RemotelyInvokedDelegate),
                                                                                "The delegate to invoke at the remote control."),
                                                  new ActionDescriptor.Argument("inputData", typeof(object),
                                                                                "The (serializable) input data passed to the delegate at the remote control."),
                                                  new ActionDescriptor.Argument("timeout", typeof(Duration),
-                                                                               "The timeout for this action. The action will return after the timeout even if the delegate has not yet finished executing.")),
+                                                                               "The timeout for this action. The action will return after the timeout even if the delegate has not yet finished executing.")}),
                          },
-                         attributes: new AttributeDescriptor[]
+                         new AttributeDescriptor[]
                          {
                              new AttributeDescriptor("ControlName",
                                                 "The name of the Windows Forms control.", typeof(string),
@@ -101,24 +98,22 @@ namespace Ranorex.Plugin
                                                 "The (short) type name of the Windows Forms control.",
                                                 typeof(string),
                                                 105)
-                         }, nameAttributeName: "controlname", textAttributeName: "controltext"),
+                         }, "controlname", "controltext"),
                     new Capability(WinForms11CapabilityDisplayName, WinForms11CapabilityDisplayName,
                                    "Capability of a .NET 1.1 Windows Forms control.",
                                    WinFormsCapIcons.WinForm,
-                                   false, actions: new ActionDescriptor[0],
-                                   attributes: new AttributeDescriptor[]
+                                   false, new ActionDescriptor[0],
+                                   new AttributeDescriptor[]
                                    {
                                        new AttributeDescriptor("ControlName", "The name of the Windows Forms control.",
                                            typeof(string), 150)
-                                   }, nameAttributeName: "controlname")
-                    }, flavors: new[] { WinFormsFlavor.Instance },
+                                   }, "controlname", null)
+                    }, new[] { WinFormsFlavor.Instance },
                 new LineageGlueRule[] {
                     new WinFormsRule(),
                     new WinFormsListViewDetailsRule(),
                     new WinFormsPosLixBoxChildrenRule(),
                     new WinFormsPosLixBoxRule(),
-                    new WinFormsFpSpreadRule(),
-                    new WinFormsFpSpreadChildrenRule(),
                     new WinFormsGcMultiRowRule(),
                     new WinFormsGcMultiRowChildrenRule(),
                 },

@@ -79,7 +79,7 @@ namespace Ranorex.Plugin
             {
                 // If no Windows Forms element was created, limitations are attached to the
                 // original element instead.
-                element = state.SourceElement;
+                element = (Element)state.SourceElement;
             }
 
             foreach (var c2 in limitations)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Ranorex.Core;
-using Ranorex.Plugin.WinFormsProxy;
 
 namespace Ranorex.Plugin
 {
@@ -15,8 +14,8 @@ namespace Ranorex.Plugin
         public WinFormsWpfHostRule() :
             base("winforms_wpfhost", "Creates elements for .NET Windows Forms controls that are hosted by a WPF application.",
                 UiaFlavor.Instance.Name, WinFormsFlavor.name,
-                Action.Add,
-                childrenNames: new string[] { "uia_child" })
+                Action.Create,
+                new string[0], new string[] { "uia_child" })
         {
         }
 

@@ -8,9 +8,13 @@ using System.Text;
 using System.Windows.Forms;
 using Ranorex.Libs.WinApi;
 using RECT = Ranorex.Libs.WinApi.RECT;
+using Ranorex.Plugin.WinForms.Mescius;
+using Ranorex.Plugin.WinForms.Core.Automation.CustomControls.Mescius;
 
 namespace Ranorex.Plugin.WinForms
 {
+	using Control = System.Windows.Forms.Control;
+
 	static internal class RemotelyInvokedMethods
 	{
 		public static object GetControlTypeLineage(Control control, object inputData)
@@ -2044,7 +2048,7 @@ namespace Ranorex.Plugin.WinForms
 
 				if (NativeMethods.GetWindowRect(hwnd, out rect))
 				{
-					return rect.ToRectangle();
+					return RECTExtensions.ToRectangle(rect);
 				}
 
 				return Rectangle.Empty;
@@ -2357,7 +2361,7 @@ namespace Ranorex.Plugin.WinForms
 				return subItemIndex;
 			}
 
-		    private static object InvokeGroupFunc(Control control, object inputData, RxFunc<ListViewGroup, object> groupFunc)
+		    private static object InvokeGroupFunc(Control control, object inputData, Func<ListViewGroup, object> groupFunc)
 		    {
 		        var listView = (System.Windows.Forms.ListView) control;
 		        var indexStore = (IndexStore) inputData;

@@ -30,6 +30,7 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.Delphi", "delphi", new[] { "delphi" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.Msaa", "msaa", new[] { "msaa" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.Uia", "uia", new[] { "uia" }, new string[0], "UIAutomationClient"),
+            new PluginEntry("Ranorex.Plugin.WinForms", "winforms", new[] { "winforms" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.WinForms.Core", "winforms.core", new[] { "winforms.core" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.RawText", "rawtext", new[] { "rawtext" }, new[] { "win32" }),
         };

@@ -77,7 +77,7 @@ public sealed class WinFormsPosListBoxFlavorElement : WinFormsBaseFlavorElement
         out FindRefineMode refineMode)
     {
         // No children are found from a point. Cells are reached through the element tree only.
-        refineMode = FindRefineMode.Direct;
+        refineMode = FindRefineMode.None;
         return null;
     }
 

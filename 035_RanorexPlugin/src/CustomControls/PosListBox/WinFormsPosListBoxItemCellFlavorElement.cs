@@ -110,7 +110,7 @@ namespace Ranorex.Plugin.CustomControls.PosListBox
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation,
             out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.Direct;
+            refineMode = FindRefineMode.None;
             return null;
         }
 

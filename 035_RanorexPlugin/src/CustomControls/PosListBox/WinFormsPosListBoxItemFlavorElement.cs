@@ -103,7 +103,7 @@ public sealed class WinFormsPosListBoxItemFlavorElement : FlavorElement
 
     public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
     {
-        refineMode = FindRefineMode.DescendantsOnly;
+        refineMode = FindRefineMode.SearchHierarchy;
         return null;
     }
 

@@ -124,7 +124,7 @@ public class WinFormsGcMultiRowCellItemFlavorElement(
                 // Values longer than 80 characters are cut to 80 and an ellipsis is added, so a
                 // name is at most prefix plus 81 characters.
                 if (valueText.Length > 80)
-                    valueText = valueText[..80] + "…";
+                    valueText = valueText.Substring(0, 80) + "…";
 
                 // An empty value falls back to the cell type name, such as "r0c1:TextBoxCell", so
                 // empty cells still get distinct names.
@@ -197,7 +197,7 @@ public class WinFormsGcMultiRowCellItemFlavorElement(
 
     public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
     {
-        refineMode = FindRefineMode.DescendantsOnly;
+        refineMode = FindRefineMode.SearchHierarchy;
         return null;
     }
 
@@ -217,7 +217,7 @@ public class WinFormsGcMultiRowCellItemFlavorElement(
         // Takes off a trailing "Cell" with a case-sensitive check, so "CheckBoxCell" becomes
         // "checkbox".
         if (normalized.EndsWith("Cell", StringComparison.Ordinal))
-            normalized = normalized[..^4];
+            normalized = normalized.Substring(0, normalized.Length - 4);
 
         return normalized.ToLowerInvariant();
     }

@@ -4,6 +4,7 @@ using System.Drawing;
 using NLog;
 using Ranorex.Core;
 using Ranorex.Plugin.WinForms;
+using Ranorex.Plugin.WinForms.Mescius;
 
 namespace Ranorex.Plugin.CustomControls.Mescius.GcMultiRow;
 
@@ -51,7 +52,7 @@ internal class WinFormsGcMultiRowItemFlavorElement(WinFormsFlavorElement wfe)
     public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation,
                                                                              out FindRefineMode refineMode)
     {
-        refineMode = FindRefineMode.DescendantsOnly;
+        refineMode = FindRefineMode.SearchHierarchy;
         try
         {
             // The hit test must return at least three entries: scope, then a row or section index,

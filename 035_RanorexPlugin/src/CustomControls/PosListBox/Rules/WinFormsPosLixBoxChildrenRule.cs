@@ -13,7 +13,7 @@ namespace Ranorex.Plugin.CustomControls.PosListBox.Rules
         /// Constructor intializing LineageGlueRule class.
         /// </summary>
         public WinFormsPosLixBoxChildrenRule()
-          : base("pos_winforms_child", "Creates PosListBox children", WinFormsFlavor.name, WinFormsFlavor.name, Action.Append, new string[] { "winforms" }, new string[0])
+          : base("pos_winforms_child", "Creates PosListBox children", WinFormsFlavor.name, WinFormsFlavor.name, Action.Create, new string[] { "winforms" }, new string[0])
         {
         }
 

@@ -14,7 +14,7 @@ namespace Ranorex.Plugin.CustomControls.Mescius.GcMultiRow.Rules
 
     public WinFormsGcMultiRowChildrenRule()
       : base("winforms_gcmultirow_child", "Rule for GcMultiRow children controls.",
-      WinFormsFlavor.name, WinFormsFlavor.name, Action.Glue,
+      WinFormsFlavor.name, WinFormsFlavor.name, Action.Create,
       new[] { "winforms" }, Array.Empty<string>())
     {
     }
@@ -248,16 +248,16 @@ namespace Ranorex.Plugin.CustomControls.Mescius.GcMultiRow.Rules
     /// Never throws; on a failed or mistyped reply it returns a default CellTypeInfo, and the
     /// failure is logged at debug level with the scope from the first argument.
     /// </summary>
-    private static WinForms.CellTypeInfo
+    private static WinForms.Mescius.CellTypeInfo
       TryGetCellTypeInfo(WinFormsFlavorElement wfe,
       object[] inputData)
     {
-      var cellTypeInfo = new WinForms.CellTypeInfo();
+      var cellTypeInfo = new WinForms.Mescius.CellTypeInfo();
 
       try
       {
         if (wfe.InvokeRemotely(RemotelyInvokedMethods.GcMultiRow.GetCellTypeInfo,
-          (object)inputData) is WinForms.CellTypeInfo data)
+          (object)inputData) is WinForms.Mescius.CellTypeInfo data)
         {
           cellTypeInfo = data;
         }
