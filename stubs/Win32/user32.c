@@ -16,8 +16,22 @@ void *SetParent(void *child, void *newParent)
     return 0;
 }
 
-/* no window exists besides the desktop's, which no job here asks about by handle */
+/* the desktop window, the only window there is (the handle Windows gives its desktop) */
+#define DESKTOP_WINDOW ((void *)0x10010)
+
+void *GetDesktopWindow(void)
+{
+    return DESKTOP_WINDOW;
+}
+
+/* no window exists besides the desktop */
 int IsWindow(void *hwnd)
+{
+    return hwnd == DESKTOP_WINDOW;
+}
+
+/* related windows (child, next, owner, ...): the desktop has no top-level windows */
+void *GetWindow(void *hwnd, unsigned int cmd)
 {
     return 0;
 }
