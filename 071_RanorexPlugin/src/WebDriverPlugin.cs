@@ -1,5 +1,5 @@
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Libs;
 using Ranorex.Plugin.Integrate;
 using Ranorex.Plugin.Integrate.Capabilities;
@@ -22,12 +22,12 @@ namespace Ranorex.Plugin
         public WebDriverPlugin() : base(
             name: "WebDriver",
             description: Localization.PluginDescription,
-            site: "http://vendor.example",
-            capabilities: InitCapabilities(),
+            url: "http://vendor.example",
+            capabilites: InitCapabilities(),
             flavors: InitFlavors(),
             glueRules: InitGlueRules(),
-            adapters: InitAdapters(),
-            customParams: InitCustomParams()
+            adapterTypes: InitAdapters(),
+            configurationParams: InitCustomParams()
         )
         {
         }

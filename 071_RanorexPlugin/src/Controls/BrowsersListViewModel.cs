@@ -12,7 +12,7 @@ namespace Ranorex.Plugin.Controls {
 	using Ranorex.Controls.Services;
 	using Ranorex.Core;
 	using Ranorex.Core.Remote;
-	using Ranorex.Core.Util;
+	using static Ranorex.Core.Util;
 	using Ranorex.Mvvm;
 	using Ranorex.Mvvm.Commands;
 	using Ranorex.Plugin.Driver;

@@ -1,8 +1,9 @@
 using System.Windows.Controls;
+using Ranorex.Core.Remote;
 
 namespace Ranorex.Plugin.Controls
 {
-  public partial class EndpointDetailsView : UserControl
+  public partial class EndpointDetailsView : UserControl, IEndpointDetailsControl
   {
     public EndpointDetailsView()
     {

@@ -1,23 +1,16 @@
 using Ranorex.Common.Extensions;
-using Ranorex.Common.ServiceManagement;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Core;
 using Ranorex.Core.Config;
 using Ranorex.Core.Remote;
 using Ranorex.Core.Remote.Service;
-using Ranorex.Core.Runtime;
 using Ranorex.Libs;
-using Ranorex.Libs.Health;
 using Ranorex.Mvvm;
-using Ranorex.Mvvm.Common.Utils;
-using Ranorex.Plugin.Controls.Configs;
 using Ranorex.Plugin.Integrate;
+using Ranorex.Plugin.Controls.Configs;
 using System;
 
-using static Ranorex.Core.Service.BasicDataProviderService;
-using static Ranorex.Core.Service.ICustomerFamilyService;
-using static Ranorex.Core.Service.IRuntimeInfoService;
 
 namespace Ranorex.Plugin.Controls {
 	internal class EndpointDetailsViewModel : ViewModel {

@@ -7,10 +7,13 @@ using Ranorex.Common.Time;
 using Ranorex.Common.Validation;
 using Ranorex.Libs.PerformanceLogger;
 using static Ranorex.Common.Time.ITimerExtensions;
+using ITimer = Ranorex.Common.Time.ITimer;
 using static Ranorex.Libs.PerformanceLogger.Performance;
 
 namespace Ranorex.Plugin.DomUpdate
 {
+    using DateTime = System.DateTime;
+
     /// <summary>
     /// Polls on a 10 ms timer and runs UpdateMethod when nextUpdateTime has passed. Blocking and
     /// asynchronous triggers both work by rewinding nextUpdateTime.

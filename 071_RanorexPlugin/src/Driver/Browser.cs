@@ -9,7 +9,7 @@ using Ranorex.Common.Validation;
 using Ranorex.Libs;
 using OpenQA.Selenium;
 using OpenQA.Selenium.DevTools;
-using Ranorex.Core.BaseServices;
+using static Ranorex.Core.BaseServices;
 using Ranorex.Plugin.DomUpdate;
 using Ranorex.Plugin.Integrate;
 using NLog;
@@ -139,7 +139,7 @@ namespace Ranorex.Plugin.Driver
         /// </summary>
         public void Update()
         {
-            BaseServices.Threading.DebugAssertNotMainThread();
+            Threading.DebugAssertNotMainThread();
             Logger.Debug($"Updating browser {this}.");
             CheckNotDisposed();
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Ranorex.Common.Validation;
 
 namespace Ranorex.Plugin.Driver
 {

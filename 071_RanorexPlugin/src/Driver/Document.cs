@@ -392,7 +392,7 @@ namespace Ranorex.Plugin.Driver
             return $"WebDriverDocument {handle}.";
         }
 
-        public OpenQA.Selenium.Alert GetAlert()
+        public OpenQA.Selenium.IAlert GetAlert()
         {
             return driver.GetAlert();
         }

@@ -10,7 +10,6 @@ using OpenQA.Selenium.Remote;
 
 using Ranorex.Common;
 using Ranorex.Common.Validation;
-using Ranorex.Plugin.Resource;
 
 using Newtonsoft.Json;
 

@@ -7,7 +7,6 @@ using System.Timers;
 
 using Ranorex.Common;
 using Ranorex.Common.Data;
-using Ranorex.Common.Logging;
 using Ranorex.Common.Validation;
 using Ranorex.Core.Remote;
 using Ranorex.Libs;

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using NLog;
 using OpenQA.Selenium;
 using OpenQA.Selenium.Chrome;
@@ -11,7 +12,6 @@ using OpenQA.Selenium.Remote;
 using OpenQA.Selenium.Safari;
 using OpenQA.Selenium.Support.UI;
 using Ranorex.Common.Extensions;
-using Ranorex.Common.Synchronization;
 using Ranorex.Common.Threading;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
@@ -60,7 +60,7 @@ namespace Ranorex.Plugin.Driver
 			ICapabilities capabilities2;
 			if (!capabilities.IsEmpty())
 			{
-				ICapabilities capabilities3 = new DesiredCapabilities(capabilities);
+				ICapabilities capabilities3 = new DesiredCapabilities(capabilities).ToCapabilities();
 				capabilities2 = capabilities3;
 			}
 			else
@@ -76,7 +76,7 @@ namespace Ranorex.Plugin.Driver
 		private RemoteWebDriver(string url, TimeSpan commandTimeout, Dictionary<string, object> capabilities)
 		{
 			this.url = url.CheckIsReadable(nameof(url));
-			var value = new OpenQA.Selenium.Remote.RemoteWebDriver(new Uri(this.url), capabilities, commandTimeout);
+			var value = new OpenQA.Selenium.Remote.RemoteWebDriver(new Uri(this.url), new DesiredCapabilities(capabilities).ToCapabilities(), commandTimeout);
 			driver = new Locked<OpenQA.Selenium.Remote.RemoteWebDriver>(value);
 			this.commandTimeout = commandTimeout;
 		}
@@ -87,7 +87,7 @@ namespace Ranorex.Plugin.Driver
 		{
 			get
 			{
-				if (this.TryGetDriverProperty<ICapabilities>(d => d.Capabilities) is ReturnedCapabilities returnedCapabilities)
+				if (this.TryGetDriverProperty<ICapabilities>(d => d.Capabilities) is ICapabilities returnedCapabilities)
 				{
 					var capabilities = string.Empty;
 					try
@@ -98,7 +98,7 @@ namespace Ranorex.Plugin.Driver
 					{
 						// ignore
 					}
-					return new DriverCapabilities(returnedCapabilities.BrowserName.ToName(), capabilities, returnedCapabilities.ToDictionary());
+					return new DriverCapabilities((returnedCapabilities.GetCapability("browserName") as string ?? string.Empty).ToName(), capabilities, JsonConvert.DeserializeObject<Dictionary<string, object>>(returnedCapabilities.ToString()));
 				}
 				return DriverCapabilities.Empty();
 			}
@@ -185,11 +185,11 @@ namespace Ranorex.Plugin.Driver
 			}
 		}
 
-		public Alert GetAlert() => ExecuteWhenNotDisposed(d => d.SwitchTo().Alert() as Alert);
+		public IAlert GetAlert() => ExecuteWhenNotDisposed(d => d.SwitchTo().Alert());
 
 		public void MaximizeCurrentWindow() => ExecuteWhenNotDisposed(d => d.Manage().Window.Maximize());
 
-		public void DeleteRemoteSession() => ExecuteWhenNotDisposed(d => d.DeleteSession(new Uri(url)));
+		public void DeleteRemoteSession() => ExecuteWhenNotDisposed(d => d.Quit());
 
 		public void ExecuteNativeAction(Action<Actions> operation)
 		{
@@ -254,7 +254,7 @@ namespace Ranorex.Plugin.Driver
 				case "safari":
 					return new SafariOptions().ToCapabilities();
 			}
-			return new DesiredCapabilities();
+			return new DesiredCapabilities().ToCapabilities();
 		}
 
 		private static string EnsureStartWithHttp(string url)

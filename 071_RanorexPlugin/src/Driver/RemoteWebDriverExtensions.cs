@@ -34,6 +34,11 @@ namespace Ranorex.Plugin.Driver
 			}
 		}
 
+		public static T TryExecute<T>(this IRemoteWebDriver driver, Func<IRemoteWebDriver, T> func)
+		{
+			return TryExecute(driver, func, default(T));
+		}
+
 		public static void TryExecute(this IScriptable driver, Action<IScriptable> action)
 		{
 			try

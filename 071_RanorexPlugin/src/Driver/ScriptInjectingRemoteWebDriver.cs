@@ -4,6 +4,7 @@ using System.Drawing;
 using OpenQA.Selenium;
 using OpenQA.Selenium.DevTools;
 using OpenQA.Selenium.Interactions;
+using Ranorex.Common.Validation;
 
 namespace Ranorex.Plugin.Driver
 {
@@ -85,7 +86,7 @@ namespace Ranorex.Plugin.Driver
             return driver.IsAlertPresent();
         }
 
-        public Alert GetAlert ()
+        public IAlert GetAlert ()
         {
             return driver.GetAlert();
         }

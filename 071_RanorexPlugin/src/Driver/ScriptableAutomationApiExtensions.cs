@@ -1,5 +1,6 @@
 using System;
 using Ranorex.Core.Recorder.Touch;
+using Ranorex.Common.Validation;
 
 namespace Ranorex.Plugin.Driver
 {

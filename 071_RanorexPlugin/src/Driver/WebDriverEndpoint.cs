@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using NLog;
+using OpenQA.Selenium;
 using Ranorex.Common;
 using Ranorex.Common.Data;
 using Ranorex.Common.Extensions;
@@ -15,6 +16,7 @@ using Ranorex.Core.Remoting.Web;
 using Ranorex.Libs;
 using Ranorex.Plugin.DevTools;
 using Ranorex.Plugin.Integrate;
+using Ranorex.Common.Validation;
 
 namespace Ranorex.Plugin.Driver
 {
@@ -95,12 +97,12 @@ namespace Ranorex.Plugin.Driver
 
         public IEnumerable<IBrowser> Browsers { get { return new List<IBrowser>(browsers.Keys); } }
 
-        IWebDriver IWebDriverEndpoint.StartBrowser(string browser, string url)
+        IWebDriver Ranorex.Core.IWebDriverEndpoint.StartBrowser(string browser, string url)
         {
             return this.StartBrowser(browser.ToName(), url, new OpenBrowserOptions()).Driver;
         }
 
-        IEnumerable<IWebDriver> IWebDriverEndpoint.WebDrivers
+        IEnumerable<IWebDriver> Ranorex.Core.IWebDriverEndpoint.WebDrivers
         {
             get
             {
@@ -236,7 +238,7 @@ namespace Ranorex.Plugin.Driver
             Disposed?.Invoke(this, EventArgs.Empty);
         }
 
-        void IWebDriverEndpoint.ActivateConfiguration(WebDriverConfiguration config)
+        void Ranorex.Core.IWebDriverEndpoint.ActivateConfiguration(WebDriverConfiguration config)
         {
             explicitelyActivatedConfig = config.Config;
             ActiveConfigChanged?.Invoke(this, EventArgs.Empty);

@@ -1,4 +1,5 @@
 using System;
+using Ranorex.Common.Validation;
 
 namespace Ranorex.Plugin.Driver
 {

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.IO;
 using OpenQA.Selenium;
-using Ranorex.Imaging;
+using static Ranorex.Imaging;
 
 namespace Ranorex.Plugin.Extensions
 {

@@ -1,12 +1,12 @@
 using System;
 using Ranorex.Core;
-using Ranorex.Core.Logging;
-using Ranorex.Core.Plugin;
+using static Ranorex.Core.Plugin;
 using Ranorex.Core.Remote;
 using Ranorex.Core.Validation;
 using Ranorex.Common;
 using Ranorex.Common.Extensions;
 using Ranorex.Plugin.Driver;
+using IWebDriverEndpoint = Ranorex.Plugin.Driver.IWebDriverEndpoint;
 using Ranorex.Plugin.Controls;
 using Ranorex.Plugin.Integrate.Flavor;
 using Ranorex.Core.Injection;

@@ -21,7 +21,7 @@ namespace Ranorex.Plugin.Integrate.Capabilities
         }
 
         private static ActionDescriptor[] InitActions =>
-            new[]
+            new ActionDescriptor[]
             {
                 new WebDriverDocumentFlavorElement.SwitchToFrameAction(),
                 new WebDriverDocumentFlavorElement.SwitchToParentAction()

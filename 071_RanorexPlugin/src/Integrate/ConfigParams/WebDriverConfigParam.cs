@@ -1,5 +1,5 @@
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 
 namespace Ranorex.Plugin.Integrate.ConfigParams
 {

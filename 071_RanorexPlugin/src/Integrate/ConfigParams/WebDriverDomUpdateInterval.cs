@@ -1,8 +1,7 @@
 using System;
 using Ranorex.Common;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
-using Ranorex.Core.Config.Converters;
+using static Ranorex.Core.Configuration;
 
 namespace Ranorex.Plugin.Integrate.ConfigParams
 {

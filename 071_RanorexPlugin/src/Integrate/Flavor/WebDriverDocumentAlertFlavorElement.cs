@@ -89,7 +89,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
 
 		public override EnsureVisibleBehaviorType EnsureVisibleBehavior
 		{
-			get { return EnsureVisibleBehaviorType.Internal; }
+			get { return EnsureVisibleBehaviorType.TargetOnly; }
 		}
 
 		private bool HasNoArea
@@ -466,7 +466,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
         private readonly IDocument document;
 		private readonly IDocElement docElement;
 
-        private readonly OpenQA.Selenium.Alert alertElement;
+        private readonly OpenQA.Selenium.IAlert alertElement;
         
 		private readonly CaseInsensitiveDictionary<Func<Element, object[], object>> actionInvokers =
 			new CaseInsensitiveDictionary<Func<Element, object[], object>>();

@@ -8,18 +8,15 @@ using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Core;
-using Ranorex.Core.Hints;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Recorder.Touch;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Remoting.Web;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
-using Ranorex.Core.UI;
 using Ranorex.Plugin.Driver;
 using Ranorex.Libs.Collections;
 using Ranorex.Libs.PerformanceLogger;
-using Ranorex.Plugin.Integrate.AppWrapper;
 
 namespace Ranorex.Plugin.Integrate.Flavor
 {
@@ -119,7 +116,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
         {
             get
             {
-                return EnsureVisibleBehaviorType.ViewportOnly;
+                return EnsureVisibleBehaviorType.TargetOnly;
             }
         }
 
@@ -281,13 +278,13 @@ namespace Ranorex.Plugin.Integrate.Flavor
             {
                 switch (evt.TouchType)
                 {
-                    case TouchEvent.TouchTypes.Click:
+                    case TouchEvent.TouchTypes.Touch:
                         docElement.PerformClick(evt.ElementLocation);
                         break;
-                    case TouchEvent.TouchTypes.MoveTo:
+                    case TouchEvent.TouchTypes.TouchMove:
                         docElement.MoveTo(evt);
                         break;
-                    case TouchEvent.TouchTypes.DoubleClick:
+                    case TouchEvent.TouchTypes.DoubleTap:
                         docElement.PerformDoubleClick();
                         break;
                     case TouchEvent.TouchTypes.TouchStart:

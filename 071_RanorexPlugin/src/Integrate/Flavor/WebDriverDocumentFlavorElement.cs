@@ -116,7 +116,7 @@ namespace Ranorex.Plugin.Integrate.Flavor {
         /// This method returns the behavior of that element's EnsureVisible() method.
         /// Default implementation: ParentChildrenHandling.
         /// </summary>
-        public override EnsureVisibleBehaviorType EnsureVisibleBehavior => EnsureVisibleBehaviorType.SelfHandling;
+        public override EnsureVisibleBehaviorType EnsureVisibleBehavior => EnsureVisibleBehaviorType.Never;
 
         /// <summary>
         /// Document elements are UID root.
@@ -244,7 +244,7 @@ namespace Ranorex.Plugin.Integrate.Flavor {
         /// </returns>
         public override LinkedList<FlavorElement> GetChildLineageFromUid(string uidValue, out UidFindResult result) {
             var lineage = new LinkedList<FlavorElement>();
-            result = UidFindResult.FoundAmbiguous;
+            result = UidFindResult.NotFound;
 
             document.EnsureDomUpToDate();
             var state = GetAttributeValue(null, "state") as string;
@@ -256,7 +256,7 @@ namespace Ranorex.Plugin.Integrate.Flavor {
             var uidElement = GetElementById(uidValue, GetChildrenWithParents(document.Children));
 
             if (uidElement != null) {
-                result = UidFindResult.FoundUnique;
+                result = UidFindResult.Found;
 
                 // Traverse the path inside the DOM upwards till te root of the DOM to create the element path.
                 for (var e = uidElement; e != null; e = e.Parent) {

@@ -10,7 +10,6 @@ using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Core;
 using Ranorex.Core.Config;
-using Ranorex.Core.Keyboard;
 using Ranorex.Core.Remoting;
 using Ranorex.Libs.Collections;
 using Ranorex.Core.Remoting.Web;
@@ -18,13 +17,12 @@ using Ranorex.Core.Utils.Xml;
 using Ranorex.Libs;
 using Ranorex.Plugin.Controls;
 using Ranorex.Plugin.Driver;
+using IWebDriverEndpoint = Ranorex.Plugin.Driver.IWebDriverEndpoint;
 using Ranorex.Plugin.Integrate.Capabilities;
 using Ranorex.Plugin.Integrate.Capabilities.Actions;
-using Ranorex.Plugin.Integrate.Common;
-using Ranorex.Imaging;
+using static Ranorex.Imaging;
 
 using Descriptor = Ranorex.Core.Descriptor;
-using Keys = Ranorex.Core.Keyboard.Keys;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 using NLog;
@@ -80,7 +78,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
 
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.Self;
+            refineMode = FindRefineMode.SearchHierarchy;
             return new LinkedList<FlavorElement>();
         }
 
@@ -125,7 +123,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
             var screenshots = Browsers
                 .Select(b => Tuple.Create((b.GetScreenshot() as Image)?.Clone() as Bitmap, b.Name.Value))
                 .ToList();
-            return screenshots.CombineScreenshots();
+            return CombineScreenshots(screenshots);
         }
 
         public Bitmap CaptureScreenshot()
@@ -321,7 +319,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
 
             private static WebPageHistory CreateHistory()
             {
-                Opt<IKeyValueStore> store = Opt.None;
+                Opt<IKeyValueStore> store = Opt<IKeyValueStore>.None;
                 if(RanorexEnvironment.IsRanorexApplication)
                 {
                     store = ((IKeyValueStore)UIConfig.Instance).ToOpt();

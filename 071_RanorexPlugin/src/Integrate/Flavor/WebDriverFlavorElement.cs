@@ -19,7 +19,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
             var lineage = new LinkedList<FlavorElement>();
             GetLineage(screenLocation, lineage);
             System.Console.WriteLine(lineage.Count() + "    " + lineage.Last?.Value.ElementRectangle);
-            refineMode = FindRefineMode.Self;
+            refineMode = FindRefineMode.SearchHierarchy;
             return lineage;
         }
 

@@ -3,8 +3,7 @@ using System.Linq;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Validation;
 using Ranorex.Core;
-using Ranorex.Core.Logging;
-using Ranorex.Core.Plugin;
+using static Ranorex.Core.Plugin;
 using Ranorex.Libs;
 using Ranorex.Plugin.Driver;
 using Ranorex.Plugin.Integrate.Flavor;
@@ -16,7 +15,7 @@ namespace Ranorex.Plugin.Integrate.Rules
     private readonly IList<IMatcher<IEnumerable<FlavorElement>>> cases;
 
     public WebDriverDocumentElementGlueRule()
-      : base("webdriver_element_rule", Localization.DocumentElementGlueRuleDescription, "webdriver", "webdriver", Action.Defer)
+      : base("webdriver_element_rule", Localization.DocumentElementGlueRuleDescription, "webdriver", "webdriver", Action.Create)
     {
       cases = RxCondition.Cases<IEnumerable<FlavorElement>>(
         RxCondition.Case<WebDriverDocumentFlavorElement>.Do(CreateDocumentChildren),
@@ -29,8 +28,7 @@ namespace Ranorex.Plugin.Integrate.Rules
     {
       state.CheckNotNull("state");
 
-      state.SourceFlavorElement
-        .Match(cases)
+      RxCondition.Match(state.SourceFlavorElement, cases)
         .ToList()
         .ForEach(e => state.AddElement(e));
     }

@@ -3,8 +3,7 @@ using System.Linq;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Validation;
 using Ranorex.Core;
-using Ranorex.Core.Logging;
-using Ranorex.Core.Plugin;
+using static Ranorex.Core.Plugin;
 using Ranorex.Libs;
 using Ranorex.Plugin.Driver;
 using Ranorex.Plugin.Integrate.Flavor;
@@ -18,7 +17,7 @@ namespace Ranorex.Plugin.Integrate.Rules
     private readonly IList<IMatcher<List<WebDriverDocumentFlavorElement>>> cases;
 
     public WebDriverDocumentGlueRule()
-      : base("webdriver_document_rule", Localization.DocumentGlueRuleDescription, "webdriver", "webdriver", Action.Defer)
+      : base("webdriver_document_rule", Localization.DocumentGlueRuleDescription, "webdriver", "webdriver", Action.Create)
     {
       cases = RxCondition.Cases<List<WebDriverDocumentFlavorElement>> (
         RxCondition.Case<WebDriverEndpointFlavorElement>.Do (CreateEndpointChildren),
@@ -30,7 +29,7 @@ namespace Ranorex.Plugin.Integrate.Rules
     {
       state.CheckNotNull ("state");
 
-      var docs = state.SourceFlavorElement.Match (cases);
+      var docs = RxCondition.Match (state.SourceFlavorElement, cases);
       logger.Debug ($"Created {docs.Count} doc flavor elements.");
 
       foreach (var fe in docs) {

@@ -1,0 +1,13 @@
+namespace Ranorex.Plugin.Driver
+{
+    /// <summary>
+    /// The result of a dom fetch.
+    /// </summary>
+    internal enum DomFetchResult
+    {
+        Invalid,
+        Unchanged,
+        New,
+        Valid
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ranorex.Plugin.Integrate
+{
+    /// <summary>
+    /// When a document's dom is fetched.
+    /// </summary>
+    public enum FetchDomMode
+    {
+        WhenChanged,
+        Always
+    }
+}
