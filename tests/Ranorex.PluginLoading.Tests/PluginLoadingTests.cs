@@ -32,6 +32,10 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.Uia", "uia", new[] { "uia" }, new string[0], "UIAutomationClient"),
             new PluginEntry("Ranorex.Plugin.WinForms.Core", "winforms.core", new[] { "winforms.core" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.RawText", "rawtext", new[] { "rawtext" }, new[] { "win32" }),
+            new PluginEntry("Ranorex.Plugin.Web", "web", new[] { "web" }, new[] { "win32" }),
+            new PluginEntry("Ranorex.Plugin.FirefoxWeb", "firefoxweb", new[] { "firefoxweb" }, new[] { "win32" }),
+            new PluginEntry("Ranorex.Plugin.ChromeWeb", "chromeweb", new[] { "chromeweb" }, new[] { "msaa", "win32" }),
+            new PluginEntry("Ranorex.Plugin.WebDriver", "webdriver", new[] { "webdriver" }, new string[0], "PresentationFramework"),
         };
 
         public sealed class PluginEntry
@@ -89,24 +93,42 @@ namespace Ranorex.PluginLoading.Tests
 
             // created as the manager's scan creates it: every non-abstract plug-in type, parameterless
             var path = Path.Combine(OutputDir, entry.Assembly + ".dll");
-            if (entry.WindowsAssembly != null && Type.GetType("Mono.Runtime") != null)
+            var onMono = Type.GetType("Mono.Runtime") != null;
+            var assembly = Assembly.LoadFrom(path);
+            Type[] types;
+            var viewsNeedWindows = false;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e) when (entry.WindowsAssembly != null && onMono)
+            {
+                // views of the plug-in need the Windows assembly: the manager's scan reads no type of the assembly
+                // and finds no plug-in in it; the plug-in's own types load
+                Assert.Contains("'" + entry.WindowsAssembly + ",", e.LoaderExceptions.First().Message);
+                PluginManager.Instance.Load(path);
+                Assert.False(PluginManager.Instance.LoadedPlugins.ContainsKey(entry.Name));
+                types = e.Types.Where(t => t != null).ToArray();
+                viewsNeedWindows = true;
+            }
+            if (entry.WindowsAssembly != null && onMono && !viewsNeedWindows)
             {
                 var e = Assert.Throws<RanorexCoreException>(() => PluginManager.Instance.Load(path));
                 Assert.StartsWith("Failed to load plugins from assembly '" + entry.Assembly + ",", e.Message);
                 Assert.Contains("'" + entry.WindowsAssembly + ",", e.InnerException.Message);
                 return;
             }
-            var assembly = Assembly.LoadFrom(path);
-            var plugin = (FlavorPlugin)assembly.GetTypes()
+            // a plug-in assembly may also hold remote plug-ins beside its flavor plug-in
+            var plugin = types
                 .Where(t => typeof(Core.Plugin).IsAssignableFrom(t) && !t.IsAbstract)
-                .Select(Activator.CreateInstance).Single();
+                .Select(Activator.CreateInstance).OfType<FlavorPlugin>().Single();
 
             Assert.Equal(entry.Name, plugin.Name);
             Assert.Equal(entry.Flavors, plugin.Flavors.Select(f => f.Name));
             Assert.Equal(entry.RequiredFlavors.OrderBy(n => n), plugin.RequiredFlavorNames.OrderBy(n => n));
 
-            // Initialize registers each capability only with an adapter type mapped to it
-            Assert.NotEmpty(plugin.Capabilites);
+            // Initialize registers each capability only with an adapter type mapped to it (the browser plug-ins'
+            // elements take the Web plug-in's capabilities and declare none)
             foreach (var capability in plugin.Capabilites)
                 Assert.Contains(plugin.AdapterTypes, a => string.Equals(a.Key, capability.Name, StringComparison.OrdinalIgnoreCase));
             Assert.NotEmpty(plugin.GlueRules);
