@@ -6,6 +6,7 @@ namespace Ranorex.Plugin.CefHost
 	using System.Linq;
 	using System.Text.RegularExpressions;
 	using NLog;
+	using Ranorex.Core;
 	using Ranorex.Libs.WinApi;
 
 	using static Ranorex.Libs.WinApi.NativeUtilityMethods;

@@ -4,7 +4,7 @@ namespace Ranorex.Plugin.CefHost {
     using System.Drawing;
     using System.Linq;
     using Ranorex.Common.Data;
-    using Ranorex.Core.IpcRemotingService;
+    using static Ranorex.Core.IpcRemotingService;
     using Ranorex.Libs.WinApi;
 
     /// <summary>

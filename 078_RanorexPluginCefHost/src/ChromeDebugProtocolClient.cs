@@ -9,6 +9,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Ranorex.Common.Extensions;
 using Ranorex.Core;
+using WebSocketSharp;
+using Logger = NLog.Logger;
 
 namespace Ranorex.Plugin.CefHost
 {

@@ -37,7 +37,7 @@ namespace Ranorex.Plugin.CefHost
                         }
                         return (window.screenLeft) + ';' + (window.screenTop) + ';' +
                                (window.outerWidth) + ';' + (window.outerHeight);
-                }");
+                }", true);
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace Ranorex.Plugin.CefHost
             return node.RuntimeObject.Invoke(@"function(){
                         return (window.screenLeft) + ';' + (window.screenTop) + ';' +
                                (window.innerWidth) + ';' + (window.innerHeight);
-                }");
+                }", true);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Ranorex.Plugin.CefHost
                         var windowHeight = window.innerHeight;
 
                         return windowX + ';' + windowY  + ';' + windowWidth + ';' + windowHeight;
-                }");
+                }", true);
         }
     }
 }

@@ -53,7 +53,7 @@ namespace Ranorex.Plugin.CefHost
 
             // Returns the protocol's result object, whose "value" holds the data when
             // returnByValue is true.
-            return CefResult.Ok(response.Success?.Value<JObject>("result"));
+            return CefResult.Ok<JToken>(response.Success?.Value<JObject>("result"));
         }
 
         public CefResult<JArray> GetProperties()

@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using NLog;
+using WebSocketSharp;
 
 using Ranorex.Common.Extensions;
 

@@ -1,0 +1,7 @@
+namespace Ranorex.Plugin.CefHost
+{
+    internal interface IChromeDebugProtocolClientFactory
+    {
+        ChromeDebugProtocolClient Create(TabPage tabPage);
+    }
+}

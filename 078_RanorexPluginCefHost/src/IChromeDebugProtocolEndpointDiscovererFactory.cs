@@ -1,0 +1,7 @@
+namespace Ranorex.Plugin.CefHost
+{
+    internal interface IChromeDebugProtocolEndpointDiscovererFactory
+    {
+        IChromeDebugProtocolEndpointDiscoverer CreateDiscoverer(int port);
+    }
+}
