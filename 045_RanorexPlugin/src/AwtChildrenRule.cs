@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Ranorex.Core;
-using Ranorex.Plugin.Oracle;
 
 namespace Ranorex.Plugin
 {
@@ -77,7 +76,7 @@ namespace Ranorex.Plugin
 								// The toolbar index i, not a separate counter, becomes the child
 								// index, so skipped null components leave gaps.
 								state.AddElement(new AwtFlavorElement(
-									jobj.WithLineage(jobj.GetClassName()),
+									jobj.WithLineage(new[] { jobj.GetClassName() }),
 									jfe, jfe.RootContainerFlavorElement, i));
 							}
 						}

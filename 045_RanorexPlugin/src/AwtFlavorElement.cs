@@ -315,7 +315,7 @@ namespace Ranorex.Plugin
                         }
                         else
                         {
-                            return Role.ScrollBarStyle.Undefined;
+                            return Role.ScrollBarStyle.Custom;
                         }
                     }
                 }
@@ -620,7 +620,7 @@ namespace Ranorex.Plugin
                         }
                         else
                         {
-                            return Role.ScrollBarStyle.Undefined;
+                            return Role.ScrollBarStyle.Custom;
                         }
                     }
                 }
@@ -1245,7 +1245,7 @@ namespace Ranorex.Plugin
         {
             // An empty lineage with RefineAll leaves child lookup at a point to the caller's
             // refinement.
-            refineMode = Ranorex.Core.FindRefineMode.RefineAll;
+            refineMode = Ranorex.Core.FindRefineMode.SearchAll;
             return new LinkedList<FlavorElement>();
         }
 

@@ -8,7 +8,6 @@ namespace Ranorex.Plugin
 
 	using Ranorex;
 	using Ranorex.Core;
-	using Ranorex.Native;
 
 	/// <summary>
 	/// Element for one node of an HTML document shown in a Java text pane; geometry and text are
@@ -173,7 +172,7 @@ namespace Ranorex.Plugin
 						name,
 						"A HTML attribute.",
 						typeof(string),
-						AttributeDescriptorFlags.Read | AttributeDescriptorFlags.Runtime));
+						0, true));
 			}
 		}
 
@@ -250,7 +249,7 @@ namespace Ranorex.Plugin
 
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.DontFindAny;
+			refineMode = FindRefineMode.None;
 			return null;
 		}
 

@@ -1,6 +1,6 @@
 namespace Ranorex.Plugin
 {
-	public class FxFlavorElement : JavaBaseFlavorElement
+	public partial class FxFlavorElement : JavaBaseFlavorElement
 	{
 		#region Class map
 
@@ -381,7 +381,7 @@ namespace Ranorex.Plugin
 									if ((orientation == "VERTICAL")) {
 										return Ranorex.Core.Role.ScrollBarStyle.Vertical;
 									}
-									return Ranorex.Core.Role.ScrollBarStyle.Unknown;
+									return Ranorex.Core.Role.ScrollBarStyle.Custom;
 								}
 							}
 							else {
@@ -928,7 +928,7 @@ namespace Ranorex.Plugin
 		public override System.Collections.Generic.LinkedList<Ranorex.Core.FlavorElement> GetChildLineageFromPoint(System.Drawing.Point screenLocation, out Ranorex.Core.FindRefineMode refineMode)
 		{
 			// Returns no lineage, and OverrideAll leaves point lookup to the caller's other means.
-			refineMode = Ranorex.Core.FindRefineMode.OverrideAll;
+			refineMode = Ranorex.Core.FindRefineMode.None;
 			return null;
 		}
 

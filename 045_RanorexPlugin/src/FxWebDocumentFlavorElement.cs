@@ -218,7 +218,7 @@ namespace Ranorex.Plugin
 		/// <inheritdoc/>
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.RunInProcess;
+			refineMode = FindRefineMode.None;
 			// Returns null rather than an empty list, unlike the item elements.
 			return null;
 		}

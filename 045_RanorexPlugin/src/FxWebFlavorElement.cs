@@ -226,7 +226,7 @@ namespace Ranorex.Plugin
             // attribute; no dynamic actions are added.
             foreach (string at in htmlElement.InvokeGetSpecialProperty("webelementattributes"))
             {
-                attributes.Add(new AttributeDescriptor(at, "A HTML attribute.", typeof(string), AttributeFlags.UserDefined | AttributeFlags.IsFindable));
+                attributes.Add(new AttributeDescriptor(at, "A HTML attribute.", typeof(string), 0, false));
             }
         }
 
@@ -407,7 +407,7 @@ namespace Ranorex.Plugin
         {
             // Returning null with RootContainerGeometric leaves point lookup to the root
             // container's geometric search.
-            refineMode = FindRefineMode.RootContainerGeometric;
+            refineMode = FindRefineMode.SearchAll;
             return null;
         }
         #endregion

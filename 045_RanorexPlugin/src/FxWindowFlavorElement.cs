@@ -167,7 +167,7 @@ namespace Ranorex.Plugin
 
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.RootContainerGeometric;
+			refineMode = FindRefineMode.SearchAll;
 			return null;
 		}
         #endregion

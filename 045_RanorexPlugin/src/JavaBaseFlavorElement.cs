@@ -172,7 +172,7 @@ namespace Ranorex.Plugin
         /// </summary>
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.RootContainerGeometric;
+            refineMode = FindRefineMode.SearchAll;
             // Unlike the subclasses, this returns an empty list rather than null.
             return new LinkedList<FlavorElement>();
         }

@@ -15,7 +15,7 @@ namespace Ranorex.Plugin
         /// Initializes a new instance of the <see cref="JavaChildrenRule"/> class.
         /// </summary>
         public JavaChildrenRule()
-            : base("java_child_components", "Creates the Java child components.", "java", "java", LineageGlueRule.Action.GetChildrenFirst)
+            : base("java_child_components", "Creates the Java child components.", "java", "java", LineageGlueRule.Action.Create)
         {
         }
 

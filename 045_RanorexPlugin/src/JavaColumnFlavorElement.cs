@@ -127,7 +127,7 @@ namespace Ranorex.Plugin
 
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.ReturnResult;
+			refineMode = FindRefineMode.None;
 			return new LinkedList<FlavorElement>();
 		}
 

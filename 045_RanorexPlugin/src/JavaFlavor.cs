@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Ranorex.Core;
-using Ranorex.Core.Feedback;
 using Ranorex.Libs;
 namespace Ranorex.Plugin
 {

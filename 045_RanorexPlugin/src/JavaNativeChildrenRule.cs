@@ -11,7 +11,7 @@ namespace Ranorex.Plugin
 				"Creates the Java child components which are win32 windows.",
 				"java",
 				"win32",
-				Ranorex.Core.LineageGlueRule.Action.FindNext,
+				Ranorex.Core.LineageGlueRule.Action.Create,
 				new string[] { "java_child_components" },
 				new string[0])
 		{

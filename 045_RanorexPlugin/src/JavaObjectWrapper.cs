@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
 using Ranorex.Core;
-using Ranorex.Core.Feedback;
 
 namespace Ranorex.Plugin
 {

@@ -177,7 +177,7 @@ namespace Ranorex.Plugin {
 		}
 
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode) {
-			refineMode = FindRefineMode.ExactAlways;
+			refineMode = FindRefineMode.None;
 			return new LinkedList<FlavorElement>();
 		}
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 using Ranorex.Core;
-using Ranorex.Plugin.Oracle;
 
 namespace Ranorex.Plugin
 {

@@ -145,7 +145,7 @@ namespace Ranorex.Plugin
 		/// <inheritdoc />
 		override public LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.RefineNone;
+			refineMode = FindRefineMode.None;
 			return new LinkedList<FlavorElement>();
 		}
 

@@ -1,15 +1,11 @@
 using Microsoft.Win32;
 using NLog;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Injection;
-using Ranorex.Core.Internal;
-using Ranorex.Core.Native;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
-using Ranorex.Plugin.Msaa;
-using Ranorex.Plugin.Win32;
 using ComTypes = System.Runtime.InteropServices.ComTypes;
 using System;
 using System.Collections.Generic;

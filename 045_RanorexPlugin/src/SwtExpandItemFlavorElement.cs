@@ -185,7 +185,7 @@ namespace Ranorex.Plugin
 		/// <inheritdoc />
 		override public LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.RefineAll;
+			refineMode = FindRefineMode.SearchAll;
 			return new LinkedList<FlavorElement>();
 		}
 

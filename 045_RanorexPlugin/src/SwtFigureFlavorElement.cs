@@ -272,7 +272,7 @@ namespace Ranorex.Plugin
 		/// <inheritdoc />
 		override public LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.RefineAll; // for inspector and highlight recommendation
+			refineMode = FindRefineMode.SearchAll; // for inspector and highlight recommendation
 			// Returns null rather than an empty list, with full refinement requested from the
 			// caller.
 			return null;

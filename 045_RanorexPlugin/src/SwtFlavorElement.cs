@@ -188,7 +188,7 @@ namespace Ranorex.Plugin
 				{
 					// SWT DateTime months run 0 to 11 while System.DateTime months run 1 to 12, so
 					// one is added here. For example, getMonth 0 becomes January.
-					return new DateTime(this.jow.Invoke<int>("getYear"), this.jow.Invoke<int>("getMonth") + 1, this.jow.Invoke<int>("getDay"), this.jow.Invoke<int>("getHours"), this.jow.Invoke<int>("getMinutes"), this.jow.Invoke<int>("getSeconds"));
+					return new System.DateTime(this.jow.Invoke<int>("getYear"), this.jow.Invoke<int>("getMonth") + 1, this.jow.Invoke<int>("getDay"), this.jow.Invoke<int>("getHours"), this.jow.Invoke<int>("getMinutes"), this.jow.Invoke<int>("getSeconds"));
 				}
 			}
 			else if(element.Role == Role.List)
@@ -281,7 +281,7 @@ namespace Ranorex.Plugin
 						return Role.ScrollBarStyle.Vertical;
 					}
 					else
-						return Role.ScrollBarStyle.Unknown;
+						return Role.ScrollBarStyle.Custom;
 				}
 			}
 			else if(element.Role == Role.Slider)
@@ -578,8 +578,8 @@ namespace Ranorex.Plugin
 			{
 				if(name == "value")
 				{
-					AssertArgumentType(typeof(DateTime), value);
-					DateTime dtValue = (DateTime)value;
+					AssertArgumentType(typeof(System.DateTime), value);
+					System.DateTime dtValue = (System.DateTime)value;
 					// The month is converted back to the zero-based SWT range by subtracting one.
 					// For example, December (12) is sent as 11.
 					this.jow.Invoke<int>("setDate", dtValue.Year, dtValue.Month - 1, dtValue.Day);
@@ -960,12 +960,12 @@ namespace Ranorex.Plugin
 
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.Parent;
+			refineMode = FindRefineMode.SearchHierarchy;
 			if(this.MappedClazz == "org.eclipse.swt.widgets.Tree")
 			{
 				// For SWT Trees the search refines in both directions. No child lineage is ever
 				// produced here, since null is always returned.
-				refineMode = FindRefineMode.Both;
+				refineMode = FindRefineMode.SearchAll;
 			}
 
 			return null;

@@ -180,7 +180,7 @@ namespace Ranorex.Plugin
 
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.RefineLineage;
+			refineMode = FindRefineMode.SearchHierarchy;
 			return new LinkedList<FlavorElement>();
 		}
 

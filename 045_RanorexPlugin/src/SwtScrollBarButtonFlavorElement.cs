@@ -165,7 +165,7 @@ namespace Ranorex.Plugin
 		{
 			// Point searches go back to the parent that can be inspected, as the button has no
 			// Java object of its own.
-			refineMode = FindRefineMode.IntrospectableParent;
+			refineMode = FindRefineMode.SearchHierarchy;
 			return new LinkedList<FlavorElement>();
 		}
 

@@ -5,7 +5,6 @@ using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.Repository;
 using Ranorex.Plugin;
-using Ranorex.Plugin.Java.SWT;
 
 namespace Ranorex.Plugin
 {
@@ -158,7 +157,7 @@ namespace Ranorex.Plugin
 
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.RefineLineage;
+			refineMode = FindRefineMode.SearchHierarchy;
 			return new LinkedList<FlavorElement>();
 		}
 

@@ -145,7 +145,7 @@ namespace Ranorex.Plugin
 
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode=FindRefineMode.Full;
+			refineMode=FindRefineMode.SearchAll;
 			return new LinkedList<FlavorElement>(); // no children!
 		}
 

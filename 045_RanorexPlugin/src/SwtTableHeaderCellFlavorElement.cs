@@ -184,6 +184,16 @@ namespace Ranorex.Plugin
 			return null;
 		}
 
+		public override void SetAttributeValue(Element element, string name, object value)
+		{
+			throw new NotSupportedException("The operation is not supported.");
+		}
+
+		public override object InvokeAction(Element element, string name, object[] args)
+		{
+			throw new NotSupportedException("The operation is not supported.");
+		}
+
 		/// <summary>
 		/// Gets the child lineage of elements from the given point.
 		/// </summary>
@@ -203,7 +213,7 @@ namespace Ranorex.Plugin
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation,
 			out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.NoChildren;
+			refineMode = FindRefineMode.None;
 			return new LinkedList<FlavorElement>();
 		}
 

@@ -260,7 +260,7 @@ namespace Ranorex.Plugin
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation,
 			out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.NoChildren;
+			refineMode = FindRefineMode.None;
 			return new LinkedList<FlavorElement>();
 		}
 

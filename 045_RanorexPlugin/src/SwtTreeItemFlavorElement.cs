@@ -278,7 +278,7 @@ namespace Ranorex.Plugin
 		{
 			// AllChildren with a null list hands child lookup back to the caller's refinement, as
 			// the return contract allows.
-			refineMode = FindRefineMode.AllChildren;
+			refineMode = FindRefineMode.SearchAll;
 			return null;
 		}
 		

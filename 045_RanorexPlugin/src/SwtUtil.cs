@@ -5,9 +5,9 @@ using Ranorex;
 
 namespace Ranorex.Plugin
 {
-	internal class SwtUtil
+	internal static class SwtUtil
 	{
-		public static Rectangle ParseRect(string rect)
+		public static Rectangle ParseRect(this string rect)
 		{
 			// Strings shorter than 19 characters, or null, give an empty rectangle instead of
 			// throwing.
