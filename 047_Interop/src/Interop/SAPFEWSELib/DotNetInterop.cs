@@ -41,7 +41,7 @@ namespace Interop.SAPFEWSELib
     }
 
     [ComImport(), Guid("52BDF81C-A7AD-4BE9-883A-3F985A23448E"), ClassInterface(ClassInterfaceType.None)]
-    internal class GuiScrollContainerClass : ISapScrollContainerTarget, GuiScrollContainer
+    internal partial class GuiScrollContainerClass : ISapScrollContainerTarget, GuiScrollContainer
     {
         [DispId(0x7d18), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void SetFocus();
@@ -78,7 +78,7 @@ namespace Interop.SAPFEWSELib
     }
 
     [ComImport(), ComSourceInterfaces(typeof(ISapSessionEvents)), Guid("1E70A092-97C2-4E7F-95AD-163086338A5D"), ClassInterface(ClassInterfaceType.None)]
-    internal class GuiSessionClass : ISapSessionTarget, GuiSession, ISapSessionEvents_Event
+    internal partial class GuiSessionClass : ISapSessionTarget, GuiSession, ISapSessionEvents_Event
     {
         [DispId(0x7d1d), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [return: MarshalAs(UnmanagedType.Interface)]
@@ -120,7 +120,7 @@ namespace Interop.SAPFEWSELib
     }
 
     [ComImport(), ClassInterface(ClassInterfaceType.None), Guid("91F2A233-AF43-48EE-ACAD-CB89965C700D")]
-    internal class GuiShellClass : ISapShell, GuiShell
+    internal partial class GuiShellClass : ISapShell, GuiShell
     {
         [DispId(0x7d18), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void SetFocus();

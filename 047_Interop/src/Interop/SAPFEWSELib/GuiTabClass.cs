@@ -6,7 +6,7 @@ namespace Interop.SAPFEWSELib
     [ComImport]
     [Guid("E083DBC8-83B5-44B0-B029-1B335ABABB96")]
     [ClassInterface(ClassInterfaceType.None)]
-    internal class GuiTabClass : ISapTabTarget, GuiTab
+    internal partial class GuiTabClass : ISapTabTarget, GuiTab
     {
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(32024)]

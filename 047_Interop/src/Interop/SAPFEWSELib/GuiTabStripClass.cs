@@ -6,7 +6,7 @@ namespace Interop.SAPFEWSELib
     [ComImport]
     [Guid("EABF2BC9-A576-41F5-9EE6-F58ECF7A5F39")]
     [ClassInterface(ClassInterfaceType.None)]
-    internal class GuiTabStripClass : ISapTabbedPane, GuiTabStrip
+    internal partial class GuiTabStripClass : ISapTabbedPane, GuiTabStrip
     {
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(32024)]

@@ -8,7 +8,7 @@ namespace Interop.SAPFEWSELib
     [ClassInterface(ClassInterfaceType.None)]
     [DefaultMember("Item")]
     [Guid("B48AD9F4-A080-4BBD-9E85-FC824112E5A1")]
-    internal class GuiTableColumnClass : ISapTableColumnTarget, GuiTableColumn
+    internal partial class GuiTableColumnClass : ISapTableColumnTarget, GuiTableColumn
     {
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(0)]

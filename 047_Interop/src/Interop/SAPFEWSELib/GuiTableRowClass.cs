@@ -8,7 +8,7 @@ namespace Interop.SAPFEWSELib
     [DefaultMember("Item")]
     [Guid("555E555A-CA38-4A5B-8F27-46DB3EFF3710")]
     [ClassInterface(ClassInterfaceType.None)]
-    internal class GuiTableRowClass : ISapTableRowTarget, GuiTableRow
+    internal partial class GuiTableRowClass : ISapTableRowTarget, GuiTableRow
     {
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(0)]

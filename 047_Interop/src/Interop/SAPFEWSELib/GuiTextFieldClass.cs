@@ -6,7 +6,7 @@ namespace Interop.SAPFEWSELib
     [ComImport]
     [ClassInterface(ClassInterfaceType.None)]
     [Guid("9FC55094-AF60-40AB-9A6C-38AC98DC2DC7")]
-    internal class GuiTextFieldClass : ISapTextFieldTarget, GuiTextField
+    internal partial class GuiTextFieldClass : ISapTextFieldTarget, GuiTextField
     {
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(32024)]

@@ -9,7 +9,7 @@ namespace Interop.SAPFEWSELib
     [Guid("FCC5F8AC-7267-465D-8730-E7F34307F78C")]
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
     [ClassInterface(ClassInterfaceType.None)]
-    internal class GuiApoGridClass : ISapApoGridTarget, GuiApoGrid
+    internal partial class GuiApoGridClass : ISapApoGridTarget, GuiApoGrid
     {
 
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
@@ -179,7 +179,7 @@ namespace Interop.SAPFEWSELib
     [TypeLibType(TypeLibTypeFlags.FControl | TypeLibTypeFlags.FCanCreate)]
     [ClassInterface(ClassInterfaceType.None)]
     [ComSourceInterfaces(typeof(Interop.SAPFEWSELib._DsapfewseEvents))]
-    internal class GuiApplicationClass : _Dsapfewse, GuiApplication, _DsapfewseEvents_Event
+    internal partial class GuiApplicationClass : _Dsapfewse, GuiApplication, _DsapfewseEvents_Event
     {
 
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]

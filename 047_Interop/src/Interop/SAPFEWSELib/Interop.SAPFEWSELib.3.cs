@@ -71,7 +71,7 @@ namespace Interop.SAPFEWSELib {
     [ComImport()]
     [ClassInterfaceAttribute(ClassInterfaceType.None)]
     [GuidAttribute("90621CAA-906E-4798-8691-FA9C550A33C9")]
-    internal class GuiCheckBoxClass : ISapCheckBoxTarget, GuiCheckBox {
+    internal partial class GuiCheckBoxClass : ISapCheckBoxTarget, GuiCheckBox {
         
         [DispIdAttribute(32024)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
@@ -169,7 +169,7 @@ namespace Interop.SAPFEWSELib {
     [ComImport()]
     [ClassInterfaceAttribute(ClassInterfaceType.None)]
     [GuidAttribute("123876CA-E891-4848-B173-088CC20A94C0")]
-    internal class GuiComboBoxClass : ISapComboBoxTarget, GuiComboBox {
+    internal partial class GuiComboBoxClass : ISapComboBoxTarget, GuiComboBox {
         
         [DispIdAttribute(32024)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
@@ -196,7 +196,7 @@ namespace Interop.SAPFEWSELib {
     [ComImport()]
     [ClassInterfaceAttribute(ClassInterfaceType.None)]
     [GuidAttribute("5DC38359-15FA-493E-87C1-39ACD9F6C43D")]
-    internal class GuiConnectionClass : ISapConnectionTarget, GuiConnection {
+    internal partial class GuiConnectionClass : ISapConnectionTarget, GuiConnection {
 
         [DispIdAttribute(32029)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]

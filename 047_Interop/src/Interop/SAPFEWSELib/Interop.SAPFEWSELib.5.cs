@@ -87,7 +87,7 @@ namespace Interop.SAPFEWSELib
     [global::System.Runtime.InteropServices.ComImportAttribute()]
     [global::System.Runtime.InteropServices.GuidAttribute("5DDF545D-3942-42CC-92BC-CBFBD0D5DE41")]
     [global::System.Runtime.InteropServices.ClassInterfaceAttribute(global::System.Runtime.InteropServices.ClassInterfaceType.None)]
-    internal class GuiOkCodeFieldClass : global::Interop.SAPFEWSELib.ISapOkCodeFieldTarget, global::Interop.SAPFEWSELib.GuiOkCodeField
+    internal partial class GuiOkCodeFieldClass : global::Interop.SAPFEWSELib.ISapOkCodeFieldTarget, global::Interop.SAPFEWSELib.GuiOkCodeField
     {
         [global::System.Runtime.InteropServices.DispIdAttribute(32024)]
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
@@ -223,7 +223,7 @@ namespace Interop.SAPFEWSELib
     [global::System.Runtime.InteropServices.ComImportAttribute()]
     [global::System.Runtime.InteropServices.GuidAttribute("2D816E1F-23AD-4A6D-B038-8B10E784C685")]
     [global::System.Runtime.InteropServices.ClassInterfaceAttribute(global::System.Runtime.InteropServices.ClassInterfaceType.None)]
-    internal class GuiRadioButtonClass : global::Interop.SAPFEWSELib.ISapRadioButtonTarget, global::Interop.SAPFEWSELib.GuiRadioButton
+    internal partial class GuiRadioButtonClass : global::Interop.SAPFEWSELib.ISapRadioButtonTarget, global::Interop.SAPFEWSELib.GuiRadioButton
     {
         [global::System.Runtime.InteropServices.DispIdAttribute(32024)]
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]

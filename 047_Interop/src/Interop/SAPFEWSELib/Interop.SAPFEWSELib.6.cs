@@ -5,7 +5,7 @@ namespace Interop.SAPFEWSELib
     using System.Runtime.InteropServices;
 
     [ComImport, TypeLibType(TypeLibTypeFlags.FCanCreate), Guid("024FA918-4D5E-4848-965D-BA72064CC872"), ClassInterface(ClassInterfaceType.None)]
-    internal class GuiToolbarControlClass : ISapToolbarControlTarget, GuiToolbarControl
+    internal partial class GuiToolbarControlClass : ISapToolbarControlTarget, GuiToolbarControl
     {
         [DispId(31194), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)][return: MarshalAs(UnmanagedType.Interface)]
         public virtual extern GuiCollection DumpState([MarshalAs(UnmanagedType.BStr)] string InnerObject);

@@ -8,7 +8,7 @@ namespace Interop.SAPFEWSELib
 	[System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
 	[System.Runtime.InteropServices.GuidAttribute("EBA99613-39DA-4F29-93E8-C75B20D0B0D1")]
 	[System.Runtime.InteropServices.ComImportAttribute()]
-	internal class GuiUserAreaClass : ISapScreenTarget, GuiUserArea
+	internal partial class GuiUserAreaClass : ISapScreenTarget, GuiUserArea
 	{
 		
 		/// <summary>
@@ -201,7 +201,7 @@ namespace Interop.SAPFEWSELib
 	[System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
 	[System.Runtime.InteropServices.GuidAttribute("7EE9D19F-1734-446C-86E6-63A8737A4B16")]
 	[System.Runtime.InteropServices.ComImportAttribute()]
-	internal class GuiVComponentClass : ISapControlTarget, GuiVComponent  {
+	internal partial class GuiVComponentClass : ISapControlTarget, GuiVComponent  {
 		
 		/// <summary>
 		/// GuiVComponentClass declares only the four members shared by every target here. They
@@ -237,7 +237,7 @@ namespace Interop.SAPFEWSELib
 	[System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
 	[System.Runtime.InteropServices.GuidAttribute("C0F23914-C75E-4769-B2D3-63D8EDF4B4D3")]
 	[System.Runtime.InteropServices.ComImportAttribute()]
-	internal class GuiVContainerClass : ISapVContainerTarget, GuiVContainer  {
+	internal partial class GuiVContainerClass : ISapVContainerTarget, GuiVContainer  {
 		
 		/// <summary>
 		/// GuiVContainerClass repeats the component members and adds the find methods. It leaves

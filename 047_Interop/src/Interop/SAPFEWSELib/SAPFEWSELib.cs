@@ -91,7 +91,7 @@ namespace Interop.SAPFEWSELib
 	[ComImport]
 	[Guid("2EAAF81E-D2BF-49B5-B74B-CE906BE59832")]
 	[ClassInterface(ClassInterfaceType.None)]
-	internal class GuiFrameWindowClass : ISapWindowTarget, GuiFrameWindow
+	internal partial class GuiFrameWindowClass : ISapWindowTarget, GuiFrameWindow
 	{
 		[DispId(32029)]
 		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]

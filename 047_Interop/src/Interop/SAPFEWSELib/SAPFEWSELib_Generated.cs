@@ -9,7 +9,7 @@ namespace Interop.SAPFEWSELib
     [GuidAttribute("9DD047B1-0FD2-43A2-A1AC-BBC05AC19170")]
     [ClassInterfaceAttribute(ClassInterfaceType.None)]
     [TypeLibTypeAttribute(TypeLibTypeFlags.FCanCreate)]
-    internal class GuiTexteditClass : ISapTexteditTarget, GuiTextedit {
+    internal partial class GuiTexteditClass : ISapTexteditTarget, GuiTextedit {
         
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispIdAttribute(32024)]

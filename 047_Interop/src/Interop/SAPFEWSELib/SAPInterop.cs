@@ -144,7 +144,7 @@ namespace Interop.SAPFEWSELib
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("F2DB8D15-9601-49C5-A46F-B7F21F5DFAB5")]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    internal class GuiCTextFieldClass : ISapCTextField, GuiCTextField {
+    internal partial class GuiCTextFieldClass : ISapCTextField, GuiCTextField {
         
         [System.Runtime.InteropServices.DispIdAttribute(32024)]
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
@@ -168,7 +168,7 @@ namespace Interop.SAPFEWSELib
     [System.Runtime.InteropServices.GuidAttribute("E1B583DC-21B1-43D6-8BE4-5A490C53D177")]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate)]
-    internal class GuiCalendarClass : ISapCalendar, GuiCalendar {
+    internal partial class GuiCalendarClass : ISapCalendar, GuiCalendar {
         
         [System.Runtime.InteropServices.DispIdAttribute(32024)]
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]

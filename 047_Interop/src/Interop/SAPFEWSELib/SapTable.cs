@@ -6,7 +6,7 @@ namespace Interop.SAPFEWSELib
     [ComImport]
     [Guid("B13999B3-F653-40A4-AD7B-40839DEB8FC4")]
     [ClassInterface(ClassInterfaceType.None)]
-    internal class GuiTableControlClass : ISapTableControlTarget, GuiTableControl
+    internal partial class GuiTableControlClass : ISapTableControlTarget, GuiTableControl
     {
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(32024)]

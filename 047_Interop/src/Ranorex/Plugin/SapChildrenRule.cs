@@ -18,7 +18,7 @@ namespace Ranorex.Plugin
 		/// <summary>
 		/// Creates a new instance of <see cref="SapChildrenRule"/>.
 		/// </summary>
-		public SapChildrenRule() : base("sap_children", "Creates the SAP GUI child elements.", "sap", "sap", LineageGlueRule.Action.Children)
+		public SapChildrenRule() : base("sap_children", "Creates the SAP GUI child elements.", "sap", "sap", LineageGlueRule.Action.Create)
 		{
 		}
 
@@ -293,7 +293,7 @@ namespace Ranorex.Plugin
 
 		private static void AddToolbarButtons(GlueRuleExecutionState state, GuiToolbarControl sapToolbar, GuiApplication guiApp)
 		{
-			var rects = CalcItemRects(sapToolbar.ButtonCount, sapToolbar.Handle, out var lim);
+			var rects = CalcItemRects(sapToolbar.ButtonCount, new IntPtr(sapToolbar.Handle), out var lim);
 			if (lim != null)
 				state.SourceElement.Limitations.Add(lim);
 
@@ -305,7 +305,7 @@ namespace Ranorex.Plugin
 
 		private static void AddGridToolbarButtons(GlueRuleExecutionState state, GuiGridView sapGrid, GuiApplication guiApp)
 		{
-			var rects = CalcItemRects(sapGrid.ToolbarButtonCount, sapGrid.Handle, out var lim);
+			var rects = CalcItemRects(sapGrid.ToolbarButtonCount, new IntPtr(sapGrid.Handle), out var lim);
 			if (lim != null)
 				state.SourceElement.Limitations.Add(lim);
 

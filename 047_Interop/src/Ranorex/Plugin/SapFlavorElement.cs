@@ -264,9 +264,9 @@ namespace Ranorex.Plugin
                 else if(element.Role==Role.DateTime)
                 {
                     if(name=="value" || name=="startvalue")
-                        return DateTime.ParseExact(instanceCache.Get<GuiCalendar>().startSelection, "yyyyMMdd", CultureInfo.InvariantCulture);
+                        return System.DateTime.ParseExact(instanceCache.Get<GuiCalendar>().startSelection, "yyyyMMdd", CultureInfo.InvariantCulture);
                     if(name=="endvalue")
-                        return DateTime.ParseExact(instanceCache.Get<GuiCalendar>().endSelection, "yyyyMMdd", CultureInfo.InvariantCulture);
+                        return System.DateTime.ParseExact(instanceCache.Get<GuiCalendar>().endSelection, "yyyyMMdd", CultureInfo.InvariantCulture);
                 }
                 if(element.HasCapability("sapelement"))
                 {
@@ -311,8 +311,8 @@ namespace Ranorex.Plugin
             // add attributes on demand
             if(sapComp is GuiShell && sapComp.Text=="SAP.CalendarControl.1")
             {
-                attributes.Add(new AttributeDescriptor("StartValue", "Date range start value.", typeof(DateTime)));
-                attributes.Add(new AttributeDescriptor("EndValue", "Date range end value.", typeof(DateTime)));
+                attributes.Add(new AttributeDescriptor("StartValue", "Date range start value.", typeof(System.DateTime)));
+                attributes.Add(new AttributeDescriptor("EndValue", "Date range end value.", typeof(System.DateTime)));
             }
         }
 
@@ -376,9 +376,9 @@ namespace Ranorex.Plugin
                 string CalendarDateFormat="yyyyMMdd";
                 if(value is string)
                 {
-                    value=DateTime.Parse((string)value, CultureInfo.InvariantCulture);
+                    value=System.DateTime.Parse((string)value, CultureInfo.InvariantCulture);
                 }
-                var dt=((DateTime)value).ToString(CalendarDateFormat);
+                var dt=((System.DateTime)value).ToString(CalendarDateFormat);
                 if(name=="value")
                 {
                     sapCalendar.SelectionInterval=$"{dt},{dt}";
@@ -526,7 +526,7 @@ namespace Ranorex.Plugin
 
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode=FindRefineMode.Strict;
+            refineMode=FindRefineMode.None;
             return new LinkedList<FlavorElement>();
         }
 

@@ -206,7 +206,7 @@ namespace Ranorex.Plugin
         /// <inheritdoc/>
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.RefineAndStop;
+            refineMode = FindRefineMode.None;
             return null;
         }
         

@@ -156,7 +156,7 @@ namespace Ranorex.Plugin
         /// <inheritdoc/>
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.RefineAndStop;
+            refineMode = FindRefineMode.None;
             return null;
         }
         
@@ -165,7 +165,7 @@ namespace Ranorex.Plugin
         {
             if (name == "select")
             {
-                AssertArgumentTypes(new System.Type[] {});
+                AssertArgumentTypes(new System.Type[] {}, args);
             }
             return null;
         }

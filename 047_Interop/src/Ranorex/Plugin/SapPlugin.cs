@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
-using Ranorex.Core.Diagnostics;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Reporting;
 
 namespace Ranorex.Plugin

@@ -183,7 +183,7 @@ namespace Ranorex.Plugin
 		///</summary>
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.Continue;
+			refineMode = FindRefineMode.SearchHierarchy;
 			return null;
 		}
 

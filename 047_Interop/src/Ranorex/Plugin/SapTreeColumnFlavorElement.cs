@@ -3,7 +3,6 @@ using System.Drawing;
 using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using Ranorex.Plugin.Win32;
 
 namespace Ranorex.Plugin
 {
@@ -54,7 +53,7 @@ namespace Ranorex.Plugin
 
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.EndFindChilds;
+            refineMode = FindRefineMode.None;
             return null;
         }
 
@@ -68,6 +67,11 @@ namespace Ranorex.Plugin
         public override object InvokeAction(Element element, string name, object[] args)
         {
             return treeItem.InvokeAction(element, name, args);
+        }
+
+        public override void SetAttributeValue(Element element, string name, object value)
+        {
+            treeItem.SetAttributeValue(element, name, value);
         }
 
         public override Rectangle ElementRectangle

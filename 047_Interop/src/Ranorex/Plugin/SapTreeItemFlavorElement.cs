@@ -239,7 +239,7 @@ namespace Ranorex.Plugin
 
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.RefineChilds;
+            refineMode = FindRefineMode.SearchAll;
             return null;
         }
 

@@ -7,7 +7,7 @@ using Ranorex.Core;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
 using Ranorex.Core.WinApi;
-using Ranorex.Plugin.Win32;
+using Ranorex.Libs.WinApi;
 
 namespace Ranorex.Plugin
 {
@@ -213,7 +213,7 @@ namespace Ranorex.Plugin
 
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.EndFind;
+            refineMode = FindRefineMode.None;
             return new LinkedList<FlavorElement>();
         }
 

@@ -3,7 +3,6 @@ using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Repository;
-using Ranorex.Plugin.Win32;
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -22,7 +21,7 @@ namespace Ranorex.Plugin
         private static bool isFirstPopup = true;
 
         public SapWindowRule()
-            : base("sap_window", "Creates the default top level SAP window object.", "win32", "sap", LineageGlueRule.Action.Specialize, null, "msaa_window")
+            : base("sap_window", "Creates the default top level SAP window object.", "win32", "sap", LineageGlueRule.Action.Replace, null, new[] { "msaa_window" })
         {
 
         }

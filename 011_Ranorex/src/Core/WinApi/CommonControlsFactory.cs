@@ -1,0 +1,66 @@
+using System;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using Ranorex.Libs.WinApi;
+
+namespace Ranorex.Core.WinApi
+{
+    /// <summary>
+    /// Creates the common controls access for the process of a window. Messages whose answer the
+    /// control writes to a pointer need memory in the control's process: the access allocates it
+    /// there and reads the answer back.
+    /// </summary>
+    internal static class CommonControlsFactory
+    {
+        private const uint TB_GETITEMRECT = 0x0400 + 29;
+
+        /// <summary>
+        /// Returns the access for the process of <paramref name="hwnd"/>, or null with a limitation
+        /// when the process cannot be opened from this one (another bitness or no access).
+        /// </summary>
+        public static ICommonControls Create(IntPtr hwnd, out TechnologyLimitation limitation)
+        {
+            limitation = null;
+            int pid;
+            Win32.GetWindowThreadProcessId(hwnd, out pid);
+            var process = NativeUtilityMethods.OpenProcessReadWrite((uint)pid);
+            if (process == null || process.IsInvalid)
+            {
+                limitation = new TechnologyLimitation("commoncontrols_process", "Common Controls",
+                    "The common controls of process " + pid + " cannot be read from this process (other bitness or no access).", null);
+                return null;
+            }
+            return new RemoteProcessCommonControls(process);
+        }
+
+        private sealed class RemoteProcessCommonControls : ICommonControls
+        {
+            private readonly Microsoft.Win32.SafeHandles.SafeWaitHandle process;
+
+            internal RemoteProcessCommonControls(Microsoft.Win32.SafeHandles.SafeWaitHandle process)
+            {
+                this.process = process;
+            }
+
+            public bool GetToolBarItemRect(IntPtr toolbarHandle, int index, out Rectangle rect)
+            {
+                rect = Rectangle.Empty;
+                var remote = NativeUtilityMethods.AllocProcessMemory(process, new UIntPtr((uint)Marshal.SizeOf(typeof(RECT))));
+                if (remote == IntPtr.Zero)
+                    return false;
+                try
+                {
+                    if (Win32.SendMessage(toolbarHandle, TB_GETITEMRECT, new IntPtr(index), remote) == IntPtr.Zero)
+                        return false;
+                    var r = NativeUtilityMethods.ReadArrayFromProcessMemory<RECT>(process, remote, 1)[0];
+                    rect = Rectangle.FromLTRB(r.Left, r.Top, r.Right, r.Bottom);
+                    return true;
+                }
+                finally
+                {
+                    NativeUtilityMethods.FreeProcessMemory(process, remote);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Drawing;
+
+namespace Ranorex.Core.WinApi
+{
+    /// <summary>
+    /// Access to the Windows common controls of another process (see <see cref="CommonControlsFactory"/>).
+    /// </summary>
+    internal interface ICommonControls
+    {
+        /// <summary>Gets the rectangle of a toolbar button, relative to the toolbar's client area.</summary>
+        bool GetToolBarItemRect(IntPtr toolbarHandle, int index, out Rectangle rect);
+    }
+}
