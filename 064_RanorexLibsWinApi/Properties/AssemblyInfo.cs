@@ -15,3 +15,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Cef")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.CefHost")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Wpf.Core.Automation")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Office")]

@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 using Ranorex.Core;
-using Ranorex.Core.Captions;
-using Ranorex.Core.Captions.Probing;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.Capabilities;
 
 // ReSharper disable once CheckNamespace
 namespace Ranorex {

@@ -758,7 +758,10 @@ namespace Ranorex.Core
         public enum ExcelDataLoadingPreference
         {
             PreferExcel,
-            PreferOpenXml
+            PreferAceOleDb,
+            RequireExcel,
+            RequireAceOleDb,
+            Auto
         }
 
         /// <summary>Which parameters to read or write: solution parameters, user (local) ones, or all.</summary>

@@ -11,7 +11,7 @@ namespace Ranorex.Core
     /// <summary>
     /// Helpers and names shared by the core and the tools.
     /// </summary>
-    public static class Util
+    public static partial class Util
     {
         public const string APP_LAUNCHER_NAME = "Ranorex.AppLauncher.exe";
         public const string UIA_LAUNCHER_NAME = "Ranorex.UiaLauncher";

@@ -6,12 +6,9 @@ using Ranorex.Core;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Repository;
 using Ranorex.Core.WinApi;
-using DialogResult = Ranorex.Core.Reporting.DialogResult;
-using Ranorex.Core.Constants;
-using Ranorex.Core.Repository.Capabilities;
+using static Ranorex.Core.Constants;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Util;
-using Ranorex.Plugin.Msaa;
+using static Ranorex.Core.Util;
 
 namespace Ranorex.Plugin
 {

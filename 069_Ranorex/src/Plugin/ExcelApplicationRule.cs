@@ -4,7 +4,6 @@ using Excel = Microsoft.Office.Interop.Excel;
 using NLog;
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Resolving;
 namespace Ranorex.Plugin {
     /// <summary>
     /// Rule that replaces the main excel native form window with excel application element.
@@ -17,7 +16,7 @@ namespace Ranorex.Plugin {
                   "Replaces the main excel native form window with Excel application element",
                   Win32Flavor.Instance.Name,
                   OfficeFlavor.FlavorName,
-                  LineageGlueRule.Action.NewExcluding) {
+                  LineageGlueRule.Action.Replace) {
             // NOTE: do NOT change this back to Comptibility
             //       NativeWindow -> NativeWindow+Excel
             //       if you have no test exception as this

@@ -2,10 +2,9 @@ using System;
 using System.Linq;
 using Accessibility;
 using Ranorex.Core;
-using Ranorex.Core.Constants;
+using static Ranorex.Core.Constants;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Util;
-using Ranorex.Plugin.Msaa;
+using static Ranorex.Core.Util;
 
 namespace Ranorex.Plugin
 {

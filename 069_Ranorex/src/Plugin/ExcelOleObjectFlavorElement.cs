@@ -6,10 +6,8 @@ using Ranorex.Core;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Repository;
 using Ranorex.Core.WinApi;
-using CoreTokenUtils = Ranorex.Core.Repository.TokenUtils;
-using Ranorex.Core.Constants;
-using Ranorex.Core.Repository.Capabilities;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Constants;
+using static Ranorex.Core.Util;
 
 namespace Ranorex.Plugin
 {
@@ -118,7 +116,7 @@ namespace Ranorex.Plugin
         /// <inheritdoc/>
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.First;
+            refineMode = FindRefineMode.None;
             return new LinkedList<FlavorElement>();
         }
 

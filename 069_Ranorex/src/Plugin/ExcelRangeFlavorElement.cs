@@ -13,14 +13,9 @@ using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.WinApi;
-using Ranorex.Core.Util;
-using AccessibilityDomain = Ranorex.Core.AccessibilityDomain;
+using static Ranorex.Core.Util;
 using System.Reflection.Emit;
 using System.Windows.Forms;
-using Ranorex.Plugin.Msaa;
-using Ranorex.Plugin.Win32;
-using Ranorex.Core.IO;
-using Acc = Ranorex.Plugin.Msaa.Constants.Msaa;
 using NLog;
 
 namespace Ranorex.Plugin
@@ -67,7 +62,7 @@ namespace Ranorex.Plugin
 				try {
 					if(range == null)
 					{
-						range = (Excel.Range)WorkSheet.Range[address, Missing.Value];
+						range = (Excel.Range)WorkSheet.get_Range(address, Missing.Value);
 					}
 					return range;
 				}
@@ -379,7 +374,7 @@ namespace Ranorex.Plugin
 		///</summary>
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation,out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.Limited;
+			refineMode = FindRefineMode.SearchHierarchy;
 
 			var lineage = new LinkedList<FlavorElement>();
 
@@ -395,7 +390,7 @@ namespace Ranorex.Plugin
 				} // else: We already have cell child
 			}
 			catch (Exception ex) {
-				refineMode = FindRefineMode.Limited;
+				refineMode = FindRefineMode.SearchHierarchy;
 				lineage.Clear();
 
 				logger.Warn(() => "Unable to add office lineage \n" + ex);
@@ -562,12 +557,12 @@ namespace Ranorex.Plugin
 		#endregion
 		
 		internal FindRefineMode AddChildCell(LinkedList<FlavorElement> lineage, Excel.Range range) {
-			FindRefineMode retVal = FindRefineMode.Limited;
+			FindRefineMode retVal = FindRefineMode.SearchHierarchy;
 			if(range != null) {
 				if(this.elementRole == Role.Row || this.elementRole == Role.Column) {
 					ExcelRangeFlavorElement cellFlavor = new ExcelRangeFlavorElement(Role.Row, Role.Cell, GetCellAddress(range.Row, range.Column), this.WorkBook.Name, this.WorkSheet.Name, this.excelWorkSheetFlavorElement);
 					lineage.AddLast(cellFlavor);
-					retVal = FindRefineMode.Full;
+					retVal = FindRefineMode.None;
 				}
 			}
 			return retVal;

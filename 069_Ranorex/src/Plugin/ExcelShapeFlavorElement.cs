@@ -8,7 +8,7 @@ using NLog;
 
 using Ranorex.Core;
 using Ranorex.Core.WinApi;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 
 namespace Ranorex.Plugin
 {
@@ -310,7 +310,7 @@ namespace Ranorex.Plugin
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
             // There are no children below this level in the hierarchy
-            refineMode = FindRefineMode.FirstChild;
+            refineMode = FindRefineMode.None;
             return new LinkedList<FlavorElement>();
         }
 

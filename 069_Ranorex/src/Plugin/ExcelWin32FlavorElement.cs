@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using Ranorex.Core;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Ranorex.Core.WinApi;
 using Excel = Microsoft.Office.Interop.Excel;
 

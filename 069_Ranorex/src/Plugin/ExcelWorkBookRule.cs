@@ -2,7 +2,6 @@ using System;
 using NLog;
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Resolving;
 namespace Ranorex.Plugin {
     /// <summary>
     /// Rule that creates element for excelworkbook.
@@ -15,7 +14,7 @@ namespace Ranorex.Plugin {
                   "Creates elements for Excel Workbooks",
                   Win32Flavor.Instance.Name,
                   OfficeFlavor.FlavorName,
-                  LineageGlueRule.Action.NewExcluding) {
+                  LineageGlueRule.Action.Replace) {
             // NOTE: do NOT change this back to Comptibility
             //       NativeWindow -> NativeWindow+Excel
             //       if you have no test exception as this

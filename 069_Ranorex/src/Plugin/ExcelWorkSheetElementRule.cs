@@ -3,7 +3,7 @@ using Microsoft.Office.Interop.Excel;
 using NLog;
 using Ranorex.Core;
 using Ranorex.Core.Data;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Ranorex.Plugin;
 
 namespace Ranorex.Plugin
@@ -21,7 +21,7 @@ namespace Ranorex.Plugin
         /// </summary>
         public ExcelWorkSheetElementRule()
             : base(@"excelelementrule", "Creates elements for the Excel WorkSheets",
-            OfficeFlavor.FlavorName, OfficeFlavor.FlavorName, Action.Add)
+            OfficeFlavor.FlavorName, OfficeFlavor.FlavorName, Action.Create)
         {}
         
         /// <summary>

@@ -5,8 +5,7 @@ using System.Drawing;
 using Microsoft.Office.Interop.Excel;
 using NLog;
 using Ranorex.Core;
-using Ranorex.Core.Resolving;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Ranorex.Core.WinApi;
 using Font = System.Drawing.Font;
 using Point = System.Drawing.Point;
@@ -288,7 +287,7 @@ namespace Ranorex.Plugin
         /// <returns>A list of FlavorElements.</returns>
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.Refine;
+            refineMode = FindRefineMode.SearchHierarchy;
 
             var lineage = new LinkedList<FlavorElement>();
 
@@ -305,7 +304,7 @@ namespace Ranorex.Plugin
             }
             catch (Exception ex)
             {
-                refineMode = FindRefineMode.Refine;
+                refineMode = FindRefineMode.SearchHierarchy;
                 lineage.Clear();
                 logger.Warn(() => "Unable to add office lineage \n" + ex);
             }

@@ -1,7 +1,7 @@
 using System;
 using NLog;
 using Ranorex.Core;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 
 namespace Ranorex.Plugin
 {
@@ -18,7 +18,7 @@ namespace Ranorex.Plugin
         /// </summary>
         public ExcelWorkSheetRule()
             : base(@"excelworksheetrule", "Creates WorkSheet elements for Excel Workbooks",
-            OfficeFlavor.FlavorName, OfficeFlavor.FlavorName, Action.Add)
+            OfficeFlavor.FlavorName, OfficeFlavor.FlavorName, Action.Create)
         {}
         
         /// <summary>

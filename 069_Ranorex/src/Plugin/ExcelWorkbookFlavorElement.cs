@@ -6,7 +6,7 @@ using System.Drawing;
 using Ranorex.Core;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Ranorex.Plugin;
 using Ranorex.Core.WinApi;
 using Excel = Microsoft.Office.Interop.Excel;
@@ -127,7 +127,7 @@ namespace Ranorex.Plugin
 					else
 						return result;
 				}
-				refineMode = FindRefineMode.ExcludeSubtree;
+				refineMode = FindRefineMode.None;
 				var elementRectangle = ElementRectangle;
 				
 				if (elementRectangle.Contains(screenLocation))
@@ -145,7 +145,7 @@ namespace Ranorex.Plugin
 			}
 			catch (Exception ex)
 			{
-				refineMode = FindRefineMode.Full;
+				refineMode = FindRefineMode.None;
 				logger.Warn(() => "Unable to add office lineage \n" + ex);
 			}
 			return result;

@@ -5,7 +5,7 @@ using Microsoft.Win32;
 using Excel = Microsoft.Office.Interop.Excel;
 using Office = Microsoft.Office.Core;
 using NLog;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 namespace Ranorex.Plugin
 {
     [Obfuscation]

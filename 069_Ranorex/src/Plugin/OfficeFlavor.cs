@@ -3,7 +3,7 @@ using Microsoft.Win32;
 using Excel = Microsoft.Office.Interop.Excel;
 using NLog;
 using Ranorex.Core;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 namespace Ranorex.Plugin {
     /// <summary>
     /// A Office plugin flavor for interop access.

@@ -4,8 +4,6 @@ using System.Runtime.InteropServices;
 using Accessibility;
 using Ranorex.Plugin;
 using Ranorex.Core;
-using Ranorex.Core.Contracts;
-using Ranorex.Core.Resolving;
 using ReflectionEx = System.Reflection;
 namespace Ranorex.Plugin {
     /// <summary>

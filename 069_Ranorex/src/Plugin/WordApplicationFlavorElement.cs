@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Ranorex.Core;
 using Microsoft.Office.Interop.Word;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 
 namespace Ranorex.Plugin
 {

@@ -1,7 +1,7 @@
 using System;
 using NLog;
 using Ranorex.Core;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 
 namespace Ranorex.Plugin
 {
@@ -17,7 +17,7 @@ namespace Ranorex.Plugin
         /// </summary>
         public WordApplicationRule()
             : base(@"wordapplicationrule", "Replaces the main Word native form window with Word application element",
-            Win32Flavor.Instance.Name, OfficeFlavor.FlavorName, Action.Substitute)
+            Win32Flavor.Instance.Name, OfficeFlavor.FlavorName, Action.Replace)
         {}
         
         /// <summary>

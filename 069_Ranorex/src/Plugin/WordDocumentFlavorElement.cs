@@ -4,9 +4,7 @@ using System.Drawing;
 using Microsoft.Office.Interop.Word;
 using NLog;
 using Ranorex.Core;
-using Ranorex.Core.Repository.Capabilities;
-using Ranorex.Core.Resolving;
-using Ranorex.Core.Util;
+using static Ranorex.Core.Util;
 using Ranorex.Core.WinApi;
 using Rectangle = System.Drawing.Rectangle;
 

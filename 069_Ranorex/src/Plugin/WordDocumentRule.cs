@@ -17,7 +17,7 @@ namespace Ranorex.Plugin
         /// </summary>
         public WordDocumentRule()
             : base(@"worddocumentrule", "Creates elements for Excel Workbooks",
-            Win32Flavor.Instance.Name, OfficeFlavor.FlavorName, Action.Substitute)
+            Win32Flavor.Instance.Name, OfficeFlavor.FlavorName, Action.Replace)
         {}
         
         /// <summary>

@@ -14,6 +14,13 @@ namespace Ranorex.Core.Data
             Name = name;
         }
 
+        /// <summary>Creates a column with the given name that belongs to the given collection.</summary>
+        public Column(string name, ColumnCollection owner)
+            : this(name)
+        {
+            Owner = owner;
+        }
+
         /// <summary>Gets the column name.</summary>
         public string Name { get; }
 

@@ -17,7 +17,15 @@ namespace Ranorex.Core.Remoting
       /// <summary>
       /// X64 architecture preferred
       /// </summary>
-      x64Preferred
+      x64Preferred,
+      /// <summary>
+      /// X86 architecture only
+      /// </summary>
+      Pinned_X86,
+      /// <summary>
+      /// X64 architecture only
+      /// </summary>
+      Pinned_X64
     }
 
 

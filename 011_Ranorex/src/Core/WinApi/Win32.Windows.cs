@@ -117,7 +117,7 @@ namespace Ranorex.Core.WinApi
         public static bool MoveWindow(IntPtr hWnd, int x, int y, int width, int height)
         {
             return NativeMethods.SetWindowPos(hWnd, IntPtr.Zero, x, y, width, height,
-                (SetWindowPosFlags)(SWP_NOZORDER | SWP_NOACTIVATE));
+                (Ranorex.Libs.WinApi.SetWindowPosFlags)(SWP_NOZORDER | SWP_NOACTIVATE));
         }
 
         private const uint SWP_NOZORDER = 0x0004;

@@ -18,6 +18,7 @@ using Ranorex.Common.Extensions;
 
 namespace Ranorex.Core.Data
 {
+    using Path = System.IO.Path;
     /// <summary>
     /// Excel data is read by ExcelAceOleDbLoader running in a separately hosted process, reached
     /// through an IPC proxy.

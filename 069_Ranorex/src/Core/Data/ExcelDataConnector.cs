@@ -12,6 +12,7 @@ using ExcelDataLoadingPreference = Ranorex.Core.Configuration.ExcelDataLoadingPr
 
 namespace Ranorex.Core.Data
 {
+    using Path = System.IO.Path;
     /// <summary>
     /// DataConnector which loads data from Excel files.
     /// </summary>
@@ -137,7 +138,7 @@ namespace Ranorex.Core.Data
                         else
                         {
                             // try to fetch range either by name or by coordinates via Excel interop API
-                            var xlRange = ws.Range[range];
+                            var xlRange = ws.get_Range(range);
                         }
 
                         return true;
@@ -640,7 +641,7 @@ namespace Ranorex.Core.Data
                         }
                         else
                         {
-                            range = ws.Range[WorksheetRange];
+                            range = ws.get_Range(WorksheetRange);
                         }
                     }
                     else
@@ -805,7 +806,7 @@ namespace Ranorex.Core.Data
                 Microsoft.Office.Interop.Excel.Worksheet ws = refUsedRange.Worksheet;
                 Microsoft.Office.Interop.Excel.Range cells = ws.Cells;
                 // create la new range
-                var effRange = ws.Range[cells[start_row, start_col], cells[end_row, end_col]];
+                var effRange = ws.get_Range(cells[start_row, start_col], cells[end_row, end_col]);
                 return effRange;
             }
             catch

@@ -11,10 +11,13 @@ using Ranorex.Core.Data;
 using Ranorex.Core.Testing;
 using Ranorex.Core.WinApi;
 using Ranorex.Plugin;
-using Ranorex.Plugin.Properties;
+using Properties;
+using Ranorex.Common.Validation;
+using Ranorex.Libs.WinApi;
 
 namespace Ranorex.Core.Data
 {
+	using Path = System.IO.Path;
 	[System.Security.SecuritySafeCritical]
 	internal sealed class WorkbookContext : CriticalFinalizerObject, IWorkbookContext
 	{

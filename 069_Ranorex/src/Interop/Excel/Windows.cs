@@ -1,0 +1,13 @@
+// Stand-in: declaration of the Office COM type library (no package serves the Office primary interop assemblies);
+// only the members this plug-in calls.
+using System.Collections;
+using System.Runtime.InteropServices;
+
+namespace Microsoft.Office.Interop.Excel
+{
+    [ComImport, Guid("00020892-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Windows : IEnumerable
+    {
+
+    }
+}

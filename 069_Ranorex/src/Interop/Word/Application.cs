@@ -1,0 +1,15 @@
+// Stand-in: declaration of the Office COM type library (no package serves the Office primary interop assemblies);
+// only the members this plug-in calls.
+using System.Runtime.InteropServices;
+
+namespace Microsoft.Office.Interop.Word
+{
+    [ComImport, Guid("00020970-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Application
+    {
+        Document ActiveDocument { get; }
+        string Caption { get; }
+        string Name { get; }
+        string Version { get; }
+    }
+}
