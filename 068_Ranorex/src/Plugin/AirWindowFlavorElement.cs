@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Ranorex.Core;
-using Ranorex.Libs.Base;
-using Ranorex.Libs.Win32;
 using Ranorex.Libs.Xml;
 namespace Ranorex.Plugin
 {
@@ -87,7 +85,7 @@ namespace Ranorex.Plugin
 
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.All;
+			refineMode = FindRefineMode.SearchAll;
 			//nothing to do here
 			return new LinkedList<FlavorElement>();
 		}

@@ -3,7 +3,6 @@ using System.IO;
 using System.Drawing;
 using System.Net.Sockets;
 using Ranorex.Core;
-using Ranorex.Libs.Win32;
 using Ranorex.Libs.Xml;
 namespace Ranorex.Plugin
 {
@@ -16,7 +15,7 @@ namespace Ranorex.Plugin
 		internal static readonly string LIMITATION_TECHNOLOGY = "Adobe Air";
 		internal static readonly string LIMITATION_MESSAGE = string.Format(CoreResourcesLimitationWarnings.FlashFlexLimitation, LIMITATION_TECHNOLOGY);
 		
-		public AirWindowRule() : base("air_window", "Creates the default top level air (flex/flash) object.", "win32", "flex", Action.Replace, null, "msaa_window") {}
+		public AirWindowRule() : base("air_window", "Creates the default top level air (flex/flash) object.", "win32", "flex", Action.Replace, null, new[] { "msaa_window" }) {}
 		
 		public override void Execute(GlueRuleExecutionState state)
 		{

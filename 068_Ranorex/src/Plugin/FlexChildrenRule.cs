@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Ranorex.Core;
-using Ranorex.Core.Paths;
+using static Ranorex.Core.Paths;
 using Ranorex.Core.Repository;
-using Ranorex.Core.UITreeLayers;
 using Ranorex.Core.Testing;
-using Ranorex.Libs.XPath;
-using Ranorex.Plugin.Msaa;
 using Ranorex.Libs.Util;
 using Ranorex.Libs.Xml;
 namespace Ranorex.Plugin
@@ -16,7 +13,7 @@ namespace Ranorex.Plugin
 	/// </summary>
 	public class FlexChildrenRule : LineageGlueRule
 	{
-		public FlexChildrenRule() : base("flex_child_elements", "Creates the Flex child elements.", "flex", "flex", Action.Append) {}
+		public FlexChildrenRule() : base("flex_child_elements", "Creates the Flex child elements.", "flex", "flex", Action.Create) {}
 		public override void Execute(GlueRuleExecutionState state)
 		{
 			var ffe = state.SourceFlavorElement as FlexFlavorElement;

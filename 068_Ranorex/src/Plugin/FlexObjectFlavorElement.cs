@@ -181,7 +181,7 @@ namespace Ranorex.Plugin
 		public override System.Collections.Generic.LinkedList<FlavorElement> GetChildLineageFromPoint(System.Drawing.Point screenLocation, 
 		                                                                                              out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.Refine;
+			refineMode = FindRefineMode.SearchHierarchy;
 			return new LinkedList<FlavorElement>();
 		}
 		

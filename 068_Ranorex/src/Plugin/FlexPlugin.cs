@@ -95,7 +95,6 @@ namespace Ranorex.Plugin
 		new LineageGlueRule[]{
 			new FlexObjectRule(),
 			new FlexChildrenRule(),
-			new FlexWinFormsObjectRule(),
 			new AirWindowRule(),
 			new FlexWin32ObjectRule()
 		}, new KeyValuePair<string, Type>[]{

@@ -257,57 +257,6 @@ namespace Ranorex.Plugin
 		}
 	}
 
-	public class FlexWinFormsObjectRule : LineageGlueRule
-	{
-		private static readonly Logger logger = LogManager.GetCurrentClassLogger();
-
-		public FlexWinFormsObjectRule()
-			: base("flex_winforms_object", "Creates the default top level flex object.", WinFormsConstants.FlavorName, "flex", Action.Replace)
-		{
-		}
-
-		public override void Execute(GlueRuleExecutionState state)
-		{
-			var winFormsFlavorElement = state.SourceFlavorElement as WinFormsFlavorElement;
-			if (winFormsFlavorElement != null)
-			{
-				if (winFormsFlavorElement.ClassName == "MacromediaFlashPlayerActiveX")
-				{
-					//get the flash com object proxy from the winforms flavor element
-					//need winform invoker because state.SourceFlavorElement object lifetime is too short
-					var result = winFormsFlavorElement.InvokeRemotely(
-						(ctrl, inputData) =>
-						{
-							var axHost = ctrl as AxHost;
-							if (axHost != null)
-							{
-								var flash = axHost.GetOcx() as IShockwaveFlash;
-								if (flash != null)
-								{
-									return RefCache.GetReference(flash);
-								}
-							}
-							return null;
-						}, null);
-
-					if (result != null)
-					{
-						try
-						{
-							var rootDoc = FlexFlavorElement.InvokeGetRoot(new WinFormsFlashInvoker(winFormsFlavorElement, (RemoteRef)result));
-							state.AddElement(new FlexObjectFlavorElement(rootDoc.Child("item"), winFormsFlavorElement, new WinFormsFlashInvoker(winFormsFlavorElement, (RemoteRef)result)));
-						}
-						catch (COMException e)
-						{
-							logger.Warn("FlexPlugin: Failed to get object root (from Winforms): " + e);
-							state.SourceElement.Limitations.Add(FlexLimitations.Create(state.SourceElement));
-						}
-					}
-				}
-			}
-		}
-	}
-
 	public class FlexWin32ObjectRule : LineageGlueRule
 	{
 		private static readonly Logger logger = LogManager.GetCurrentClassLogger();
@@ -326,8 +275,8 @@ namespace Ranorex.Plugin
 				if (win32FlavorElement.ClassName == "MacromediaFlashPlayerActiveX")
 				{
 					object result = Msaa.AccessibleObjectFromWindow(
-							Win32.GetAncestor(((Win32FlavorElement)win32FlavorElement).Handle, Win32.GetAncestorFlag.Parent),
-							Msaa.ObjectId.Native);
+							Win32.GetAncestor(((Win32FlavorElement)win32FlavorElement).Handle, Win32.GetAncestorFlag.GetParent),
+							Msaa.ObjectId.NativeOM);
 
 					if (result != null)
 					{
@@ -360,7 +309,7 @@ namespace Ranorex.Plugin
 				.WizardInfo("flex")
 				.Help(HelpKeywords.LimitationAdobeTesting)
 				.MaybeProcessInfo(element)
-				.LogToReport()
+				.LogToReport(TechnologyLimitation.LogToReportOption.Once)
 				.Create();
 		}
 
@@ -369,7 +318,7 @@ namespace Ranorex.Plugin
 			return TechnologyLimitation.Build(LIMITATION_NAME, LIMITATION_TECHNOLOGY, LIMITATION_MESSAGE_CHROME)
 				.Help(HelpKeywords.LimitationFlashFlexTesting)
 				.MaybeProcessInfo(element)
-				.LogToReport()
+				.LogToReport(TechnologyLimitation.LogToReportOption.Once)
 				.Create();
 		}
 	}

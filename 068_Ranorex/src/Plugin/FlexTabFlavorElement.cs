@@ -1,6 +1,5 @@
 using System.Drawing;
 using Ranorex.Core;
-using Ranorex.Core.Accessibility;
 using Ranorex.Core.Testing;
 using Ranorex.Core.WinApi;
 using Ranorex.Plugin;

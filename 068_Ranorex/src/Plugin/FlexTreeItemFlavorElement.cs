@@ -1,5 +1,4 @@
 using Ranorex.Core;
-using Ranorex.Core.Accessibility;
 using Ranorex.Core.Testing;
 using Ranorex.Core.WinApi;
 using Ranorex.Plugin;

@@ -1,7 +1,6 @@
 using System;
 using Ranorex;
 using Ranorex.Core;
-using Ranorex.Core.Licensing;
 using Ranorex.Core.Repository;
 
 namespace Ranorex.Plugin
