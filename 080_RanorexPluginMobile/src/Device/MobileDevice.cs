@@ -25,6 +25,7 @@ using Ranorex.Plugin.Mobile.PlatformComponents.Tools;
 using Ranorex.Plugin.Mobile.JalvaLor;
 using Ranorex.Plugin.Mobile.JalvaLor.Elements;
 using Ranorex.Plugin.Mobile.Tools;
+using Ranorex.Plugin.Mobile.Tools.Android;
 using Ranorex.Plugin.Mobile.Utils;
 using Ranorex.Plugin.Mobile.XmlRpc;
 
@@ -32,6 +33,7 @@ using IRemoteEndpoint = Ranorex.Core.Remoting.IRemoteEndpoint;
 
 namespace Ranorex.Plugin.Mobile.Device
 {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// A class to manage a mobile device/target.
 	/// </summary>
@@ -715,7 +717,7 @@ namespace Ranorex.Plugin.Mobile.Device
 
 		private static ElementInfo CreateElementInfo(Element ele)
 		{
-			return (ele == null) ? null : ElementInfo.Create(ele, null, null);
+			return (ele == null) ? null : ElementInfo.Create(ele, null, null, false, false, null);
 		}
 
 		private static void RaiseDeployProgressChanged(DeployProcessChangedDelegate progressChanged, int progress, string msg)

@@ -14,6 +14,7 @@ using Ranorex.Plugin.Mobile.XmlRpc;
 
 namespace Ranorex.Plugin.Mobile.Discovery
 {
+    using DateTime = System.DateTime;
     class DeviceDiscoveryClient : IDeviceDiscoveryService
     {
         private class DiscoveryEndpoint
@@ -161,7 +162,7 @@ namespace Ranorex.Plugin.Mobile.Discovery
         {
             try
             {
-                MethodCall response = XmlRpcSerializer.Deserialize(payload);
+                MethodResponse response = XmlRpcSerializer.Deserialize(payload);
                 Dictionary<string, Object> values = XmlRpcSerializer.ExtractProperties(response);
                 if (values.Count == 0)
                 {

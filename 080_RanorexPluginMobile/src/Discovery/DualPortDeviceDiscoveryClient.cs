@@ -74,7 +74,7 @@ namespace Ranorex.Plugin.Mobile.Discovery
             List<IRemoteEndpointInformation> discovered = new List<IRemoteEndpointInformation>();
             var task1 = new TaskSpec<IList<IRemoteEndpointInformation>>(() => port1Client.Discover(timeout), discovered);
             var task2 = new TaskSpec<IList<IRemoteEndpointInformation>>(() => port2Client.Discover(timeout), discovered);
-            var result = Workflow.RunParallel(task1, task2, BaseServices.Time, timeout, false);
+            var result = Workflow.RunParallel(task1, task2, Core.BaseServices.Time, timeout, false);
 
             var connectedDevices = new HashSet<IRemoteEndpointInformation>(result.Task1.Result);
             connectedDevices.UnionWith(result.Task2.Result);

@@ -11,6 +11,7 @@ using Ranorex.Core;
 
 namespace Ranorex.Plugin.Mobile.Utils
 {
+    using DateTime = System.DateTime;
     using Threading = System.Threading;
     using static Core.BaseServices;
 

@@ -18,6 +18,7 @@ using Ranorex.Libs.Linq;
 
 namespace Ranorex.Plugin.Mobile.XmlRpc
 {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// Class for serialization of procedure calls and deserialization of procedure call responses
 	/// </summary>

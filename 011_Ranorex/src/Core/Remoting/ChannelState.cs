@@ -20,6 +20,13 @@ namespace Ranorex.Core.Remoting
 		/// <summary>application connected</summary>
 		AppConnected,
 		/// <summary>connection established</summary>
-		Connected = 7
+		Connected = 7,
+		Dead = Closed,
+		ConnectFailed = Error,
+		ChannelConnected = DeviceConnected,
+		ConnectionEstablished = AppConnected,
+		DisconnectableFromDevice = DeviceConnected,
+		DisconnectableFromApp = AppConnected,
+		ReadyForRecording = AppConnected
 	}
 }

@@ -36,7 +36,9 @@ namespace Ranorex.Core.Remoting
 			///<summary>Client or Endpoint is in Beta.</summary>
 			BetaWarning,
 			/// <summary>Something went wrong.</summary>
-			Error
+			Error,
+			/// <summary>Nothing is wrong; a note only.</summary>
+			Info
 		}
 
 		/// <summary>

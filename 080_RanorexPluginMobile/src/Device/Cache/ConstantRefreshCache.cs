@@ -6,6 +6,7 @@ using Ranorex.Plugin.Mobile.Device.Channels;
 
 namespace Ranorex.Plugin.Mobile.Device.Cache
 {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// Cache, which is refreshed constantly to keep the time lease valid
 	/// </summary>

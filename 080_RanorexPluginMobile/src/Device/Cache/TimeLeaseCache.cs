@@ -5,6 +5,7 @@ using Ranorex.Plugin.Mobile.Device.Channels;
 
 namespace Ranorex.Plugin.Mobile.Device.Cache
 {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// Hands out an app channel that counts as valid for leaseTime ms after its last snapshot. A
 	/// revoke or disposal of this cache or the root channel invalidates it.

@@ -141,7 +141,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
             var methodResponse = protocolChannel.Call(methodCall, XmlRpcProtocolChannel.DefaultTimeout);
 
             var ret = methodResponse.ResponseType;
-            if (ret != ResponseType.Normal)
+            if (ret != MethodResponseType.Normal)
                 logger.Warn("Highlight response type is not Normal");
         }
         public void HighlightChild(IElementWithId element, IChildElementWithId childElement, int msTimeout)
@@ -150,7 +150,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
             var methodCall = MethodCallFactory.CreateMethodCall("HighlightChild", element.Id, childElement.Id, msTimeout);
             var methodResponse = protocolChannel.Call(methodCall, XmlRpcProtocolChannel.DefaultTimeout);
             var ret = methodResponse.ResponseType;
-            if (ret != ResponseType.Normal)
+            if (ret != MethodResponseType.Normal)
                 logger.Warn("HighlightChild response type is not Normal");
         }
 
@@ -366,7 +366,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
             RevokeTimeCacheLease();
 
             MethodCallFactory.UpdateI8Tag(HasI8Tag);
-            var methodCall = MethodCallFactory.CreateMethodCall("ReplayTouch", elementIdentifier, loc, TouchEvent.TouchTypes.TouchStart.ToFriendlyString());
+            var methodCall = MethodCallFactory.CreateMethodCall("ReplayTouch", elementIdentifier, loc, ValueConverter.ToFriendlyString(TouchEvent.TouchTypes.TouchStart));
             protocolChannel.Call(methodCall, XmlRpcProtocolChannel.DefaultTimeout);
         }
 
@@ -412,7 +412,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
         private void TouchEnd(string loc, long elementIdentifier)
         {
             RevokeTimeCacheLease(); MethodCallFactory.UpdateI8Tag(HasI8Tag);
-            var methodCall = MethodCallFactory.CreateMethodCall("ReplayTouch", elementIdentifier, loc, TouchEvent.TouchTypes.TouchEnd.ToFriendlyString());
+            var methodCall = MethodCallFactory.CreateMethodCall("ReplayTouch", elementIdentifier, loc, ValueConverter.ToFriendlyString(TouchEvent.TouchTypes.TouchEnd));
             protocolChannel.Call(methodCall, XmlRpcProtocolChannel.DefaultTimeout);
         }
 
@@ -424,11 +424,11 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
             MethodCall methodCall;
             if (Duration.FromMilliseconds(duration) == TouchEvent.DefaultMoveDuration)
             {
-                methodCall = MethodCallFactory.CreateMethodCall("ReplayTouch", elementIdentifier, loc, TouchEvent.TouchTypes.TouchMove.ToFriendlyString());
+                methodCall = MethodCallFactory.CreateMethodCall("ReplayTouch", elementIdentifier, loc, ValueConverter.ToFriendlyString(TouchEvent.TouchTypes.TouchMove));
             }
             else
             {
-                methodCall = MethodCallFactory.CreateMethodCall("ReplayTouch", elementIdentifier, loc, TouchEvent.TouchTypes.TouchMove.ToFriendlyString(), duration);
+                methodCall = MethodCallFactory.CreateMethodCall("ReplayTouch", elementIdentifier, loc, ValueConverter.ToFriendlyString(TouchEvent.TouchTypes.TouchMove), duration);
             }
             protocolChannel.Call(methodCall, XmlRpcProtocolChannel.DefaultTimeout);
         }

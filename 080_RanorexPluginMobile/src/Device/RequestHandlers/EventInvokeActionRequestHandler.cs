@@ -65,7 +65,7 @@ namespace Ranorex.Plugin.Mobile.Device.RequestHandlers
 				var invokeActionRecordItem = new InvokeActionRecordItem(new Duration(500),
 															info,
 															action,
-															"");
+															"", null);
 
 				//fill in the arguments into the corresponding record items
 				IArguments recArgs = invokeActionRecordItem;

@@ -1,5 +1,6 @@
 namespace Ranorex.Plugin.Mobile.Device.RequestHandlers
 {
+	using Ranorex.Core;
 	using Ranorex.Core.Remoting;
 	using Ranorex.Core.Remoting.RecordItems;
 	using Ranorex.Plugin.Mobile.XmlRpc;

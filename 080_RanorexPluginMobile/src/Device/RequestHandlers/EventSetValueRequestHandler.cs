@@ -66,7 +66,7 @@ namespace Ranorex.Plugin.Mobile.Device.RequestHandlers
 				                                       info,
 				                                       attributeName,
 				                                       ValueConverter.ToString(arg),
-				                                       string.Empty)
+				                                       string.Empty, null)
 				{
 					HelperScreenshot = CreateHelperScreenshot(serializedScreenshot, ele)
 				};

@@ -7,6 +7,7 @@ namespace Ranorex.Plugin.Mobile.Device.State {
 		ConnectingToDevice,
 		DeviceConnected,
 		ConnectingToApp,
-		AppConnected
+		AppConnected,
+		Idle = DeviceConnected
 	}
 }
