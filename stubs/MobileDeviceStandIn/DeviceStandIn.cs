@@ -1,11 +1,13 @@
 // Stand-in for a mobile device: the automation service on an Android/iOS device that the mobile plug-in (080) finds by
-// UDP discovery and talks XML-RPC to over TCP. It listens on 127.0.0.1 only and answers the calls of the plug-in's
-// discovery and connect path: the discovery request (device info), Syn, GetAppList, GetActiveApp and an empty UI
-// tree. Every other call gets an XML-RPC fault. There is no device logic behind it.
+// UDP discovery and talks XML-RPC to over TCP. Its service listens on 127.0.0.1 (a free port); discovery broadcasts
+// are answered from 127.0.0.1, to senders on this machine only. It answers the calls of the plug-in's discovery and
+// connect path: the discovery request (device info), Syn, GetAppList, GetActiveApp and an empty UI tree. Every other
+// call gets an XML-RPC fault. There is no device logic behind it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -50,8 +52,10 @@ namespace MobileDeviceStandIn
 		/// <param name="discoveryPort">A free UDP port; the plug-in's discovery client broadcasts to it.</param>
 		public DeviceStandIn(int discoveryPort)
 		{
-			// The plug-in broadcasts to 255.255.255.255: a socket bound to 127.0.0.1 never sees that, one bound to the
-			// broadcast address gets only broadcasts (Linux). Answers go out from 127.0.0.1 and only to loopback senders.
+			// The plug-in broadcasts to 255.255.255.255 from each interface that is up (under Mono on Linux the loopback
+			// interface reports Unknown, so not from 127.0.0.1): a socket bound to 127.0.0.1 never sees that, one bound to
+			// the broadcast address gets only broadcasts (Linux). Answers go out from 127.0.0.1, and only to senders on
+			// this machine.
 			discoveryReceiver = new UdpClient(new IPEndPoint(IPAddress.Broadcast, discoveryPort));
 			DiscoveryPort = discoveryPort;
 		}
@@ -85,10 +89,7 @@ namespace MobileDeviceStandIn
 				{
 					var from = new IPEndPoint(IPAddress.Any, 0);
 					var data = discoveryReceiver.Receive(ref from);
-					if (!IPAddress.IsLoopback(from.Address))
-						continue;
-					var call = encoding.GetString(data);
-					if (MethodName(XElement.Parse(call)) != "DiscoveryRequest")
+					if (!IsThisMachine(from.Address) || !IsDiscoveryRequest(encoding.GetString(data)))
 						continue;
 					var answer = encoding.GetBytes(Response(null, DeviceInfo()));
 					discoveryAnswerer.Send(answer, answer.Length, from);
@@ -96,6 +97,24 @@ namespace MobileDeviceStandIn
 			}
 			catch (SocketException) { }
 			catch (ObjectDisposedException) { }
+		}
+
+		static bool IsThisMachine(IPAddress address)
+		{
+			return IPAddress.IsLoopback(address) || NetworkInterface.GetAllNetworkInterfaces()
+				.SelectMany(i => i.GetIPProperties().UnicastAddresses).Any(a => a.Address.Equals(address));
+		}
+
+		static bool IsDiscoveryRequest(string packet)
+		{
+			try
+			{
+				return MethodName(XElement.Parse(packet)) == "DiscoveryRequest";
+			}
+			catch (System.Xml.XmlException)
+			{
+				return false;
+			}
 		}
 
 		void AcceptLoop()
