@@ -67,6 +67,18 @@ namespace Ranorex
             get { return feature != null; }
         }
 
+        /// <summary>Gets whether the location is relative to the element's size (neither fixed nor image based).</summary>
+        public bool IsProportional
+        {
+            get { return !IsFixed && !IsImageBased; }
+        }
+
+        /// <summary>Gets the position inside a rectangle, relative to its upper left corner.</summary>
+        public Point GetLocationForRect(Rectangle rectangle)
+        {
+            return GetLocationInRectangle(rectangle.Size);
+        }
+
         /// <summary>Gets the pixel position of a fixed location.</summary>
         public Point FixedLocation
         {

@@ -878,15 +878,31 @@ namespace Ranorex.Core
             }
         }
 
+        /// <summary>Checks a value given to a custom parameter and returns the value to keep.</summary>
+        public delegate object CheckValueHandler(object value);
+
         /// <summary>A parameter registered by a plug-in or core component, shown with display name and category.</summary>
         public class CustomConfigurationParam : ConfigurationParam
         {
+            private readonly Opt<CheckValueHandler> checkValueHandler;
+
             public CustomConfigurationParam(CaseInsensitiveString name, string displayName, string category, string description, object defaultValue)
-                : base(name, defaultValue, false)
+                : this(name, displayName, category, description, defaultValue, Opt<CheckValueHandler>.None, false)
+            {
+            }
+
+            public CustomConfigurationParam(CaseInsensitiveString name, string displayName, string category, string description, object defaultValue, CheckValueHandler checkValue)
+                : this(name, displayName, category, description, defaultValue, Opt.From(checkValue), false)
+            {
+            }
+
+            public CustomConfigurationParam(CaseInsensitiveString name, string displayName, string category, string description, object defaultValue, Opt<CheckValueHandler> checkValue, bool local)
+                : base(name, defaultValue, checkValue.HasValue ? new Func<object, object>(checkValue.Value) : null, local)
             {
                 DisplayName = displayName;
                 Category = category;
                 Description = description;
+                checkValueHandler = checkValue;
             }
 
             public string DisplayName { get; }
@@ -910,7 +926,7 @@ namespace Ranorex.Core
 
             internal override ConfigurationParam Clone()
             {
-                var result = new CustomConfigurationParam(Name, DisplayName, Category, Description, DefaultValue) { VisibilityFilter = VisibilityFilter };
+                var result = new CustomConfigurationParam(Name, DisplayName, Category, Description, DefaultValue, checkValueHandler, Local) { VisibilityFilter = VisibilityFilter };
                 CopyStateTo(result);
                 return result;
             }

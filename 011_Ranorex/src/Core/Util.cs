@@ -113,6 +113,14 @@ namespace Ranorex.Core
         /// </summary>
         public static bool StartRanorexInstrumentationWizard(string pageName, IDictionary<string, string> props)
         {
+            System.Diagnostics.Process process;
+            return StartRanorexInstrumentationWizard(pageName, props, out process);
+        }
+
+        /// <summary>As above; <paramref name="process"/> is the started program, null where none started.</summary>
+        public static bool StartRanorexInstrumentationWizard(string pageName, IDictionary<string, string> props, out System.Diagnostics.Process process)
+        {
+            process = null;
             string wizardExe;
             try
             {
@@ -128,7 +136,7 @@ namespace Ranorex.Core
                 args.Add("--pagename \"" + pageName + "\"");
             if (props != null)
                 args.AddRange(props.Select(p => "--" + p.Key + " \"" + p.Value + "\""));
-            System.Diagnostics.Process.Start(wizardExe, string.Join(" ", args));
+            process = System.Diagnostics.Process.Start(wizardExe, string.Join(" ", args));
             return true;
         }
 

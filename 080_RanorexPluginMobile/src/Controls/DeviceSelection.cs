@@ -12,6 +12,9 @@ using NLog;
 
 namespace Ranorex.Plugin.Mobile.Controls
 {
+    using ToolTip = System.Windows.Forms.ToolTip;
+    using Container = System.ComponentModel.Container;
+    using ComboBox = System.Windows.Forms.ComboBox;
     /// <summary>
     /// Implementation of an <see cref="IDeviceSelectionControl"/>
     /// </summary>
@@ -264,7 +267,7 @@ namespace Ranorex.Plugin.Mobile.Controls
                     if (device.Enabled && ((device.Platform.MobilePlatform & devicePlatformFilterCls) != (RemotePlatform)0))
                     {
                         // None disables the connection-type filter.
-                        if ((connectionTypeFilterCls == RemoteConnectionType.None) || (device.ConnectionType == connectionTypeFilterCls))
+                        if ((connectionTypeFilterCls == RemoteConnectionType.Default) || (device.ConnectionType == connectionTypeFilterCls))
                         {
                             devices.Add(device);
                         }

@@ -13,6 +13,7 @@ using Ranorex.Libs;
 
 namespace Ranorex.Plugin.Mobile.Controls
 {
+	using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 	public partial class MobileRemoteEndpointUI : UserControl, IRemoteConfigurationControl
 	{
 		internal MobileRemoteEndpointUI(IMobileDevicesService service) {
@@ -261,7 +262,7 @@ namespace Ranorex.Plugin.Mobile.Controls
 
 			var isRanorexTWA = deviceSelection1.Selected != null
 							 && deviceSelection1.Selected.Platform.MobilePlatform == RemotePlatform.Ios
-							 && deviceSelection1.Selected.ConnectionType != RemoteConnectionType.Simulator;
+							 && deviceSelection1.Selected.ConnectionType != RemoteConnectionType.Emulator;
 
 			// Deploy is turned off only for a selected iOS device that is not a simulator. With no
 			// device it stays enabled.

@@ -111,7 +111,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor
 			                                                            },
 			      new List<KeyValuePair<string, Type>>
 			                                                     {
-			                                                     	new KeyValuePair<string, Type>("MobileDevice", typeof(MobileDevice)),
+			                                                     	new KeyValuePair<string, Type>("MobileDevice", typeof(Ranorex.MobileDevice)),
 			                                                     	new KeyValuePair<string, Type>("MobileUiElement", typeof(MobileUiElement)),
 			                                                     	new KeyValuePair<string, Type>("MobileApp", typeof(MobileApp)),
 			                                                     	new KeyValuePair<string, Type>("ToggleButton", typeof(ToggleButton)),

@@ -9,6 +9,7 @@ using Ranorex.Plugin.Mobile.Device;
 
 namespace Ranorex.Plugin.Mobile.Utils
 {
+    using MobileDevice = Ranorex.Plugin.Mobile.Device.MobileDevice;
     internal static class DeviceHelper
     {
         public static void SaveAdpLog(MobileDevice device)

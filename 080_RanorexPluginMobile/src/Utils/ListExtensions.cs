@@ -4,7 +4,7 @@ namespace Ranorex.Plugin.Mobile.Utils
 {
     internal static class ListExtensions
     {
-        public static List<T> StableSort<T>(List<T> source, IComparer<T> comparer)
+        public static List<T> StableSort<T>(this List<T> source, IComparer<T> comparer)
         {
             List<KeyValuePair<int, T>>
                   pairList = new List<KeyValuePair<int, T>>(source.Count);

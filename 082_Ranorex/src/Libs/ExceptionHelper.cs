@@ -38,7 +38,7 @@ namespace Ranorex.Libs
         /// </summary>
         /// <param name="ex">The <see cref="Exception"/> instance to use.</param>
         /// <returns>The full message of the given <paramref name="ex"/>.</returns>
-        public static string GetExceptionFullMessage(Exception ex)
+        public static string GetExceptionFullMessage(this Exception ex)
         {
             return GetExceptionFullMessage(ex, " ");
         }

@@ -11,6 +11,12 @@ namespace Ranorex.Core.Messaging
             MessageText = messageText;
         }
 
+        /// <summary>A message about a failure; the exception's message follows the text.</summary>
+        public Message(MessageTypes messageType, string messageText, System.Exception error)
+            : this(messageType, error == null ? messageText : messageText + " " + error.Message)
+        {
+        }
+
         public MessageTypes MessageType { get; }
 
         public string MessageText { get; }

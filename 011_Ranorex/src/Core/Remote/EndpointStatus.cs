@@ -13,6 +13,9 @@ namespace Ranorex.Core.Remote
         /// <summary>Gets the invariant name of the status (e.g. "connected").</summary>
         public string Name { get; }
 
+        /// <summary>Gets whether the endpoint is in an error state.</summary>
+        public virtual bool IsError => false;
+
         /// <summary>Gets the status text shown to the user.</summary>
         public abstract string ToLocalizedString();
 

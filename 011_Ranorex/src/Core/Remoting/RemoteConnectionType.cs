@@ -12,14 +12,26 @@ namespace Ranorex.Core.Remoting
 			/// <summary>
 			/// A connection over USB
 			/// </summary>
-		  USB = 1,
+		  Usb = 1,
 			/// <summary>
 			/// A connection over local WLAN
 			/// </summary>
-		  WLAN = 2,
+		  WiFi = 2,
 			/// <summary>
 			/// Mobile service emulator
 			/// </summary>
-		  Emulator = 3
+		  Emulator = 3,
+			/// <summary>
+			/// A connection to an endpoint given by its network address
+			/// </summary>
+		  Tcp = 4,
+			/// <summary>
+			/// A connection over USB to a device that runs the automation service without an instrumented app
+			/// </summary>
+		  UsbRanorexScripting = 5,
+			/// <summary>
+			/// A connection over local WLAN that switches to USB where the device is attached
+			/// </summary>
+		  WiFiWithUsbSwitch = 6
 		}
 }

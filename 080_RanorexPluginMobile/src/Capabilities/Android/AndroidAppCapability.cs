@@ -12,7 +12,7 @@ namespace Ranorex.Plugin.Mobile.Capabilities.Android
             base(NAME, NAME,
                 MobileResources.DescMobileApplicationCapability,
                 MobileResources.Icons_Mobile_Device,
-                isBaseCapability: true,
+                isUsefulContainer: true,
                 actions: InitActions,
                 attributes: InitAttributes)
         {

@@ -12,7 +12,7 @@ namespace Ranorex.Plugin.Mobile.Capabilities.Android
 				true,
 				actions: InitActions,
 				attributes: InitAttributes,
-				attributeToCreateNameFrom: AttributesFactory.AndroidUiEleRId)
+				labelAttributeName: AttributesFactory.AndroidUiEleRId)
         {
         }
 

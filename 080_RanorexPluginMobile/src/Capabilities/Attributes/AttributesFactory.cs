@@ -91,38 +91,38 @@ namespace Ranorex.Plugin.Mobile.Capabilities.Attributes
             NameToAttributeMap.Add(DeviceDisplayName, new AttributeDescriptor(DeviceDisplayName, MobileResources.DescDeviceDisplayName, typeof(String), 150));
             NameToAttributeMap.Add(DeviceManufacturer, new AttributeDescriptor(DeviceManufacturer, MobileResources.DescDeviceManufacturer, typeof(String), 120));
             NameToAttributeMap.Add(DeviceType, new AttributeDescriptor(DeviceType, MobileResources.DescDeviceType, typeof(String), 50));
-            NameToAttributeMap.Add(DeviceLastConnError, new AttributeDescriptor(DeviceLastConnError, MobileResources.DescLastConnError, typeof(String), 0, IsInternal: true));
-            NameToAttributeMap.Add(DeviceActiveApplication, new AttributeDescriptor(DeviceActiveApplication, MobileResources.DescDeviceActiveApplication, typeof(String), 0, IsInternal: true));
-            NameToAttributeMap.Add(DeviceDeviceConnEstablished, new AttributeDescriptor(DeviceDeviceConnEstablished, MobileResources.DescDeviceConnectionEstablished, typeof(Boolean), 0, IsInternal: true));
-            NameToAttributeMap.Add(DeviceAppConnEstablished, new AttributeDescriptor(DeviceAppConnEstablished, MobileResources.DescAppConnectionEstablished, typeof(Boolean), 0, IsInternal: true));
-            NameToAttributeMap.Add(DeviceInvalidConnAttempts, new AttributeDescriptor(DeviceInvalidConnAttempts, MobileResources.DescInvalidConnectAttempts, typeof(Int32), 0, IsInternal: true));
+            NameToAttributeMap.Add(DeviceLastConnError, new AttributeDescriptor(DeviceLastConnError, MobileResources.DescLastConnError, typeof(String), 0));
+            NameToAttributeMap.Add(DeviceActiveApplication, new AttributeDescriptor(DeviceActiveApplication, MobileResources.DescDeviceActiveApplication, typeof(String), 0));
+            NameToAttributeMap.Add(DeviceDeviceConnEstablished, new AttributeDescriptor(DeviceDeviceConnEstablished, MobileResources.DescDeviceConnectionEstablished, typeof(Boolean), 0));
+            NameToAttributeMap.Add(DeviceAppConnEstablished, new AttributeDescriptor(DeviceAppConnEstablished, MobileResources.DescAppConnectionEstablished, typeof(Boolean), 0));
+            NameToAttributeMap.Add(DeviceInvalidConnAttempts, new AttributeDescriptor(DeviceInvalidConnAttempts, MobileResources.DescInvalidConnectAttempts, typeof(Int32), 0));
             NameToAttributeMap.Add(DevicePort, new AttributeDescriptor(DevicePort, MobileResources.DescPort, typeof(int), 100));
 
 			NameToAttributeMap.Add(MobileAppNameAttribute, new AttributeDescriptor(MobileAppNameAttribute, MobileResources.DescApplicationName, typeof(String), 250));
 			NameToAttributeMap.Add(MobileAppShortName, new AttributeDescriptor(MobileAppShortName, MobileResources.DescMobileAppShortName, typeof(String), 200));
 
 			NameToAttributeMap.Add(UiEleTemporaryElementId, new AttributeDescriptor(UiEleTemporaryElementId, MobileResources.DescMobileElementTemporaryId, typeof(int), 0));
-            NameToAttributeMap.Add(UiEleRealClass, new AttributeDescriptor(UiEleRealClass, MobileResources.DescRealClass, typeof(string), 10, IsInternal: true));
-			NameToAttributeMap.Add(FormType, new AttributeDescriptor(FormType, MobileResources.DescMobileFormClass, typeof(string), 5, IsInternal: true));
-            NameToAttributeMap.Add(AppDeviceName, new AttributeDescriptor(AppDeviceName, MobileResources.DescMobileAppDeviceName, typeof(string), 230, IsInternal: true));
-            NameToAttributeMap.Add(ToggleButtonState, new AttributeDescriptor(ToggleButtonState, MobileResources.DescToggleButtonState, typeof(bool), 5, IsInternal: false));
-            NameToAttributeMap.Add(OSVersion, new AttributeDescriptor(OSVersion, MobileResources.DescOSVersion, typeof(string), 2, IsInternal: true));
-            NameToAttributeMap.Add(WebViewContentOffsetX, new AttributeDescriptor(WebViewContentOffsetX, MobileResources.DescContentOffsetX, typeof(int), 2, IsInternal: false));
-            NameToAttributeMap.Add(WebViewContentOffsetY, new AttributeDescriptor(WebViewContentOffsetY, MobileResources.DescContentOffsetY, typeof(int), 2, IsInternal: false));
+            NameToAttributeMap.Add(UiEleRealClass, new AttributeDescriptor(UiEleRealClass, MobileResources.DescRealClass, typeof(string), 10));
+			NameToAttributeMap.Add(FormType, new AttributeDescriptor(FormType, MobileResources.DescMobileFormClass, typeof(string), 5));
+            NameToAttributeMap.Add(AppDeviceName, new AttributeDescriptor(AppDeviceName, MobileResources.DescMobileAppDeviceName, typeof(string), 230));
+            NameToAttributeMap.Add(ToggleButtonState, new AttributeDescriptor(ToggleButtonState, MobileResources.DescToggleButtonState, typeof(bool), 5));
+            NameToAttributeMap.Add(OSVersion, new AttributeDescriptor(OSVersion, MobileResources.DescOSVersion, typeof(string), 2));
+            NameToAttributeMap.Add(WebViewContentOffsetX, new AttributeDescriptor(WebViewContentOffsetX, MobileResources.DescContentOffsetX, typeof(int), 2));
+            NameToAttributeMap.Add(WebViewContentOffsetY, new AttributeDescriptor(WebViewContentOffsetY, MobileResources.DescContentOffsetY, typeof(int), 2));
             NameToAttributeMap.Add(WebViewScale, new AttributeDescriptor(WebViewScale, MobileResources.DescWebViewScale, typeof(double), 2));
 
             NameToAttributeMap.Add(DeviceOrientation, new AttributeDescriptor(DeviceOrientation, MobileResources.DescDeviceOrientationAttribute, typeof(Ranorex.Core.Remoting.DeviceOrientation), 0));
 
-            NameToAttributeMap.Add(AppVersionName, new AttributeDescriptor(AppVersionName, MobileResources.DescAppVersionName, typeof(String), 0, IsInternal: true));
-            NameToAttributeMap.Add(AppVersionCode, new AttributeDescriptor(AppVersionCode, MobileResources.DescAppVersionCode, typeof(String), 0, IsInternal: true));
+            NameToAttributeMap.Add(AppVersionName, new AttributeDescriptor(AppVersionName, MobileResources.DescAppVersionName, typeof(String), 0));
+            NameToAttributeMap.Add(AppVersionCode, new AttributeDescriptor(AppVersionCode, MobileResources.DescAppVersionCode, typeof(String), 0));
 			
 			NameToAttributeMap.Add(ReactNativeUiEleTestId, new AttributeDescriptor(ReactNativeUiEleTestId, MobileResources.DescReactNativeUiEleTestId, typeof(String), 145));
 
 			// Android
-			NameToAttributeMap.Add(AndroidUiEleRId, new AttributeDescriptor( AndroidUiEleRId, MobileResources.DescUiEleRId, typeof(String), 150, IsInternal: true));
+			NameToAttributeMap.Add(AndroidUiEleRId, new AttributeDescriptor( AndroidUiEleRId, MobileResources.DescUiEleRId, typeof(String), 150));
 			NameToAttributeMap.Add(AndroidContentDescription, new AttributeDescriptor(AndroidContentDescription, MobileResources.DescContentDescription, typeof(String), 170));
-			NameToAttributeMap.Add(AndroidUiEleResourceId, new AttributeDescriptor(AndroidUiEleResourceId, MobileResources.DescUiEleResourceId, typeof(String), 180, IsInternal: true));
-            NameToAttributeMap.Add(AndroidTextHintName, new AttributeDescriptor(AndroidTextHintName, MobileResources.AndroidTextViewHintText, typeof(String), 90, IsInternal: true));
+			NameToAttributeMap.Add(AndroidUiEleResourceId, new AttributeDescriptor(AndroidUiEleResourceId, MobileResources.DescUiEleResourceId, typeof(String), 180));
+            NameToAttributeMap.Add(AndroidTextHintName, new AttributeDescriptor(AndroidTextHintName, MobileResources.AndroidTextViewHintText, typeof(String), 90));
 
 			// IOS
 			NameToAttributeMap.Add(IosAccessibilityLabel, new AttributeDescriptor(IosAccessibilityLabel, MobileResources.DescAccessibilityLabel, typeof(String), 175));
@@ -148,8 +148,8 @@ namespace Ranorex.Plugin.Mobile.Capabilities.Attributes
             NameToAttributeMap.Add(IosMaxZoom, new AttributeDescriptor(IosMaxZoom, MobileResources.DescMaxZoom, typeof(float), 0));
             NameToAttributeMap.Add(IosZoomScale, new AttributeDescriptor(IosZoomScale, MobileResources.DescZoomValue, typeof(float), 0));
 
-            NameToAttributeMap.Add(IosSelectedSegmentIndex, new AttributeDescriptor(IosSelectedSegmentIndex, MobileResources.IosSelectedSegmentIndexText, typeof(int), 90, IsInternal: false));
-            NameToAttributeMap.Add(IosNumberOfSegments, new AttributeDescriptor(IosNumberOfSegments, MobileResources.IosNumberOfSegmentsText, typeof(int), 90, IsInternal: true));
+            NameToAttributeMap.Add(IosSelectedSegmentIndex, new AttributeDescriptor(IosSelectedSegmentIndex, MobileResources.IosSelectedSegmentIndexText, typeof(int), 90));
+            NameToAttributeMap.Add(IosNumberOfSegments, new AttributeDescriptor(IosNumberOfSegments, MobileResources.IosNumberOfSegmentsText, typeof(int), 90));
 
 			NameToAttributeMap.Add(WinPhoneAppId, new AttributeDescriptor(WinPhoneAppId, MobileResources.DescWinPhoneAppId, typeof(Guid), 0));
 			NameToAttributeMap.Add(WinPhoneAuthor, new AttributeDescriptor(WinPhoneAuthor, MobileResources.DescWinPhoneAuthor, typeof(String), 0));

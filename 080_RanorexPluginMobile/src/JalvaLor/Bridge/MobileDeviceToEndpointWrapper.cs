@@ -21,6 +21,7 @@ using Ranorex.Plugin.Mobile.Utils;
 
 namespace Ranorex.Plugin.Mobile.JalvaLor.Bridge
 {
+    using MobileDevice = Ranorex.Plugin.Mobile.Device.MobileDevice;
     internal class MobileDeviceToEndpointWrapper : NotifyPropertyChanged, IMobileEndpoint
     {
         /// <summary>
@@ -75,7 +76,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Bridge
 
         public string DisplayName => device.DisplayName;
         public string DisplayText => $"{DisplayName} ({PlatformInformation?.MobilePlatform ?? RemotePlatform.Unknown}){Environment.NewLine}{PluginInfo.ConnectionType.ToString()} - {info.Url}";
-        public bool Disconnected => Status.IsError || Status.State != ChannelState.Reachable.ToString();
+        public bool Disconnected => Status.IsError || device.Status < ChannelState.DeviceConnected;
 
         public Task ConnectAsync()
         {
@@ -131,7 +132,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Bridge
                 var serviceApkPath = new PathServiceFactory()
                     .Create().GetSpecialPath(RemotePlatform.Android, "service.apk");
 
-                if (PluginInfo.ConnectionType == RemoteConnectionType.Wifi)
+                if (PluginInfo.ConnectionType == RemoteConnectionType.WiFi)
                 {
                     var deployer = new WifiDeploymentService(toolConfig, PluginInfo.Port);
                     deployer.ProgressChanged += (a, b) => { };

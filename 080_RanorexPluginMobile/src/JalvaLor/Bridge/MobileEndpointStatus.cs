@@ -1,3 +1,4 @@
+using Ranorex.Core;
 using Ranorex.Core.Remote;
 using Ranorex.Core.Remoting;
 
@@ -13,6 +14,8 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Bridge
         }
 
         public ChannelState DeviceState { get { return state; } }
+
+        public override bool IsError => state == ChannelState.Error;
 
         public override string ToString()
         {

@@ -14,6 +14,7 @@ using Ranorex.Common.Data;
 
 namespace Ranorex.Plugin.Mobile.JalvaLor.Bridge
 {
+    using MobileDevice = Ranorex.Plugin.Mobile.Device.MobileDevice;
     /// <summary>
     /// bridge between {@link IMobileDevicesService} and {@link IRemoteEndpointService} for backwards compatibility.
     /// <para>
@@ -66,11 +67,11 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Bridge
             RemoteConnectionType type = EnumEx.Parse<RemoteConnectionType>(info.GetConnectionType());
             Platform platform = Core.Remoting.Platform.FromRemotePlatfrom(Platform.FromString(info.GetPlatform()));
             EndpointInformation plugininfo = new EndpointInformation(info.DisplayName.ToString(),
-                                                 type == RemoteConnectionType.Network ? info.Url : "127.0.0.1",
+                                                 type == RemoteConnectionType.WiFi ? info.Url : "127.0.0.1",
                                                  info.DiscoveryPort, info.Port, true, false, platform, type, string.Empty);
 
             // Ip fallback for remote devices
-            if (type != RemoteConnectionType.Network)
+            if (type != RemoteConnectionType.WiFi)
             {
                 plugininfo.Metadata = info.Url;
             }
@@ -163,7 +164,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Bridge
             string ipAddr = System.Net.IPAddress.Loopback.ToString();
             String hostname = String.Empty;
             Platform platformObj = Core.Remoting.Platform.FromRemotePlatfrom(platform);
-            if (type == RemoteConnectionType.Network)
+            if (type == RemoteConnectionType.WiFi)
             {
                 ipAddr = address;
             }

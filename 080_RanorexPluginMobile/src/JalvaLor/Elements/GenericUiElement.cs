@@ -253,7 +253,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
         {
             foreach (Capability c in capabilities)
             {
-                if (c.Descriptor.Name == "MobileApp")
+                if (c.DisplayName == "MobileApp")
                 {
                     return true;
                 }

@@ -17,6 +17,7 @@ using Ranorex.Plugin.Mobile.PlatformComponents;
 
 namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 {
+    using MobileDevice = Ranorex.Plugin.Mobile.Device.MobileDevice;
     /// <summary>
     /// The flavor element for mobile apps.
     /// </summary>

@@ -12,6 +12,7 @@ using System.Text;
 
 namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 {
+    using MobileDevice = Ranorex.Plugin.Mobile.Device.MobileDevice;
     internal class MobileDeviceFlavorElement : FlavorElement, IRemoteElement, ISelfHighlight
     {
         private delegate object GetAttributeDelegate(Element element);
@@ -30,9 +31,9 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
             get
             {
                 return (MobileDevice != null) && (
-                        (MobileDevice.Status == ChannelState.DisconnectableFromDevice) ||
-                       (MobileDevice.Status == ChannelState.DisconnectableFromApp) ||
-                       (MobileDevice.Status == ChannelState.DisconnectableFromApp));
+                        (MobileDevice.Status == ChannelState.DeviceConnected) ||
+                       (MobileDevice.Status == ChannelState.AppConnected) ||
+                       (MobileDevice.Status == ChannelState.AppConnected));
             }
         }
 
@@ -321,12 +322,12 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 
         private object GetDeviceConnEstablished(Element ele)
         {
-            return (int)MobileDevice.Status >= (int)ChannelState.DisconnectableFromDevice;
+            return (int)MobileDevice.Status >= (int)ChannelState.DeviceConnected;
         }
 
         private object GetAppConnEstablished(Element ele)
         {
-            return (int)MobileDevice.Status >= (int)ChannelState.DisconnectableFromApp;
+            return (int)MobileDevice.Status >= (int)ChannelState.AppConnected;
         }
 
         private object GetOSVersion(Element ele)

@@ -276,7 +276,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
             }
             if (role == Role.Text && AppLogicChannel.DeviceInfo.Platform.MobilePlatform == RemotePlatform.Ios)
             {
-                attributes.Add(Capabilities.Attributes.AttributesFactory.Create("Hint"));
+                attributes.Add(Mobile.Capabilities.Attributes.AttributesFactory.Create("Hint"));
             }
         }
 
@@ -514,6 +514,6 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
             return null; // not found
         }
 
-        private static readonly Capability MobileUIElementCap = new Capabilities.MobileUiElementCapability();
+        private static readonly Capability MobileUIElementCap = new Mobile.Capabilities.MobileUiElementCapability();
     }
 }

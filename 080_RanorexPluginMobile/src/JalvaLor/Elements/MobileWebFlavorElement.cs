@@ -163,7 +163,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
         {
             var lineage = DomElementTree.GetChildLineage(this.DomTree.FindElementWithId(uidValue), this.DomTree.RootElement);
 
-            result = lineage.Count > 0 ? UidFindResult.Success : UidFindResult.NoResult;
+            result = lineage.Count > 0 ? UidFindResult.Found : UidFindResult.NotFound;
 
             var lineageList = new LinkedList<FlavorElement>();
             foreach (var l in lineage)

@@ -127,7 +127,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 
             var evt = new TouchEvent
             {
-                TouchType = TouchEvent.TouchTypes.SingleTap,
+                TouchType = TouchEvent.TouchTypes.Touch,
                 ElementLocation = loc,
                 PointerId = 0
             };

@@ -134,14 +134,14 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Instrumentation
             {
                 options.DeployMode = endpoint.RemoteInfo.ConnectionType == RemoteConnectionType.WiFi
                     ? AndroidOptions.DeploymentModes.WiFi
-                    : AndroidOptions.DeploymentModes.UsbWiFiInstall;
+                    : AndroidOptions.DeploymentModes.Usb;
             }
 
             if (options.DeployMode == AndroidOptions.DeploymentModes.WiFi)
             {
 
-                DateTime dt = DateTime.Now;
-                while ((int)endpoint.Status < (int)RemoteEndpointStatus.Connected && (DateTime.Now - dt) < MobilePluginConfig.ConnectTimeout.TimeSpan)
+                System.DateTime dt = System.DateTime.Now;
+                while ((int)endpoint.Status < (int)ChannelState.Connected && (System.DateTime.Now - dt) < MobilePluginConfig.ConnectTimeout.TimeSpan)
                 {
                     ThreadOps.TracedSleep(500);
                 }
@@ -151,7 +151,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Instrumentation
                 client.Deploy(endpoint.RemoteInfo.Address, toDeploy, OnDeploymentError, packageName, endpoint.RemoteInfo.Metadata);
                 PublishMessage(new Message(MessageTypes.Info, ""));
             }
-            else if (options.DeployMode == AndroidOptions.DeploymentModes.UsbWiFiInstall)
+            else if (options.DeployMode == AndroidOptions.DeploymentModes.Usb)
             {
                 PublishMessage(new Message(MessageTypes.Info, ""));
                 AndroidUsbDeploymentService.Deploy(toDeploy, endpoint.RemoteInfo.Metadata, config, true);
@@ -173,14 +173,14 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Instrumentation
             {
                 options.DeployMode = endpoint.RemoteInfo.ConnectionType == RemoteConnectionType.WiFi
                     ? AndroidOptions.DeploymentModes.WiFi
-                    : AndroidOptions.DeploymentModes.UsbWiFiInstall;
+                    : AndroidOptions.DeploymentModes.Usb;
             }
 
             if (options.DeployMode == AndroidOptions.DeploymentModes.WiFi)
             {
 
-                DateTime dt = DateTime.Now;
-                while ((int)endpoint.Status < (int)RemoteEndpointStatus.Connected && (DateTime.Now - dt) < MobilePluginConfig.ConnectTimeout.TimeSpan)
+                System.DateTime dt = System.DateTime.Now;
+                while ((int)endpoint.Status < (int)ChannelState.Connected && (System.DateTime.Now - dt) < MobilePluginConfig.ConnectTimeout.TimeSpan)
                 {
                     ThreadOps.TracedSleep(500);
                 }
@@ -191,7 +191,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Instrumentation
                 client.UnInstallApp(endpoint.RemoteInfo.Address, packageName, OnDeploymentError);
                 PublishMessage(new Message(MessageTypes.Info, ""));
             }
-            else if (options.DeployMode == AndroidOptions.DeploymentModes.UsbWiFiInstall)
+            else if (options.DeployMode == AndroidOptions.DeploymentModes.Usb)
             {
                 PublishMessage(new Message(MessageTypes.Info, ""));
                 AndroidUsbDeploymentService.UninstallApp(packageName, endpoint.RemoteInfo.Metadata, config);

@@ -54,7 +54,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Instrumentation
         {
             Progress = value;
             ProgressChanged(this, new ProgressChangedEventArgs(value, null));
-            PublishMessage(new Message(MessageTypes.ProgressChanged, message));
+            PublishMessage(new Message(MessageTypes.Status, message));
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Rules
     {
         public const string EmulatorWindowRuleName = @"EmulatorWindowRule";
 
-        public EmulatorWindowRule() : base(EmulatorWindowRuleName, @"Adds a technology limitation to the emulator window.", @"win32", @"mobile", Action.changeAttributes)
+        public EmulatorWindowRule() : base(EmulatorWindowRuleName, @"Adds a technology limitation to the emulator window.", @"win32", @"mobile", Action.Replace)
         {
         }
 

@@ -31,7 +31,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Rules
 
 		#region Constructor
 
-		public MobileDeviceAppRule() : base(MobileDeviceAppRuleName, MobileResources.DescMobileDeviceUiRule, @"mobile", @"mobile", LineageGlueRule.Action.changeAttributes)
+		public MobileDeviceAppRule() : base(MobileDeviceAppRuleName, MobileResources.DescMobileDeviceUiRule, @"mobile", @"mobile", LineageGlueRule.Action.Create)
 		{
 		}
 

@@ -12,6 +12,7 @@ using Ranorex.Plugin.Mobile.Utils;
 
 namespace Ranorex.Plugin.Mobile.JalvaLor.Rules
 {
+	using MobileDevice = Ranorex.Plugin.Mobile.Device.MobileDevice;
 	/// <summary>
 	/// Glue rule applied on win32 top level windows
 	/// </summary>
@@ -31,7 +32,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Rules
 		#region Constructor
 
 		public MobileDeviceRule()
-			: base(MobileDeviceRuleName, MobileResources.DescMobileDeviceRule, @"win32", @"mobile", LineageGlueRule.Action.extend, parentPattern: new[] { @"win32_top_level" }, childPattern: new[] { @"win32_child_windows" })
+			: base(MobileDeviceRuleName, MobileResources.DescMobileDeviceRule, @"win32", @"mobile", LineageGlueRule.Action.Create, new[] { @"win32_top_level" }, new[] { @"win32_child_windows" })
 		{
 		}
 

@@ -22,7 +22,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Rules
         /// Initializes a new instance of the <see cref="MobileDeviceUiRule"/> class.
         /// </summary>
         public MobileDeviceUiRule()
-            : base(MobileDeviceUiRuleName, MobileResources.DescMobileDeviceUiRule, "Mobile".ToLowerInvariant(), "Mobile".ToLowerInvariant())
+            : base(MobileDeviceUiRuleName, MobileResources.DescMobileDeviceUiRule, "Mobile".ToLowerInvariant(), "Mobile".ToLowerInvariant(), Action.Create)
         {
         }
 

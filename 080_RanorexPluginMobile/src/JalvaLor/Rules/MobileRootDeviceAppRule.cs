@@ -23,7 +23,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Rules
         /// Initializes a new instance of the <see cref="MobileRootDeviceAppRule"/> class.
         /// </summary>
         public MobileRootDeviceAppRule()
-            : base(nameof(MobileRootDeviceAppRule), MobileResources.DescMobileDeviceUiRule, "Mobile".ToLowerInvariant(), "Mobile".ToLowerInvariant())
+            : base(nameof(MobileRootDeviceAppRule), MobileResources.DescMobileDeviceUiRule, "Mobile".ToLowerInvariant(), "Mobile".ToLowerInvariant(), Action.Create)
         {
         }
 

@@ -53,8 +53,8 @@ namespace Ranorex.Core
 			Platform = platform;
 			Type = type;
 			Address = address;
-			DevicePort = Plugin.Mobile.Discovery.EndpointInformation.DefaultDevicePort;
-			DiscoveryPort = Plugin.Mobile.Discovery.EndpointInformation.DefaultDiscoveryPort;
+			DevicePort = Ranorex.Plugin.Mobile.Discovery.EndpointInformation.DefaultDevicePort;
+			DiscoveryPort = Ranorex.Plugin.Mobile.Discovery.EndpointInformation.DefaultDiscoveryPort;
 		}
 		
 		/// <summary>

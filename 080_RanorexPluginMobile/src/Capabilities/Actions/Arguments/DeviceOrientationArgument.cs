@@ -19,7 +19,7 @@ namespace Ranorex.Plugin.Mobile.Capabilities.Actions.Arguments
             	ArgName,
             	typeof(DeviceOrientation),
             	MobileResources.DescDeviceOrientationArgument,
-            	DeviceOrientation.Right)
+            	DeviceOrientation.LandscapeRight)
         {
         }
     }

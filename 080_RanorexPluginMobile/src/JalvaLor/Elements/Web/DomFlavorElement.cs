@@ -60,7 +60,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements.Web
 
         public override bool Visible => visible.Value;
 
-        public override EnsureVisibleBehaviorType EnsureVisibleBehavior => EnsureVisibleBehaviorType.Optionally;
+        public override EnsureVisibleBehaviorType EnsureVisibleBehavior => EnsureVisibleBehaviorType.TargetOnly;
 
         private Rectangle AbsoluteRectangleInsideWebView => absoluteRectangle.Value;
 
@@ -278,7 +278,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements.Web
         private object ActionTouch(Element element, object[] args)
         {
             ActionEnsureVisible(element, null);
-            var tEvt = new TouchEvent(TouchEvent.TouchTypes.Click, 0, Location.Parse((string)args[0]));
+            var tEvt = new TouchEvent(TouchEvent.TouchTypes.Touch, 0, Location.Parse((string)args[0]));
             WebFlavorElement.AppLogicChannel.TouchChild(WebFlavorElement, this, false, tEvt);
             return null;
         }
