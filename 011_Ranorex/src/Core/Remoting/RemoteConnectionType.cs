@@ -32,6 +32,14 @@ namespace Ranorex.Core.Remoting
 			/// <summary>
 			/// A connection over local WLAN that switches to USB where the device is attached
 			/// </summary>
-		  WiFiWithUsbSwitch = 6
+		  WiFiWithUsbSwitch = 6,
+			/// <summary>
+			/// A device found on the network by discovery (same as WiFi)
+			/// </summary>
+		  Network = WiFi,
+			/// <summary>
+			/// Same as WiFi
+			/// </summary>
+		  Wifi = WiFi
 		}
 }
