@@ -8,7 +8,6 @@ using Ranorex.Controls.Instrumentation;
 using Ranorex.Controls.Remote;
 using Ranorex.Core;
 using Ranorex.Core.Instrumentation;
-using Ranorex.Core.Instrumentation.Serializable;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Remoting.Controls;
 using Ranorex.Core.Utils;
@@ -85,8 +84,8 @@ namespace Ranorex.Controls
 				// PushAndPreinstall applies only to a user apk with deploy unticked. Helper apps
 				// always use Full.
 				AndroidProperties.DeployMode = (rbIntrumentApk.Checked && cbDeploy.Checked == false)
-					 ? AndroidOptions.DeploymentModes.PushAndPreinstall
-					 : AndroidOptions.DeploymentModes.Full;
+					 ? AndroidOptions.DeploymentModes.NoDeploy
+					 : AndroidOptions.DeploymentModes.Auto;
 
 				return new AndroidInstrumentProgressPage(AndroidProperties);
 			}

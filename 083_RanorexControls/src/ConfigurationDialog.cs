@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;
 using Ranorex.Core;
 using Ranorex.Core.Path;
+using Ranorex.Plugin;
 using static Ranorex.Imaging;
 using static Ranorex.Validate;
 using Ranorex.Core.Repository;

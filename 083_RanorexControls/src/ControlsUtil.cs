@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
+using Ranorex.Libs;
 using Aga.Controls.Tree;
 using Aga.Controls.Tree.NodeControls;
 using Ranorex.Libs.WinApi;
@@ -28,6 +29,7 @@ using Ranorex.Controls.WinFormsTheme;
 namespace Ranorex.Controls
 {
 	using Form = System.Windows.Forms.Form;
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 	/// <summary>
 	/// Ranorex Controls' Util class
 	/// </summary>

@@ -7,6 +7,9 @@ using Ranorex.Controls.WinFormsTheme;
 
 namespace Ranorex.Controls
 {
+    using Form = System.Windows.Forms.Form;
+    using Button = System.Windows.Forms.Button;
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 	/// <summary>
 	/// Dialog for clipboard Fallback copy operation
 	/// </summary>

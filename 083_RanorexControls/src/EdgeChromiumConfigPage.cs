@@ -37,7 +37,7 @@ namespace Ranorex.Controls
                 var rv = ((EdgeChromiumOptions)Properties);
                 // Only Install or Uninstall comes from here: a checked rbInstall gives Install,
                 // and anything else gives Uninstall.
-                rv.InstallMode = rbInstall.Checked ? EdgeChromiumOptions.InstallModes.Install : EdgeChromiumOptions.InstallModes.Uninstall;
+                rv.InstallMode = rbInstall.Checked ? EdgeChromiumOptions.InstallModes.MessageHostAndExtension : EdgeChromiumOptions.InstallModes.UninstallAll;
                 return rv;
             }
         }

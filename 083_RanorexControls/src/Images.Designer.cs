@@ -465,6 +465,18 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap MobileDisable16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("MobileDisable16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap MobileEnable16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("MobileEnable16", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap MobileRecording_ChooseMobile200x82 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("MobileRecording_ChooseMobile200x82", resourceCulture)));

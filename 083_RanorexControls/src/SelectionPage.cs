@@ -6,6 +6,7 @@ using Ranorex.Core.Instrumentation;
 
 namespace Ranorex.Controls
 {
+    using RadioButton = System.Windows.Forms.RadioButton;
     partial class SelectionPage: WizardPageControl
     {
         /// <summary>
@@ -25,7 +26,7 @@ namespace Ranorex.Controls
             // cannot be picked.
             radioButtonChrome.Enabled = new ChromeWorker(new ChromeOptions(), false).IsInstalled();
             radioButtonChromium.Enabled = new ChromiumWorker(new ChromiumOptions(), false).IsInstalled();
-            radioButtonEdgeChromium.Enabled = new EdgeChromiumWorker( new EdgeChromiumOptions(), allowCephOptInDialog: true ).IsInstalled();
+            radioButtonEdgeChromium.Enabled = new EdgeChromiumWorker( new EdgeChromiumOptions(), installAddonWithUiInteraction: true ).IsInstalled();
 
             // A button missing from this list is never unchecked by radioButton_CheckedChanged.
             buttonGroup.AddRange( new [] { radioButtonFlex, radioButtonFirefox, radioButtonChrome, radioButtonChromium, radioButtonEdgeChromium, radioButtonAndroid, radioButtonIos } );

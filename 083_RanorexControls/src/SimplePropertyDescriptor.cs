@@ -73,7 +73,7 @@ namespace Ranorex.Controls
 			PropertyGetCallback getter,
 			PropertySetCallback setter,
 			PropertyFromStringCallback fromString,
-			IList<T> standardValues)
+			params T[] standardValues)
 			: base(displayName,
 					 new Attribute[] {
 						new CategoryAttribute(category),

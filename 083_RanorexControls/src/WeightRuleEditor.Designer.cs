@@ -1,5 +1,6 @@
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 	partial class WeightRuleEditor
 	{
 		/// <summary>

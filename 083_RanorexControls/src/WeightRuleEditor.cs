@@ -9,6 +9,8 @@ using System.ComponentModel;
 
 namespace Ranorex.Controls
 {
+    using ComboBox = System.Windows.Forms.ComboBox;
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 	public partial class WeightRuleEditor : UserControl
 	{
 		public event EventHandler ValueChanged;

@@ -17,6 +17,8 @@ using Ranorex.Controls;
 namespace Ranorex.Controls
 {
     using Form = System.Windows.Forms.Form;
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
     /// <summary>
     /// Dialog that edits the attribute weight rules. The list works on its own RuleItem wrappers,
     /// and only CommitChanges hands them back to AttributeWeightConfig.Instance, so Cancel just
@@ -326,7 +328,7 @@ namespace Ranorex.Controls
             var sb = new StringBuilder();
             foreach (RuleItem item in listBoxRules.SelectedItems)
             {
-                sb.AppendLine(item.Rule.ToXmlNode().ToXmlString(XmlFormattingMode.Pretty));
+                sb.AppendLine(item.Rule.ToXmlNode().ToXmlString(XmlFormattingMode.Multiline));
             }
 
             // A single <rules> root turns any number of selected rules into one XML document.

@@ -77,11 +77,11 @@ namespace Ranorex.Controls
         {
             WizardPageControl firstPage = null;
 
-            if( props.Technology == CommonOptions.Technologies.Win )
+            if( props.Technology == CommonOptions.Technologies.UserSelect )
             {
                 firstPage = new SelectionPage( props );
             }
-            else if( props.Technology == CommonOptions.Technologies.Mobile )
+            else if( props.Technology == CommonOptions.Technologies.MobileUserSelect )
             {
                 firstPage = new Instrumentation.MobileSelectionPage( props );
             }
@@ -93,7 +93,7 @@ namespace Ranorex.Controls
             {
                 firstPage = new ChromeConfigPage( props as ChromeOptions);
             }
-            else if( props.Technology == CommonOptions.Technologies.Firefox )
+            else if( props.Technology == CommonOptions.Technologies.FireFox )
             {
                 firstPage = new FirefoxConfigPage( props as FireFoxOptions );
             }
@@ -198,7 +198,7 @@ namespace Ranorex.Controls
 
         void buttonFinish_Click( object sender, EventArgs e )
         {
-            Core.RxTelemetry.Client.CoreEvents.Track(CoreEvent.InstrumentationFinish);
+            Core.RxTelemetry.Client.CoreEvents.Track(CoreEvent.InstrumentationWizard);
 
             // Lets the caller of ShowDialog tell a finished run from a cancelled one.
             DialogResult = DialogResult.OK;

@@ -5,6 +5,8 @@ using Ranorex.Core.Remoting.RecordItems;
 
 namespace Ranorex.Controls.Instrumentation
 {
+    using Form = System.Windows.Forms.Form;
+    using Button = System.Windows.Forms.Button;
   /// <summary>
   /// Edits a clone of the given options. Callers read InstrumentApkOptions after OK.
   /// </summary>

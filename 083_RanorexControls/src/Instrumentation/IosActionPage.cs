@@ -6,6 +6,8 @@ using Ranorex.Core.Utils.Help;
 
 namespace Ranorex.Controls.Instrumentation
 {
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using RadioButton = System.Windows.Forms.RadioButton;
 	internal partial class IosActionPage : WizardPageControl
 	{
 		bool canGoNext;

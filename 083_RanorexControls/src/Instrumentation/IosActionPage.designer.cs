@@ -5,6 +5,8 @@ using System.Windows.Forms;
 
 namespace Ranorex.Controls.Instrumentation
 {
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using RadioButton = System.Windows.Forms.RadioButton;
     partial class IosActionPage
     {
         /// <summary>

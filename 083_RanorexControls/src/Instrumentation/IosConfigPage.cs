@@ -451,7 +451,7 @@ namespace Ranorex.Controls.Instrumentation
             // 
             // pictureBoxAppsProgressIndicator
             // 
-            this.pictureBoxAppsProgressIndicator.Image = Ranorex.Controls.Instrumentation.Images.LoadAnimatedIcon16;
+            this.pictureBoxAppsProgressIndicator.Image = Ranorex.Controls.Images.LoadAnimatedIcon16;
             resources.ApplyResources(this.pictureBoxAppsProgressIndicator, "pictureBoxAppsProgressIndicator");
             this.pictureBoxAppsProgressIndicator.Name = "pictureBoxAppsProgressIndicator";
             this.pictureBoxAppsProgressIndicator.TabStop = false;

@@ -10,6 +10,9 @@ using Ranorex.Core.Remoting;
 
 namespace Ranorex.Controls.Instrumentation
 {
+    using Container = System.ComponentModel.Container;
+    using Button = System.Windows.Forms.Button;
+    using CheckBox = System.Windows.Forms.CheckBox;
   /// <summary>
   /// Ios instrumentation control.
   /// </summary>

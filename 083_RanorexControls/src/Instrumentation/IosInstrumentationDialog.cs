@@ -6,6 +6,8 @@ using Ranorex.Core.Instrumentation;
 
 namespace Ranorex.Controls.Instrumentation
 {
+    using Form = System.Windows.Forms.Form;
+    using Button = System.Windows.Forms.Button;
   /// <summary>
   /// Ios instrumentation dialog class to select options.
   /// </summary>

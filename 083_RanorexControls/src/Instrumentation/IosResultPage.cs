@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows.Forms;
-using Ranorex.Controls.CmdLine;
 using Ranorex.Core;
 using Ranorex.Core.CmdLine;
 using Ranorex.Core.Instrumentation;
@@ -11,6 +10,7 @@ using Ranorex.Core.Messaging;
 using Ranorex.Core.Remoting;
 using static Ranorex.Core.Util;
 using Ranorex.Libs;
+using Message = Ranorex.Core.Messaging.Message;
 
 namespace Ranorex.Controls.Instrumentation
 {
@@ -73,11 +73,11 @@ namespace Ranorex.Controls.Instrumentation
                 return;
             }
 
-            if (msg.MessageType == MessageTypes.NextWorkerMessage)
+            if (msg.MessageType == MessageTypes.Status)
             {
                 labelDeployOperation.Text = msg.MessageText;
             }
-            else if (msg.MessageType == MessageTypes.ErrorMessage)
+            else if (msg.MessageType == MessageTypes.Error)
             {
                 // Shows the failure controls, but leaves reportingHandled unchanged.
                 SetStatusControlStates(DeploymentStates.Failed);

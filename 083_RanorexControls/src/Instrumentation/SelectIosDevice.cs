@@ -73,7 +73,7 @@ namespace Ranorex.Controls.Instrumentation
       // always has an array to read.
       var state = new FetchDevicesState { Devices = Array.Empty<IRemoteEndpointInformation>() };
 
-      backgroundWorker.Enqueue(ctx => FetchDevices(ctx), state, DevicesFetched);
+      backgroundWorker.Enqueue(ctx => FetchDevices(ctx), state, DevicesFetched, null);
 
       UpdateUIState();
 
@@ -98,7 +98,7 @@ namespace Ranorex.Controls.Instrumentation
     /// </summary>
     private void FetchDevices(BackgroundJobContext ctx)
     {
-      var runner = toolRunnerFactory.Create(RemotePlatform.IOS, CreateConfig());
+      var runner = toolRunnerFactory.Create(RemotePlatform.Ios, CreateConfig());
 
       var devices = runner.GetDeviceInfos().ToArray();
 
