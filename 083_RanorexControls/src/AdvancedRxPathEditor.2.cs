@@ -13,6 +13,11 @@ using Ranorex.Core.Recorder;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+    using Button = System.Windows.Forms.Button;
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using ComboBox = System.Windows.Forms.ComboBox;
+    using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
     internal class PredRow
     {
         internal readonly CheckBox         CbLeft;

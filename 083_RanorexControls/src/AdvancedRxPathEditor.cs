@@ -1,5 +1,8 @@
 namespace Ranorex.Controls
 {
+	using Button = System.Windows.Forms.Button;
+	using CheckBox = System.Windows.Forms.CheckBox;
+	using ComboBox = System.Windows.Forms.ComboBox;
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;

@@ -4,6 +4,7 @@ using NLog;
 
 namespace Ranorex.Controls
 {
+	using DateTime = System.DateTime;
 	/// <summary>
 	/// Helper class for delayed execution of delegate (e.g. preventing to make
 	/// a long search multiple times and delaying it until a given time has

@@ -7,6 +7,7 @@ using Ranorex.Core.WinApi;
 
 namespace Ranorex.Controls
 {
+	using Button = System.Windows.Forms.Button;
 	/// <summary>A control which provides a combo box and an extension button.</summary>
 	public partial class ComboBoxExt : Control
 	{

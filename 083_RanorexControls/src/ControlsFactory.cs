@@ -1,9 +1,7 @@
 using Aga.Controls.Tree;
-using Ranorex.Controls.DataBinding;
 using Ranorex.Controls.Models;
 using Ranorex.Controls.Properties;
 using Ranorex.Core;
-using Ranorex.Core.Recording;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Validation;
 using Ranorex.Libs;

@@ -7,6 +7,10 @@ using Ranorex.Controls.WinFormsTheme;
 
 namespace Ranorex.Controls
 {
+	using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+	using Button = System.Windows.Forms.Button;
+	using Form = System.Windows.Forms.Form;
+	using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
 	/// <summary>
 	/// Dialog for clipboard Fallback copy operation
 	/// </summary>

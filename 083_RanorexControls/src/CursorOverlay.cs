@@ -7,6 +7,7 @@ using Button=System.Windows.Forms.Button;
 
 namespace Ranorex.Controls
 {
+	using Form = System.Windows.Forms.Form;
 	/// <summary>
 	/// This class follows the mouse while showing special information
 	/// </summary>

@@ -8,6 +8,9 @@ using System.Windows.Forms.Design;
 
 namespace Ranorex.Controls
 {
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
+    using ToolTip = System.Windows.Forms.ToolTip;
     /// <summary>
     /// Shows a borderless ListBox in the property grid's drop-down. Subclasses fill List, and the
     /// selected item, converted by the property's converter, becomes the new value.

@@ -9,6 +9,7 @@ using System.Text;
 
 namespace Ranorex.Controls
 {
+	using Button = System.Windows.Forms.Button;
 	internal sealed class DataBindingView : ControlView, IDataBindingView
 	{
 		private IContainer components;

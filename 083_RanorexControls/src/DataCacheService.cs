@@ -11,7 +11,6 @@ using Ranorex.Core;
 using Ranorex.Core.Data;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
-using Ranorex.Libs.ExtensionApi;
 using Timer = System.Windows.Forms.Timer;
 
 namespace Ranorex.Controls

@@ -5,6 +5,8 @@ using Ranorex.Core.Data;
 
 namespace Ranorex.Controls
 {
+	using Button = System.Windows.Forms.Button;
+	using RadioButton = System.Windows.Forms.RadioButton;
 	/// <summary>
 	/// Dialog for selected data provider at xpath-generation
 	/// </summary>

@@ -9,7 +9,6 @@ namespace Ranorex.Controls
     using Ranorex.Controls.WinFormsTheme;
     using Ranorex.Core;
     using Ranorex.Core.Data;
-    using Ranorex.Core.Resolving;
     using Ranorex.Libs;
 
     /// <summary>

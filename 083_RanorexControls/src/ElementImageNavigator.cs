@@ -17,6 +17,11 @@ using Ranorex.Libs.Threading;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    using DateTime = System.DateTime;
+    using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
+    using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
     /// <summary>
     /// Represents a custom control which combines multiple components to a screenshot viewer
     /// </summary>

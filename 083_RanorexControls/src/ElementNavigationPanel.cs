@@ -6,6 +6,7 @@ using Ranorex.Core;
 
 namespace Ranorex.Controls
 {
+	using CheckBox = System.Windows.Forms.CheckBox;
 	/// <summary>
 	/// Display a module. Provide switch to Image navigator.
 	/// </summary>

@@ -12,6 +12,8 @@ using Ranorex.Core.Reporting;
 
 namespace Ranorex.Controls
 {
+	using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+	using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
 	/// <summary>
 	/// A small details view of an element
 	/// </summary>

@@ -6,6 +6,8 @@ using System.Windows.Forms;
 
 namespace Ranorex.Controls
 {
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
     /// <summary>
     /// UserControl providing a header label and an expander button.
     /// Controls inside the container are expand/collapsed based on the "Expanded" state.

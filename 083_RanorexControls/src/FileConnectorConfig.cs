@@ -8,6 +8,8 @@ using Ranorex.Core.Data;
 
 namespace Ranorex.Controls
 {
+    using Button = System.Windows.Forms.Button;
+    using CheckBox = System.Windows.Forms.CheckBox;
     public class FileConnectorConfig : DataConnectorConfig
     {
         private IContainer components;

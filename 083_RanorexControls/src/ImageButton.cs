@@ -8,6 +8,9 @@ using Ranorex.Libs.FormsTheme;
 
 namespace Ranorex.Controls
 {
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
+    using ToolTip = System.Windows.Forms.ToolTip;
     /// <summary>
     /// A state image button.
     /// </summary>

@@ -8,6 +8,8 @@ using System.Windows.Forms;
 
 namespace Ranorex.Controls
 {
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
     /// <summary>
     /// Control to show an image
     /// </summary>

@@ -5,6 +5,9 @@ using System.Runtime.Versioning;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+    using Form = System.Windows.Forms.Form;
+    using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
     [SupportedOSPlatform("windows")]
     partial class ImageSelectionEditorForm
     {

@@ -10,6 +10,8 @@ using Ranorex.Libs.FormsTheme;
 
 namespace Ranorex.Controls
 {
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
     /// <summary>
     /// Picture box with edit functionality.
     /// </summary>

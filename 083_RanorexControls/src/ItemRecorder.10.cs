@@ -1,15 +1,10 @@
-using Ranorex.Capturing;
 using Ranorex.Common;
-using Ranorex.Common.Agents.KeyboardAgent;
 using Ranorex.Common.Extensions;
-using Ranorex.Controls.ListView;
 using Ranorex.Controls.Repository;
 using Ranorex.Core;
 using Ranorex.Core.Recorder;
 using Ranorex.Libs;
-using Ranorex.Libs.ImageProcessing;
 using Ranorex.Plugin.RawText;
-using Ranorex.Plugin.RawText.Input;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

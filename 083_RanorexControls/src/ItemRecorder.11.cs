@@ -10,11 +10,9 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using Ranorex.Common.Types;
-using Ranorex.Controls.Codecs;
 using Ranorex.Controls.Dialogs;
 using Ranorex.Controls.Infrastructure;
 using Ranorex.Controls.Models;
-using Ranorex.Controls.Mvvm;
 using Ranorex.Controls.Recorder.RecordingWindow.ViewModels;
 using Ranorex.Core;
 using Ranorex.Core.Recorder;
@@ -22,20 +20,18 @@ using Ranorex.Core.Remoting;
 using Ranorex.Core.WinApi;
 using Ranorex.Libs;
 using Ranorex.Libs.LightInject;
-using Ranorex.Libs.Logging;
 using NLog;
 using Ranorex.Libs.WinApi;
 using Ranorex.Mvvm;
 using Ranorex.Plugin.Mobile;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Repository;
-using Ranorex.Core.UserData;
-using Ranorex.Core.Recorder.Codecs;
 using Ranorex.Core.Utils.IO;
 using Ranorex.Libs.Threading;
 
 namespace Ranorex.Controls
 {
+    using DateTime = System.DateTime;
     public partial class ItemRecorder : UserControl, IEntriesSelectable, IReadOnlyCapable, IHasPropertyContent
     {
         [Trace(Category="XAML")]

@@ -17,17 +17,15 @@ using Ranorex.Controls.Properties;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Core;
 using Ranorex.Core.Recorder;
-using Ranorex.Core.Recorder.AccessPath;
-using Ranorex.Core.Recorder.CodeGen;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Resolving;
 using Ranorex.Core.WinApi;
 using Ranorex.Libs;
 using Ranorex.Libs.WinApi;
 
 namespace Ranorex.Controls
 {
+	using Form = System.Windows.Forms.Form;
 	/// <summary>
 	/// Recorder GUI.
 	/// </summary>

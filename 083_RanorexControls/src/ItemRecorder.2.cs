@@ -15,45 +15,24 @@ using Aga.Controls.Tree;
 using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.Data;
-using Ranorex.Core.Diagnostics;
-using Ranorex.Core.ElementSearch;
-using Ranorex.Core.Ide;
-using Ranorex.Core.Line;
 using Ranorex.Core.License;
 using Ranorex.Core.Recorder;
-using Ranorex.Core.Recorder.Analysis;
-using Ranorex.Core.Recorder.NoneWpfDialogs;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.Exceptions;
-using Ranorex.Core.Repository.UI;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Resolver;
-using Ranorex.Controls.Validation;
 using Ranorex.Controls.Recorder;
 using Ranorex.Libs;
-using Ranorex.Libs.CodeGeneration;
-using Ranorex.Libs.Wpf;
 using Ranorex.Core.WinApi;
-using Ranorex.Core.Repository.IO;
 using Ranorex.Core.Utils;
 
 using RemoteInfo = Ranorex.Core.Remoting.RemoteInfo;
 using static Ranorex.Core.Configuration;
-using Ranorex.Core.Utils.Content;
 using Ranorex.Core.Utils.Threading;
-using Ranorex.Controls.Behaviors;
 using Ranorex.Controls.Infrastructure;
 using Ranorex.Controls.Presenter;
-using Ranorex.Controls.ViewModels.Recorder;
 using Ranorex.Controls.Views.NewRecording;
-using Ranorex.Core.Common.Api.Ide;
-using Ranorex.Core.LineUtil;
-using Ranorex.Core.Localization;
-using Ranorex.Core.Recorder.Repository;
 using static Ranorex.Core.RxTelemetry;
-using Ranorex.Core.RxTelemetry.Events;
-using Ranorex.Core.ScriptProject;
-using Ranorex.Libs.BaseUtils;
+using static Ranorex.Core.RxTelemetry.Events;
 using Ranorex.Libs.IO;
 using Ranorex.Mvvm;
 using Ranorex.Libs.Domain;
@@ -69,6 +48,7 @@ using StopConfirmedArgs = Ranorex.Core.Remoting.RemoteEvents.StopConfirmedArgs;
 #nullable enable
 namespace Ranorex.Controls
 {
+	using ContextMenu = System.Windows.Forms.ContextMenu;
 	/// <summary>
 	/// The item recorder widget.
 	/// </summary>

@@ -5,33 +5,18 @@ using System.Windows.Forms;
 using Ranorex.Core.Recorder;
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using Ranorex.Plugin.Office.Recorder;
-using ListViewEmbeddedControls;
-using Ranorex.Controls.ListViewItemConfigurators;
-using Ranorex.Plugin.RawText.Recorder;
 using Ranorex.Core.Data;
 using System.Drawing;
-using Ranorex.Controls.Internal;
-using Ranorex.Core.Data.Mapping;
-using Ranorex.Controls.RepositoryControls;
 using Ranorex.Core.Utils;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Remoting.RecordItems;
 using Ranorex.Core.Remoting.Controls;
-using Ranorex.Plugin.Mobile.Recorder.ModernUI;
-using Ranorex.Plugin.Mobile.Recorder;
-using Ranorex.Core.Recorder.RecordItems;
-using Ranorex.Plugin.Mobile.Gestures;
-using Ranorex.Core.Data.Variables;
 using static Ranorex.Core.RxTelemetry;
 using RxTrackedEvents = Ranorex.Core.RxTelemetry.Events;
-using Ranorex.Core.Resolution;
 using Ranorex.Core.Utils.IO;
-using Ranorex.Core.Data.Repository;
-using Ranorex.Controls.TreeViewControls;
-using Ranorex.Core.Base;
 
 namespace Ranorex.Controls;
+using ContextMenu = System.Windows.Forms.ContextMenu;
 
 /// <summary>
 /// ItemRecorder user control

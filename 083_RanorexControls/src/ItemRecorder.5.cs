@@ -9,8 +9,6 @@ using Reporting = Ranorex.Core.Reporting;
 using Ranorex.Core.Remoting;
 using Ranorex.Controls.UserCodeMethodInfoUI;
 using Ranorex.Controls.Properties;
-using Ranorex.Controls.PropertyGrid;
-using Ranorex.Controls.PropertyGrid.RepoItemUI;
 using Ranorex.Controls.Infrastructure;
 
 namespace Ranorex.Controls

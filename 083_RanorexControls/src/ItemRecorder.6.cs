@@ -11,6 +11,7 @@ using Ranorex.Core.Repository;
 using ExceptionHelper = Ranorex.Libs.ExceptionHelper;
 
 namespace Ranorex.Controls;
+using DateTime = System.DateTime;
 
 /// <summary>
 /// ItemRecorder Control.

@@ -11,23 +11,14 @@ using Ranorex.Core;
 using Ranorex.Core.Data;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Wpf;
 using Ranorex.Controls.Repository;
 using Ranorex.Controls.Infrastructure;
-using Ranorex.Core.Code;
 using Ranorex.Core.Repository;
 using Ranorex.Controls.Telemetry;
-using Ranorex.Core.REPO;
-using Ranorex.Core.Testing.Data;
 using Ranorex.Core.Validation;
-using Ranorex.Libs.Configuration;
 using Ranorex.Libs.FormsTheme;
-using Ranorex.Controls.VirtualControls;
-using Ranorex.Controls.Configuration;
 using Ranorex.Libs;
-using Ranorex.Core.Dpi;
 using Ranorex.Controls.WinFormsTheme;
-using Ranorex.Controls.Sorting;
 
 namespace Ranorex.Controls
 {

@@ -9,34 +9,17 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using Ranorex.Common.Extensions;
-using Ranorex.Controls.Adapter;
-using Ranorex.Controls.Adapter.UICodeModel;
-using Ranorex.Controls.ApplicationArchitecture;
 using Ranorex.Controls.Properties;
 using Ranorex.Controls.Repository;
-using Ranorex.Controls.Resolving;
 using Ranorex.Controls.Utils;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Core;
-using Ranorex.Core.Adapter;
-using Ranorex.Core.Agent;
-using Ranorex.Core.Context;
-using Ranorex.Core.Measurements;
-using Ranorex.Core.Misc;
 using Ranorex.Core.Recorder;
-using Ranorex.Core.Recorder.CodeCompletion;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Resolving;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Win32.API;
 using Ranorex.Libs.Xml;
 using Mouse = Ranorex.Mouse;
-using Ranorex.Controls.TabbedMdiContainer;
-using Ranorex.Controls.Rolemaps;
-using Ranorex.Controls.Columns.Simple;
-using Ranorex.Controls.Identifiers;
 using NLog;
-using Ranorex.Controls.Repository.Locator;
 
 namespace Ranorex.Controls
 {

@@ -10,34 +10,24 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Ranorex.Controls.Data;
-using Ranorex.Controls.Data.Validation;
-using Ranorex.Controls.Data.VariableSubstitution;
 using Ranorex.Controls.Data.ViewModels;
 using Ranorex.Controls.Data.Views;
-using Ranorex.Controls.GridControl;
 using Ranorex.Controls.Infrastructure;
 using Ranorex.Controls.Repository;
 using Ranorex.Core;
-using Ranorex.Core.Instructions;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.Bugs;
 using Ranorex.Core.Reporting;
-using Ranorex.Core.Resolving;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Testing.Data;
 using Ranorex.Core.Utils;
-using Ranorex.Data;
-using Ranorex.Data.Expressions;
 using Ranorex.Libs.Domain;
 using Ranorex.Libs.Xml;
-using Ranorex.Plugin.Office.BindingSourceDefinition;
-using Ranorex.Plugin.Office.Excel;
-using Ranorex.Plugin.Office.Excel.Interop;
 
 namespace Ranorex.Controls
 {
+    using Button = System.Windows.Forms.Button;
+    using DateTime = System.DateTime;
     public partial class ItemRecorder : UserControl, IEntriesSelectable, IReadOnlyCapable, IHasPropertyContent
     {
         ///

@@ -7,7 +7,6 @@ using Ranorex;
 using Ranorex.Core;
 using Ranorex.Core.Utils;
 using Ranorex.Controls.WinFormsTheme;
-using Ranorex.Controls.Extensions;
 
 namespace Ranorex.Controls
 {

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 namespace Ranorex.Controls
 {
+    using Form = System.Windows.Forms.Form;
     /// <summary>
     /// A Label, which has a button on his right side.
     /// </summary>

@@ -8,14 +8,15 @@ using System.Linq;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Core;
 using Ranorex.Core.Data;
-using Ranorex.Core.Logging;
-using Ranorex.Esl;
 using NLog;
 using Ranorex.Controls.Utils;
 using Ranorex.Core.Repository;
 using Ranorex.Libs;
 namespace Ranorex.Controls
 {
+  using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+  using Form = System.Windows.Forms.Form;
+  using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
   public class ManageDataSourcesDialog : Form
   {
     private readonly bool studioMode;

@@ -1,7 +1,6 @@
 using Ranorex.Common;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Core;
-using Ranorex.Core.Repository.UI;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Utils.Help;
 using System;

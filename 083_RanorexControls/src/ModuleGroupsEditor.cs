@@ -18,6 +18,10 @@ using Ranorex.Common.Validation;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
+    using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
     internal class ModuleGroupsEditor : TestingEditorBase, IReadOnlyCapable
     {
         private readonly WinFormsTheme.IScrolly treeScrolly;

@@ -1,7 +1,6 @@
 using Ranorex.Core;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Testing.Interfaces;
-using Ranorex.Mvvm.ModuleGroup;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

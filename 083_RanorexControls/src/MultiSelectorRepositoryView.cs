@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Aga.Controls.Tree;
 using Aga.Controls.Tree.NodeControls;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.View;
 using System.Collections;
 
 namespace Ranorex.Controls

@@ -11,6 +11,8 @@ using Ranorex.Core.Repository;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+    using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
     internal class NodeRxPathEditor : BaseTextControl
     {
         private RxPath               basePath          = RxPath.Parse("");

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 namespace Ranorex.Controls
 {
+    using ComboBox = System.Windows.Forms.ComboBox;
     /// <summary>toggle password character representation</summary>
     internal class PasswordCharacterForUiControls
     {

@@ -1,5 +1,9 @@
 namespace Ranorex.Controls
 {
+	using Form = System.Windows.Forms.Form;
+	using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+	using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
+	using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;

@@ -5,6 +5,7 @@ using Ranorex.Core.Recorder;
 
 namespace Ranorex.Controls
 {
+	using Form = System.Windows.Forms.Form;
 	///<summary>
 	/// This form is shown at recording start when recording against a 
 	/// mobile device.

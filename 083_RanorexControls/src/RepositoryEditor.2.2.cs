@@ -12,26 +12,16 @@ using Ranorex.Controls.Repository;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Core;
 using static Ranorex.Core.Configuration;
-using Ranorex.Core.ElementSearch;
 using Ranorex.Core.Injection;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.RepositoryItemInfo;
-using Ranorex.Core.Repository.Serializer;
-using Ranorex.Core.Repository.Shadow;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
 using RxPath = Ranorex.Core.RxPath;
 
-using Ranorex.Core.Repository.ConditionModel;
-using Ranorex.Data;
-using Ranorex.Controls.Repository.Editor;
-using Ranorex.Plugin.Office.Core;
 using Ranorex.Core.Remote;
 using Ranorex.Core.Remote.Service;
 using Diag = System.Diagnostics;
-using Ranorex.Core.Logging;
 using static Ranorex.Core.RxTelemetry;
-using Ranorex.Controls.Core.Extensions;
 using User32 = Ranorex.Core.WinApi.User32;
 using Win32 = Ranorex.Core.WinApi.Win32;
 using Gdi32 = Ranorex.Core.WinApi.Gdi32;
@@ -39,6 +29,7 @@ using Kernel32 = Ranorex.Core.WinApi.Kernel32;
 
 namespace Ranorex.Controls
 {
+    using DateTime = System.DateTime;
     public partial class RepositoryEditor : UserControl, IEntriesSelectable, Ranorex.Core.IReadOnlyCapable, Infrastructure.IHasPropertyContent
     {
         #region Public members

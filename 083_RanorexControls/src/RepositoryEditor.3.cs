@@ -1,5 +1,6 @@
 namespace Ranorex.Controls
 {
+    using TabPage = System.Windows.Forms.TabPage;
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;

@@ -8,21 +8,17 @@ using System.Linq;
 
 using WinApi = Ranorex.Core.WinApi;
 using Ranorex.Core;
-using Ranorex.Core.Actions;
 using Ranorex.Core.Injection;
 using Ranorex.Core.Repository;
 using static Ranorex.Core.Util;
 using Ranorex.Controls.Data.ViewModels;
 using Ranorex.Controls.Data.Views;
-using Ranorex.Controls.Drawing;
 
 using Aga.Controls.Tree;
 using Aga.Controls.Tree.NodeControls;
 using Ranorex.Libs.Util;
-using Ranorex.Util;
 using Ranorex.Libs.Domain;
 using Ranorex.Controls.Data;
-using Ranorex.Controls.Annotations;
 using System.ComponentModel.Design;
 using Ranorex.Controls.Repository;
 using Ranorex.Controls.WinFormsTheme;

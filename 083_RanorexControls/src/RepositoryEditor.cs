@@ -19,27 +19,21 @@ using Humanizer;
 using Ranorex;
 using Ranorex.Controls.Infrastructure;
 using Ranorex.Controls.Repository;
-using Ranorex.Controls.Repository.Collections;
-using Ranorex.Controls.Spy.Wizards;
 using Ranorex.Controls.WinFormsTheme;
-using Ranorex.Controls.Wizard;
 using Ranorex.Core;
 using Ranorex.Core.Data;
 using Ranorex.Core.Remote.Service;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.CodeGeneration;
-using Ranorex.Core.Repository.UI;
-using Ranorex.Core.Repository.Watching;
 using Ranorex.Libs;
 using Ranorex.Libs.FormsTheme;
-using Ranorex.Libs.Licensing;
 using Ranorex.Libs.PerformanceLogger;
-using Ranorex.Plugin.Adapters;
 using Ranorex.Plugin.Mobile;
 using NetColor = System.Drawing.Color;
 using SDColor = System.Drawing.Color;
 
 namespace Ranorex.Controls {
+	using DateTime = System.DateTime;
+	using TabPage = System.Windows.Forms.TabPage;
 	/// <summary>
 	/// RepositoryEditor supports editing and saving of ranorex repository.
 	/// </summary>

@@ -8,6 +8,8 @@ using Ranorex.Plugin.Mobile;
 
 namespace Ranorex.Controls
 {
+	using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+	using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
 	/// <summary>
 	/// Toolbar host around a RepositoryEditor, with logo, add, track and settings buttons above it.
 	/// </summary>

@@ -5,6 +5,8 @@ using Ranorex.Core.Repository;
 
 namespace Ranorex.Controls
 {
+	using Button = System.Windows.Forms.Button;
+	using Form = System.Windows.Forms.Form;
 	/// <summary>
 	/// Displays a tree of <see cref="RepositoryItem">Repository Items</see>.
 	/// </summary>

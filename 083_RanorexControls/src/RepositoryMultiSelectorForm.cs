@@ -8,6 +8,9 @@ using Ranorex.Core.Utils.Help;
 
 namespace Ranorex.Controls
 {
+	using Button = System.Windows.Forms.Button;
+	using CheckBox = System.Windows.Forms.CheckBox;
+	using Form = System.Windows.Forms.Form;
 	/// <summary>
 	/// Lets the user tick entries and screenshots for cleanup. The choice is read through
 	/// GetItemsToRemove after the dialog returns OK.

@@ -7,6 +7,11 @@ using Ranorex.Core.Remoting.Controls;
 
 namespace Ranorex.Controls
 {
+	using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+	using Button = System.Windows.Forms.Button;
+	using ComboBox = System.Windows.Forms.ComboBox;
+	using Form = System.Windows.Forms.Form;
+	using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
 	/// <summary>
 	/// Lists devices/emulators that are ready for recording and keeps the list current through
 	/// endpoint status events. Selected is null until a device is picked.

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 namespace Ranorex.Controls
 {
+    using ComboBox = System.Windows.Forms.ComboBox;
     /// <summary>
     ///   Represents a runconfig combobox.
     /// </summary>

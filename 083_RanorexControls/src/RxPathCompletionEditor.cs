@@ -7,12 +7,13 @@ using System.IO;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Ranorex.Core;
-using Ranorex.Core.SmartPath;
 using Ranorex.Plugin.RawText;
 using Ranorex.Core.Data;
 
 namespace Ranorex.Controls
 {
+    using DateTime = System.DateTime;
+    using Form = System.Windows.Forms.Form;
     /// <summary>
     /// One completion entry. IsReplacement is set when the entry was picked to match text already
     /// typed in the current token.

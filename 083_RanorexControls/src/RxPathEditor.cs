@@ -19,6 +19,12 @@ using UserControl = System.Windows.Forms.UserControl;
 
 namespace Ranorex.Controls
 {
+	using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+	using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+	using Form = System.Windows.Forms.Form;
+	using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
+	using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
+	using ToolTip = System.Windows.Forms.ToolTip;
 	/// <summary>
 	/// <para>An extended singleline textbox used to display Ranorex xpaths.
 	/// Provides features for syntax highlighting and

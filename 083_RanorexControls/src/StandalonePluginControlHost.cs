@@ -2,6 +2,7 @@ using System.Windows.Forms;
 
 namespace Ranorex.Controls
 {
+	using Form = System.Windows.Forms.Form;
 	/// <summary>
 	/// Description of StandalonePluginControlHost.
 	/// </summary>

@@ -5,12 +5,10 @@ using Ranorex.Core.Data;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.RxTelemetry.Client;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Testing.Configuration;
 using Ranorex.Core.Testing.Services;
 using Ranorex.Contracts.Core.Telemetry;
 using Ranorex.Libs;
-using Ranorex.Plugin.DataSource.Core.Common.Models;
-using Ranorex.Text;
+using static Ranorex.Text;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
@@ -19,14 +17,14 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using Ranorex.Controls.Models;
-using Ranorex.Controls.IDEIntegration;
-using Ranorex.Controls.Views.Conditions;
-using Ranorex.Core.Services;
 using Ranorex.Core.Testing.Interfaces;
 using Point = System.Drawing.Point;
 
 namespace Ranorex.Controls
 {
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using ComboBox = System.Windows.Forms.ComboBox;
+    using TabPage = System.Windows.Forms.TabPage;
     public partial class TestCasePropertyDialog : Form, IDataCacheView
     {
         private void SetGuiFromTestCase()

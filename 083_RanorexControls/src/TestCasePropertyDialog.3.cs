@@ -15,6 +15,8 @@ using Ranorex.Libs;
 
 namespace Ranorex.Controls
 {
+    using ComboBox = System.Windows.Forms.ComboBox;
+    using DateTime = System.DateTime;
     /// <summary>
     /// Test case properties dialog.
     /// </summary>

@@ -13,27 +13,16 @@ using Humanizer;
 using TreeView = Aga.Controls.Tree.TreeView;
 
 
-using Ranorex.Common.Collections.Generic;
-using Ranorex.Controls.Editors.ExternalActionEditor;
-using Ranorex.Controls.Editors.ModuleActionEditor;
-using Ranorex.Controls.Editors.TestCaseEditor;
-using Ranorex.Controls.Extensions;
 using Ranorex.Controls.Services;
-using Ranorex.Controls.Services.Validation;
-using Ranorex.Controls.Testing.Utils;
 using Ranorex.Controls.Testing.View.Conditions;
 using Ranorex.Controls.WinFormsTheme;
-using Ranorex.Controls.WinFormsUtil;
 using Ranorex.Core;
-using Ranorex.Core.BadgeIcon;
 using Ranorex.Core.Data;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Utils;
 using Ranorex.Core.Utils.IO;
 using Ranorex.Core.Validation;
-using Ranorex.IdeExtensions.DataSource;
-using Ranorex.Plugin.Office.Internal;
 using Button = System.Windows.Forms.Button;
 using Clipboard = System.Windows.Forms.Clipboard;
 using Control = System.Windows.Forms.Control;
@@ -49,6 +38,10 @@ using Ranorex.Libs.LightInject;
 
 namespace Ranorex.Controls
 {
+    using ComboBox = System.Windows.Forms.ComboBox;
+    using RadioButton = System.Windows.Forms.RadioButton;
+    using TabPage = System.Windows.Forms.TabPage;
+    using ToolTip = System.Windows.Forms.ToolTip;
     /// <summary>
     /// The test case property dialog.
     /// </summary>

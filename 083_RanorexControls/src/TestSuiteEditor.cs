@@ -17,7 +17,6 @@ using Ranorex.Controls.Components.Controls;
 using Ranorex.Controls.Data;
 using Ranorex.Controls.Data.ViewModels;
 using Ranorex.Controls.Data.Views;
-using Ranorex.Controls.Report.Data;
 using Ranorex.Controls.Services;
 using Ranorex.Controls.Testing;
 using Ranorex.Controls.ToolTipProviders;
@@ -26,22 +25,22 @@ using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Core;
 using static Ranorex.Core.Configuration;
 using Ranorex.Core.Data;
-using Ranorex.Core.Recording;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Testing.Interfaces;
-using Ranorex.Core.Testing.ResultReporting;
 using Ranorex.Core.Utils.IO;
 using Ranorex.Libs;
 using Ranorex.Libs.Domain;
 using Ranorex.Libs.FormsTheme;
-using Ranorex.Libs.Services;
+using static Ranorex.Libs.Services;
 using Ranorex.Libs.Xml;
-using Ranorex.Resources;
-using Ranorex.Syntax;
 using SWF = System.Windows.Forms;
 
 namespace Ranorex.Controls
 {
+	using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+	using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+	using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
+	using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
 	internal sealed class TestSuiteEditor : TestingEditorBase, IReadOnlyCapable, IDataCacheView
 	{
 		#region Fields

@@ -8,6 +8,10 @@ using Ranorex.Core.Testing;
 
 namespace Ranorex.Controls
 {
+	using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+	using Button = System.Windows.Forms.Button;
+	using Form = System.Windows.Forms.Form;
+	using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
 	/// <summary>Dialog for adding, removing and renaming run configurations.</summary>
 	public class TestSuiteRunConfigForm : Form
 	{

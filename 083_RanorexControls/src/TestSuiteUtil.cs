@@ -12,19 +12,16 @@ using System.Windows.Forms;
 using Aga.Controls.Tree;
 using Ranorex.Core;
 using Ranorex.Core.Data;
-using Ranorex.Core.Recorder.RecordTable;
+using static Ranorex.Core.Recorder.RecordTable;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
 using static Ranorex.Imaging;
-using Ranorex.Controls.ModuleTreeView;
-using Ranorex.Controls.RepositoryTreeView;
-using Ranorex.Plugin.Office.Excel.Spreadsheet;
-using Ranorex.Core.Validations;
 using Ranorex.Libs.Domain;
 using NLog;
 
 namespace Ranorex.Controls
 {
+	using ComboBox = System.Windows.Forms.ComboBox;
 	internal static class TestSuiteUtil
 	{
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();

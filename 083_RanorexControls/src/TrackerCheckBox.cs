@@ -17,6 +17,9 @@ using Util = Ranorex.Core.Util;
 
 namespace Ranorex.Controls
 {
+    using DateTime = System.DateTime;
+    using Form = System.Windows.Forms.Form;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
     public partial class TrackerCheckBox : ImageButton, IRxControl
     {
         public enum TrackerState

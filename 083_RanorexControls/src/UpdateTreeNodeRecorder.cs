@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Ranorex.Core.Recorder.RecordTable;
+using static Ranorex.Core.Recorder.RecordTable;
 
 namespace Ranorex.Controls
 {

@@ -15,6 +15,8 @@ using Ranorex.Libs.FormsTheme;
 using Ranorex.Libs.IO;
 
 namespace Ranorex.Controls;
+using Button = System.Windows.Forms.Button;
+using Form = System.Windows.Forms.Form;
 
 /// <summary>
 ///   Form to edit a set of Ranorex variables.

@@ -9,6 +9,7 @@ using System.ComponentModel;
 
 namespace Ranorex.Controls
 {
+	using ComboBox = System.Windows.Forms.ComboBox;
 	public partial class WeightRuleEditor : UserControl
 	{
 		public event EventHandler ValueChanged;

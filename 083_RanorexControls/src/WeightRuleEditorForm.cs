@@ -16,6 +16,10 @@ using Ranorex.Controls;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
+    using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
     using Form = System.Windows.Forms.Form;
     /// <summary>
     /// Dialog that edits the attribute weight rules. The list works on its own RuleItem wrappers,

@@ -26,6 +26,7 @@ using Ranorex.Common.Threading;
 using Ranorex.Common.Types;
 
 namespace Ranorex.Controls;
+using DateTime = System.DateTime;
 
 public class XmlLogViewer : UserControl
 {

@@ -5,7 +5,6 @@ namespace Ranorex.Controls.Data
   using System.Linq;
   using Ranorex.Core;
   using Ranorex.Core.Data;
-  using Ranorex.Plugin.Office;
 
   #region Internal Form
 

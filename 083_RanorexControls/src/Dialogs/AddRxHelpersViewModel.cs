@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 
 using Ranorex.Core;
-using Ranorex.Core.BaseServices;
+using static Ranorex.Core.BaseServices;
 using Ranorex.Core.Utils.Help;
 using Ranorex.Controls.Utils;
 using Ranorex.Mvvm;

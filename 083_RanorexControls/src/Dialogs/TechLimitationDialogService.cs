@@ -12,6 +12,7 @@ using Ranorex.Libs.LightInject;
 
 namespace Ranorex.Controls.Dialogs
 {
+	using Form = System.Windows.Forms.Form;
 	internal static class TechLimitationDialogService
 	{
 		/// <summary>

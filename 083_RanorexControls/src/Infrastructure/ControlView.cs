@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Ranorex.Controls.Infrastructure.Validators;
 using Ranorex.Controls.Properties;
 
 // ReSharper disable InconsistentNaming

@@ -8,7 +8,6 @@ using Ranorex.Core;
 using Ranorex.Core.Data;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Utils.IO;
-using Ranorex.Core.Utils.Source;
 using Testing = Ranorex.Core.Testing;
 
 namespace Ranorex.Controls.Models

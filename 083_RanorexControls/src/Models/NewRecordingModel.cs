@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ranorex.Common.Types;
 using Ranorex.Core;
-using Ranorex.Core.BaseServices;
+using static Ranorex.Core.BaseServices;
 using Ranorex.Core.Config;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Remote;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Ranorex.Controls.Components;
 using Ranorex.Controls.Models;
-using Ranorex.Controls.Presenters;
 
 namespace Ranorex.Controls.Presenter
 {

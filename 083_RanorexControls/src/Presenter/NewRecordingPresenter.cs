@@ -8,7 +8,6 @@ using Ranorex.Core.Remoting.Controls;
 using Ranorex.Core.Utils.IO;
 using Ranorex.Libs.Threading;
 using Ranorex.Controls.Models;
-using Ranorex.Controls.Presenters;
 using Ranorex.Controls.Properties;
 using Ranorex.Controls.Views.NewRecording.Pages;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Ranorex.Controls.Models;
-using Ranorex.Controls.Presenters;
 using Ranorex.Controls.Properties;
 using Ranorex.Controls.Views.NewRecording.Pages;
 

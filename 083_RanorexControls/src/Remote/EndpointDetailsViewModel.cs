@@ -1,6 +1,5 @@
 using System;
 using Ranorex.Common.Validation;
-using Ranorex.Controls.ViewModels;
 using Ranorex.Core.Remote;
 
 namespace Ranorex.Controls.Remote

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Validation;
-using Ranorex.Controls.ViewModels;
 using Ranorex.Controls.Wpf;
 using Ranorex.Core;
 using Ranorex.Core.Remote;

@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using Ranorex.Controls.ViewModels;
 using Ranorex.Mvvm.Commands;
 
 namespace Ranorex.Controls.Remote

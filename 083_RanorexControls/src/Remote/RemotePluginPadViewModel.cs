@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Threading;
-using Ranorex.Controls.ViewModels;
 using Ranorex.Core.Remote;
 using Ranorex.Core.Remote.Service;
 

@@ -1,6 +1,5 @@
 using System.Drawing;
 using Ranorex.Common.Validation;
-using Ranorex.Core.Resx;
 using Ranorex.Core.Testing;
 using static Ranorex.Core.Resx.Assets;
 

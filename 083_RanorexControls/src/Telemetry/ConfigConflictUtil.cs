@@ -1,10 +1,8 @@
 using System;
 using Ranorex.Controls.Repository;
 using Ranorex.Core;
-using Ranorex.Core.CWTestExecution.Remote;
 using static Ranorex.Core.RxTelemetry;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Testing.Remote;
 using Ranorex.Libs;
 
 namespace Ranorex.Controls.Telemetry

@@ -6,7 +6,7 @@ using Ranorex.Controls.Services;
 using Ranorex.Libs;
 using Ranorex.Common.Types;
 using Ranorex.Libs.LightInject;
-using Ranorex.Libs.Services;
+using static Ranorex.Libs.Services;
 
 namespace Ranorex.Controls.ToolTipProviders;
 

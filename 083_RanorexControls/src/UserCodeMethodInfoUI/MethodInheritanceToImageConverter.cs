@@ -2,8 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
-using Ranorex.Controls.Infrastructure.Converters;
-using Ranorex.Controls.Infrastructure.Extensions;
 
 namespace Ranorex.Controls.UserCodeMethodInfoUI
 {

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
-using Ranorex.Controls.Infrastructure.Converters;
 
 namespace Ranorex.Controls.UserCodeMethodInfoUI
 {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Ranorex.Controls.Wpf;
-using Ranorex.Controls.Wpf.SearchTextBox;
+using static Ranorex.Controls.Wpf.SearchTextBox;
 
 namespace Ranorex.Controls.UserCodeMethodInfoUI
 {

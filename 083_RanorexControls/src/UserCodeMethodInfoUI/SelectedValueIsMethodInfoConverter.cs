@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using Ranorex.Controls.Infrastructure.Converters;
 
 namespace Ranorex.Controls.UserCodeMethodInfoUI
 {

@@ -7,6 +7,7 @@ using Ranorex.Controls.Utils;
 
 namespace Ranorex.Controls.Components.Controls
 {
+  using ScrollBar = System.Windows.Forms.ScrollBar;
   /// <summary>
   /// Owner-drawn tile list. Each ListViewItem's Tag holds the T it was built from, and drawing,
   /// hover and selection all read that T back from the Tag.

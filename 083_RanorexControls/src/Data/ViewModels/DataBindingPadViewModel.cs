@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Input;
 using NLog;
 using Ranorex.Controls.Data.Resources;
-using Ranorex.Controls.Wpf.SearchTextBox;
+using static Ranorex.Controls.Wpf.SearchTextBox;
 using Ranorex.Core;
 using Ranorex.Core.Data;
 using Ranorex.Core.Testing;

@@ -1,6 +1,5 @@
 namespace Ranorex.Controls.Dialogs.MaintenanceMode {
     using System.Windows.Input;
-    using Ranorex.Controls.Infrastructure.Extensions;
     using Ranorex.Core;
     using Ranorex.Core.Controls.MaintenanceMode;
     using Ranorex.Libs;

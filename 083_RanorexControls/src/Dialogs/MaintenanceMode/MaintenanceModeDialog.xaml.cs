@@ -9,7 +9,6 @@ using Ranorex.Core.Controls;
 using Ranorex.Core.Controls.MaintenanceMode;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Reporting;
-using Ranorex.Core.SpyForm;
 
 namespace Ranorex.Controls.Dialogs.MaintenanceMode
 {

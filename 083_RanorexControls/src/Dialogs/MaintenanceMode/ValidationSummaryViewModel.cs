@@ -2,7 +2,6 @@ namespace Ranorex.Controls.Dialogs.MaintenanceMode {
     using System.Collections.ObjectModel;
     using System.Text.RegularExpressions;
     using System.Windows.Input;
-    using Ranorex.Controls.Infrastructure.Extensions;
     using Ranorex.Core.Controls.MaintenanceMode;
     using Ranorex.Libs;
 

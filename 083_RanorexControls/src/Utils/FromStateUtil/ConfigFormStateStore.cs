@@ -4,6 +4,7 @@ using Ranorex.Core.Config;
 
 namespace Ranorex.Controls.Utils.FromStateUtil
 {
+    using Form = System.Windows.Forms.Form;
     sealed internal class ConfigFormStateStore : FormStateStore
     {
         private ConfigFormStateStore(Control c)

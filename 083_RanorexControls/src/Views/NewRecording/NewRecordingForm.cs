@@ -4,10 +4,10 @@ using System.Drawing.Text;
 using System.Windows.Forms;
 using Ranorex.Controls.Models;
 using Ranorex.Controls.Presenter;
-using Ranorex.Controls.Presenters;
 
 namespace Ranorex.Controls.Views.NewRecording
 {
+    using Form = System.Windows.Forms.Form;
     internal sealed partial class NewRecordingForm : Form, Components.IControlHost, INavigationControl
     {
         private readonly Controller controller;

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Media;
 using Ranorex.Common.Types;
-using Ranorex.Controls.Infrastructure.Extensions;
 using Ranorex.Core.ProcessHandling.DataTransferObjects;
 using Ranorex.Mvvm;
 

@@ -1,7 +1,5 @@
 using System;
 using Ranorex.Common.Validation;
-using Ranorex.Common.Validation.Expectations;
-using Ranorex.Controls.Whitelisting.Interfaces;
 using Ranorex.Core.Utils.Help;
 using Ranorex.Mvvm;
 using Ranorex.Mvvm.Commands;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Ranorex.Controls.Whitelisting.Interfaces;
 
 namespace Ranorex.Controls.Whitelisting.Views;
 

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
-using Ranorex.Controls.Infrastructure.Extensions;
 
 namespace Ranorex.Controls.Recorder.RecordingWindow.ViewModels
 {

@@ -2,8 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using Ranorex.Core;
 using Ranorex.Core.Data;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Testing.ConditionalExecution;
-using Ranorex.Core.Testing.ConditionalExecution.Parser;
 using Ranorex.Core.Validation;
 
 namespace Ranorex.Controls.Testing.View.Conditions;

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Media;
-using Ranorex.Libs.Resources.ValueConverters;
 
 namespace Ranorex.Controls.Testing.View.Conditions
 {

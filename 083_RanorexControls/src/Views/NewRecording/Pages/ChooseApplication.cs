@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Ranorex.Controls.Models;
-using Ranorex.Controls.Presenters;
 
 namespace Ranorex.Controls.Views.NewRecording.Pages
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Ranorex.Controls.Components;
 using Ranorex.Controls.Models;
-using Ranorex.Controls.Presenters;
 
 namespace Ranorex.Controls.Views.NewRecording.Pages
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Ranorex.Controls.Components;
 using Ranorex.Controls.Components.Controls;
 using Ranorex.Controls.Models;
-using Ranorex.Controls.Presenters;
 using Ranorex.Controls.Properties;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Utils.Threading;
@@ -14,6 +13,9 @@ using Ranorex.Libs;
 
 namespace Ranorex.Controls.Views.NewRecording.Pages
 {
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using ComboBox = System.Windows.Forms.ComboBox;
+    using ToolTip = System.Windows.Forms.ToolTip;
     /// <summary>
     /// Device, then app or web address; recording is enabled only when a device is chosen and
     /// either a native app is selected or web is chosen with a valid address.

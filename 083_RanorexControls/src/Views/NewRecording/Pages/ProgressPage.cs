@@ -9,6 +9,8 @@ using Ranorex.Controls.Infrastructure;
 
 namespace Ranorex.Controls.Views.NewRecording.Pages
 {
+    using Button = System.Windows.Forms.Button;
+    using ProgressBar = System.Windows.Forms.ProgressBar;
     class ProgressPage : UserControl
     {
         public ProgressPage()

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 namespace Ranorex.Controls.Views.NewRecording.Pages
 {
+    using Button = System.Windows.Forms.Button;
     internal class RemoteEndpointWarning : UserControl
     {
         public RemoteEndpointWarning()
