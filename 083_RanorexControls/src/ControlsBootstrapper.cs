@@ -1,4 +1,6 @@
 using Ranorex.Controls;
+using Ranorex.Controls.Services;
+using Ranorex.Core;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Libs;
 
@@ -19,6 +21,7 @@ namespace Ranorex
 			if (!controlsSetUp) {
 				controlsSetUp = true;
 				Services.Locator.Register<IThemeInitializer, ControlsThemeInit> ();
+				Services.Locator.RegisterInstance<IWhitelistingService> (new WhitelistingService (() => Configuration.Current));
 			}
 			return bootstrapper;
 		}

@@ -14,6 +14,7 @@ using Ranorex.Core.Remoting.Controls;
 using static Ranorex.Core.RxTelemetry;
 using RxTrackedEvents = Ranorex.Core.RxTelemetry.Events;
 using Ranorex.Core.Utils.IO;
+using Ranorex.Controls.Infrastructure;
 
 namespace Ranorex.Controls;
 using ContextMenu = System.Windows.Forms.ContextMenu;

@@ -303,9 +303,10 @@ namespace Ranorex.Core
         }
 
         /// <summary>Returns a hash of the current parameter values.</summary>
-        public int GetContentHash()
+        public byte[] GetContentHash()
         {
-            return ToXmlNode(new XmlNode("root"), false).ToXmlString(XmlFormattingMode.None).GetHashCode();
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+                return sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(ToXmlNode(new XmlNode("root"), false).ToXmlString(XmlFormattingMode.None)));
         }
 
         #endregion

@@ -8,6 +8,7 @@ using System.Windows.Media.Imaging;
 using Humanizer;
 using Humanizer.Localisation;
 using Ranorex.Contracts.Core.NotificationService;
+using Ranorex.Controls.Infrastructure.Extensions;
 using Ranorex.Core.NotificationService;
 using Ranorex.Mvvm;
 using Ranorex.Mvvm.Commands;

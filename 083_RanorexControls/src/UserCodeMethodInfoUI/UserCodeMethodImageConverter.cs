@@ -1,3 +1,4 @@
+using Ranorex.Controls.Infrastructure.Extensions;
 using System;
 using System.Globalization;
 using System.Windows.Data;

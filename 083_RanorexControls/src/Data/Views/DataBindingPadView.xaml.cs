@@ -9,6 +9,7 @@ using System.Windows.Input;
 using Ranorex.Mvvm.Converters;
 using Ranorex.Controls.Data.Resources;
 using Ranorex.Controls.Data.ViewModels;
+using Ranorex.Controls.Infrastructure.Extensions;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Libs.FormsTheme;
 using Button = System.Windows.Controls.Button;

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
+using Ranorex.Controls.Whitelisting.Interfaces;
 using Ranorex.Core.ProcessHandling;
 using Ranorex.Core.ProcessHandling.DataTransferObjects;
 using Ranorex.Mvvm;

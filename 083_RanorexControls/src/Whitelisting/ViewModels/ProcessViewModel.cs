@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Media;
 using Ranorex.Common.Types;
+using Ranorex.Controls.Infrastructure.Extensions;
 using Ranorex.Core.ProcessHandling.DataTransferObjects;
 using Ranorex.Mvvm;
 

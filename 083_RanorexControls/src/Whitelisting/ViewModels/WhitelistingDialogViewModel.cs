@@ -1,3 +1,4 @@
+using Ranorex.Controls.Whitelisting.Interfaces;
 using System;
 using Ranorex.Common.Validation;
 using Ranorex.Core.Utils.Help;

@@ -7,6 +7,7 @@ using Microsoft.Win32;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
+using Ranorex.Controls.Whitelisting.Interfaces;
 using Ranorex.Controls.Whitelisting.Resources;
 using Ranorex.Core.ProcessHandling;
 using Ranorex.Mvvm;

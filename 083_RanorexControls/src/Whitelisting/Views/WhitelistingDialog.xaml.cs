@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using Ranorex.Controls.Whitelisting.Interfaces;
 
 namespace Ranorex.Controls.Whitelisting.Views;
 

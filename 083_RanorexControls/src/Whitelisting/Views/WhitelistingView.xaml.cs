@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Ranorex.Controls.Whitelisting.Interfaces;
 using Ranorex.Controls.Whitelisting.ViewModels;
 
 namespace Ranorex.Controls.Whitelisting.Views;

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
+using Ranorex.Controls.Infrastructure.Extensions;
 
 namespace Ranorex.Controls.Recorder.RecordingWindow.ViewModels
 {

@@ -1,0 +1,10 @@
+namespace Ranorex.Controls
+{
+    /// <summary>
+    /// A repository tree model that the search filters by names, paths or both.
+    /// </summary>
+    internal interface IRepoSearchFilterMode
+    {
+        RepositoryTreeModel.SearchFilterMode FilterMode { get; set; }
+    }
+}
