@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Humanizer;
-using Humanizer.Localisation;
 using NLog;
 using Ranorex.Core;
 using Ranorex.Core.Data;

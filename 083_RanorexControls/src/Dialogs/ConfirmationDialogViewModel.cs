@@ -11,6 +11,7 @@ using Ranorex.Mvvm.Commands;
 
 namespace Ranorex.Controls.Dialogs
 {
+	using Imaging = System.Windows.Interop.Imaging;
 	internal sealed class ConfirmationDialogViewModel : ViewModel, IConfirmationDialogViewModel
 	{
 		/// <summary>

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using Humanizer;
-using Humanizer.Localisation;
 using Ranorex.Contracts.Core.NotificationService;
 using Ranorex.Controls.Infrastructure.Extensions;
 using Ranorex.Core.NotificationService;
