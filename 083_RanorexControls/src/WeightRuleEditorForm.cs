@@ -16,6 +16,10 @@ using Ranorex.Controls;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
+    using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
     using Form = System.Windows.Forms.Form;
     using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
     using MouseEventArgs = System.Windows.Forms.MouseEventArgs;

@@ -11,7 +11,6 @@ using Ranorex.Controls.Data.Resources;
 using Ranorex.Controls.Data.ViewModels;
 using Ranorex.Controls.Infrastructure.Extensions;
 using Ranorex.Controls.WinFormsTheme;
-using Ranorex.Data;
 using Ranorex.Libs.FormsTheme;
 using Button = System.Windows.Controls.Button;
 
