@@ -5,13 +5,11 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Humanizer;
-using Humanizer.Localisation;
 using NLog;
 using Ranorex.Core;
 using Ranorex.Core.Data;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
-using Ranorex.Libs.ExtensionApi;
 using Timer = System.Windows.Forms.Timer;
 
 namespace Ranorex.Controls

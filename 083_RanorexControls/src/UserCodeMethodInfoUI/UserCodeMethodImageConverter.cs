@@ -1,9 +1,8 @@
+using Ranorex.Controls.Infrastructure.Extensions;
 using System;
 using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
-using Ranorex.Controls.Infrastructure.Converters;
-using Ranorex.Controls.Infrastructure.Extensions;
 
 namespace Ranorex.Controls.UserCodeMethodInfoUI
 {
