@@ -3,6 +3,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
+using Ranorex.Controls.Infrastructure.Converters;
 
 namespace Ranorex.Controls.UserCodeMethodInfoUI
 {

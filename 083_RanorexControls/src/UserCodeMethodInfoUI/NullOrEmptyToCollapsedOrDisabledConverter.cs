@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
+using Ranorex.Controls.Infrastructure.Converters;
 
 namespace Ranorex.Controls.UserCodeMethodInfoUI
 {
