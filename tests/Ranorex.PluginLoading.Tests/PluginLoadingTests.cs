@@ -33,8 +33,8 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.WinForms.Core", "winforms.core", new[] { "winforms.core" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.RawText", "rawtext", new[] { "rawtext" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.Web", "web", new[] { "web" }, new[] { "win32" }),
-            new PluginEntry("Ranorex.Plugin.ChromeWeb", "chromeweb", new[] { "chromeweb" }, new[] { "msaa", "win32" }),
             new PluginEntry("Ranorex.Plugin.FirefoxWeb", "firefoxweb", new[] { "firefoxweb" }, new[] { "win32" }),
+            new PluginEntry("Ranorex.Plugin.ChromeWeb", "chromeweb", new[] { "chromeweb" }, new[] { "msaa", "win32" }),
             new PluginEntry("Ranorex.Plugin.Java", "java", new[] { "java" }, new[] { "win32", "web", "chromeweb", "firefoxweb" }),
             new PluginEntry("Ranorex.Plugin.Sap", "sap", new[] { "sap" }, new[] { "win32" }),
         };
@@ -110,8 +110,8 @@ namespace Ranorex.PluginLoading.Tests
             Assert.Equal(entry.Flavors, plugin.Flavors.Select(f => f.Name));
             Assert.Equal(entry.RequiredFlavors.OrderBy(n => n), plugin.RequiredFlavorNames.OrderBy(n => n));
 
-            // Initialize registers each capability only with an adapter type mapped to it (ChromeWeb and FirefoxWeb
-            // declare none: their elements take the Web plug-in's capabilities)
+            // Initialize registers each capability only with an adapter type mapped to it (the browser plug-ins'
+            // elements take the Web plug-in's capabilities and declare none)
             foreach (var capability in plugin.Capabilites)
                 Assert.Contains(plugin.AdapterTypes, a => string.Equals(a.Key, capability.Name, StringComparison.OrdinalIgnoreCase));
             Assert.NotEmpty(plugin.GlueRules);
