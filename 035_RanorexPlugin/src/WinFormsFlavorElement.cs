@@ -75,7 +75,7 @@ namespace Ranorex.Plugin
 				return null;
 			}
 			TechnologyLimitation limitation;
-			var proxy = CommonControlsFactory.Create(win32.Handle, out limitation).GetControlProxy(win32.Handle);
+			var proxy = WinFormsControlsAccess.Create(win32.Handle, out limitation).GetControlProxy(win32.Handle);
 			if (limitation != null)
 			{
 				limitations.Add(limitation);

@@ -1,9 +1,10 @@
 using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
+using Ranorex.Core.WinApi;
 using Ranorex.Libs.WinApi;
 
-namespace Ranorex.Core.WinApi
+namespace Ranorex.Core
 {
     /// <summary>
     /// Creates the common controls access for the process of a window. Messages whose answer the
@@ -13,9 +14,10 @@ namespace Ranorex.Core.WinApi
     internal static class CommonControlsFactory
     {
         private const uint TB_GETITEMRECT = 0x0400 + 29;
+        private const int ControlNameBufferChars = 1024;
 
         /// <summary>
-        /// Returns the access for the process of <paramref name="hwnd"/>, or null with a limitation
+        /// Returns the access for the process of <paramref name="hwnd"/>; one that answers nothing, with a limitation,
         /// when the process cannot be opened from this one (another bitness or no access).
         /// </summary>
         public static ICommonControls Create(IntPtr hwnd, out TechnologyLimitation limitation)
@@ -28,7 +30,7 @@ namespace Ranorex.Core.WinApi
             {
                 limitation = new TechnologyLimitation("commoncontrols_process", "Common Controls",
                     "The common controls of process " + pid + " cannot be read from this process (other bitness or no access).", null);
-                return null;
+                return new RemoteProcessCommonControls(null);
             }
             return new RemoteProcessCommonControls(process);
         }
@@ -45,6 +47,8 @@ namespace Ranorex.Core.WinApi
             public bool GetToolBarItemRect(IntPtr toolbarHandle, int index, out Rectangle rect)
             {
                 rect = Rectangle.Empty;
+                if (process == null)
+                    return false;
                 var remote = NativeUtilityMethods.AllocProcessMemory(process, new UIntPtr((uint)Marshal.SizeOf(typeof(RECT))));
                 if (remote == IntPtr.Zero)
                     return false;
@@ -55,6 +59,38 @@ namespace Ranorex.Core.WinApi
                     var r = NativeUtilityMethods.ReadArrayFromProcessMemory<RECT>(process, remote, 1)[0];
                     rect = Rectangle.FromLTRB(r.Left, r.Top, r.Right, r.Bottom);
                     return true;
+                }
+                finally
+                {
+                    NativeUtilityMethods.FreeProcessMemory(process, remote);
+                }
+            }
+
+            /// <summary>
+            /// Windows Forms controls answer the registered message "WM_GETCONTROLNAME" (buffer size, buffer) with
+            /// their name, written into the buffer in their process.
+            /// </summary>
+            public string GetControlName(IntPtr handle)
+            {
+                if (process == null)
+                    return null;
+                var bytes = ControlNameBufferChars * 2;
+                var remote = NativeUtilityMethods.AllocProcessMemory(process, new UIntPtr((uint)bytes));
+                if (remote == IntPtr.Zero)
+                    return null;
+                try
+                {
+                    var message = Win32.RegisterWindowMessage("WM_GETCONTROLNAME");
+                    var length = Win32.SendMessage(handle, message, new IntPtr(bytes), remote).ToInt32();
+                    if (length <= 0)
+                        return null;
+                    var units = NativeUtilityMethods.ReadArrayFromProcessMemory<ushort>(process, remote, Math.Min(length, ControlNameBufferChars));
+                    if (units == null)
+                        return null;
+                    var chars = new char[units.Length];
+                    for (var i = 0; i < units.Length; i++)
+                        chars[i] = (char)units[i];
+                    return new string(chars).TrimEnd('\0');
                 }
                 finally
                 {

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace Ranorex.Core.WinApi
+namespace Ranorex.Core
 {
     /// <summary>
     /// Access to the Windows common controls of another process (see <see cref="CommonControlsFactory"/>).
@@ -10,5 +10,8 @@ namespace Ranorex.Core.WinApi
     {
         /// <summary>Gets the rectangle of a toolbar button, relative to the toolbar's client area.</summary>
         bool GetToolBarItemRect(IntPtr toolbarHandle, int index, out Rectangle rect);
+
+        /// <summary>Gets the name of the Windows Forms control of the window, or null.</summary>
+        string GetControlName(IntPtr handle);
     }
 }

@@ -6,9 +6,10 @@ using Ranorex.Libs.WinForms;
 namespace Ranorex.Plugin
 {
 	/// <summary>
-	/// Reaches the controls access that is served inside the application of a window.
+	/// Reaches the Windows Forms controls access that is served inside the application of a window (the control
+	/// proxies; the control's name comes from the core's common controls access).
 	/// </summary>
-	public static class CommonControlsFactory
+	public static class WinFormsControlsAccess
 	{
 		static readonly Logger logger = LogManager.GetCurrentClassLogger();
 
@@ -21,14 +22,14 @@ namespace Ranorex.Plugin
 		/// The controls access of the window's process; where it cannot be reached, one that answers nothing
 		/// and the reason in <paramref name="limitation"/>.
 		/// </summary>
-		public static ICommonControls Create(IntPtr handle, out TechnologyLimitation limitation)
+		public static IWinFormsControls Create(IntPtr handle, out TechnologyLimitation limitation)
 		{
 			var window = new Win32FlavorElement(handle);
 			var processId = window.ProcessId;
 			try
 			{
 				limitation = null;
-				return IpcRemotingService.GetClientInterface<ICommonControls>(ChannelNamePrefix + processId, "CommonControls");
+				return IpcRemotingService.GetClientInterface<IWinFormsControls>(ChannelNamePrefix + processId, "CommonControls");
 			}
 			catch (Exception ex)
 			{
@@ -41,17 +42,12 @@ namespace Ranorex.Plugin
 			}
 		}
 
-		sealed class NotReachable : ICommonControls
+		sealed class NotReachable : IWinFormsControls
 		{
 			internal static readonly NotReachable Instance = new NotReachable();
 
 			public void Ping()
 			{
-			}
-
-			public string GetControlName(IntPtr handle)
-			{
-				return null;
 			}
 
 			public IControlProxy GetControlProxy(IntPtr handle)

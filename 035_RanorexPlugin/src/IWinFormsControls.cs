@@ -7,13 +7,8 @@ namespace Ranorex.Plugin
 	/// <summary>
 	/// The access to the controls of one application, served inside that application.
 	/// </summary>
-	public interface ICommonControls : IpcRemotingService.IPingable
+	public interface IWinFormsControls : IpcRemotingService.IPingable
 	{
-		/// <summary>
-		/// The name of the Windows Forms control of the window, or null.
-		/// </summary>
-		string GetControlName(IntPtr handle);
-
 		/// <summary>
 		/// The proxy of the Windows Forms control of the window, or null.
 		/// </summary>
