@@ -37,6 +37,8 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.FirefoxWeb", "firefoxweb", new[] { "firefoxweb" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.ChromeWeb", "chromeweb", new[] { "chromeweb" }, new[] { "msaa", "win32" }),
             new PluginEntry("Ranorex.Plugin.WebDriver", "webdriver", new[] { "webdriver" }, new string[0], "PresentationFramework"),
+            new PluginEntry("Ranorex.Plugin.Flex", "flex", new[] { "flex" }, new[] { "web", "win32", "winforms" }),
+            new PluginEntry("Ranorex.Plugin.Office", "office", new[] { "office" }, new[] { "win32" }),
         };
 
         public sealed class PluginEntry

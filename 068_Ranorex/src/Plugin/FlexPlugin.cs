@@ -95,6 +95,7 @@ namespace Ranorex.Plugin
 		new LineageGlueRule[]{
 			new FlexObjectRule(),
 			new FlexChildrenRule(),
+			new FlexWinFormsObjectRule(),
 			new AirWindowRule(),
 			new FlexWin32ObjectRule()
 		}, new KeyValuePair<string, Type>[]{
