@@ -1,5 +1,5 @@
 using Ranorex.Core;
-using Ranorex.Core.IpcRemotingService;
+using static Ranorex.Core.IpcRemotingService;
 
 
 namespace Ranorex.QtInjector

@@ -1,8 +1,8 @@
 using System;
 
-using Ranorex.Capabilities;
 using Ranorex.Core;
-using Ranorex.Core.IpcRemotingService;
+using Invoker = Ranorex.Core.Invoker;
+using static Ranorex.Core.IpcRemotingService;
 
 namespace Ranorex.QtInjector
 {

@@ -1,4 +1,3 @@
-using Ranorex.Capabilities;
 
 namespace Ranorex.QtInjector
 {

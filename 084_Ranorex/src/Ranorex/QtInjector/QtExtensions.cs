@@ -1,6 +1,7 @@
 namespace Ranorex.QtInjector {
 
   using Ranorex.Core;
+  using Invoker = Ranorex.Core.Invoker;
   using System;
   using System.Collections.Generic;
 
@@ -31,7 +32,7 @@ namespace Ranorex.QtInjector {
   /// <summary>
   /// Qt Support.
   /// </summary>
-  public class QtWidgetAutomationImpl : IQtWidgetAutomation {
+  public partial class QtWidgetAutomationImpl : IQtWidgetAutomation {
 
     IQtBaseAutomation @base;
 

@@ -1,6 +1,5 @@
 using System.Security.Permissions;
 using System;
-using JalsaZa;
 
 namespace Ranorex.QtInjector
 {

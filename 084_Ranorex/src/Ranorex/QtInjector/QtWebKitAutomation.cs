@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ranorex.Core;
+using Invoker = Ranorex.Core.Invoker;
 
 namespace Ranorex.QtInjector
 {

@@ -5,7 +5,7 @@ namespace Ranorex.QtInjector
   /// <summary>
   /// Qt WebKit Support.
   /// </summary>
-  public class QtWebKitAutomationImpl : IQtWebKitAutomation {
+  public partial class QtWebKitAutomationImpl : IQtWebKitAutomation {
 
     IQtBaseAutomation @base;
 
