@@ -55,6 +55,14 @@ namespace Ranorex.Plugin
             this.lineage = lineage;
         }
 
+        public override object GetRawProperty(PropertyInfo internalProp)
+        {
+            var value = qtBase.GetObjectProperty((long)handle, internalProp.InternalName);
+            if (value is int && QEnumHelper.IsEnum(internalProp.InternalType))
+                return QEnumHelper.ToKey(internalProp.InternalType, (int)value);
+            return value;
+        }
+
         public override object GetRawListItem(int idx)
         {
             return null;

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using Ranorex.Core.Reporting;
 using Ranorex.Core;
-using Ranorex.Libs.Win32;
 using System.Runtime.Remoting;
 using System.Threading;
 using Ranorex.QtInjector;
 using Timer = System.Timers.Timer;
-using Ranorex.Libs.Win32WinApi;
-using WindowsMessage = Ranorex.Libs.Win32WinApi.WindowsMessage;
 
 namespace Ranorex.Plugin
 {
@@ -23,7 +20,7 @@ namespace Ranorex.Plugin
         /// </summary>
         public QtChildrenRule()
             : base("qt_child_components",
-                   "Creates the Qt child components.", "qt", "qt", Action.RemoveOldElements)
+                   "Creates the Qt child components.", "qt", "qt", Action.Create)
         {
         }
 

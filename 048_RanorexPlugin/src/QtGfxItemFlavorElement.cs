@@ -215,7 +215,7 @@ namespace Ranorex.Plugin
 		/// <inheritdoc />
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.Complete;
+			refineMode = FindRefineMode.None;
 			return null;
 		}
 

@@ -181,7 +181,7 @@ namespace Ranorex.Plugin
 		/// <inheritdoc />
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.Area;
+			refineMode = FindRefineMode.SearchHierarchy;
 			return null;
 		}
 

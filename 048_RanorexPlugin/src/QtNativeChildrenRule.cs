@@ -1,3 +1,4 @@
+using Ranorex.Core;
 using Ranorex.QtInjector;
 
 namespace Ranorex.Plugin
@@ -11,7 +12,7 @@ namespace Ranorex.Plugin
 		/// Initializes a new instance of the <see cref="QtNativeChildrenRule"/> class.
 		/// </summary>
 		public QtNativeChildrenRule()
-            : base ("qt_native_child_components", "Creates the Qt child components which are win32 windows.", "qt", "win32", Action.BeforeChildren, ["qt_child_components"], [])
+            : base ("qt_native_child_components", "Creates the Qt child components which are win32 windows.", "qt", "win32", Action.Create, ["qt_child_components"], [])
         {
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 
 namespace Ranorex.Plugin
 {
@@ -71,7 +71,6 @@ namespace Ranorex.Plugin
         },
         new Flavor[] { QtFlavor.Instance, QtWebFlavor.Instance },
         new LineageGlueRule[] {
-          new QtWindowRule(),
           new QtChildrenRule(),
           new QtNativeChildrenRule(),
           new QtWebDocumentRule(),

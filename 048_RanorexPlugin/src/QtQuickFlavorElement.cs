@@ -502,7 +502,7 @@ namespace Ranorex.Plugin
 
     public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
     {
-      refineMode = FindRefineMode.AbortCacheLookup;
+      refineMode = FindRefineMode.None;
       return null;
     }
 
@@ -536,6 +536,19 @@ namespace Ranorex.Plugin
     protected override object[] GetRuntimeTokenValues()
     {
       return new object[] {"qtquick", id};
+    }
+
+    /// <summary>
+    /// Calls the visitor with each QtQuick ancestor (id, element), nearest first, until it returns false.
+    /// </summary>
+    void VisitAncestors(Func<long, QtQuickFlavorElement, bool> visitor)
+    {
+      for (var ancestor = containerFlavorElement as QtQuickFlavorElement; ancestor != null;
+           ancestor = ancestor.containerFlavorElement as QtQuickFlavorElement)
+      {
+        if (!visitor(ancestor.id, ancestor))
+          return;
+      }
     }
   }
   

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Runtime.CompilerServices;
 using NLog;
 using Ranorex.Core;
+using _Role_ = Ranorex.Core.Role;
 using Ranorex.Core.Testing;
 using Ranorex.Core.WinApi;
 using Ranorex.QtInjector;
@@ -179,7 +180,7 @@ namespace Ranorex.Plugin
 
         internal static LinkedList<FlavorElement>? InternalGetChildLineageFromPoint(QtQuickFlavorElement root, Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.Geometric;
+            refineMode = FindRefineMode.SearchHierarchy;
 
             var quickProxy = root.QtQuickProxy;
             if (quickProxy != null)
@@ -235,7 +236,7 @@ namespace Ranorex.Plugin
                     
                     if (result.Count > 0 && result.Last!.Value.ForceGeometricSearchAll)
                     {
-                        refineMode = FindRefineMode.GeometricAll;
+                        refineMode = FindRefineMode.SearchAll;
                     }
 
                     return result;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Ranorex.Core;
+using _Role_ = Ranorex.Core.Role;
 using Ranorex.Core.WinApi;
 using Ranorex.QtInjector;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using Ranorex.Core;
+using _Role_ = Ranorex.Core.Role;
 using Ranorex.Core.WinApi;
 
 namespace Ranorex.Plugin
@@ -200,7 +201,7 @@ namespace Ranorex.Plugin
 
         public override LinkedList<FlavorElement>? GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.Geometric;
+            refineMode = FindRefineMode.SearchHierarchy;
             return null;
         }
 
@@ -346,7 +347,7 @@ namespace Ranorex.Plugin
 
         public override LinkedList<FlavorElement>? GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.Geometric;
+            refineMode = FindRefineMode.SearchHierarchy;
             return null;
         }
 

@@ -260,7 +260,7 @@ namespace Ranorex.Plugin
 		/// <returns>Lineage of the child at the screen location.</returns>
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.Descendants;
+			refineMode = FindRefineMode.SearchAll;
 			return null;
 		}
 

@@ -365,7 +365,7 @@ namespace Ranorex.Plugin
 		/// <returns>Lineage of the child at the screen location.</returns>
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.DescendantsInItem;
+			refineMode = FindRefineMode.SearchAll;
 			return null;
 		}
 

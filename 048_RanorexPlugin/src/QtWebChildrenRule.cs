@@ -7,7 +7,7 @@ namespace Ranorex.Plugin
 	public class QtWebChildrenRule : LineageGlueRule
 	{
 		public QtWebChildrenRule()
-			: base("qt_web_child_elements", "Creates the default child elements in the Qt WebKit DOM.", "qtweb", "qtweb", Action.CreateChildElements)
+			: base("qt_web_child_elements", "Creates the default child elements in the Qt WebKit DOM.", "qtweb", "qtweb", Action.Create)
 		{
 		}
 

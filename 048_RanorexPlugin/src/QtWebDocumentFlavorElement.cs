@@ -282,12 +282,12 @@ namespace Ranorex.Plugin
                     if (usemapvalue != null && usemapvalue.Length > 1)
                     {
                         elems.RemoveLast();
-                        refineMode = FindRefineMode.GeometricRefineAll;
+                        refineMode = FindRefineMode.SearchAll;
                     }
                 }
                 else if (lastchild.Tag == "map")
                 {
-                    refineMode = FindRefineMode.GeometricRefine;
+                    refineMode = FindRefineMode.SearchHierarchy;
                 }
             }
 

@@ -6,7 +6,7 @@ namespace Ranorex.Plugin
     public class QtWebDocumentRule : LineageGlueRule
     {
         public QtWebDocumentRule()
-            : base("qt_web_documents", "Creates the default top level web document for the Qt Webkit DOM.", "qt", "qtweb", Action.CreateNewChildElement)
+            : base("qt_web_documents", "Creates the default top level web document for the Qt Webkit DOM.", "qt", "qtweb", Action.Create)
         {
         }
 

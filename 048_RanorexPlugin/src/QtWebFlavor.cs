@@ -4,12 +4,7 @@ using Ranorex.Core;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.Capabilities;
-using Ranorex.Plugin.Msaa.Repository.Capabilities;
-using Ranorex.Plugin.Web.Repository.Capabilities;
 using System.Drawing;
-using Ranorex.Plugin.Web.Repository;
-using HtmlElement = Ranorex.Plugin.Web.Repository.HtmlTag;
 using NLog;
 using Ranorex.QtInjector;
 using System.Runtime.CompilerServices;
@@ -80,10 +75,10 @@ namespace Ranorex.Plugin {
 						return list;
 					}
 				} else {
-					result = UidFindResult.ErrorOccured;
+					result = UidFindResult.Failed;
 				}
 			} catch (Exception e) {
-				result = UidFindResult.ErrorOccured;
+				result = UidFindResult.Failed;
 			}
 			return null;
 		}
@@ -577,7 +572,7 @@ namespace Ranorex.Plugin {
 				AssertArgumentTypes(new Type[] { typeof(string) }, args);
 				return GetStyleAttribute((string)args[0]);
 			} else if (name == "setstyle") {
-				AssertArgumentTypes(new Type[] { typeof(string), typeof(string) }, args, false, true);
+				AssertArgumentTypes(new Type[] { typeof(string), typeof(string) }, args, new[] { false, true });
 				SetStyleAttribute((string)args[0], args[1] as string);
 				return null;
 			} else if (name == "performclick" || name == "press") {
@@ -663,7 +658,7 @@ namespace Ranorex.Plugin {
 		/// <param name="refineMode">Refine mode.</param>
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation, out FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.FindInside;
+			refineMode = FindRefineMode.SearchAll;
 			return new LinkedList<FlavorElement>();
 		}
 

@@ -292,7 +292,7 @@ namespace Ranorex.Plugin
 					int orientation = GetProp<int>("orientation");
 					if (orientation == 1) return Core.Role.ScrollBarStyle.Horizontal;
 					if (orientation == 2) return Core.Role.ScrollBarStyle.Vertical;
-					return Core.Role.ScrollBarStyle.Unknown;
+					return Core.Role.ScrollBarStyle.Custom;
 				}
 			}
 			//
@@ -678,7 +678,7 @@ namespace Ranorex.Plugin
 		/// <inheritdoc/>
 		public override LinkedList<Core.FlavorElement> GetChildLineageFromPoint(Point screenLocation, out Core.FindRefineMode refineMode)
 		{
-			refineMode = FindRefineMode.InverseRefineLast;
+			refineMode = FindRefineMode.SearchForElement;
 			return null;
 		}
 
@@ -709,7 +709,7 @@ namespace Ranorex.Plugin
 		}
 
 
-		internal T GetWidgetItemProp<T>(string name, long itemId, int idx0, int idx1)
+		internal T GetWidgetItemProp<T>(string name, long itemId, int idx0 = 0, int idx1 = 0)
 		{
 			return (T) qtWidget.GetWidgetItemProperty(id, itemId, name, idx0, idx1);
 		}

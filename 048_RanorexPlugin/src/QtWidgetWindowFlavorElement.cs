@@ -157,7 +157,7 @@ namespace Ranorex.Plugin
         public override LinkedList<FlavorElement> GetChildLineageFromPoint(Point screenLocation,
             out FindRefineMode refineMode)
         {
-            refineMode = FindRefineMode.GeometricRefine;
+            refineMode = FindRefineMode.SearchHierarchy;
 
             if (qtWidget != null)
             {
@@ -193,7 +193,7 @@ namespace Ranorex.Plugin
 
                     if (childElements.Count > 0 && childElements.Last.Value.ForceGeometricSearchAll)
                     {
-                        refineMode = FindRefineMode.GeometricRefineAll;
+                        refineMode = FindRefineMode.SearchAll;
                     }
 
                     var lastWidget = childElements.Last?.Value;

@@ -3,13 +3,8 @@ using NLog;
 
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.Capabilities;
 using Ranorex.Core.Reporting;
 
-using Ranorex.Plugin.Msaa;
-using Ranorex.Plugin.Msaa.Api;
-using Ranorex.Plugin.Msaa.Repository.Capabilities;
-using Msaa = Ranorex.Plugin.Msaa.Repository;
 using Ranorex.Core.Testing;
 
 namespace Ranorex.Plugin

@@ -16,3 +16,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Plugin.CefHost")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Wpf.Core.Automation")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Office")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Qt")]

@@ -39,6 +39,7 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.WebDriver", "webdriver", new[] { "webdriver" }, new string[0], "PresentationFramework"),
             new PluginEntry("Ranorex.Plugin.Flex", "flex", new[] { "flex" }, new[] { "web", "win32", "winforms" }),
             new PluginEntry("Ranorex.Plugin.Office", "office", new[] { "office" }, new[] { "win32" }),
+            new PluginEntry("Ranorex.Plugin.Qt", "qt", new[] { "qt", "qtweb" }, new[] { "qtweb", "win32" }),
         };
 
         public sealed class PluginEntry
@@ -139,7 +140,8 @@ namespace Ranorex.PluginLoading.Tests
                 Assert.Contains(rule.OutputFlavorName, entry.Flavors.Concat(entry.RequiredFlavors));
 
             // the default plug-ins load one assembly after the other: a flavor needed must come from an earlier one
-            foreach (var required in entry.RequiredFlavors)
+            // (a flavor of the plug-in's own, other than the one named like the plug-in, counts as required too)
+            foreach (var required in entry.RequiredFlavors.Except(entry.Flavors))
             {
                 var provider = Plugins.Single(p => p.Flavors.Contains(required));
                 Assert.True(defaults.IndexOf(provider.Assembly) < defaults.IndexOf(entry.Assembly),

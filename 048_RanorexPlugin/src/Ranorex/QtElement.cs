@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using Ranorex.Core;
-using Ranorex.Core.Images;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Repository;
 

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using Ranorex.Core;
-using Ranorex.Core.Images;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Repository;
 
