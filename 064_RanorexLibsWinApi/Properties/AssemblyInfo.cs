@@ -17,3 +17,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Wpf.Core.Automation")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Sap")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Office")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Qt")]
