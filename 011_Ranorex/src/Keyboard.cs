@@ -63,6 +63,18 @@ namespace Ranorex
             return new KeyEventToStringHelper().KeyEventToString(args, 1, true);
         }
 
+        /// <summary>The key named by <paramref name="key"/> ("A", "Control, A" or "Control | A"); generated code passes a variable's value.</summary>
+        public static Keys ToKey(string key)
+        {
+            return (Keys)Enum.Parse(typeof(Keys), key.Replace('|', ','), true);
+        }
+
+        /// <summary>The key itself; generated code passes a constant key.</summary>
+        public static Keys ToKey(Keys key)
+        {
+            return key;
+        }
+
         /// <summary>The modifier keys pressed right now.</summary>
         internal static ModifierState GetModifierState()
         {

@@ -4,6 +4,7 @@ using Ranorex.Controls.WinFormsTheme;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
     /// <summary>
     /// node text control, based on ToolStripDropDownTextBox
     /// </summary>

@@ -7,6 +7,7 @@ using Ranorex.Controls.Utils;
 
 namespace Ranorex.Controls.Components.Controls
 {
+  using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
   using ScrollBar = System.Windows.Forms.ScrollBar;
   /// <summary>
   /// Owner-drawn tile list. Each ListViewItem's Tag holds the T it was built from, and drawing,
@@ -110,7 +111,7 @@ namespace Ranorex.Controls.Components.Controls
     {
       // Reflows the tiles after TileSize changes. Reading Handle creates the window handle if it
       // does not exist yet.
-      FormsUtil.SendMessage(Handle, FormsUtil.LVM_ARRANGE, -1, IntPtr.Zero);
+      FormsUtil.SendMessage(Handle, FormsUtil.LVM_ARRANGE, (IntPtr)(-1), IntPtr.Zero);
     }
 
     public void UpdateItems()
