@@ -21,8 +21,6 @@ namespace Ranorex.Controls
     using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
     using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
     using Form = System.Windows.Forms.Form;
-    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
-    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
     /// <summary>
     /// Dialog that edits the attribute weight rules. The list works on its own RuleItem wrappers,
     /// and only CommitChanges hands them back to AttributeWeightConfig.Instance, so Cancel just

@@ -478,7 +478,7 @@ namespace Ranorex.Core
         {
             internal KeyboardConfiguration(Configuration config) : base(config) { }
             public CaseInsensitiveString PressSequencePreDelayKey { get; } = "keyboard.pressseq.predelay";
-            public int PressSequencePreDelay { get => Get<int>(PressSequencePreDelayKey); set => Set(PressSequencePreDelayKey, value); }
+            public Duration PressSequencePreDelay { get => Get<Duration>(PressSequencePreDelayKey); set => Set(PressSequencePreDelayKey, value); }
         }
 
         /// <summary>Keys of the keyboard parameters registered as custom parameters.</summary>
