@@ -40,10 +40,23 @@ namespace Ranorex.Plugin.WinForms.ControlTypes
 			return lineage.Any(t => ToFullName(t) == type.FullName);
 		}
 
+		/// <summary>
+		/// The type name before the assembly name (commas inside the brackets of generic arguments belong to the type).
+		/// </summary>
 		static string ToFullName(string assemblyQualifiedName)
 		{
-			int comma = assemblyQualifiedName.IndexOf(',');
-			return comma < 0 ? assemblyQualifiedName : assemblyQualifiedName.Substring(0, comma);
+			int depth = 0;
+			for (int i = 0; i < assemblyQualifiedName.Length; i++)
+			{
+				char c = assemblyQualifiedName[i];
+				if (c == '[')
+					depth++;
+				else if (c == ']')
+					depth--;
+				else if (c == ',' && depth == 0)
+					return assemblyQualifiedName.Substring(0, i);
+			}
+			return assemblyQualifiedName;
 		}
 	}
 }
