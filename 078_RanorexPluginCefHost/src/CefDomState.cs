@@ -6,17 +6,13 @@ namespace Ranorex.Plugin.CefHost {
     using System.Drawing;
     using System.Linq;
     using Newtonsoft.Json.Linq;
-    using PInvoke;
     using Ranorex.Common;
     using Ranorex.Common.Collections;
     using Ranorex.Common.Extensions;
-    using Ranorex.Common.Messages;
-    using Ranorex.Common.Messages.AutomationServerIpc.CefHost;
     using Ranorex.Common.Threading;
     using Ranorex.Common.Validation;
     using Ranorex.Core;
     using Ranorex.Libs;
-    using Ranorex.Plugin.CefHost.DebuggerExtension;
 
     internal sealed class CefDomState : ICefDom, ICefDomInternal {
         private static readonly NLog.Logger log = LoggerFactory.Get();
@@ -125,6 +121,17 @@ namespace Ranorex.Plugin.CefHost {
                 .AndThen(_ => GetAllMappedTabs());
         }
 
+        public CefResult<CefTabWindowInfo> GetTabInfo(string tabId) {
+            using (var scope = tabWindowMapping.Access()) {
+                var mapped = scope.Value.FirstOrDefault(e => e.Key.Id == tabId);
+                if (mapped.Key == null) {
+                    return CefResult.Error<CefTabWindowInfo>(CefErrorType.NotFound, "Tab " + tabId + " not found.");
+                }
+                var connector = GetConnectorByTabId(tabId);
+                return CefResult.Ok(CreateTabWindowInfo(mapped.Key, mapped.Value, connector.Framework.Value, connector.Version));
+            }
+        }
+
         private ChromeDebugProtocolClientConnector GetConnectorByTabId(string tabId) {
             return devToolsClient.FirstOrDefault(e => e.GetEndpointById(tabId) != null);
         }
@@ -175,7 +182,7 @@ namespace Ranorex.Plugin.CefHost {
                                          // The live value is read as a JavaScript property,
                                          // because the attribute only holds the initial value.
                                          var value = node.RuntimeObject
-                                                         .Invoke("function(){return this.value;}", asFunctionDefinition: true);
+                                                         .Invoke("function(){return this.value;}", returnByValue: true);
                                          if (value.IsError) {
                                              return CefResult.Error<string>(node.Value);
                                          }
@@ -204,7 +211,7 @@ namespace Ranorex.Plugin.CefHost {
                     function(){
                         var r = this.getBoundingClientRect();
                         return r.left+';'+r.top+';'+r.width+';'+r.height;
-                    }", asFunctionDefinition: true)
+                    }", returnByValue: true)
                                             .AndThen(CefResult.FromNullable<JToken>)
                                             .Or("Failed to get result from BoundingClientRect")
                                             .AndThen(value => CefResult.FromNullable(ParseUtil.ParseRectangle(value.Value<string>("value"))));
@@ -222,7 +229,7 @@ namespace Ranorex.Plugin.CefHost {
             if (name == "value") {
                 var elementNode = tab.Success.GetNode(elemId);
                 if (elementNode != null) {
-                    elementNode.RuntimeObject.Invoke("function(v){this.value=v;}", asFunctionDefinition: true, value);
+                    elementNode.RuntimeObject.Invoke("function(v){this.value=v;}", returnByValue: true, value);
                 }
             }
             else {
@@ -359,14 +366,14 @@ namespace Ranorex.Plugin.CefHost {
                              .AndThen(node => node
                                  .RuntimeObject
                                  .Invoke("function(n, v){this.style[n] = v; return '';}",
-                                         asFunctionDefinition: true, name, value))
+                                         returnByValue: true, name, value))
                              .AndThen(_ => CefResult.Unit());
         }
 
         public CefResult<string> ExecuteScript(string tabId, long? elemId, string code) {
             return Tab(tabId).AndThen(tab => elemId != null ? Node(tab, elemId.Value) : RootNode(tab))
                              .AndThen(node => GetDomNode(tabId, node))
-                             .AndThen(node => node.RuntimeObject.Invoke(code, asFunctionDefinition: true))
+                             .AndThen(node => node.RuntimeObject.Invoke(code, returnByValue: true))
                              .AndThen(node => {
                                  // A script that throws comes back as a remote object with subtype
                                  // "error", and its description becomes the error message.
@@ -389,7 +396,7 @@ namespace Ranorex.Plugin.CefHost {
                 function(){
                     this.click();
                     return '';
-                }", asFunctionDefinition: true);
+                }", returnByValue: true);
                                  return CefResult.Unit();
                              });
         }
@@ -421,7 +428,7 @@ namespace Ranorex.Plugin.CefHost {
                              .AndThen(node => node.RuntimeObject.Invoke(@"
                 function(){
                     return document.activeElement === this;
-                }", asFunctionDefinition: true))
+                }", returnByValue: true))
                              .AndThen(result => CefResult.Ok(result.Value<bool>("value")));
         }
 
@@ -437,7 +444,7 @@ namespace Ranorex.Plugin.CefHost {
                 function(){
                     this.scrollIntoViewIfNeeded();
                     return '';
-                }", asFunctionDefinition: true);
+                }", returnByValue: true);
                                  return CefResult.Unit();
                              });
         }
@@ -518,7 +525,7 @@ namespace Ranorex.Plugin.CefHost {
                                                             ChromeVersion version) {
             endpoint.CheckNotNull(nameof(endpoint));
             var page = endpoint.ChromiumTabPage;
-            return new CefTabWindowInfo(page.Id, false, page.PageUrl, page.Title, GetReadyState(endpoint), GetChromeVersion(version), framework.GetEnumDescription(), windowInfo);
+            return new CefTabWindowInfo(page.Id, false, page.PageUrl, page.Title, GetReadyState(endpoint), GetChromeVersion(version), EnumHelper.GetEnumDescription(framework), windowInfo);
         }
 
         private static string GetChromeVersion(ChromeVersion version) {
@@ -529,7 +536,7 @@ namespace Ranorex.Plugin.CefHost {
             cefVersion.Append(string.IsNullOrWhiteSpace(version.Browser) ? "CEF" : version.Browser);
             var splitUaString = version.UserAgent?.Split(' ');
             if ((splitUaString != null) && (splitUaString.Length > 1)) {
-                cefVersion.Append(", " + splitUaString.Reverse().Skip(1).Take(1).First());
+                cefVersion.Append(", " + splitUaString.AsEnumerable().Reverse().Skip(1).Take(1).First());
             }
 
             if (version.ProtocolVersion != null) {
@@ -738,7 +745,7 @@ namespace Ranorex.Plugin.CefHost {
                          .Invoke(@"
                 function(){
                     return window.scrollX + ';' + window.scrollY
-                }", asFunctionDefinition: true);
+                }", returnByValue: true);
 
             if (xY.IsError || xY.Success == null) {
                 return CefResult.Error<Point>("Failed to get result from window.scrollX; window.scrollY in GetScrollOffset");
@@ -751,7 +758,7 @@ namespace Ranorex.Plugin.CefHost {
             // The node id from the protocol may not be in the client's node cache yet. Lookup is
             // tried up to four times, 100 ms apart, until it succeeds. Callers treat an
             // AggregateException as every attempt failing.
-            return Retry.Do(() => Node(tab, foundNodeId), TimeSpan.FromMilliseconds(100), maxAttempts: 4, retryUntil: r => r.IsSuccess);
+            return Retry.Do(() => Node(tab, foundNodeId), TimeSpan.FromMilliseconds(100), 3, r => r.IsSuccess);
         }
 
         private CefResult<CefUnit> IsDebuggerClientStarted() {

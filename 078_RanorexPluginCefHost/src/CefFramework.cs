@@ -1,3 +1,5 @@
+using System.ComponentModel;
+
 namespace Ranorex.Plugin.CefHost
 {
     /// <summary>
@@ -6,6 +8,7 @@ namespace Ranorex.Plugin.CefHost
     public enum CefFramework
     {
         Unknown,
+        [Description("Cef-Sharp")]
         CefSharp,
         DotNetBrowser,
         Electron,

@@ -7,10 +7,10 @@ namespace Ranorex.Plugin.CefHost {
     using Core;
     using Core.Injection;
     using Core.Injection.Pipes;
-    using Core.IpcRemotingService;
+    using static Ranorex.Core.IpcRemotingService;
     using Libs.WinApi;
     using NLog;
-    using Util;
+    using static Ranorex.Core.Util;
 
     /// <summary>
     ///     Interop interface for the CEF host.

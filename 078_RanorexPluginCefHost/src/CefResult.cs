@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -8,7 +9,7 @@ namespace Ranorex.Plugin.CefHost
     /// </summary>
     public static class CefResult
     {
-        public static CefResult<T> Ok<T>(T value)
+        public static CefResult<T> Ok<T>(this T value)
         {
             return new CefResult<T>(value);
         }
@@ -54,6 +55,38 @@ namespace Ranorex.Plugin.CefHost
         public static CefResult<T[]> FromEnumerable<T>(IEnumerable<T> values)
         {
             return Ok(values.ToArray());
+        }
+
+        /// <summary>
+        /// The next step on the value, or this error.
+        /// </summary>
+        public static CefResult<TResult> AndThen<T, TResult>(this CefResult<T> result, Func<T, CefResult<TResult>> next)
+        {
+            return result.IsError ? result.ToErrorOf<TResult>() : next(result.Success);
+        }
+
+        /// <summary>
+        /// The other result, or this error.
+        /// </summary>
+        public static CefResult<TResult> And<T, TResult>(this CefResult<T> result, CefResult<TResult> other)
+        {
+            return result.IsError ? result.ToErrorOf<TResult>() : other;
+        }
+
+        /// <summary>
+        /// This value, or the alternative tried on this error.
+        /// </summary>
+        public static CefResult<T> OrElse<T>(this CefResult<T> result, Func<CefError, CefResult<T>> alternative)
+        {
+            return result.IsError ? alternative(result.Error.Value) : result;
+        }
+
+        /// <summary>
+        /// This value, or an error with the message.
+        /// </summary>
+        public static CefResult<T> Or<T>(this CefResult<T> result, string message)
+        {
+            return result.IsError ? Error<T>(message) : result;
         }
     }
 }

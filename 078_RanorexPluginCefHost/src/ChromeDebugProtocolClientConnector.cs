@@ -8,7 +8,7 @@ namespace Ranorex.Plugin.CefHost
     /// The debug-protocol clients of one debug port: one per target (tab), kept in step with the port's target
     /// list, with the framework that embeds them.
     /// </summary>
-    internal sealed class ChromeDebugProtocolClientConnector
+    internal sealed class ChromeDebugProtocolClientConnector : IDisposable
     {
         private readonly IChromeDebugProtocolEndpointDiscoverer discoverer;
         private readonly IChromeDebugProtocolClientFactory clientFactory;
@@ -85,6 +85,16 @@ namespace Ranorex.Plugin.CefHost
                 endpoints = updated;
             }
             ConnectionStartupResult = CefResult.Unit();
+        }
+
+        public void Dispose()
+        {
+            lock (sync)
+            {
+                foreach (var endpoint in endpoints)
+                    endpoint.Dispose();
+                endpoints.Clear();
+            }
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace Ranorex.Plugin.CefHost
     /// <summary>
     /// The DOM of the Chromium tabs of one process, reached over their debug ports.
     /// </summary>
-    public interface ICefDom
+    public interface ICefDom : ICefDomInternal
     {
         IEnumerable<CefResult<DebuggerClientState>> DebuggerClientStates();
         CefResult<DebuggerClientState> DebuggerClientState(string tabId);
