@@ -7,8 +7,8 @@ using Ranorex.Core.Remote;
 using Ranorex.Core.Remote.Service;
 using Ranorex.Libs;
 using Ranorex.Mvvm;
-using Ranorex.Plugin.Integrate;
 using Ranorex.Plugin.Controls.Configs;
+using Ranorex.Plugin.Integrate;
 using System;
 
 
