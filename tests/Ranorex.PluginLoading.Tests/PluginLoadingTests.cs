@@ -33,6 +33,8 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.WinForms", "winforms", new[] { "winforms" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.WinForms.Core", "winforms.core", new[] { "winforms.core" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.RawText", "rawtext", new[] { "rawtext" }, new[] { "win32" }),
+            new PluginEntry("Ranorex.Plugin.Wpf", "wpf", new[] { "wpf" }, new[] { "win32" }, "PresentationCore"),
+            new PluginEntry("Ranorex.Plugin.Wpf.Core", "wpf.core", new[] { "wpf.core" }, new[] { "win32" }, "PresentationCore"),
         };
 
         public sealed class PluginEntry
@@ -94,7 +96,7 @@ namespace Ranorex.PluginLoading.Tests
             {
                 var e = Assert.Throws<RanorexCoreException>(() => PluginManager.Instance.Load(path));
                 Assert.StartsWith("Failed to load plugins from assembly '" + entry.Assembly + ",", e.Message);
-                Assert.Contains("'" + entry.WindowsAssembly + ",", e.InnerException.Message);
+                Assert.Contains(Chain(e.InnerException), x => x.Message.Contains("'" + entry.WindowsAssembly + ","));
                 return;
             }
             var assembly = Assembly.LoadFrom(path);
