@@ -12,6 +12,8 @@ using NLog;
 
 namespace Ranorex.Plugin.Mobile.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+    using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
     using ToolTip = System.Windows.Forms.ToolTip;
     using Container = System.ComponentModel.Container;
     using ComboBox = System.Windows.Forms.ComboBox;

@@ -10,6 +10,7 @@ using Ranorex.Plugin.Mobile.JalvaLor.Rules;
 using Ranorex.Plugin.Mobile.Device.Channels;
 using Ranorex.Plugin.Mobile.Device.Cache;
 using Ranorex.Plugin.Mobile.Device.Storage;
+using Ranorex.Plugin.Mobile.Device.Compatibility;
 using Ranorex.Plugin.Mobile.PlatformComponents;
 using Ranorex.Plugin.Mobile.Discovery;
 using Ranorex.Libs;

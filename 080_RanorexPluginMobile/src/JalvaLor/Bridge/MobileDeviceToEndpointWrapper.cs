@@ -84,6 +84,12 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Bridge
             return Task.FromResult(true);
         }
 
+        public Task ReconnectAsync()
+        {
+            device.ReconnectAsync();
+            return Task.FromResult(true);
+        }
+
         public Task DisconnectAsync()
         {
             device.DisconnectAsync();

@@ -14,6 +14,7 @@ using Ranorex.Plugin.Mobile.Device.Channels;
 using Ranorex.Plugin.Mobile.Capabilities.Actions;
 using Ranorex.Plugin.Mobile.Capabilities.Ios;
 using Ranorex.Plugin.Mobile.PlatformComponents;
+using Ranorex.Plugin.Mobile.PlatformComponents.Conversion;
 
 namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 {
@@ -71,7 +72,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
         {
             get
             {
-                if ((Device == null) || (Device.Status < MobileDevice.DeviceStatus.Connected))
+                if ((Device == null) || (Device.Status < ChannelState.Connected))
                 {
                     return false;
                 }
@@ -557,7 +558,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 
         private PhoneCallCollection GetCalls(Ranorex.Core.Element element, object[] args)
         {
-            if (this.Device != null && this.Device.Status >= MobileDevice.DeviceStatus.Reinitialized)
+            if (this.Device != null && this.Device.Status >= ChannelState.DeviceConnected)
             {
                 return this.Device.GetCalls();
             }
@@ -566,7 +567,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 
         private SmsCollection GetSms(Ranorex.Core.Element element, object[] args)
         {
-            if (this.Device != null && this.Device.Status >= MobileDevice.DeviceStatus.Reinitialized)
+            if (this.Device != null && this.Device.Status >= ChannelState.DeviceConnected)
             {
                 return this.Device.GetSms();
             }
@@ -575,7 +576,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 
         private DeviceInfo GetDeviceInfo(Ranorex.Core.Element element, object[] args)
         {
-            if (this.Device != null && this.Device.Status >= MobileDevice.DeviceStatus.Reinitialized)
+            if (this.Device != null && this.Device.Status >= ChannelState.DeviceConnected)
             {
                 return this.Device.GetDeviceInfo();
             }
@@ -584,7 +585,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 
         private ContactCollection GetContacts(Ranorex.Core.Element element, object[] args)
         {
-            if (this.Device != null && this.Device.Status >= MobileDevice.DeviceStatus.Reinitialized)
+            if (this.Device != null && this.Device.Status >= ChannelState.DeviceConnected)
             {
                 return this.Device.GetContacts();
             }
@@ -593,7 +594,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 
         private object EnableWifi(Ranorex.Core.Element element, object[] args)
         {
-            if (this.Device != null && this.Device.Status >= MobileDevice.DeviceStatus.Reinitialized)
+            if (this.Device != null && this.Device.Status >= ChannelState.DeviceConnected)
             {
                 this.Device.EnableWifi((bool)args[0], (int)args[1]);
             }
@@ -602,7 +603,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 
         private object EnableBluetooth(Ranorex.Core.Element element, object[] args)
         {
-            if (this.Device != null && this.Device.Status >= MobileDevice.DeviceStatus.Reinitialized)
+            if (this.Device != null && this.Device.Status >= ChannelState.DeviceConnected)
             {
                 this.Device.EnableBluetooth((bool)args[0]);
             }
@@ -611,7 +612,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 
         private object MockGps(Ranorex.Core.Element element, object[] args)
         {
-            if (this.Device != null && this.Device.Status >= MobileDevice.DeviceStatus.Reinitialized)
+            if (this.Device != null && this.Device.Status >= ChannelState.DeviceConnected)
             {
                 this.Device.MockGps((double)args[0], (double)args[1]);
             }
@@ -620,7 +621,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
 
         private object MockGpsOff(Ranorex.Core.Element element, object[] args)
         {
-            if (this.Device != null && this.Device.Status >= MobileDevice.DeviceStatus.Reinitialized)
+            if (this.Device != null && this.Device.Status >= ChannelState.DeviceConnected)
             {
                 this.Device.MockGpsOff();
             }

@@ -211,7 +211,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
         {
             try
             {
-                var apps = MobileDevice.RefreshRanorexCompatibleApps(onlyInstalledApps: false);
+                var apps = MobileDevice.RefreshRanorexCompatibleApps(NotFetchStartableApp: false);
                 var str = new StringBuilder();
                 foreach (var app in apps)
                 {

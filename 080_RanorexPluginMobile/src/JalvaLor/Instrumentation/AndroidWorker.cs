@@ -194,7 +194,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Instrumentation
             else if (options.DeployMode == AndroidOptions.DeploymentModes.Usb)
             {
                 PublishMessage(new Message(MessageTypes.Info, ""));
-                AndroidUsbDeploymentService.UninstallApp(packageName, endpoint.RemoteInfo.Metadata, config);
+                AndroidUsbDeploymentService.Uninstall(packageName, endpoint.RemoteInfo.Metadata, config);
                 PublishMessage(new Message(MessageTypes.Info, ""));
             }
         }

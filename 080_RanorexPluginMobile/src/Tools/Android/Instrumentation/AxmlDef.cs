@@ -13,6 +13,16 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
   {
     internal const int XML_HEADER_STRUCT_SIZE = 8;
     internal const uint XML_CHUNK_VALUE_EMPTY = 0xffffffff;
+    internal const ushort RES_STRING_POOL_TYPE = (ushort)AxmlChunkType.stringPool;
+    internal const ushort RES_XML_TYPE = (ushort)AxmlChunkType.xml;
+    internal const ushort RES_XML_START_NAMESPACE_TYPE = (ushort)AxmlChunkType.xmlStartNamespace;
+    internal const ushort RES_XML_END_NAMESPACE_TYPE = (ushort)AxmlChunkType.xmlEndNamespace;
+    internal const ushort RES_XML_START_ELEMENT_TYPE = (ushort)AxmlChunkType.xmlStartElement;
+    internal const ushort RES_XML_END_ELEMENT_TYPE = (ushort)AxmlChunkType.xmlEndElement;
+    internal const ushort RES_XML_CDATA_TYPE = (ushort)AxmlChunkType.xmlCdata;
+    internal const ushort RES_XML_RESOURCE_MAP_TYPE = (ushort)AxmlChunkType.xmlResourceMap;
+    internal const uint UTF8_FLAG = 1 << 8;
+    internal const byte TYPE_STRING = (byte)AxmlResourceValue.AxmlResourceValueType.TYPE_STRING;
 
     internal enum AxmlChunkType
     {
