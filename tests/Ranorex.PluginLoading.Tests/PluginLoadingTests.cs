@@ -42,6 +42,8 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.Flex", "flex", new[] { "flex" }, new[] { "web", "win32", "winforms" }),
             new PluginEntry("Ranorex.Plugin.Office", "office", new[] { "office" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.Qt", "qt", new[] { "qt", "qtweb" }, new[] { "qtweb", "win32" }),
+            new PluginEntry("Ranorex.Plugin.Wpf", "wpf", new[] { "wpf" }, new[] { "win32" }, "PresentationCore"),
+            new PluginEntry("Ranorex.Plugin.Wpf.Core", "wpf.core", new[] { "wpf.core" }, new[] { "win32" }, "PresentationCore"),
         };
 
         public sealed class PluginEntry
@@ -121,7 +123,7 @@ namespace Ranorex.PluginLoading.Tests
             {
                 var e = Assert.Throws<RanorexCoreException>(() => PluginManager.Instance.Load(path));
                 Assert.StartsWith("Failed to load plugins from assembly '" + entry.Assembly + ",", e.Message);
-                Assert.Contains("'" + entry.WindowsAssembly + ",", e.InnerException.Message);
+                Assert.Contains(Chain(e.InnerException), x => x.Message.Contains("'" + entry.WindowsAssembly + ","));
                 return;
             }
             // a plug-in assembly may also hold remote plug-ins beside its flavor plug-in
