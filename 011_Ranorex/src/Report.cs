@@ -490,6 +490,15 @@ namespace Ranorex
         }
 
         /// <summary>
+        /// Setup reporting to the console only, no XML report file.
+        /// </summary>
+        /// <param name="minLevel"></param>
+        public static void Setup(ReportLevel minLevel)
+        {
+            Setup(minLevel, null, true);
+        }
+
+        /// <summary>
         /// Sets up default report (this is the default behaviour).
         /// </summary>
         /// <remarks>

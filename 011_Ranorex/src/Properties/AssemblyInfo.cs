@@ -43,3 +43,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Core")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO")]
 [assembly: InternalsVisibleTo("Ranorex.PluginLoading.Tests")]
+[assembly: InternalsVisibleTo("Ranorex.Spy")]
