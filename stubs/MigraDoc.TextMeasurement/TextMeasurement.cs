@@ -14,6 +14,9 @@ namespace MigraDoc.DocumentObjectModel
 
         public Font Font { get; set; }
 
+        // one measuring context for all measurements of this instance (the PDF report measures character by character)
+        private XGraphics measureContext;
+
         /// <summary>Size of the text in points.</summary>
         public SizeF MeasureString(string text)
         {
@@ -23,11 +26,10 @@ namespace MigraDoc.DocumentObjectModel
             if (Font.Italic)
                 style |= XFontStyleEx.Italic;
             var font = new XFont(Font.Name, Font.Size.Point > 0 ? Font.Size.Point : 10, style);
-            using (var gfx = XGraphics.CreateMeasureContext(new XSize(10000, 10000), XGraphicsUnit.Point, XPageDirection.Downwards))
-            {
-                var size = gfx.MeasureString(text ?? string.Empty, font);
-                return new SizeF((float)size.Width, (float)size.Height);
-            }
+            if (measureContext == null)
+                measureContext = XGraphics.CreateMeasureContext(new XSize(10000, 10000), XGraphicsUnit.Point, XPageDirection.Downwards);
+            var size = measureContext.MeasureString(text ?? string.Empty, font);
+            return new SizeF((float)size.Width, (float)size.Height);
         }
     }
 }

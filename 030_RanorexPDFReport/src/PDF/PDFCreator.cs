@@ -118,7 +118,7 @@ namespace Ranorex.PDFReport.PDF
             var name = Name(activity);
             Font font;
             Color background;
-            Image icon;
+            System.Drawing.Bitmap icon;
             HeaderStyle(type, out font, out background, out icon);
 
             var heading = section.AddParagraph();
@@ -128,7 +128,11 @@ namespace Ranorex.PDFReport.PDF
             heading.Format.SpaceBefore = Unit.FromPoint(6);
             heading.AddText(name + " (" + activity.GetAttribute("result") + ")");
             if (headerTable != null && (type == "test-suite" || type == "test-case" || type == "Test-Module"))
-                Bookmark.CreateBookmark(heading, name, level, type == "Test-Module" ? ch.tOCTestCaseFont : ch.tOCModuleFont, icon, tocRef);
+            {
+                var tocIcon = new Image(ImageSource(icon));
+                tocIcon.Width = Unit.FromPoint(10);
+                Bookmark.CreateBookmark(heading, name, level, type == "Test-Module" ? ch.tOCTestCaseFont : ch.tOCModuleFont, tocIcon, tocRef);
+            }
 
             var description = activity.SelectSingleNode("detail")?.InnerText.Trim();
             if (ch.showDescription && !string.IsNullOrEmpty(description))
@@ -158,6 +162,7 @@ namespace Ranorex.PDFReport.PDF
             table.AddColumn(Unit.FromCentimeter(2));
             table.AddColumn(Unit.FromCentimeter(3));
             table.AddColumn(Unit.FromCentimeter(9));
+            TextFormatter.Tm = new TextMeasurement(table.Format.Font.Clone());
             foreach (XmlElement item in items)
             {
                 Row row = table.AddRow();
@@ -165,7 +170,6 @@ namespace Ranorex.PDFReport.PDF
                 row.Cells[1].AddParagraph(item.GetAttribute("level"));
                 row.Cells[2].AddParagraph(item.GetAttribute("category"));
                 var message = Regex.Replace(item.SelectSingleNode("message")?.InnerXml ?? string.Empty, "<[^>]*>", string.Empty);
-                TextFormatter.Tm = new TextMeasurement(table.Format.Font.Clone());
                 row.Cells[3].AddParagraph(TextFormatter.AdjustString(row.Cells[3], System.Net.WebUtility.HtmlDecode(message), 6));
                 var screenshot = item.GetAttribute("errimg");
                 if (ch.showPictures && (settings == null || settings.IncludeImages) && screenshot.Length > 0
@@ -177,9 +181,8 @@ namespace Ranorex.PDFReport.PDF
             }
         }
 
-        private static void HeaderStyle(string type, out Font font, out Color background, out Image icon)
+        private static void HeaderStyle(string type, out Font font, out Color background, out System.Drawing.Bitmap bitmap)
         {
-            System.Drawing.Bitmap bitmap;
             switch (type)
             {
                 case "test-case":
@@ -200,8 +203,6 @@ namespace Ranorex.PDFReport.PDF
                 font = ch.defaultFont.Clone();
                 font.Bold = true;
             }
-            icon = new Image(ImageSource(bitmap));
-            icon.Width = Unit.FromPoint(10);
         }
 
         private static string Name(XmlElement activity)
