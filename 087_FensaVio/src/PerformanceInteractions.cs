@@ -5,13 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using AutomationCommon;
-using GCorePerformanceTest.Communication.SQLServer;
 using OfficeOpenXml;
 using OfficeOpenXml.Style;
 using Ranorex;
 using static FensaVio.AutomationHelperFunctions;
 using Report = Ranorex.Report;
+using DateTime = System.DateTime;
 
 namespace FensaVio
 {
@@ -1928,9 +1927,9 @@ namespace FensaVio
                 _gcoreServerHelper.GCoreSetupHelper.ActivateMediaChannelsInSetup("1", maxAllowedSourcesToActivate.ToString(), "false");
                 _gcoreServerHelper.GCoreSetupHelper.ActivateMediaChannelsInSetup("1", sourcesToActivateTotal.ToString(), "true");
                 _gcoreServerHelper.GCoreSetupHelper.SendSetupToServer("false");
-                Services.StopServiceAndKillWithTimeout("GCoreServer", "30");
-                Services.StartService("GCoreServer");
-                Services.CheckServiceState("GCoreServer", "Running", "60");
+                AutomationCommon.Services.StopServiceAndKillWithTimeout("GCoreServer", "30");
+                AutomationCommon.Services.StartService("GCoreServer");
+                AutomationCommon.Services.CheckServiceState("GCoreServer", "Running", "60");
                 // Restarting the service drops the connection, so it has to be re-established
                 // before the next statistic call.
                 _gcoreServerHelper.ReconnectToServer();
@@ -2012,9 +2011,9 @@ namespace FensaVio
                         _gcoreServerHelper.GCoreSetupHelper.ActivateMediaChannelsInSetup("1", maxAllowedSourcesToActivate.ToString(), "false");
                         _gcoreServerHelper.GCoreSetupHelper.ActivateMediaChannelsInSetup("1", sourcesToActivateTotal.ToString(), "true");
                         _gcoreServerHelper.GCoreSetupHelper.SendSetupToServer("false");
-                        Services.StopServiceAndKillWithTimeout("GCoreServer", "30");
-                        Services.StartService("GCoreServer");
-                        Services.CheckServiceState("GCoreServer", "Running", "60");
+                        AutomationCommon.Services.StopServiceAndKillWithTimeout("GCoreServer", "30");
+                        AutomationCommon.Services.StartService("GCoreServer");
+                        AutomationCommon.Services.CheckServiceState("GCoreServer", "Running", "60");
                         _gcoreServerHelper.ReconnectToServer();
                         recorderRestartSequence = false;
                         waitTime = 180000;
@@ -2216,12 +2215,12 @@ namespace FensaVio
                         _gcoreServerHelper.GCoreSetupHelper.ActivateGTectChannelsInSetup("1", sourcesToActivateTotal.ToString(), "true", sensorType);
                         // The GTect service is stopped before the setup is sent and started
                         // afterwards. This way it loads the new channel set when it starts.
-                        Services.StopServiceAndKillWithTimeout("GCoreGTect", "30");
-                        Services.CheckServiceState("GCoreGTect", "Stopped", "60");
+                        AutomationCommon.Services.StopServiceAndKillWithTimeout("GCoreGTect", "30");
+                        AutomationCommon.Services.CheckServiceState("GCoreGTect", "Stopped", "60");
 
                         _gcoreServerHelper.GCoreSetupHelper.SendSetupToServer("false");
-                        Services.StartService("GCoreGTect");
-                        Services.CheckServiceState("GCoreGTect", "Running", "60");
+                        AutomationCommon.Services.StartService("GCoreGTect");
+                        AutomationCommon.Services.CheckServiceState("GCoreGTect", "Running", "60");
 
                         restartGTectSequence = false;
                         if (ActivateRanorexOutput)

@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Timers;
-using GEUTEBRUECK.Gng.Actions;
-using GEUTEBRUECK.Gng.Actions.System;
-using GEUTEBRUECK.Gng.Actions.ViewerNotification;
-using GEUTEBRUECK.Gng.PLC.Dispatcher;
-using GEUTEBRUECK.Gng.Wrapper.DBI;
-using GEUTEBRUECK.Gng.Wrapper.Utilities;
+using ALVEZO.Gng.Actions;
+using ALVEZO.Gng.Actions.System;
+using ALVEZO.Gng.Actions.ViewerNotification;
+using ALVEZO.Gng.Wrapper.DBI;
 using Gng;
 using Gng.GSharedUtilitiesNET;
 
@@ -993,7 +991,7 @@ namespace FensaVio {
 
                     // When using reboot PC option in GSC-Client, SubClientType isn't correct. 
                     // Main-ClientType seems to be always correct
-                    if (action.ClientType == (int)ClientType.Viewer)
+                    if (action.ClientType == (int)ALVEZO.Gng.Actions.System.ClientType.Viewer)
                         clientTypeMatched = true;
                 }
                 else

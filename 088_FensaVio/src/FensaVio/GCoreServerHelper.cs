@@ -141,7 +141,7 @@ namespace FensaVio
                 // passes the stored Password value on unchanged.
                 this._GngConnectionBase = new FensaVioConnectionClass(uid, server, server, username, ALVEZO.Gng.Wrapper.DBI.DBIHelperFunctions.EncodePassword(password), "");
                 this._GngConnectionBase.ConnectToServer("");
-                while (this._GngConnectionBase.Status != ALVEZO.Gng.Wrapper.Common.ConnectionStatus.cstConnect)
+                while (this._GngConnectionBase.Status != Common.ConnectionStatus.cstConnect)
                 {
                     if (this._ActivateRanorexOutput)
                         Ranorex.Report.Info(String.Format("Connecting to: {0}", this._GngConnectionBase.Name));
@@ -178,7 +178,7 @@ namespace FensaVio
                     // Connected sessions and non-connected ones are disconnected with different
                     // flags; both paths dispose and clear the field, so a later connect builds a
                     // fresh object.
-                    if (this._GngConnectionBase.Status == ALVEZO.Gng.Wrapper.Common.ConnectionStatus.cstConnect)
+                    if (this._GngConnectionBase.Status == Common.ConnectionStatus.cstConnect)
                         this._GngConnectionBase.DisconnectFromServer(false);
                     else
                         this._GngConnectionBase.DisconnectFromServer(true);
@@ -220,7 +220,7 @@ namespace FensaVio
                 // Unlike ConnectToServer, there is no initial ConnectToServer call before the
                 // loop; the first attempt happens inside the loop.
                 this._GngConnectionBase = new FensaVioConnectionClass(uid, name, address, user, pw, "");
-                while (this._GngConnectionBase.Status != ALVEZO.Gng.Wrapper.Common.ConnectionStatus.cstConnect)
+                while (this._GngConnectionBase.Status != Common.ConnectionStatus.cstConnect)
                 {
                     if (this._ActivateRanorexOutput)
                         Ranorex.Report.Info(String.Format("Reconnecting to: {0}", this._GngConnectionBase.Name));

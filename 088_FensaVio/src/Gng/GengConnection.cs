@@ -9,12 +9,7 @@ using System.IO;
 
 using Common;
 using ALVEZO.Gng.Actions;
-using ALVEZO.Gng.Actions.PLC;
 using ALVEZO.Gng.Actions.System;
-using ALVEZO.Gng.Actions.GEMS;
-using ALVEZO.Gng.Actions.Eventview;
-using ALVEZO.Gng.Actions.MDView;
-using ALVEZO.Gng.Actions.General;
 using ALVEZO.Gng.PLC;
 using ALVEZO.Gng.Wrapper.DBI;
 

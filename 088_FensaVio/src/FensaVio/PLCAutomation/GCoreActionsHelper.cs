@@ -1,7 +1,6 @@
 using Common;
-using GEUTEBRUECK.Gng.Actions;
-using GEUTEBRUECK.Gng.Actions.System;
-using FensaVio.PLCAutomation.GCoreActions;
+using ALVEZO.Gng.Actions;
+using ALVEZO.Gng.Actions.System;
 using FensaVio.Properties;
 using Ranorex;
 using System;

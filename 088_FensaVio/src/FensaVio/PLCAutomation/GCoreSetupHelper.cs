@@ -4,8 +4,6 @@ using FensaVio.Properties;
 
 using Common;
 
-using Administration;
-using AutomationCommon;
 
 using Ranorex;
 

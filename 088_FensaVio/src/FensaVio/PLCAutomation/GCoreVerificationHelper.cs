@@ -1,7 +1,6 @@
 using Ranorex;
 using System;
 using ALVEZO.Gng.Actions.System;
-using ALVEZO.Gng.Data.SharedProperty;
 using ALVEZO.Gng.Actions;
 
 namespace FensaVio.PLCAutomation
