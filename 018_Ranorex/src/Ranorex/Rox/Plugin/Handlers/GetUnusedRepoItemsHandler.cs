@@ -14,11 +14,6 @@ using OmniSharp.Services;
 using Ranorex.Cody.Core.Roslyn;
 using Ranorex.Rox.Plugin.Roslyn;
 using Ranorex.Rox.Shared.Protocol;
-using Ranorex.Rox.Shared.Protocol.AutoComplete;
-using Ranorex.Rox.Shared.Protocol.Compile;
-using Ranorex.Rox.Shared.Protocol.DynamicAutomationId;
-using Ranorex.Rox.Shared.Protocol.Text;
-using Ranorex.Rox.Shared.Protocol.WaitRepoItem;
 
 
 namespace Ranorex.Rox.Plugin.Handlers

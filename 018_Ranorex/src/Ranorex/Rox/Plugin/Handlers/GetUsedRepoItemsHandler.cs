@@ -14,11 +14,6 @@ using OmniSharp.Services;
 using Ranorex.Cody.Core.Roslyn;
 using Ranorex.Rox.Plugin.Roslyn;
 using Ranorex.Rox.Shared.Protocol;
-using Ranorex.Rox.Shared.Protocol.AutoComplete;
-using Ranorex.Rox.Shared.Protocol.Compile;
-using Ranorex.Rox.Shared.Protocol.DynamicAutomationId;
-using Ranorex.Rox.Shared.Protocol.Text;
-using Ranorex.Rox.Shared.Protocol.WaitRepoItem;
 
 
 namespace Ranorex.Rox.Plugin.Handlers
@@ -61,7 +56,7 @@ namespace Ranorex.Rox.Plugin.Handlers
 			// once each; screenshots are left out.
 			IEnumerable<Guid> usedItemIds = GetUsedItemIds (repoItems.Select (ri => (ri, CodeItemStatus.Used)));
 
-			return new RepoItemsResponse (usedItemIds);
+			return new RepoItemsResponse (usedItemIds, Enumerable.Empty<Guid>());
 		}
 
 		static IEnumerable<Guid> GetUsedItemIds (IEnumerable<(CodeItemInfo,CodeItemStatus)> repoItems)

@@ -7,8 +7,6 @@ using OmniSharp.Models.UpdateBuffer;
 using OmniSharp.Services;
 using Ranorex.Rox.Plugin.Roslyn;
 using Ranorex.Rox.Shared.Protocol;
-using Ranorex.Rox.Shared.Protocol.AutoComplete;
-using Ranorex.Rox.Shared.Protocol.Compile;
 
 namespace Ranorex.Rox.Plugin.Handlers
 {

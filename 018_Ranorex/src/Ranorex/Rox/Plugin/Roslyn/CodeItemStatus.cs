@@ -1,6 +1,5 @@
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Text;
-using OmniSharp.Utilities;
 using Ranorex.Rox.Shared.Protocol;
 
 namespace Ranorex.Rox.Plugin.Roslyn
