@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Core")]
 [assembly: InternalsVisibleTo("Ranorex.Controls")]
 [assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]
+[assembly: InternalsVisibleTo("Ranorex.MagicMerger")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.Services")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.Jira")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO")]

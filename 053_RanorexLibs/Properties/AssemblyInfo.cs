@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Controls.Wpf")]
 [assembly: InternalsVisibleTo("Ranorex.Settings")]
 [assembly: InternalsVisibleTo("Ranorex.Libs.SourceControl")]
+[assembly: InternalsVisibleTo("Ranorex.MagicMerger")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Win32")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Delphi")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Msaa")]

@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Contracts")]
 [assembly: InternalsVisibleTo("Ranorex.AgentExecutor")]
 [assembly: InternalsVisibleTo("Ranorex.Libs.SourceControl")]
+[assembly: InternalsVisibleTo("Ranorex.MagicMerger")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Win32")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Delphi")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Msaa")]

@@ -9,6 +9,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]
 [assembly: InternalsVisibleTo("Ranorex.AgentExecutor")]
 [assembly: InternalsVisibleTo("Ranorex.Libs.SourceControl")]
+[assembly: InternalsVisibleTo("Ranorex.MagicMerger")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.Jira")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.Services")]

@@ -81,7 +81,7 @@ namespace MagicMerger
         private int ExecuteMergingLogic(AppInput appInput)
         {
             Bootstrapper.SetupRuntime(appInput);
-            RxTelemetry.Client.CoreEvents.Track(CoreEvent.MergerStartUp);
+            RxTelemetry.Client.CoreEvents.Track(CoreEvent.MagicMerger);
 
             // Code files are handled before the silent-mode check, so they never reach the XML
             // merge, even in silent runs.

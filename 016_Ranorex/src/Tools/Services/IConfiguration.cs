@@ -1,5 +1,4 @@
 using System;
-using Ranorex.Tools.Utils.Configuration;
 
 namespace Ranorex.Tools.Services
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Ranorex.Common.IO;
-using Ranorex.Common.Logging;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge;

@@ -3,7 +3,6 @@ using Ranorex.Controls.Services;
 using Ranorex.Controls.Wpf.Services;
 using Ranorex.Core.Utils;
 using Ranorex.Libs.LightInject;
-using Ranorex.Libs.Util.Logging;
 using Ranorex.Libs.Xml;
 using Ranorex.Tools.Logic.Merging;
 using Ranorex.Tools.Services;

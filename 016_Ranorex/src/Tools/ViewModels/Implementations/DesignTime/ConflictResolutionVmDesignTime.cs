@@ -23,7 +23,7 @@ namespace Ranorex.Tools.ViewModels.Implementations.DesignTime
       #region Properties
 
       public ICommand ResolveCommand { get; }
-      public ConflictType ConflictType => ConflictType.ModModConflict;
+      public ConflictType ConflictType => ConflictType.AttributeModifyModify;
       /// <summary>
       /// Returns a new instance on every read, so each SelectedResolution read builds a fresh
       /// strategy list.

@@ -9,7 +9,6 @@ using Ranorex.Libs.Xml;
 using Ranorex.Mvvm;
 using Ranorex.Mvvm.Commands;
 using NLog;
-using Ranorex.SharedWeb.ObroNix;
 using Ranorex.Tools.ViewModels.Interfaces;
 
 namespace Ranorex.Tools.ViewModels.Implementations.Runtime

@@ -72,7 +72,7 @@ namespace Ranorex.Tools.ViewModels.Implementations.Runtime.Factories
       {
          var conflcitsToBeHandled = new List<ConflictType>
          {
-            ConflictType.ModModConflict,
+            ConflictType.AttributeModifyModify,
             // When adding new conflict types that should only display attributes that are conflicted, the add them above
          };
 
