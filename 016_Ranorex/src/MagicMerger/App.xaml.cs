@@ -176,7 +176,7 @@ namespace MagicMerger
             {
                 RanorexEnvironment.IsRanorexApplication = true;
                 Bootstrapper.Setup();
-                RxTelemetry.InitToolTelemetry(Ranorex.Core.Telemetry.LicenseType.None);
+                RxTelemetry.InitToolTelemetry(Ranorex.Core.Telemetry.LicenseType.NonLicensed);
                 var inputArgs = CreateFromCommandLine();
                 exitCode = ExecuteMergingLogic(inputArgs);
             }

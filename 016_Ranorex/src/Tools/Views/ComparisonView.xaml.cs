@@ -12,6 +12,7 @@ using Ranorex.Tools.ViewModels.Interfaces;
 using Ranorex.Tools.ViewModels.Interfaces.Factories;
 
 namespace Ranorex.Tools.Views {
+  using RadioButton = System.Windows.Controls.RadioButton;
   /// <summary>
   /// Interaction logic for ComparisonView.xaml.
   /// </summary>

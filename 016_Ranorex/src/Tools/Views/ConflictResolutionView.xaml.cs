@@ -1,6 +1,7 @@
 using Ranorex.Core.Utils.Help;
 using Ranorex.Libs.SourceControl;
 using Ranorex.Libs.SourceControl.Logic.Merging;
+using TreeMerge = Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge;
 using Ranorex.Tools.Resources;
 using Ranorex.Tools.ViewModels.Implementations.Runtime;
 using System.Windows;

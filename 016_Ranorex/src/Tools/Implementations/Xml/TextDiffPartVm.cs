@@ -1,4 +1,5 @@
 using Ranorex.Common.Types;
+using Ranorex.Libs.LightInject;
 using Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge;
 using Ranorex.Libs.Xml;
 using Ranorex.Mvvm;

@@ -57,7 +57,7 @@ namespace Ranorex.Tools.Logic.Merging
 		{
 			// Keeps the formatting mode of the renderer, compact or normal, so the saved file
 			// matches the layout it was read in.
-			string xml = this.resultTree.Render().ToXmlString(resultTree.Renderer.WithCompactXmlFormatting ? XmlFormattingMode.Compact : XmlFormattingMode.Normal);
+			string xml = this.resultTree.Render().ToXmlString(resultTree.Renderer.WithCompactXmlFormatting ? XmlFormattingMode.Compact : XmlFormattingMode.Multiline);
 			fileSystem.File.WriteAllText(path, xml);
 		}
 

@@ -50,21 +50,21 @@ namespace Ranorex.Tools.Resources.ValueConverters
 					{
 						case DiffSide.Mine:
 							{
-								if (resolution == ConflictResolution.Mine)
+								if (resolution == ConflictResolution.TakeLeft)
 									return true;
 							}
 							break;
 
 						case DiffSide.Base:
 							{
-								if (resolution == ConflictResolution.Base)
+								if (resolution == ConflictResolution.TakeBase)
 									return true;
 							}
 							break;
 
 						case DiffSide.Theirs:
 							{
-								if (resolution == ConflictResolution.Theirs)
+								if (resolution == ConflictResolution.TakeRight)
 									return true;
 							}
 							break;

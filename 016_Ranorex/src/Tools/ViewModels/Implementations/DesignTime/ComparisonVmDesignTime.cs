@@ -53,7 +53,7 @@ namespace Ranorex.Tools.ViewModels.Implementations.DesignTime
          get
          {
             yield return Structural;
-            yield return Tree;
+            yield return DiffType.Tree;
          }
       }
 

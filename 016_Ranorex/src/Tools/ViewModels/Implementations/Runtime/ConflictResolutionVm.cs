@@ -6,6 +6,7 @@ using System.Windows.Input;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Contracts.Core.Telemetry;
+using Ranorex.Core;
 using Ranorex.Core.Telemetry;
 using Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge;
 using Ranorex.Libs.Xml;

@@ -24,10 +24,9 @@ namespace Ranorex.Tools.ViewModels.Implementations.Runtime
             {
                 switch (r)
                 {
-                    case ConflictResolution.Unresolved:
-                    case ConflictResolution.AutomaticMine:
-                    case ConflictResolution.AutomaticTheirs:
-                    case ConflictResolution.AutomaticBoth:
+                    case ConflictResolution.Fail:
+                    case ConflictResolution.Continue:
+                    case ConflictResolution.NotNeeded:
                         return false;
                     default:
                         return true;

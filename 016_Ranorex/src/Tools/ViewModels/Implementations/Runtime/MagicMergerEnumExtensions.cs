@@ -53,7 +53,7 @@ namespace Ranorex.Tools.ViewModels.Implementations.Runtime
 
         public override int GetHashCode()
         {
-            return HashHelper.HashCode(GetType(), Resolution);
+            return Ranorex.Common.Data.HashHelper.HashCode(GetType(), Resolution);
         }
     }
 }

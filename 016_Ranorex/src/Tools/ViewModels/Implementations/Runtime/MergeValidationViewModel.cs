@@ -8,6 +8,7 @@ using Ranorex.Controls.Wpf.Services;
 using Ranorex.Libs.Xml;
 using Ranorex.Mvvm;
 using Ranorex.Mvvm.Commands;
+using Ranorex.SharedWeb.ObroNix;
 using NLog;
 using Ranorex.Tools.ViewModels.Interfaces;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Ranorex.Common.Types;
 using Ranorex.Tools.ViewModels.Implementations.Runtime.Utils;
 
 namespace Ranorex.Tools.ViewModels.Implementations.Runtime
@@ -13,7 +14,7 @@ namespace Ranorex.Tools.ViewModels.Implementations.Runtime
         {
             Attributes = attributes
                 .OrderBy(a => a.Key)
-                .Select(a => new AttributeVm(new AttributeConflictInfo(null, null, a.Key, a.Value)))
+                .Select(a => new AttributeVm(new AttributeConflictInfo(Opt<ConflictedNodeInfo>.None, Opt<ConflictedNodeInfo>.None, a.Key, a.Value)))
                 .ToList();
         }
 
