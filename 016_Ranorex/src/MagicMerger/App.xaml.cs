@@ -148,7 +148,7 @@ namespace MagicMerger
                     _ => { });
 
                 // The result is saved only when no merge error was reported.
-                if (mergeResult.MergeError != null)
+                if (mergeResult.MergeError.HasValue)
                 {
                     return ExitCodes.Failure;
                 }
