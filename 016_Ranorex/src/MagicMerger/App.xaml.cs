@@ -81,7 +81,7 @@ namespace MagicMerger
         private int ExecuteMergingLogic(AppInput appInput)
         {
             Bootstrapper.SetupRuntime(appInput);
-            RxTelemetry.Client.CoreEvents.Track(CoreEvent.MergerStartUp);
+            RxTelemetry.Client.CoreEvents.Track(CoreEvent.MagicMerger);
 
             // Code files are handled before the silent-mode check, so they never reach the XML
             // merge, even in silent runs.
@@ -148,7 +148,7 @@ namespace MagicMerger
                     _ => { });
 
                 // The result is saved only when no merge error was reported.
-                if (mergeResult.MergeError != null)
+                if (mergeResult.MergeError.HasValue)
                 {
                     return ExitCodes.Failure;
                 }
@@ -176,7 +176,7 @@ namespace MagicMerger
             {
                 RanorexEnvironment.IsRanorexApplication = true;
                 Bootstrapper.Setup();
-                RxTelemetry.InitToolTelemetry(Ranorex.Core.Telemetry.LicenseType.None);
+                RxTelemetry.InitToolTelemetry(Ranorex.Core.Telemetry.LicenseType.NonLicensed);
                 var inputArgs = CreateFromCommandLine();
                 exitCode = ExecuteMergingLogic(inputArgs);
             }

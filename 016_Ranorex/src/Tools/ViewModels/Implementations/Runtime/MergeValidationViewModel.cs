@@ -8,8 +8,8 @@ using Ranorex.Controls.Wpf.Services;
 using Ranorex.Libs.Xml;
 using Ranorex.Mvvm;
 using Ranorex.Mvvm.Commands;
-using NLog;
 using Ranorex.SharedWeb.ObroNix;
+using NLog;
 using Ranorex.Tools.ViewModels.Interfaces;
 
 namespace Ranorex.Tools.ViewModels.Implementations.Runtime
