@@ -1,5 +1,6 @@
 // Stand-in for the PlistCS property-list reader/writer (its source is not in the tree and no registry
 // serves it): the calls the iOS instrumentation makes, handing on to plist-cil.
+using System.Collections;
 using System.IO;
 using System.Text;
 using Claunia.PropertyList;
@@ -19,7 +20,28 @@ namespace PlistCS {
 		}
 
 		public static string writeXml( object value ) {
-			return NSObject.Wrap( value ).ToXmlPropertyList();
+			return Wrap( value ).ToXmlPropertyList();
+		}
+
+		private static NSObject Wrap( object value ) {
+			switch ( value ) {
+				case DocumentFragment fragment:
+					return PropertyListParser.Parse( Encoding.UTF8.GetBytes( "<plist version=\"1.0\">" + fragment.Xml + "</plist>" ) );
+				case IDictionary dictionary:
+					var dict = new NSDictionary();
+					foreach ( DictionaryEntry entry in dictionary ) {
+						dict.Add( (string)entry.Key, Wrap( entry.Value ) );
+					}
+					return dict;
+				case IList list when !( value is byte[] ):
+					var array = new NSArray();
+					foreach ( var item in list ) {
+						array.Add( Wrap( item ) );
+					}
+					return array;
+				default:
+					return NSObject.Wrap( value );
+			}
 		}
 
 		public static void writeXml( object value, Stream stream ) {

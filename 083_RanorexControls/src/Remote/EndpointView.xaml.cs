@@ -6,13 +6,15 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Imaging;
 using Ranorex.Libs;
 using static Ranorex.Controls.Remote.EndpointsViewModel;
-using Button = System.Windows.Controls.Button;
-using ContextMenu = System.Windows.Controls.ContextMenu;
-using Image = System.Windows.Controls.Image;
-using MenuItem = System.Windows.Controls.MenuItem;
 
 namespace Ranorex.Controls.Remote
 {
+    using Button = System.Windows.Controls.Button;
+    using ContextMenu = System.Windows.Controls.ContextMenu;
+    using Image = System.Windows.Controls.Image;
+    using MenuItem = System.Windows.Controls.MenuItem;
+    using Separator = System.Windows.Controls.Separator;
+
     /// <summary>
     /// Interaction logic for EndpointView.xaml
     /// </summary>

@@ -39,7 +39,7 @@ namespace Ranorex.Controls.Remote
 
 		protected override void NavigateToAddEndpoint ()
 		{
-			if (!(CurrentPage is AddEndpointView))
+			if (!(CurrentPage is AddEndpointViewModel))
 				Push (new AddEndpointViewModel (NavigateToHome));
 		}
 

@@ -15,10 +15,13 @@ namespace Ranorex.Core.Messaging
         public Message(MessageTypes messageType, string messageText, System.Exception error)
             : this(messageType, error == null ? messageText : messageText + " " + error.Message)
         {
+            Exception = error;
         }
 
         public MessageTypes MessageType { get; }
 
         public string MessageText { get; }
+
+        public System.Exception Exception { get; }
     }
 }

@@ -44,12 +44,12 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
 
         internal HashInfo HashInfo { get; private set; }
 
-        private static readonly byte[] CodedirBytes = IosUtil.GetBytes(0xFADE0C02u, false);
+        private static readonly byte[] CodedirBytes = IosUtil.GetBytesFromUInt(0xFADE0C02u, false);
 
         private void LoadData()
         {
             // Once a stored hash is known the signature is not scanned again.
-            if (HashInfo?.AppSpecificHash != null)
+            if (HashInfo.AppSpecificHash != null)
             {
                 // Nothing to do
                 return;

@@ -152,15 +152,15 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
                 logger.Info(() => "Code Directory size: " + size);
 
                 var version = (CodeDirectoryVersion)IosUtil.GetUInt32(reader.ReadBytes(4));
-                CodeDirCompatibilityVersion = (ForcedcodeDirectoryVersion == CodeDirectoryVersion.None ? version : ForcedcodeDirectoryVersion);
+                CodeDirCompatibilityVersion = (ForcedcodeDirectoryVersion == CodeDirectoryVersion.NO_CHANGE ? version : ForcedcodeDirectoryVersion);
                 logger.Info(() => "CodeDirCompatibilityVersion: 0x" + CodeDirCompatibilityVersion.ToString("x"));
 
-                if (CodeDirCompatibilityVersion != CodeDirectoryVersion.Supports_PreencryptedHashes &&
-                    CodeDirCompatibilityVersion != CodeDirectoryVersion.Supports_ExecutableSegment &&
-                    CodeDirCompatibilityVersion != CodeDirectoryVersion.Supports_PlatformBinaries &&
-                    CodeDirCompatibilityVersion != CodeDirectoryVersion.Supports_ExecSegmentInfo &&
-                    CodeDirCompatibilityVersion != CodeDirectoryVersion.Supports_ExecutionRuntimeAndPreEncryptOffset &&
-                    CodeDirCompatibilityVersion != CodeDirectoryVersion.Supports_LinkageInformation)
+                if (CodeDirCompatibilityVersion != CodeDirectoryVersion.CS_SUPPORTSSCATTER &&
+                    CodeDirCompatibilityVersion != CodeDirectoryVersion.CS_SUPPORTSTEAMID &&
+                    CodeDirCompatibilityVersion != CodeDirectoryVersion.CS_SUPPORTSCODELIMIT64 &&
+                    CodeDirCompatibilityVersion != CodeDirectoryVersion.CS_SUPPORTSEXECSEG &&
+                    CodeDirCompatibilityVersion != CodeDirectoryVersion.CS_SUPPORTSRUNTIME &&
+                    CodeDirCompatibilityVersion != CodeDirectoryVersion.CS_SUPPORTSLINKAGE)
                 {
                     // newer versions may not work, because CodeDirectory structure changed in some parts.
                     throw new CodeDirectoryException("Unsupported CodeDirectory blob version: " + CodeDirCompatibilityVersion.ToString());
@@ -206,7 +206,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
                 }
 
                 uint scatterOffset = 0;
-                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_PreencryptedHashes)
+                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSSCATTER)
                 {
                     // Introduced in version 0x20100
                     scatterOffset = IosUtil.GetUInt32(reader.ReadBytes(4));
@@ -214,7 +214,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
                 }
 
                 uint teamOffset = 0;
-                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_ExecutableSegment)
+                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSTEAMID)
                 {
                     // Introduced in version 0x20200
                     teamOffset = IosUtil.GetUInt32(reader.ReadBytes(4));
@@ -222,7 +222,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
                 }
 
                 ulong codeLimit64 = 0;
-                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_PlatformBinaries)
+                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSCODELIMIT64)
                 {
                     // Introduced in version 0x20300
                     var spare3 = IosUtil.GetUInt32(reader.ReadBytes(4));
@@ -236,7 +236,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
                     logger.Trace(() => "codeLimit64: 0x" + codeLimit64.ToString("x"));
                 }
 
-                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_ExecSegmentInfo)
+                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSEXECSEG)
                 {
                     // Introduced in version 0x20400
                     execSegBase = IosUtil.GetUInt64(reader.ReadBytes(8));
@@ -247,10 +247,10 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
                     logger.Trace(() => "execSegFlags: 0x" + execSegFlags.ToString("x"));
                 }
 
-                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_ExecutionRuntimeAndPreEncryptOffset)
+                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSRUNTIME)
                 {
                     // We have only 'newer' versions of iOS, so let's warn if something will go wrong
-                    logger.Warn(() => "CodeDirectory: Ranorex did not test versions higher than 0x" + ((uint)CodeDirectoryVersion.Supports_ExecutionRuntimeAndPreEncryptOffset).ToString("x"));
+                    logger.Warn(() => "CodeDirectory: Ranorex did not test versions higher than 0x" + ((uint)CodeDirectoryVersion.CS_SUPPORTSRUNTIME).ToString("x"));
                     // Introduced in version 0x20500
                     var runtime = IosUtil.GetUInt32(reader.ReadBytes(4));
                     logger.Trace(() => "runtime: " + runtime.ToString());
@@ -260,7 +260,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
                     logger.Trace(() => "preEncryptOffset: 0x" + preEncryptOffset.ToString("x"));
                 }
 
-                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_LinkageInformation)
+                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSLINKAGE)
                 {
                     // Introduced in version 0x20600
                     byte linkageHashType = reader.ReadByte();
@@ -363,7 +363,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
 
             var teamIdBytes = string.IsNullOrEmpty(TeamId) ? System.Text.Encoding.UTF8.GetBytes(teamId) : System.Text.Encoding.UTF8.GetBytes(TeamId);
             uint teamIdDataLength = 0;
-            if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_ExecutableSegment)
+            if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSTEAMID)
             {
                 teamIdDataLength = (uint)(teamIdBytes.Length + 1);  // + '/0'
             }
@@ -397,24 +397,24 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
 
                 writer.Write(IosUtil.GetZeros(4)); // spare2
 
-                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_PreencryptedHashes)
+                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSSCATTER)
                 {
                     writer.Write(IosUtil.GetZeros(4)); // scatterOffset
                 }
 
-                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_ExecutableSegment)
+                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSTEAMID)
                 {
                     var teamIdOffset = headerOffset + (uint)bundleIdDataLength;
                     writer.Write(IosUtil.GetBytesFromUInt(teamIdOffset, false));
                 }
 
-                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_PlatformBinaries)
+                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSCODELIMIT64)
                 {
                     writer.Write(IosUtil.GetZeros(4));
                     writer.Write(IosUtil.GetZeros(8));
                 }
 
-                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_ExecSegmentInfo)
+                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSEXECSEG)
                 {
                     // Introduced in version 0x20400
                     writer.Write(IosUtil.GetBytesFromULong(execSegBase, false));
@@ -422,13 +422,13 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
                     writer.Write(IosUtil.GetBytesFromULong(execSegFlags, false));
                 }
 
-                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_ExecutionRuntimeAndPreEncryptOffset)
+                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSRUNTIME)
                 {
                     writer.Write(IosUtil.GetZeros(4)); // runtime
                     writer.Write(IosUtil.GetZeros(4)); // preEncryptOffset
                 }
 
-                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.Supports_LinkageInformation)
+                if (CodeDirCompatibilityVersion >= CodeDirectoryVersion.CS_SUPPORTSLINKAGE)
                 {
                     writer.Write(IosUtil.GetZeros(1)); // linkageHashType
                     writer.Write(IosUtil.GetZeros(1)); // linkageTruncated

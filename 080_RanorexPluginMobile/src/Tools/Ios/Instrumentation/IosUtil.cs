@@ -15,12 +15,16 @@ using Ranorex.Common.Validation;
 
 namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
 {
+    using DateTime = System.DateTime;
+
     internal static class IosUtil
     {
         #region Logger
         static readonly Logger logger = LogManager.GetCurrentClassLogger();
         #endregion
         
+        internal const int SizeOfInt32 = 4;
+
         #region Internal Static Methods
         internal static uint GetUInt32(byte[] bytes)
         {
@@ -46,6 +50,11 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
             return BitConverter.ToUInt32(bytes, 0);
         }
 
+        internal static ushort GetUInt16(byte[] bytes)
+        {
+            return IosUtil.GetUInt16(bytes, BitConverter.IsLittleEndian);
+        }
+
         internal static ushort GetUInt16(byte[] bytes, bool littleEndian)
         {
             if (bytes == null){
@@ -61,6 +70,11 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
             Array.Reverse(bytes);
             return BitConverter.ToUInt16(bytes, 0);
         }
+
+		internal static ulong GetUInt64(byte[] bytes)
+		{
+			return IosUtil.GetUInt64(bytes, BitConverter.IsLittleEndian);
+		}
 
 		internal static ulong GetUInt64(byte[] bytes, bool littleEndian)
 		{

@@ -8,6 +8,8 @@ using System.Text;
 
 namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
 {
+    using DateTime = System.DateTime;
+
     /// <summary>
     /// Parsed view of a provisioning profile's plist. Every property is filled once by Parse, and
     /// Parse fails fast when the entitlements, the team identifier or the developer certificates
