@@ -9,6 +9,10 @@ using Ranorex.Plugin.Mobile.Tools.Android.Instrumentation;
 
 namespace Ranorex.Plugin.Mobile.Controls
 {
+    using Button = System.Windows.Forms.Button;
+    using ToolTip = System.Windows.Forms.ToolTip;
+    using Container = System.ComponentModel.Container;
+
     /// <summary>
     ///  Jre Path selection dialog.
     /// </summary>

@@ -9,7 +9,6 @@ using Ranorex.Core.Recorder.Touch;
 using Ranorex.Core.Remoting;
 using Ranorex.Plugin.Mobile.JalvaLor.Elements;
 using Ranorex.Plugin.Mobile.Tools.Android.Monkey.Interfaces;
-using Ranorex.Plugin.Mobile.Tools.Android.Monkey.Model;
 using Ranorex.Plugin.Mobile.Utils;
 
 namespace Ranorex.Plugin.Mobile.Device.Channels
