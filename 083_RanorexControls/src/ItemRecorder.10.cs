@@ -16,6 +16,7 @@ using System.Windows.Forms;
 
 namespace Ranorex.Controls
 {
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 	/// <summary>
 	/// ItemRecorder.
 	/// </summary>

@@ -48,6 +48,7 @@ using StopConfirmedArgs = Ranorex.Core.Remoting.RemoteEvents.StopConfirmedArgs;
 #nullable enable
 namespace Ranorex.Controls
 {
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 	using ContextMenu = System.Windows.Forms.ContextMenu;
 	/// <summary>
 	/// The item recorder widget.

@@ -44,6 +44,8 @@ using Ranorex.Core.Remoting;
 
 namespace Ranorex.Controls
 {
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 	/// <summary>
 	/// Control representing the Ranorex Code Recorder
 	/// </summary>

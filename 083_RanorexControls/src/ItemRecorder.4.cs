@@ -17,6 +17,7 @@ using Ranorex.Core.Utils.IO;
 using Ranorex.Controls.Infrastructure;
 
 namespace Ranorex.Controls;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using ContextMenu = System.Windows.Forms.ContextMenu;
 
 /// <summary>

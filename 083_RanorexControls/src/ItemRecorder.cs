@@ -26,6 +26,7 @@ using Ranorex.Libs.Xml;
 
 namespace Ranorex.Controls
 {
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
     using Button = System.Windows.Forms.Button;
     using DateTime = System.DateTime;
     public partial class ItemRecorder : UserControl, IEntriesSelectable, IReadOnlyCapable, IHasPropertyContent
