@@ -89,7 +89,7 @@ namespace Ranorex.Controls
 
             // get all relevant capabilities
 
-            List<Capability> caps = currentElement.GetStaticAndDynamicCapabilities();
+            List<Capability> caps = new List<Capability>(Util.GetStaticAndDynamicCapabilities(currentElement));
             // Inserting at index 0 places the role's group directly after General.
             caps.Insert(0, currentElement.Role);
 

@@ -10,6 +10,7 @@ using Ranorex.Libs.FormsTheme;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
     /// <summary>
     /// ListViewNF - ListView control with NF ("no flicker") functionality
     /// </summary>
@@ -399,7 +400,7 @@ namespace Ranorex.Controls
                     : (int)fieldGroupId.GetValue(group);
 
                 // LVM_GETGROUPRECT
-                if (SendMessageGetGroupRect(Handle, 0x1062, groupId, ref rect)
+                if (SendMessageGetGroupRect(Handle, 0x1062, (IntPtr)groupId, ref rect)
                     != IntPtr.Zero)
                 {
                     if (rect.Bottom > rect.Top && rect.Right > rect.Left)
@@ -469,7 +470,7 @@ namespace Ranorex.Controls
 
         private void autoScroll_Tick(object sender, EventArgs e)
         {
-            SendMessage(Handle, WM_VSCROLL, mintScrollDirection, IntPtr.Zero);
+            SendMessage(Handle, WM_VSCROLL, (IntPtr)mintScrollDirection, IntPtr.Zero);
         }
 
         private void OnOverrideColumnWidthChange(object sender, EventArgs e)
