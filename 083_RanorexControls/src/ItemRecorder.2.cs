@@ -74,7 +74,7 @@ namespace Ranorex.Controls
 
 		#region Methods
 
-		void SetPlayButtonState(bool? isValid)
+		void SetPlayButtonState(bool? isValid = null)
 		{
 			imageButtonPlay.Enabled = isLoaded &&
 									  CurrentRecordedItems.Count > 0 &&
@@ -201,7 +201,7 @@ namespace Ranorex.Controls
 				CurrentRecordTable.ReplayEnableTurboMode = false;
 			}
 
-			OnRecordingChanged();
+			OnRecordingChanged(true);
 		}
 
 		/// <summary>

@@ -45,7 +45,7 @@ namespace Ranorex.Controls
                 var isEditor = new ImageSelectionEditorForm(ri, editMode);
                 res = isEditor.ShowDialog(this);
 
-                OnRecordingChanged(updateControls: true);
+                OnRecordingChanged(true);
 
                 this.RepositoryEditor.RaiseRepositoryChanged(forceRead: false, logSave: true);
 
@@ -267,7 +267,7 @@ namespace Ranorex.Controls
             {
                 this.lvItems.UpdateAllItems();
 
-                OnRecordingChanged(updateControls: true);
+                OnRecordingChanged(true);
             }
         }
         #endregion
@@ -410,7 +410,7 @@ namespace Ranorex.Controls
 
             if (causeOnRecordingChanged)
             {
-                OnRecordingChanged(updateControls: true);
+                OnRecordingChanged(true);
             }
 
             this.LayoutInfoLabel();
@@ -607,7 +607,7 @@ namespace Ranorex.Controls
                 CurrentRecordedItems.RemoveAt(itemIndex);
             }
             if (causeOnRecordingChanged)
-                OnRecordingChanged(updateControls: true);
+                OnRecordingChanged(true);
         }
 
         #endregion
