@@ -196,49 +196,49 @@ namespace Ranorex.Controls
 
         private void toolStripMenuItemAddAppFolder_Click(object sender, EventArgs e)
         {
-            Client.Track(Events.AddRepoItem.Event(Events.AddRepoItem.Type.AppFolder, Events.AddRepoItem.Trigger.ContextMenu));
+            Client.Track(RxTelemetry.Events.AddRepoItem.Event(RxTelemetry.Events.AddRepoItem.Type.AppFolder, RxTelemetry.Events.AddRepoItem.Trigger.ContextMenu));
             CreateNewFolder(ViewModel.CreateNewAppFolder);
         }
 
         private void toolStripMenuItemAddRootedFolder_Click(object sender, EventArgs e)
         {
-            Client.Track(Events.AddRepoItem.Event(Events.AddRepoItem.Type.RootedFolder, Events.AddRepoItem.Trigger.ContextMenu));
+            Client.Track(RxTelemetry.Events.AddRepoItem.Event(RxTelemetry.Events.AddRepoItem.Type.RootedFolder, RxTelemetry.Events.AddRepoItem.Trigger.ContextMenu));
             CreateNewFolder(ViewModel.CreateNewRootedFolder);
         }
 
         private void toolStripMenuItemAddSimpleFolder_Click(object sender, EventArgs e)
         {
-            Client.Track(Events.AddRepoItem.Event(Events.AddRepoItem.Type.SimpleFolder, Events.AddRepoItem.Trigger.ContextMenu));
+            Client.Track(RxTelemetry.Events.AddRepoItem.Event(RxTelemetry.Events.AddRepoItem.Type.SimpleFolder, RxTelemetry.Events.AddRepoItem.Trigger.ContextMenu));
             CreateNewFolder(ViewModel.CreateNewFolder);
         }
 
         private void toolStripMenuItemAddItem_Click(object sender, EventArgs e)
         {
-            Client.Track(Events.AddRepoItem.Event(Events.AddRepoItem.Type.RepoItem, Events.AddRepoItem.Trigger.ContextMenu));
+            Client.Track(RxTelemetry.Events.AddRepoItem.Event(RxTelemetry.Events.AddRepoItem.Type.RepoItem, RxTelemetry.Events.AddRepoItem.Trigger.ContextMenu));
             CreateNewItem();
         }
 
         private void menuItemAddAppFolder_Click(object sender, EventArgs e)
         {
-            Client.Track(Events.AddRepoItem.Event(Events.AddRepoItem.Type.AppFolder, Events.AddRepoItem.Trigger.Toolbar));
+            Client.Track(RxTelemetry.Events.AddRepoItem.Event(RxTelemetry.Events.AddRepoItem.Type.AppFolder, RxTelemetry.Events.AddRepoItem.Trigger.Toolbar));
             CreateNewFolder(ViewModel.CreateNewAppFolder);
         }
 
         private void menuItemAddRootedFolder_Click(object sender, EventArgs e)
         {
-            Client.Track(Events.AddRepoItem.Event(Events.AddRepoItem.Type.RootedFolder, Events.AddRepoItem.Trigger.Toolbar));
+            Client.Track(RxTelemetry.Events.AddRepoItem.Event(RxTelemetry.Events.AddRepoItem.Type.RootedFolder, RxTelemetry.Events.AddRepoItem.Trigger.Toolbar));
             CreateNewFolder(ViewModel.CreateNewRootedFolder);
         }
 
         private void menuItemAddSimpleFolder_Click(object sender, EventArgs e)
         {
-            Client.Track(Events.AddRepoItem.Event(Events.AddRepoItem.Type.SimpleFolder, Events.AddRepoItem.Trigger.Toolbar));
+            Client.Track(RxTelemetry.Events.AddRepoItem.Event(RxTelemetry.Events.AddRepoItem.Type.SimpleFolder, RxTelemetry.Events.AddRepoItem.Trigger.Toolbar));
             CreateNewFolder(ViewModel.CreateNewFolder);
         }
 
         private void menuItemAddItem_Click(object sender, EventArgs e)
         {
-            Client.Track(Events.AddRepoItem.Event(Events.AddRepoItem.Type.RepoItem, Events.AddRepoItem.Trigger.Toolbar));
+            Client.Track(RxTelemetry.Events.AddRepoItem.Event(RxTelemetry.Events.AddRepoItem.Type.RepoItem, RxTelemetry.Events.AddRepoItem.Trigger.Toolbar));
             CreateNewItem();
         }
 
@@ -249,13 +249,13 @@ namespace Ranorex.Controls
 
         private void repoSelectionOpenFileMenuItem_Click(object sender, System.EventArgs e)
         {
-            Client.Track(Events.SwitchAssignedRepository.Event(Events.SwitchAssignedRepository.Trigger.BrowseLink));
+            Client.Track(RxTelemetry.Events.SwitchAssignedRepository.Event(RxTelemetry.Events.SwitchAssignedRepository.Trigger.BrowseLink));
             LoadRepositoryHandler();
         }
 
         private void repoSelectionEmbedMenuItem_Click(object sender, System.EventArgs e)
         {
-            Client.Track(Events.SwitchAssignedRepository.Event(Events.SwitchAssignedRepository.Trigger.EmbedLink));
+            Client.Track(RxTelemetry.Events.SwitchAssignedRepository.Event(RxTelemetry.Events.SwitchAssignedRepository.Trigger.EmbedLink));
             if (HostMode == HostMode.Inspector)
             {
                 if (File.Exists(Repository.FileName))
