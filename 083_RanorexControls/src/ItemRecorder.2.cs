@@ -48,6 +48,7 @@ using StopConfirmedArgs = Ranorex.Core.Remoting.RemoteEvents.StopConfirmedArgs;
 #nullable enable
 namespace Ranorex.Controls
 {
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 	using ContextMenu = System.Windows.Forms.ContextMenu;
 	/// <summary>
 	/// The item recorder widget.
@@ -73,7 +74,7 @@ namespace Ranorex.Controls
 
 		#region Methods
 
-		void SetPlayButtonState(bool? isValid)
+		void SetPlayButtonState(bool? isValid = null)
 		{
 			imageButtonPlay.Enabled = isLoaded &&
 									  CurrentRecordedItems.Count > 0 &&
@@ -200,7 +201,7 @@ namespace Ranorex.Controls
 				CurrentRecordTable.ReplayEnableTurboMode = false;
 			}
 
-			OnRecordingChanged();
+			OnRecordingChanged(true);
 		}
 
 		/// <summary>
