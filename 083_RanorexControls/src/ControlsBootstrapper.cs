@@ -3,6 +3,7 @@ using Ranorex.Controls.Services;
 using Ranorex.Core;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Libs;
+using Ranorex.Libs.LightInject;
 
 namespace Ranorex
 {
@@ -14,7 +15,8 @@ namespace Ranorex
 		private static bool controlsSetUp;
 
 		/// <summary>
-		/// Registers the controls' theme initializer in the locator, where the theme manager's setup finds it.
+		/// Registers the controls' theme initializer in the locator, where the theme manager's setup finds it,
+		/// and the test-suite icons' resolver over the integrations' overlays.
 		/// </summary>
 		public static Bootstrapper SetupControls (this Bootstrapper bootstrapper)
 		{
@@ -22,6 +24,8 @@ namespace Ranorex
 				controlsSetUp = true;
 				Services.Locator.Register<IThemeInitializer, ControlsThemeInit> ();
 				Services.Locator.RegisterInstance<IWhitelistingService> (new WhitelistingService (() => Configuration.Current));
+				Services.Locator.Register<IAggregateOverlayService, AggregateOverlayService> (new PerContainerLifetime ());
+				Services.Locator.Register<IResourceResolver, ResourceResolver> (new PerContainerLifetime ());
 			}
 			return bootstrapper;
 		}

@@ -14,6 +14,7 @@ using Timer = System.Windows.Forms.Timer;
 
 namespace Ranorex.Controls
 {
+	using ComboBox = System.Windows.Forms.ComboBox;
 	/// <summary>
 	/// Helper class to asynchronously load data caches that belong to a data file in DataFileEditors.
 	/// </summary>

@@ -1106,5 +1106,35 @@ namespace Ranorex.Controls {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("WarnGray24", resourceCulture)));
             }
         }
+        internal static System.Drawing.Bitmap TestSuite_ConditionalExecution24 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("TestSuite_ConditionalExecution24", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap TestSuite_ConditionalExecutionInvalid24 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("TestSuite_ConditionalExecutionInvalid24", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap TestSuite_ConditionalExecutionDisabled24 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("TestSuite_ConditionalExecutionDisabled24", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap DataBinding_DataIteration16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("DataBinding_DataIteration16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap DataBinding_RunIteration16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("DataBinding_RunIteration16", resourceCulture)));
+            }
+        }
+        
     }
 }

@@ -41,7 +41,7 @@ namespace Ranorex.Controls
 				return new InsertionInfo { Enabled = false };
 
 			// The container picks the index only when the leaf case has not already set one.
-			newInsertionIndex = newInsertionIndex ?? insertNode.GetInsertionIndex(child);
+			newInsertionIndex = newInsertionIndex ?? insertNode.GetInsertionIndex(child, insertNode.Children.Count);
 
 			if (insertNode.IsInsertChildHierarchyAllowed(child, newInsertionIndex.Value).IsAllowed)
 				return new InsertionInfo {

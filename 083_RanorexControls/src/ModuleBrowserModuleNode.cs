@@ -19,7 +19,7 @@ namespace Ranorex.Controls
             Name        = name;
             RefId       = refId;
             FileName    = fileName;
-            ModuleType  = moduleType ?? ModuleType.Repository;
+            ModuleType  = moduleType ?? ModuleType.Unknown;
         }
 
         /// <summary>

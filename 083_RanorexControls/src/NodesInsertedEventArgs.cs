@@ -25,7 +25,7 @@ namespace Ranorex.Controls
         /// </summary>
         public IEnumerable<RanorexTreeNode> Nodes
         {
-            get { return new ReadOnlyCollectionWrapper<RanorexTreeNode>(nodes); }
+            get { return new ReadOnlyListWrapper<RanorexTreeNode>(nodes); }
         }
     }
 }

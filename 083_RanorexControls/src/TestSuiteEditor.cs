@@ -1980,7 +1980,7 @@ namespace Ranorex.Controls
 
 				testSuite.rcm.SelectedRunConfig = testSuite.rcm.GetConfigAt(runComboSelectedIndex);
 				SetRunConfigGui(testSuite.rcm.SelectedRunConfig);
-				RunConfigurationManager.RefreshRunConfigStates(this.TestSuite);
+				TestSuite.RunConfigurationManager.RefreshRunConfigStates(this.TestSuite);
 				OnTestSuiteChanged(false);
 			}
 		}
@@ -2502,7 +2502,7 @@ namespace Ranorex.Controls
 
 		private void SetSelectedTestRunFromTree()
 		{
-			RunConfigurationManager.RefreshRunConfigStates(testSuite);
+			TestSuite.RunConfigurationManager.RefreshRunConfigStates(testSuite);
 		}
 
 		private void nodeCheckBox_CheckStateChanged(object sender, TreePathEventArgs e)

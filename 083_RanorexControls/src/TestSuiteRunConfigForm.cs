@@ -98,7 +98,7 @@ namespace Ranorex.Controls
 		{
 			// The name is unique among the copies, so the new entry never collides. Renaming
 			// starts at once so the user can replace the default name.
-			string newName = RunConfigurationManager.MakeUniqueRunConfigName("TestRun", runConfigsCopy);
+			string newName = TestSuite.RunConfigurationManager.MakeUniqueRunConfigName("TestRun", runConfigsCopy);
 
 			// enter the name in copy collection
 			this.runConfigsCopy.Add (new TestSuiteRunConfig(newName, this.testSuite));
@@ -167,7 +167,7 @@ namespace Ranorex.Controls
 		/// <returns>True if new name is valid, false otherwise.</returns>
 		private bool IsNewNameUnique(string newName)
 		{
-			string usedText = RunConfigurationManager.GetRunConfigNameUsedString(newName, this.runConfigsCopy);
+			string usedText = TestSuite.RunConfigurationManager.GetRunConfigNameUsedString(newName, this.runConfigsCopy);
 			if (usedText == null)
 				return true;
 

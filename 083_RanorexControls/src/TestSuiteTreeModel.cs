@@ -24,7 +24,7 @@ namespace Ranorex.Controls
 		public TestSuiteTreeModel (TestSuiteEntry root)
 		{
 			root.CheckNotNull ("root");
-			Root = new TestSuiteNode(root, this);
+			Root = new TestSuiteNode(root, this, null);
 		}
 
 		public override System.Collections.IEnumerable GetChildren (TreePath treePath)
@@ -123,8 +123,8 @@ namespace Ranorex.Controls
 
 					// The states are refreshed before inactive configurations are recomputed
 					// against the new entry and its ancestors.
-					RunConfigurationManager.RefreshRunConfigStates(suite);
-					RunConfigurationManager.UpdateInactiveRunConfigurations(suite, child, GetRanorexTreeAncestors());
+					TestSuite.RunConfigurationManager.RefreshRunConfigStates(suite);
+					TestSuite.RunConfigurationManager.UpdateInactiveRunConfigurations(suite, child, GetRanorexTreeAncestors());
 				}
 			}
 		}
@@ -219,7 +219,7 @@ namespace Ranorex.Controls
 				if(Entry is ModuleGroupLeaf || Entry is ModuleGroupNode)	// Show ModuleGroupIcon for ModuleGroups
 				{
 					Bitmap grayImage;
-					Bitmap image = TestSuiteUtil.GetTestModuleIcon(ModuleType.ModuleGroup, Entry.Id, out grayImage);
+					Bitmap image = TestSuiteUtil.GetTestModuleIcon(ModuleType.Group, Entry.Id, out grayImage);
 					tn.Image = image;
 					tn.GrayScaleImage = grayImage;
 				}

@@ -158,7 +158,7 @@ namespace Ranorex.Controls
                             }
                         }
                     }
-                    RunConfigurationManager.RefreshRunConfigStates(testSuite);
+                    TestSuite.RunConfigurationManager.RefreshRunConfigStates(testSuite);
                 }
             }
         }

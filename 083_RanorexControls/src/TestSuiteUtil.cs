@@ -267,7 +267,7 @@ namespace Ranorex.Controls
             // in RecordTableIdToMode.
             grayscale = sourceCodeIconGrayscale;
             Bitmap bitmap = sourceCodeIcon;
-            if (moduleType == ModuleType.TestRecording)
+            if (moduleType == ModuleType.Recording)
             {
                 RecorderMode recorderMode;
                 if (entryId != null &&
@@ -283,7 +283,7 @@ namespace Ranorex.Controls
                     bitmap = recordingIcon;
                 }
             }
-            else if (moduleType == ModuleType.ModuleGroup)
+            else if (moduleType == ModuleType.Group)
             {
                 grayscale = moduleGroupIconGrayscale;
                 bitmap = moduleGroupIcon;
@@ -293,12 +293,12 @@ namespace Ranorex.Controls
 
         public static ModuleType GetTestModuleType(string fileExtension)
         {
-            ModuleType moduleType = ModuleType.SourceCode;
+            ModuleType moduleType = ModuleType.UserCode;
             // The extension must include the leading dot and is matched case-insensitively. Null,
             // empty or any other extension yields SourceCode.
             if (("." + FileExtensions.RecordingExtension).Equals(fileExtension, StringComparison.OrdinalIgnoreCase))
             {
-                moduleType = ModuleType.TestRecording;
+                moduleType = ModuleType.Recording;
             }
             return moduleType;
         }
@@ -307,7 +307,7 @@ namespace Ranorex.Controls
 
         #region Common functions
 
-        internal static bool IsModuleOrContainer(TestSuiteEntry entry)
+        internal static bool IsModuleOrContainer(this TestSuiteEntry entry)
         {
             return entry is TestModuleLeaf || entry is ITestSuiteModuleContainer;
         }

@@ -580,13 +580,13 @@ namespace Ranorex.Controls
 				}
 
 				if (dropContext.HasConversionHappened && !ConfirmationDialog.Show(
-					confirmationName: "ShouldAutoConvertConfirmation",
-					caption: ConfirmationDialog_Resource.ShouldAutoConvertTitle,
-					image: Images.ConvertHint64,
-					headline: ConfirmationDialog_Resource.ShouldAutoConvertHeadline,
-					firstMessage: ConfirmationDialog_Resource.ShouldAutoConvertMessage,
-					hyperlinkText: ConfirmationDialog_Resource.ShouldAutoConvertHyperlink,
-					secondMessage: ConfirmationDialog_Resource.ShouldAutoConvertQuestion))
+					"ShouldAutoConvertConfirmation",
+					ConfirmationDialog_Resource.ShouldAutoConvertTitle,
+					Images.ConvertHint64,
+					ConfirmationDialog_Resource.ShouldAutoConvertHeadline,
+					ConfirmationDialog_Resource.ShouldAutoConvertMessage,
+					ConfirmationDialog_Resource.ShouldAutoConvertHyperlink,
+					ConfirmationDialog_Resource.ShouldAutoConvertQuestion))
 				{
 					return;
 				}
@@ -658,13 +658,13 @@ namespace Ranorex.Controls
 			bool ConvertedOrConversionConfirmed(bool isConverted)
 			{
 				return !isConverted || ConfirmationDialog.Show(
-					confirmationName: "ShouldAutoConvertConfirmation",
-					caption: ConfirmationDialog_Resource.ShouldAutoConvertTitle,
-					image: Images.ConvertHint64,
-					headline: ConfirmationDialog_Resource.ShouldAutoConvertHeadline,
-					firstMessage: ConfirmationDialog_Resource.ShouldAutoConvertMessage,
-					hyperlinkText: ConfirmationDialog_Resource.ShouldAutoConvertHyperlink,
-					secondMessage: ConfirmationDialog_Resource.ShouldAutoConvertQuestion);
+					"ShouldAutoConvertConfirmation",
+					ConfirmationDialog_Resource.ShouldAutoConvertTitle,
+					Images.ConvertHint64,
+					ConfirmationDialog_Resource.ShouldAutoConvertHeadline,
+					ConfirmationDialog_Resource.ShouldAutoConvertMessage,
+					ConfirmationDialog_Resource.ShouldAutoConvertHyperlink,
+					ConfirmationDialog_Resource.ShouldAutoConvertQuestion);
 			}
 
 			string convertedValue = null;
@@ -742,7 +742,7 @@ namespace Ranorex.Controls
 		private static InsertionInfo ComputeInsertionInfo(bool testOnly, XmlDoc doc,
 			TestSuiteEntryContainer targetParent, int preferredStartingIndex)
 		{
-			var children = CopyPasteDragDrop.DeSerializeNodes(doc, targetParent, allowUUIDGeneration: !testOnly);
+			var children = CopyPasteDragDrop.DeSerializeNodes(doc, targetParent);
 			var insertionIndices = ChildInsertionIndices(targetParent, children, preferredStartingIndex);
 			var result =
 				CopyPasteDragDrop.IsPasteAllowed(targetParent, children, insertionIndices.IndividualUnfixedInsertionIndices);

@@ -27,6 +27,8 @@ using Ranorex.Common.Types;
 
 namespace Ranorex.Controls;
 using DateTime = System.DateTime;
+using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
+using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 
 public class XmlLogViewer : UserControl
 {
@@ -607,12 +609,12 @@ void OnCompleted (Uri uri)
 			var resultType = parser.ParseResultType();
 
 			var errorMessage = string.Empty;
-			if (resultType == ActivityStatus.Error)
+			if (resultType == ActivityStatus.Failed)
 			{
 				errorMessage = parser.ParseErrorMessage();
 			}
 
-			execLastOnly.Execute(() => Client.Track(Events.Reporting.ReportOpenedAfterExecution(execType, parser.ResultTypeString, errorMessage)));
+			execLastOnly.Execute(() => Client.Track(RxTelemetry.Events.Reporting.ReportOpenedAfterExecution(execType, parser.ResultTypeString, errorMessage)));
 		}
 		catch (Exception e)
 		{

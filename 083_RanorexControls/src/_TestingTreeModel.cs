@@ -258,7 +258,7 @@ public class TestSuiteNode : RanorexTreeNode, IUpdateNodeObserver
 			// add the entry to the parent and the parent node.
 			if (index < 0)
 			{
-				index = EntryContainer.GetInsertionIndex(suiteEntry);
+				index = EntryContainer.GetInsertionIndex(suiteEntry, EntryContainer.Children.Count);
 			}
 			EntryContainer.InsertChildInternal(suiteEntry, index);
 

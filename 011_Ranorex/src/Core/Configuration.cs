@@ -750,9 +750,11 @@ namespace Ranorex.Core
         /// <summary>What to do when data bindings can be created automatically.</summary>
         public enum AutoBindStoredActionType
         {
-            AskUser,
-            Always,
-            Never
+            NotAssigned,
+            AlwaysStoreLinkedVars,
+            NeverStoreLinkedVars,
+            Yes = AlwaysStoreLinkedVars,
+            No = NeverStoreLinkedVars
         }
 
         /// <summary>Which loader is preferred for Excel data sources.</summary>

@@ -758,7 +758,7 @@ namespace Ranorex.Core
 				false));
 			configuration.AddConfigParam(new Configuration.ConfigurationParam(
 				Configuration.TestCaseConfiguration.AutoBindKey,
-				Configuration.AutoBindStoredActionType.AskUser,
+				Configuration.AutoBindStoredActionType.NotAssigned,
 				false));
 			configuration.AddConfigParam(new Configuration.ConfigurationParam(
 				Configuration.ExcelDataLoadingRuntimeConfiguration.DataLoadOptionKey,

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Interop;
+using Ranorex.Core;
 using static Ranorex.Core.Configuration;
 using Ranorex.Core.Utils.Help;
 

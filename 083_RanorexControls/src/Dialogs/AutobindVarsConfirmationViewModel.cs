@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Input;
 
+using Ranorex.Core;
 using static Ranorex.Core.Configuration;
 using Ranorex.Mvvm;
 using Ranorex.Mvvm.Commands;

@@ -8,10 +8,12 @@ using Ranorex.Core;
 using Ranorex.Core.Data;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Utils.IO;
-using Testing = Ranorex.Core.Testing;
 
 namespace Ranorex.Controls.Models
 {
+  using Testing = Ranorex.Core.Testing;
+  using Column = Ranorex.Core.Data.Column;
+
   internal class DataBindingModel : IDataBindingModel
   {
     private static readonly Logger logger = LogManager.GetCurrentClassLogger();

@@ -20,10 +20,10 @@ namespace Ranorex.Controls.Services
         }
 
         public Opt<Image> GetIcon(object obj) => OptEx.Try(() =>
-            GetFirstSpecializedValueOrNone(obj, static s => s.GetIcon));
+            GetFirstSpecializedValueOrNone<Image>(obj, static s => s.GetIcon));
 
         public Opt<NavLink> GetNavLink(object obj) => OptEx.Try(() =>
-            GetFirstSpecializedValueOrNone(obj, static s => s.GetNavLink));
+            GetFirstSpecializedValueOrNone<NavLink>(obj, static s => s.GetNavLink));
 
         private static object TranslateObjectToGeneralized(object obj) => obj switch
         {

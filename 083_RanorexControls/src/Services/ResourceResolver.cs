@@ -1,7 +1,6 @@
 using System.Drawing;
 using Ranorex.Common.Validation;
 using Ranorex.Core.Testing;
-using static Ranorex.Core.Resx.Assets;
 
 namespace Ranorex.Controls.Services
 {

@@ -21,6 +21,10 @@ namespace Ranorex.Core.Testing
 		/// Data source is a constant value.
     /// Should never be used to declare a data source.
 		/// </summary>
-		ConstantValue
+		ConstantValue,
+		/// <summary>
+		/// Data source is a reserved parameter (only its name must not be empty).
+		/// </summary>
+		Reserved
 	}
 }

@@ -82,6 +82,20 @@ namespace Ranorex.Core.Testing
             return children.Count > 0 && children[TearDownNodeIndex()] is TearDownNode;
         }
 
+        /// <summary>Adds an empty setup node (first child) when there is none.</summary>
+        internal void CreateSetupNodeIfNull()
+        {
+            if (!HasSetupNode())
+                InsertChildInternal(new SetupNode(), SetupNodeIndex());
+        }
+
+        /// <summary>Adds an empty teardown node (last child) when there is none.</summary>
+        internal void CreateTearDownNodeIfNull()
+        {
+            if (!HasTearDownNode())
+                InsertChildInternal(new TearDownNode(), children.Count);
+        }
+
         /// <summary>
         /// Returns the index a child is inserted at when <paramref name="preferredIndex"/> is
         /// asked for: setup first, teardown last, everything else in between.

@@ -26,7 +26,7 @@ namespace Ranorex.Core.Testing
 			return node;
 		}
 
-		public static bool AllModulesDisabled(TestSuiteEntry node)
+		public static bool AllModulesDisabled(this TestSuiteEntry node)
 		{
 			node.CheckNotNull("node");
 
