@@ -71,13 +71,13 @@ internal class DataBindingInfoRowData : IEquatable<DataBindingInfoRowData>
         string ownerType;
         switch (item.Type)
         {
-            case DataSourceType.TestSuiteEntry:
+            case DataSourceType.Connector:
                 ownerType = item.SourceDisplayName;
                 break;
-            case DataSourceType.TestSuiteItemVariables:
+            case DataSourceType.Parameter:
                 ownerType = ReturnLocalGlobalParam(item);
                 break;
-            case DataSourceType.TestSuiteCodeVariables:
+            case DataSourceType.GroupVariable:
                 return new DataBindingInfoRowData(provider, moduleVar, item.Value, item.Name, item.Type.ToString());
             case DataSourceType.ConstantValue:
                 return new DataBindingInfoRowData(provider, moduleVar, item.Name, item.Type.ToString(), string.Empty);
