@@ -21,6 +21,8 @@ using Ranorex.Common.Extensions;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
     /// <summary>Provides the external data grid.</summary>
     public class RanorexDataGrid : DataGridViewMultiLineEdit
     {

@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace Ranorex.Controls
+{
+    /// <summary>
+    /// A text column of the data grids.
+    /// </summary>
+    public class DataGridTextBoxColumnEx : DataGridViewTextBoxColumn
+    {
+    }
+}
