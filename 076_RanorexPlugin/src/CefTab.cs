@@ -39,6 +39,64 @@ namespace Ranorex.Plugin
 			}
 		}
 
+		public CefResult<CefTabWindowInfo> GetTabInfo () => Call (proxy.GetTabInfo, tabId);
+
+		public CefResult<CefTabWindowInfo[]> GetAllTabs (ReplaceWindowInfo[] replaceWindowInfos) => Call (proxy.GetAllTabs, replaceWindowInfos);
+
+		public CefResult<ReplaceWindowInfo[]> GetAlreadyMappedWindowInfos () => Call (proxy.GetAlreadyMappedWindowInfos);
+
+		public CefResult<CefNodeRef[]> GetDocumentChildren () => Call (proxy.GetDocumentChildren, tabId);
+
+		public CefResult<float> GetDocumentZoom () => Call (proxy.GetDocumentZoom, tabId);
+
+		public CefResult<System.Drawing.Rectangle> GetDocumentWindowRect () => Call (proxy.GetDocumentWindowRect, tabId);
+
+		public CefResult<string> GetElementHtml (long? elemId) => Call (proxy.GetElementHtml, tabId, elemId);
+
+		public CefResult<string> GetElementValue (long elemId, string name) => Call (proxy.GetElementValue, tabId, elemId, name);
+
+		public CefResult<string> GetElementChildText (long elemId) => Call (proxy.GetElementChildText, tabId, elemId);
+
+		public CefResult<string[]> GetElementAttributes (long elemId) => Call (proxy.GetElementAttributes, tabId, elemId);
+
+		public CefResult<System.Drawing.Rectangle> GetElementRect (long elemId) => Call (proxy.GetElementRect, tabId, elemId);
+
+		public CefResult<bool> HasElementFocus (long elemId) => Call (proxy.HasElementFocus, tabId, elemId);
+
+		public CefResult<bool> IsElementValid (long elemId) => Call (proxy.IsElementValid, tabId, elemId);
+
+		public CefResult<CefUnit> EnsureElementVisible (long elemId) => Call (proxy.EnsureElementVisible, tabId, elemId);
+
+		public CefResult<CefUnit> FocusElement (long elemId) => Call (proxy.FocusElement, tabId, elemId);
+
+		public CefResult<CefUnit> SetElementValue (long elemId, string name, string value) => Call (proxy.SetElementValue, tabId, elemId, name, value);
+
+		public CefResult<string> GetElementStyle (long elemId, string name) => Call (proxy.GetElementStyle, tabId, elemId, name);
+
+		public CefResult<CefUnit> SetElementStyle (long elemId, string name, string value) => Call (proxy.SetElementStyle, tabId, elemId, name, value);
+
+		public CefResult<string> ExecuteScript (long? elemId, string code) => Call (proxy.ExecuteScript, tabId, elemId, code);
+
+		public CefResult<CefUnit> PerformClick (long elemId, int x, int y) => Call (proxy.PerformClick, tabId, elemId, x, y);
+
+		public CefResult<CefNodeRef[]> GetElementChildren (long elemId) => Call (proxy.GetElementChildren, tabId, elemId);
+
+		public CefResult<CefNodeRef[]> GetLineageFromPoint (int x, int y) => Call (proxy.GetLineageFromPoint, tabId, x, y);
+
+		public CefResult<CefNodeRef[]> GetLineageFromUid (string uidValue, long parentFrameElemId) => Call (proxy.GetLineageFromUid, tabId, uidValue, parentFrameElemId);
+
+		public CefResult<CefUnit> ResetCachedTabWindowMapping () => Call (proxy.ResetCachedTabWindowMapping);
+
+		public CefResult<CefUnit> ResetTabWindowMappingStrategy () => Call (proxy.ResetTabWindowMappingStrategy);
+
+		public CefResult<CefUnit> SetTabWindowMappingStrategyToScreenshotOnly () => Call (proxy.SetTabWindowMappingStrategyToScreenshotOnly);
+
+		public CefResult<CefUnit> RestartDebuggerClientTcpTableSearch () => Call (proxy.RestartDebuggerClientTcpTableSearch);
+
+		public CefResult<CefUnit> ReverseKnownEndpoints () => Call (proxy.ReverseKnownEndpoints);
+
+		public CefResult<string> GetConnectionState () => Call (proxy.GetConnectionState, tabId);
+
 		/// <summary>
 		/// Every remote call goes through these Call overloads. After the first
 		/// PipeTransportException the tab is marked broken for good, and all later calls return an

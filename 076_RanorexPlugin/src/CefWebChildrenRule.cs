@@ -12,7 +12,7 @@ namespace Ranorex.Plugin
         /// </summary>
         public CefWebChildrenRule() : base("cef_web_child_elements",
                                            "Creates the default child elements in the cef DOM.",
-                                           "cefweb", "cefweb", Action.Append)
+                                           "cefweb", "cefweb", Action.Create)
         {
         }
 
@@ -78,7 +78,7 @@ namespace Ranorex.Plugin
                         var webDocument = tabs.Select(v =>
                             new CefWebDocumentFlavorElement(cwfe, v.WindowInfo, state.SourceElement.TopLevelAncestor, 
                                                             cwfe.ParentDocument.DomProxy, new CefTab(cwfe.ParentDocument.DomProxy, v.Id),
-                                                            isWebViewElement: true)).First();
+                                                            useParentElementRectangle: true)).First();
                         state.AddElement(webDocument);
                         // The wrapper gets the document as its single child, and none of its own
                         // DOM children.
@@ -120,7 +120,7 @@ namespace Ranorex.Plugin
                                     new CefWebDocumentFlavorElement(cwfe, v.WindowInfo, state.SourceElement.TopLevelAncestor,
                                                                     cwfe.ParentDocument.DomProxy, new CefTab(cwfe.ParentDocument.DomProxy,
                                                                                                             v.Id),
-                                                                    isWebViewElement: false)).First();
+                                                                    useParentElementRectangle: false)).First();
                                 // The document is only used to load its top-level nodes and is
                                 // never added itself, so its nodes show up directly under the
                                 // frame.

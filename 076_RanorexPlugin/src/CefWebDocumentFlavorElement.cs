@@ -451,7 +451,7 @@ namespace Ranorex.Plugin
             //refine inputs e.g. comboboxes
             if (lastElement != null && (lastElement.Tag == "option" || lastElement.Tag == "webview"))
             {
-                refineMode = FindRefineMode.RelaxFinal;
+                refineMode = FindRefineMode.SearchHierarchy;
             }
 
             //remove a trailing "option" tag element

@@ -76,7 +76,7 @@ namespace Ranorex.Plugin
                 resultLineage.AddLast(fe);
             }
 
-            result = UidFindResult.Success;
+            result = UidFindResult.Found;
             return resultLineage;
         }
 

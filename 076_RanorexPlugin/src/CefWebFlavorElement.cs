@@ -230,7 +230,7 @@ namespace Ranorex.Plugin {
 				if (attr != string.Empty) {
 					var desc = new AttributeDescriptor (attr,
 						"Dynamic HTML attribute.",
-						typeof (string), AttributeType.String,
+						typeof (string), 0,
 						false); // read only
 					attributes.Add (desc);
 				}
@@ -333,7 +333,7 @@ namespace Ranorex.Plugin {
 				AssertArgumentTypes (new Type [] { typeof (string) }, args);
 				return GetStyleAttribute ((string)args [0]);
 			} else if (name == "setstyle") {
-				AssertArgumentTypes (new Type [] { typeof (string), typeof (string) }, args, false, true);
+				AssertArgumentTypes (new Type [] { typeof (string), typeof (string) }, args, new[] { false, true });
 				SetStyleAttribute ((string)args[0], args[1] as string);
 				return null;
 
@@ -416,7 +416,7 @@ namespace Ranorex.Plugin {
 		public override LinkedList<FlavorElement> GetChildLineageFromPoint (Point screenLocation, out FindRefineMode refineMode)
 		{
 			// attributes are child elements, not children of elements
-			refineMode = FindRefineMode.NoRefine;
+			refineMode = FindRefineMode.None;
 			
 			return new LinkedList<FlavorElement> ();
 		}

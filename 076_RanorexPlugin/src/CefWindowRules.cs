@@ -11,22 +11,15 @@ using Ranorex.Common.Validation;
 using Ranorex.Core;
 using Ranorex.Core.Injection;
 using Ranorex.Core.Injection.Pipes;
-using Ranorex.Core.Modules.Browsers;
 using Ranorex.Core.WinApi;
 using Ranorex.Libs;
 using Ranorex.Plugin.CefHost;
-using Ranorex.Plugin.Java;
-using Ranorex.Plugin.Win32;
 using Ranorex.Plugin.WinForms;
 using Ranorex.Plugin.Wpf;
 using Ranorex.Plugin.Wpf.Core;
-using Ranorex.Plugin.Wpf.Core.CherryTree.Element;
-using Ranorex.Plugin.Wpf.Element.Infrastructure;
-using BrowserView = Ranorex.Plugin.Wpf.Element.Infrastructure.BrowserView;
 using NLog;
 using System.Collections.Generic;
 using System.Management;
-using Ranorex.Plugin.Qt;
 
 namespace Ranorex.Plugin
 {
@@ -176,7 +169,7 @@ namespace Ranorex.Plugin
             catch (PipeTransportException e)
             {
                 // A pipe failure is only logged as a warning and gives no limitation.
-                logger.Warn($"Failed to get proxy object for process: {pid}:{pName}. {e.PrettyExceptionToString()}");
+                logger.Warn($"Failed to get proxy object for process: {pid}:{pName}. {ExceptionHelper.PrettyExceptionToString(e)}");
                 return null;
             }
         }
@@ -227,7 +220,7 @@ namespace Ranorex.Plugin
         /// Default constructor, setting up the instance specific configuration.
         /// </summary>
         public WpfWindowRule() : base("cef_wpf_rule", "CEF root window rule", "wpf",
-                                      "cefweb", Action.Append, new string[] {}, new string[] {},
+                                      "cefweb", Action.Create, new string[] {}, new string[] {},
                                       new WpfWindowStrategy())
         {
         }
@@ -321,7 +314,7 @@ namespace Ranorex.Plugin
                     var window = Ranorex.Core.WinApi.Win32.GetWindowStyle(win32FlavorElement.Handle);
                     // WS_POPUPWINDOW is a combination of several style bits, so any one of them
                     // set is enough to pass.
-                    var isPopupWindow = ((int)window & unchecked((int)Ranorex.Core.WinApi.Win32.WindowStyles.WS_POPUPWINDOW)) != 0;
+                    var isPopupWindow = ((int)window & unchecked((int)Ranorex.Core.WinApi.Win32.WS_POPUPWINDOW)) != 0;
                     var className = win32FlavorElement.ClassName; 
 
                     // The parent-is-desktop check is made twice here; both calls must agree.
@@ -454,7 +447,7 @@ namespace Ranorex.Plugin
             {
                 var moProcessId = (ManagementBaseObject)o;
                 var processId = moProcessId["ProcessId"].ToString();
-                yield return Convert.ToInt32(processId);
+                yield return System.Convert.ToInt32(processId);
             }
         }
 

@@ -1,6 +1,5 @@
 using Ranorex.Core;
 using Ranorex.Plugin.CefHost;
-using Ranorex.Plugin.Qt;
 using System;
 using System.Linq;
 

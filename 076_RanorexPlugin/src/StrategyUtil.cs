@@ -2,13 +2,13 @@ using System;
 using System.Linq;
 using Ranorex.Common.Extensions;
 using Ranorex.Core;
-using Ranorex.Core.Extensions;
 using Ranorex.Core.Utils;
 using Ranorex.Core.WinApi;
 using Ranorex.Libs.Threading;
 using Ranorex.Libs.WinApi;
 using Ranorex.Plugin.CefHost;
 using Advanced = Ranorex.Core.CoreResourcesLimitationWarnings;
+using Help = Ranorex.Core.Utils.Help;
 using NLog;
 
 namespace Ranorex.Plugin {

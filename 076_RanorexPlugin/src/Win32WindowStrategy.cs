@@ -71,13 +71,13 @@ namespace Ranorex.Plugin {
                 if(topLevelCandidate.Text?.StartsWith("chrome-devtools://") ?? false) {
                     return false;
                 }
-                var wsFF = WinApi.Win32.GetWindowStyle(topLevelCandidate.Handle);
-                var extWSFF = WinApi.Win32.GetWindowExtendedStyle(topLevelCandidate.Handle);
+                var wsFF = Win32.GetWindowStyle(topLevelCandidate.Handle);
+                var extWSFF = Win32.GetWindowExtendedStyle(topLevelCandidate.Handle);
 
                 // Chrome_WidgetWin_ top level window with No-Redirection-Bitmap and Transparent-Set
-                if ((wsFF & WinApi.Win32.WindowStyles.WS_VISIBLE) > 0 &&
-                    (extWSFF & WinApi.Win32.WindowExtendedStyles.WS_EX_TOOLWINDOW) > 0 &&
-                    (extWSFF & WinApi.Win32.WindowExtendedStyles.WS_EX_TRANSPARENT) > 0) {
+                if ((wsFF & Win32.WS_VISIBLE) > 0 &&
+                    (extWSFF & Win32.WS_EX_TOOLWINDOW) > 0 &&
+                    (extWSFF & Win32.WS_EX_TRANSPARENT) > 0) {
                     state.AddElement(null);
                     return false;
                 }
@@ -134,7 +134,7 @@ namespace Ranorex.Plugin {
 
             foreach (var managementBaseObject in processes) {
                 var processId = managementBaseObject["ProcessId"].ToString();
-                yield return Convert.ToInt32(processId);
+                yield return System.Convert.ToInt32(processId);
             }
         }
     }

@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Wpf.Tests")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Cef")]

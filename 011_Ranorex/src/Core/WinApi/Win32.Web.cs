@@ -17,6 +17,12 @@ namespace Ranorex.Core.WinApi
         /// <summary>The pop-up window style.</summary>
         public const WindowStyles WS_POPUP = WindowStyles.WS_POPUP;
 
+        /// <summary>The styles of a pop-up window with border and window menu.</summary>
+        public const WindowStyles WS_POPUPWINDOW = WindowStyles.WS_POPUPWINDOW;
+
+        /// <summary>The extended style of windows painted after their siblings (hit tests pass through).</summary>
+        public const WindowStylesEx WS_EX_TRANSPARENT = WindowStylesEx.WS_EX_TRANSPARENT;
+
         /// <summary>The disabled window style.</summary>
         public const WindowStyles WS_DISABLED = WindowStyles.WS_DISABLED;
 
