@@ -4,7 +4,13 @@
    Windows desktop with no other windows and no other processes would. */
 
 #include <errno.h>
+#include <stdint.h>
+#include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
+#include <sys/socket.h>
+#include <sys/un.h>
+#include <unistd.h>
 
 /* OSVERSIONINFOEX (narrow or wide strings: the caller's dwOSVersionInfoSize tells): a fixed Windows 10
    workstation, version 10.0.19045, no service pack */
@@ -52,4 +58,66 @@ void *LoadLibraryW(const unsigned short *name)
 {
     errno = 126;
     return 0;
+}
+
+/* Named pipes: the client end of "\\.\pipe\NAME" is the Unix socket through which .NET's pipe server serves NAME
+   here ($TMPDIR or /tmp, "CoreFxPipe_NAME"); the handle is the socket. No other file is opened (ERROR_FILE_NOT_FOUND). */
+void *CreateFileW(const unsigned short *name, unsigned int access, unsigned int share, void *security,
+                  unsigned int disposition, unsigned int flags, void *templateFile)
+{
+    static const char prefix[] = "\\\\.\\pipe\\";
+    char pipe[200];
+    struct sockaddr_un address;
+    const char *tmp = getenv("TMPDIR");
+    size_t i;
+    int fd;
+
+    for (i = 0; name[i] && i < sizeof pipe - 1; i++)
+        pipe[i] = name[i] < 128 ? (char)name[i] : '_';
+    pipe[i] = 0;
+    errno = 2;
+    if (strncmp(pipe, prefix, sizeof prefix - 1) != 0)
+        return (void *)-1;
+    memset(&address, 0, sizeof address);
+    address.sun_family = AF_UNIX;
+    snprintf(address.sun_path, sizeof address.sun_path, "%s/CoreFxPipe_%s",
+             tmp && *tmp ? tmp : "/tmp", pipe + sizeof prefix - 1);
+    fd = socket(AF_UNIX, SOCK_STREAM, 0);
+    if (fd < 0)
+        return (void *)-1;
+    if (connect(fd, (struct sockaddr *)&address, sizeof address) != 0) {
+        close(fd);
+        errno = 2;
+        return (void *)-1;
+    }
+    return (void *)(intptr_t)fd;
+}
+
+int ReadFile(void *file, void *buffer, int count, int *read, void *overlapped)
+{
+    ssize_t n = recv((int)(intptr_t)file, buffer, count, 0);
+    if (n < 0)
+        return 0;
+    *read = (int)n;
+    return 1;
+}
+
+int WriteFile(void *file, const void *buffer, int count, int *written, void *overlapped)
+{
+    int done = 0;
+    while (done < count) {
+        ssize_t n = send((int)(intptr_t)file, (const char *)buffer + done, count - done, MSG_NOSIGNAL);
+        if (n <= 0)
+            return 0;
+        done += (int)n;
+    }
+    *written = done;
+    return 1;
+}
+
+/* only the pipe handles above are closed (the standard streams and the pseudo-handles are left alone) */
+int CloseHandle(void *handle)
+{
+    intptr_t fd = (intptr_t)handle;
+    return fd > 2 && close((int)fd) == 0;
 }
