@@ -9,7 +9,7 @@ internal static class QtPipeInstaller
   {
     try
     {
-      int processId = Environment.ProcessId;
+      int processId = Process.GetCurrentProcess().Id;
       if (!JalsaZa.QtBootStrapHelper.Do(processId, qtLibPath))
       {
         Debug.Print("Ranorex: Qt bootstrap might have failed.");
