@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Ranorex.Common.Types;
 using Ranorex.Core.Integration;
 using Ranorex.Core.Monitoring;
-using Ranorex.Core.RxTelemetry.Client;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Variables;
 using Ranorex.Integrations.Jira.Api;
@@ -92,7 +91,7 @@ namespace Ranorex.Integrations.Jira
         {
             var jqlBuilder = new JqlBuilder(api);
 
-            CoreEvents.Track(CoreEvent.ReportingJiraModuleLoaded);
+            Core.RxTelemetry.Client.CoreEvents.Track(CoreEvent.JiraIntegration);
             endActivityTasks.Add(new CreateManJiraLinkTask(dataStore, idResolver, jiraParams, jiraUserIdResolver));
             endActivityTasks.Add(new UpdateJiraIssueTask(dataStore, api, vars, jqlBuilder, jiraParams));
         }

@@ -11,7 +11,7 @@ namespace Ranorex.Integrations.Jira.DataStore
     /// <summary>
     /// A settings store for Jira integration.
     /// </summary>
-    internal class JiraDataStore : DataStore<JiraSettingsDto>
+    internal class JiraDataStore : Integrations.Services.DataStore<JiraSettingsDto>
     {
         const string dataFileName = "Jira.jsd";
 

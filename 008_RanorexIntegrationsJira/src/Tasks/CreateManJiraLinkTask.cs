@@ -57,7 +57,7 @@ internal sealed class CreateManJiraLinkTask : EndTestCaseActivityTask
 
 		// Only results with Error status get a link for creating an issue by hand; it is stored as
 		// a custom property of the activity.
-		if (result == NodeStatus.Error)
+		if (result == NodeStatus.Failed)
 		{
 			activity.CustomProperties.Add("JiraManControlLink", this.CreateJiraLink(this.Settings));
 		}

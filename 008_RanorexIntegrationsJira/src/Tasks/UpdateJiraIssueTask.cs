@@ -24,6 +24,7 @@ using Ranorex.Core.Variables;
 using Ranorex.Integrations.Jira.Resources;
 using Ranorex.Integrations.Jira.Settings;
 using Ranorex.Libs.Xml;
+using JiraModel = Ranorex.Contracts.Integrations.Jira.JiraModel;
 
 namespace Ranorex.Integrations.Jira.Tasks
 {
@@ -103,7 +104,7 @@ namespace Ranorex.Integrations.Jira.Tasks
             }
 
             // Only create "missing" issues for failed test cases
-            if (result != NodeStatus.Failure)
+            if (result != NodeStatus.Failed)
             {
                 return;
             }
@@ -129,8 +130,8 @@ namespace Ranorex.Integrations.Jira.Tasks
             // A serial or parallel activity is reported together with all of its siblings under
             // the parent, so the description covers every iteration instead of only the current
             // one.
-            if (activity.ExecuteType == ActivityExecType.Serial ||
-                activity.ExecuteType == ActivityExecType.Parallel)
+            if (activity.ExecuteType == ActivityExecType.RunIteration ||
+                activity.ExecuteType == ActivityExecType.DataIteration)
             {
                 // For serial and parallel activities, we combine the report of all included activities at one level
                 var target = new XmlDoc("temproot");
@@ -139,7 +140,7 @@ namespace Ranorex.Integrations.Jira.Tasks
                     Activity.PrintToNodeHelper(target, subActivity);
                 }
 
-                foreach (XmlNode node in target.Root.Children)
+                foreach (Libs.Xml.XmlNode node in target.Root.Children)
                 {
                     activityContent.Append(node.ToXmlString());
                 }
@@ -406,7 +407,7 @@ namespace Ranorex.Integrations.Jira.Tasks
         {
             // On failure, the issue is reopened before the description is replaced, so a failed
             // transition throws before any fields change.
-            if (result == NodeStatus.Failure)
+            if (result == NodeStatus.Failed)
             {
                 // Issue is still present - ensure it is open
                 EnsureIssueIsActive(issue, settings);

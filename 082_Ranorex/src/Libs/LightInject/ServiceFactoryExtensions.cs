@@ -10,6 +10,11 @@ namespace Ranorex.Libs.LightInject
             return (TService)factory.GetInstance(typeof(TService));
         }
 
+        public static TService GetInstance<TService>(this IServiceFactory factory, string serviceName)
+        {
+            return (TService)factory.GetInstance(typeof(TService), serviceName);
+        }
+
         /// <summary>
         /// Returns default(TService) when nothing is registered.
         /// </summary>
