@@ -61,6 +61,21 @@ namespace Ranorex.Core
 				if (pdfCreator != null)
 					locator.RegisterInstance((Reporting.Activities.Interfaces.IPdfCreator)Activator.CreateInstance(pdfCreator, true));
 			}
+			// the services a test run hands to the integrations' modules (no IDE: no solution is open)
+			if (!locator.CanGetInstance(typeof(Variables.IVariableService), string.Empty))
+			{
+				var variables = new Variables.VariableService(Reporting.ActivityStack.Instance);
+				locator.RegisterInstance<Variables.IVariableService>(variables);
+				locator.RegisterInstance<Contracts.Core.IContentProcessor>(new Variables.VarContentProcessor(variables));
+			}
+			if (!locator.CanGetInstance(typeof(Contracts.Credential.ICredentialsService), string.Empty))
+				locator.RegisterInstance<Contracts.Credential.ICredentialsService>(new Utils.Credentials.CredentialService());
+			if (!locator.CanGetInstance(typeof(Contracts.Integrations.Studio.IIntegrationStudioService), string.Empty))
+				locator.RegisterInstance<Contracts.Integrations.Studio.IIntegrationStudioService>(new Contracts.Integrations.Studio.NoIntegrationStudioService());
+			// an integration registers its services where its assembly is deployed beside the core
+			var jira = Type.GetType("Ranorex.Integrations.Jira.JiraCompositionRoot, Ranorex.Integrations.Jira", false);
+			if (jira != null && !locator.CanGetInstance(typeof(Contracts.Integrations.Jira.IJiraApi), string.Empty))
+				((Libs.LightInject.ICompositionRoot)Activator.CreateInstance(jira, true)).Compose(locator);
 		}
 
 		public sealed class TestOverride : IDisposable

@@ -98,6 +98,7 @@ namespace Ranorex.Core.Testing
             FeatureFlags.TryDefaultInitializationIfNotAlreadyInitialized();
 
             RunParams rp = new RunParams(new CommandLine(cmdLineArgs));
+            Ranorex.Libs.Services.Locator.RegisterInstance(rp.JiraParams);
             if (rp.ShowHelp)
             {
                 Console.Write(CoreResources.CommandLineExeHelpText +

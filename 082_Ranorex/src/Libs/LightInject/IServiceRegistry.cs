@@ -18,6 +18,11 @@ namespace Ranorex.Libs.LightInject
         IServiceRegistry RegisterInstance<TService>(TService instance);
 
         /// <summary>
+        /// The factory builds each instance when it is asked for; a name sets a named registration.
+        /// </summary>
+        IServiceRegistry Register<TService>(Func<IServiceFactory, TService> factory, string serviceName = "");
+
+        /// <summary>
         /// Runs processor on each new instance of a registration that predicate selects.
         /// </summary>
         IServiceRegistry Initialize(Func<ServiceRegistration, bool> predicate, Action<IServiceFactory, object> processor);

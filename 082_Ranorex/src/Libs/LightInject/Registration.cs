@@ -7,5 +7,7 @@ namespace Ranorex.Libs.LightInject
         public Type ServiceType { get; set; }
 
         public Type ImplementingType { get; set; }
+
+        public Func<IServiceFactory, object> FactoryExpression { get; set; }
     }
 }

@@ -42,6 +42,18 @@ namespace Ranorex.Libs.LightInject
             return Register(typeof(TService), instance.GetType(), null, instance);
         }
 
+        public IServiceRegistry Register<TService>(Func<IServiceFactory, TService> factory, string serviceName = "")
+        {
+            var registration = new ServiceRegistration
+            {
+                ServiceType = typeof(TService),
+                ImplementingType = typeof(TService),
+                FactoryExpression = f => factory(f),
+                ServiceName = serviceName ?? string.Empty
+            };
+            return Register(registration);
+        }
+
         public IServiceRegistry Initialize(Func<ServiceRegistration, bool> predicate, Action<IServiceFactory, object> processor)
         {
             lock (syncRoot)
@@ -140,14 +152,18 @@ namespace Ranorex.Libs.LightInject
 
         private IServiceRegistry Register(Type serviceType, Type implementingType, ILifetime lifetime, object value)
         {
-            var registration = new ServiceRegistration
+            return Register(new ServiceRegistration
             {
                 ServiceType = serviceType,
                 ImplementingType = implementingType,
                 Lifetime = lifetime,
                 Value = value
-            };
+            });
+        }
 
+        private IServiceRegistry Register(ServiceRegistration registration)
+        {
+            var serviceType = registration.ServiceType;
             lock (syncRoot)
             {
                 List<ServiceRegistration> list;
@@ -176,7 +192,9 @@ namespace Ranorex.Libs.LightInject
             if (registration.Value != null)
                 return registration.Value;
 
-            Func<object> create = () => Initialize(registration, Construct(registration.ImplementingType, arguments));
+            Func<object> create = () => Initialize(registration, registration.FactoryExpression != null
+                ? registration.FactoryExpression(this)
+                : Construct(registration.ImplementingType, arguments));
             if (registration.Lifetime == null)
                 return create();
             return registration.Lifetime.GetInstance(create, currentScope.Value);
