@@ -32,6 +32,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Tools.LicenseService")]
 [assembly: InternalsVisibleTo("Ranorex.MSBuildTasks")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.Jira")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.Jira.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Core")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO")]
 [assembly: InternalsVisibleTo("Ranorex.Spy")]

@@ -11,6 +11,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Libs.SourceControl")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.Jira")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.Jira.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.Services")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Controls")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Core")]
