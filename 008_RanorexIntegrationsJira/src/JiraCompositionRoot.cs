@@ -23,6 +23,7 @@ namespace Ranorex.Integrations.Jira
     {
         public void Compose(IServiceRegistry serviceRegistry)
         {
+            serviceRegistry.Register<IJiraCommand, JiraCommand>();
             serviceRegistry.Register<IJiraApiFactory, JiraApiFactory>();
             serviceRegistry.Register<IJiraTestConnectionApi, JiraTestConnectionApi>();
             serviceRegistry.Register<IJiraIdResolver, JiraIdResolver>();
