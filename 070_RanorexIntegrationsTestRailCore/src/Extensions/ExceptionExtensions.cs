@@ -86,5 +86,13 @@ namespace Ranorex.Integrations.TestRail.Core.Extensions
             string value = match.Groups["value"].Value;
             return value;
         }
+
+        /// <summary>
+        /// Logs the exception as a warning with the given message.
+        /// </summary>
+        public static void LogWarning(this Exception exception, NLog.Logger logger, string message)
+        {
+            logger.Warn(exception, message);
+        }
     }
 }

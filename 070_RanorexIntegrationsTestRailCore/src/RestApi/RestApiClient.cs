@@ -32,7 +32,7 @@ namespace Ranorex.Integrations.TestRail.Core.RestApi {
 
     /// <summary>An exception thrown for an invalid response with more details.</summary>
     [System.CodeDom.Compiler.GeneratedCode("NSwag", "11.12.16.0 (NJsonSchema v9.10.19.0 (Newtonsoft.Json v9.0.0.0))")]
-    public class ClientException : System.Exception
+    public partial class ClientException : System.Exception
     {
         public string StatusCode { get; private set; }
 

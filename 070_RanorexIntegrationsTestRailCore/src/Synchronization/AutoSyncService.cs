@@ -114,7 +114,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization
         {
             try
             {
-                store = Services.Locator.GetInstance<IDataStore<SyncData>>();
+                store = Libs.Services.Locator.GetInstance<IDataStore<SyncData>>();
                 checkTimer = new Timer(CheckIntervalMs);
                 checkTimer.Elapsed += OnCheckTimerElapsed;
                 checkTimer.AutoReset = true;
@@ -193,7 +193,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization
                 syncService = CreateSynchronizationService();
                 // The sync service is created first; it throws when no project or credentials are
                 // configured, and in that case monitoring does not start.
-                studioService = Services.Locator.GetInstance<IIntegrationStudioService>();
+                studioService = Libs.Services.Locator.GetInstance<IIntegrationStudioService>();
 
                 // Subscribe to project change events
                 studioService.ProjectItemAdded += OnProjectItemChanged;
@@ -423,7 +423,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization
                 // Fall back to stored credentials if YAML is not available
                 if (credentials == null)
                 {
-                    var credentialsService = Services.Locator.GetInstance<ICredentialsService>();
+                    var credentialsService = Libs.Services.Locator.GetInstance<ICredentialsService>();
                     var storedCredentials =
                         credentialsService.GetStoredCredentials(syncData.TestRailProject.BaseUri.ToString());
 
@@ -443,7 +443,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization
                 }
 
                 var factory = new SynchronizationLogicFactory(
-                    Services.Locator.GetInstance<IIntegrationStudioService>());
+                    Libs.Services.Locator.GetInstance<IIntegrationStudioService>());
 
                 return factory.CreateSynchronization(credentials);
             }

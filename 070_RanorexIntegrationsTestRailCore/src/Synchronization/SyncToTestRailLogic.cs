@@ -4,23 +4,19 @@ using System.Linq;
 using System;
 using NLog;
 using Ranorex.Common.Extensions;
-using Ranorex.Common.Net.Http.Services;
 using Ranorex.Common.Types;
 using Ranorex.Contracts.Integrations;
 using Ranorex.Contracts.Integrations.Studio.Types;
-using Ranorex.Contracts.Integrations.Studio.Types.Interfaces;
 using Ranorex.Integrations.TestRail.Core.RestApi;
 using Ranorex.Integrations.TestRail.Core.RestApi.Model;
 using Ranorex.Integrations.TestRail.Core.Resources;
 using static System.StringComparison;
-using static Ranorex.Common.Extensions.ConstraintExtensions;
 using static Ranorex.Common.Extensions.TreeOperationExtensions;
 using static Ranorex.Contracts.Integrations.Change;
 using static Ranorex.Contracts.Integrations.Extensions.RxTypeExtensions;
 using static Ranorex.Integrations.TestRail.Core.Synchronization.Enums.TestRailProjectSuiteMode;
 using static Ranorex.Integrations.TestRail.Core.Synchronization.Metadata.SyncInfo;
 using CollectionExtensions = Ranorex.Common.Extensions.CollectionExtensions;
-using Log = Ranorex.Core.Logging.Log;
 
 namespace Ranorex.Integrations.TestRail.Core.Synchronization {
 
@@ -296,15 +292,15 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization {
             var teardownItemsSb = new System.Text.StringBuilder();
             // Setup and teardown blocks of every ancestor are gathered, so the case text shows all
             // code that runs around the case; setups come first, teardowns last.
-            foreach (var current in solution.GetAllParentsOfChild(testCase)) {
+            foreach (var current in solution.GetAllParentsOfChild<RxBaseType>(testCase)) {
                 var children = ((IGetChildren<RxBaseType>) current).GetChildren().ToList();
-                var list = children.OfType<RxSetup>().Select(s => s.ConvertTreeToString(child => child.GetStringForRxType(), true, "| - - ")).ToList();
-                var list2 = children.OfType<RxTeardown>().Select(s => s.ConvertTreeToString(child => child.GetStringForRxType(), true, "| - - ")).ToList();
+                var list = children.OfType<RxSetup>().Select(s => s.ConvertTreeToString<RxBaseType>(child => child.GetStringForRxType(), true, "| - - ")).ToList();
+                var list2 = children.OfType<RxTeardown>().Select(s => s.ConvertTreeToString<RxBaseType>(child => child.GetStringForRxType(), true, "| - - ")).ToList();
                 setupItemsSb.Append(string.Concat(list));
                 teardownItemsSb.Append(string.Concat(list2));
             }
             sb.Append(setupItemsSb);
-            sb.Append(testCase.ConvertTreeToString(child => child.GetStringForRxType()));
+            sb.Append(testCase.ConvertTreeToString<RxBaseType>(child => child.GetStringForRxType()));
             sb.Append(teardownItemsSb);
             var result = sb.ToString();
             // Falls back to the case name so the content field is never blank.

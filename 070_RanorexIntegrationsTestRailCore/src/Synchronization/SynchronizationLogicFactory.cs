@@ -1,4 +1,5 @@
 using Ranorex.Contracts.Credential;
+using Ranorex.Contracts.Integrations;
 using Ranorex.Contracts.Integrations.Studio;
 using Ranorex.Libs;
 using Ranorex.Libs.LightInject;
@@ -54,7 +55,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization
 		{
 			try
 			{
-				var yamlService = Services.Locator.GetInstance<ITestRailYamlService>();
+				var yamlService = Libs.Services.Locator.GetInstance<ITestRailYamlService>();
 				
 				var yamlConfig = string.IsNullOrWhiteSpace(customYamlFilePath) 
 					? yamlService.LoadYamlConfig() 
@@ -119,7 +120,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization
 				credentials.Username,
 				credentials.Password);
 
-			var dataStore = Services.Locator.GetInstance<IDataStore<SyncData>>();
+			var dataStore = Libs.Services.Locator.GetInstance<IDataStore<SyncData>>();
 			return new TestRailDataAccess(api, dataStore);
 		}
 

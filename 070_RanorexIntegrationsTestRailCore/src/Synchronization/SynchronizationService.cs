@@ -1,4 +1,5 @@
 using NLog;
+using Ranorex.Common.Extensions;
 using Ranorex.Common.Threading;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;

@@ -5,6 +5,8 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization.Enums
     /// </summary>
     internal enum TestRailProjectSuiteMode
     {
+        SingleRepository = 1,
+        SingleRepositoryWithBaseline = 2,
         MultipleTestSuites = 3
     }
 }

@@ -9,6 +9,8 @@ using MessageBox = System.Windows.MessageBox;
 
 namespace Ranorex.Integrations.TestRail.Core.Synchronization.Metadata
 {
+    using DateTime = System.DateTime;
+
     /// <summary>
     /// A synchronization data store decorator that warns about the file changed when saving.
     /// </summary>
