@@ -5,12 +5,10 @@ using Ranorex.Contracts.Integrations;
 using Ranorex.Contracts.Integrations.Studio.Types;
 using Ranorex.Integrations.TestRail.Core.RestApi.Model;
 using Ranorex.Integrations.TestRail.Core.RestApi;
-using Ranorex.Integrations.TestRail.Core.StartDialog;
 using Ranorex.Integrations.TestRail.Core.Synchronization;
 using Ranorex.Integrations.TestRail.Core.Synchronization.Metadata;
 using Ranorex.Integrations.TestRail.Core.Extensions;
 using Ranorex.Integrations.TestRail.Core.Resources;
-using Ranorex.Integrations.TestRail.Core.StartDialog.Views.Create.Structure;
 
 namespace Ranorex.Integrations.TestRail.Service
 {

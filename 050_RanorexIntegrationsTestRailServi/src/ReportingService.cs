@@ -8,7 +8,6 @@ using NLog;
 using Ranorex.Common.Validation;
 using Ranorex.Contracts.Integrations;
 using Ranorex.Contracts.Integrations.Studio.Types;
-using Ranorex.Core.Scripting.Integrations;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Reporting;
 using Ranorex.Integrations.TestRail.Core.Extensions;

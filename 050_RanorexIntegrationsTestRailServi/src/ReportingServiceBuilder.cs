@@ -5,13 +5,11 @@ using Ranorex.Integrations.TestRail.Core.Synchronization;
 using Ranorex.Integrations.TestRail.Core.Synchronization.Metadata;
 using System;
 using System.Linq;
-using Ranorex.Core.Scripting.Integrations;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using System.Collections.Generic;
 using Ranorex.Contracts.Integrations.Studio.Types;
 using Action = System.Action;
-using Ranorex.Core.Scripting;
 using Ranorex.Core.Testing;
 
 namespace Ranorex.Integrations.TestRail.Service

@@ -4,7 +4,6 @@ using Ranorex.Integrations.TestRail.Core.RestApi;
 using Ranorex.Integrations.TestRail.Core.Synchronization;
 using Ranorex.Integrations.TestRail.Core.Synchronization.Metadata;
 using System;
-using Ranorex.Core.Scripting.Integrations;
 using System.Security;
 
 namespace Ranorex.Integrations.TestRail.Service

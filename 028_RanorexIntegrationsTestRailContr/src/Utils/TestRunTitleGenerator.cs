@@ -2,6 +2,8 @@ using System;
 
 namespace Ranorex.Integrations.TestRail.Controls.Utils
 {
+    using DateTime = System.DateTime;
+
     internal static class TestRunTitleGenerator
     {
         internal const int MaxRunTitleLength = 250;
