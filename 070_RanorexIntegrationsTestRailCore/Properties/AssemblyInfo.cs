@@ -2,3 +2,4 @@ using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Controls")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Service")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Tests")]

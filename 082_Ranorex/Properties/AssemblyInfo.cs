@@ -33,5 +33,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.MSBuildTasks")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.Jira")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Core")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Service")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO")]
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Tests")]

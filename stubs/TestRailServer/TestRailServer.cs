@@ -77,7 +77,7 @@ namespace TestRailServer
         {
             return new JObject
             {
-                ["id"] = id, ["name"] = name, ["system_name"] = "custom_" + name, ["label"] = name, ["type_id"] = typeId,
+                ["id"] = id, ["name"] = name, ["description"] = null, ["display_order"] = id, ["system_name"] = "custom_" + name, ["label"] = name, ["type_id"] = typeId,
                 ["is_active"] = true, ["include_all"] = true, ["template_ids"] = new JArray(),
                 ["configs"] = new JArray(new JObject
                 {

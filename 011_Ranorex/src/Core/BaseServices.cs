@@ -76,6 +76,9 @@ namespace Ranorex.Core
 			var jira = Type.GetType("Ranorex.Integrations.Jira.JiraCompositionRoot, Ranorex.Integrations.Jira", false);
 			if (jira != null && !locator.CanGetInstance(typeof(Contracts.Integrations.Jira.IJiraApi), string.Empty))
 				((Libs.LightInject.ICompositionRoot)Activator.CreateInstance(jira, true)).Compose(locator);
+			var testRail = Type.GetType("Ranorex.Integrations.TestRail.Service.TestRailCompositionRoot, Ranorex.Integrations.TestRail.Service", false);
+			if (testRail != null && !locator.CanGetInstance(typeof(Contracts.Integrations.IReportingServiceBuilderFactory), string.Empty))
+				((Libs.LightInject.ICompositionRoot)Activator.CreateInstance(testRail, true)).Compose(locator);
 		}
 
 		public sealed class TestOverride : IDisposable

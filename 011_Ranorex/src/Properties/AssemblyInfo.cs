@@ -44,3 +44,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO")]
 [assembly: InternalsVisibleTo("Ranorex.PluginLoading.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Tests")]

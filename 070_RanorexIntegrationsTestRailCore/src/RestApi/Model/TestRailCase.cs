@@ -79,7 +79,7 @@ namespace Ranorex.Integrations.TestRail.Core.RestApi.Model
 		/// Automated cases therefore omit the property, while non-automated ones write "none".
 		/// </summary>
 		[DefaultValue(TestRailCase.RanorexAutomation)]
-		[JsonProperty(PropertyName = @"Automation", Order = 20, DefaultValueHandling = DefaultValueHandling.Ignore)]
+		[JsonProperty(PropertyName = @"Automation", Order = 20, DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate)]
 		private string Automation { get; set; } = TestRailCase.NoAutomation;
 
 		#endregion

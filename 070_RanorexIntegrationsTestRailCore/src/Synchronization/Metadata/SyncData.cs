@@ -106,8 +106,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization.Metadata
         /// </summary>
         public void UpdateTestRailIds(IReadOnlyDictionary<TestRailId, TestRailId> idMappings)
         {
-            var items = All.Select(i => i.TestRail).Concat(new[] { TestRailProject })
-                .Where(i => i != null).Distinct().ToList();
+            var items = Distinct(All.Select(i => i.TestRail).Concat(new[] { TestRailProject }));
             foreach (var item in items)
             {
                 var parentId = item.ParentId;
@@ -127,7 +126,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization.Metadata
         /// </summary>
         public void UpdateRanorexIds(IReadOnlyDictionary<SuperId, SuperId> idMappings)
         {
-            var items = All.Select(i => i.Ranorex).Where(i => i != null).Distinct().ToList();
+            var items = Distinct(All.Select(i => i.Ranorex));
             foreach (var item in items)
             {
                 var parentId = item.ParentIdentifier;
@@ -140,6 +139,22 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization.Metadata
                     item.ParentIdentifier = newParentId;
                 }
             }
+        }
+
+        /// <summary>
+        /// Each item once (by reference), so an id is replaced only once even where items are shared.
+        /// </summary>
+        private static List<T> Distinct<T>(IEnumerable<T> items) where T : class
+        {
+            var result = new List<T>();
+            foreach (var item in items)
+            {
+                if (item != null && !result.Any(i => ReferenceEquals(i, item)))
+                {
+                    result.Add(item);
+                }
+            }
+            return result;
         }
     }
 }

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using Ranorex.Contracts.Integrations.Studio.Types;
 using Ranorex.Integrations.TestRail.Core.RestApi.Model;
 
@@ -14,10 +15,13 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization.Metadata
             TestRail = testRail;
         }
 
+        [JsonIgnore]
         public RxBaseType Ranorex { get; set; }
 
+        [JsonIgnore]
         public TestRailItem TestRail { get; set; }
 
+        [JsonIgnore]
         public bool HasAllInfos => Ranorex != null && TestRail != null;
 
         /// <summary>

@@ -1,0 +1,173 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Security;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Ranorex.Common.Extensions;
+using Ranorex.Common.Threading;
+using Ranorex.Common.Types;
+using Ranorex.Contracts.Credential;
+using Ranorex.Contracts.Integrations;
+using Ranorex.Contracts.Integrations.Studio;
+using Ranorex.Contracts.Integrations.Studio.Types;
+using Ranorex.Core.Reporting;
+using Ranorex.Core.Reporting.Activities.Integrations;
+using Ranorex.Integrations.TestRail.Core.Extensions;
+using Ranorex.Integrations.TestRail.Core.RestApi;
+using Ranorex.Integrations.TestRail.Core.RestApi.Model;
+using Ranorex.Integrations.TestRail.Core.Synchronization;
+using Ranorex.Integrations.TestRail.Core.Synchronization.Metadata;
+using Ranorex.Libs.LightInject;
+using Xunit;
+using Server = TestRailServer.TestRailServer;
+
+namespace Ranorex.Integrations.TestRail.Tests
+{
+    /// <summary>
+    /// The TestRail integration against the stand-in server, composed as a test run composes it
+    /// (the core's locator with the integration's composition root). One class: the tests share the
+    /// process-wide locator and the sync data file beside the test assembly.
+    /// </summary>
+    public class TestRailIntegrationTests : IDisposable
+    {
+        private const string User = "tester@example.com";
+        private const string Password = "s3cret";
+
+        private static readonly StudioHost studio = new StudioHost();
+        private readonly Server server;
+
+        static TestRailIntegrationTests()
+        {
+            // the studio stands where the IDE hands in its own; without it the core registers one with no solution
+            Libs.Services.Locator.RegisterInstance<IIntegrationStudioService>(studio);
+            Bootstrapper.SetupCore();
+        }
+
+        public TestRailIntegrationTests()
+        {
+            server = new Server(User, Password).Start();
+            Store.Destroy();
+        }
+
+        public void Dispose()
+        {
+            Store.Destroy();
+            server.Dispose();
+        }
+
+        private static IDataStore<SyncData> Store => Libs.Services.Locator.GetInstance<IDataStore<SyncData>>();
+
+        private static SecureString Secure(string text) => new NetworkCredential(string.Empty, text).SecurePassword;
+
+        [Fact]
+        public void ReportingService_PostsResultsOfAReportToANewRun()
+        {
+            // a project with a suite and an automated case on the server, linked to a studio suite in the sync data
+            var api = TestRailApiWrapper.Create(server.BaseUri, User, Secure(Password));
+            var project = api.AddProjectAsync(new Project { Name = "Shop", Suite_mode = 3 }).Result;
+            var suite = api.AddSuiteAsync(new TestRailProjectId(project.Id.Value), new Suite { Name = "Smoke" }).Result;
+            var section = api.AddSectionAsync(new TestRailProjectId(project.Id.Value), new Section { Name = "Smoke", Suite_id = suite.Id }).Result;
+            var passing = api.AddCaseAsync(new TestRailSectionId(section.Id.Value), new Case { Title = "Login", Custom_automation_type = 1 }).Result;
+            var failing = api.AddCaseAsync(new TestRailSectionId(section.Id.Value), new Case { Title = "Checkout", Custom_automation_type = 1 }).Result;
+
+            var rxSuite = new RxTestSuite { Name = "Smoke", StudioIdentifier = SuperId.NewRootId(Guid.NewGuid()) };
+            var rxLogin = new RxTestCase { Name = "Login", StudioIdentifier = SuperId.NewId(rxSuite.StudioIdentifier, Guid.NewGuid()) };
+            var rxCheckout = new RxTestCase { Name = "Checkout", StudioIdentifier = SuperId.NewId(rxSuite.StudioIdentifier, Guid.NewGuid()) };
+            var trProject = project.ToTrWrapperType();
+            Store.Save(new SyncData(
+                new SyncInfo[]
+                {
+                    new TestSuiteSyncInfo(rxSuite, suite.ToTrWrapperType()),
+                    new CaseSyncInfo(rxLogin, passing.ToTrWrapperType()),
+                    new CaseSyncInfo(rxCheckout, failing.ToTrWrapperType()),
+                },
+                trProject, null, null, null));
+
+            var factory = Libs.Services.Locator.GetInstance<IReportingServiceBuilderFactory>();
+            var reporting = factory.Create(User, Secure(Password), false, false)
+                .CreateNew(rxSuite, new[] { rxLogin, rxCheckout }, "Nightly");
+            reporting.QueueResults(new IResult[]
+            {
+                new IntegratableResult(rxLogin.StudioIdentifier, ActivityStatus.Success, TimeSpan.FromSeconds(2),
+                    "<activity type=\"test case\" displayName=\"Login\" result=\"Success\"/>", "Login", "Login"),
+                new IntegratableResult(rxCheckout.StudioIdentifier, ActivityStatus.Failed, TimeSpan.FromSeconds(3),
+                    "<activity type=\"test case\" displayName=\"Checkout\" result=\"Failed\"><item level=\"Failure\" category=\"Validation\"><message>Total is 0.00</message></item></activity>",
+                    "Checkout", "Checkout"),
+            });
+            var result = reporting.End();
+
+            Assert.True(result.Success, string.Join("; ", result.ExResults.Select(e => e.Message)));
+            var run = server.Runs.Single();
+            Assert.Equal("Nightly", (string)run["name"]);
+            Assert.Equal(new[] { passing.Id.Value, failing.Id.Value }, run["case_ids"].Select(id => (int)id).OrderBy(i => i));
+            var posted = server.Results.Where(r => (int)r["run_id"] == (int)run["id"]).ToDictionary(r => (int)r["case_id"]);
+            Assert.Equal(ResultStatusId.Passed, (int)posted[passing.Id.Value]["status_id"]);
+            Assert.Equal(ResultStatusId.Failed, (int)posted[failing.Id.Value]["status_id"]);
+            Assert.Equal("0h 0m 3s", (string)posted[failing.Id.Value]["elapsed"]);
+            Assert.Contains("[Failure] Validation: Total is 0.00", (string)posted[failing.Id.Value]["comment"]);
+        }
+
+        [Fact]
+        public void ReportingServiceFactory_WrongPassword_FailsWithTheServersLoginError()
+        {
+            var project = TestRailApiWrapper.Create(server.BaseUri, User, Secure(Password))
+                .AddProjectAsync(new Project { Name = "Shop", Suite_mode = 3 }).Result;
+            Store.Save(new SyncData(new SyncInfo[0], project.ToTrWrapperType(), null, null, null));
+
+            var factory = Libs.Services.Locator.GetInstance<IReportingServiceBuilderFactory>();
+            var ex = Assert.Throws<InvalidOperationException>(() => factory.Create(User, Secure("wrong"), false, false));
+
+            Assert.Contains("Login to TestRail failed", ex.Message);
+            Assert.Contains("Authentication failed", ex.Message);
+            Assert.Empty(server.Runs);
+        }
+
+        [Fact]
+        public async Task SynchronizationService_ExportsATestSuiteAndReadsItBack()
+        {
+            var solution = new RxSolution { Name = "Shop", StudioIdentifier = SuperId.NewRootId(Guid.NewGuid()) };
+            var project = new RxProject { Name = "ShopTests", StudioIdentifier = SuperId.NewId(solution.StudioIdentifier, Guid.NewGuid()), ParentIdentifier = solution.StudioIdentifier };
+            var suite = new RxTestSuite { Name = "Smoke", StudioIdentifier = SuperId.NewId(project.StudioIdentifier, Guid.NewGuid()), ParentIdentifier = project.StudioIdentifier };
+            var login = new RxTestCase { Name = "Login", StudioIdentifier = SuperId.NewId(suite.StudioIdentifier, Guid.NewGuid()), ParentIdentifier = suite.StudioIdentifier };
+            var checkout = new RxTestCase { Name = "Checkout", StudioIdentifier = SuperId.NewId(suite.StudioIdentifier, Guid.NewGuid()), ParentIdentifier = suite.StudioIdentifier };
+            suite.ChildItems = new RxTestSuiteItem[] { login, checkout };
+            project.TestSuites.Add(suite);
+            solution.RxProjects = new[] { project };
+            studio.Solution = solution;
+
+            var sync = new SynchronizationLogicFactory(studio).CreateSynchronization(new Credentials(User, Password, server.BaseUri));
+            Assert.Same(ValidationResult.Ok, await sync.ValidatePrerequisites());
+            await sync.SyncToTestRailAsync(null, solution, IntervalProgress<string>.CreateRootTask(new Name("Export")), new[] { suite });
+
+            // read back through the integration: the project, its suite and the suite's cases
+            var stored = Store.Load();
+            var infos = (await sync.GetTestRailProjectInfos()).ToList();
+            var info = Assert.Single(infos);
+            Assert.Equal("Shop", info.Name);
+            Assert.Equal(stored.TestRailProject.Id, info.Id);
+            var dataAccess = new SynchronizationLogicFactory(studio).CreateTestRailDataAccess(new Credentials(User, Password, server.BaseUri));
+            var trProject = await dataAccess.GetProjectAsync(info);
+            var trSuite = Assert.Single(trProject.TestSuites);
+            Assert.Equal("Smoke", trSuite.Name);
+            var cases = (await dataAccess.GetTestCasesForSuiteAsync(info, trSuite.Id)).ToList();
+            Assert.Equal(new[] { "Checkout", "Login" }, cases.Select(c => c.Name).OrderBy(n => n));
+            Assert.All(cases, c => Assert.True(c.IsAutomated));
+            // the stored sync data links each studio case to the case the server created
+            Assert.Equal(
+                cases.Select(c => c.Id).OrderBy(id => id.Value),
+                stored.Cases.Where(c => c.Ranorex != null).Select(c => c.TestRail.Id).OrderBy(id => id.Value));
+            Assert.True(sync.IsSynched(suite));
+        }
+
+        /// <summary>
+        /// The IDE's part (an open solution) for the synchronization; the rest as in a test run.
+        /// </summary>
+        private sealed class StudioHost : NoIntegrationStudioService, IIntegrationStudioService
+        {
+            public RxSolution Solution { get; set; }
+
+            Opt<RxSolution> IIntegrationStudioService.GetCurrentlyOpenRxSolution() => Solution.ToOpt();
+        }
+    }
+}
