@@ -9,7 +9,7 @@ using Ranorex.Integrations.ADO.DataStore;
 using Ranorex.Integrations.ADO.ViewModels;
 using Ranorex.Integrations.ADO.Views;
 using Ranorex.Integrations.Services;
-using Ranorex.Libs.Services;
+using static Ranorex.Libs.Services;
 
 namespace Ranorex.Integrations.ADO;
 
