@@ -44,3 +44,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO")]
 [assembly: InternalsVisibleTo("Ranorex.PluginLoading.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
+[assembly: InternalsVisibleTo("TestExecMonitor")]
+[assembly: InternalsVisibleTo("TestExecMonitor.Tests")]

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Threading;
 
 using Ranorex.Common.Extensions;
-using Ranorex.Core.Controls.TestProgressProvider;
+using static Ranorex.Core.Controls.TestProgressProvider;
 using TestExecMonitor.ViewModels;
 
 namespace TestExecMonitor
@@ -38,7 +38,7 @@ namespace TestExecMonitor
                 Window dialog;
                 switch (providerParams.Mode)
                 {
-                    case ProgressMode.Default:
+                    case ProgressMode.TestSuite:
                         dialog = new ProgressDialog();
                         break;
 

@@ -36,7 +36,7 @@ namespace TestExecMonitor
                 return StringResources.NoPauseKeySetText;
 
             return TextMessage();
-            string TextMessage() => (testState != PauseStatus.Running)
+            string TextMessage() => (testState != PauseStatus.NotPaused)
                 ? string.Format(StringResources.PressToResumeText1A, pauseKey)
                 : string.Format(StringResources.PressToPauseText1A, pauseKey);
         };

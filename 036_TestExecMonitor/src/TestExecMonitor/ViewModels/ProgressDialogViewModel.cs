@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Windows;
 
+using Ranorex.Core;
 using Ranorex.Core.Recorder;
 
 using TestExecMonitor.ReplayProxy;
