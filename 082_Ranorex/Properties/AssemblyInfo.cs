@@ -39,3 +39,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO")]
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Tests")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.ADO.Tests")]

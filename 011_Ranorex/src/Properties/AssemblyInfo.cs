@@ -47,3 +47,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.PluginLoading.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Tests")]
+[assembly: InternalsVisibleTo("TestExecMonitor")]
+[assembly: InternalsVisibleTo("TestExecMonitor.Tests")]
