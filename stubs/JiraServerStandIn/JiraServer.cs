@@ -69,6 +69,12 @@ namespace JiraServerStandIn
             }
         }
 
+        /// <summary>Copies of the projects as the server keeps them.</summary>
+        public IList<JObject> Projects
+        {
+            get { lock (sync) return projects.Select(p => (JObject)p.DeepClone()).ToList(); }
+        }
+
         /// <summary>Copies of the issues as the server keeps them.</summary>
         public IList<JObject> Issues
         {

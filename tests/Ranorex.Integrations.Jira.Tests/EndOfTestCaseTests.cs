@@ -70,6 +70,26 @@ namespace Ranorex.Integrations.Jira.Tests
         }
 
         [Fact]
+        public void AFailedTestCaseGetsALinkForCreatingAnIssueByHandInItsReport()
+        {
+            var settings = JiraSettings.FromDto(Libs.Services.Locator.GetInstance<IDataStore<JiraSettingsDto>>("KeepVariablesJiraDataStore").Load());
+            settings.UpdateIssueSettings.Enabled = false;
+            settings.CreateLinkSettings.Enabled = true;
+            Libs.Services.Locator.GetInstance<IDataStore<JiraSettingsDto>>("KeepVariablesJiraDataStore").Save(settings.ToDto());
+            StartRun("tester", "s3cret");
+
+            var failed = RunTestCase(new TestCaseNode { Name = "Checkout" }, TestResult.Failed, "Cart empty");
+            var passed = RunTestCase(new TestCaseNode { Name = "Search" }, TestResult.Passed, null);
+
+            var project = server.Projects.Single();
+            var bug = project["issueTypes"].Single(t => (string)t["name"] == "Bug");
+            Assert.Equal($"{server.Url}CreateIssueDetails!init.jspa?pid={project["id"]}&issuetype={bug["id"]}&summary=Ranorex%2Btest%2Bcase%2BCheckout",
+                failed.CustomProperties["JiraManControlLink"], ignoreCase: true);
+            Assert.False(passed.CustomProperties.ContainsKey("JiraManControlLink"));
+            Assert.Empty(server.Issues);
+        }
+
+        [Fact]
         public void AWrongPasswordIsRefusedAndNoIssueIsCreated()
         {
             StartRun("tester", "wrong");
@@ -106,7 +126,7 @@ namespace Ranorex.Integrations.Jira.Tests
             new SetupJiraIntegration().Run();
         }
 
-        private void RunTestCase(TestCaseNode testCase, TestResult result, string failure)
+        private Activity RunTestCase(TestCaseNode testCase, TestResult result, string failure)
         {
             // one report and test suite for the process, as in a run with many test cases
             lock (ReportLock)
@@ -120,12 +140,14 @@ namespace Ranorex.Integrations.Jira.Tests
             }
 
             TestReport.BeginTestCaseContainer(testCase.Name);
+            var activity = ActivityStack.Current;
             if (failure != null)
                 Report.Failure("Validation", failure);
             else
                 Report.Success("Validation", "Logged in");
             TestReport.EndTestCaseContainer();
             Libs.Services.Locator.GetInstance<ITestSuiteMonitorSink>().TestCaseFinished(testCase, result);
+            return activity;
         }
 
         private static string Field(JObject issue, string name)
