@@ -52,7 +52,7 @@ namespace Ranorex.Controls
 		/// <summary>
 		/// Shows a text on the dialog; may be called from the worker thread.
 		/// </summary>
-		protected void UpdateText(string text)
+		protected internal void UpdateText(string text)
 		{
 			if (InvokeRequired)
 			{

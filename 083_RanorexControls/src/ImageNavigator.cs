@@ -8,6 +8,7 @@ using System.Windows.Forms;
 
 namespace Ranorex.Controls
 {
+    using Container = System.ComponentModel.Container;
     using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
     using MouseEventHandler = System.Windows.Forms.MouseEventHandler;
     /// <summary>
