@@ -25,7 +25,7 @@ namespace Ranorex.Integrations.ADO.Tests
 
         public TestCaseMapperTests()
         {
-            Bootstrap.Register(Locator);
+            new AdoCompositionRoot().Compose(Locator);
             server.AddProject("Shop");
         }
 

@@ -103,7 +103,7 @@ namespace Ranorex.Addins
             registry.Initialize(reg => reg.ServiceType == typeof(INotificationsService), (fac, obj) => ((NotificationService)obj).Initialize());
 
             SourceControlBoostrap(registry);
-            Ranorex.Integrations.ADO.Bootstrap.Register(registry);
+            new Ranorex.Integrations.ADO.AdoCompositionRoot().Compose(registry);
         }
         
         private static void SourceControlBoostrap(IServiceRegistry registry)

@@ -13,12 +13,6 @@ namespace Ranorex.Libs.LightInject
         IServiceRegistry Register<TService, TImplementation>(ILifetime lifetime)
             where TImplementation : TService;
 
-        /// <summary>
-        /// Registers under a name that only a lookup with the same name finds.
-        /// </summary>
-        IServiceRegistry Register<TService, TImplementation>(string serviceName)
-            where TImplementation : TService;
-
         IServiceRegistry Register<TService>();
 
         IServiceRegistry RegisterInstance<TService>(TService instance);

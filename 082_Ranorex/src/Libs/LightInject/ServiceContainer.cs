@@ -32,12 +32,6 @@ namespace Ranorex.Libs.LightInject
             return Register(typeof(TService), typeof(TImplementation), lifetime, null);
         }
 
-        public IServiceRegistry Register<TService, TImplementation>(string serviceName)
-            where TImplementation : TService
-        {
-            return Register(typeof(TService), typeof(TImplementation), null, null, serviceName);
-        }
-
         public IServiceRegistry Register<TService>()
         {
             return Register(typeof(TService), typeof(TService), null, null);
@@ -156,12 +150,10 @@ namespace Ranorex.Libs.LightInject
                 disposable.Dispose();
         }
 
-        private IServiceRegistry Register(Type serviceType, Type implementingType, ILifetime lifetime, object value,
-            string serviceName = "")
+        private IServiceRegistry Register(Type serviceType, Type implementingType, ILifetime lifetime, object value)
         {
             return Register(new ServiceRegistration
             {
-                ServiceName = serviceName,
                 ServiceType = serviceType,
                 ImplementingType = implementingType,
                 Lifetime = lifetime,
