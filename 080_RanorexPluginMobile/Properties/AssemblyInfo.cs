@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Ranorex.Controls")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Mobile.Tests")]

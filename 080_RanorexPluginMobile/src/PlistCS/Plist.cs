@@ -1,6 +1,8 @@
 // Stand-in for the PlistCS property-list reader/writer (its source is not in the tree and no registry
 // serves it): the calls the iOS instrumentation makes, handing on to plist-cil.
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Text;
 using Claunia.PropertyList;
@@ -16,7 +18,29 @@ namespace PlistCS {
 		/// Reads an XML or binary property list into dictionaries, lists, strings, numbers, dates and byte arrays.
 		/// </summary>
 		public static object readPlist( Stream stream, plistType type ) {
-			return PropertyListParser.Parse( stream ).ToObject();
+			return Unwrap( PropertyListParser.Parse( stream ) );
+		}
+
+		/// <summary>
+		/// PlistCS's types: dictionaries as Dictionary&lt;string, object&gt;, arrays as List&lt;object&gt;, integers as int
+		/// where they fit.
+		/// </summary>
+		private static object Unwrap( NSObject value ) {
+			switch ( value ) {
+				case NSDictionary dictionary:
+					var dict = new Dictionary<string, object>();
+					foreach ( var entry in dictionary ) {
+						dict[entry.Key] = Unwrap( entry.Value );
+					}
+					return dict;
+				case NSArray array:
+					return array.Select( Unwrap ).ToList();
+				case NSNumber number when number.isInteger():
+					var integer = number.ToLong();
+					return integer >= int.MinValue && integer <= int.MaxValue ? (object)(int)integer : integer;
+				default:
+					return value.ToObject();
+			}
 		}
 
 		public static string writeXml( object value ) {

@@ -28,8 +28,8 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
         #region Internal Static Methods
         internal static uint GetUInt32(byte[] bytes)
         {
-            // Passes the host byte order, so this overload never swaps bytes.
-            return IosUtil.GetUInt32(bytes, BitConverter.IsLittleEndian);
+            // Reads big endian, the byte order of the code signing blobs that this overload reads.
+            return IosUtil.GetUInt32(bytes, false);
         }
 
         internal static uint GetUInt32(byte[] bytes, bool littleEndian)
@@ -52,7 +52,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
 
         internal static ushort GetUInt16(byte[] bytes)
         {
-            return IosUtil.GetUInt16(bytes, BitConverter.IsLittleEndian);
+            return IosUtil.GetUInt16(bytes, false);
         }
 
         internal static ushort GetUInt16(byte[] bytes, bool littleEndian)
@@ -73,7 +73,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
 
 		internal static ulong GetUInt64(byte[] bytes)
 		{
-			return IosUtil.GetUInt64(bytes, BitConverter.IsLittleEndian);
+			return IosUtil.GetUInt64(bytes, false);
 		}
 
 		internal static ulong GetUInt64(byte[] bytes, bool littleEndian)

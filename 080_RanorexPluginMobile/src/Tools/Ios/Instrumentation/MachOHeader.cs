@@ -143,6 +143,10 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
                 command.Save();
                 commandStart += command.Size;
             }
+            foreach (var signature in GetCommands<CodeSignatureCommand>())
+            {
+                signature.SaveData();
+            }
         }
 
         /// <summary>
