@@ -277,11 +277,11 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
                 "127.0.0.1",
                 EndpointInformation.DefaultDiscoveryPort,
                 EndpointInformation.DefaultDevicePort,
-                usbPortForwardIPv6: false,
-                isUsbConnected: false,
+                enabled: true,
+                discoverable: false,
                 platform: Platform.GetIOSDefault(),
-                type: RemoteConnectionType.Usb,
-                serial: info.Udid);
+                rct: RemoteConnectionType.Usb,
+                metadata: info.Udid);
         }
 
         private static AppInformation EnumerateAppInfoToAppInformation(EnumerateAppInfo eai)
