@@ -44,6 +44,7 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.Qt", "qt", new[] { "qt", "qtweb" }, new[] { "qtweb", "win32" }),
             new PluginEntry("Ranorex.Plugin.Wpf", "wpf", new[] { "wpf" }, new[] { "win32" }, "PresentationCore"),
             new PluginEntry("Ranorex.Plugin.Wpf.Core", "wpf.core", new[] { "wpf.core" }, new[] { "win32" }, "PresentationCore"),
+            new PluginEntry("Ranorex.Plugin.Mobile", "mobile", new[] { "mobile" }, new[] { "win32" }, "PresentationFramework"),
         };
 
         public sealed class PluginEntry
