@@ -45,6 +45,7 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.Wpf", "wpf", new[] { "wpf" }, new[] { "win32" }, "PresentationCore"),
             new PluginEntry("Ranorex.Plugin.Wpf.Core", "wpf.core", new[] { "wpf.core" }, new[] { "win32" }, "PresentationCore"),
             new PluginEntry("Ranorex.Plugin.Cef", "cefweb", new[] { "cefweb" }, new[] { "win32", "wpf", "wpf.core", "winforms", "qt", "java" }),
+            new PluginEntry("Ranorex.Plugin.Mobile", "mobile", new[] { "mobile" }, new[] { "win32" }, "PresentationFramework"),
         };
 
         public sealed class PluginEntry
