@@ -340,7 +340,7 @@ namespace Ranorex.Controls
         public void InsertNode(InsertionInfo info, TestSuiteEntry nodeToInsert, bool updateUndoStack = true)
         {
             treeModel.InsertNode(nodeToInsert, info.InsertionParent.TestSuiteNode, info.InsertionIndex, false);
-            SelectTestingItem(tvModuleGroups, nodeToInsert);
+            SelectTestingItem(tvModuleGroups, nodeToInsert, false);
             OnModuleGroupsEditorChanged(updateUndoStack);
         }
 
@@ -452,7 +452,7 @@ namespace Ranorex.Controls
                     {
                         leafs.Add(nodeEntry as TestModuleLeaf);
                     }
-                    leafs.AddDescendantEntries(nodeEntry as TestSuiteEntryContainer);
+                    TestSuiteEntryHierarchy.AddDescendantEntries(leafs, nodeEntry as TestSuiteEntryContainer);
                 }
             }
 
@@ -472,7 +472,7 @@ namespace Ranorex.Controls
         private void InserModuleGroupAndNotifyEditorChanged(ModuleGroupNode newModuleGroup, TestSuiteNode parentNode, int index, bool notifyEditorChanged)
         {
             treeModel.InsertNode(newModuleGroup, parentNode, index, false);
-            SelectTestingItem(tvModuleGroups, newModuleGroup);
+            SelectTestingItem(tvModuleGroups, newModuleGroup, false);
             OnModuleGroupsEditorChanged(notifyEditorChanged);
         }
 

@@ -26,17 +26,17 @@ namespace Ranorex.Controls
         {
             InitializeComponent();
 
-            this.nodeModuleGroup.DrawText += this.nodeModuleGroup_DrawText;
+            this.nodeModuleGroup.DrawText += nodeModuleGroup_DrawText;
             this.nodeModuleGroup.IsEditEnabledValueNeeded += this.nodeModuleGroup_IsEditEnabledValueNeeded;
             this.nodeModuleGroup.ChangesApplied += this.nodeModuleGroup_ChangesApplied;
-            this.nodeDataBinding.DrawText += this.nodeDataBinding_DrawText;
+            this.nodeDataBinding.DrawText += nodeDataBinding_DrawText;
             this.nodeDataBinding.ToolTipProvider = new NodeBindingToolTipProvider();
             this.nodeTextBoxComment.ToolTipProvider = new TestSuiteCommentToolTipProvider();
             this.nodeTextBoxComment.CreateEditorEvent += this.nodeTextBoxComment_CreateEditorEvent;
-            this.nodeTextBoxComment.DrawText += this.nodeTextBoxComment_DrawText;
+            this.nodeTextBoxComment.DrawText += nodeTextBoxComment_DrawText;
             this.nodeTextBoxComment.EditorHided += this.nodeTextBoxComment_EditorHided;
             this.nodeTextBoxComment.IsEditEnabledValueNeeded += this.nodeTextBoxComment_IsEditEnabledValueNeeded;
-            this.nodeIcon.ValueNeeded += this.nodeIcon_ValueNeeded;
+            this.nodeIcon.ValueNeeded += nodeIcon_ValueNeeded;
             this.ItemDrag += this.ModuleGroupsTreeView_ItemDrag;
             this.NodeMouseDoubleClick += this.ModuleGroupsTreeView_NodeMouseDoubleClick;
         }

@@ -31,6 +31,7 @@ using Ranorex.Core.Utils.IO;
 using Ranorex.Libs;
 using Ranorex.Libs.Domain;
 using Ranorex.Libs.FormsTheme;
+using Ranorex.Libs.LightInject;
 using static Ranorex.Libs.Services;
 using Ranorex.Libs.Xml;
 using SWF = System.Windows.Forms;
@@ -602,7 +603,7 @@ namespace Ranorex.Controls
 			foreach (TestModuleLeaf module in selectedEntries)
 			{
 				//create copy of each module, to retain proper order to be possibly undone
-				var moduleCopy = (TestModuleLeaf)module.CreateCopy(module.Root);
+				var moduleCopy = (TestModuleLeaf)TestSuiteEntryUtil.CreateCopy(module, module.Root);
 
 				//insert the new module copy into the list that is inserted into ModuleGroup
 				modules.Add(moduleCopy);
@@ -667,7 +668,7 @@ namespace Ranorex.Controls
 		{
 			nodeToInsert.CheckNotNull(nameof(nodeToInsert));
 
-			this.TestingTreeView.ExpandNode(info.InsertionParent.TreeNodeAdv);
+			TestingTreeView.ExpandNode(info.InsertionParent.TreeNodeAdv);
 
 			// the checkstate to use for the parent
 			var parentCheckState = (info.InsertionParent.TestSuiteEntry as ICheckableEntryHost)
@@ -822,7 +823,7 @@ namespace Ranorex.Controls
 			var container = entry as TestSuiteEntryContainer;
 			var module = new TestModuleLeaf();
 			while (container != null
-				&& !container.IsAddChildHierarchyAllowed(module).IsAllowed
+				&& !container.IsInsertChildHierarchyAllowed(module, container.Children.Count).IsAllowed
 				&& container.Children.Any()
 				&& node.Nodes.Any())
 			{
@@ -1428,7 +1429,7 @@ namespace Ranorex.Controls
 				this.MenuStripItems.Add(this.Editor.ContextMenuItemConvertSmartFolderToTestCase);
 
 				var scenario = ConvertSmartFolderToTestCaseViaXml.IsConversionAllowed((SmartFolderNode)this.SelectedEntry);
-				this.Editor.ContextMenuItemConvertSmartFolderToTestCase.Enabled = scenario != ConvertSmartFolderToTestCaseViaXml.ConversionScenarious.None;
+				this.Editor.ContextMenuItemConvertSmartFolderToTestCase.Enabled = scenario != ConvertSmartFolderToTestCaseViaXml.ConversionScenarious.ConversionNotPossible;
 				this.Editor.ContextMenuItemConvertSmartFolderToTestCase.Tag = scenario;
 			}
 
@@ -1454,7 +1455,7 @@ namespace Ranorex.Controls
 				var parentTestCase = TestSuiteEntryHierarchy.GetParentTestCase(this.SelectedEntry);
 				if (!this.IsModulesEditAllowed
 					|| parentTestCase == null
-					|| !parentTestCase.IsAddChildHierarchyAllowed(this.Editor.moduleLeaf).IsAllowed)
+					|| !parentTestCase.IsInsertChildHierarchyAllowed(this.Editor.moduleLeaf, parentTestCase.Children.Count).IsAllowed)
 					return;
 
 				this.Editor.AddMenuSeparator();
@@ -1899,7 +1900,7 @@ namespace Ranorex.Controls
 
 		private void contextMenuItemMoveToTeardown_Click(object sender, EventArgs e)
 		{
-			MoveTo(ModuleExecType.TearDown);
+			MoveTo(ModuleExecType.Teardown);
 		}
 
 		private void contextMenuItemMoveToParent_Click(object sender, EventArgs e)
@@ -1939,7 +1940,7 @@ namespace Ranorex.Controls
 						parentContainer.CreateSetupNodeIfNull();
 						parentContainer.SetupNode.AddChildInternal(module); //not undoable operation
 						break;
-					case ModuleExecType.TearDown:
+					case ModuleExecType.Teardown:
 						parentContainer.CreateTearDownNodeIfNull();
 						parentContainer.TearDownNode.AddChildInternal(module); //not undoable operation
 						break;
@@ -2268,7 +2269,7 @@ namespace Ranorex.Controls
 
 		private bool PickParentOfSelectedNode(ConvertSmartFolderToTestCaseViaXml.ConversionScenarious scenario)
 		{
-			return scenario == ConvertSmartFolderToTestCaseViaXml.ConversionScenarious.MoveIntoTestCase;
+			return scenario == ConvertSmartFolderToTestCaseViaXml.ConversionScenarious.ParentIsTestCase;
 		}
 
 		private void SetPlayButtonImages(RunContextInformation runContextInfo)

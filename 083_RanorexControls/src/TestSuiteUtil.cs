@@ -981,12 +981,12 @@ namespace Ranorex.Controls
             return somethingSelected;
         }
 
-        internal static void SetModuleEnableDisableStyle(Aga.Controls.Tree.NodeControls.DrawEventArgs e)
+        internal static void SetModuleEnableDisableStyle(this Aga.Controls.Tree.NodeControls.DrawEventArgs e)
         {
             SetModuleEnableDisableStyle(e, null);
         }
 
-        internal static void SetModuleEnableDisableStyle(Aga.Controls.Tree.NodeControls.DrawEventArgs e, NodeDataBindingTextBox dataBindingControl)
+        internal static void SetModuleEnableDisableStyle(this Aga.Controls.Tree.NodeControls.DrawEventArgs e, NodeDataBindingTextBox dataBindingControl)
         {
             TestModuleLeaf testModule = e.Node.ToTestSuiteEntry() as TestModuleLeaf;
 
@@ -1024,7 +1024,7 @@ namespace Ranorex.Controls
             }
         }
 
-        internal static void SetModuleGrayscaleIcon(Aga.Controls.Tree.NodeControls.NodeControlValueEventArgs e)
+        internal static void SetModuleGrayscaleIcon(this Aga.Controls.Tree.NodeControls.NodeControlValueEventArgs e)
         {
             // Tag is cast directly, so it must be a TestSuiteNode, and a null tag throws when
             // Entry is read.
@@ -1151,7 +1151,7 @@ namespace Ranorex.Controls
 			return width;
 		}
 
-        internal static void SetMultiLineComment(NodeTextEditorAdv.CreateEditorEventArgs e, TreeViewAdv treeView)
+        internal static void SetMultiLineComment(this NodeTextEditorAdv.CreateEditorEventArgs e, TreeViewAdv treeView)
         {
             INodeTextBoxControl nodeTextEditor = e.Editor;
             if (nodeTextEditor != null)
