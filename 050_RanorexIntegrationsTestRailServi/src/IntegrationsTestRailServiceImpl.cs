@@ -1,5 +1,4 @@
 using Ranorex.Contracts.Integrations;
-using Ranorex.Core.Scripting.Integrations;
 using Ranorex.Integrations.TestRail.Controls;
 using Ranorex.Integrations.TestRail.Core.Synchronization;
 using Ranorex.Integrations.TestRail.Core.Synchronization.Metadata;
@@ -12,7 +11,6 @@ using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Contracts.Integrations.Studio.Types;
 using Ranorex.Integrations.TestRail.Core.RestApi;
-using Ranorex.Integrations.TestRail.Core.Synchronization.Mapping;
 
 namespace Ranorex.Integrations.TestRail.Service
 {
