@@ -36,7 +36,8 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.Web", "web", new[] { "web" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.FirefoxWeb", "firefoxweb", new[] { "firefoxweb" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.ChromeWeb", "chromeweb", new[] { "chromeweb" }, new[] { "msaa", "win32" }),
-            new PluginEntry("Ranorex.Plugin.WebDriver", "webdriver", new[] { "webdriver" }, new string[0], "PresentationFramework"),
+            new PluginEntry("Ranorex.Plugin.WebDriver", "webdriver", new[] { "webdriver" }, new string[0], "PresentationFramework",
+                new[] { "WebDriver.Remote" }),
             new PluginEntry("Ranorex.Plugin.Java", "java", new[] { "java" }, new[] { "win32", "web", "chromeweb", "firefoxweb" }),
             new PluginEntry("Ranorex.Plugin.Sap", "sap", new[] { "sap" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.Flex", "flex", new[] { "flex" }, new[] { "web", "win32", "winforms" }),
@@ -45,13 +46,16 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.Wpf", "wpf", new[] { "wpf" }, new[] { "win32" }, "PresentationCore"),
             new PluginEntry("Ranorex.Plugin.Wpf.Core", "wpf.core", new[] { "wpf.core" }, new[] { "win32" }, "PresentationCore"),
             new PluginEntry("Ranorex.Plugin.Cef", "cefweb", new[] { "cefweb" }, new[] { "win32", "wpf", "wpf.core", "winforms", "qt", "java" }),
-            new PluginEntry("Ranorex.Plugin.Mobile", "mobile", new[] { "mobile" }, new[] { "win32" }, "PresentationFramework"),
+            new PluginEntry("Ranorex.Plugin.Mobile", "mobile", new[] { "mobile" }, new[] { "win32" }, "PresentationFramework",
+                new[] { "Mobile.Android.Remote", "Mobile.iOS.Remote" }),
         };
 
         public sealed class PluginEntry
         {
-            public PluginEntry(string assembly, string name, string[] flavors, string[] requiredFlavors, string windowsAssembly = null)
+            public PluginEntry(string assembly, string name, string[] flavors, string[] requiredFlavors, string windowsAssembly = null,
+                string[] remotePlugins = null)
             {
+                RemotePlugins = remotePlugins ?? new string[0];
                 WindowsAssembly = windowsAssembly;
                 Assembly = assembly;
                 Name = name;
@@ -64,6 +68,7 @@ namespace Ranorex.PluginLoading.Tests
             public string[] Flavors { get; }
             public string[] RequiredFlavors { get; }
             public string WindowsAssembly { get; }
+            public string[] RemotePlugins { get; }
 
             public override string ToString() { return Assembly; }
         }
@@ -129,9 +134,11 @@ namespace Ranorex.PluginLoading.Tests
                 return;
             }
             // a plug-in assembly may also hold remote plug-ins beside its flavor plug-in
-            var plugin = types
+            var plugins = types
                 .Where(t => typeof(Core.Plugin).IsAssignableFrom(t) && !t.IsAbstract)
-                .Select(Activator.CreateInstance).OfType<FlavorPlugin>().Single();
+                .Select(Activator.CreateInstance).ToList();
+            var plugin = plugins.OfType<FlavorPlugin>().Single();
+            Assert.Equal(entry.RemotePlugins, plugins.OfType<Core.Remote.RemotePlugin>().Select(p => p.Name).OrderBy(n => n, StringComparer.Ordinal));
 
             Assert.Equal(entry.Name, plugin.Name);
             Assert.Equal(entry.Flavors, plugin.Flavors.Select(f => f.Name));
