@@ -1,0 +1,97 @@
+// Stand-in of the IDE host's add-in tree (ICSharpCode.Core, the IDE framework the add-ins plug into; no registry serves
+// it): reads an .addin manifest (<Runtime><Import assembly="..."/></Runtime>, <Path name="..."> with <Class id="..."
+// class="..."/> items and <ConditionEvaluator name="..." class="..."/>), loads the imported assemblies from the
+// manifest's folder and creates the classes of a path by name.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+
+namespace ICSharpCode.Core
+{
+    public static class AddInTree
+    {
+        static readonly List<Assembly> assemblies = new List<Assembly>();
+        static readonly Dictionary<string, List<XElement>> paths = new Dictionary<string, List<XElement>>();
+        static readonly Dictionary<string, IConditionEvaluator> conditionEvaluators = new Dictionary<string, IConditionEvaluator>();
+
+        public static void Load(string addInFileName)
+        {
+            var root = XDocument.Load(addInFileName).Root;
+            var folder = Path.GetDirectoryName(Path.GetFullPath(addInFileName));
+            foreach (var import in root.Elements("Runtime").Elements("Import"))
+            {
+                var assembly = Assembly.LoadFrom(Path.Combine(folder, (string)import.Attribute("assembly")));
+                assemblies.Add(assembly);
+                foreach (var evaluator in import.Elements("ConditionEvaluator"))
+                {
+                    conditionEvaluators[(string)evaluator.Attribute("name")] = (IConditionEvaluator)CreateObject((string)evaluator.Attribute("class"));
+                }
+            }
+            foreach (var path in root.Elements("Path"))
+            {
+                var name = (string)path.Attribute("name");
+                if (!paths.TryGetValue(name, out var items))
+                {
+                    paths[name] = items = new List<XElement>();
+                }
+                items.AddRange(path.Elements());
+            }
+        }
+
+        public static object CreateObject(string className)
+        {
+            foreach (var assembly in assemblies)
+            {
+                var type = assembly.GetType(className);
+                if (type != null)
+                {
+                    return Activator.CreateInstance(type, true);
+                }
+            }
+            throw new TypeLoadException("Class " + className + " is in no imported assembly of the add-in tree");
+        }
+
+        public static List<T> BuildItems<T>(string path, object caller)
+        {
+            var result = new List<T>();
+            if (paths.TryGetValue(path, out var items))
+            {
+                foreach (var item in items)
+                {
+                    Build(item, caller, result);
+                }
+            }
+            return result;
+        }
+
+        static void Build<T>(XElement item, object caller, List<T> result)
+        {
+            if (item.Name == "Condition")
+            {
+                var name = (string)item.Attribute("name");
+                var condition = new Condition(name, item.Attributes().ToDictionary(a => a.Name.LocalName, a => a.Value));
+                if (!conditionEvaluators.TryGetValue(name, out var evaluator))
+                {
+                    throw new InvalidOperationException("No condition evaluator " + name);
+                }
+                if (evaluator.IsValid(caller, condition))
+                {
+                    foreach (var child in item.Elements())
+                    {
+                        Build(child, caller, result);
+                    }
+                }
+                return;
+            }
+            var created = CreateObject((string)item.Attribute("class"));
+            if (created is ICommand command)
+            {
+                command.Owner = caller;
+            }
+            result.Add((T)created);
+        }
+    }
+}

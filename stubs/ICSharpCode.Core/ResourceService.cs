@@ -1,0 +1,43 @@
+// Stand-in of the IDE host's resource service (ICSharpCode.Core, the IDE framework the add-ins plug into; no registry
+// serves it): holds the string and image resource tables that add-ins register and looks names up in them.
+using System.Collections.Generic;
+using System.Reflection;
+using System.Resources;
+
+namespace ICSharpCode.Core
+{
+    public static class ResourceService
+    {
+        static readonly List<ResourceManager> strings = new List<ResourceManager>();
+        static readonly List<ResourceManager> images = new List<ResourceManager>();
+
+        public static void RegisterStrings(string baseResourceName, Assembly assembly)
+        {
+            strings.Add(new ResourceManager(baseResourceName, assembly));
+        }
+
+        public static void RegisterImages(string baseResourceName, Assembly assembly)
+        {
+            images.Add(new ResourceManager(baseResourceName, assembly));
+        }
+
+        public static string GetString(string name)
+        {
+            foreach (var manager in strings)
+            {
+                try
+                {
+                    var value = manager.GetString(name);
+                    if (value != null)
+                    {
+                        return value;
+                    }
+                }
+                catch (MissingManifestResourceException)
+                {
+                }
+            }
+            throw new ResourceNotFoundException(name);
+        }
+    }
+}
