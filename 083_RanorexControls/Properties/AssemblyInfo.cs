@@ -2,3 +2,4 @@ using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.Jira")]
+[assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]

@@ -14,7 +14,7 @@ namespace Ranorex.Addins.Integrations
 		#region IConditionEvaluator Implementation
 		public bool IsValid(object owner, Condition condition)
 		{
-			var url = PropertyService.Get<Uri>(testRailUrlKey, null);
+			var url = ICSharpCode.Core.PropertyService.Get<Uri>(testRailUrlKey, null);
 			if (url == null) {
 				return false;
 			}
