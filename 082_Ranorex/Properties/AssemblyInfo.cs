@@ -40,3 +40,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO.Tests")]
+[assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]
