@@ -14,6 +14,7 @@ using Ranorex.Integrations.ADO.Resources;
 using Ranorex.Integrations.Services;
 using Ranorex.Mvvm.ViewModels.Navigation;
 using ICSharpCode.Core;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace Ranorex.Integrations.ADO.ViewModels;
 

@@ -9,6 +9,7 @@ using System.Windows;
 using System.Windows.Input;
 using Microsoft.Win32;
 using ICSharpCode.Core;
+using ICommand = System.Windows.Input.ICommand;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
 using Ranorex.Contracts.Integrations;
