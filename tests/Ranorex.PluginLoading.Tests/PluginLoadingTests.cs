@@ -37,7 +37,7 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.FirefoxWeb", "firefoxweb", new[] { "firefoxweb" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.ChromeWeb", "chromeweb", new[] { "chromeweb" }, new[] { "msaa", "win32" }),
             new PluginEntry("Ranorex.Plugin.WebDriver", "webdriver", new[] { "webdriver" }, new string[0], "PresentationFramework",
-                new[] { "WebDriver.Remote" }),
+                new[] { "webdriver.remote" }),
             new PluginEntry("Ranorex.Plugin.Java", "java", new[] { "java" }, new[] { "win32", "web", "chromeweb", "firefoxweb" }),
             new PluginEntry("Ranorex.Plugin.Sap", "sap", new[] { "sap" }, new[] { "win32" }),
             new PluginEntry("Ranorex.Plugin.Flex", "flex", new[] { "flex" }, new[] { "web", "win32", "winforms" }),
@@ -47,7 +47,7 @@ namespace Ranorex.PluginLoading.Tests
             new PluginEntry("Ranorex.Plugin.Wpf.Core", "wpf.core", new[] { "wpf.core" }, new[] { "win32" }, "PresentationCore"),
             new PluginEntry("Ranorex.Plugin.Cef", "cefweb", new[] { "cefweb" }, new[] { "win32", "wpf", "wpf.core", "winforms", "qt", "java" }),
             new PluginEntry("Ranorex.Plugin.Mobile", "mobile", new[] { "mobile" }, new[] { "win32" }, "PresentationFramework",
-                new[] { "Mobile.Android.Remote", "Mobile.iOS.Remote" }),
+                new[] { "mobile.android.remote", "mobile.ios.remote" }),
         };
 
         public sealed class PluginEntry
