@@ -214,9 +214,14 @@ namespace ALVEZO.Gng.Wrapper.DBI
             return GngRegistryMacroResult.MACRO_SUCCESS;
         }
 
-        private GngMediaTask ReadTask(Guid mediaChannel, string task)
+        /// <summary>The task settings node of a media channel (created when missing); null for an unknown channel.</summary>
+        private GngRegNode TaskNode(Guid mediaChannel, string task)
         {
-            var node = FindNode(mediaChannel)?.GetSubNode(task, true);
+            return FindNode(mediaChannel)?.GetSubNode(task, true);
+        }
+
+        private static GngMediaTask ReadTask(GngRegNode node)
+        {
             return new GngMediaTask
             {
                 MediaTaskMode = node != null && node.ReadBool("Enabled") ? GngMediaTaskMode.Enabled : GngMediaTaskMode.Disabled,
@@ -224,9 +229,8 @@ namespace ALVEZO.Gng.Wrapper.DBI
             };
         }
 
-        private GngRegistryMacroResult WriteTask(Guid mediaChannel, string task, GngMediaTask mediaTask)
+        private static GngRegistryMacroResult WriteTask(GngRegNode node, GngMediaTask mediaTask)
         {
-            var node = FindNode(mediaChannel)?.GetSubNode(task, true);
             if (node == null) return GngRegistryMacroResult.MACRO_NOTFOUND;
             node.WriteBool("Enabled", mediaTask.MediaTaskMode == GngMediaTaskMode.Enabled);
             node.WriteString("FrameDistance", mediaTask.DefaultTask.FrameDistanceInMilliseconds.ToString(CultureInfo.InvariantCulture));
@@ -235,14 +239,15 @@ namespace ALVEZO.Gng.Wrapper.DBI
 
         public GngRegistryMacroResult GetLiveStreamSettings(Guid mediaChannel, Guid timeRange, out GngMediaTask mediaTask, out bool isExtensionNode)
         {
-            mediaTask = ReadTask(mediaChannel, "LiveStream");
+            var node = TaskNode(mediaChannel, "LiveStream");
+            mediaTask = ReadTask(node);
             isExtensionNode = false;
-            return Found(FindNode(mediaChannel));
+            return Found(node);
         }
 
         public GngRegistryMacroResult SetLiveStreamSettings(Guid mediaChannel, Guid timeRange, GngMediaTask mediaTask, bool isExtensionNode)
         {
-            return WriteTask(mediaChannel, "LiveStream", mediaTask);
+            return WriteTask(TaskNode(mediaChannel, "LiveStream"), mediaTask);
         }
 
         public GngRegistryMacroResult GetPermanentRecordingSettings(Guid mediaChannel, Guid timeRange, out GngMediaTask mediaTask, out uint divisor)
@@ -252,16 +257,17 @@ namespace ALVEZO.Gng.Wrapper.DBI
 
         public GngRegistryMacroResult GetPermanentRecordingSettings(Guid mediaChannel, out GngMediaTask mediaTask, out uint divisor)
         {
-            mediaTask = ReadTask(mediaChannel, "PermanentRecording");
-            divisor = (uint)(FindNode(mediaChannel)?.GetSubNode("PermanentRecording", true).ReadLong("Divisor") ?? 0);
-            return Found(FindNode(mediaChannel));
+            var node = TaskNode(mediaChannel, "PermanentRecording");
+            mediaTask = ReadTask(node);
+            divisor = (uint)(node?.ReadLong("Divisor") ?? 0);
+            return Found(node);
         }
 
         public GngRegistryMacroResult SetPermanentRecordingSettings(Guid mediaChannel, Guid timeRange, GngMediaTask mediaTask, bool isExtensionNode, uint divisor)
         {
-            var result = WriteTask(mediaChannel, "PermanentRecording", mediaTask);
-            FindNode(mediaChannel)?.GetSubNode("PermanentRecording", true).WriteString("Divisor", divisor.ToString(CultureInfo.InvariantCulture));
-            return result;
+            var node = TaskNode(mediaChannel, "PermanentRecording");
+            node?.WriteString("Divisor", divisor.ToString(CultureInfo.InvariantCulture));
+            return WriteTask(node, mediaTask);
         }
 
         public GngRegistryMacroResult GetHardwareModules(out List<Guid> modules)

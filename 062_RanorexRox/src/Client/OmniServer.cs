@@ -84,14 +84,15 @@ namespace Ranorex.Rox.Client
                 throw new InvalidOperationException("The code-intelligence server is not running.");
 
             var requestSeq = Interlocked.Increment(ref seq);
-            var requests = body is MultiRequest multi ? multi.requests.ToList() : new List<Shared.Protocol.Request> { body };
+            var multi = body as MultiRequest;
+            var requests = multi != null ? multi.requests.ToList() : new List<Shared.Protocol.Request> { body };
             foreach (var request in requests.OfType<FileRequestWithProgress>().Where(r => r.Progress != null))
             {
                 request.SequenceId = Interlocked.Increment(ref seq);
                 progresses[request.SequenceId] = request.Progress;
             }
 
-            RequestPacket packet = body is MultiRequest
+            RequestPacket packet = multi != null
                 ? new MultiRequestPacket { Arguments = requests }
                 : (RequestPacket)new SingleRequestPacket { Arguments = body };
             packet.Type = "request";

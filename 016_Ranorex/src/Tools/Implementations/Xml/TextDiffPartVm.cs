@@ -21,7 +21,15 @@ namespace Ranorex.Tools.Implementations.Xml
             Node = node;
             Name = node == null ? string.Empty : (node.Attributes.TryGetValue("name", out var name) ? name : node.Name);
             Text = node == null ? string.Empty : node.Render().ToXmlString();
-            OpenFileCommand = new DelegateCommand(
+            OpenFileCommand = CreateOpenFileCommand(node, filePath);
+        }
+
+        /// <summary>
+        /// Opens the side's file at the node in the external editor; not available for a side without the node.
+        /// </summary>
+        public static DelegateCommand CreateOpenFileCommand(Node<XmlNode> node, AbsoluteFilePath filePath)
+        {
+            return new DelegateCommand(
                 () => SvcContainer.Locator.GetInstance<IOpenFileExternalService>().Open(node, filePath),
                 () => node != null && filePath != null);
         }

@@ -19,7 +19,7 @@ namespace Ranorex.Tools.ViewModels.Implementations.Runtime
         public StructuredDiffPartVm(Node<XmlNode> node, AttributeMergeConflict attributeConflict, AbsoluteFilePath filePath,
             Func<Node<XmlNode>, AttributeMergeConflict, IReadOnlyDictionary<string, string>> getAttributes)
         {
-            OpenFileCommand = new TextDiffPartVm(node, filePath).OpenFileCommand;
+            OpenFileCommand = TextDiffPartVm.CreateOpenFileCommand(node, filePath);
             if (node == null)
                 return;
 
