@@ -31,7 +31,17 @@ namespace Settings
             PluginManager.Instance.SuppressLoadingOfDefaultPlugins = true;
             // Default plugins load only when a licence is already valid; zero durations mean no
             // waiting, so without a licence the dialog still opens, just without them.
-            if (ElementEngine.WaitForValidLicense(Duration.Zero, Duration.Zero))
+            bool licensed;
+            try
+            {
+                licensed = ElementEngine.WaitForValidLicense(Duration.Zero, Duration.Zero);
+            }
+            catch (TypeInitializationException)
+            {
+                // the licensing system refused when the engine started: no valid licence either
+                licensed = false;
+            }
+            if (licensed)
                 PluginManager.Instance.LoadDefaultPlugins();
 
             var form = new ConfigurationDialog();

@@ -1359,7 +1359,7 @@ namespace Ranorex.Controls
             {
                 public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
                 {
-                    var wrapper = (PluginSettingsWrapper)context.Instance;
+                    var wrapper = (PluginSettingsWrapper)(context?.Instance ?? value);
                     var properties = new List<PropertyDescriptor>();
                     foreach (var param in wrapper.ConfigurationParams)
                     {

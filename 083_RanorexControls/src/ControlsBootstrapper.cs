@@ -23,7 +23,8 @@ namespace Ranorex
 			if (!controlsSetUp) {
 				controlsSetUp = true;
 				Services.Locator.Register<IThemeInitializer, ControlsThemeInit> ();
-				Services.Locator.RegisterInstance<IWhitelistingService> (new WhitelistingService (() => Configuration.Current));
+				IWhitelistingService whitelisting = null;
+				Services.Locator.Register<IWhitelistingService> (f => whitelisting ?? (whitelisting = new WhitelistingService (() => Configuration.Current)));
 				Services.Locator.Register<IAggregateOverlayService, AggregateOverlayService> (new PerContainerLifetime ());
 				Services.Locator.Register<IResourceResolver, ResourceResolver> (new PerContainerLifetime ());
 			}

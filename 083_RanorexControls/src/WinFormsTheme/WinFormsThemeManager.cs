@@ -147,6 +147,10 @@ public static class WinFormsThemeManager
 
     public static void SetupTheming()
     {
+        if (!WpfAvailable)
+        {
+            return;
+        }
         TelemetryControlsService.AskForConfirmation();
         if (FeatureFlags.TurnOffTheLights)
         {
@@ -161,6 +165,10 @@ public static class WinFormsThemeManager
             WpfThemeManager.ActivateTheme(Themes.Default);
         }
     }
+
+    // The consent window and the WPF theme need WPF, which not every runtime has (Mono has none).
+    private static bool WpfAvailable =>
+        System.Type.GetType("System.Windows.Window, PresentationFramework, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35") != null;
 
     public static void Apply(Control c, bool recursive = true, params Control[] toIgnore)
     {
