@@ -805,7 +805,7 @@ namespace Ranorex.Controls
                     else if (findOptions.DownsizeTargetCosts !=
                              (double)(numericUpDownImagingDownsizeTargetCosts.Value * DownsizeTargetCostsMultiplicator))
                         isDirty = true;
-                    else if (findOptions.Preprocessing != (Preprocessings)flagsEnumEditorImagingPreprocessing.Value)
+                    else if (findOptions.Preprocessing != (Preprocessings)(flagsEnumEditorImagingPreprocessing.Value ?? findOptions.Preprocessing))
                         isDirty = true;
                     else if (findOptions.Similarity != (double)numericUpDownImagingSimilarity.Value)
                         isDirty = true;
