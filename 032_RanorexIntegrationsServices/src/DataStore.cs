@@ -71,7 +71,7 @@ namespace Ranorex.Integrations.Services
         {
         }
 
-        protected AbsoluteFilePath ResolveStoreLocation(IFileSystemService fileSystem, IIntegrationStudioService studio, out bool inSolution)
+        protected internal AbsoluteFilePath ResolveStoreLocation(IFileSystemService fileSystem, IIntegrationStudioService studio, out bool inSolution)
         {
             var solutionDir = studio.GetCurrentlyOpenRxSolutionDirPath();
             inSolution = solutionDir.HasValue;

@@ -267,6 +267,12 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap Error48 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Error48", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap ExpanderClosed16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("ExpanderClosed16", resourceCulture)));
@@ -348,6 +354,12 @@ namespace Ranorex.Controls {
         internal static System.Drawing.Bitmap Info16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Info16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Info48 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Info48", resourceCulture)));
             }
         }
         
@@ -915,6 +927,42 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap TestRail_IconSmartFolder24 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("TestRail_IconSmartFolder24", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap TestRail_IconSmartFolder24_DT {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("TestRail_IconSmartFolder24_DT", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap TestRail_IconTestCase24 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("TestRail_IconTestCase24", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap TestRail_IconTestCase24_DT {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("TestRail_IconTestCase24_DT", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap TestRail_IconTestSuite24 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("TestRail_IconTestSuite24", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap TestRail_IconTestSuite24_DT {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("TestRail_IconTestSuite24_DT", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap TestSuite_AddRun16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("TestSuite_AddRun16", resourceCulture)));
@@ -1133,6 +1181,12 @@ namespace Ranorex.Controls {
         internal static System.Drawing.Bitmap DataBinding_RunIteration16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("DataBinding_RunIteration16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Warning48 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Warning48", resourceCulture)));
             }
         }
         

@@ -32,7 +32,7 @@ namespace Ranorex.Integrations.TestRail.Controls.Helper
                 string.Format(TestRailErrorResources.ErrorViewModelBaseCaption1A, mode),
                 GetSingleSuiteErrorText(projectSuiteMode),
                 Severity.Error,
-                forceShowDialog: true);
+                shouldCloseParent: true);
         }
 
         public static void ShowRestClientError(this ErrorViewModel errorViewModel, ClientException clientEx)
@@ -65,7 +65,7 @@ namespace Ranorex.Integrations.TestRail.Controls.Helper
                 TestRailErrorResources.UnknownErrorCaption,
                 ex.Message,
                 Severity.Error,
-                forceShowDialog: true);
+                shouldCloseParent: true);
         }
 
         public static void ShowHttpError(this ErrorViewModel errorViewModel, HttpRequestException httpException)
@@ -74,7 +74,7 @@ namespace Ranorex.Integrations.TestRail.Controls.Helper
                 httpException.Message,
                 httpException.ToReadableErrorMessage(),
                 Severity.Error,
-                forceShowDialog: true);
+                shouldCloseParent: true);
         }
 
         public static void ShowValidationError(this ErrorViewModel errorViewModel, ValidationResult validation)
@@ -83,7 +83,7 @@ namespace Ranorex.Integrations.TestRail.Controls.Helper
                 validation.Message,
                 validation.Detail,
                 Severity.Error,
-                forceShowDialog: true);
+                shouldCloseParent: true);
         }
 
         private static string ToReadableErrorMessage(this HttpRequestException exc)

@@ -19,7 +19,7 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
             HasError = hasError;
         }
 
-        public void SetError(string caption, string message, Severity severity, bool shouldCloseParent)
+        public void SetError(string caption, string message, Severity severity, bool shouldCloseParent = false)
         {
             SetError(shouldCloseParent, new OverlayMessageViewModel(severity, caption, message));
         }

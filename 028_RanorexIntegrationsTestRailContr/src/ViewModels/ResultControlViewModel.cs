@@ -56,11 +56,11 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
         {
             // The automation field note is shown only for changes made on the desktop side.
             AutomationFieldInfoIsShown = true;
-            var casesCreated = studioChanges.Changes.Where(c => c.Operation == Change.ChangeType.Added).Where(c => c.Item is RxTestCase || c.Item is RxTestSuite).Select(c => new SyncChangeViewModel(c.Item.Name));
+            var casesCreated = studioChanges.Changes.Where(c => c.Operation == Change.ChangeType.Create).Where(c => c.Item is RxTestCase || c.Item is RxTestSuite).Select(c => new SyncChangeViewModel(c.Item.Name));
             CreatedCases = new ObservableCollection<SyncChangeViewModel>(casesCreated);
-            var casesRemoved = studioChanges.Changes.Where(c => c.Operation == Change.ChangeType.Deleted).Where(c => c.Item is RxTestCase || c.Item is RxTestSuite).Select(c => new SyncChangeViewModel(c.Item.Name));
+            var casesRemoved = studioChanges.Changes.Where(c => c.Operation == Change.ChangeType.Delete).Where(c => c.Item is RxTestCase || c.Item is RxTestSuite).Select(c => new SyncChangeViewModel(c.Item.Name));
             RemovedCases = new ObservableCollection<SyncChangeViewModel>(casesRemoved);
-            var casesUpdated = studioChanges.Changes.Where(c => c.Operation == Change.ChangeType.Modified).Where(c => c.Item is RxTestCase || c.Item is RxTestSuite).Select(c => new SyncChangeViewModel(c.Item.Name));
+            var casesUpdated = studioChanges.Changes.Where(c => c.Operation == Change.ChangeType.Update).Where(c => c.Item is RxTestCase || c.Item is RxTestSuite).Select(c => new SyncChangeViewModel(c.Item.Name));
             UpdatedCases = new ObservableCollection<SyncChangeViewModel>(casesUpdated);
         }
 
@@ -70,13 +70,13 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
         private void FillSyncChanges(TestRailChangeCollection testRailChangeCollection)
         {
             AutomationFieldInfoIsShown = false;
-            var casesCreated = testRailChangeCollection.Changes.Where(c => c.Operation == Change.ChangeType.Added).Where(c => c.Item is Core.RestApi.Model.TestRailCase || c.Item is Core.RestApi.Model.TestRailSuite).Select(c => new SyncChangeViewModel(c.Item.Name));
+            var casesCreated = testRailChangeCollection.Changes.Where(c => c.Operation == Change.ChangeType.Create).Where(c => c.Item is Core.RestApi.Model.TestRailCase || c.Item is Core.RestApi.Model.TestRailSuite).Select(c => new SyncChangeViewModel(c.Item.Name));
             CreatedCases = new ObservableCollection<SyncChangeViewModel>(casesCreated);
 
-            var casesRemoved = testRailChangeCollection.Changes.Where(c => c.Operation == Change.ChangeType.Deleted).Where(c => c.Item is Core.RestApi.Model.TestRailCase || c.Item is Core.RestApi.Model.TestRailSuite).Select(c => new SyncChangeViewModel(c.Item.Name));
+            var casesRemoved = testRailChangeCollection.Changes.Where(c => c.Operation == Change.ChangeType.Delete).Where(c => c.Item is Core.RestApi.Model.TestRailCase || c.Item is Core.RestApi.Model.TestRailSuite).Select(c => new SyncChangeViewModel(c.Item.Name));
             RemovedCases = new ObservableCollection<SyncChangeViewModel>(casesRemoved);
 
-            var casesUpdate = testRailChangeCollection.Changes.Where(c => c.Operation == Change.ChangeType.Modified).Where(c => c.Item is Core.RestApi.Model.TestRailCase || c.Item is Core.RestApi.Model.TestRailSuite).Select(c => new SyncChangeViewModel(c.Item.Name));
+            var casesUpdate = testRailChangeCollection.Changes.Where(c => c.Operation == Change.ChangeType.Update).Where(c => c.Item is Core.RestApi.Model.TestRailCase || c.Item is Core.RestApi.Model.TestRailSuite).Select(c => new SyncChangeViewModel(c.Item.Name));
             UpdatedCases = new ObservableCollection<SyncChangeViewModel>(casesUpdate);
         }
 

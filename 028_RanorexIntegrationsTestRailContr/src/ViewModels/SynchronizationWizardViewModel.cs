@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Ranorex.Common.Extensions;
 using Ranorex.Mvvm.Commands;
 using System;
-using Ranorex.Integrations.TestRail.Controls.UI;
 using Ranorex.Integrations.TestRail.Controls.Helper;
 using Ranorex.Common.Validation;
 using Ranorex.Common;
@@ -252,7 +251,7 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
             Pages = new ObservableCollection<WizardBaseViewModel>
             {
                 new WizardWelcomeViewModel(),
-                new WizardConnectViewModel(syncLogicFactory, credentialsProvider, testRailUrlHistory, isWelcomeWizard: true){ WizardViewModel = this },
+                new WizardConnectViewModel(syncLogicFactory, credentialsProvider, testRailUrlHistory, isWizard: true){ WizardViewModel = this },
                 new WizardDataReferenceViewModel(this, syncLogicFactory, telemetry)
             };
 

@@ -1,5 +1,4 @@
 using Ranorex.Common;
-using Ranorex.Integrations.TestRail.Controls.UI;
 using Ranorex.Integrations.TestRail.Core;
 using Ranorex.Mvvm;
 using System.Threading.Tasks;

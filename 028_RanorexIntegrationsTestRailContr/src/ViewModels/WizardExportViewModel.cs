@@ -8,14 +8,13 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
     using Ranorex.Contracts.Integrations.Studio.Types;
     using Ranorex.Contracts.Core.Telemetry;
     using Ranorex.Integrations.TestRail.Core;
-    using Ranorex.Integrations.TestRail.Core.RestApi.Exception;
+    using Ranorex.Integrations.TestRail.Core.Extensions;
     using Ranorex.Integrations.TestRail.Core.RestApi.Model;
     using Ranorex.Integrations.TestRail.Core.Resources;
     using Ranorex.Integrations.TestRail.Core.Synchronization;
     using Ranorex.Integrations.TestRail.Core.Synchronization.Metadata;
     using Ranorex.Integrations.TestRail.Core.Synchronization.Results;
     using Ranorex.Integrations.TestRail.Core.Telemetry;
-    using Ranorex.Integrations.TestRail.Core.Wizard;
     using Ranorex.Integrations.TestRail.Controls.Helper;
     using Ranorex.Mvvm.Commands;
     using Ranorex.Integrations.TestRail.Controls.Resources;
@@ -26,10 +25,7 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
     using System.Linq;
     using System.Threading.Tasks;
     using ViewModels.DataSelection.Enums;
-    using ViewModels.TestRail;
     using ViewModels.TreeView;
-    using Ranorex.Integrations.TestRail.Core.SynchronizationNext.Synchronization;
-    using Ranorex.Integrations.TestRail.Core.SynchronizationNext.Synchronization.SyncEngines;
 
     /// <summary>
     /// The <see cref="WizardExportViewModel"/> class represents the export wizard page.

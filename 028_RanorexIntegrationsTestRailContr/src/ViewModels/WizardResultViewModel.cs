@@ -84,8 +84,8 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
                 case ResultMode.Sync:
                     // Only added test cases are counted for telemetry; updates and deletions, and
                     // added items of other types, are not.
-                    int importCount = syncResults.StudioChanges.Changes.Count(c => c.Operation == Contracts.Integrations.Change.ChangeType.Add && c.Item is RxTestCase);
-                    int exportCount = syncResults.TestRailChanges.Changes.Count(c => c.Operation == Contracts.Integrations.Change.ChangeType.Add && c.Item is TestRailCase);
+                    int importCount = syncResults.StudioChanges.Changes.Count(c => c.Operation == Contracts.Integrations.Change.ChangeType.Create && c.Item is RxTestCase);
+                    int exportCount = syncResults.TestRailChanges.Changes.Count(c => c.Operation == Contracts.Integrations.Change.ChangeType.Create && c.Item is TestRailCase);
                     // Telemetry is tracked only in Sync mode; Import and Export modes report
                     // nothing.
                     telemetry.Track(TestRailTelemetry.Synchronization(importCount, exportCount));

@@ -28,7 +28,7 @@ namespace Ranorex.Integrations.TestRail.Controls.Views
             DataContext = synchronizationWizardViewModel;
         }
 
-        void HandleEscPressed(object sender, KeyEventArgs e)
+        void HandleEscPressed(object sender, System.Windows.Input.KeyEventArgs e)
         {
             if (e.Key == Key.Escape)
             {

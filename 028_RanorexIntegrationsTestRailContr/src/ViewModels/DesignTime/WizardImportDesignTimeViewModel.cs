@@ -19,8 +19,8 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels.DesignTime
             this.SelectedTestSuitesIsChecked  = false;
             this.Languages = new List<StudioProjectTypeViewModel>
             {
-                new StudioProjectTypeViewModel(StudioProjectType.Cs),
-                new StudioProjectTypeViewModel(StudioProjectType.Vb)
+                new StudioProjectTypeViewModel(StudioProjectType.CSharp),
+                new StudioProjectTypeViewModel(StudioProjectType.VB)
             };
             // The first language is preselected, so the choice in the designer shows C#.
             this.SelectedLanguage = this.Languages.FirstOrDefault();

@@ -7,7 +7,6 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels.TreeView
     using Ranorex.Common;
     using Ranorex.Common.Extensions;
     using Ranorex.Common.Validation;
-    using Ranorex.Integrations.Services.TreeView.ViewModels;
     using Ranorex.Mvvm;
 
     /// <summary>

@@ -4,7 +4,6 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels.TreeView
     using System.Collections.ObjectModel;
     using System.Linq;
 
-    using Ranorex.Integrations.Services.TreeView.ViewModels;
     using Ranorex.Mvvm;
 
     /// <summary>

@@ -24,7 +24,7 @@ namespace Ranorex.Integrations.TestRail.Controls.Views.TestRun
             DataContext = vm;
         }
 
-        void HandleEscPressed(object sender, KeyEventArgs e)
+        void HandleEscPressed(object sender, System.Windows.Input.KeyEventArgs e)
         {
             if (e.Key == Key.Escape)
             {

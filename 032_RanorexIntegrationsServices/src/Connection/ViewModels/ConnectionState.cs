@@ -3,18 +3,18 @@ namespace Ranorex.Integrations.Services.Connection.ViewModels
     public enum ConnectionState
     {
         Initial,
-        Disconnected,
-        Login,
-        LoginRequired,
+        Disconnected = Initial,
+        Login = Initial,
+        LoginRequired = Initial,
         Connecting,
-        Pending,
+        Pending = Connecting,
         Connected,
-        Success,
-        Successful,
-        LoginSuccess,
+        Success = Connected,
+        Successful = Connected,
+        LoginSuccess = Connected,
         Error,
-        Failed,
-        Failure,
-        LoginFailed
+        Failed = Error,
+        Failure = Error,
+        LoginFailed = Error
     }
 }

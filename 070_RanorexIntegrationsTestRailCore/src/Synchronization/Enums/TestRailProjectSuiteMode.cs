@@ -7,6 +7,10 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization.Enums
     {
         SingleRepository = 1,
         SingleRepositoryWithBaseline = 2,
+        SingleSuite = 1,
+        SingleSuiteBaseline = 2,
+        SingleSuiteAndBaselines = 2,
+        SingleSuiteWithMultipleBaselines = 2,
         MultipleTestSuites = 3
     }
 }

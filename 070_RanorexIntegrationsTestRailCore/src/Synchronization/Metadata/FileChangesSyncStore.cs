@@ -32,7 +32,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization.Metadata
         public void Save(SyncData data)
         {
             bool legacyFileFound;
-            var path = new FileInfo(DataStore<SyncData>.ResolveStoreLocation(fileSystemSvc, studioSvc, out legacyFileFound).Value);
+            var path = new FileInfo(((DataStore<SyncData>)store).ResolveStoreLocation(fileSystemSvc, studioSvc, out legacyFileFound).Value);
             if (!path.Exists || path.LastWriteTime <= saveTime)
             {
                 store.Save(data);
@@ -50,7 +50,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization.Metadata
         public SyncData Load()
         {
             bool legacyFileFound;
-            var path = new FileInfo(DataStore<SyncData>.ResolveStoreLocation(fileSystemSvc, studioSvc, out legacyFileFound).Value);
+            var path = new FileInfo(((DataStore<SyncData>)store).ResolveStoreLocation(fileSystemSvc, studioSvc, out legacyFileFound).Value);
             if (path.Exists)
             {
                 if (this.saveTime == DateTime.MinValue || path.LastWriteTime > this.saveTime)

@@ -1,0 +1,7 @@
+namespace Ranorex.Integrations.TestRail.Controls.ViewModels
+{
+    internal interface IHasCaption
+    {
+        string Caption { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ranorex.Integrations.TestRail.Controls.ViewModels.Interface
+{
+    internal interface IWizardImportExportViewModel
+    {
+    }
+}
