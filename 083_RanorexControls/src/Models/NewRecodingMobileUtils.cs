@@ -8,6 +8,7 @@ using Ranorex.Core.Remote.Service;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Remoting.RecordItems;
 using Ranorex.Core.Utils;
+using IRemoteEndpoint = Ranorex.Core.Remoting.IRemoteEndpoint;
 
 namespace Ranorex.Controls.Models
 {

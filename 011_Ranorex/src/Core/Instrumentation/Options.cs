@@ -21,7 +21,8 @@ namespace Ranorex.Core.Instrumentation
       EdgeChromium,
       FireFox,
       Flex,
-      Ios
+      Ios,
+      UIAutomation
     }
 
     protected const string OutFileHelpText = @"Sets a custom output location for the instrumented file. This can be a directory or a file path. Read/Write permission is required for this path. If a directory was specified,  " +

@@ -1,5 +1,4 @@
 using Ranorex.Common.Prism;
-using Ranorex.Controls.Instrumentation.ViewModels.Steps;
 
 namespace Ranorex.Controls.Instrumentation.Events
 {

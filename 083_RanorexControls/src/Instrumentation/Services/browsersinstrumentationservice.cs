@@ -63,13 +63,13 @@ namespace Ranorex.Controls.Instrumentation.Services
 
         public void ReceiveMessage(Message msg)
         {
-            if (msg.MessageType == MessageTypes.InstallationFailed)
+            if (msg.MessageType == MessageTypes.Error)
             {
                 BrowserDescription.InstrumentationStatus = InstrumentationStatus.Fail;
                 return;
             }
 
-            if (msg.MessageType == MessageTypes.InstallationCompleted)
+            if (msg.MessageType == MessageTypes.Success)
             {
                 if (BrowserDescription.CurrentStatus == BrowserStatus.ToBeInstalled)
                 {
@@ -160,7 +160,7 @@ namespace Ranorex.Controls.Instrumentation.Services
         {
             var opts = new EdgeChromiumOptions();
             opts.InstallMode = BrowserDescription.CurrentStatus == BrowserStatus.ToBeInstalled ?
-                EdgeChromiumOptions.InstallModes.Install : EdgeChromiumOptions.InstallModes.Uninstall;
+                EdgeChromiumOptions.InstallModes.MessageHostAndExtension : EdgeChromiumOptions.InstallModes.UninstallAll;
 
             BrowserWorker = new EdgeChromiumWorker(opts, true);
             ((IMessagePublisher)BrowserWorker).RegisterSubscriber(this);

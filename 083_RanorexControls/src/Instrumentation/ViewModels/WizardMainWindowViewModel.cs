@@ -5,7 +5,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Ranorex.Controls.Instrumentation.ViewModels.Pages;
-using Ranorex.Controls.WinApi;
 using Ranorex.Core;
 using Ranorex.Core.Instrumentation;
 using Ranorex.Core.Remoting;
@@ -13,11 +12,8 @@ using Ranorex.Controls.Instrumentation.Enums;
 using Ranorex.Controls.Instrumentation.Events;
 using Ranorex.Controls.Instrumentation.Helpers;
 using Ranorex.Core.Utils.Help;
-using Ranorex.Ipc.Server;
 using Ranorex.Core.Reporting;
-using Zalrorix.Data.Extensions;
 using NLog;
-using App = Ranorex.Controls.Instrumentation.Exports.Services.InstrumentationApp;
 
 namespace Ranorex.Controls.Instrumentation.ViewModels
 {
@@ -287,7 +283,7 @@ namespace Ranorex.Controls.Instrumentation.ViewModels
                     case RemotePlatform.Android:
                         CreateWizardStepsMobile(CommonOptions.Technologies.Android);
                         break;
-                    case RemotePlatform.IOS:
+                    case RemotePlatform.Ios:
                         CreateWizardStepsMobile(CommonOptions.Technologies.Ios);
                         break;
                     // Other platforms leave the page list unchanged.

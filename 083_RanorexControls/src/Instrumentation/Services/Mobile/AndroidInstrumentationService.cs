@@ -10,8 +10,8 @@ using Ranorex.Core;
 using Ranorex.Core.Instrumentation;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Remoting.RecordItems;
-using Ranorex.Plugin.Mobile.Technology;
 using Ranorex.Plugin.Mobile.Tools.Android.Instrumentation;
+using IRemoteEndpoint = Ranorex.Core.IRemoteEndpoint;
 
 namespace Ranorex.Controls.Instrumentation.Services.Mobile
 {
@@ -78,7 +78,7 @@ namespace Ranorex.Controls.Instrumentation.Services.Mobile
             {
                 OnPropertyChanged(nameof(JREInstalled));
                 callback?.Invoke();
-            });
+            }, null);
         }
 
         public void LoadAvailableEndoints(Action callback = null)
@@ -90,7 +90,7 @@ namespace Ranorex.Controls.Instrumentation.Services.Mobile
             {
                 OnPropertyChanged(nameof(AvailableEndpoints));
                 callback?.Invoke();
-            });
+            }, null);
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace Ranorex.Controls.Instrumentation.Services.Mobile
             var opion = new AndroidOptions();
             opion.SkipInstrumentation = true;
             opion.Device = SelectedEndpoint.DisplayName;
-            opion.DeployMode = AndroidOptions.DeploymentModes.Deploy;
+            opion.DeployMode = AndroidOptions.DeploymentModes.Auto;
             opion.AdditionalOptions[LaunchServiceKey] = "true";
             opion.SourceApk = appToInstall;
             var worker = RemoteServiceLocator.Instrumentation.CreateInstrumentationWorker(opion, backgroundWorker);
@@ -119,7 +119,7 @@ namespace Ranorex.Controls.Instrumentation.Services.Mobile
             var opion = new AndroidOptions();
             opion.SkipInstrumentation = true;
             opion.Device = SelectedEndpoint.DisplayName;
-            opion.DeployMode = AndroidOptions.DeploymentModes.Deploy;
+            opion.DeployMode = AndroidOptions.DeploymentModes.Auto;
             opion.UnInstallAppId = appPath;
             opion.SourceApk = string.Empty;
             var worker = RemoteServiceLocator.Instrumentation.CreateInstrumentationWorker(opion, backgroundWorker);
@@ -137,7 +137,7 @@ namespace Ranorex.Controls.Instrumentation.Services.Mobile
             var opion = AndroidOptions ?? new AndroidOptions();
             opion.InstrumentationOptions = options;
             opion.Device = SelectedEndpoint.DisplayName;
-            opion.DeployMode = options.SkipDeployment ? AndroidOptions.DeploymentModes.Instrument : AndroidOptions.DeploymentModes.Deploy;
+            opion.DeployMode = options.SkipDeployment ? AndroidOptions.DeploymentModes.NoDeploy : AndroidOptions.DeploymentModes.Auto;
             opion.SourceApk = InstrumentationApkPath;
             opion.SkipInstrumentation = options.SkipInstrumentation;
             AndroidOptions = opion;

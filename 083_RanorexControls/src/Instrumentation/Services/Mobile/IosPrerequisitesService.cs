@@ -11,13 +11,13 @@ using Ranorex.Controls.Instrumentation.Models;
 using Ranorex.Core;
 using Ranorex.Core.CmdLine;
 using Ranorex.Core.Instrumentation;
-using Ranorex.Core.IO;
 using Ranorex.Core.Messaging;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Remoting.RecordItems;
 using Ranorex.Plugin.Mobile.Discovery;
 using Ranorex.Plugin.Mobile.JalvaLor;
 using Ranorex.Plugin.Mobile.JalvaLor.Bridge;
+using IRemoteEndpoint = Ranorex.Core.IRemoteEndpoint;
 
 namespace Ranorex.Controls.Instrumentation.Services.Mobile
 {
@@ -66,7 +66,7 @@ namespace Ranorex.Controls.Instrumentation.Services.Mobile
             {
                 OnPropertyChanged(nameof(AvailableEndpoints));
                 callback?.Invoke();
-            });
+            }, null);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Ranorex.Controls.Instrumentation.Services.Mobile
 
             // SelectedAppToUninstall must be set whenever UninstallMobileApp is true.
             opion.AppId = UninstallMobileApp ? SelectedAppToUninstall.PlatformName : null;
-            _deployingWorker = RemoteServiceLocator.Instrumentation.CreateInstrumentationWorker(opion);
+            _deployingWorker = RemoteServiceLocator.Instrumentation.CreateInstrumentationWorker(opion, null);
             _deployingWorker.RegisterSubscriber(this);
             _deployingWorker.ProgressChanged += progressChanged;
             _deployingWorker.Run();
@@ -135,7 +135,7 @@ namespace Ranorex.Controls.Instrumentation.Services.Mobile
 
             _lastIosOptions.InstrumentationOptions = instrumentationCoptions;
 
-            _deployingWorker = RemoteServiceLocator.Instrumentation.CreateInstrumentationWorker(_lastIosOptions);
+            _deployingWorker = RemoteServiceLocator.Instrumentation.CreateInstrumentationWorker(_lastIosOptions, null);
             _deployingWorker.RegisterSubscriber(this);
             _deployingWorker.ProgressChanged += progressChanged;
             _deployingWorker.Run();
@@ -253,7 +253,7 @@ namespace Ranorex.Controls.Instrumentation.Services.Mobile
         {
             var pathService = RemoteServiceLocator.Instrumentation.CreatePathService();
             var iosUtil = RemoteServiceLocator.Instrumentation.CreateIosUtil();
-            return pathService.GetSpecialPath(RemotePlatform.iOS, iosUtil.IpaStore);
+            return pathService.GetSpecialPath(RemotePlatform.Ios, iosUtil.IpaStore);
         }
 
         public bool IsCorrectPassword()

@@ -3,11 +3,10 @@ using System.ComponentModel;
 using Ranorex.Controls.Instrumentation.Events;
 using Ranorex.Controls.Instrumentation.Interfaces.Mobile;
 using Ranorex.Mvvm.Commands;
+using Ranorex.Libs.LightInject;
 using Ranorex.Core.Repository;
 using Ranorex.Core;
-using Ranorex.Services;
 using Ranorex.Core.Instrumentation;
-using Zalrorix.Data.Extensions;
 using System.ComponentModel.Design;
 using NLog;
 
@@ -24,6 +23,18 @@ namespace Ranorex.Controls.Instrumentation.ViewModels.Pages
         #region Worker
         private BackgroundWorker Worker { get; set; }
         #endregion
+
+        public CheckJREInstalledPageViewModel()
+        {
+            _androidPrerequisitesService = Libs.Services.Locator.GetInstance<IAndroidInstrumentationService>();
+            Worker = new BackgroundWorker();
+            Worker.DoWork += Worker_DoWork;
+            ShowBackButton = false;
+            CurrentStep = WizardStep.ConfigurationStepTwo;
+            DisplayName = Properties.Resources.InstrumentMobileDeviceHeaderText;
+            HyperLinkText = Properties.Resources.InstrumentAndroidDevicesHyperLinkText;
+            HyperLinkUrl = Core.Utils.Help.HelpKeywords.InstrumentationWizardAndroidLatest;
+        }
 
         /// <summary>
         /// Raises no property notification here, unlike SearchCompleted.

@@ -9,7 +9,7 @@ using Ranorex.Controls.Instrumentation.Interfaces.Mobile;
 using Ranorex.Controls.Remote;
 using Ranorex.Core;
 using Ranorex.Core.Instrumentation;
-using Ranorex.Core.Instrumentation.CommonOptions;
+using static Ranorex.Core.Instrumentation.CommonOptions;
 using Ranorex.Core.Utils.Help;
 using Ranorex.Mvvm.Commands;
 using Size = System.Windows.Size;

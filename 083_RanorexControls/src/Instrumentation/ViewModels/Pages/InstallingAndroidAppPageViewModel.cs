@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using NLog;
+using Ranorex.Libs.LightInject;
 using Ranorex.Controls.Instrumentation.Events;
 using Ranorex.Controls.Instrumentation.Interfaces.Mobile;
 using Ranorex.Core.Instrumentation;
@@ -82,6 +83,18 @@ namespace Ranorex.Controls.Instrumentation.ViewModels.Pages
 
         BackgroundWorker Worker { get; set; }
 
+        public InstallingAndroidAppPageViewModel()
+        {
+            _androidPrerequisitesService = Libs.Services.Locator.GetInstance<IAndroidInstrumentationService>();
+            Worker = new BackgroundWorker { WorkerReportsProgress = true };
+            Worker.DoWork += Worker_DoWork;
+            IsLastPage = true;
+            CurrentStep = WizardStep.Finalization;
+            DisplayName = Resources.InstrumentMobileDeviceHeaderText;
+            HyperLinkText = Resources.InstrumentAndroidDevicesHyperLinkText;
+            HyperLinkUrl = HelpKeywords.InstrumentationWizardAndroidLatest;
+        }
+
         /// <inheritdoc />
         public override void OnMovedToThisPage()
         {
@@ -89,17 +102,17 @@ namespace Ranorex.Controls.Instrumentation.ViewModels.Pages
         }
 
         /// <summary>
-        /// Receives a <see cref="Message"/> and, when <see cref="Message.MessageType"/> is <see cref="MessageTypes.CommandFinished"/>
-        /// or <see cref="MessageTypes.UnexpectedError"/>, notifies view which installation is completed.
+        /// Receives a <see cref="Message"/> and, when <see cref="Message.MessageType"/> is <see cref="MessageTypes.Success"/>
+        /// or <see cref="MessageTypes.Error"/>, notifies view which installation is completed.
         /// </summary>
         /// <param name="msg">The message that was sent.</param>
         public void ReceiveMessage(Message msg)
         {
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                if (msg.MessageType == MessageTypes.CommandFinished || msg.MessageType == MessageTypes.UnexpectedError)
+                if (msg.MessageType == MessageTypes.Success || msg.MessageType == MessageTypes.Error)
                 {
-                    IsSuccessfullyInstalled = msg.MessageType != MessageTypes.UnexpectedError;
+                    IsSuccessfullyInstalled = msg.MessageType != MessageTypes.Error;
                     if (!IsSuccessfullyInstalled)
                     {
                         SetUpError();

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using NLog;
+using Ranorex.Libs.LightInject;
 using Ranorex.Controls.Instrumentation.Events;
 using Ranorex.Controls.Instrumentation.Interfaces.Mobile;
 using Ranorex.Core.Instrumentation;
@@ -81,6 +82,18 @@ namespace Ranorex.Controls.Instrumentation.ViewModels.Pages
 
         private BackgroundWorker Worker { get; set; }
 
+        public InstallingIosAppPageViewModel()
+        {
+            _prerequisitesService = Libs.Services.Locator.GetInstance<IIosPrerequisitesService>();
+            Worker = new BackgroundWorker { WorkerReportsProgress = true };
+            Worker.DoWork += Worker_DoWork;
+            IsLastPage = true;
+            CurrentStep = WizardStep.Finalization;
+            DisplayName = Resources.InstrumentMobileDeviceHeaderText;
+            HyperLinkText = Resources.InstrumentIosDevicesHyperLinkText;
+            HyperLinkUrl = HelpKeywords.InstrumentationWizardIosLatest;
+        }
+
         /// <inheritdoc />
         public override void OnMovedToThisPage()
         {
@@ -91,10 +104,10 @@ namespace Ranorex.Controls.Instrumentation.ViewModels.Pages
         {
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                if (msg.MessageType == MessageTypes.CommandFinished  || msg.MessageType == MessageTypes.UnexpectedError)
+                if (msg.MessageType == MessageTypes.Success  || msg.MessageType == MessageTypes.Error)
                 {
                     IsInstalling = false;
-                    IsSuccessfullyInstalled = msg.MessageType != MessageTypes.UnexpectedError;
+                    IsSuccessfullyInstalled = msg.MessageType != MessageTypes.Error;
                     if (!IsSuccessfullyInstalled)
                     {
                         SetUpError();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using Microsoft.Win32;
 using Ranorex.Mvvm.Commands;
+using Ranorex.Libs.LightInject;
 using Ranorex.Plugin.Mobile.JalvaLor.Bridge;
 using Ranorex.Controls.Instrumentation.Enums;
 using Ranorex.Controls.Instrumentation.Events;
@@ -9,7 +10,6 @@ using Ranorex.Controls.Instrumentation.Helpers;
 using Ranorex.Controls.Instrumentation.Interfaces.Mobile;
 using Ranorex.Controls.Instrumentation.Models;
 using Ranorex.Controls.Instrumentation.Views.Pages;
-using Ranorex.Controls.Instrumentation.Views.Windows;
 using Ranorex.Core.Instrumentation;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Remoting.RecordItems;
@@ -22,6 +22,25 @@ namespace Ranorex.Controls.Instrumentation.ViewModels.Pages
 		private readonly IAndroidInstrumentationService _androidInstrumentationService;
 
 		private bool _autoDetectParameters;
+
+		public InstrumentAndroidSettingsPageViewModel()
+		{
+			_androidInstrumentationService = Libs.Services.Locator.GetInstance<IAndroidInstrumentationService>();
+			_autoDetectParameters = InstrumentationSettingsHelper.GetConfig().AutoSettingsAdjustment;
+
+			IsMoveBackValid = true;
+			IsMoveNextValid = CanMoveToNextPageOSSpecificCheck(SettingsTab.MobileAppTesting);
+			NextButtonText = Properties.Resources.ButtonTextNext;
+
+			BeforeMoveBackCommand = JumpToChoosingDeviceScreen;
+
+			CurrentStep = WizardStep.Finalization;
+			DisplayName = Properties.Resources.InstrumentationWizardHeaderText;
+			HyperLinkText = Properties.Resources.InstrumentAndroidDevicesHyperLinkText;
+			HyperLinkUrl = HelpKeywords.InstrumentationWizardAndroidLatest;
+			OpenSettingsWindowCommand = new DelegateCommand(new Action<object>(OpenSettingsWindow));
+			BrowseAPKPathCommand = new DelegateCommand(BrowseAPKPath);
+		}
 
 		public bool HideUninstall { get; set; }
 

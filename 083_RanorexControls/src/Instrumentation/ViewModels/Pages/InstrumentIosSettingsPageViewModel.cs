@@ -10,7 +10,6 @@ using Ranorex.Controls.Instrumentation.Interfaces.Mobile;
 using Ranorex.Controls.Instrumentation.Models;
 using Ranorex.Controls.Properties;
 using Ranorex.Controls.Instrumentation.Views.Pages;
-using Ranorex.Controls.Instrumentation.Views.Windows;
 using Ranorex.Core.Instrumentation;
 using Ranorex.Core.Remoting;
 using Ranorex.Core.Utils.Help;
@@ -278,7 +277,7 @@ namespace Ranorex.Controls.Instrumentation.ViewModels.Pages
                 if (WrongPasswordDetected) return;
             }
             EventAggregator.GetEvent<GoToPageEvent>().Publish(
-                new GoToPageEvent.GoToPageEventArgs(new DeployingIosAppPageViewModel(), false));
+                new GoToPageEvent.GoToPageEventArgs(new InstallingIosAppPageViewModel(), false));
         }
 
         private bool IsValidExtension(string path, string expectedExtenstion)

@@ -31,7 +31,7 @@ namespace Ranorex.Controls.Instrumentation.ViewModels.Pages
 
 		private void ToggleIosSetup()
 		{
-			EventAggregator.GetEvent<PlatformSelectedEvent>().Publish(new PlatformSelectedEvent.PlatformSelectedEventArgs(RemotePlatform.iOS));
+			EventAggregator.GetEvent<PlatformSelectedEvent>().Publish(new PlatformSelectedEvent.PlatformSelectedEventArgs(RemotePlatform.Ios));
 			IsMoveNextValid = true;
 			EventAggregator.GetEvent<StepViewModelUpdatedEvent>().Publish();
 		}

@@ -32,7 +32,7 @@ namespace Ranorex.Controls.Instrumentation.Views.Pages
         {
             if (DataContext is AndroidSettingsPageViewModel viewModel)
             {
-                Ranorex.Controls.WinFormsTheme.WinFormsThemeManager.Apply(dataPropertyGrid, applyChildrenControls: true);
+                Ranorex.Controls.WinFormsTheme.WinFormsThemeManager.Apply(dataPropertyGrid, recursive: true);
 
                 dataPropertyGrid.SelectedObject = viewModel.InstrumentApkOptions;
                 dataPropertyGrid.ToolbarVisible = false;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Ranorex.Controls.Instrumentation.Events;
-using Ranorex.Utility;
 using Ranorex.Controls.Instrumentation.ViewModels.Pages;
 
 namespace Ranorex.Controls.Instrumentation.Views.Pages

@@ -1,4 +1,3 @@
-using Ranorex.Controls.Instrumentation.ViewModels.Pages.Mobile;
 
 namespace Ranorex.Controls.Instrumentation.Views.Pages
 {
