@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Controls")]
 [assembly: InternalsVisibleTo("Ranorex.Controls.Wpf")]
 [assembly: InternalsVisibleTo("Ranorex.Settings")]
+[assembly: InternalsVisibleTo("Ranorex.InstrumentationWizard")]
 [assembly: InternalsVisibleTo("Ranorex.Libs.SourceControl")]
 [assembly: InternalsVisibleTo("Ranorex.MagicMerger")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Win32")]

@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Core.Resolver")]
 [assembly: InternalsVisibleTo("Ranorex.Libs.Licensing")]
 [assembly: InternalsVisibleTo("Ranorex.Controls")]
+[assembly: InternalsVisibleTo("Ranorex.InstrumentationWizard")]
 [assembly: InternalsVisibleTo("Ranorex.Controls.Wpf")]
 [assembly: InternalsVisibleTo("Ranorex.Contracts")]
 [assembly: InternalsVisibleTo("Ranorex.AgentExecutor")]

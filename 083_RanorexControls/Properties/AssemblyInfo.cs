@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
+[assembly: InternalsVisibleTo("Ranorex.InstrumentationWizard")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.Jira")]
 [assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]

@@ -46,6 +46,8 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO")]
 [assembly: InternalsVisibleTo("Ranorex.PluginLoading.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
+[assembly: InternalsVisibleTo("Ranorex.InstrumentationWizard")]
+[assembly: InternalsVisibleTo("Ranorex.InstrumentationWizard.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Tests")]
 [assembly: InternalsVisibleTo("TestExecMonitor")]
 [assembly: InternalsVisibleTo("TestExecMonitor.Tests")]

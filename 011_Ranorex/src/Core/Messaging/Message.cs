@@ -23,5 +23,8 @@ namespace Ranorex.Core.Messaging
         public string MessageText { get; }
 
         public System.Exception Exception { get; }
+
+        /// <summary>The kind name of a <see cref="MessageTypes.Custom"/> message.</summary>
+        public string CustomMessageType { get; set; }
     }
 }

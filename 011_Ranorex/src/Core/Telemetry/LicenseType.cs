@@ -9,6 +9,10 @@ namespace Ranorex.Core.Telemetry
     /// <summary>
     /// Runtime free license, like Evaluation, Executiononly, EducationUse...
     /// </summary>
-    NonLicensed
+    NonLicensed,
+    /// <summary>
+    /// A released tool; sent as in the default case
+    /// </summary>
+    Release
   }
 }

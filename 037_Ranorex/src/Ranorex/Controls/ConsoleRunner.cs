@@ -21,19 +21,19 @@ namespace Ranorex.Controls
 			var prefix = String.Empty;
 			// Any other message type leaves the prefix empty, so the text is printed unprefixed.
 			switch (msg.MessageType) {
-				case MessageTypes.ERROR:
+				case MessageTypes.Error:
 					prefix = "ERROR: "; break;
-				case MessageTypes.INFO:
+				case MessageTypes.Info:
 					prefix = "INFO: "; break;
-				case MessageTypes.STATUS:
+				case MessageTypes.Status:
 					prefix = "STATUS: "; break;
-				case MessageTypes.SUCCESS:
+				case MessageTypes.Success:
 					prefix = "SUCCESS: "; break;
-				case MessageTypes.USER:
+				case MessageTypes.Custom:
 					// User messages carry their own kind name, printed as the prefix in place of a
 					// fixed label.
 					prefix = msg.CustomMessageType + ": "; break;
-				case MessageTypes.WARNING:
+				case MessageTypes.Warning:
 					prefix = "WARNING: "; break;
 			}
 

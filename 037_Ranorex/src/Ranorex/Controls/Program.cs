@@ -4,21 +4,19 @@ using System.Windows;
 using Ranorex.Controls.Utils;
 using Ranorex.Core;
 using Ranorex.Core.CmdLine;
-using Ranorex.Core.CommandLine;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.CommandLine;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Instrumentation;
 using Ranorex.Libs;
 using Ranorex.Libs.LightInject;
 using Ranorex.Controls.Instrumentation.ViewModels;
 using Ranorex.Controls.Instrumentation.Views;
-using Ranorex.Libs.Services;
 using Ranorex.Controls.Instrumentation;
 using Ranorex.Controls.Instrumentation.Interfaces;
 using Ranorex.Controls.Instrumentation.Services;
 using Ranorex.Controls.Instrumentation.Interfaces.Mobile;
 using Ranorex.Controls.Instrumentation.Services.Mobile;
 using Ranorex.Core.Testing;
-using Ranorex.Bootstrapper;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Core.Telemetry;
 using NLog;
@@ -77,9 +75,9 @@ namespace Ranorex.Controls {
 
 				// PerContainerLifetime keeps one instance of each service for the whole container,
 				// so the wizard's views share it.
-				Services.Locator.Register<IBrowsersInstrumentationService, BrowsersInstrumentationService>(new PerContainerLifetime());
-				Services.Locator.Register<IAndroidInstrumentationService, AndroidInstrumentationService>(new PerContainerLifetime());
-				Services.Locator.Register<IIosPrerequisitesService, IosPrerequisitesService>(new PerContainerLifetime());
+				Libs.Services.Locator.Register<IBrowsersInstrumentationService, BrowsersInstrumentationService>(new PerContainerLifetime());
+				Libs.Services.Locator.Register<IAndroidInstrumentationService, AndroidInstrumentationService>(new PerContainerLifetime());
+				Libs.Services.Locator.Register<IIosPrerequisitesService, IosPrerequisitesService>(new PerContainerLifetime());
 
 				// The WPF window runs inside a Windows Forms setup; Run blocks until the main
 				// window closes.
@@ -97,7 +95,7 @@ namespace Ranorex.Controls {
 			finally {
 				// Runs after a normal close and after an error alike; the null check covers a
 				// service that was never registered.
-				Services.Locator.GetInstance<ILifecycleService>()?.RaiseGracefulExit();
+				Libs.Services.Locator.GetInstance<ILifecycleService>()?.RaiseGracefulExit();
 			}
 		}
 	}
