@@ -57,7 +57,7 @@ namespace Ranorex.Controls.Models
             var deviceDisplayName = RemoveCurrentPrefix(runMobileApp.DeviceDisplayName);
             // Compares display names, so a second endpoint with the same name is not added.
             bool nameEqualAndNotInList = ep.RemoteInfo.DisplayName.Equals(deviceDisplayName) && !devices.Select(e => e.RemoteInfo.DisplayName).ToList().Contains(ep.RemoteInfo.DisplayName);
-            bool platformEqual = ep.RunningApp != null && ep.RunningApp.PlatformName == runMobileApp.AppArgs;
+            bool platformEqual = ep.RunningApp != null && ep.RunningApp.PlatformName == runMobileApp.AppName;
             if (priorSelectionNull && nameEqualAndNotInList && platformEqual && CheckVersionCompatibility(ep))
             {
               devices.Add(ep);
@@ -82,7 +82,7 @@ namespace Ranorex.Controls.Models
       {
         var ep = RemoteServiceLocator.Service.GetRemoteEndpointFromInfo (dlg.Selected);
         // Reconnects an endpoint not yet verified server side before its compatibility is checked.
-        if ((int) ep.Status < (int) RemoteEndpointStatus.ServerSideCompatibilityVerified)
+        if ((int) ep.Status < (int) ChannelState.DeviceConnected)
         {
           ep.Reconnect ();
         }
@@ -101,7 +101,7 @@ namespace Ranorex.Controls.Models
       if (errors.Count > 0)
       {
         var err = errors[0];
-        if (err.ErrorType == CompatibilityCheckError.ErrorTypes.Incompatible)
+        if (err.ErrorType == CompatibilityCheckError.ErrorTypes.Error)
         {
           ControlsUtil.ShowVersionIncompatibilityError (owner, err);
           return false;

@@ -146,7 +146,7 @@ namespace Ranorex.Controls.Models
     {
       // Compares the numeric values, so this relies on the enum order. Only endpoints at or beyond
       // ClientSideCompatibilityNotVerified are listed.
-      return RemoteServiceLocator.Service.AllKnownEndpoints.Where (e => (int) e.Status >= (int) RemoteEndpointStatus.ClientSideCompatibilityNotVerified).Select (d => d.RemoteInfo).ToList ();
+      return RemoteServiceLocator.Service.AllKnownEndpoints.Where (e => (int) e.Status >= (int) ChannelState.DeviceConnected).Select (d => d.RemoteInfo).ToList ();
     }
   }
 }

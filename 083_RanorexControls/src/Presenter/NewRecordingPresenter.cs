@@ -194,7 +194,7 @@ namespace Ranorex.Controls.Presenter
 						state.ChoosenApp = model.GetRxBrowserApp(state.ChoosenDevice);
 						if (state.ChoosenApp == null)
 						{
-							control.ShowFailure(Resources.NewRecordingRxBrowserNotFound);
+							control.ShowFailure(Resources.NewRecordingRxBrowserNotFound, null);
 							return;
 						}
 						controller.Close(DialogResult.OK);

@@ -34,6 +34,10 @@ namespace Ranorex.Core.Remoting
 			/// </summary>
 		  WiFiWithUsbSwitch = 6,
 			/// <summary>
+			/// A device whose app is driven by touch input only
+			/// </summary>
+		  Touch = 7,
+			/// <summary>
 			/// A device found on the network by discovery (same as WiFi)
 			/// </summary>
 		  Network = WiFi,

@@ -8,6 +8,7 @@ using Ranorex.Controls.Presenter;
 namespace Ranorex.Controls.Views.NewRecording
 {
     using Form = System.Windows.Forms.Form;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
     internal sealed partial class NewRecordingForm : Form, Components.IControlHost, INavigationControl
     {
         private readonly Controller controller;

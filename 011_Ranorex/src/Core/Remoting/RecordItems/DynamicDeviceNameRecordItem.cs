@@ -96,6 +96,17 @@ namespace Ranorex.Core.Remoting.RecordItems
 			}
 		}
 
+		/// <summary>
+		/// The device name within a display string of the current endpoint ("current (name)"); other names as they are.
+		/// </summary>
+		internal static string RemoveCurrentPrefix(string displayName)
+		{
+			var prefix = RemoteServiceLocator.CurrentEndpointString + " (";
+			if (displayName != null && displayName.StartsWith(prefix) && displayName.EndsWith(")"))
+				return displayName.Substring(prefix.Length, displayName.Length - prefix.Length - 1);
+			return displayName;
+		}
+
 		private string GetDynamicDisplayString()
 		{
 			var deviceName = RemoteServiceLocator.GetCurrentDeviceName();

@@ -4,5 +4,6 @@ namespace Ranorex.Core.Utils.IO
     {
         MobileDownloadArchive,
         Download,
+        MobileInstrumentation,
     }
 }

@@ -8,7 +8,8 @@ namespace Ranorex.Core.Utils.IO
 	{
 		private readonly Dictionary<RanorexUrl, string> map = new Dictionary<RanorexUrl, string>
 		{ { RanorexUrl.MobileDownloadArchive, "https://support.vendor.example/hc/en-us/articles/studio-downloads" },
-		  { RanorexUrl.Download, "https://support.vendor.example/hc/en-us/articles/studio-downloads" } };
+		  { RanorexUrl.Download, "https://support.vendor.example/hc/en-us/articles/studio-downloads" },
+		  { RanorexUrl.MobileInstrumentation, "https://support.vendor.example/hc/en-us/articles/mobile-instrumentation" } };
 
 		/// <summary>
 		/// Gets the Url instance of the specified url.

@@ -11,6 +11,7 @@ namespace Ranorex.Controls.Views.NewRecording.Pages
 {
     using Button = System.Windows.Forms.Button;
     using ProgressBar = System.Windows.Forms.ProgressBar;
+    using ToolTip = System.Windows.Forms.ToolTip;
     class ProgressPage : UserControl
     {
         public ProgressPage()
