@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
+[assembly: InternalsVisibleTo("Ranorex.InstrumentationWizard")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.Jira")]
 [assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Controls")]
