@@ -6,6 +6,7 @@ using static Ranorex.Core.Configuration;
 
 namespace Ranorex.Controls
 {
+	using Container = System.ComponentModel.Container;
 	internal class CueBannerTextBox : TextBox
 	{
 		private string cueText;

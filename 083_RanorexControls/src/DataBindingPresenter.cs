@@ -111,7 +111,7 @@ namespace Ranorex.Controls
 			}
 		}
 		
-		public virtual void RegisterEvents()
+		public override void RegisterEvents()
 		{
 			view.EventRowVariableChanged += OnVariableChanged;
 			view.EventRowChanged += OnDataInfoChanged;
@@ -128,7 +128,7 @@ namespace Ranorex.Controls
 			model.EventDataBindingChanged += UpdateRows;
 		}
 		
-		public virtual void UnregisterEvents()
+		public override void UnregisterEvents()
 		{
 			view.EventRowVariableChanged -= OnVariableChanged;
 			view.EventRowChanged -= OnDataInfoChanged;

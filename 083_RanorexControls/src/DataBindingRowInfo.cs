@@ -21,7 +21,7 @@ namespace Ranorex.Controls
                 (dataSourceDescriptor.Type == DataSourceType.Path) || dataSourceDescriptor.Inherited ||
                 readOnly));
 
-            if (dataSourceDescriptor.Type == DataSourceType.Constant)
+            if (dataSourceDescriptor.Type == DataSourceType.ConstantValue)
                 cellValues.Add(new CellValue(dataSourceDescriptor.Value, dataSourceDescriptor.Inherited));
 
             if (dataSourceDescriptor.Type == DataSourceType.Parameter)

@@ -10,6 +10,7 @@ using System.Text;
 namespace Ranorex.Controls
 {
 	using Button = System.Windows.Forms.Button;
+	using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 	internal sealed class DataBindingView : ControlView, IDataBindingView
 	{
 		private IContainer components;

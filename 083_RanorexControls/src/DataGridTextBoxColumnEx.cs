@@ -7,5 +7,9 @@ namespace Ranorex.Controls
     /// </summary>
     public class DataGridTextBoxColumnEx : DataGridViewTextBoxColumn
     {
+        public DataGridTextBoxColumnEx()
+        {
+            CellTemplate = new DataGridTextBoxCellEx();
+        }
     }
 }

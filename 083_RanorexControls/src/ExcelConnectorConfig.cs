@@ -7,6 +7,7 @@ using Ranorex.Controls.Utils;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
     [DisplayName("Excel connector...")]
     public partial class ExcelConnectorConfig : FileConnectorConfig, IFactoryIdentifier
     {

@@ -9,6 +9,7 @@ using Ranorex.Core.Data;
 namespace Ranorex.Controls
 {
     using Button = System.Windows.Forms.Button;
+    using Container = System.ComponentModel.Container;
     using CheckBox = System.Windows.Forms.CheckBox;
     public class FileConnectorConfig : DataConnectorConfig
     {

@@ -11,13 +11,13 @@ namespace Ranorex.Controls
 		public int InsertionIndex { get; set; }
 	}
 
-	internal class InsertionInfoUtil
+	internal static class InsertionInfoUtil
 	{
 		/// <summary>
 		/// If the parent is a module leaf, the insertion goes right after it in its own parent. For
 		/// example, a leaf at index 2 gives index 3 in the leaf's container.
 		/// </summary>
-		public static InsertionInfo GetInsertionInfo(NodeTrinity parent, TestSuiteEntry child, bool selectParentIfLeaf = true)
+		public static InsertionInfo GetInsertionInfo(this NodeTrinity parent, TestSuiteEntry child, bool selectParentIfLeaf = true)
 		{
 			// An entry without a tree node cannot take an insertion, so the result is disabled.
 			if (parent.TreeNodeAdv == null)
@@ -52,13 +52,13 @@ namespace Ranorex.Controls
 			return new InsertionInfo { Enabled = false };
 		}
 
-		public static void SetInsertionInfo(ToolStripItem item, NodeTrinity parent, TestSuiteEntry child)
+		public static void SetInsertionInfo(this ToolStripItem item, NodeTrinity parent, TestSuiteEntry child)
 		{
 			InsertionInfo insertionInfo = GetInsertionInfo(parent, child);
 			SetInsertionInfo(item, insertionInfo);
 		}
 
-		public static void SetInsertionInfo(ToolStripItem item, InsertionInfo insertionInfo)
+		public static void SetInsertionInfo(this ToolStripItem item, InsertionInfo insertionInfo)
 		{
 			item.Enabled = insertionInfo.Enabled;
 			// The Tag carries the info back to the click handler. GetInsertionInfoFromSender needs

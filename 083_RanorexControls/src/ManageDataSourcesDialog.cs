@@ -184,7 +184,7 @@ namespace Ranorex.Controls
           return;
         }
         var dcName = TestSuiteUtil.MakeUniqueName ("NewConnector", -1, dataGridViewDataSources.Rows);
-        var config = new DataConnectorConfigWrapper (TestSuiteUtil.GetFactoryIdentifierForDataConnector (dataConnectorType));
+        var config = new DataConnectorConfigWrapper (TestSuiteUtil.GetFactoryIdentifierForDataConnector (dataConnectorType), null);
 
         config.ConfigControl.TextBoxNameText = dcName;
         AddConnectorAndShowConfig (config);

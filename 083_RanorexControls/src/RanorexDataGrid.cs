@@ -23,6 +23,7 @@ namespace Ranorex.Controls
 {
     using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
     using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    using Column = Ranorex.Core.Data.Column;
     /// <summary>Provides the external data grid.</summary>
     public class RanorexDataGrid : DataGridViewMultiLineEdit
     {
@@ -511,7 +512,7 @@ namespace Ranorex.Controls
                         activeGridUpdateContext = null;
                     }
                 }));
-            });
+            }, null);
         }
 
         /// <summary>
@@ -965,7 +966,7 @@ namespace Ranorex.Controls
             }
 
             DataObject dataObject = new DataObject();
-            var xmlString = copyData?.ToXmlString(XmlFormattingMode.CDATA);
+            var xmlString = copyData?.ToXmlString(XmlFormattingMode.None);
             if (!string.IsNullOrEmpty(xmlString))
                 dataObject.SetData(ClipBoardFormatString, xmlString);
 

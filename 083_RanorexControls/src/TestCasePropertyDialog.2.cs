@@ -3,7 +3,6 @@ using Ranorex.Core;
 using static Ranorex.Core.Configuration;
 using Ranorex.Core.Data;
 using Ranorex.Core.Reporting;
-using Ranorex.Core.RxTelemetry.Client;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Testing.Services;
 using Ranorex.Contracts.Core.Telemetry;
@@ -25,6 +24,7 @@ namespace Ranorex.Controls
     using CheckBox = System.Windows.Forms.CheckBox;
     using ComboBox = System.Windows.Forms.ComboBox;
     using TabPage = System.Windows.Forms.TabPage;
+    using Form = System.Windows.Forms.Form;
     public partial class TestCasePropertyDialog : Form, IDataCacheView
     {
         private void SetGuiFromTestCase()
@@ -194,12 +194,12 @@ namespace Ranorex.Controls
 
             if (SelectedTabPage == tabPageDataBinding || SelectedTabPage == tabPageDataSource)
             {
-                CoreEvents.Track(CoreEvent.ConfigurationChanged);
+                RxTelemetry.Client.CoreEvents.Track(CoreEvent.ConfigurationChanged);
             }
 
             if (SelectedTabPage == conditionTab)
             {
-                CoreEvents.Track(CoreEvent.ConditionsChanged);
+                RxTelemetry.Client.CoreEvents.Track(CoreEvent.ConditionsChanged);
             }
         }
         private void buttonApply_Click(object sender, EventArgs e)
@@ -625,7 +625,7 @@ namespace Ranorex.Controls
                 SetFormName();
                 SetGuiFromTestCase();
 
-                DataConnectorConfigList = DataCacheService.GetDataConnectorConfigs(testSuiteCopy, skipSaveOnReload: true);
+                DataConnectorConfigList = DataCacheService.GetDataConnectorConfigs(testSuiteCopy, deepCopyCache: true);
 
                 UpdateCreateTemplateButtonState();
 

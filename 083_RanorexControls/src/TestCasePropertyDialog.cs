@@ -10,7 +10,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Humanizer;
-using TreeView = Aga.Controls.Tree.TreeView;
 
 
 using Ranorex.Controls.Services;
@@ -42,6 +41,9 @@ namespace Ranorex.Controls
     using RadioButton = System.Windows.Forms.RadioButton;
     using TabPage = System.Windows.Forms.TabPage;
     using ToolTip = System.Windows.Forms.ToolTip;
+    using Form = System.Windows.Forms.Form;
+    using CheckBox = System.Windows.Forms.CheckBox;
+    using Button = System.Windows.Forms.Button;
     /// <summary>
     /// The test case property dialog.
     /// </summary>

@@ -614,7 +614,7 @@ namespace Ranorex.Controls
 				foreach (KeyValuePair<ModuleVarItem, IDataBindingInfo> pair in module.DataBindingMap)
 				{
 					if (!itemMap.ContainsKey(pair.Value))
-						itemMap[pair.Value] = new ModuleVarItemList(1);
+						itemMap[pair.Value] = new ModuleVarItemList();
 
 					//restore correct order for bindings
 					itemMap[pair.Value].Add(pair.Key);

@@ -1117,7 +1117,7 @@ namespace Ranorex.Controls
 		/// <summary>
 		/// Rule: if last item is not a separator add a new one.
 		/// </summary>
-		internal static void AddMenuSeparator(ToolStripItemCollection menuStripItems)
+		internal static void AddMenuSeparator(this ToolStripItemCollection menuStripItems)
 		{
 			// This keeps a menu from starting with a separator or stacking two in a row.
 			if(menuStripItems.Count > 0 &&

@@ -19,6 +19,12 @@ namespace Ranorex.Controls
 
         public ToolStripTextBox EditTextBox { get; private set; }
 
+        public BorderStyle BorderStyle
+        {
+            get { return EditTextBox.BorderStyle; }
+            set { EditTextBox.BorderStyle = value; }
+        }
+
         /// <summary>
         /// Raised when the user confirms the text with Enter.
         /// </summary>

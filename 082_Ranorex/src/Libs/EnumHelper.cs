@@ -19,7 +19,7 @@ namespace Ranorex.Libs
         /// Precedence: the localized resource first, then DescriptionAttribute, then the member
         /// name.
         /// </summary>
-        public static string GetEnumDescription(Enum value)
+        public static string GetEnumDescription(this Enum value)
         {
             var t = value.GetType();
             // Only defined single values map to a field. A flags combination or undefined value

@@ -6,6 +6,7 @@ using Ranorex.Controls.Properties;
 // ReSharper disable InconsistentNaming
 namespace Ranorex.Controls.Infrastructure
 {
+    using ComboBox = System.Windows.Forms.ComboBox;
     /// <summary>
     /// Base user control for views used in the MVP pattern.
     /// </summary>

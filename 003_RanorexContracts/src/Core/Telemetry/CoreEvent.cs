@@ -8,6 +8,8 @@ namespace Ranorex.Contracts.Core.Telemetry
         ApplitoolsIntegration,
         AutomationHelpers,
         Conditions,
+        ConditionsChanged,
+        ConfigurationChanged,
         DataDrivenTesting,
         DebugMode,
         JiraIntegration,

@@ -25,6 +25,42 @@ namespace Ranorex.Core.Testing
 		/// <summary>
 		/// Data source is a reserved parameter (only its name must not be empty).
 		/// </summary>
-		Reserved
+		Reserved,
+		/// <summary>
+		/// No data source: the binding view lists module variables only.
+		/// </summary>
+		None,
+		/// <summary>
+		/// Uniform data: the same value for all rows.
+		/// </summary>
+		Uniform,
+		/// <summary>
+		/// Test data of a data connector.
+		/// </summary>
+		TestData,
+		/// <summary>
+		/// Static data.
+		/// </summary>
+		StaticData,
+		/// <summary>
+		/// A path value.
+		/// </summary>
+		Path,
+		/// <summary>
+		/// The variables of a test case.
+		/// </summary>
+		TestVariable,
+		/// <summary>
+		/// The parameters of a test case.
+		/// </summary>
+		TestParameter,
+		/// <summary>
+		/// The variables of a module group.
+		/// </summary>
+		ModuleGroupVariable,
+		/// <summary>
+		/// The constants of a module group.
+		/// </summary>
+		ModuleGroupConstant
 	}
 }

@@ -13,6 +13,8 @@ namespace Ranorex.Core.Testing
     Setup,
     /// <summary>testmodule is executed once after the last run iteration.
     /// NOTE: Teardown testmodules are obsolete and not supported anymore</summary>
-    Teardown
+    Teardown,
+    /// <summary>testmodule is moved back from a setup or teardown region to its parent container.</summary>
+    Parent
   }
 }

@@ -603,6 +603,11 @@ namespace Ranorex.Core.Testing
 
     #region ITestSuiteEntryRootInternal Members
 
+    /// <summary>
+    /// Marks the test suite unchanged.
+    /// </summary>
+    internal void CaptureChangeState() => Impl.CaptureChangeState();
+
     void ITestSuiteEntryRootInternal.CaptureChangeState()
     {
       ((ITestSuiteEntryRootInternal)this).CapturedChangeStateHash =

@@ -36,7 +36,7 @@ namespace Ranorex.Core.WinApi
             SmtoNormal = 0x0,
             SmtoBlock = 0x1,
             SmtoAbortIfHung = 0x2,
-            SmtoNoTimeoutIfNotHung = 0x8
+            SMTO_NOTIMEOUTIFNOTHUNG = 0x8
         }
 
         /// <summary>The relation asked for by <see cref="GetWindow"/>.</summary>

@@ -127,7 +127,7 @@ namespace Ranorex.Controls.Testing.View.Conditions
         /// </summary>
         private static readonly int maxConditionCount = 10;
         private static readonly IProcessService processService = new ProcessService();
-        private static readonly HelpKeyword helpLink = new HelpKeyword("/en-us/articles/38039684095121-Conditions-and-rules");
+        private static readonly HelpKeyword helpLink = HelpKeyword.FromHelpPath("/en-us/articles/38039684095121-Conditions-and-rules");
 
         private readonly IConditionContainer conditionContainer;
         private IEnumerable<IConditionBuilderViewModel> conditionBuilderViewModels;
@@ -138,7 +138,7 @@ namespace Ranorex.Controls.Testing.View.Conditions
         {
             // Goes through the setter, which also switches conditional execution off.
             Conditions = new BinaryCondition[] { };
-            SelectedLogicalComparisonOperator = LogicalComparisonOperator.And;
+            SelectedLogicalComparisonOperator = LogicalComparisonOperator.AND;
         }
 
         private void AddCondition()
@@ -151,18 +151,18 @@ namespace Ranorex.Controls.Testing.View.Conditions
 
             // The new left side binds to the owner of the last object-type data binding. With
             // none, TryParse fails and the owner stays Guid.Empty.
-            var lastObjectDataConnector = conditionContainer.DataBindingInfos.Where(dbi => dbi.Type == DataBindingType.Object).LastOrDefault();
+            var lastObjectDataConnector = conditionContainer.DataBindingInfos.Where(dbi => dbi.Type == DataBindingType.DataConnector).LastOrDefault();
             var dataStoreBindingGuid = Guid.Empty;
             Guid.TryParse(lastObjectDataConnector?.OwnerGuidString.ToString(), out dataStoreBindingGuid);
             var newCondition = new BinaryCondition(
 	            new DataValueSource(
 		            container: conditionContainer,
-		            dataBindingType: DataBindingType.Object,
-		            ownerGuid: dataStoreBindingGuid,
-		            columnString: null
+		            bindingType: DataBindingType.DataConnector,
+		            ownerId: dataStoreBindingGuid,
+		            valueSourceName: null
 	            ),
                 SimpleValueSource.Empty,
-                ValueComparisonOperator.Equal);
+                ValueComparisonOperator.IsEqual);
             Conditions = Conditions.Concat(new[] { newCondition }).ToArray();
         }
 
