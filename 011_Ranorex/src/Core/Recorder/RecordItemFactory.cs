@@ -27,6 +27,17 @@ namespace Ranorex.Core.Recorder
 			{"deployapkrecorditem", new Creator<DeployApkRecordItem>((node, owner) => new DeployApkRecordItem(node, owner)) },
 			{"deployiosapprecorditem", new Creator<DeployIosAppRecordItem>((node, owner) => new DeployIosAppRecordItem(node, owner)) },
 			{"userrecorditem", new Creator<UserCodeRecordItem>((node, owner) => new UserCodeRecordItem(node, owner))},
+			{"mouseitem", new Creator<MouseRecordItem>((node, owner) => new MouseRecordItem(node, owner))},
+			{"mousewheelitem", new Creator<MouseWheelRecordItem>((node, owner) => new MouseWheelRecordItem(node, owner))},
+			{"keyitem", new Creator<KeyboardRecordItem>((node, owner) => new KeyboardRecordItem(node, owner))},
+			{"keysequenceitem", new Creator<KeyboardSequenceRecordItem>((node, owner) => new KeyboardSequenceRecordItem(node, owner))},
+			{"explicitdelayitem", new Creator<ExplicitDelayRecordItem>((node, owner) => new ExplicitDelayRecordItem(node, owner))},
+			{"validationitem", new Creator<ValidationRecordItem>((node, owner) => new ValidationRecordItem(node, owner))},
+			{"invokeactionrecorditem", new Creator<InvokeActionRecordItem>((node, owner) => new InvokeActionRecordItem(node, owner))},
+			{"getvaluerecorditem", new Creator<GetValueRecordItem>((node, owner) => new GetValueRecordItem(node, owner))},
+			{"setvaluerecorditem", new Creator<SetValueRecordItem>((node, owner) => new SetValueRecordItem(node, owner))},
+			{"loggingrecorditem", new Creator<LoggingRecordItem>((node, owner) => new LoggingRecordItem(node, owner))},
+			{"separatoritem", new Creator<SeparatorRecordItem>((node, owner) => new SeparatorRecordItem(node, owner))},
 		};
 		static RecordItemFactory()
 		{

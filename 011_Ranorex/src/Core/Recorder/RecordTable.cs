@@ -9,6 +9,8 @@ using Ranorex.Core.Data;
 using Ranorex.Core.Path;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Validation;
+using Ranorex.Libs;
+using Ranorex.Libs.Domain;
 using Ranorex.Libs.Xml;
 
 namespace Ranorex.Core.Recorder
@@ -17,7 +19,7 @@ namespace Ranorex.Core.Recorder
     /// A recording module: the recorded actions, the repository they act on, the module
     /// variables and the settings used to generate and replay its code.
     /// </summary>
-    public class RecordTable : IVariableBindingContainer
+    public class RecordTable : IVariableBindingContainer, ICloneable
     {
         /// <summary>Name of the root element of a recording file.</summary>
         public const string XmlNodeName = "recordtable";
@@ -32,8 +34,65 @@ namespace Ranorex.Core.Recorder
             Global,
             Windows,
             DesktopWeb,
-            Mobile
+            Mobile,
+            Run,
+            RunLimited,
+            Recording,
+            RecordingLimited
         }
+
+        /// <summary>The columns of the recorder's action table.</summary>
+        public enum Columns
+        {
+            Index,
+            Action,
+            Properties,
+            RepositoryItem,
+            MethodName
+        }
+
+        /// <summary>Arguments of <see cref="IsValidChanged"/>.</summary>
+        public class IsValidChangedArgs : EventArgs
+        {
+            public IsValidChangedArgs(bool isValid)
+            {
+                IsValid = isValid;
+            }
+
+            public bool IsValid { get; private set; }
+            public ElementRepository MergeRepository { get; set; }
+            public Ranorex.Controls.Repository.RepositoryChangeReason RepositoryChangeReason { get; set; }
+        }
+
+        /// <summary>The saved state of a recording, used by undo and redo.</summary>
+        public class Memento
+        {
+            public Memento(string xmlString, IDictionary<string, CompressedImage> externalImages)
+            {
+                XmlString = xmlString;
+                ExternalImages = externalImages;
+            }
+
+            public string XmlString { get; private set; }
+            public IDictionary<string, CompressedImage> ExternalImages { get; private set; }
+
+            public override bool Equals(object obj)
+            {
+                var memento = obj as Memento;
+                return memento != null && XmlString == memento.XmlString;
+            }
+
+            public override int GetHashCode()
+            {
+                return XmlString.GetHashCode();
+            }
+        }
+
+        /// <summary>Raised when the validity of a recording changes.</summary>
+        public static event EventHandler<IsValidChangedArgs> IsValidChanged;
+        public event EventHandler NameChanged;
+        public event EventHandler RecordingModeChanged;
+        public event Func<IList<RepositoryEntry>> BoundUserCodeRepositoryItemsRequested;
 
         /// <summary>The types allowed as arguments of invoked actions, by full type name.</summary>
         public static readonly IDictionary<string, Type> SupportedInvokeArgumentTypes = new[]
@@ -44,6 +103,11 @@ namespace Ranorex.Core.Recorder
         }.ToDictionary(t => t.FullName, t => t);
 
         private List<RecordItem> recordedItems;
+        private string name;
+        private RecorderMode recordingMode;
+        private long capturedChangeStateHash;
+        private bool? isValid;
+        private readonly object itemLock = new object();
 
         public RecordTable(string name, IList<RecordItem> recordedItems)
         {
@@ -60,7 +124,18 @@ namespace Ranorex.Core.Recorder
             GeneratedCodeClassName = name;
         }
 
-        public string Name { get; set; }
+        public string Name
+        {
+            get { return name; }
+            set
+            {
+                if (name == value)
+                    return;
+                name = value;
+                NameChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
         public Guid Id { get; set; }
         public string Description { get; set; }
         public string FileName { get; set; }
@@ -73,7 +148,38 @@ namespace Ranorex.Core.Recorder
         public bool UseDefaultItemLogging { get; set; } = true;
         public bool ReplayEnableTurboMode { get; set; }
         public bool ReplayGenerateReport { get; set; }
-        public RecorderMode RecordingMode { get; set; }
+        public RecorderMode RecordingMode
+        {
+            get { return recordingMode; }
+            set
+            {
+                if (recordingMode == value)
+                    return;
+                recordingMode = value;
+                RecordingModeChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+        /// <summary>Gets or sets whether the repository is stored in the recording file.</summary>
+        public bool IsRepositoryEmbedded { get; set; } = true;
+        /// <summary>Gets the object to lock while the recorded items are changed.</summary>
+        public object ItemLock => itemLock;
+        /// <summary>Gets whether the recording changed since it was loaded or saved.</summary>
+        public bool IsDirty => ComputeChangeStateHash() != capturedChangeStateHash;
+        /// <summary>Gets whether an item acts on a remote (mobile) device.</summary>
+        public bool HasRemoteRecordItems => recordedItems.Any(item => item.IsRemote);
+        /// <summary>Gets the recording itself, as shown in the property grid.</summary>
+        public object VisibleProperties => this;
+
+        /// <summary>Gets whether no recorded action has a validation error; validates once.</summary>
+        public bool IsValid
+        {
+            get
+            {
+                if (isValid == null)
+                    Validate();
+                return isValid.Value;
+            }
+        }
         public string GeneratedCodeNamespace { get; set; }
         public string GeneratedCodeClassName { get; set; }
         public CodeGenLanguage UserCodeLanguage { get; set; }
@@ -263,6 +369,346 @@ namespace Ranorex.Core.Recorder
             var tailCap = info?.Path?.GetCapabilityForTailNodeTest();
             if (tailCap != null)
                 yield return tailCap;
+        }
+
+        /// <summary>Creates a recording from a file, or from <paramref name="stream"/> when one is given.</summary>
+        public static RecordTable CreateFromFile(string fileName, Stream stream)
+        {
+            var closeStream = false;
+            if (stream == null)
+            {
+                stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+                closeStream = true;
+            }
+
+            using (closeStream ? stream : null)
+            {
+                XmlDoc doc;
+                try
+                {
+                    doc = new XmlDoc(stream);
+                }
+                catch (Exception ex)
+                {
+                    throw new RanorexException("Recording XML format is invalid.", ex);
+                }
+                var fullName = File.Exists(fileName) ? System.IO.Path.GetFullPath(fileName) : fileName;
+                return CreateFromXmlNode(doc, fullName, null);
+            }
+        }
+
+        /// <summary>Creates a recording from a file.</summary>
+        public static RecordTable CreateFromFile(string fileName)
+        {
+            return CreateFromFile(fileName, null);
+        }
+
+        /// <summary>Creates a recording from the state saved by <see cref="CreateMemento"/>; keeps the file and repository of <paramref name="current"/>.</summary>
+        public static RecordTable CreateFromMemento(Memento memento, RecordTable current)
+        {
+            return CreateFromXmlNode(XmlDoc.CreateFromString(memento.XmlString, false), current?.FileName, current);
+        }
+
+        private static RecordTable CreateFromXmlNode(XmlNode node, string fileName, RecordTable current)
+        {
+            try
+            {
+                if (node.Name != XmlNodeName)
+                    throw new FormatException(string.Format("Invalid {0} XML document. The {0} element does not exist.", XmlNodeName));
+
+                var name = node.HasChild("name") ? node.Child("name").InnerText : System.IO.Path.GetFileNameWithoutExtension(fileName ?? string.Empty);
+                var table = new RecordTable(name, null) { FileName = fileName };
+                if (node.HasAttribute("id"))
+                    table.Id = node.Get<Guid>("id");
+                table.recordingMode = node.Get("mode", RecorderMode.Global);
+                table.IsRepositoryEmbedded = node.Get(EmbeddedrepositoryAttributeName, true);
+                if (node.HasChild("description"))
+                    table.Description = node.Child("description").InnerText;
+
+                if (node.HasChild("codegen"))
+                {
+                    var codegen = node.Child("codegen");
+                    table.GeneratedCodeClassName = codegen.Get("classname", table.GeneratedCodeClassName);
+                    table.GeneratedCodeNamespace = codegen.Get("namespace", table.GeneratedCodeNamespace);
+                    table.UserCodeLanguage = codegen.Get("language", CodeGenLanguage.CSharp);
+                }
+
+                if (node.HasChild("settings"))
+                {
+                    var settings = node.Child("settings");
+                    table.RepeatCount = settings.Get("repeatcount", 1);
+                    table.SpeedFactor = settings.Get("speedfactor", 1.0);
+                    table.ReplayEnableTurboMode = settings.Get("turbomode", false);
+                    table.ReplayGenerateReport = settings.Get("generatereport", true);
+                    table.UseDefaultItemLogging = settings.Get("usedefaultitemlogging", true);
+                }
+
+                if (node.HasChild("references"))
+                    foreach (var reference in node.Child("references").GetChildren("reference"))
+                        table.ReferencedAssemblies.Add(reference.InnerText);
+
+                bool changeDetected = false;
+                if (node.HasChild("variables"))
+                    table.VariableStore = new VariableStore(table, node.Child("variables"), out changeDetected);
+
+                if (current != null)
+                    table.Repository = current.Repository;
+                else if (node.HasChild(ElementRepository.RepositoryXmlNodeName))
+                    table.Repository = ReadRepository(node.Child(ElementRepository.RepositoryXmlNodeName), table);
+
+                foreach (var itemNode in node.Child("recorditems").Children ?? new List<XmlNode>())
+                {
+                    if (itemNode.NodeType == XmlNodeType.Element)
+                        table.recordedItems.Add(RecordItemFactory.Create(itemNode, table));
+                }
+
+                if (current != null)
+                    table.capturedChangeStateHash = current.capturedChangeStateHash;
+                else
+                    table.CaptureChangeState();
+                if (changeDetected)
+                    table.capturedChangeStateHash++;
+                return table;
+            }
+            catch (Exception ex)
+            {
+                throw new RanorexException("Recording XML format is invalid.", ex);
+            }
+        }
+
+        private static ElementRepository ReadRepository(XmlNode node, RecordTable table)
+        {
+            if (table.IsRepositoryEmbedded)
+            {
+                var embedded = ElementRepository.CreateFromXmlNode(node);
+                embedded.VariableStore = table.VariableStore;
+                return embedded;
+            }
+
+            var relativePath = node.Get<string>(RelativepathAttributeName, null);
+            var repository = new ElementRepository(node.Get("name", table.Name + "Repository")) { RelativeFilePath = relativePath };
+            if (node.HasAttribute("id"))
+                repository.Id = node.Get<Guid>("id");
+            if (!string.IsNullOrWhiteSpace(relativePath))
+            {
+                var directory = System.IO.Path.GetDirectoryName(table.FileName ?? string.Empty);
+                repository.FileName = System.IO.Path.GetFullPath(System.IO.Path.Combine(directory ?? string.Empty, relativePath.Replace('\\', System.IO.Path.DirectorySeparatorChar)));
+            }
+            return repository;
+        }
+
+        /// <summary>Gets the XML document of the recording, the form it is saved in.</summary>
+        public XmlDoc ToXmlDoc()
+        {
+            var doc = new XmlDoc(XmlNodeName);
+            doc.Set("id", Id);
+            doc.AddRxVersionAttribute();
+            doc.Set("mode", RecordingMode);
+            doc.Set(EmbeddedrepositoryAttributeName, IsRepositoryEmbedded.ToString().ToLowerInvariant());
+            doc.AddElementChildWithText("name", Name);
+            if (!string.IsNullOrEmpty(Description))
+                doc.AddElementChildWithText("description", Description);
+
+            var codegen = doc.AddElement("codegen");
+            codegen["classname"] = GeneratedCodeClassName;
+            codegen["namespace"] = GeneratedCodeNamespace;
+            codegen.Set("language", UserCodeLanguage);
+
+            var settings = doc.AddElement("settings");
+            settings.Set("repeatcount", RepeatCount);
+            settings.Set("speedfactor", SpeedFactor);
+            settings.Set("turbomode", ReplayEnableTurboMode);
+            settings.Set("generatereport", ReplayGenerateReport);
+            settings.Set("usedefaultitemlogging", UseDefaultItemLogging);
+
+            var references = doc.AddElement("references");
+            foreach (var reference in ReferencedAssemblies)
+                references.AddElementChildWithText("reference", reference);
+
+            var items = doc.AddElement("recorditems");
+            foreach (var item in recordedItems)
+                items.AddChild(item.CreateXmlNode(items, true));
+
+            doc.AddChild(VariableStore.GetXmlNode(doc));
+            doc.AddChild(GetRepositoryNode());
+            return doc;
+        }
+
+        private XmlNode GetRepositoryNode()
+        {
+            if (IsRepositoryEmbedded)
+                return Repository.ToXmlDoc(true, RefScreenshotStoreMode.IncludeUnflushed, false).Clone();
+
+            var node = Repository.ToXmlDoc(false, RefScreenshotStoreMode.Omit, true).Clone();
+            var relativePath = Repository.RelativeFilePath;
+            if (Repository.FileName != null && FileName != null)
+                relativePath = MakeRelativePath(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(FileName)), Repository.FileName);
+            node[RelativepathAttributeName] = relativePath ?? string.Empty;
+            return node;
+        }
+
+        private static string MakeRelativePath(string directory, string file)
+        {
+            var baseUri = new Uri(directory.TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar);
+            return Uri.UnescapeDataString(baseUri.MakeRelativeUri(new Uri(System.IO.Path.GetFullPath(file))).ToString()).Replace('/', '\\');
+        }
+
+        /// <summary>Gets the XML representation of the recording.</summary>
+        public string ToXmlString()
+        {
+            return ToXmlDoc().ToXmlString(XmlFormattingMode.Multiline);
+        }
+
+        /// <summary>Saves the recording to its file, to <paramref name="stream"/> when one is given, or to a file the user chooses.</summary>
+        /// <returns>True if the recording was saved, false if the user cancelled the dialog.</returns>
+        public bool SaveToFile(Stream stream, bool forceSaveAs)
+        {
+            var recordTableName = FileName ?? (Name + "." + FileExtensions.RecordingExtension);
+            if ((stream == null) && ((FileName == null) || forceSaveAs))
+            {
+                var dlg = new SaveFileDialog { RestoreDirectory = true, InitialDirectory = GetRecordingsDirectory() };
+                FileSystem.TryCreateDirectory(dlg.InitialDirectory);
+                dlg.OverwritePrompt = true;
+                dlg.Filter = string.Format("Ranorex Recording(*.{0})|*.{0}", FileExtensions.RecordingExtension);
+                dlg.FileName = recordTableName;
+
+                if (DialogResult.OK != dlg.ShowDialog())
+                    return false;
+
+                recordTableName = dlg.FileName;
+            }
+
+            if (stream == null)
+            {
+                Name = System.IO.Path.GetFileNameWithoutExtension(recordTableName);
+                FileName = System.IO.Path.GetFullPath(recordTableName);
+            }
+            CaptureChangeState();
+            var doc = ToXmlDoc();
+            if (stream == null)
+            {
+                using (var fileStream = new FileStream(FileName, FileMode.Create, FileAccess.Write, FileShare.None))
+                    doc.Write(fileStream, XmlFormattingMode.Multiline);
+            }
+            else
+                doc.Write(stream, XmlFormattingMode.Multiline);
+            return true;
+        }
+
+        /// <summary>Saves the recording to its file, or to a file the user chooses.</summary>
+        public bool SaveToFile(bool forceSaveAs)
+        {
+            return SaveToFile(null, forceSaveAs);
+        }
+
+        /// <summary>Saves the current state, for undo and redo.</summary>
+        public Memento CreateMemento()
+        {
+            return new Memento(ToXmlDoc().ToXmlString(XmlFormattingMode.Compact), null);
+        }
+
+        /// <summary>Deep-clones the recording; the clone shares the repository.</summary>
+        public object Clone()
+        {
+            return CreateFromXmlNode(ToXmlDoc(), FileName, this);
+        }
+
+        /// <summary>Stores the hash of the recording's data; <see cref="IsDirty"/> compares with it.</summary>
+        public void CaptureChangeState()
+        {
+            capturedChangeStateHash = ComputeChangeStateHash();
+        }
+
+        /// <summary>Calculates the hash of the recording's data.</summary>
+        public long ComputeChangeStateHash()
+        {
+            return LongHash.Begin().Add(ToXmlDoc().ToXmlString(XmlFormattingMode.None)).Finish();
+        }
+
+        /// <summary>Validates the recorded actions and raises <see cref="IsValidChanged"/> when the validity changed.</summary>
+        public IValidationResult Validate()
+        {
+            var result = ValidationResult;
+            var wasValid = isValid;
+            isValid = !result.HasErrors;
+            if (wasValid != isValid)
+                IsValidChanged?.Invoke(this, new IsValidChangedArgs(isValid.Value));
+            return result;
+        }
+
+        /// <summary>Forgets the last validation result; the next <see cref="IsValid"/> validates again.</summary>
+        public void InvalidateValidationResult()
+        {
+            isValid = null;
+        }
+
+        /// <summary>Returns the repository items bound in user code, as the owner of the recording answers.</summary>
+        public IList<RepositoryEntry> GetBoundUserCodeRepositoryItems()
+        {
+            return BoundUserCodeRepositoryItemsRequested?.Invoke() ?? new List<RepositoryEntry>();
+        }
+
+        /// <summary>Returns the index of <paramref name="item"/> in the recorded items, or -1.</summary>
+        public int GetRecordItemIndex(RecordItem item)
+        {
+            return recordedItems.IndexOf(item);
+        }
+
+        /// <summary>Adds the elements of the recorded actions that the repository lacks to the repository.</summary>
+        public void UpdateRepository()
+        {
+            foreach (var item in recordedItems.OfType<IBindToRepository>())
+                item.BindToRepository(Repository);
+        }
+
+        /// <summary>Points the actions bound to repository items at the new ids of <paramref name="guidMap"/>.</summary>
+        public void UpdateRecordItemInfos(IDictionary<Guid, Guid> guidMap)
+        {
+            foreach (var item in recordedItems.OfType<ElementRecordItem>())
+            {
+                Guid newId;
+                if (item.Info != null && guidMap.TryGetValue(item.Info.Id, out newId))
+                    item.Info.Id = newId;
+            }
+        }
+
+        /// <summary>Initializes the code cache of the items: their code is generated when asked for, so nothing is kept.</summary>
+        public static void InitCodeCache(IEnumerable<RecordItem> items)
+        {
+        }
+
+        /// <summary>Gets the directory where recordings are saved by default.</summary>
+        public static string GetRecordingsDirectory()
+        {
+            return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Ranorex\\Recordings");
+        }
+
+        /// <summary>Returns the capabilities of the element of <paramref name="info"/>; the live element or snapshot in <paramref name="element"/>.</summary>
+        public IList<Capability> GetCapabilities(ElementInfo info, bool includeDynamic, out Element element)
+        {
+            element = info?.LiveElementOrSnapshot;
+            return GetCapabilities(info, includeDynamic).ToList();
+        }
+
+        /// <summary>Returns the attributes of the elements of <paramref name="infos"/>, one list per element.</summary>
+        public IEnumerable<IEnumerable<AttributeInfo>> GetAttributesFromInfos(IEnumerable<ElementInfo> infos, bool onlySettable, bool includeDynamic)
+        {
+            return infos.Select(info => GetAttributeNamesFromInfo(info, onlySettable, includeDynamic)
+                .Select(attributeName => GetAttributeFromInfo(info, includeDynamic, attributeName.ToString()))
+                .Where(attribute => attribute != null).ToList()).ToList();
+        }
+
+        /// <summary>Returns the actions of the elements of <paramref name="infos"/>, one list per element.</summary>
+        public IEnumerable<IEnumerable<ActionInfo>> GetFilteredActionsFromInfos(IEnumerable<ElementInfo> infos, bool includeDynamic)
+        {
+            return infos.Select(info => GetFilteredActionsFromInfo(info, includeDynamic)).ToList();
+        }
+
+        /// <summary>Returns the name of the first attribute of the element of <paramref name="info"/>, or null.</summary>
+        public string GetDefaultAttributeName(ElementInfo info, bool includeDynamic, out Element element)
+        {
+            var capabilities = GetCapabilities(info, includeDynamic, out element);
+            return capabilities.SelectMany(cap => cap.Attributes.Values).Select(desc => desc.Name).FirstOrDefault();
         }
 
         /// <summary>Creates a record item from its XML form.</summary>
