@@ -38,7 +38,7 @@ namespace Ranorex.Controls
 #pragma warning restore 169
 
 		private bool inUpdateListFromRecordTableCall;
-		private readonly Ranorex.Core.CoalescedWorker saveSettingsWorker = new Ranorex.Core.CoalescedWorker(5000);
+		private readonly CoalescedWorker saveSettingsWorker = new CoalescedWorker(5000);
 		private readonly List<int> savedSelectedIndices = new List<int>();
 		private readonly int[] minColumnWidths = new int[] { 40, 80, 125, 50, 80, 80, 80, 80, 80 };
 		private readonly Color VarColor = VarComboBox.VarColor;

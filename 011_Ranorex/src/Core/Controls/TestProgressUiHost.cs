@@ -105,7 +105,7 @@ namespace Ranorex.Core.Controls
 		/// position must be 0 to 5. With moveOthers, entries from position onward shift right and
 		/// the last one drops off. Example: "X" at 1 turns [a,b,c,d,e,f] into [a,X,b,c,d,e].
 		/// </summary>
-		public void InsertColumnAtPosition(int position, string newValue, bool moveOthers)
+		public void InsertColumnAtPosition(int position, string newValue, bool moveOthers = true)
 		{
 			// Snapshot, so the shift reads the original values rather than ones already
 			// overwritten.

@@ -12,6 +12,8 @@ namespace Ranorex.Core.Recorder
 		/// <summary>Mouse double click</summary>
 		DoubleClick,
 		/// <summary>Mouse movement</summary>
-		Move
+		Move,
+		Drag,
+		MouseWheel
 	};
 }

@@ -86,7 +86,7 @@ namespace Ranorex.Core.Recorder
 		/// <param name="position">Position where to insert new value.</param>
 		/// <param name="newValue">Value to insert.</param>
 		/// <param name="moveOthers">Whether to shift others one place to right or not.</param>
-		public void InsertCellAtPosition(int position, sio newValue, bool moveOthers)
+		public void InsertCellAtPosition(int position, sio newValue, bool moveOthers = true)
 		{
 			var oldList = new List<sio>(cellList);
 			if (moveOthers)

@@ -8,6 +8,10 @@ namespace Ranorex.Core.Recorder
 		/// <summary>Screenshot report action</summary>
 		Screenshot,
 		/// <summary>Snapshot report action</summary>
-		Snapshot
+		Snapshot,
+		Default,
+		ActionScreenshot,
+		CustomLogEntry,
+		CreateElementSnapshot
 	};
 }

@@ -20,6 +20,22 @@ namespace Ranorex.Core.Recorder
         /// <summary>Test if the element contains the given image</summary>
         ContainsImage,
         /// <summary>Compare the element's screenshot with the given image</summary>
-        CompareImage
+        CompareImage,
+        AttributeTest,
+        AttributeAbove,
+        AttributeBelow,
+        AttributeBetween,
+        AttributeCompareToVariable,
+        ScreenshotTest,
+        ScreenshotStore,
+        ImageExists,
+        ImageNotExists,
+        ValueValidation,
+        XPathValueValidation,
+        RegexValueValidation,
+        ExactValueValidation,
+        WarnValueValidation,
+        ImageValidation,
+        ImageMismatchValidation
 	};
 }
