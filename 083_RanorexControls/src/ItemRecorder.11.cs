@@ -149,7 +149,7 @@ namespace Ranorex.Controls
                     checkedMenuItem = this.genCSharpMenuItem;
                     break;
 
-                case CodeGenLanguage.VB:
+                case CodeGenLanguage.VBNet:
                     checkedMenuItem = this.genVBMenuItem;
                     break;
             }

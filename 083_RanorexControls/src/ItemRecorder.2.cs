@@ -773,10 +773,10 @@ namespace Ranorex.Controls
 				var connectTimeout = RemoteServiceLocator.Service.ConnectTimeout;
 				var searchTimeout = Ranorex.Core.Configuration.Current.Repository.ItemTimeout;
 
-				var rxPath = new RxPath(endpoint.RemoteInfo.Platform.MobilePlatform == RemotePlatform.iOS
+				var rxPath = new RxPath(endpoint.RemoteInfo.Platform.MobilePlatform == RemotePlatform.Ios
 											? $"/mobileapp[@title='{AppNames.RxBrowser}']" + "//text[@accessibilityid='Url' or @accessibilitylabel='Url']"
 											: $"/mobileapp[@title='{AppNames.RxBrowser}']" + "//dom");
-				var propertyName = endpoint.RemoteInfo.Platform.MobilePlatform == RemotePlatform.iOS
+				var propertyName = endpoint.RemoteInfo.Platform.MobilePlatform == RemotePlatform.Ios
 					? "Text"
 					: "PageUrl";
 

@@ -360,9 +360,9 @@ namespace Ranorex.Controls
 
 		private void genVBMenuItem_Click(object sender, EventArgs e)
 		{
-			SetCodeLanguage(CodeGenLanguage.VisualBasic);
+			SetCodeLanguage(CodeGenLanguage.VBNet);
 			SaveRecordingFile(false, true, true);
-			ShowGenerateCodeDialog(CodeGenLanguage.VisualBasic);
+			ShowGenerateCodeDialog(CodeGenLanguage.VBNet);
 		}
 
 		private void genCodeToolSplitButton_DropDownOpening(object sender, EventArgs e)

@@ -293,7 +293,7 @@ public partial class ItemRecorder : UserControl, IEntriesSelectable, IReadOnlyCa
                     validationRi.Action = ValueConverter.FromString<ValidationAction>(text!);
 
                     // Reset properties according to new action
-                    if (validationRi.Action is not (ValidationAction.AttributeNotContains or ValidationAction.AttributeEqual or ValidationAction.AttributeRegEx or ValidationAction.AttributeNotEqual or ValidationAction.AttributeContains))
+                    if (validationRi.Action is not (ValidationAction.AttributeNotContains or ValidationAction.AttributeEqual or ValidationAction.AttributeRegex or ValidationAction.AttributeNotEqual or ValidationAction.AttributeContains))
                     {
                         ri.Unbind("MatchValue");
                         ri.Unbind("MatchName");

@@ -252,7 +252,7 @@ namespace Ranorex.Controls
                 itemsNode.AddChild(itemNode);
             }
 
-            var itemsXmlString = xmlDoc.ToXmlString(XmlFormattingMode.Indentation);
+            var itemsXmlString = xmlDoc.ToXmlString(XmlFormattingMode.Multiline);
             var data = new DataObject();
             data.SetData(RecordItemClipboardType, itemsXmlString);
 

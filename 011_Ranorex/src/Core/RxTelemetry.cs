@@ -119,7 +119,11 @@ namespace Ranorex.Core
                     RunFromHereContextMenu,
                     RunContextMenu,
                     Shortcut,
-                    RemotePanelRun
+                    RemotePanelRun,
+                    ContextMenu,
+                    ContextMenuFromHere,
+                    ClickControl,
+                    Button
                 }
 
                 public enum Type
@@ -129,7 +133,11 @@ namespace Ranorex.Core
                     TestSuite,
                     TestCase,
                     RecordingModule,
-                    UserCodeModule
+                    UserCodeModule,
+                    Play,
+                    ScriptTest,
+                    Replay,
+                    BeginLocal
                 }
 
                 public static Func<IEvent> Event(Type runWhat, bool runWithDebugger, Trigger trigger)
@@ -170,6 +178,13 @@ namespace Ranorex.Core
                     SpyDragDrop,
                     RepoDragDrop,
                     Clipboard,
+                    UserCodeContextMenuBehavior,
+                    Toolbar,
+                    Paste,
+                    DropRepoUserCodeMethod,
+                    Drop,
+                    DragDropNewRepositoryItem,
+                    DragDrop,
                 }
 
                 public static Func<IEvent> Event(Trigger origin, string recordItemTypeName, string param1 = null, string param2 = null, string param3 = null, string param4 = null, string meta = null)
@@ -383,6 +398,8 @@ namespace Ranorex.Core
                     Studio,
                     Report,
                     Recorder,
+                    LocationPicker,
+                    Rrv,
                 }
 
                 public static Func<IEvent> ImageReplaced(string mode, DialogOrigin source) => () => new Contracts.Core.Telemetry.GenericEvent("ImageReplaced")

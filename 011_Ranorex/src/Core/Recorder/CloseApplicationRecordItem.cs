@@ -42,7 +42,8 @@ public class CloseApplicationRecordItem : ElementRecordItem, IRecordItem, IValid
         /// <summary />
         KillProcess,
         /// <summary />
-        CloseWindowByProcessID
+        CloseWindowByProcessID,
+            ByCloseMessage = CloseWindow
     }
 
     #endregion

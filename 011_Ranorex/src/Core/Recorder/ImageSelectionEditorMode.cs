@@ -12,6 +12,10 @@ namespace Ranorex.Core.Recorder
 		/// <summary>ValidationEditModeRecorder</summary>
 		ValidationEditModeRecorder,
 		/// <summary>CaptureImage</summary>
-		CaptureImage
+		CaptureImage,
+		Validation,
+		ClickLocation,
+		EditLocation,
+		EditImage
 	}
 }

@@ -8,6 +8,7 @@ namespace Ranorex.Core.Recorder
 		/// <summary>Key down</summary>
 		Down,
 		/// <summary>Key press</summary>
-		Press
+		Press,
+		Single = Press
 	};
 }

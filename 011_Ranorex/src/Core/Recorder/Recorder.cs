@@ -38,7 +38,8 @@ namespace Ranorex.Core.Recorder
             /// <summary>Nothing is recorded.</summary>
             Paused,
             /// <summary>The recording has ended.</summary>
-            Stopped
+            Stopped,
+            Validate = Validation
         }
 
         private readonly Control host;

@@ -38,7 +38,10 @@ namespace Ranorex.Core.Remoting
 			/// <summary>Something went wrong.</summary>
 			Error,
 			/// <summary>Nothing is wrong; a note only.</summary>
-			Info
+			Info,
+			LocationIncompatible,
+			ClientHasHigherVersion,
+			AgentHasHigherVersion
 		}
 
 		/// <summary>

@@ -20,7 +20,8 @@ namespace Ranorex.Core.WinApi
             GetRootOwner = 3,
             GA_PARENT = GetParent,
             GA_ROOT = GetRoot,
-            GA_ROOTOWNER = GetRootOwner
+            GA_ROOTOWNER = GetRootOwner,
+            Root = GetRoot
         }
 
         public static IntPtr GetDesktopWindow()

@@ -16,7 +16,7 @@ namespace Ranorex.Core.Recorder.Touch
 		
 		private Location elementLocation;
 
-		public enum TouchTypes { Touch, DoubleTap, LongTouch, TouchStart, TouchMove, TouchEnd, DoubleTouch = DoubleTap, Click = Touch, LongClick = LongTouch, SingleTap = Touch }
+		public enum TouchTypes { Touch, DoubleTap, LongTouch, TouchStart, TouchMove, TouchEnd, DoubleTouch = DoubleTap, Click = Touch, LongClick = LongTouch, SingleTap = Touch, Down = TouchStart }
 
 		public TouchEvent() : this(TouchTypes.Touch, 0, null, DefaultTouchDuration, DefaultLongTouchDuration, DefaultMoveDuration)
 		{}
