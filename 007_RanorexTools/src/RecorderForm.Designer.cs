@@ -50,7 +50,7 @@ namespace Ranorex.Tools
             // 
             this.itemRecorder.BackColor = System.Drawing.SystemColors.Window;
             resources.ApplyResources(this.itemRecorder, "itemRecorder");
-            this.itemRecorder.HostMode = Ranorex.Controls.HostMode.OutOfProcess;
+            this.itemRecorder.HostMode = Ranorex.Controls.HostMode.StandAlone;
             this.itemRecorder.IsReadOnly = false;
             this.itemRecorder.Name = "itemRecorder";
             this.itemRecorder.RecordReplayEnabled = true;
@@ -71,7 +71,7 @@ namespace Ranorex.Tools
             // repositoryEditor
             // 
             this.repositoryEditor.BackColor = System.Drawing.SystemColors.Window;
-            this.repositoryEditor.HostMode = Ranorex.Controls.HostMode.OutOfProcess;
+            this.repositoryEditor.HostMode = Ranorex.Controls.HostMode.StandAlone;
             resources.ApplyResources(this.repositoryEditor, "repositoryEditor");
             this.repositoryEditor.InstantTrackingEnabled = false;
             this.repositoryEditor.IsDetailGridVisible = false;

@@ -49,7 +49,7 @@ namespace Ranorex.Tools
 
             //We have only out of process mode in the Recorder, but call the setter to ensure selection of control box buttons is performed in ItemRecorder.
             itemRecorder.HostWindowProvider = new HostWindowWinForms(this);
-            itemRecorder.HostMode = HostMode.OutOfProcess;
+            itemRecorder.HostMode = HostMode.StandAlone;
 
             //Assign RepositoryEditor to ItemRecorder
             itemRecorder.RepositoryEditor = repositoryEditor;
@@ -554,7 +554,7 @@ namespace Ranorex.Tools
 
         private void InitPluginControls()
         {
-            if (itemRecorder.HostMode != HostMode.OutOfProcess)
+            if (itemRecorder.HostMode != HostMode.StandAlone)
             {
                 splitContainerRepositoryEditorPluginControls.Panel2Collapsed = true;
                 return;

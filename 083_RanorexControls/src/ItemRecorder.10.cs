@@ -342,7 +342,7 @@ namespace Ranorex.Controls
 			EventHandler handler = ViewCode;
 			if (handler != null)
 			{
-				if (IsCurrentlySelectedRecordItemValid || ((hostMode == HostModeKind.StandaloneRecorder) && this.CurrentRecordTable.IsValid))
+				if (IsCurrentlySelectedRecordItemValid || ((hostMode == HostMode.StandAlone) && this.CurrentRecordTable.IsValid))
 					handler(this, EventArgs.Empty);
 			}
 		}

@@ -229,7 +229,7 @@ namespace Ranorex.Controls
 
         static void EnableInterop(System.Windows.Window w)
         {
-            var ideProcess = Services.Locator.GetInstance<IIdeService>().IsStudioMode;
+            var ideProcess = Libs.Services.Locator.GetInstance<IIdeService>().IsStudioMode;
             if (!ideProcess)
             {
                 ElementHost.EnableModelessKeyboardInterop(w);
@@ -328,7 +328,7 @@ namespace Ranorex.Controls
                         this.ReplayStopped(localRep, e);
                     }
 
-                    if (this.HostMode == HostMode.Classic)
+                    if (this.HostMode == HostMode.StandAlone)
                     {
                         // open report window
                         if (localRep.LogFileName != null && File.Exists(localRep.LogFileName))

@@ -298,7 +298,7 @@ namespace Ranorex.Controls
 			}
 		}
 
-		void SetupAndRunReplay(int startIndex, int endIndex, bool ignoreLoop, ReportLevel? reportLevel)
+		void SetupAndRunReplay(int startIndex, int endIndex, bool ignoreLoop, ReportLevel? reportLevel = null)
 		{
 			var replayItems = new List<int>();
 			for (int i = startIndex; i < endIndex; ++i)
@@ -313,7 +313,7 @@ namespace Ranorex.Controls
 		{
 			SetupReplay(reportLevel);
 			ReplayRequestEventArgs args = new ReplayRequestEventArgs();
-			if (HostMode != HostMode.Normal)
+			if (HostMode != HostMode.StandAlone)
 			{
 				OnReplayStartRequested(args);
 				if (args.Cancel)

@@ -311,7 +311,7 @@ namespace Ranorex.Controls
 
 		private void showPropertiesMenuItem_Click(object sender, EventArgs e)
 		{
-			if (hostMode == HostMode.Full && tabProps.TabPages.Contains(tabPageProperties))
+			if (hostMode == HostMode.StandAlone && tabProps.TabPages.Contains(tabPageProperties))
 			{
 				tabProps.SelectedTab = tabPageProperties;
 			}

@@ -310,7 +310,7 @@ namespace Ranorex.Controls
 
         protected override void OnEnter(EventArgs e)
         {
-            if (hostMode == RecorderHostMode.Studio)
+            if (hostMode != HostMode.StandAlone)
             {
                 ItemDetailGrid = itemProps;
             }
@@ -321,7 +321,7 @@ namespace Ranorex.Controls
         protected override void OnLeave(EventArgs e)
         {
             base.OnLeave(e);
-            if (hostMode == RecorderHostMode.Studio)
+            if (hostMode != HostMode.StandAlone)
             {
                 ItemDetailGrid = null;
             }
@@ -484,7 +484,7 @@ namespace Ranorex.Controls
                 }
                 else if (modifier == Keys.None && key == Keys.F4)
                 {
-                    if (hostMode != RecorderHostMode.Studio && showPropertiesToolButton.Visible)
+                    if (hostMode == HostMode.StandAlone && showPropertiesToolButton.Visible)
                     {
                         showPropertiesToolButton.Checked = !showPropertiesToolButton.Checked;
                         return true;
@@ -680,7 +680,7 @@ namespace Ranorex.Controls
         {
             if (grid == itemDetailGrid)
                 return;
-            if (HostMode == RecorderHostMode.Studio)
+            if (HostMode != HostMode.StandAlone)
                 showPropertiesMenuItem.Click -= showPropertiesMenuItem_Click;
 
             if (itemDetailGrid != null)

@@ -256,8 +256,14 @@ namespace Ranorex.Core.Recorder
             return RecordTableCodeGenerator.Generate(this, language, itemIndices, usingImageResource, rootNamespace);
         }
 
+        /// <summary>Generates the code of the whole recording.</summary>
+        public string CreateCodeWithClass(CodeGenLanguage language, bool usingImageResource, string rootNamespace = "")
+        {
+            return CreateCodeWithClass(language, null, usingImageResource, rootNamespace);
+        }
+
         /// <summary>Generates the user code class of the recording.</summary>
-        public string CreateUserCodeWithClass(CodeGenLanguage language, string rootNamespace)
+        public string CreateUserCodeWithClass(CodeGenLanguage language, string rootNamespace = "")
         {
             return RecordTableUserCodeGenerator.GenerateUserCode(this, language, rootNamespace);
         }
