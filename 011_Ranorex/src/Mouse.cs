@@ -37,28 +37,28 @@ namespace Ranorex
         private static MouseEventHandler mouseWheel;
 
         /// <summary>Raised when the pointer moves (global input hook, installed with the first handler).</summary>
-        public static event MouseEventHandler MouseMove
+        public static event MouseEventHandler Move
         {
             add { Core.WinApi.Hooks.EnsureHooked(); mouseMove += value; }
             remove { mouseMove -= value; }
         }
 
         /// <summary>Raised when a mouse button is pressed (global input hook, installed with the first handler).</summary>
-        public static event MouseEventHandler MouseDown
+        public static event MouseEventHandler Down
         {
             add { Core.WinApi.Hooks.EnsureHooked(); mouseDown += value; }
             remove { mouseDown -= value; }
         }
 
         /// <summary>Raised when a mouse button is released (global input hook, installed with the first handler).</summary>
-        public static event MouseEventHandler MouseUp
+        public static event MouseEventHandler Up
         {
             add { Core.WinApi.Hooks.EnsureHooked(); mouseUp += value; }
             remove { mouseUp -= value; }
         }
 
         /// <summary>Raised when the mouse wheel turns (global input hook, installed with the first handler).</summary>
-        public static event MouseEventHandler MouseWheel
+        public static event MouseEventHandler Wheel
         {
             add { Core.WinApi.Hooks.EnsureHooked(); mouseWheel += value; }
             remove { mouseWheel -= value; }

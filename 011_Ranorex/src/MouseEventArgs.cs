@@ -23,5 +23,10 @@ namespace Ranorex
         /// The time stamp of the event.
         /// </summary>
         public System.DateTime Time { get; private set; }
+
+        /// <summary>
+        /// Set by a handler to keep the event from reaching the other applications.
+        /// </summary>
+        public bool SuppressMouseAction { get; set; }
     }
 }

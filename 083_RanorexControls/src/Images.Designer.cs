@@ -159,6 +159,12 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap Action_TouchActionMenu16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Action_TouchActionMenu16", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap Action_UserCode16x20 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Action_UserCode16x20", resourceCulture)));
@@ -225,6 +231,12 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap Columns16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Columns16", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap ConvertHint64 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("ConvertHint64", resourceCulture)));
@@ -234,6 +246,12 @@ namespace Ranorex.Controls {
         internal static System.Drawing.Bitmap Convert_SmartFolderToTestCase16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Convert_SmartFolderToTestCase16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap CSharpFile16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CSharpFile16", resourceCulture)));
             }
         }
         
@@ -291,6 +309,30 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap ExpanderVertClosed16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("ExpanderVertClosed16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap ExpanderVertClosedHover16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("ExpanderVertClosedHover16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap ExpanderVertOpen16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("ExpanderVertOpen16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap ExpanderVertOpenHover16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("ExpanderVertOpenHover16", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap GenericImage16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("GenericImage16", resourceCulture)));
@@ -327,15 +369,39 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap IconRepoCleanup16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("IconRepoCleanup16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap IconRepository16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("IconRepository16", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap IconSearch16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("IconSearch16", resourceCulture)));
             }
         }
         
+        internal static System.Drawing.Bitmap IconTracker16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("IconTracker16", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap IconUndo16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("IconUndo16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap IconVBNetFile16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("IconVBNetFile16", resourceCulture)));
             }
         }
         
@@ -573,6 +639,18 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap Recorder_100Zoom16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Recorder_100Zoom16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Recorder_AddScreenshot16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Recorder_AddScreenshot16", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap Recorder_MoveDown16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Recorder_MoveDown16", resourceCulture)));
@@ -600,6 +678,12 @@ namespace Ranorex.Controls {
         internal static System.Drawing.Bitmap Recorder_OverlayPause16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Recorder_OverlayPause16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Recorder_SourceCode16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Recorder_SourceCode16", resourceCulture)));
             }
         }
         
@@ -771,6 +855,18 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap Repo_New16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Repo_New16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Repo_NewItem16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Repo_NewItem16", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap Repo_NewRooted16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Repo_NewRooted16", resourceCulture)));
@@ -831,6 +927,24 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap Repository_TrackDisabled110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Repository_TrackDisabled110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Repository_TrackInactive110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Repository_TrackInactive110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Repository_TrackOver110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Repository_TrackOver110x35", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap SaveAs16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("SaveAs16", resourceCulture)));
@@ -879,6 +993,18 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap Spy_Highlight16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Spy_Highlight16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Spy_Icon16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Spy_Icon16", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap Spy_RXPathEditModeExit16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Spy_RXPathEditModeExit16", resourceCulture)));
@@ -888,6 +1014,12 @@ namespace Ranorex.Controls {
         internal static System.Drawing.Bitmap Spy_Refresh16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Spy_Refresh16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Spy_SaveSnapshot16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Spy_SaveSnapshot16", resourceCulture)));
             }
         }
         
@@ -1080,6 +1212,12 @@ namespace Ranorex.Controls {
         internal static System.Drawing.Bitmap UserCode_NewMethod16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("UserCode_NewMethod16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Variables_Icon16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Variables_Icon16", resourceCulture)));
             }
         }
         

@@ -157,7 +157,7 @@ namespace Ranorex.Controls
                     !RxPathEditor.CompletionFormOpened)
                 {
                     SetLabel(node, _label);
-                    RxTelemetry.Client.CoreEvents.Track(CoreEvent.RepoAttributeChanged);
+                    RxTelemetry.Client.CoreEvents.Track(CoreEvent.ObjectRepository);
 
                     OnLabelChanged(EventArgs.Empty);
                 }

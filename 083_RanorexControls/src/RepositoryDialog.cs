@@ -62,8 +62,8 @@ namespace Ranorex.Controls
 					if (!elementTree.CurrentElement.IsAncestor(element))
 						continue;
 					var ptr = ElementInfo.Create(element,
-						includeChildren: false, generateBestId: true,
-						origin: "ElementTree");
+						captureImage: false, captureLineage: true,
+						sourceName: "ElementTree");
 					// Leaves that give no ElementInfo are skipped and do not advance the counter.
 					if(ptr is null)
 						continue;

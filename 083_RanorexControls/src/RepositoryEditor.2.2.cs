@@ -11,6 +11,7 @@ using Ranorex.Controls.Properties;
 using Ranorex.Controls.Repository;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Core;
+using Ranorex.Core.Data;
 using static Ranorex.Core.Configuration;
 using Ranorex.Core.Injection;
 using Ranorex.Core.Repository;
@@ -22,10 +23,7 @@ using Ranorex.Core.Remote;
 using Ranorex.Core.Remote.Service;
 using Diag = System.Diagnostics;
 using static Ranorex.Core.RxTelemetry;
-using User32 = Ranorex.Core.WinApi.User32;
 using Win32 = Ranorex.Core.WinApi.Win32;
-using Gdi32 = Ranorex.Core.WinApi.Gdi32;
-using Kernel32 = Ranorex.Core.WinApi.Kernel32;
 
 namespace Ranorex.Controls
 {
@@ -39,7 +37,7 @@ namespace Ranorex.Controls
             if (tvRepo.SelectedNode?.Tag is RepoImageNode selImageNode &&
                 selImageNode.ScreenshotImage != null)
             {
-                ControlsUtil.SaveImageWithDialog(this, selImageNode.ScreenshotImage.Image);
+                ControlsUtil.SaveImageWithDialog(this, selImageNode.ScreenshotImage.Image, null, true);
             }
         }
         #endregion
@@ -249,14 +247,14 @@ namespace Ranorex.Controls
 
         private void repoSelectionOpenFileMenuItem_Click(object sender, System.EventArgs e)
         {
-            Client.Track(RxTelemetry.Events.SwitchAssignedRepository.Event(RxTelemetry.Events.SwitchAssignedRepository.Trigger.BrowseLink));
+            Client.Track(RxTelemetry.Events.SwitchAssignedRepository.Event(RxTelemetry.Events.SwitchAssignedRepository.Trigger.OpenFromDisk));
             LoadRepositoryHandler();
         }
 
         private void repoSelectionEmbedMenuItem_Click(object sender, System.EventArgs e)
         {
-            Client.Track(RxTelemetry.Events.SwitchAssignedRepository.Event(RxTelemetry.Events.SwitchAssignedRepository.Trigger.EmbedLink));
-            if (HostMode == HostMode.Inspector)
+            Client.Track(RxTelemetry.Events.SwitchAssignedRepository.Event(RxTelemetry.Events.SwitchAssignedRepository.Trigger.EmbedRepository));
+            if (HostMode == HostMode.StandAlone)
             {
                 if (File.Exists(Repository.FileName))
                 {
@@ -330,7 +328,7 @@ namespace Ranorex.Controls
 
         private void repoTracker_InternalStatusChanged(object sender, EventArgs e)
         {
-            if (repoTracker.CurrentState == RecordingState.Stopped)
+            if (repoTracker.CurrentState == TrackerCheckBox.TrackerState.Disabled)
             {
                 if (repoTracker.CurrentElement != null)
                 {
@@ -415,7 +413,7 @@ namespace Ranorex.Controls
             if (!toolStripMenuItemShowScreenshots.Checked) //screenshot view gets closed, track split distance
                 prevSplitDist = splitContainer.SplitterDistance;
             splitContainer.Panel2Collapsed = !toolStripMenuItemShowScreenshots.Checked;
-            if (HostMode == HostMode.Inspector && toolStripButtonProperties.Checked != toolStripMenuItemShowScreenshots.Checked)
+            if (HostMode == HostMode.StandAlone && toolStripButtonProperties.Checked != toolStripMenuItemShowScreenshots.Checked)
                 toolStripButtonProperties.Checked = toolStripMenuItemShowScreenshots.Checked;
 
             UpdateSplitDistances();

@@ -48,10 +48,10 @@ namespace Ranorex.Controls
 		private delegate void RepositoryUpdateInvoker(bool doUpdate, bool updateUndo);
 
 		private static readonly string ClipboardFormatXml =
-			RanorexEnvironment.FormatVersionName("RanorexRepositoryXml");
+			RanorexEnvironment.FormatVersionName("RanorexRepositoryXml", 4);
 
 		private static readonly string ClipboardFormatImages =
-			RanorexEnvironment.FormatVersionName("RanorexRepositoryImages");
+			RanorexEnvironment.FormatVersionName("RanorexRepositoryImages", 4);
 
 		private static readonly Logger logger = LogManager.GetCurrentClassLogger();
 

@@ -221,7 +221,7 @@ namespace Ranorex.Controls {
 
 		#region custom property display
 		override protected void OnEnter(EventArgs e) {
-			if(HostMode != HostMode.Normal) {
+			if(HostMode != HostMode.StandAlone) {
 				ItemDetailGrid = itemProps;
 			}
 			base.OnEnter(e);
@@ -230,7 +230,7 @@ namespace Ranorex.Controls {
 
 		override protected void OnLeave(EventArgs e) {
 			base.OnLeave(e);
-			if(HostMode != HostMode.Normal) {
+			if(HostMode != HostMode.StandAlone) {
 				ItemDetailGrid = null;
 			}
 		}
@@ -340,7 +340,7 @@ namespace Ranorex.Controls {
 				var alreadyLoaded = SetSynchronizedViewModel(id);
 
 				if (alreadyLoaded) {
-					var shouldMerge = ViewModel.ShouldMerge(oldVm.Repository);
+					var shouldMerge = ViewModel.ShouldMerge(oldVm.Repository, null);
 					RaiseRepositoryChanged(true, false, new RepositoryChangedEventArgs(EventArgs.Empty, RepositoryChangeReason.Loaded, ViewModel.Repository.FileName, true, false, shouldMerge, oldVm.Repository), RepositoryChangeReason.Loaded);
 					OnRepositoryReloaded();
 					return true;
@@ -438,7 +438,7 @@ namespace Ranorex.Controls {
 		/// </summary>
 		/// <param name="name">the name.</param>
 		internal void SelectedDetailGridEntry(string name) {
-			if(HostMode != HostMode.Normal) {
+			if(HostMode != HostMode.StandAlone) {
 				// selection of property shows grid item editor only if form was focused before
 				// since a stay on top window could be focused, we have to set the focus to the form
 				// to make the tests work
@@ -582,7 +582,7 @@ namespace Ranorex.Controls {
 
 		private static Result<bool> ShowYesNoCancelMessageBox(string text, string caption) {
 			var result = MessageBox.Show(text, caption, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
-			return new Result<bool>(result == DialogResult.Yes, result == DialogResult.Cancel ? "Canceled" : null);
+			return result == DialogResult.Cancel ? Result<bool>.Error("Canceled") : Result<bool>.Ok(result == DialogResult.Yes);
 		}
 
 		private static Result<bool> ShowYesNoMessageBox(string text, string caption) {

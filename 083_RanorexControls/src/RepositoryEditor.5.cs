@@ -8,6 +8,7 @@ using Aga.Controls.Tree;
 using Aga.Controls.Tree.NodeControls;
 using Ranorex.Controls.Repository;
 using Ranorex.Core;
+using Ranorex.Core.Remote.Service;
 using Ranorex.Core.Repository;
 
 namespace Ranorex.Controls
@@ -127,6 +128,23 @@ namespace Ranorex.Controls
 			return entries[0] as RepositoryFolder ?? entries[0].ParentFolder ?? Repository.RootFolder;
 		}
 
+		/// <summary>
+		/// The folder of the selected node: the node itself when it is a folder (index -1), else its
+		/// parent folder and the node's index in it; null and -1 without a selection.
+		/// </summary>
+		private RepositoryFolder GetFolderFromSelectedNode(out int index) {
+			index = -1;
+			var entries = GetSelectedEntries();
+			if (entries.Count == 0)
+				return null;
+			if (entries[0] is RepositoryFolder folder)
+				return folder;
+			var parent = entries[0].ParentFolder;
+			if (parent != null)
+				index = parent.Children.IndexOf(entries[0]);
+			return parent;
+		}
+
 		private void AfterNewEntry(RepositoryEntry entry) {
 			if (entry == null)
 				return;
@@ -141,6 +159,37 @@ namespace Ranorex.Controls
 
 		private void nodeTextBoxComment_LabelChanged(object sender, EventArgs e) {
 			RaiseRepositoryChanged(false, true);
+		}
+
+		private void SetDetailGrid(PropertyGrid grid) {
+			if (grid == itemDetailGrid)
+				return;
+			if (itemDetailGrid != null)
+				itemDetailGrid.PropertyValueChanged -= itemDetailGrid_PropertyValueChanged;
+			itemDetailGrid = grid;
+			if (itemDetailGrid != null)
+				itemDetailGrid.PropertyValueChanged += itemDetailGrid_PropertyValueChanged;
+		}
+
+		private void UpdateDetailGrid() {
+			itemDetailGrid.SelectedObjects = GetSelectedEntries().Cast<object>().ToArray();
+		}
+
+		private void itemDetailGrid_PropertyValueChanged(object sender, PropertyValueChangedEventArgs e) {
+			OnPropertyValueChanged(e);
+		}
+
+		private void OnRepositorySaved(ElementRepository repository, bool hasValidStream) {
+			RepositorySaved?.Invoke(this, new SavingRepositoryEventArgs(repository, hasValidStream));
+		}
+
+		/// <summary>
+		/// Runs after disposal: leaves the shared view model and the remote root notifications.
+		/// </summary>
+		private void Cleanup() {
+			RemotePluginService.Instance.ActiveRootChanged.Unsubscribe(RootChanged);
+			UnsubscribeFromViewModel(viewModel);
+			RepositoryViewModelService.Instance.DeregisterViewModel(viewModel, this);
 		}
 
 		private void UpdateOnPropertyValueChanged() {
@@ -229,6 +278,10 @@ namespace Ranorex.Controls
 		}
 
 		private void toolStripButtonLoad_Click(object sender, EventArgs e) {
+			LoadRepositoryHandler();
+		}
+
+		private void LoadRepositoryHandler() {
 			if (CheckDirtyAndShowSaveDialog())
 				LoadRepositoryFromDialog();
 		}

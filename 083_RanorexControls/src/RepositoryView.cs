@@ -9,7 +9,6 @@ using Aga.Controls.Tree;
 using Aga.Controls.Tree.NodeControls;
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using LibImages = Ranorex.Libs.Images;
 using Ranorex.Libs;
 using Ranorex.Libs.FormsTheme;
 using Ranorex.Core.Recorder;

@@ -159,23 +159,23 @@ namespace Ranorex.Controls
             hintPrefix = null;
             string prefixHint = null;
             var resultList = new List<CompletionToken>();
-            if (tok.Type == Core.Path.PathTokenType.Identifier)
+            if (tok.Type == Core.Path.PathTokenType.Id)
             {
                 // A typed identifier becomes a partial node name. The caller's las list is changed
                 // in place and gains an Identifier entry.
                 if (!inPredicate || las.Count == 0)
                 {
                     prefixHint = tok.Text;
-                    las.Add(Core.Path.PathTokenType.Identifier);
+                    las.Add(Core.Path.PathTokenType.Id);
                 }
             }
             // A cursor on '[' always completes inside a predicate, whatever the caller passed.
-            if (tok.Type == Core.Path.PathTokenType.LeftBracket)
+            if (tok.Type == Core.Path.PathTokenType.LBracket)
                 inPredicate = true;
       
             foreach (Core.Path.PathTokenType t in las)
             {
-                if (t == Core.Path.PathTokenType.Identifier && !inPredicate)
+                if (t == Core.Path.PathTokenType.Id && !inPredicate)
                 {
                     // complete node
                     string searchPath = bestPrefixPath.ToString();
@@ -204,14 +204,14 @@ namespace Ranorex.Controls
                         foreach (string key in keys)
                         {
                             if (key.Contains(prefixHint))
-                                resultList.Add(new CompletionToken(Core.Path.PathTokenType.Identifier, key, true));
+                                resultList.Add(new CompletionToken(Core.Path.PathTokenType.Id, key, true));
                         }
                         continue;
                     }
                     
                     foreach (string key in keys)
                     {
-                        resultList.Add(new CompletionToken(Core.Path.PathTokenType.Identifier, key, false));
+                        resultList.Add(new CompletionToken(Core.Path.PathTokenType.Id, key, false));
                     }
                     continue;
                 }
@@ -219,19 +219,19 @@ namespace Ranorex.Controls
                 // complete attribute
                 switch (tok.Type)
                 {
-                    case Core.Path.PathTokenType.LeftBracket:
-                    case Core.Path.PathTokenType.Identifier:
-                    case Core.Path.PathTokenType.At:
-                    case Core.Path.PathTokenType.Dot:
-                    case Core.Path.PathTokenType.DoubleDot:
-                        if (t == Core.Path.PathTokenType.At ||
-                            t == Core.Path.PathTokenType.Identifier)
+                    case Core.Path.PathTokenType.LBracket:
+                    case Core.Path.PathTokenType.Id:
+                    case Core.Path.PathTokenType.AttributePrefix:
+                    case Core.Path.PathTokenType.StepSelf:
+                    case Core.Path.PathTokenType.StepParent:
+                        if (t == Core.Path.PathTokenType.AttributePrefix ||
+                            t == Core.Path.PathTokenType.Id)
                         {
                             if (inPredicate)
                             {
                                 IList<Element> foundElements = Root.Find(bestPrefixPath);
                                 var dict = new Dictionary<string, string>();
-                                if (tok.Type == Core.Path.PathTokenType.Identifier)
+                                if (tok.Type == Core.Path.PathTokenType.Id)
                                     hintPrefix = tok.Text;
                                 foreach (Element foundElement in foundElements)
                                 {
@@ -241,7 +241,7 @@ namespace Ranorex.Controls
                                         // "@" is prepended only when the cursor is not already on
                                         // '@' or an identifier. After "[" the entry reads "@text";
                                         // after "@" it reads "text".
-                                        string token = (tok.Type != Core.Path.PathTokenType.At && tok.Type != Core.Path.PathTokenType.Identifier ? "@" : "") + attributeName;
+                                        string token = (tok.Type != Core.Path.PathTokenType.AttributePrefix && tok.Type != Core.Path.PathTokenType.Id ? "@" : "") + attributeName;
                                         dict[token] = token;
                                     }
                                 }
@@ -249,8 +249,8 @@ namespace Ranorex.Controls
                                 keys.Sort();
                                 foreach (string key in keys)
                                 {
-                                    resultList.Add(new CompletionToken(Core.Path.PathTokenType.Identifier, key,
-                                        tok.Type == Core.Path.PathTokenType.Identifier));
+                                    resultList.Add(new CompletionToken(Core.Path.PathTokenType.Id, key,
+                                        tok.Type == Core.Path.PathTokenType.Id));
                                 }
                                 continue;
                             }
@@ -261,7 +261,7 @@ namespace Ranorex.Controls
 
                 // Values are completed when the cursor is on '=' and ']' is expected next. The
                 // attribute name is the token just before '='.
-                if (tok.Type == Core.Path.PathTokenType.Equal && t == Core.Path.PathTokenType.RightBracket && inPredicate)
+                if (tok.Type == Core.Path.PathTokenType.StrongOp && t == Core.Path.PathTokenType.RBracket && inPredicate)
                 {
                     // complete value
                     IList<Element> foundElements = Root.Find(bestPrefixPath);
@@ -291,13 +291,13 @@ namespace Ranorex.Controls
                         keys.Sort();
                         foreach (string key in keys)
                         {
-                            resultList.Add(new CompletionToken(Core.Path.PathTokenType.RightBracket, key, false));
+                            resultList.Add(new CompletionToken(Core.Path.PathTokenType.RBracket, key, false));
                         }
                         // Data variables follow the sorted values, unsorted and prefixed with "$",
                         // and appear only when an attribute name was found.
                         if (dataProvider != null)
                             foreach (CaseInsensitiveString v in dataProvider.VariableNames)
-                                resultList.Add(new CompletionToken(Core.Path.PathTokenType.Variable, "$" + v, false));
+                                resultList.Add(new CompletionToken(Core.Path.PathTokenType.VarId, "$" + v, false));
                     }
                 }
             }
@@ -334,17 +334,17 @@ namespace Ranorex.Controls
             prefixHint = null;
             string prefix = null;
             var resultList = new List<CompletionToken>();
-            if (tok.Type == Core.Path.PathTokenType.Identifier && !inPredicate)
+            if (tok.Type == Core.Path.PathTokenType.Id && !inPredicate)
             {
                 prefix = tok.Text;
-                las.Add(Core.Path.PathTokenType.Identifier);
+                las.Add(Core.Path.PathTokenType.Id);
             }
-            if (tok.Type == Core.Path.PathTokenType.LeftBracket)
+            if (tok.Type == Core.Path.PathTokenType.LBracket)
                 inPredicate = true;
 
             foreach (Core.Path.PathTokenType t in las)
             {
-                if (t == Core.Path.PathTokenType.Identifier && !inPredicate)
+                if (t == Core.Path.PathTokenType.Id && !inPredicate)
                 {
                     // complete node
                     string searchPath = bestPrefixPath.ToString();
@@ -373,14 +373,14 @@ namespace Ranorex.Controls
                         foreach (string name in allElements)
                         {
                             if (name.Contains(prefix))
-                                resultList.Add(new CompletionToken(Core.Path.PathTokenType.Identifier, name, true));
+                                resultList.Add(new CompletionToken(Core.Path.PathTokenType.Id, name, true));
                         }
                         continue;
                     }
                     // add all possible values
                     foreach (string name in allElements)
                     {
-                        resultList.Add(new CompletionToken(Core.Path.PathTokenType.Identifier, name, false));
+                        resultList.Add(new CompletionToken(Core.Path.PathTokenType.Id, name, false));
                     }
                     continue;
                 }
@@ -388,12 +388,12 @@ namespace Ranorex.Controls
                 // complete attribute
                 switch (tok.Type)
                 {
-                    case Core.Path.PathTokenType.LeftBracket:
-                    case Core.Path.PathTokenType.At:
-                    case Core.Path.PathTokenType.Dot:
-                    case Core.Path.PathTokenType.DoubleDot:
-                        if (t == Core.Path.PathTokenType.At ||
-                            t == Core.Path.PathTokenType.Identifier)
+                    case Core.Path.PathTokenType.LBracket:
+                    case Core.Path.PathTokenType.AttributePrefix:
+                    case Core.Path.PathTokenType.StepSelf:
+                    case Core.Path.PathTokenType.StepParent:
+                        if (t == Core.Path.PathTokenType.AttributePrefix ||
+                            t == Core.Path.PathTokenType.Id)
                         {
                             // Attribute names are offered only inside a predicate with a non-empty
                             // prefix path.
@@ -406,7 +406,7 @@ namespace Ranorex.Controls
                                 // as the token before the earliest '[' in the list.
                                 for(int i = index; i >= 0; i--)
                                 {
-                                    if (tokens[i].Type == Core.Path.PathTokenType.LeftBracket)
+                                    if (tokens[i].Type == Core.Path.PathTokenType.LBracket)
                                     {
                                         if (i > 0)
                                             name = tokens[i - 1].Text;
@@ -426,9 +426,9 @@ namespace Ranorex.Controls
                                         foreach (var attr in attEnum)
                                         {
                                             string attributeName = attr.Name;
-                                            string token = (tok.Type != Core.Path.PathTokenType.At ? "@" : "") + attributeName;
+                                            string token = (tok.Type != Core.Path.PathTokenType.AttributePrefix ? "@" : "") + attributeName;
                                             allistedAttributes.Add(token);
-                                            resultList.Add(new CompletionToken(Core.Path.PathTokenType.Identifier, token, false));
+                                            resultList.Add(new CompletionToken(Core.Path.PathTokenType.Id, token, false));
                                         }
                                         allistedAttributes.Sort();
                                     }

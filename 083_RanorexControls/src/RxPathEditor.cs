@@ -1347,7 +1347,7 @@ namespace Ranorex.Controls
 					RxPathToken token = GetDrawTokenForCharPos(PrevCharPos(selectionEnd), out tokenIndex);
 
 					// an unknown token is completed based on the preceding token
-					if (tokenIndex > 0 && tokens[tokenIndex].Type == PathTokenType.Unknown)
+					if (tokenIndex > 0 && tokens[tokenIndex].Type == PathTokenType.NonParsed)
 					{
 						tokenIndex--;
 						token = tokens[tokenIndex];
@@ -1361,7 +1361,7 @@ namespace Ranorex.Controls
 						if (token == null)
 						{
 							// append an empty token
-							tokens.Add(new RxPathToken(PathTokenType.Any, 0, 0, ""));
+							tokens.Add(new RxPathToken(PathTokenType.End, 0, 0, ""));
 							tokenIndex = 0;
 						}
 						completionList = BuildCompletionListForTokenIndex(tokenIndex);
@@ -1456,11 +1456,11 @@ namespace Ranorex.Controls
 			for (int cur = (selectionEnd != int.MaxValue) ? selectionEnd : (text.Length) - 1; cur > 0; --cur)
 			{
 				string curText = GetText(0, cur);
-				IList<RxPathToken> curTokens = selectorContext.GetRxPathTokens(curText, ref valid, ref errorMessage, ref errorCharPos);
+				IList<RxPathToken> curTokens = selectorContext.GetRxPathTokens(curText, out valid, out errorMessage, out errorCharPos);
 				if (valid)
 				{
 					RxPathToken checkTok = curTokens[curTokens.Count - 1];
-					if ((alsoRemoveLastChar && checkTok.Type == PathTokenType.SingleStep))
+					if ((alsoRemoveLastChar && checkTok.Type == PathTokenType.Sep))
 					{
 						// remove last char from the end to prevent leading "/"
 						curText = curText.Substring(0, checkTok.Start);
@@ -1671,7 +1671,7 @@ namespace Ranorex.Controls
 		{
 			if (IsDisposed || Disposing)
 				return;
-			tokens = selectorContext.GetRxPathTokens(text, ref pathOk, ref pathErrorMessage, ref pathErrorCharPos);
+			tokens = selectorContext.GetRxPathTokens(text, out pathOk, out pathErrorMessage, out pathErrorCharPos);
 			drawTokens = new List<DrawToken>();
 
 			int x = EffectiveLeftPadding;
@@ -1689,46 +1689,46 @@ namespace Ranorex.Controls
 					Color textColor = ForeColor;
 					Color backColor = (editMode) ? BackColorEdit : (pathOk) ? BackColor : BackColorError;
 
-					if (t.Type == PathTokenType.RoundBracketOpen || t.Type == PathTokenType.RoundBracketClose ||
-						t.Type == PathTokenType.Deref || t.Type == PathTokenType.Descendant ||
-						t.Type == PathTokenType.All ||
-						t.Type == PathTokenType.WithAttributePresent || t.Type == PathTokenType.SingleStep ||
-						t.Type == PathTokenType.WithAttribute || t.Type == PathTokenType.WitAttributeOperatorPrefixMatch ||
-						t.Type == PathTokenType.WitAttributeOperatorPrefixMatchCaseInsensitively || t.Type == PathTokenType.WithAttributeOperatorWordMatch ||
-						t.Type == PathTokenType.Backtick || t.Type == PathTokenType.Or)
+					if (t.Type == PathTokenType.LBrace || t.Type == PathTokenType.RBrace ||
+						t.Type == PathTokenType.AxisSep || t.Type == PathTokenType.AxisDesc ||
+						t.Type == PathTokenType.StepAll ||
+						t.Type == PathTokenType.AttributePrefix || t.Type == PathTokenType.Sep ||
+						t.Type == PathTokenType.FullTextPrefix || t.Type == PathTokenType.UidPrefix ||
+						t.Type == PathTokenType.NodeTestNode || t.Type == PathTokenType.FuncId ||
+						t.Type == PathTokenType.ConcatOp || t.Type == PathTokenType.WeakOp)
 					{
 						// major keywords
 						textColor = ColorKeyword;
 					}
-					if (t.Type == PathTokenType.SingleQuotedString || t.Type == PathTokenType.DoubleQuotedString ||
-						t.Type == PathTokenType.Index)
+					if (t.Type == PathTokenType.StringLiteral || t.Type == PathTokenType.Double ||
+						t.Type == PathTokenType.Integer)
 					{
 						// normal keywords
 						textColor = ColorLiteral;
 					}
-					if (t.Type == PathTokenType.Variable)
+					if (t.Type == PathTokenType.VarId)
 					{
 						// normal keywords
 						textColor = ColorVariable;
 					}
-					if (t.Type == PathTokenType.Comma || t.Type == PathTokenType.GreaterEqual ||
-						t.Type == PathTokenType.Any || t.Type == PathTokenType.Less)
+					if (t.Type == PathTokenType.LBracket || t.Type == PathTokenType.StrongOp ||
+						t.Type == PathTokenType.End || t.Type == PathTokenType.RBracket)
 					{
 						// small keywords
 						textColor = ColorSpecialChars;
 					}
 					// set bold font
-					if (t.Type == PathTokenType.Any)
+					if (t.Type == PathTokenType.End)
 					{
 						font = boldFont;
 					}
 					// set bold font
-					if (t.Type == PathTokenType.SingleStep && RxPathToken.IsTokenInPredicate(tokens, tokenIndex) == false)
+					if (t.Type == PathTokenType.Sep && RxPathToken.IsTokenInPredicate(tokens, tokenIndex) == false)
 					{
 						font = boldFont;
 					}
 					// set error font
-					if (t.Type == PathTokenType.Unknown ||
+					if (t.Type == PathTokenType.NonParsed ||
 						(pathOk == false && t.Start >= pathErrorCharPos))
 					{
 						textColor = Color.Red;

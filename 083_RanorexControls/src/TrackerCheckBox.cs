@@ -19,7 +19,6 @@ namespace Ranorex.Controls
 {
     using DateTime = System.DateTime;
     using Form = System.Windows.Forms.Form;
-    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
     public partial class TrackerCheckBox : ImageButton, IRxControl
     {
         public enum TrackerState
@@ -70,12 +69,12 @@ namespace Ranorex.Controls
         private bool mouseMoveAsyncRunning;
         private Point trackLocation; // mouse location specific for updateTimer
         private readonly CacheSession trackerCacheSession = new CacheSession(true);
-        private nint handleCopy = nint.Zero; // Carry the handle as this one is missing after window is closed
+        private nint handleCopy = IntPtr.Zero; // Carry the handle as this one is missing after window is closed
         // Last top-level window the tracker saw the cursor inside. Compared against the
         // current point on every track pass to drop the cache when the cursor crosses
         // onto a different top-level window. Starting handle is zero, so the first track
         // always captures the current window.
-        private nint currentTrackHwnd = nint.Zero;
+        private nint currentTrackHwnd = IntPtr.Zero;
         // Carries the tracker's last-seen plugin-connection generation. Each track pass
         // reads the current generation and, if it differs from this field, calls
         // trackerCacheSession.Clear() before resolving.
@@ -487,9 +486,26 @@ namespace Ranorex.Controls
             Mouse.Up -= SuppressMouseUp;
             e.SuppressMouseAction = true;
         }
+        private RxPath TryBuildPath(Element element)
+        {
+            if (element == null)
+            {
+                return null;
+            }
+            try
+            {
+                return element.GetPath(PathBuildMode.Default);
+            }
+            catch (Exception ex)
+            {
+                logger.Debug(ex, "Path of the tracked element not built.");
+                return null;
+            }
+        }
+
         private static void TrackSpyUsage()
         {
-            Ranorex.Core.RxTelemetry.Client.CoreEvents.Track(Contracts.Core.Telemetry.CoreEvent.UsedSpy);
+            Ranorex.Core.RxTelemetry.Client.CoreEvents.Track(Contracts.Core.Telemetry.CoreEvent.RanorexSpy);
         }
 
         private Element GetElementAncestor(Element elem)

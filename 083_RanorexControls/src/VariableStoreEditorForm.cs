@@ -17,6 +17,7 @@ using Ranorex.Libs.IO;
 namespace Ranorex.Controls;
 using Button = System.Windows.Forms.Button;
 using Form = System.Windows.Forms.Form;
+using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 
 /// <summary>
 ///   Form to edit a set of Ranorex variables.

@@ -248,12 +248,12 @@ namespace Ranorex.Core
                     AppFolder,
                     RootedFolder,
                     SimpleFolder,
-                    Item,
+                    RepoItem,
                 }
 
                 public enum Trigger
                 {
-                    ToolStrip,
+                    Toolbar,
                     ContextMenu,
                     DragDrop,
                 }

@@ -30,6 +30,15 @@ namespace Ranorex.Core
             return result;
         }
 
+        /// <summary>Whether both windows belong to the same UI thread of the same process.</summary>
+        public static bool IsSameUiThreadProcess(IntPtr hWnd1, IntPtr hWnd2)
+        {
+            int pid1, pid2;
+            var thread1 = WinApi.Win32.GetWindowThreadProcessId(hWnd1, out pid1);
+            var thread2 = WinApi.Win32.GetWindowThreadProcessId(hWnd2, out pid2);
+            return thread1 != 0 && thread1 == thread2 && pid1 == pid2;
+        }
+
         /// <summary>Waits; on a UI thread the messages are processed meanwhile.</summary>
         public static void SafeThreadSleep(int milliseconds)
         {

@@ -243,7 +243,7 @@ namespace Ranorex.Controls.Repository
 			}
 			// The XML round trip gives a separate copy, so edits don't touch the embedded
 			// instance. The copy takes the global default class name.
-			newRepo = Ranorex.Core.Repository.ElementRepository.CreateFromXmlNode ((XmlNode)newRepo.ToXmlDoc (true), true);
+			newRepo = Ranorex.Core.Repository.ElementRepository.CreateFromXmlNode ((XmlNode)newRepo.ToXmlDoc (true, RefScreenshotStoreMode.IncludeUnflushed, false), true, null, null);
 			newRepo.GeneratedCodeClassName = Configuration.GlobalDefaults.Repository.GeneratedCodeClassName;
 			return LoadEmbeddedRepository (newRepo);
 		}
@@ -739,7 +739,7 @@ namespace Ranorex.Controls.Repository
 		{
 			oldIdNewIdMap = new Dictionary<Guid, Guid> ();
 			
-			var xmlDoc = targetRepo.ToXmlDoc(true, RefScreenshotStoreMode.OnlyIfEmbedded);
+			var xmlDoc = targetRepo.ToXmlDoc(true, RefScreenshotStoreMode.IncludeUnflushed, false);
 			var conflictingRepo = Ranorex.Core.Repository.ElementRepository.CreateFromXmlNode(xmlDoc);
 			conflictingRepo.FileName = targetRepo.FileName;
 
@@ -763,11 +763,11 @@ namespace Ranorex.Controls.Repository
 				recordingClonedRepository = RepositoryGenerator.GetRecordingItemFilteredList (targetRepo, recordTable, out oldIdNewIdMapItem);
 			}
 			else {
-				var xmlDoc = targetRepo.ToXmlDoc(true, RefScreenshotStoreMode.None);
-				recordingClonedRepository = Ranorex.Core.Repository.ElementRepository.CreateFromXmlNode(xmlDoc, true);
+				var xmlDoc = targetRepo.ToXmlDoc(true, RefScreenshotStoreMode.Omit, false);
+				recordingClonedRepository = Ranorex.Core.Repository.ElementRepository.CreateFromXmlNode(xmlDoc, true, null, null);
 			}
 
-			var undoRedoXmlDoc = this.Repository.ToXmlDoc (true, RefScreenshotStoreMode.None);
+			var undoRedoXmlDoc = this.Repository.ToXmlDoc (true, RefScreenshotStoreMode.Omit, false);
 			var oldClonedRepo = Ranorex.Core.Repository.ElementRepository.CreateFromXmlNode (undoRedoXmlDoc);
 			oldClonedRepo.FileName = this.Repository.FileName;
 
@@ -1028,8 +1028,8 @@ namespace Ranorex.Controls.Repository
 							// user's consent, except for a recording item that is not an app
 							// folder, which moves without a question. fromRootFolder is set only
 							// when the user was asked.
-							if (((reason & RepositoryFolder.MoveDisallowedReason.NotMatchingBasePath) > 0) ||
-								((reason & RepositoryFolder.MoveDisallowedReason.HasNotCompatibleChildFolder) > 0)) {
+							if (((reason & RepositoryFolder.MoveDisallowedReason.TargetFolderBasePathMismatch) > 0) ||
+								((reason & RepositoryFolder.MoveDisallowedReason.InvalidLocationForAppfolder) > 0)) {
 								if ((reason & RepositoryFolder.MoveDisallowedReason.IsRecordingItemNotAppFolder) == 0) {
 									confirm = RequestYesNoMessage(string.Format(Resources.RanorexRepositoryEditorDifferentBasePathText, entry.Name), Resources.RanorexRepositoryEditorMoveToFolderLabel).Value;
 									fromRootFolder = true;
@@ -1042,7 +1042,7 @@ namespace Ranorex.Controls.Repository
 							if (confirm) {
 								// A name clash is only asked about when the entry actually changes
 								// its parent folder.
-								if ((reason & RepositoryFolder.MoveDisallowedReason.NameNotUniqueAnywhere) > 0 && entry.ParentFolder != targetContainerFolder) {
+								if ((reason & RepositoryFolder.MoveDisallowedReason.NameUsed) > 0 && entry.ParentFolder != targetContainerFolder) {
 									confirm = RequestYesNoMessage(string.Format(Resources.RanorexRepositoryEditorNameConflictsText, entry.Name), Resources.RanorexRepositoryEditorMoveToFolderLabel).Value;
 								}
 								if (confirm) {
@@ -1090,7 +1090,7 @@ namespace Ranorex.Controls.Repository
 			var confirmationWarning = shouldWarn;
 			var removedEntryIds = new List<Guid>();
 			// Without warning, the initial result is true, so folders are deleted.
-			Result<bool> removeFoldersWarningResult = new Result<bool>(!shouldWarn, null);
+			Result<bool> removeFoldersWarningResult = Result<bool>.Ok(!shouldWarn);
 			foreach (var node in nodesToDelete) {
 
 				if (node?.Entry != null) {
@@ -1131,7 +1131,7 @@ namespace Ranorex.Controls.Repository
 			}
 			var parent = item.ParentFolder;
 			int currentIndex = GetEntryChildIndex(item);
-			RootedRepositoryFolder newFolder = RootedRepositoryFolder.Create(item.Owner, parent, item.Name, item.CapabilityName, item.AbsolutePath, item.SearchTimeout);
+			RootedRepositoryFolder newFolder = RootedRepositoryFolder.Create(item.Owner, parent, item.Name, item.CapabilityName, item.AbsolutePath, item.SearchTimeout, true);
 			// The folder keeps the item's id and is inserted at the item's former index.
 			newFolder.Id = item.Id;
             newFolder.SetReferenceImage(item.GetReferenceScreenshot ());
@@ -1166,7 +1166,7 @@ namespace Ranorex.Controls.Repository
 				folder = Repository.RootFolder;
 			}
 
-			var newFolder = RootedRepositoryFolder.Create (Repository, folder, ElementRepository.MakeUniqueName (folder, "NewRootedFolder"), "unknown", folder.EffectiveBasePath, Configuration.Current.Repository.FolderTimeout);
+			var newFolder = RootedRepositoryFolder.Create (Repository, folder, ElementRepository.MakeUniqueName (folder, "NewRootedFolder"), "unknown", folder.EffectiveBasePath, Configuration.Current.Repository.FolderTimeout, true);
 			folder.AddChild (newFolder);
 			OnRepositoryChanged ();
 			return newFolder;
@@ -1178,7 +1178,7 @@ namespace Ranorex.Controls.Repository
 				folder = Repository.RootFolder;
 			}
 
-			var newFolder = RepositoryAppFolder.Create (Repository, folder, ElementRepository.MakeUniqueName (folder, "NewAppFolder"), "unknown", RxPath.Parse ("/element"), null, Configuration.Current.Repository.AppFolderTimeout);
+			var newFolder = RepositoryAppFolder.Create (Repository, folder, ElementRepository.MakeUniqueName (folder, "NewAppFolder"), "unknown", RxPath.Parse ("/element"), null, Configuration.Current.Repository.AppFolderTimeout, true);
 			folder.AddChild (newFolder);
 			OnRepositoryChanged ();
 			return newFolder;
@@ -1188,7 +1188,7 @@ namespace Ranorex.Controls.Repository
 		{
 			//Create a Rooted Folder containing all entries.
 			int entryChildIndex = GetEntryChildIndex (entries[0]);
-			var newRootFolder = RootedRepositoryFolder.Create (Repository, sharedParent, ElementRepository.MakeUniqueName(sharedParent, "NewFolder"), "unknown", sharedParent.AbsolutePath, Configuration.Current.Repository.FolderTimeout);
+			var newRootFolder = RootedRepositoryFolder.Create (Repository, sharedParent, ElementRepository.MakeUniqueName(sharedParent, "NewFolder"), "unknown", sharedParent.AbsolutePath, Configuration.Current.Repository.FolderTimeout, true);
 			sharedParent.AddChild (newRootFolder, entryChildIndex);
 			OnRepositoryChanged ();
 			foreach (var entry in entries)
@@ -1209,7 +1209,7 @@ namespace Ranorex.Controls.Repository
 				throw new ArgumentNullException ("folder");
 			}
 			var path = RxPath.Concat (folder.EffectiveBasePath, RxPath.Parse ("element"));
-			var newItem = new RepositoryItem (Repository, folder, ElementRepository.MakeUniqueName (folder, "NewItem"), "unknown", path, path, Configuration.Current.Repository.ItemTimeout);
+			var newItem = new RepositoryItem (Repository, folder, ElementRepository.MakeUniqueName (folder, "NewItem"), "unknown", path, path, Configuration.Current.Repository.ItemTimeout, null);
 			folder.AddChild (newItem);
 			OnRepositoryChanged ();
 			return newItem;
@@ -1271,14 +1271,14 @@ namespace Ranorex.Controls.Repository
 				root ["repoid"] = ValueConverter.ToString (Repository.Id);
 				root.AddChild (Repository.VariableStore.GetXmlNode (root));
 				foreach (var item in items) {
-					var _item = item.GetXmlNode (root, true);
+					var _item = item.GetXmlNode (root, true, RefScreenshotStoreMode.IncludeUnflushed);
 					// The parent's base path is stored with each entry and read back as the paste
 					// prefix.
 					_item.AddElementChildWithText ("basepathprefix", item.ParentFolder.EffectiveBasePath.ToString ());
 					root.Children.Add (_item);
 				}
 				foreach (var folder in folders) {
-					var _folder = folder.GetXmlNode (root, true);
+					var _folder = folder.GetXmlNode (root, true, RefScreenshotStoreMode.IncludeUnflushed);
 					_folder.AddElementChildWithText ("basepathprefix", folder.ParentFolder.EffectiveBasePath.ToString ());
 					root.Children.Add (_folder);
 				}
@@ -1372,14 +1372,14 @@ namespace Ranorex.Controls.Repository
 					}
 					else
 					{
-						if (((reason & RepositoryFolder.MoveDisallowedReason.NotMatchingBasePath) > 0 ||
-							(reason & RepositoryFolder.MoveDisallowedReason.HasNotCompatibleChildFolder) > 0) &&
+						if (((reason & RepositoryFolder.MoveDisallowedReason.TargetFolderBasePathMismatch) > 0 ||
+							(reason & RepositoryFolder.MoveDisallowedReason.InvalidLocationForAppfolder) > 0) &&
 							(reason & RepositoryFolder.MoveDisallowedReason.IsRecordingItemNotAppFolder) == 0)
 						{
 							result = true;
 							matchingBasePath = false;
 						}
-						else if ((reason & RepositoryFolder.MoveDisallowedReason.NameNotUniqueAnywhere) > 0 && entry.ParentFolder != targetContainerFolder)
+						else if ((reason & RepositoryFolder.MoveDisallowedReason.NameUsed) > 0 && entry.ParentFolder != targetContainerFolder)
 						{
 							result = true;
 							matchingBasePath = true;

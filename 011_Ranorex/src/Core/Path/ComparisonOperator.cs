@@ -40,6 +40,8 @@ namespace Ranorex.Core.Path
 		/// <summary>Starts with (regular expression prefix match)</summary>
 		RegexMatchPrefix = StartsWithString,
 		/// <summary>Ends with</summary>
-		EndsWith = EndsWithString
+		EndsWith = EndsWithString,
+		/// <summary>Attribute exists (a predicate that names only an attribute)</summary>
+		AttributeExists = RawIndex + 1
 	}
 }

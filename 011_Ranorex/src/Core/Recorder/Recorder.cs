@@ -199,10 +199,10 @@ namespace Ranorex.Core.Recorder
                 lastRecordedItemTime = System.DateTime.Now;
             }
 
-            Mouse.MouseDown += OnMouseDown;
-            Mouse.MouseUp += OnMouseUp;
-            Mouse.MouseWheel += OnMouseWheel;
-            Mouse.MouseMove += OnMouseMove;
+            Mouse.Down += OnMouseDown;
+            Mouse.Up += OnMouseUp;
+            Mouse.Wheel += OnMouseWheel;
+            Mouse.Move += OnMouseMove;
             Keyboard.KeyDown += OnKeyDown;
             Keyboard.KeyUp += OnKeyUp;
 
@@ -549,10 +549,10 @@ namespace Ranorex.Core.Recorder
 
         private void UnhookInput()
         {
-            Mouse.MouseDown -= OnMouseDown;
-            Mouse.MouseUp -= OnMouseUp;
-            Mouse.MouseWheel -= OnMouseWheel;
-            Mouse.MouseMove -= OnMouseMove;
+            Mouse.Down -= OnMouseDown;
+            Mouse.Up -= OnMouseUp;
+            Mouse.Wheel -= OnMouseWheel;
+            Mouse.Move -= OnMouseMove;
             Keyboard.KeyDown -= OnKeyDown;
             Keyboard.KeyUp -= OnKeyUp;
         }

@@ -73,7 +73,12 @@ namespace Ranorex.Core.Repository
 			/// <summary>
 			/// Absolute base path of the source folder or item does not match the absolute base path of the target folder
 			/// </summary>
-			TargetFolderBasePathMismatch = 0x10
+			TargetFolderBasePathMismatch = 0x10,
+
+			/// <summary>
+			/// The entry is a recording's item that is not in an application folder
+			/// </summary>
+			IsRecordingItemNotAppFolder = 0x20
 
 		};
 

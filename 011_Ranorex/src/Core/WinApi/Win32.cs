@@ -36,6 +36,11 @@ namespace Ranorex.Core.WinApi
             return NativeMethods.GetForegroundWindow();
         }
 
+        public static bool SetForegroundWindow(IntPtr hWnd)
+        {
+            return NativeMethods.SetForegroundWindow(hWnd);
+        }
+
         public static bool BringToForeground(IntPtr hWnd)
         {
             return NativeUtilityMethods.BringToForeground(hWnd);
