@@ -83,7 +83,7 @@ namespace Ranorex.Controls
 
 		public void AddMessage(string message)
 		{
-			Add(new LoggingRecordItem(ReportAction.Message, ReportLevel.Info, string.Empty,
+			Add(new LoggingRecordItem(ReportAction.Log, ReportLevel.Info, string.Empty,
 				message ?? string.Empty, string.Empty, Table, null));
 		}
 

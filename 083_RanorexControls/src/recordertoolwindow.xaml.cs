@@ -112,8 +112,8 @@ namespace Ranorex.Controls
                 logger.Info("[RecBarDiag] XamlStaticType=" + xamlType.AssemblyQualifiedName);
                 logger.Info($"[RecBarDiag] SameAssemblyInstance={boundType.Assembly == xamlType.Assembly}, " +
                             $"BoundAsmLocation={boundType.Assembly.Location}, XamlAsmLocation={xamlType.Assembly.Location}");
-                logger.Info($"[RecBarDiag] WinFormsTheme.IsEnabled={WinFormsTheme.IsEnabled}, " +
-                            $"Active={WinFormsTheme.Active?.Name}");
+                logger.Info($"[RecBarDiag] WinFormsTheme.IsEnabled={Ranorex.Libs.FormsTheme.WinFormsTheme.IsEnabled}, " +
+                            $"Active={Ranorex.Libs.FormsTheme.WinFormsTheme.Active?.Name}");
                 var brushI = recGrid.TryFindResource("BrushI");
                 logger.Info($"[RecBarDiag] TryFindResource(BrushI)={brushI}, recGrid.Background={recGrid.Background}");
             }
@@ -183,9 +183,9 @@ namespace Ranorex.Controls
         {
             var Actions = new Dictionary<RecordingMode, String>()
             {
-                {RecordingMode.Normal, Localization.ActionTextRecording },
-                {RecordingMode.Paused, Localization.ActionTextPause },
-                {RecordingMode.Validation, Localization.ActionTextValidating }
+                {RecordingMode.Normal, RecordingWindow.Resources.Localization.ActionTextRecording },
+                {RecordingMode.Paused, RecordingWindow.Resources.Localization.ActionTextPause },
+                {RecordingMode.Validation, RecordingWindow.Resources.Localization.ActionTextValidating }
             };
             if (!Actions.ContainsKey(recMode))
                 return "UNKNOWN";
@@ -216,9 +216,9 @@ namespace Ranorex.Controls
             switch (type)
             {
                 case QuickActionType.Delay:
-                    return Localization.QuickActionDelayHint;
+                    return RecordingWindow.Resources.Localization.QuickActionDelayHint;
                 default:
-                    return Localization.QuickActionMessageHint;
+                    return RecordingWindow.Resources.Localization.QuickActionMessageHint;
             }
         }
         #endregion
