@@ -237,7 +237,7 @@ namespace Ranorex.Controls
 
 				// leave for statement afterwards, otherweise only last element is selected
 				repoItems.ForAll(
-					repoItem => repositoryEditor.SelectRepositoryItem(repoItem, screenshotName, addSelection: true));
+					repoItem => repositoryEditor.SelectRepositoryItem(repoItem, screenshotName, appendSelection: true));
 			}
 		}
 

@@ -450,7 +450,7 @@ namespace Ranorex.Controls
                 
                 this.recorder.ValidationHandler = this.ValidationRequestCallback;
                 this.recorder.FromPointHandler = this.FromPointRequestCallback;
-                this.recorder.HelperScreenshotHandler = this.CaptureHelperScreenshot;
+                this.recorder.HelperScreenshotHandler = (element, point, color) => this.CaptureHelperScreenshot(element, point, color, out _);
 
                 this.recorder.AfterElementImageCaptured += recorder_AfterElementImageCaptured;
                 this.recorder.BeforeElementImageCaptured += recorder_BeforeElementImageCaptured;

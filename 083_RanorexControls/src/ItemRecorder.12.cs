@@ -36,8 +36,8 @@ namespace Ranorex.Controls
 		/// Since 5.0.3, RecordItem copy/paste has its own format, so we can easily prevent pasting into other listbox controls.
 		/// </summary>
 		internal static readonly string RecordItemClipboardType = RanorexEnvironment.FormatVersionName("Ranorex.Recorder.RecordItems", 4);
-		private static readonly string NoRepoInfoLabelText = Resources.ItemRecorderNoRepositoryLoaded;
-		private static readonly string NoItemsInfoLabelText = Resources.ItemRecorderNoItemsInfoText;
+		private static readonly string NoRepoInfoLabelText = Properties.Resources.ItemRecorderNoRepositoryLoaded;
+		private static readonly string NoItemsInfoLabelText = Properties.Resources.ItemRecorderNoItemsInfoText;
 		private static readonly Logger logger = LogManager.GetCurrentClassLogger();
 
 		private static bool keyUpFiltered = false;
@@ -350,7 +350,7 @@ namespace Ranorex.Controls
 			replay.ReplayStarted += replay_ReplayStarted;
 			replay.ReplayStopped += replay_ReplayStopped;
 
-			SetButtonState(isReplayActive: true);
+			SetButtonState(runningOrRecording: true);
 
 			OnStatusTextChanged("Starting replay...", RecorderStatus.Normal);
 		}
@@ -374,7 +374,7 @@ namespace Ranorex.Controls
 		void ResetAndStopAll()
 		{
 			Stop();
-			SetButtonState(isReplayActive: false);
+			SetButtonState(runningOrRecording: false);
 			CloseToolWindow();
 		}
 
@@ -426,7 +426,7 @@ namespace Ranorex.Controls
 			catch (Exception ex)
 			{
 				string fp;
-				logger.Warn(() => "Failed to capture desktop helper screeenshot: " + ex.PrettyExceptionToString(out fp));
+				logger.Warn(() => "Failed to capture desktop helper screeenshot: " + ExceptionHelper.PrettyExceptionToString(ex, out fp));
 			}
 
 			if (trackerHighlightingActive)
@@ -580,9 +580,9 @@ namespace Ranorex.Controls
 				metaInfo["itemindex"] != "-1")
 			{
 				int index = int.Parse(metaInfo["itemindex"]);
-				lvItems.ClearSavedSelection(fireSelectionEvents: false);
+				lvItems.ClearSavedSelection(false);
 				lvItems.AddToSavedSelection(index);
-				UpdateListFromRecordTable(updateImages: false);
+				UpdateListFromRecordTable(false);
 				UpdateSelectedRepositoryItems();
 				lvItems.EnsureVisible(index);
 				UpdateEditControlLocations();

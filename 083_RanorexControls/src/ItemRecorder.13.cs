@@ -262,5 +262,18 @@ namespace Ranorex.Controls
         {
             get { return moveToNewRecordingToolStripMenuItem; }
         }
+
+        protected bool TryInvoke(out object returnValue, Delegate method, params object[] args)
+        {
+            return TryInvokeInternal(out returnValue, Invoke, method, args);
+        }
+
+        protected bool TryBeginInvoke(out IAsyncResult asyncResult, Delegate method, params object[] args)
+        {
+            object result;
+            var invoked = TryInvokeInternal(out result, BeginInvoke, method, args);
+            asyncResult = result as IAsyncResult;
+            return invoked;
+        }
     }
 }

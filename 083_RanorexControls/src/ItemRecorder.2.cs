@@ -25,7 +25,6 @@ using Ranorex.Libs;
 using Ranorex.Core.WinApi;
 using Ranorex.Core.Utils;
 
-using RemoteInfo = Ranorex.Core.Remoting.RemoteInfo;
 using static Ranorex.Core.Configuration;
 using Ranorex.Core.Utils.Threading;
 using Ranorex.Controls.Infrastructure;
@@ -41,7 +40,6 @@ using Ranorex.Core.Utils.Domain;
 using Ranorex.Core.Remote;
 using Ranorex.Core.Remote.Service;
 using Ranorex.Core.Remoting;
-using StopConfirmedArgs = Ranorex.Core.Remoting.RemoteEvents.StopConfirmedArgs;
 
 // Special comment due to possible merge issue
 #pragma warning disable 1691
@@ -252,7 +250,7 @@ namespace Ranorex.Controls
 		{
 			arg.Info = dropElementInfo;
 			if (arg.IsRepoItemMissing)
-				repositoryEditor.PerformDrop(dropElementInfo, true);
+				repositoryEditor.PerformDrop(dropElementInfo, true, false);
 		}
 
 		/// <summary>
@@ -491,7 +489,7 @@ namespace Ranorex.Controls
 
 			//Clipboard stuff
 			string? data = !IsReadOnly
-							   ? ClipboardUtil.TryClipboardGetData(this.RecordItemClipboardType) as string
+							   ? ClipboardUtil.TryClipboardGetData(RecordItemClipboardType) as string
 							   : null;
 
 			toolStripMenuItemPaste.Enabled = !IsReadOnly && !string.IsNullOrEmpty(data);
@@ -810,7 +808,7 @@ namespace Ranorex.Controls
 				#endregion
 			}
 
-			new EndpointRecorderConnector(Recorder, endpoint);
+			new EndpointRecorderConnector(Recorder, endpoint, true);
 			CurrentRecordTable.RecordingMode = Core.Recorder.RecordTable.RecorderMode.Mobile;
 			return true;
 		}

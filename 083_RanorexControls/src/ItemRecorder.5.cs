@@ -109,11 +109,11 @@ namespace Ranorex.Controls
             if (eiBound == null)
                 return;
 
-            repositoryEditor.PerformDrop(eiBound, bindInUserCodeTemplate: true);
+            repositoryEditor.PerformDrop(eiBound, true, false);
             var subItem = lvItems.FocusedItem?.SubItems.OfType<ListViewItem.ListViewSubItem>().FirstOrDefault(si => si.Tag?.ToString() == RecordTable.Columns.MethodName.ToString());
             if (subItem == null)
                 return;
-            HideListViewItemEditors(selectAfterEdit: false);
+            HideListViewItemEditors();
             ShowContextMenuForArgsBinding(new Point(subItem.Bounds.Right - 2, subItem.Bounds.Bottom - 2), eiBound);
         }
 

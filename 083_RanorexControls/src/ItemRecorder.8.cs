@@ -47,7 +47,7 @@ namespace Ranorex.Controls
 
                 OnRecordingChanged(true);
 
-                this.RepositoryEditor.RaiseRepositoryChanged(forceRead: false, logSave: true);
+                this.RepositoryEditor.RaiseRepositoryChanged();
 
                 if(res == DialogResult.OK)
                 {
@@ -347,7 +347,7 @@ namespace Ranorex.Controls
             this.UpdateEditControlLocations();
         }
 
-        private void UpdateListFromRecordTable(bool causeOnRecordingChanged)
+        private void UpdateListFromRecordTable(bool causeOnRecordingChanged = true)
         {
             UpdateListFromRecordTable(causeOnRecordingChanged, true);
         }
@@ -708,7 +708,7 @@ namespace Ranorex.Controls
             }
         }
 
-        private bool ShowContextMenuForArgsBinding(Point clientPoint, ElementInfo info, Action onBeforeAddElementAction)
+        private bool ShowContextMenuForArgsBinding(Point clientPoint, ElementInfo info, Action onBeforeAddElementAction = null)
         {
             var item = lvItems.GetItemAt(clientPoint.X, clientPoint.Y);
             if (item == null)

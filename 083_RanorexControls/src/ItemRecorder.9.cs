@@ -84,7 +84,7 @@ namespace Ranorex.Controls
 
 		private void DoDropForElementInfos(int targetIndex,
 			List<ElementInfo> infos,
-			Action onBeforeAddElementAction)
+			Action onBeforeAddElementAction = null)
 		{
 			if (infos == null || infos.Count < 1)
 				return; // nothing to do

@@ -58,7 +58,7 @@ namespace Ranorex.Core.Recorder
         private System.DateTime lastRecordedItemTime = System.DateTime.Now;
         private Action suspendTracker = () => { };
         private Action resumeTracker = () => { };
-        private Action updateHighlighter = () => { };
+        private Action<Element> updateHighlighter = _ => { };
         private bool disposed;
 
         /// <summary>Creates a recorder that records into <paramref name="recordTable"/>.</summary>
@@ -182,11 +182,11 @@ namespace Ranorex.Core.Recorder
         #region control
 
         /// <summary>Sets what the recorder calls to hide and show the element highlighter while it resolves elements.</summary>
-        public void SetTrackerCallbacks(Action suspend, Action resume, Action updateHighlighter)
+        public void SetTrackerCallbacks(Action suspend, Action resume, Action<Element> updateHighlighter)
         {
             suspendTracker = suspend ?? (() => { });
             resumeTracker = resume ?? (() => { });
-            this.updateHighlighter = updateHighlighter ?? (() => { });
+            this.updateHighlighter = updateHighlighter ?? (_ => { });
         }
 
         /// <summary>Starts recording; new items are inserted at <paramref name="startIndex"/> of the record table.</summary>
@@ -484,13 +484,13 @@ namespace Ranorex.Core.Recorder
         {
             Raise(EnterBusyState, EventArgs.Empty);
             suspendTracker();
+            Element result = null;
             try
             {
-                Element result;
                 RxPath path;
                 if (FromPointHandler != null && FromPointHandler(root, location, out result, out path))
                     return result;
-                return root.FindFromPoint(location, out path);
+                return result = root.FindFromPoint(location, out path);
             }
             catch (Exception ex)
             {
@@ -500,7 +500,7 @@ namespace Ranorex.Core.Recorder
             finally
             {
                 resumeTracker();
-                updateHighlighter();
+                updateHighlighter(result);
                 Raise(LeaveBusyState, EventArgs.Empty);
             }
         }
