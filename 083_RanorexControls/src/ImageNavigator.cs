@@ -186,7 +186,7 @@ namespace Ranorex.Controls
         /// <param name="msg">The message.</param>
         /// <param name="icon">The icon.</param>
         /// <param name="clickable">if set to true control sends NoImageMessageClicked event if text is clicked.</param>
-        public void SetNoImageMessage(string msg, Image icon, bool clickable)
+        public void SetNoImageMessage(string msg, Image icon = null, bool clickable = false)
         {
             message = msg;
             messageIcon = icon;

@@ -24,7 +24,6 @@ using Ranorex.Libs;
 using Ranorex.Libs.Domain;
 using Ranorex.Libs.IO;
 using Application = System.Windows.Forms.Application;
-using Key = Ranorex.Key;
 using KeyboardSequenceRecordItem = Ranorex.Core.Recorder.KeyboardSequenceRecordItem;
 using MouseButtons = System.Windows.Forms.MouseButtons;
 using RecordItem = Ranorex.Core.Recorder.RecordItem;
@@ -52,7 +51,7 @@ namespace Ranorex.Controls
 	public partial class ItemRecorder
 	{
 		private RunMobileAppRecordItem CreateRunMobileAppRecordItem(
-			DialogState dialogState, bool enableContinueOnFail, IRemoteEndpoint endpoint, string url)
+			DialogState dialogState, bool enableContinueOnFail, Ranorex.Core.Remoting.IRemoteEndpoint endpoint, string url)
 		{
 			var devName = RemotePluginService.Instance.IsOnMobileRemote ? null : endpoint.RemoteInfo.DisplayName;
 
@@ -644,7 +643,7 @@ namespace Ranorex.Controls
 
 		private void toolStripMenuItemAddMouseItem_Click(object sender, EventArgs e)
 		{
-			InsertItem(new MouseRecordItem(Configuration.Current.Recorder.MouseActionTime, MouseButtons.Left, Configuration.Current.Recorder.MouseMoveTime, new Point(), Location.Center, null, MouseAction.Click, string.Empty, CurrentRecordTable, null, System.Drawing.Rectangle.Empty), true);
+			InsertItem(new MouseRecordItem(Configuration.Current.Recorder.MouseActionTime, MouseButtons.Left, Configuration.Current.Recorder.MouseMoveTime, new Point(), Ranorex.Location.Center, null, MouseAction.Click, string.Empty, CurrentRecordTable, null, System.Drawing.Rectangle.Empty), true);
 		}
 
 		private void toolStripMenuItemAddMouseWheelItem_Click(object sender, EventArgs e)
@@ -747,7 +746,7 @@ namespace Ranorex.Controls
 					recentTelemetryAddRecordItemTrigger = AddRecordItem.Trigger.DropRepoUserCodeMethod;
 					UserCodeRecordItem newUserCodeItem = CreateNewUserCodeItem(null, withReturnVal);
 					newUserCodeItem.MethodInfo = methodInfo;
-					foreach (Argument arg in newUserCodeItem.Arguments)
+					foreach (Argument arg in ((IArguments)newUserCodeItem).Arguments)
 					{
 						if (targetArgHashSet.Contains(new UserCodeMethodInfo.TypedArgument(arg.Name, arg.ValueType)))
 							SetArgDropElementInfo(elementInfo, arg);

@@ -159,7 +159,7 @@ public partial class ItemRecorder : UserControl, IEntriesSelectable, IReadOnlyCa
                                           location,
                                           Ranorex.Location.Center,
                                           v, MouseAction.Click, String.Empty,
-                                          CurrentRecordTable);
+                                          CurrentRecordTable, null, System.Drawing.Rectangle.Empty);
             eris.Add(mri);
         }
         BindAndInsertDroppedItems(eris);
@@ -268,7 +268,7 @@ public partial class ItemRecorder : UserControl, IEntriesSelectable, IReadOnlyCa
         {
             var vri =
                     new ValidationRecordItem(Duration.Zero, info,
-                                             ValidationAction.Equals, "(Choose)", "yourValue", CurrentRecordTable);
+                                             ValidationAction.AttributeEqual, "(Choose)", "yourValue", CurrentRecordTable);
             BindAndInsertDroppedItems([vri]);
         }
         SelectDroppedItems(dropInfos);
@@ -454,7 +454,7 @@ public partial class ItemRecorder : UserControl, IEntriesSelectable, IReadOnlyCa
 
     private void toolStripButtonMobileDevices_Click(object sender, EventArgs e)
     {
-        if(FeatureFlags.WebDriver)
+        if(Ranorex.Libs.FeatureFlags.WebDriver)
         {
             OnShowPluginPad(sender, e);
             return;

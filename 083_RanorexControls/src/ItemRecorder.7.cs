@@ -180,11 +180,11 @@ namespace Ranorex.Controls {
 
                     if (sri.ShouldMaskProperty(tag))
                     {
-                        PasswordCharacterForUiControls.ShowPasswordCharacters(customCtrl as ComboBox);
+                        PasswordCharacterForUiControls.ShowPasswordCharacters(customCtrl as System.Windows.Forms.ComboBox);
                     }
                     else
                     {
-                        PasswordCharacterForUiControls.ShowNormalCharacters(customCtrl as ComboBox);
+                        PasswordCharacterForUiControls.ShowNormalCharacters(customCtrl as System.Windows.Forms.ComboBox);
                     }
 
                     return customCtrl;
@@ -246,7 +246,7 @@ namespace Ranorex.Controls {
                             list.Add(v);
                         }
 
-                        string defaultVal = ValueConverter.ToDefaultString(arg.ValueType, "G");
+                        string defaultVal = ValueConverter.ToDefaultString(arg.ValueType);
                         
                         list.Add(defaultVal);
                         list.AddRange(GetStandardStringValues(arg.ValueType));

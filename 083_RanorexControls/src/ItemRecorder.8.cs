@@ -22,6 +22,7 @@ using Ranorex.Controls.WinFormsTheme;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
     /// <summary>
     /// A control that shows recorded items and allows to modify, reorder, add and remove elements.
     /// </summary>

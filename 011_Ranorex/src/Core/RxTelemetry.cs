@@ -264,6 +264,7 @@ namespace Ranorex.Core
                     RootedFolder,
                     SimpleFolder,
                     RepoItem,
+                    SelfCopy,
                 }
 
                 public enum Trigger
@@ -271,6 +272,7 @@ namespace Ranorex.Core
                     Toolbar,
                     ContextMenu,
                     DragDrop,
+                    DragN,
                 }
 
                 public static Func<IEvent> Event(Type t, Trigger trigger, bool configConflict = false)

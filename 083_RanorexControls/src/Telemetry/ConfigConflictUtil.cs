@@ -32,7 +32,7 @@ namespace Ranorex.Controls.Telemetry
 			if (isDropped)
 			{
 				// dragged internally
-				Client.Track(Events.AddRepoItem.Event(type: Events.AddRepoItem.Type.SelfCopy, trigger: Events.AddRepoItem.Trigger.DragN, configConflict: conflict));
+				Client.Track(Events.AddRepoItem.Event(t: Events.AddRepoItem.Type.SelfCopy, trigger: Events.AddRepoItem.Trigger.DragN, configConflict: conflict));
 			}
 
 			// Without the feature flag a conflicting item is still dropped.

@@ -22,6 +22,8 @@ namespace Ranorex.Core.Remoting.RecordItems
 		public const string FieldTagDevice = "device";
 		public const string FieldTagAppName = "appname";
 		public const string FieldTagResetInitialState = "resetInitialState";
+		public const string FieldTagAppArgs = "appargs";
+		public const string FieldTagUrl = "url";
 
 		public const string AppNameBindTarget = "AppName";
 		public const string ResetInitialStateBindTarget = "ResetInitialState";
@@ -42,11 +44,20 @@ namespace Ranorex.Core.Remoting.RecordItems
 			ResetInitialState = resetInitialState;
 		}
 
+		public RunMobileAppRecordItem(string appName, string device, bool resetInitialState, Duration duration, string comment, string appArgs, RecordTable owner, string url)
+			: this(appName, device, resetInitialState, duration, comment, owner)
+		{
+			AppArgs = appArgs;
+			Url = url;
+		}
+
 		public RunMobileAppRecordItem(XmlNode node, RecordTable owner)
 			: base(node.Get<string>(FieldTagDevice), node, owner)
 		{
 			AppName = node.Get<string>(FieldTagAppName, string.Empty);
 			ResetInitialState = node.Get(FieldTagResetInitialState, true);
+			AppArgs = node.Get<string>(FieldTagAppArgs, null);
+			Url = node.Get<string>(FieldTagUrl, null);
 		}
 
 		[DisplayName("App name")]
@@ -54,6 +65,13 @@ namespace Ranorex.Core.Remoting.RecordItems
 
 		[DisplayName("Reset initial state")]
 		public bool ResetInitialState { get; set; }
+
+		/// <summary>Gets or sets the arguments the app is started with.</summary>
+		[DisplayName("App arguments")]
+		public string AppArgs { get; set; }
+
+		/// <summary>Gets or sets the address the app opens, for a mobile web recording.</summary>
+		public string Url { get; set; }
 
 		public override string DisplayName
 		{
@@ -81,7 +99,7 @@ namespace Ranorex.Core.Remoting.RecordItems
 
 		public override RecordItem Clone()
 		{
-			return new RunMobileAppRecordItem(AppName, DeviceDisplayName, ResetInitialState, Duration, Comment, Owner);
+			return new RunMobileAppRecordItem(AppName, DeviceDisplayName, ResetInitialState, Duration, Comment, AppArgs, Owner, Url);
 		}
 
 		public override XmlNode CreateXmlNode(XmlNode parent, bool withBlobs)
@@ -91,6 +109,10 @@ namespace Ranorex.Core.Remoting.RecordItems
 			node.Set(FieldTagDevice, DeviceDisplayName);
 			node.Set(FieldTagAppName, AppName);
 			node.Set(FieldTagResetInitialState, ResetInitialState);
+			if (!string.IsNullOrEmpty(AppArgs))
+				node.Set(FieldTagAppArgs, AppArgs);
+			if (!string.IsNullOrEmpty(Url))
+				node.Set(FieldTagUrl, Url);
 			return node;
 		}
 
