@@ -17,7 +17,7 @@ namespace Ranorex.Controls.Dialogs {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    resourceMan = new global::System.Resources.ResourceManager("Ranorex.Controls.src.Dialogs.ConfirmationVarsDialog_Resource", typeof(ConfirmationVarsDialog_Resource).Assembly);
+                    resourceMan = new global::System.Resources.ResourceManager("Ranorex.Controls.Dialogs.ConfirmationVarsDialog_Resource", typeof(ConfirmationVarsDialog_Resource).Assembly);
                 }
                 return resourceMan;
             }
