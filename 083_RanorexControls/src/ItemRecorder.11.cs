@@ -149,7 +149,7 @@ namespace Ranorex.Controls
                     checkedMenuItem = this.genCSharpMenuItem;
                     break;
 
-                case CodeGenLanguage.VB:
+                case CodeGenLanguage.VBNet:
                     checkedMenuItem = this.genVBMenuItem;
                     break;
             }
@@ -229,7 +229,7 @@ namespace Ranorex.Controls
 
         static void EnableInterop(System.Windows.Window w)
         {
-            var ideProcess = Services.Locator.GetInstance<IIdeService>().IsStudioMode;
+            var ideProcess = Libs.Services.Locator.GetInstance<IIdeService>().IsStudioMode;
             if (!ideProcess)
             {
                 ElementHost.EnableModelessKeyboardInterop(w);
@@ -328,7 +328,7 @@ namespace Ranorex.Controls
                         this.ReplayStopped(localRep, e);
                     }
 
-                    if (this.HostMode == HostMode.Classic)
+                    if (this.HostMode == HostMode.StandAlone)
                     {
                         // open report window
                         if (localRep.LogFileName != null && File.Exists(localRep.LogFileName))
@@ -450,7 +450,7 @@ namespace Ranorex.Controls
                 
                 this.recorder.ValidationHandler = this.ValidationRequestCallback;
                 this.recorder.FromPointHandler = this.FromPointRequestCallback;
-                this.recorder.HelperScreenshotHandler = this.CaptureHelperScreenshot;
+                this.recorder.HelperScreenshotHandler = (element, point, color) => this.CaptureHelperScreenshot(element, point, color, out _);
 
                 this.recorder.AfterElementImageCaptured += recorder_AfterElementImageCaptured;
                 this.recorder.BeforeElementImageCaptured += recorder_BeforeElementImageCaptured;

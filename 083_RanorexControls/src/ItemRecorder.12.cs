@@ -36,8 +36,8 @@ namespace Ranorex.Controls
 		/// Since 5.0.3, RecordItem copy/paste has its own format, so we can easily prevent pasting into other listbox controls.
 		/// </summary>
 		internal static readonly string RecordItemClipboardType = RanorexEnvironment.FormatVersionName("Ranorex.Recorder.RecordItems", 4);
-		private static readonly string NoRepoInfoLabelText = Resources.ItemRecorderNoRepositoryLoaded;
-		private static readonly string NoItemsInfoLabelText = Resources.ItemRecorderNoItemsInfoText;
+		private static readonly string NoRepoInfoLabelText = Properties.Resources.ItemRecorderNoRepositoryLoaded;
+		private static readonly string NoItemsInfoLabelText = Properties.Resources.ItemRecorderNoItemsInfoText;
 		private static readonly Logger logger = LogManager.GetCurrentClassLogger();
 
 		private static bool keyUpFiltered = false;
@@ -298,7 +298,7 @@ namespace Ranorex.Controls
 			}
 		}
 
-		void SetupAndRunReplay(int startIndex, int endIndex, bool ignoreLoop, ReportLevel? reportLevel)
+		void SetupAndRunReplay(int startIndex, int endIndex, bool ignoreLoop, ReportLevel? reportLevel = null)
 		{
 			var replayItems = new List<int>();
 			for (int i = startIndex; i < endIndex; ++i)
@@ -313,7 +313,7 @@ namespace Ranorex.Controls
 		{
 			SetupReplay(reportLevel);
 			ReplayRequestEventArgs args = new ReplayRequestEventArgs();
-			if (HostMode != HostMode.Normal)
+			if (HostMode != HostMode.StandAlone)
 			{
 				OnReplayStartRequested(args);
 				if (args.Cancel)
@@ -350,7 +350,7 @@ namespace Ranorex.Controls
 			replay.ReplayStarted += replay_ReplayStarted;
 			replay.ReplayStopped += replay_ReplayStopped;
 
-			SetButtonState(isReplayActive: true);
+			SetButtonState(runningOrRecording: true);
 
 			OnStatusTextChanged("Starting replay...", RecorderStatus.Normal);
 		}
@@ -374,7 +374,7 @@ namespace Ranorex.Controls
 		void ResetAndStopAll()
 		{
 			Stop();
-			SetButtonState(isReplayActive: false);
+			SetButtonState(runningOrRecording: false);
 			CloseToolWindow();
 		}
 
@@ -426,7 +426,7 @@ namespace Ranorex.Controls
 			catch (Exception ex)
 			{
 				string fp;
-				logger.Warn(() => "Failed to capture desktop helper screeenshot: " + ex.PrettyExceptionToString(out fp));
+				logger.Warn(() => "Failed to capture desktop helper screeenshot: " + ExceptionHelper.PrettyExceptionToString(ex, out fp));
 			}
 
 			if (trackerHighlightingActive)
@@ -580,9 +580,9 @@ namespace Ranorex.Controls
 				metaInfo["itemindex"] != "-1")
 			{
 				int index = int.Parse(metaInfo["itemindex"]);
-				lvItems.ClearSavedSelection(fireSelectionEvents: false);
+				lvItems.ClearSavedSelection(false);
 				lvItems.AddToSavedSelection(index);
-				UpdateListFromRecordTable(updateImages: false);
+				UpdateListFromRecordTable(false);
 				UpdateSelectedRepositoryItems();
 				lvItems.EnsureVisible(index);
 				UpdateEditControlLocations();
@@ -753,80 +753,4 @@ namespace Ranorex.Controls
 
     #endregion
 
-    internal class ItemRecorderUtil
-    {
-		internal static readonly GetValueRecordItem.VariableNameTypeConverter VarNameConverter = new GetValueRecordItem.VariableNameTypeConverter();
-
-		internal static IBindToRepository GetIBindToRepositoryFromTagName(ListViewItem lvItem, string tagName)
-		{
-			IBindToRepository retval = null;
-			if (!string.IsNullOrEmpty(tagName))
-			{
-				if (tagName == "repoitemname")
-				{
-					retval = lvItem.Tag as IBindToRepository;
-				}
-				else
-				{
-					var arg = lvItem.Tag as IArguments;
-					if (arg != null)
-					{
-						var temp = GetArgFromTagName(tagName, arg);
-						if (temp != null && temp.IsValueTypeOfRepoEntry)
-							retval = temp;
-					}
-				}
-			}
-
-			return retval;
-		}
-
-		internal static Argument GetArgFromTagName(string tagName, IArguments iArgs)
-		{
-			Argument retval = null;
-			if (tagName.StartsWith("iargs"))
-			{
-				try
-				{
-					int index = int.Parse(tagName["iargs".Length].ToString());
-					retval = iArgs.Arguments[index];
-				}
-				catch (Exception ex)
-				{
-					throw new ArgumentOutOfRangeException(tagName, ex);
-				}
-
-			}
-			return retval;
-		}
-
-        /// <summary>
-        /// Retrieves the bg color determined by the specified index
-        /// </summary>
-        /// <param name="idx">The index</param>
-        internal static Color GetRowBgColor(int idx)
-        {
-            Color clrWhite = WinFormsThemeManager.Window.Color;
-            Color clrDarkWhite = WinFormsThemeManager.DarkerWindow.Color;
-            return (idx % 2 == 0) ? clrWhite : clrDarkWhite;
-        }
-
-        internal static string CreateRepoItemNameLabel(IBindToRepository repoBinding)
-        {
-            RepositoryEntry entry;
-            return CreateRepoItemNameLabel(repoBinding, out entry);
-        }
-
-        /// <summary>
-        /// Creates a repo item name label for the given binding.
-        /// </summary>
-        /// <param name="repoBinding"> The binding </param>
-        /// <returns> The label </returns>
-        internal static string CreateRepoItemNameLabel(IBindToRepository repoBinding, out RepositoryEntry entry)
-        {
-            var binding = repoBinding.BindToRepository();
-            entry = binding;
-            return repoBinding.RepoItemInfo.ToString();
-        }
-    }
 }
