@@ -133,8 +133,8 @@ namespace Ranorex.Controls
 				tsDropDown = new ToolStripDropDown();
 				var host = new ToolStripControlHost(dropDown);
 				tsDropDown.Items.Add(host);
-				tsDropDown.Apply();
-				host.Control.Apply();
+				WinFormsThemeManager.Apply(tsDropDown);
+				WinFormsThemeManager.Apply(host.Control);
 				tsDropDown.Show(this, new Point(0, this.Height));
 				tsDropDown.Closing += (obj, args) => {
 					// Keyboard close requests are cancelled so keys typed into the hosted control
