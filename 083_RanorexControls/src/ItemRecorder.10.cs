@@ -237,7 +237,7 @@ namespace Ranorex.Controls
 
 				// leave for statement afterwards, otherweise only last element is selected
 				repoItems.ForAll(
-					repoItem => repositoryEditor.SelectRepositoryItem(repoItem, screenshotName, addSelection: true));
+					repoItem => repositoryEditor.SelectRepositoryItem(repoItem, screenshotName, appendSelection: true));
 			}
 		}
 
@@ -342,7 +342,7 @@ namespace Ranorex.Controls
 			EventHandler handler = ViewCode;
 			if (handler != null)
 			{
-				if (IsCurrentlySelectedRecordItemValid || ((hostMode == HostModeKind.StandaloneRecorder) && this.CurrentRecordTable.IsValid))
+				if (IsCurrentlySelectedRecordItemValid || ((hostMode == HostMode.StandAlone) && this.CurrentRecordTable.IsValid))
 					handler(this, EventArgs.Empty);
 			}
 		}

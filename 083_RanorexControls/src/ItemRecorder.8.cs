@@ -22,6 +22,7 @@ using Ranorex.Controls.WinFormsTheme;
 
 namespace Ranorex.Controls
 {
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
     /// <summary>
     /// A control that shows recorded items and allows to modify, reorder, add and remove elements.
     /// </summary>
@@ -47,7 +48,7 @@ namespace Ranorex.Controls
 
                 OnRecordingChanged(true);
 
-                this.RepositoryEditor.RaiseRepositoryChanged(forceRead: false, logSave: true);
+                this.RepositoryEditor.RaiseRepositoryChanged();
 
                 if(res == DialogResult.OK)
                 {
@@ -347,7 +348,7 @@ namespace Ranorex.Controls
             this.UpdateEditControlLocations();
         }
 
-        private void UpdateListFromRecordTable(bool causeOnRecordingChanged)
+        private void UpdateListFromRecordTable(bool causeOnRecordingChanged = true)
         {
             UpdateListFromRecordTable(causeOnRecordingChanged, true);
         }
@@ -708,7 +709,7 @@ namespace Ranorex.Controls
             }
         }
 
-        private bool ShowContextMenuForArgsBinding(Point clientPoint, ElementInfo info, Action onBeforeAddElementAction)
+        private bool ShowContextMenuForArgsBinding(Point clientPoint, ElementInfo info, Action onBeforeAddElementAction = null)
         {
             var item = lvItems.GetItemAt(clientPoint.X, clientPoint.Y);
             if (item == null)

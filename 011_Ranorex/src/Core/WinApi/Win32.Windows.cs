@@ -20,7 +20,8 @@ namespace Ranorex.Core.WinApi
             GetRootOwner = 3,
             GA_PARENT = GetParent,
             GA_ROOT = GetRoot,
-            GA_ROOTOWNER = GetRootOwner
+            GA_ROOTOWNER = GetRootOwner,
+            Root = GetRoot
         }
 
         public static IntPtr GetDesktopWindow()
@@ -97,6 +98,13 @@ namespace Ranorex.Core.WinApi
             NativeMethods.ScreenToClient(parent, ref clientPoint);
             return NativeMethods.ChildWindowFromPointEx(parent, clientPoint,
                 WindowFromPointFlags.CWP_SKIPINVISIBLE | WindowFromPointFlags.CWP_SKIPTRANSPARENT);
+        }
+
+        /// <summary>Sets the height of the selection field of a combo box.</summary>
+        public static void SetComboboxHeight(IntPtr comboBoxHandle, int height)
+        {
+            const uint CB_SETITEMHEIGHT = 0x0153;
+            SendMessage(comboBoxHandle, CB_SETITEMHEIGHT, new IntPtr(-1), new IntPtr(height));
         }
 
         public static IntPtr SendMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam)
