@@ -1,7 +1,7 @@
 // Stand-in of the IDE host's add-in tree (ICSharpCode.Core, the IDE framework the add-ins plug into; no registry serves
 // it): reads an .addin manifest (<Runtime><Import assembly="..."/></Runtime>, <Path name="..."> with <Class id="..."
 // class="..."/> items and <ConditionEvaluator name="..." class="..."/>), loads the imported assemblies from the
-// manifest's folder and creates the classes of a path by name.
+// manifest's folder and creates the classes of a path by name (each item a codon: element name and attributes).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -56,7 +56,12 @@ namespace ICSharpCode.Core
 
         public static List<T> BuildItems<T>(string path, object caller)
         {
-            var result = new List<T>();
+            return BuildCodons(path, caller).Select(codon => (T)codon.BuildItem(caller)).ToList();
+        }
+
+        public static List<Codon> BuildCodons(string path, object caller)
+        {
+            var result = new List<Codon>();
             if (paths.TryGetValue(path, out var items))
             {
                 foreach (var item in items)
@@ -67,17 +72,17 @@ namespace ICSharpCode.Core
             return result;
         }
 
-        static void Build<T>(XElement item, object caller, List<T> result)
+        static void Build(XElement item, object caller, List<Codon> result)
         {
+            var attributes = item.Attributes().ToDictionary(a => a.Name.LocalName, a => a.Value);
             if (item.Name == "Condition")
             {
                 var name = (string)item.Attribute("name");
-                var condition = new Condition(name, item.Attributes().ToDictionary(a => a.Name.LocalName, a => a.Value));
                 if (!conditionEvaluators.TryGetValue(name, out var evaluator))
                 {
                     throw new InvalidOperationException("No condition evaluator " + name);
                 }
-                if (evaluator.IsValid(caller, condition))
+                if (evaluator.IsValid(caller, new Condition(name, attributes)))
                 {
                     foreach (var child in item.Elements())
                     {
@@ -86,12 +91,7 @@ namespace ICSharpCode.Core
                 }
                 return;
             }
-            var created = CreateObject((string)item.Attribute("class"));
-            if (created is ICommand command)
-            {
-                command.Owner = caller;
-            }
-            result.Add((T)created);
+            result.Add(new Codon(item.Name.LocalName, attributes));
         }
     }
 }

@@ -10,11 +10,8 @@ using Ranorex.Addins;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
 using Ranorex.Sharpdevelop;
-using Ranorex.Sharpdevelop.RxRunPadContent.UI;
 using Ranorex.Core;
-using Ranorex.Core.Logging;
 using Ranorex.Core.Reporting;
-using Ranorex.Controls.SharpDevelop;
 using Ranorex.Core.RxTelemetry;
 using Events = Ranorex.Core.RxTelemetry.Events;
 

@@ -28,7 +28,6 @@ using Ranorex.Core.Utils.IO;
 using Ranorex.Libs.FormsTheme;
 using Ranorex.Rox.Plugin.Services;
 using Ranorex.Sharpdevelop;
-using Ranorex.Sharpdevelop.Addins;
 
 using TreeNode = System.Windows.Forms.TreeNode;
 

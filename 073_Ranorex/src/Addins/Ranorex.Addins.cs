@@ -18,7 +18,6 @@ using ICSharpCode.SharpDevelop.Dom;
 using ICSharpCode.SharpDevelop.Dom.NRefactoryResolver;
 using ICSharpCode.SharpDevelop.SourceControl;
 using System.ComponentModel.Design;
-using Ranorex.Controls.UI;
 using Ranorex.Core.Repository;
 
 namespace Ranorex.Addins

@@ -22,7 +22,6 @@ using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
 using Ranorex.Core.RxTelemetry;
 using Ranorex.Sharpdevelop;
-using Ranorex.Sharpdevelop.CodeAnalysis;
 using Ranorex.Sharpdevelop.RxDataBindingPad;
 
 namespace Ranorex.Addins

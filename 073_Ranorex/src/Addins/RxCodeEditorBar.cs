@@ -3,8 +3,6 @@ namespace Ranorex.Addins;
 using ICSharpCode.AvalonEdit.AddIn;
 using ICSharpCode.SharpDevelop.Gui;
 using Ranorex.Controls;
-using Ranorex.Sharpdevelop.RxCodeModuleEditor.Src.View;
-using Ranorex.Src.Gui.ContentInterfaces;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -15,17 +15,11 @@ using Ranorex.Controls;
 using Ranorex.Core;
 using Ranorex.Core.Config;
 using Ranorex.Core.Data;
-using Ranorex.Core.Data.Rox;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Testing.Interfaces;
-using Ranorex.Libs.Compiling;
 using Ranorex.Libs.Domain;
-using Ranorex.Libs.Options;
 using Ranorex.Sharpdevelop;
-using Ranorex.Sharpdevelop.Compiler;
-using Ranorex.Sharpdevelop.Options;
-using Ranorex.Sharpdevelop.UI;
 
 namespace Ranorex.Addins {
 	public class RxTestSuiteAutostartCommand : AbstractCommand {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Ranorex.Controls;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
-using Ranorex.Core.Events;
 using Ranorex.Common.Prism;
 using Ranorex.Common.Types;
 using Ranorex.Core;

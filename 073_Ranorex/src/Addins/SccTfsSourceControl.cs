@@ -6,7 +6,6 @@ namespace Ranorex.Addins
 	using Ranorex.Common.Extensions;
 	using Ranorex.Common.IO;
 	using Ranorex.Common.Types;
-	using Ranorex.Libs.Base.Collections;
 	using Ranorex.Libs.SourceControl.Logic.Integration;
 	using Ranorex.Libs.SourceControl.Logic.Integration.Tfs;
 	

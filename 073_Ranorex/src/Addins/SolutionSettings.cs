@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using ICSharpCode.SharpDevelop;
 using ICSharpCode.SharpDevelop.Project;
 using NLog;
-using Ranorex.Common.Composition;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Core.Remote.Service;

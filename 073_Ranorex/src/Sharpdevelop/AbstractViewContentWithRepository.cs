@@ -20,13 +20,10 @@ using CD = ICSharpCode.NRefactory.CodeDom;
 using Ranorex.Addins;
 using Ranorex.Common.IO;
 using Ranorex.Controls;
-using Ranorex.Controls.Repo.RecorderLogic;
 using Ranorex.Controls.Repository;
-using Ranorex.Controls.Utilities;
 using Ranorex.Core;
 using Ranorex.Core.Data;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.UiElement;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
 using Rx.Windows.Forms;
@@ -35,11 +32,9 @@ using RC = Ranorex.Controls;
 using CCD = Ranorex.Controls.CodeDom;
 using Ranorex.Libs;
 using Ranorex.Libs.LightInject;
-using Ranorex.Core.Code;
 using Ranorex.Dex.Common;
 using Ranorex.Dex.Client.Panel.Logic;
 using Ranorex.Core.Recorder;
-using Ranorex.Core.Repo;
 using Ranorex.Dex.Client.Panel.Logic.Views;
 
 namespace Ranorex.Sharpdevelop

@@ -4,7 +4,6 @@ using ICSharpCode.SharpDevelop.Dom.CSharp;
 using ICSharpCode.SharpDevelop.Project;
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using Ranorex.Presentation;
 
 
 namespace Ranorex.Sharpdevelop

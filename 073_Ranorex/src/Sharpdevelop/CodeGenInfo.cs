@@ -12,8 +12,6 @@ using Ranorex.Core;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
-using Ranorex.Presentation;
-using Ranorex.UserCodeCollections;
 
 namespace Ranorex.Sharpdevelop
 {

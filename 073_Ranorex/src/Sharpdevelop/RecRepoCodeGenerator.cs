@@ -15,8 +15,6 @@ using Ranorex.Controls.Utils;
 using Ranorex.Core;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.CodeGen;
-using Ranorex.Sharpdevelop.Recorder;
 
 namespace Ranorex.Sharpdevelop
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Ranorex.Controls;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Serialization;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
 using ICSharpCode.SharpDevelop;

@@ -19,23 +19,12 @@ using ICSharpCode.SharpDevelop.Internal.Templates;
 using NRtypeRef = ICSharpCode.SharpDevelop.Dom.ReflectionLayer.ReflectionMethod;
 using NRtype = ICSharpCode.SharpDevelop.Dom.ReflectionLayer.ReflectionClass;
 
-using Ranorex.Core.CodeDom;
 using Ranorex.Core.Recorder;
-using Ranorex.Core.Validations;
-using Ranorex.Core.Settings;
 using Ranorex.Controls;
-using Ranorex.Addins.Forms;
-using Ranorex.Addins.Repository;
 using Ranorex.Core.Repository;
-using Ranorex.Libs.Other;
 using Ranorex.Core;
-using Ranorex.Libs.CodeGen;
 using Ranorex.Libs;
-using Ranorex.Libs.ProcessInterop;
-using Ranorex.Refactoring;
-using Ranorex.Addins.Refactoring;
 using Ranorex.Addins;
-using Ranorex.Libs.Configuration;
 
 using Ranorex.Libs.Domain;
 using SdLoggingService = ICSharpCode.Core.LoggingService;

@@ -4,12 +4,9 @@ namespace Ranorex.Sharpdevelop
     using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.Linq;
-    using Ranorex.Contracts.CodeGeneration;
     using Ranorex.Core;
     using Ranorex.Core.Reporting;
     using Ranorex.Core.Repository;
-    using Ranorex.Core.Resolving;
-    using Ranorex.SearchEngines.ObjectResolving;
     using ICSharpCode.Core;
     using ICSharpCode.SharpDevelop;
     using ICSharpCode.SharpDevelop.Dom;

@@ -16,15 +16,10 @@ using ICSharpCode.NRefactory.Ast;
 
 
 using Ranorex.Core.Recorder;
-using Ranorex.Libs.Other;
 using Ranorex.Core;
 using Ranorex.Core.Repository;
-using Ranorex.Libs.ProcessInterop;
-using Ranorex.Libs.Configuration;
-using Ranorex.Libs.Logging;
 using Ranorex.Libs;
 using Ranorex.Core.Reporting;
-using Ranorex.Addins.Forms;
 using Ranorex.Core.Testing;
 
 namespace Ranorex.Sharpdevelop

@@ -27,7 +27,6 @@ using ICSharpCode.SharpDevelop.Refactoring;
 using ICSharpCode.NRefactory.Visitors;
 using ICSharpCode.SharpDevelop.Gui;
 using Ranorex.Controls;
-using Ranorex.Core.Code;
 using Ranorex.Controls.Repository;
 
 namespace Ranorex.Sharpdevelop {

@@ -10,7 +10,6 @@ using ICSharpCode.SharpDevelop.Project;
 using Ranorex.Common.Extensions;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
-using Ranorex.Libs.Common;
 using Ranorex.Libs.Domain;
 
 namespace Ranorex.Sharpdevelop

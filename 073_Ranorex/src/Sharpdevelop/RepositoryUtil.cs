@@ -9,7 +9,6 @@ using Ranorex.Controls.Repository;
 using Ranorex.Core.Configuration;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
-using Ranorex.Core.Repository.Repositories;
 using Ranorex.Libs.Domain;
 using Ranorex.Libs.Xml;
 using System;

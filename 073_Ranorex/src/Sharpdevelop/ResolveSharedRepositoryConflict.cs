@@ -1,4 +1,3 @@
-using Ranorex.Contracts.Services;
 using Ranorex.Common;
 using Ranorex.Common.Types;
 

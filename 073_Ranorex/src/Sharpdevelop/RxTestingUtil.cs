@@ -19,30 +19,22 @@ using Ranorex.Core;
 using Ranorex.Core.Data;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Testing;
-using Ranorex.Core.Testing.CodeGeneration;
 using Ranorex.Core.Testing.Interfaces;
-using Ranorex.Environment;
 using Ranorex.Sharpdevelop;
 using Ranorex.Libs.Domain;
 using Ranorex.Libs.Xml;
 using Ranorex.Core.Recorder;
-using Ranorex.Libs.Xml.Repository;
 using ICSharpCode.SharpDevelop.Editor.Search;
 using System.Drawing;
 
 using StringTools = Ranorex.Core.StringTools;
-using Ranorex.Core.Testing.CodeGeneration.Pending;
 using Ranorex.Core.Reporting;
 using Ranorex.Common;
 using Ranorex.Common.Types;
 using System.Collections.Concurrent;
-using Ranorex.CSharp.Service;
-using Ranorex.Core.Code;
-using Ranorex.Core.Recording;
 using static Ranorex.Common.Types.FilePath;
 using static Ranorex.Common.Types.OptCombinators;
 using static Ranorex.Core.Testing.TestSequenceUtil;
-using Ranorex.Core.Syntax;
 using ModuleGroupVarMap = System.Collections.Generic.Dictionary<Ranorex.Core.CaseInsensitiveString, System.Collections.Generic.List<Ranorex.Core.Data.ModuleGroupVariable>>;
 
 

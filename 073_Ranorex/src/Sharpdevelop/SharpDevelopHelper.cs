@@ -23,8 +23,6 @@ using Ranorex.Core;
 using Ranorex.Core.WinApi;
 using Ranorex.Libs;
 using Ranorex.Libs.Domain;
-using Ranorex.Libs.Support;
-using Ranorex.Sharpdevelop.Debugging;
 
 namespace Ranorex.Sharpdevelop
 {

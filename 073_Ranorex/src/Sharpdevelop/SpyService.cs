@@ -9,7 +9,6 @@ using ICSharpCode.SharpDevelop.Gui;
 using Ranorex.Controls;
 using Ranorex.Controls.Utils;
 using Ranorex.Core;
-using Ranorex.Core.Internal;
 using Ranorex.Core.Repository;
 using Ranorex.Libs.Threading;
 using Ranorex.Libs.Xml;

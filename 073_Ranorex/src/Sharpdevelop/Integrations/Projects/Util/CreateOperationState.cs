@@ -8,7 +8,6 @@ using Ranorex.Core;
 using Ranorex.Core.Integration;
 using Ranorex.Core.Testing;
 using Ranorex.Sharpdevelop.Properties;
-using Ranorex.Sharpdevelop.TestSuite;
 using ICSharpCode.SharpDevelop;
 using ICSharpCode.SharpDevelop.Project;
 

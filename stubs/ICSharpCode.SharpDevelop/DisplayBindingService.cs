@@ -1,0 +1,61 @@
+// Stand-in of the IDE framework's display binding service (ICSharpCode.SharpDevelop, not served): the manifest's
+// display bindings (path /SharpDevelop/Workbench/DisplayBindings, attribute fileNamePattern), the first that accepts
+// a file name makes its view; SetDefaultCodon names the binding (by id) a file extension opens with.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using ICSharpCode.Core;
+
+namespace ICSharpCode.SharpDevelop
+{
+    public static class DisplayBindingService
+    {
+        public const string DisplayBindingPath = "/SharpDevelop/Workbench/DisplayBindings";
+
+        static readonly Dictionary<string, string> defaultCodons = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        static List<KeyValuePair<Codon, IDisplayBinding>> bindings;
+
+        static List<KeyValuePair<Codon, IDisplayBinding>> Bindings
+        {
+            get
+            {
+                if (bindings == null)
+                {
+                    bindings = AddInTree.BuildCodons(DisplayBindingPath, null)
+                        .Where(c => c["class"] != "")
+                        .Select(c => new KeyValuePair<Codon, IDisplayBinding>(c, (IDisplayBinding)c.BuildItem(null)))
+                        .ToList();
+                }
+                return bindings;
+            }
+        }
+
+        public static void SetDefaultCodon(string extension, string codonId)
+        {
+            defaultCodons[extension] = codonId;
+        }
+
+        public static string GetDefaultCodonId(string extension)
+        {
+            return defaultCodons.TryGetValue(extension, out var id) ? id : null;
+        }
+
+        public static IDisplayBinding GetBindingPerFileName(string fileName)
+        {
+            foreach (var binding in Bindings)
+            {
+                var pattern = binding.Key["fileNamePattern"];
+                if (pattern != "" && !Regex.IsMatch(fileName, pattern, RegexOptions.IgnoreCase))
+                {
+                    continue;
+                }
+                if (binding.Value.CanCreateContentForFile(fileName))
+                {
+                    return binding.Value;
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,155 @@
+// Stand-in of the IDE framework's view content base (ICSharpCode.SharpDevelop, not served): keeps the opened files the
+// view shows, its window, title and dirty state; loading and saving go through the view's own Load/Save.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace ICSharpCode.SharpDevelop.Gui
+{
+    public abstract class AbstractViewContent : IViewContent
+    {
+        readonly List<OpenedFile> files = new List<OpenedFile>();
+        IWorkbenchWindow workbenchWindow;
+        bool isReadOnly;
+        string titleName;
+
+        protected AbstractViewContent()
+        {
+        }
+
+        protected AbstractViewContent(OpenedFile file)
+        {
+            if (file == null)
+            {
+                throw new ArgumentNullException(nameof(file));
+            }
+            files.Add(file);
+            file.RegisterView(this);
+            file.FileNameChanged += (sender, e) => OnFileNameChanged((OpenedFile)sender);
+        }
+
+        public abstract object Control { get; }
+
+        public virtual object InitiallyFocusedControl => Control;
+
+        public IWorkbenchWindow WorkbenchWindow
+        {
+            get => workbenchWindow;
+            set
+            {
+                if (workbenchWindow != value)
+                {
+                    workbenchWindow = value;
+                    OnWorkbenchWindowChanged();
+                }
+            }
+        }
+
+        protected virtual void OnWorkbenchWindowChanged()
+        {
+        }
+
+        public virtual string TitleName
+        {
+            get => titleName ?? (PrimaryFile != null ? Path.GetFileName(PrimaryFileName) : "");
+            set
+            {
+                titleName = value;
+                TitleNameChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public event EventHandler TitleNameChanged;
+
+        public virtual string TabPageText => TitleName;
+
+        public IList<OpenedFile> Files => files;
+
+        public OpenedFile PrimaryFile => files.Count > 0 ? files[0] : null;
+
+        public string PrimaryFileName => PrimaryFile?.FileName;
+
+        public bool IsDisposed { get; private set; }
+
+        public event EventHandler Disposed;
+
+        public virtual void Dispose()
+        {
+            foreach (var file in files)
+            {
+                file.UnregisterView(this);
+            }
+            IsDisposed = true;
+            Disposed?.Invoke(this, EventArgs.Empty);
+        }
+
+        public virtual bool IsDirty
+        {
+            get
+            {
+                foreach (var file in files)
+                {
+                    if (file.IsDirty)
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+
+        public virtual bool IsReadOnly
+        {
+            get => isReadOnly;
+            set
+            {
+                if (isReadOnly != value)
+                {
+                    isReadOnly = value;
+                    OnReadOnlyChanged(value);
+                }
+            }
+        }
+
+        protected virtual void OnReadOnlyChanged(bool readOnly)
+        {
+        }
+
+        public virtual bool IsViewOnly => files.Count == 0;
+
+        public virtual void Load(OpenedFile file, Stream stream)
+        {
+        }
+
+        public virtual void Save(OpenedFile file, Stream stream)
+        {
+        }
+
+        protected virtual void OnFileNameChanged(OpenedFile file)
+        {
+        }
+
+        public virtual INavigationPoint BuildNavPoint()
+        {
+            return null;
+        }
+
+        public virtual bool SupportsSwitchFromThisWithoutSaveLoad(OpenedFile file, IViewContent newView)
+        {
+            return newView == this;
+        }
+
+        public virtual bool SupportsSwitchToThisWithoutSaveLoad(OpenedFile file, IViewContent oldView)
+        {
+            return oldView == this;
+        }
+
+        public virtual void SwitchFromThisWithoutSaveLoad(OpenedFile file, IViewContent newView)
+        {
+        }
+
+        public virtual void SwitchToThisWithoutSaveLoad(OpenedFile file, IViewContent oldView)
+        {
+        }
+    }
+}

@@ -1,0 +1,116 @@
+// Stand-in of the IDE framework's workbench (ICSharpCode.SharpDevelop, not served): holds the open view contents (each
+// in a workbench window) and the pads, tracks the active one and raises the workbench's events. No window is drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace ICSharpCode.SharpDevelop.Gui
+{
+    public class Workbench : IWorkbench
+    {
+        readonly List<IWorkbenchWindow> windows = new List<IWorkbenchWindow>();
+        readonly List<PadDescriptor> pads = new List<PadDescriptor>();
+        IWorkbenchWindow activeWindow;
+
+        public Workbench()
+        {
+            WorkbenchLayout = new WorkbenchLayout(this);
+        }
+
+        public System.Windows.Window MainWindow { get; set; }
+
+        public IWin32Window MainWin { get; set; }
+
+        public IWorkbenchLayout WorkbenchLayout { get; }
+
+        public SdStatusBar StatusBar { get; } = new SdStatusBar();
+
+        public IList<IViewContent> ViewContentCollection => windows.Select(w => w.ActiveViewContent).ToList();
+
+        public IEnumerable<IViewContent> PrimaryViewContents => ViewContentCollection;
+
+        public IList<IWorkbenchWindow> WorkbenchWindowCollection => windows.AsReadOnly();
+
+        public IList<PadDescriptor> PadContentCollection => pads;
+
+        public IWorkbenchWindow ActiveWorkbenchWindow => activeWindow;
+
+        public IViewContent ActiveViewContent => activeWindow?.ActiveViewContent;
+
+        public object ActiveContent => ActiveViewContent;
+
+        public bool IsNonCancellableClosing { get; private set; }
+
+        public event EventHandler ActiveWorkbenchWindowChanged;
+        public event EventHandler ActiveViewContentChanged;
+        public event EventHandler ActiveContentChanged;
+        public event EventHandler<ViewContentEventArgs> ViewOpened;
+        public event EventHandler<ViewContentEventArgs> ViewClosed;
+
+        public void ShowView(IViewContent content)
+        {
+            ShowView(content, true);
+        }
+
+        public void ShowView(IViewContent content, bool switchToOpenedView)
+        {
+            var window = new WorkbenchWindow(this, content);
+            windows.Add(window);
+            content.WorkbenchWindow = window;
+            ViewOpened?.Invoke(this, new ViewContentEventArgs(content));
+            if (switchToOpenedView || activeWindow == null)
+            {
+                Activate(window);
+            }
+        }
+
+        internal void Activate(IWorkbenchWindow window)
+        {
+            if (activeWindow == window)
+            {
+                return;
+            }
+            activeWindow = window;
+            ActiveWorkbenchWindowChanged?.Invoke(this, EventArgs.Empty);
+            ActiveViewContentChanged?.Invoke(this, EventArgs.Empty);
+            ActiveContentChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        internal void Remove(IWorkbenchWindow window)
+        {
+            windows.Remove(window);
+            ViewClosed?.Invoke(this, new ViewContentEventArgs(window.ActiveViewContent));
+            if (activeWindow == window)
+            {
+                activeWindow = null;
+                Activate(windows.LastOrDefault());
+            }
+        }
+
+        public void ShowPad(PadDescriptor content)
+        {
+            if (!pads.Contains(content))
+            {
+                pads.Add(content);
+            }
+            content.IsVisible = true;
+        }
+
+        public PadDescriptor GetPad(Type type)
+        {
+            return pads.FirstOrDefault(p => p.Class == type.FullName);
+        }
+
+        public bool CloseAllViews()
+        {
+            IsNonCancellableClosing = true;
+            foreach (var window in windows.ToList())
+            {
+                window.CloseWindow(true);
+            }
+            IsNonCancellableClosing = false;
+            return true;
+        }
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in of the IDE framework's workbench layout (ICSharpCode.SharpDevelop, not served): shows and hides the
+// workbench's pads (a flag each; nothing is drawn).
+using System.Linq;
+
+namespace ICSharpCode.SharpDevelop.Gui
+{
+    public class WorkbenchLayout : IWorkbenchLayout
+    {
+        readonly Workbench workbench;
+
+        public WorkbenchLayout(Workbench workbench)
+        {
+            this.workbench = workbench;
+        }
+
+        public bool IsVisible(PadDescriptor padContent)
+        {
+            return padContent != null && padContent.IsVisible;
+        }
+
+        public void ShowPad(PadDescriptor content)
+        {
+            workbench.ShowPad(content);
+        }
+
+        public void ActivatePad(PadDescriptor content)
+        {
+            workbench.ShowPad(content);
+        }
+
+        public void ActivatePad(string fullyQualifiedTypeName)
+        {
+            var pad = workbench.PadContentCollection.FirstOrDefault(p => p.Class == fullyQualifiedTypeName);
+            if (pad != null)
+            {
+                workbench.ShowPad(pad);
+            }
+        }
+
+        public void HidePad(PadDescriptor content)
+        {
+            content.IsVisible = false;
+        }
+    }
+}

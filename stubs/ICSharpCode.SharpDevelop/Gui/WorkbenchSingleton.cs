@@ -1,0 +1,86 @@
+// Stand-in of the IDE framework's workbench singleton (ICSharpCode.SharpDevelop, not served): the one workbench, its
+// created/unloaded events and the calls onto the main thread (the host's thread: a call runs at once).
+using System;
+using System.Windows.Forms;
+
+namespace ICSharpCode.SharpDevelop.Gui
+{
+    public static class WorkbenchSingleton
+    {
+        public static IWorkbench Workbench { get; private set; }
+
+        public static event EventHandler WorkbenchCreated;
+        public static event EventHandler WorkbenchUnloaded;
+
+        public static bool WorkBenchLoaded => Workbench != null;
+
+        public static System.Windows.Window MainWindow => Workbench?.MainWindow;
+
+        public static IWin32Window MainWin => Workbench?.MainWin;
+
+        public static SdStatusBar StatusBar => Workbench?.StatusBar;
+
+        public static bool InvokeRequired => false;
+
+        public static void InitializeWorkbench(IWorkbench workbench)
+        {
+            Workbench = workbench;
+            WorkbenchCreated?.Invoke(null, EventArgs.Empty);
+        }
+
+        public static void OnWorkbenchUnloaded()
+        {
+            WorkbenchUnloaded?.Invoke(null, EventArgs.Empty);
+            Workbench = null;
+        }
+
+        public static void AssertMainThread()
+        {
+        }
+
+        public static void SafeThreadCall(Action method)
+        {
+            method();
+        }
+
+        public static void SafeThreadCall<A>(Action<A> method, A arg1)
+        {
+            method(arg1);
+        }
+
+        public static void SafeThreadCall<A, B>(Action<A, B> method, A arg1, B arg2)
+        {
+            method(arg1, arg2);
+        }
+
+        public static R SafeThreadFunction<R>(Func<R> method)
+        {
+            return method();
+        }
+
+        public static R SafeThreadFunction<A, R>(Func<A, R> method, A arg1)
+        {
+            return method(arg1);
+        }
+
+        public static void SafeThreadAsyncCall(Action method)
+        {
+            method();
+        }
+
+        public static void SafeThreadAsyncCall<A>(Action<A> method, A arg1)
+        {
+            method(arg1);
+        }
+
+        public static void SafeThreadAsyncCall<A, B>(Action<A, B> method, A arg1, B arg2)
+        {
+            method(arg1, arg2);
+        }
+
+        public static void CallLater(TimeSpan delay, Action method)
+        {
+            method();
+        }
+    }
+}

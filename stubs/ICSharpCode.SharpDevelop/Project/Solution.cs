@@ -1,0 +1,76 @@
+// Stand-in of the IDE framework's solution (ICSharpCode.SharpDevelop, not served): reads the projects of a .sln file
+// (its Project(...) = "name", "path", "{guid}" lines) and keeps the preferences.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using ICSharpCode.Core;
+
+namespace ICSharpCode.SharpDevelop.Project
+{
+    public class Solution
+    {
+        readonly List<IProject> projects = new List<IProject>();
+
+        public Solution(string fileName)
+        {
+            FileName = Path.GetFullPath(fileName);
+            Preferences = new SolutionPreferences(this);
+            var projectLine = new Regex("^Project\\(\"\\{[^}]*\\}\"\\)\\s*=\\s*\"([^\"]*)\",\\s*\"([^\"]*)\",\\s*\"(\\{[^}]*\\})\"");
+            foreach (var line in File.ReadAllLines(FileName))
+            {
+                var match = projectLine.Match(line);
+                if (!match.Success)
+                {
+                    continue;
+                }
+                var path = Path.Combine(Directory, match.Groups[2].Value.Replace('\\', Path.DirectorySeparatorChar));
+                if (File.Exists(path))
+                {
+                    projects.Add(new MSBuildBasedProject(this, path, match.Groups[1].Value) { IdGuid = match.Groups[3].Value });
+                }
+            }
+        }
+
+        public string FileName { get; }
+
+        public string Directory => Path.GetDirectoryName(FileName);
+
+        public string Name => Path.GetFileNameWithoutExtension(FileName);
+
+        public IEnumerable<IProject> Projects => projects;
+
+        public bool HasProjects => projects.Count > 0;
+
+        public SolutionPreferences Preferences { get; }
+
+        public IProject StartupProject => Preferences.StartupProject ?? projects.FirstOrDefault(p => p.IsStartable);
+
+        public IProject FindProjectContainingFile(string fileName)
+        {
+            return projects.FirstOrDefault(p => p.IsFileInProject(fileName));
+        }
+
+        public IEnumerable<IProject> ReturnProjectsContainingFile(string fileName)
+        {
+            return projects.Where(p => p.IsFileInProject(fileName));
+        }
+
+        public bool ContainsFile(string fileName) => FindProjectContainingFile(fileName) != null;
+
+        public IProject FindProjectByIdGuid(string idGuid)
+        {
+            return projects.FirstOrDefault(p => string.Equals(p.IdGuid, idGuid, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public void Save()
+        {
+            foreach (var project in projects)
+            {
+                project.Save();
+            }
+            FileUtility.RaiseFileSaved(new FileNameEventArgs(FileName));
+        }
+    }
+}
