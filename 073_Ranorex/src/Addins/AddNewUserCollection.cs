@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Project;
-using Ranorex.Core.RxTelemetry;
-using Ranorex.Core.RxTelemetry.Events;
+using static Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry.Events;
 
 namespace Ranorex.Addins
 {

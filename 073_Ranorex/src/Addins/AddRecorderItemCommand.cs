@@ -12,7 +12,7 @@ using Ranorex.Core.Repository;
 using Ranorex.Sharpdevelop;
 using Ranorex.Core;
 using Ranorex.Core.Reporting;
-using Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry;
 using Events = Ranorex.Core.RxTelemetry.Events;
 
 namespace Ranorex.Addins

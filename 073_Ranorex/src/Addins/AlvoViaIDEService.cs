@@ -23,7 +23,7 @@ using Ranorex.Common.IO;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Core;
-using Ranorex.Core.FileChangeWatcher;
+using static Ranorex.Core.FileChangeWatcher;
 using Ranorex.Core.Utils.IO;
 using Ranorex.Libs.FormsTheme;
 using Ranorex.Rox.Plugin.Services;

@@ -33,6 +33,7 @@ using ICSharpCode.SharpDevelop.Project;
 using ICSharpCode.SharpDevelop.Rx;
 using System.Windows;
 using Integration = Ranorex.Libs.SourceControl.Logic.Integration;
+using PopupEventArgs = Ranorex.Core.NotificationService.PopupEventArgs;
 
 namespace Ranorex.Addins
 {

@@ -1,6 +1,6 @@
 using ICSharpCode.Core;
 using Ranorex.Controls;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using System.Collections.Generic;
 namespace Ranorex.Addins;
 

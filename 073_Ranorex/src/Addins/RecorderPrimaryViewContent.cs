@@ -20,7 +20,7 @@ using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Core;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
-using Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry;
 using Ranorex.Sharpdevelop;
 using Ranorex.Sharpdevelop.RxDataBindingPad;
 

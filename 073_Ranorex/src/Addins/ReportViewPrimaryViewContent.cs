@@ -17,10 +17,10 @@ using Ranorex.Core;
 using Ranorex.Core.Data;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
-using Ranorex.Core.RxTelemetry;
-using Ranorex.Core.RxTelemetry.Events;
-using Ranorex.Core.RxTelemetry.Events.ImageValidationDialog;
-using Ranorex.Core.RxTelemetry.Events.MaintenanceMode;
+using static Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry.Events;
+using static Ranorex.Core.RxTelemetry.Events.ImageValidationDialog;
+using static Ranorex.Core.RxTelemetry.Events.MaintenanceMode;
 using Ranorex.Core.Testing;
 
 using Ranorex.Libs.Xml;

@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
+using ICommand = System.Windows.Input.ICommand;
 
 internal sealed class RxCodeEditorBarViewModel : ViewModelBase, IDisposable {
 	internal event System.EventHandler<System.EventArgs> OpenAboutDialog = (a, b) => {};

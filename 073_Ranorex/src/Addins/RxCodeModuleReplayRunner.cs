@@ -10,7 +10,7 @@ using ICSharpCode.SharpDevelop.Project;
 using Ranorex.Controls;
 using Ranorex.Core;
 using Ranorex.Core.Recorder;
-using Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry;
 using Ranorex.Core.Testing;
 using Ranorex.Sharpdevelop;
 using RxTelemEventsRunTest = Ranorex.Core.RxTelemetry.Events.RunTest;

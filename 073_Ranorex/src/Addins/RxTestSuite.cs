@@ -15,7 +15,7 @@ using ICSharpCode.SharpDevelop.Debugging;
 using ICSharpCode.Core;
 using Ranorex.Common.Extensions;
 using Ranorex.Libs.Linq;
-using Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry;
 
 namespace Ranorex.Addins
 {

@@ -1,6 +1,6 @@
 using ICSharpCode.Core;
-using Ranorex.Core.RxTelemetry;
-using Ranorex.Core.RxTelemetry.Events;
+using static Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry.Events;
 using Ranorex.Sharpdevelop;
 
 namespace RxObjectRepository

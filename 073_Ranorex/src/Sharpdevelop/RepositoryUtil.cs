@@ -6,7 +6,7 @@ using ICSharpCode.SharpDevelop.Internal.Templates;
 using ICSharpCode.SharpDevelop.Project;
 using Ranorex.Controls;
 using Ranorex.Controls.Repository;
-using Ranorex.Core.Configuration;
+using static Ranorex.Core.Configuration;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
 using Ranorex.Libs.Domain;

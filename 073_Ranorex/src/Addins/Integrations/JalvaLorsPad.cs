@@ -8,7 +8,7 @@ using ICSharpCode.SharpDevelop.Project;
 using Newtonsoft.Json;
 using Ranorex.Contracts.Core.Telemetry;
 using Ranorex.Contracts.Integrations;
-using Ranorex.Core.RxTelemetry;
+using static Ranorex.Core.RxTelemetry;
 using Ranorex.Libs;
 using Ranorex.Sharpdevelop;
 using Services = Ranorex.Libs.Services;

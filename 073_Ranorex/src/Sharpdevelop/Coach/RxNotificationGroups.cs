@@ -1,4 +1,4 @@
-using Ranorex.Core.BaseServices;
+using static Ranorex.Core.BaseServices;
 using Ranorex.Core.NotificationService;
 
 namespace Ranorex.Sharpdevelop.Coach

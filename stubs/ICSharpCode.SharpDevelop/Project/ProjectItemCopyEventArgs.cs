@@ -1,0 +1,26 @@
+// Stand-in of the IDE framework fork's project-item copy/move event data (ICSharpCode.SharpDevelop, not served).
+namespace ICSharpCode.SharpDevelop.Project
+{
+    public class ProjectItemCopyEventArgs : ProjectItemEventArgs
+    {
+        public ProjectItemCopyEventArgs(IProject project, ProjectItem sourceItem, ProjectItem targetItem, string targetFile, bool isDirectory, string reason)
+            : base(project, targetItem)
+        {
+            SourceItem = sourceItem;
+            TargetItem = targetItem;
+            TargetFile = targetFile;
+            IsDirectory = isDirectory;
+            Reason = reason;
+        }
+
+        public ProjectItem SourceItem { get; }
+
+        public ProjectItem TargetItem { get; }
+
+        public string TargetFile { get; }
+
+        public bool IsDirectory { get; }
+
+        public string Reason { get; }
+    }
+}
