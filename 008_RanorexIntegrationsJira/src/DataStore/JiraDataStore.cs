@@ -4,6 +4,7 @@ using Ranorex.Contracts.Core;
 using Ranorex.Contracts.Integrations.Studio;
 using Ranorex.Integrations.Jira.Settings;
 using ICSharpCode.Core;
+using FileName = Ranorex.Common.Types.FileName;
 using Ranorex.Integrations.Services;
 
 namespace Ranorex.Integrations.Jira.DataStore
