@@ -1,7 +1,7 @@
 // Stand-in of the IDE host's add-in tree (ICSharpCode.Core, the IDE framework the add-ins plug into; no registry serves
 // it): reads an .addin manifest (<Runtime><Import assembly="..."/></Runtime>, <Path name="..."> with <Class id="..."
 // class="..."/> items and <ConditionEvaluator name="..." class="..."/>), loads the imported assemblies from the
-// manifest's folder and creates the classes of a path by name (each item a codon: element name and attributes).
+// manifest's folder and creates the classes of a path (and condition evaluators, on first use) by name (each item a codon: element name and attributes).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,6 +15,7 @@ namespace ICSharpCode.Core
     {
         static readonly List<Assembly> assemblies = new List<Assembly>();
         static readonly Dictionary<string, List<XElement>> paths = new Dictionary<string, List<XElement>>();
+        static readonly Dictionary<string, string> conditionEvaluatorClasses = new Dictionary<string, string>();
         static readonly Dictionary<string, IConditionEvaluator> conditionEvaluators = new Dictionary<string, IConditionEvaluator>();
 
         public static void Load(string addInFileName)
@@ -27,7 +28,7 @@ namespace ICSharpCode.Core
                 assemblies.Add(assembly);
                 foreach (var evaluator in import.Elements("ConditionEvaluator"))
                 {
-                    conditionEvaluators[(string)evaluator.Attribute("name")] = (IConditionEvaluator)CreateObject((string)evaluator.Attribute("class"));
+                    conditionEvaluatorClasses[(string)evaluator.Attribute("name")] = (string)evaluator.Attribute("class");
                 }
             }
             foreach (var path in root.Elements("Path"))
@@ -80,7 +81,11 @@ namespace ICSharpCode.Core
                 var name = (string)item.Attribute("name");
                 if (!conditionEvaluators.TryGetValue(name, out var evaluator))
                 {
-                    throw new InvalidOperationException("No condition evaluator " + name);
+                    if (!conditionEvaluatorClasses.TryGetValue(name, out var className))
+                    {
+                        throw new InvalidOperationException("No condition evaluator " + name);
+                    }
+                    conditionEvaluators[name] = evaluator = (IConditionEvaluator)CreateObject(className);
                 }
                 if (evaluator.IsValid(caller, new Condition(name, attributes)))
                 {

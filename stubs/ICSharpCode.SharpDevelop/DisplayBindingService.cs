@@ -1,6 +1,7 @@
 // Stand-in of the IDE framework's display binding service (ICSharpCode.SharpDevelop, not served): the manifest's
 // display bindings (path /SharpDevelop/Workbench/DisplayBindings, attribute fileNamePattern), the first that accepts
-// a file name makes its view; SetDefaultCodon names the binding (by id) a file extension opens with.
+// a file name makes its view (a binding whose class cannot be created is left out with a warning); SetDefaultCodon
+// names the binding (by id) a file extension opens with.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,10 +23,18 @@ namespace ICSharpCode.SharpDevelop
             {
                 if (bindings == null)
                 {
-                    bindings = AddInTree.BuildCodons(DisplayBindingPath, null)
-                        .Where(c => c["class"] != "")
-                        .Select(c => new KeyValuePair<Codon, IDisplayBinding>(c, (IDisplayBinding)c.BuildItem(null)))
-                        .ToList();
+                    bindings = new List<KeyValuePair<Codon, IDisplayBinding>>();
+                    foreach (var codon in AddInTree.BuildCodons(DisplayBindingPath, null).Where(c => c["class"] != ""))
+                    {
+                        try
+                        {
+                            bindings.Add(new KeyValuePair<Codon, IDisplayBinding>(codon, (IDisplayBinding)codon.BuildItem(null)));
+                        }
+                        catch (TypeLoadException e)
+                        {
+                            LoggingService.Warn("Display binding " + codon.Id + " not created: " + e.Message);
+                        }
+                    }
                 }
                 return bindings;
             }

@@ -1,14 +1,13 @@
 // Stand-in of the IDE framework's workbench window (ICSharpCode.SharpDevelop, not served): the tab a view content is
-// shown in.
+// shown in. Its icon is typed object: a WPF type in an interface stops it from loading where WPF is missing (Mono).
 using System;
-using System.Windows.Media;
 
 namespace ICSharpCode.SharpDevelop.Gui
 {
     public interface IWorkbenchWindow
     {
         string Title { get; set; }
-        ImageSource Icon { get; set; }
+        object Icon { get; set; }
         bool IsLocked { get; set; }
         IViewContent ActiveViewContent { get; }
         void SelectWindow();

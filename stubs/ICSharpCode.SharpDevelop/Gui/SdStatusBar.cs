@@ -6,7 +6,7 @@ namespace ICSharpCode.SharpDevelop.Gui
 {
     public class SdStatusBar
     {
-        readonly System.Windows.Controls.ContentControl notificationControl = new System.Windows.Controls.ContentControl();
+        object notificationControl;
 
         public void SetMessage(string message)
         {
@@ -15,7 +15,11 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public System.Windows.Controls.ContentControl GetNotificationControl()
         {
-            return notificationControl;
+            if (notificationControl == null)
+            {
+                notificationControl = new System.Windows.Controls.ContentControl();
+            }
+            return (System.Windows.Controls.ContentControl)notificationControl;
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in of the IDE framework's workbench (ICSharpCode.SharpDevelop, not served): holds the open view contents (each
 // in a workbench window) and the pads, tracks the active one and raises the workbench's events. No window is drawn.
+// A class, not an interface: members of WPF types in an interface stop it from loading where WPF is missing (Mono).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +8,7 @@ using System.Windows.Forms;
 
 namespace ICSharpCode.SharpDevelop.Gui
 {
-    public class Workbench : IWorkbench
+    public class Workbench
     {
         readonly List<IWorkbenchWindow> windows = new List<IWorkbenchWindow>();
         readonly List<PadDescriptor> pads = new List<PadDescriptor>();
@@ -18,7 +19,14 @@ namespace ICSharpCode.SharpDevelop.Gui
             WorkbenchLayout = new WorkbenchLayout(this);
         }
 
-        public System.Windows.Window MainWindow { get; set; }
+        // kept as object: a field of a WPF type would stop the class from loading where WPF is missing (Mono)
+        object mainWindow;
+
+        public System.Windows.Window MainWindow
+        {
+            get => (System.Windows.Window)mainWindow;
+            set => mainWindow = value;
+        }
 
         public IWin32Window MainWin { get; set; }
 

@@ -7,7 +7,7 @@ namespace ICSharpCode.SharpDevelop.Gui
 {
     public static class WorkbenchSingleton
     {
-        public static IWorkbench Workbench { get; private set; }
+        public static Workbench Workbench { get; private set; }
 
         public static event EventHandler WorkbenchCreated;
         public static event EventHandler WorkbenchUnloaded;
@@ -22,7 +22,7 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public static bool InvokeRequired => false;
 
-        public static void InitializeWorkbench(IWorkbench workbench)
+        public static void InitializeWorkbench(Workbench workbench)
         {
             Workbench = workbench;
             WorkbenchCreated?.Invoke(null, EventArgs.Empty);

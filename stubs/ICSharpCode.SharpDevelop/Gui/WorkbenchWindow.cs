@@ -1,7 +1,6 @@
 // Stand-in of the IDE framework's workbench window (ICSharpCode.SharpDevelop, not served): holds one view content; the
 // host shows no tabs.
 using System;
-using System.Windows.Media;
 
 namespace ICSharpCode.SharpDevelop.Gui
 {
@@ -18,7 +17,7 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public string Title { get; set; }
 
-        public ImageSource Icon { get; set; }
+        public object Icon { get; set; }
 
         public bool IsLocked { get; set; }
 
