@@ -23,12 +23,11 @@ using Ranorex.Common.IO;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Core;
-using Ranorex.Core.FileChangeWatcher;
+using static Ranorex.Core.FileChangeWatcher;
 using Ranorex.Core.Utils.IO;
 using Ranorex.Libs.FormsTheme;
 using Ranorex.Rox.Plugin.Services;
 using Ranorex.Sharpdevelop;
-using Ranorex.Sharpdevelop.Addins;
 
 using TreeNode = System.Windows.Forms.TreeNode;
 

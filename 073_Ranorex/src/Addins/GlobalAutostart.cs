@@ -3,11 +3,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Ranorex.Common.IO;
-using Ranorex.Common.Net;
 using Ranorex.Contracts.Integrations.Studio;
 using Ranorex.Contracts.Studio;
-using Ranorex.Contracts.Studio.Service;
-using Ranorex.Contracts.Studio.UiService;
 using Ranorex.Controls;
 
 using ICSharpCode.AvalonEdit.AddIn;
@@ -19,11 +16,9 @@ using ICSharpCode.SharpDevelop.Sda;
 using ICSharpCode.SharpDevelop.SourceControl;
 using Ranorex;
 using Ranorex.Addins.Integrations;
-using Ranorex.Controls.Integrations;
 using Ranorex.Controls.NotificationControls;
 using Ranorex.Controls.Telemetry;
 using Ranorex.Controls.Utils;
-using Ranorex.Controls.Utils.Extensions;
 using Ranorex.Core;
 using Ranorex.Core.NotificationService;
 using Ranorex.Core.Remoting;
@@ -38,6 +33,7 @@ using ICSharpCode.SharpDevelop.Project;
 using ICSharpCode.SharpDevelop.Rx;
 using System.Windows;
 using Integration = Ranorex.Libs.SourceControl.Logic.Integration;
+using PopupEventArgs = Ranorex.Core.NotificationService.PopupEventArgs;
 
 namespace Ranorex.Addins
 {
