@@ -16,6 +16,14 @@ namespace ICSharpCode.Core
             Show("Warning", message, caption);
         }
 
+        /// <summary>Asks on the console; a line starting with y answers yes, anything else (or no input) no.</summary>
+        public static bool AskQuestion(string question)
+        {
+            Console.Error.WriteLine("Question: " + question + " [y/N]");
+            var answer = Console.In.ReadLine();
+            return answer != null && answer.Trim().StartsWith("y", StringComparison.OrdinalIgnoreCase);
+        }
+
         static void Show(string kind, string message, string caption)
         {
             Console.Error.WriteLine(string.IsNullOrEmpty(caption) ? kind + ": " + message : kind + ": " + caption + ": " + message);

@@ -1,5 +1,5 @@
 // Stand-in of the IDE host's property service (ICSharpCode.Core, the IDE framework the add-ins plug into; no registry
-// serves it): the IDE's settings by key, held for the host's run.
+// serves it): the IDE's settings by key, held for the host's run; a value read with a default keeps that default.
 using System.Collections.Generic;
 
 namespace ICSharpCode.Core
@@ -12,7 +12,12 @@ namespace ICSharpCode.Core
         {
             lock (properties)
             {
-                return properties.TryGetValue(property, out var value) && value is T typed ? typed : defaultValue;
+                if (properties.TryGetValue(property, out var value) && value is T typed)
+                {
+                    return typed;
+                }
+                properties[property] = defaultValue;
+                return defaultValue;
             }
         }
 

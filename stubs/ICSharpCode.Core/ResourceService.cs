@@ -11,6 +11,9 @@ namespace ICSharpCode.Core
         static readonly List<ResourceManager> strings = new List<ResourceManager>();
         static readonly List<ResourceManager> images = new List<ResourceManager>();
 
+        /// <summary>The IDE's user-interface language code.</summary>
+        public static string Language { get; set; } = "en";
+
         public static void RegisterStrings(string baseResourceName, Assembly assembly)
         {
             strings.Add(new ResourceManager(baseResourceName, assembly));

@@ -1066,6 +1066,45 @@ namespace Ranorex.Core
 		/// <summary>Returns true if the Ranorex API runs under a valid license.</summary>
 		public static bool IsLicensed => GetCurrentlyUsedLicense() != null;
 
+		/// <summary>The credential a licensed session hands to the assistant's proxy: the key of the validated
+		/// subscription license, else the authentication key of the license in use unless it is an evaluation; null otherwise.</summary>
+		public static string GetProxyLicenseCredential()
+		{
+			var (subscription, _) = GetValidatedCurrentlyUsedSubscriptionLicense();
+			if (subscription != null) return subscription.Attributes?.Key;
+
+			var license = GetCurrentlyUsedLicense();
+			if (license == null || LicenseHelper.IsEvaluationLicense(license)) return null;
+			return LicenseHelper.GetAuthenticationKey(license.LicenseKey);
+		}
+
+		/// <summary>True when a floating license of a self-hosted license manager is held that carries no license key.</summary>
+		public static bool IsSelfHostedLicenseMissingOriginalKey()
+		{
+			var floatingLicense = GetValidatedCurrentlyUsedFloatingLicense();
+			return floatingLicense != null && string.IsNullOrEmpty(floatingLicense.LicenseKey);
+		}
+
+		/// <summary>The evaluation of the node-locked evaluation license on this machine (first use: when its license
+		/// file was written; days left as the licensing keeps them); null when no evaluation license is installed.</summary>
+		public static ProxyTrialState GetProxyTrialState()
+		{
+			var license = LicenseHelper.GetLocalLicense(out string licenseFile);
+			if (license == null || !LicenseHelper.IsEvaluationLicense(license)) return null;
+
+			var now = DateTime.UtcNow;
+			var firstUse = System.IO.File.Exists(licenseFile) ? System.IO.File.GetCreationTimeUtc(licenseFile) : now;
+			var expires = DateTime.SpecifyKind(LicenseHelper.SubscriptionValidUntil(license), DateTimeKind.Utc);
+			var daysLeft = LicenseHelper.GetTrialDaysLeft();
+			return new ProxyTrialState(firstUse, expires, daysLeft, firstUse > now, daysLeft <= 0 || expires <= now);
+		}
+
+		/// <summary>The hash of this machine's license fingerprint (never the raw hardware id).</summary>
+		public static string GetMachineFingerprintHash()
+		{
+			return LicenseHelper.GetMachineFingerPrint();
+		}
+
 		internal static AuthenticatedLicense GetCurrentlyUsedLicense()
 		{
 			var floatingLicense = GetValidatedCurrentlyUsedFloatingLicense();

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
-using RexAssistant.Core.Services.Interfaces;
 using NLog;
 
 namespace RexAssistant.Core.Services

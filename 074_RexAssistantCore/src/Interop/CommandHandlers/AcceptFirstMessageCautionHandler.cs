@@ -5,7 +5,7 @@ namespace RexAssistant.Core.Interop.CommandHandlers
 {
     public class AcceptFirstMessageCautionHandler : ICommandHandler
     {
-        public Task<(bool handled, InteropMessage errorMessage)> HandleAsync(InteropMessage command)
+        public Task<(bool Handled, InteropMessage Response)> HandleAsync(InteropMessage command)
         {
             RexAssistantAcknowledgmentSettings.FirstMessageCautionAccepted = true;
 

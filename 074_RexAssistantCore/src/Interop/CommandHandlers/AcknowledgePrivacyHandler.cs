@@ -5,7 +5,7 @@ namespace RexAssistant.Core.Interop.CommandHandlers
 {
     public class AcknowledgePrivacyHandler : ICommandHandler
     {
-        public Task<(bool handled, InteropMessage errorMessage)> HandleAsync(InteropMessage command)
+        public Task<(bool Handled, InteropMessage Response)> HandleAsync(InteropMessage command)
         {
             RexAssistantAcknowledgmentSettings.AcknowledgmentAccepted = true;
 

@@ -1,0 +1,10 @@
+// Stand-in of the IDE framework's pad content interface (ICSharpCode.SharpDevelop, not served).
+using System;
+
+namespace ICSharpCode.SharpDevelop.Gui
+{
+    public interface IPadContent : IDisposable
+    {
+        object Control { get; }
+    }
+}
