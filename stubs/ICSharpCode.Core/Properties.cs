@@ -1,10 +1,11 @@
 // Stand-in of the IDE host's property container (ICSharpCode.Core, the IDE framework the add-ins plug into; no registry
 // serves it): named values of one settings group; a value read with a default keeps that default, as the host does.
 using System.Collections.Generic;
+using System.ComponentModel;
 
 namespace ICSharpCode.Core
 {
-    public class Properties
+    public class Properties : INotifyPropertyChanged
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
@@ -33,7 +34,7 @@ namespace ICSharpCode.Core
             }
             if (!Equals(oldValue, value))
             {
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(this, key, oldValue, value));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(key));
             }
         }
     }

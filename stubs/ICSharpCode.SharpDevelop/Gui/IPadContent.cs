@@ -1,4 +1,4 @@
-// Stand-in of the IDE framework's pad content interface (ICSharpCode.SharpDevelop, not served).
+// Stand-in of the IDE framework's pad content (ICSharpCode.SharpDevelop, not served).
 using System;
 
 namespace ICSharpCode.SharpDevelop.Gui
@@ -6,5 +6,6 @@ namespace ICSharpCode.SharpDevelop.Gui
     public interface IPadContent : IDisposable
     {
         object Control { get; }
+        object InitiallyFocusedControl { get; }
     }
 }

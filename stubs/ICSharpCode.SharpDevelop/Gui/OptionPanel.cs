@@ -1,11 +1,15 @@
-// Stand-in of the IDE framework's WPF option panel base class (ICSharpCode.SharpDevelop, not served): the options
-// dialog loads a panel's values when it opens and saves them on OK.
+// Stand-in of the IDE framework's option panel (ICSharpCode.SharpDevelop, not served): a WPF user control of the
+// options dialog that loads and saves its options.
 using System.Windows.Controls;
 
 namespace ICSharpCode.SharpDevelop.Gui
 {
     public class OptionPanel : UserControl
     {
+        public virtual object Owner { get; set; }
+
+        public virtual object Control => this;
+
         public virtual void LoadOptions()
         {
         }

@@ -1,6 +1,6 @@
-// Stand-in of the IDE framework's pad descriptor (ICSharpCode.SharpDevelop, not served): a pad registered with the
-// workbench; its content is created from the class on first use.
-using System;
+// Stand-in of the IDE framework's pad descriptor (ICSharpCode.SharpDevelop, not served): a pad of the manifest, its
+// class created by name on first use.
+using ICSharpCode.Core;
 
 namespace ICSharpCode.SharpDevelop.Gui
 {
@@ -8,28 +8,41 @@ namespace ICSharpCode.SharpDevelop.Gui
     {
         IPadContent padContent;
 
-        public PadDescriptor(Type padClass, string title)
+        public PadDescriptor(Codon codon)
         {
-            PadClass = padClass;
-            Title = title;
+            Class = codon["class"];
+            Title = StringParser.Parse(codon["title"]);
+            Category = codon["category"];
         }
 
-        public Type PadClass { get; }
+        public string Class { get; }
 
-        public string Class => PadClass.FullName;
+        public string Title { get; }
 
-        public string Title { get; set; }
+        public string Category { get; }
+
+        public bool IsVisible { get; set; }
 
         public IPadContent PadContent
         {
             get
             {
-                if (padContent == null)
-                {
-                    padContent = (IPadContent)Activator.CreateInstance(PadClass);
-                }
+                CreatePad();
                 return padContent;
             }
+        }
+
+        public void CreatePad()
+        {
+            if (padContent == null)
+            {
+                padContent = (IPadContent)AddInTree.CreateObject(Class);
+            }
+        }
+
+        public void BringPadToFront()
+        {
+            WorkbenchSingleton.Workbench.ShowPad(this);
         }
     }
 }
