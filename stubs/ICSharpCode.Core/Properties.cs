@@ -1,5 +1,5 @@
-// Stand-in of the IDE host's property container (ICSharpCode.Core, the IDE framework the add-ins plug into; no registry
-// serves it): named values of one settings group; a value read with a default keeps that default, as the host does.
+// Stand-in of the IDE framework's property bag (ICSharpCode.Core, not served): named values, e.g. a view's memento or
+// a settings group; a value read with a default keeps that default, and a changed value is notified.
 using System.Collections.Generic;
 using System.ComponentModel;
 
@@ -10,6 +10,14 @@ namespace ICSharpCode.Core
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         public event PropertyChangedEventHandler PropertyChanged;
+
+        public bool Contains(string key)
+        {
+            lock (values)
+            {
+                return values.ContainsKey(key);
+            }
+        }
 
         public T Get<T>(string key, T defaultValue)
         {
