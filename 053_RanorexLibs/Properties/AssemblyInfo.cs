@@ -9,6 +9,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Settings")]
 [assembly: InternalsVisibleTo("Ranorex.Libs.SourceControl")]
 [assembly: InternalsVisibleTo("Ranorex.MagicMerger")]
+[assembly: InternalsVisibleTo("ICSharpCode.GitAddIn")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Win32")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Delphi")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Msaa")]

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using ICSharpCode.SharpDevelop;
 using ICSharpCode.SharpDevelop.Project;
 using ICSharpCode.SharpDevelop.SourceControl;
-using ICSharpCode.SharpDevelop.Commands;
 using ICSharpCode.SharpDevelop.Gui;
 using Ranorex.Libs;
 
@@ -73,7 +72,7 @@ namespace ICSharpCode.GitAddIn
 		
 		private void TreeNodeCreated(object sender, TreeViewEventArgs e)
 		{
-			e.Node.Match(updateTreeNodeCases);
+			RxCondition.Match(e.Node, updateTreeNodeCases);
 		}
 		
 		private static bool IsGitControlled
@@ -142,7 +141,7 @@ namespace ICSharpCode.GitAddIn
 				// Takes the last quoted argument: `git.exe clone "src" "C:\dst"` splits on quotes
 				// into [`git.exe clone `, `src`, ` `, `C:\dst`, ``], and reversing and skipping
 				// the trailing empty piece gives `C:\dst`.
-				var cloneDestination = cloneCommand.Line.Split('"').Reverse().AsEnumerable().Skip(1).First();
+				var cloneDestination = cloneCommand.Line.Split('"').AsEnumerable().Reverse().Skip(1).First();
 				var lastError = indexedLines.Where(l => l.Line.StartsWith("git did not exit cleanly")).LastOrDefault();
 				// An error line after the clone line means that clone failed, so no destination is
 				// returned.

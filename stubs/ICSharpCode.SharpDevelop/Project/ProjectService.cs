@@ -24,6 +24,7 @@ namespace ICSharpCode.SharpDevelop.Project
         public static event ProjectEventHandler ProjectAdded;
         public static event EventHandler<ProjectItemEventArgs> ProjectItemAdded;
         public static event EventHandler<ProjectItemEventArgs> ProjectItemRemoved;
+        public static event EventHandler<SolutionItemEventArgs> SolutionItemAdded;
 
         public static void LoadSolution(string fileName)
         {
@@ -113,6 +114,11 @@ namespace ICSharpCode.SharpDevelop.Project
         public static void OnProjectAdded(IProject project)
         {
             ProjectAdded?.Invoke(null, new ProjectEventArgs(project));
+        }
+
+        public static void OnSolutionItemAdded(Solution solution, string absoluteFilePath)
+        {
+            SolutionItemAdded?.Invoke(null, new SolutionItemEventArgs(solution, absoluteFilePath));
         }
 
         public static void OnSolutionCreated(Solution solution)

@@ -1,5 +1,5 @@
 // Stand-in of the IDE framework's solution (ICSharpCode.SharpDevelop, not served): reads the projects of a .sln file
-// (its Project(...) = "name", "path", "{guid}" lines) and keeps the preferences.
+// (its Project(...) = "name", "path", "{guid}" lines) and its solution items, and keeps the preferences.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +12,7 @@ namespace ICSharpCode.SharpDevelop.Project
     public class Solution
     {
         readonly List<IProject> projects = new List<IProject>();
+        ProjectSection solutionItems;
 
         public Solution(string fileName)
         {
@@ -44,6 +45,10 @@ namespace ICSharpCode.SharpDevelop.Project
         public bool HasProjects => projects.Count > 0;
 
         public SolutionPreferences Preferences { get; }
+
+        public ProjectSection SolutionItems => solutionItems ?? (solutionItems = ProjectSection.ReadSolutionItems(FileName));
+
+        public string GetAbsolutePath(SolutionItem item) => FileUtility.GetAbsolutePath(Directory, item.Location);
 
         public IProject StartupProject => Preferences.StartupProject ?? projects.FirstOrDefault(p => p.IsStartable);
 

@@ -17,10 +17,10 @@ namespace ICSharpCode.SharpDevelop.SourceControl
 
         public static event EventHandler<WizardFinishedEventArgs> SourceControlWizardFinished;
 
-        public static void OnSourceControlWizardFinished(ISourceControlInfo selected)
+        public static void OnSourceControlWizardFinished(ISourceControlInfo selected, SourceControlWizardCommand command = SourceControlWizardCommand.Create)
         {
             selectedSourceControlInfo = selected;
-            SourceControlWizardFinished?.Invoke(null, new WizardFinishedEventArgs(selected));
+            SourceControlWizardFinished?.Invoke(null, new WizardFinishedEventArgs(selected, command));
         }
 
         public static void ShowMergeToolIntegrationDialog()
@@ -35,12 +35,15 @@ namespace ICSharpCode.SharpDevelop.SourceControl
 
         public class WizardFinishedEventArgs : EventArgs
         {
-            public WizardFinishedEventArgs(ISourceControlInfo selected)
+            public WizardFinishedEventArgs(ISourceControlInfo selected, SourceControlWizardCommand command)
             {
                 Selected = selected;
+                Command = command;
             }
 
             public ISourceControlInfo Selected { get; }
+
+            public SourceControlWizardCommand Command { get; }
         }
     }
 }

@@ -1,0 +1,15 @@
+// Stand-in of the IDE framework's project browser node of a folder (ICSharpCode.SharpDevelop, not served).
+using System.IO;
+
+namespace ICSharpCode.SharpDevelop.Project
+{
+    public class DirectoryNode : AbstractProjectBrowserTreeNode
+    {
+        public DirectoryNode(string directory) : base(Path.GetFileName(directory))
+        {
+            Directory = directory;
+        }
+
+        public string Directory { get; }
+    }
+}
