@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.InstrumentationWizard")]
 [assembly: InternalsVisibleTo("Ranorex.Libs.SourceControl")]
 [assembly: InternalsVisibleTo("Ranorex.MagicMerger")]
+[assembly: InternalsVisibleTo("ICSharpCode.GitAddIn")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Win32")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Delphi")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.Msaa")]

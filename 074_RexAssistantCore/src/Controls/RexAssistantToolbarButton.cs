@@ -6,6 +6,7 @@ using RexAssistant.Core.Resources;
 using RexAssistant.Core.Settings;
 using RexAssistant.Core.Views;
 using System;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -1,7 +1,9 @@
 // Stand-in of the IDE framework's workbench singleton (ICSharpCode.SharpDevelop, not served): the one workbench, its
-// created/unloaded events and the calls onto the main thread (the host's thread: a call runs at once).
+// created/unloaded events (the workbench's service container is registered with the service manager) and the calls
+// onto the main thread (the host's thread: a call runs at once).
 using System;
 using System.Windows.Forms;
+using ICSharpCode.Core.Services;
 
 namespace ICSharpCode.SharpDevelop.Gui
 {
@@ -25,6 +27,8 @@ namespace ICSharpCode.SharpDevelop.Gui
         public static void InitializeWorkbench(Workbench workbench)
         {
             Workbench = workbench;
+            if (ServiceManager.Instance.GetService(typeof(ThreadSafeServiceContainer)) == null)
+                ServiceManager.Instance.AddService(typeof(ThreadSafeServiceContainer), new ThreadSafeServiceContainer());
             WorkbenchCreated?.Invoke(null, EventArgs.Empty);
         }
 
