@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Service")]
+[assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Tests")]

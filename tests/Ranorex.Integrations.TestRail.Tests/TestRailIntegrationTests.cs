@@ -11,6 +11,11 @@ using Ranorex.Contracts.Credential;
 using Ranorex.Contracts.Integrations;
 using Ranorex.Contracts.Integrations.Studio;
 using Ranorex.Contracts.Integrations.Studio.Types;
+using Ranorex.Core;
+using Ranorex.Core.Telemetry;
+using Ranorex.Integrations.Services.Connection.ViewModels;
+using Ranorex.Integrations.TestRail.Controls.ViewModels;
+using Ranorex.Integrations.TestRail.Controls.ViewModels.Connection;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Reporting.Activities.Integrations;
 using Ranorex.Integrations.TestRail.Core.Extensions;
@@ -41,6 +46,7 @@ namespace Ranorex.Integrations.TestRail.Tests
         {
             // the studio stands where the IDE hands in its own; without it the core registers one with no solution
             Libs.Services.Locator.RegisterInstance<IIntegrationStudioService>(studio);
+            Libs.Services.Locator.RegisterInstance<IPropertyService>(new PropertyHost());
             Bootstrapper.SetupCore();
         }
 
@@ -160,6 +166,70 @@ namespace Ranorex.Integrations.TestRail.Tests
             Assert.True(sync.IsSynched(suite));
         }
 
+        [Fact]
+        public void SynchronizationWizard_SignsInAndItsImportPageListsTheServersAutomatedCases()
+        {
+            var api = TestRailApiWrapper.Create(server.BaseUri, User, Secure(Password));
+            var project = api.AddProjectAsync(new Project { Name = "Shop", Suite_mode = 3 }).Result;
+            var suite = api.AddSuiteAsync(new TestRailProjectId(project.Id.Value), new Suite { Name = "Smoke" }).Result;
+            var section = api.AddSectionAsync(new TestRailProjectId(project.Id.Value), new Section { Name = "Cart", Suite_id = suite.Id }).Result;
+            api.AddCaseAsync(new TestRailSectionId(section.Id.Value), new Case { Title = "Checkout", Custom_automation_type = 1 }).Wait();
+            api.AddCaseAsync(new TestRailSectionId(section.Id.Value), new Case { Title = "Manual check" }).Wait();
+            UiThread.Run(async () =>
+            {
+                // the wizard as its dialog makes it, with the services the integration registers
+                var wizard = new SynchronizationWizardViewModel(
+                    Libs.Services.Locator.GetInstance<ISynchronizationLogicFactory>(),
+                    Libs.Services.Locator.GetInstance<ICredentialsService>(),
+                    Libs.Services.Locator.GetInstance<ITestRailUrlHistory>(),
+                    new TelemetryService(RxTelemetry.Client));
+                await wizard.MoveNextCommand.ExecuteAsync();
+                var connect = Assert.IsType<WizardConnectViewModel>(wizard.CurrentPage);
+
+                // a wrong password: the page shows the failure and Next stays off
+                await SignIn(connect, "wrong");
+                Assert.Equal(ConnectionState.Failed, connect.ConnectionViewModel.ConnectionState);
+                Assert.False(wizard.MoveNextCommand.CanExecute(null));
+                Assert.Null(wizard.Credentials);
+
+                // "try again" on the failure view brings the sign-in form back
+                var tryAgain = (System.Windows.Input.ICommand)connect.ConnectionViewModel.GetType().GetProperty("TryAgainCommand").GetValue(connect.ConnectionViewModel);
+                tryAgain.Execute(null);
+                await SignIn(connect, Password);
+                Assert.Equal(ConnectionState.Successful, connect.ConnectionViewModel.ConnectionState);
+                Assert.Equal(User, wizard.Credentials.Username);
+                Assert.Equal(new Uri(server.BaseUri), Libs.Services.Locator.GetInstance<ITestRailUrlHistory>().Get());
+
+                await wizard.MoveNextCommand.ExecuteAsync();
+                ((WizardDataReferenceViewModel)wizard.CurrentPage).ImportSelected = true;
+                await wizard.MoveNextCommand.ExecuteAsync();
+                var import = Assert.IsType<WizardImportViewModel>(wizard.CurrentPage);
+                for (var i = 0; i < 100 && import.TreeViewModel == null; i++)
+                {
+                    await Task.Delay(50);
+                }
+
+                Assert.False(import.ErrorViewModel.HasError, import.ErrorViewModel.OverlayMessageViewModel?.Message);
+                Assert.Equal("Shop", Assert.Single(import.Projects).Caption);
+                var suiteNode = Assert.Single(Assert.Single(import.TreeViewModel.Root).Children);
+                Assert.Equal("Smoke", suiteNode.Name);
+                var sectionNode = Assert.Single(suiteNode.Children);
+                Assert.Equal("Cart", sectionNode.Name);
+                Assert.Equal("Checkout", Assert.Single(sectionNode.Children).Name);
+            });
+        }
+
+        private async Task SignIn(WizardConnectViewModel page, string password)
+        {
+            var login = Assert.IsType<ConnectionLoginViewModel>(page.ConnectionViewModel);
+            login.SaveCredentialsIsChecked = false;
+            login.SelectedProtocolItem = "http://";
+            login.ServerUrl = new Uri(server.BaseUri).Authority + "/";
+            login.UserName = User;
+            login.Password = Secure(password);
+            await login.LoginCommand.ExecuteAsync();
+        }
+
         /// <summary>
         /// The IDE's part (an open solution) for the synchronization; the rest as in a test run.
         /// </summary>
@@ -168,6 +238,50 @@ namespace Ranorex.Integrations.TestRail.Tests
             public RxSolution Solution { get; set; }
 
             Opt<RxSolution> IIntegrationStudioService.GetCurrentlyOpenRxSolution() => Solution.ToOpt();
+        }
+
+        /// <summary>
+        /// The view models' thread, as the dispatcher runs it: continuations come back to the one thread.
+        /// </summary>
+        private sealed class UiThread : System.Threading.SynchronizationContext
+        {
+            private readonly System.Collections.Concurrent.BlockingCollection<Action> queue = new System.Collections.Concurrent.BlockingCollection<Action>();
+
+            public override void Post(System.Threading.SendOrPostCallback d, object state) => queue.Add(() => d(state));
+
+            public static void Run(Func<Task> body)
+            {
+                var context = new UiThread();
+                var previous = Current;
+                SetSynchronizationContext(context);
+                try
+                {
+                    var task = body();
+                    task.ContinueWith(_ => context.queue.CompleteAdding(), TaskScheduler.Default);
+                    foreach (var action in context.queue.GetConsumingEnumerable())
+                    {
+                        action();
+                    }
+
+                    task.GetAwaiter().GetResult();
+                }
+                finally
+                {
+                    SetSynchronizationContext(previous);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The IDE's property store, in memory.
+        /// </summary>
+        private sealed class PropertyHost : IPropertyService
+        {
+            private readonly System.Collections.Generic.Dictionary<string, object> values = new System.Collections.Generic.Dictionary<string, object>();
+
+            public T Get<T>(string property, T defaultValue) => values.TryGetValue(property, out var value) ? (T)value : defaultValue;
+
+            public void Set<T>(string property, T value) => values[property] = value;
         }
     }
 }
