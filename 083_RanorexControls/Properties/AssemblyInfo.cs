@@ -4,3 +4,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.InstrumentationWizard")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.Jira")]
 [assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]
+[assembly: InternalsVisibleTo("Ranorex.Controls.Tests")]
