@@ -416,13 +416,13 @@ namespace Ranorex.Controls
 			switch (cp.op)
 			{
 				case ComparisonOperator.Equal: opIndex = 0; break;
-				case ComparisonOperator.RegexMatch: opIndex = 1; break;
+				case ComparisonOperator.Like: opIndex = 1; break;
 				case ComparisonOperator.NotEqual: opIndex = 2; break;
-				case ComparisonOperator.NotRegexMatch: opIndex = 3; break;
-				case ComparisonOperator.Greater: opIndex = 4; break;
+				case ComparisonOperator.NotLike: opIndex = 3; break;
+				case ComparisonOperator.GreaterThan: opIndex = 4; break;
 				case ComparisonOperator.GreaterOrEqual: opIndex = 5; break;
 				case ComparisonOperator.LessOrEqual: opIndex = 6; break;
-				case ComparisonOperator.Less: opIndex = 7; break;
+				case ComparisonOperator.LessThan: opIndex = 7; break;
 			}
 			
 			return opIndex;
@@ -457,13 +457,13 @@ namespace Ranorex.Controls
 			switch (index)
 			{
 				case 0: return ComparisonOperator.Equal;
-				case 1: return ComparisonOperator.RegexMatch;
+				case 1: return ComparisonOperator.Like;
 				case 2: return ComparisonOperator.NotEqual;
-				case 3: return ComparisonOperator.NotRegexMatch;
-				case 4: return ComparisonOperator.Greater;
+				case 3: return ComparisonOperator.NotLike;
+				case 4: return ComparisonOperator.GreaterThan;
 				case 5: return ComparisonOperator.GreaterOrEqual;
 				case 6: return ComparisonOperator.LessOrEqual;
-				case 7: return ComparisonOperator.Less;
+				case 7: return ComparisonOperator.LessThan;
 			}
 			
 			// Any index outside 0..7, including -1 for no selection, yields Equal.
@@ -745,7 +745,7 @@ namespace Ranorex.Controls
 					// Decides whether to search from the last prefix step. Ancestor runs with the
 					// any node test or when the step is not optional. Descendant and Child run
 					// only with the any node test. Every other axis always runs.
-					bool shouldRunWorker = (lastStep.Axis == Axis.Ancestor && (lastStep.NodeTest == NodeTest.Any || lastStep.Optional == false));
+					bool shouldRunWorker = (lastStep.Axis == Axis.Ancestor && (lastStep.NodeTest == NodeTest.NameAll || lastStep.Optional == false));
 					
 					if (lastStep.Axis != Axis.Descendant && lastStep.Axis != Axis.Child && lastStep.Axis != Axis.Ancestor)
 					{
@@ -755,7 +755,7 @@ namespace Ranorex.Controls
 					if (lastStep.Axis == Axis.Descendant || lastStep.Axis == Axis.Child)
 					{
 						// force the worker to run if there is an 'any' node test
-						if (lastStep.NodeTest == NodeTest.Any)
+						if (lastStep.NodeTest == NodeTest.NameAll)
 						{
 							shouldRunWorker = true;
 						}
@@ -943,7 +943,7 @@ namespace Ranorex.Controls
 					// equals the node test name, then any capability matching that way, then the
 					// first capability declaring the attribute. It only applies when the node test
 					// is Any.
-					if (step.NodeTest == NodeTest.Any && attrToCapMap.TryGetValue (leftValue, out capList))
+					if (step.NodeTest == NodeTest.NameAll && attrToCapMap.TryGetValue (leftValue, out capList))
 					{
 						// we've found at least one capability to belong to
 						string nameTest = step.NodeTestName;
@@ -1019,7 +1019,7 @@ namespace Ranorex.Controls
 					rowsToAdd.Add(new KeyValuePair<string, PredRow>(capName, row));
 					
 					// put the value at the keys
-					object predKey = rightValue ?? leftValue;
+					string predKey = rightValue ?? leftValue;
 					row.CachedAttributeValues [predKey] = predKey;
 					rows.Add (row);
 					
@@ -1416,7 +1416,7 @@ namespace Ranorex.Controls
 		{
 			List <KeyValuePair <string, PredRow>> rowsToAdd = new List <KeyValuePair <string, PredRow>>();
 			
-			if (step.NodeTest == NodeTest.Any && step.NodeTestName != null)
+			if (step.NodeTest == NodeTest.NameAll && step.NodeTestName != null)
 			{
 				Capability cap;
 				// Capabilities are looked up by the lowercased node test name.
@@ -1765,7 +1765,7 @@ namespace Ranorex.Controls
 						ComparisonOperator textOpValue = GetOperator (row.CbOp.SelectedIndex);
 
 						// regex operators take a regex operand
-						if (textOpValue == ComparisonOperator.RegexMatch || textOpValue == ComparisonOperator.NotRegexMatch)
+						if (textOpValue == ComparisonOperator.Like || textOpValue == ComparisonOperator.NotLike)
 						{
 							try
 							{

@@ -259,7 +259,7 @@ namespace Ranorex.Controls
                 // Self steps with no name test and no predicates get no node, but idx still
                 // advances so every node's Index matches its position in path.LocationSteps, the
                 // value passed to SetLocationStepIndex.
-                if (step.Axis == Axis.Self && step.NodeTest != NodeTest.NameTest && step.Predicates.Count == 0)
+                if (step.Axis == Axis.Self && step.NodeTest != NodeTest.Name && step.Predicates.Count == 0)
                 {
                     idx++; //skip for readability;
                     continue;
@@ -321,7 +321,7 @@ namespace Ranorex.Controls
 
             Image icon = Role.Unknown.Icon;
             
-            String nodeTestName = step.NodeTest == NodeTest.NameTest ? step.NodeTestName : "*";
+            String nodeTestName = step.NodeTest == NodeTest.Name ? step.NodeTestName : "*";
             
             var node = new TreeNode(nodeTestName);
             if (ElementEngine.Instance.CapabilityLookup.TryGetValue(nodeTestName, out var capability))
@@ -337,14 +337,14 @@ namespace Ranorex.Controls
 
             // Three kinds of step get a short label: any descendants, any optional child, and any
             // child. All other steps show their full text.
-            if (step.Axis == Axis.DescendantOrSelf && step.NodeTest == NodeTest.AnyNode && step.Predicates.Count == 0)
+            if (step.Axis == Axis.DescendantOrSelf && step.NodeTest == NodeTest.TypeNode && step.Predicates.Count == 0)
             {
                 text = ANY_DESCENDANTS_STR;
                 icon = Images.AdvPathEditor_AxisDescOrSelf16;
                 isChecked = false;
             }
             else if (step.Axis == Axis.Child
-                && (step.NodeTest == NodeTest.AnyNode || step.NodeTest == NodeTest.Element)
+                && (step.NodeTest == NodeTest.TypeNode || step.NodeTest == NodeTest.NameAll)
                 && step.Predicates.Count == 0)
             {
                 if (step.Optional)
@@ -573,12 +573,12 @@ namespace Ranorex.Controls
                 {
                     if (step.Axis == Axis.DescendantOrSelf)
                     {
-                        step.NodeTest = NodeTest.Element;
+                        step.NodeTest = NodeTest.NameAll;
                         step.Optional = false;
                     }
                     else
                     {
-                        step.NodeTest = NodeTest.Element;
+                        step.NodeTest = NodeTest.NameAll;
                         step.Optional = false;
                     }
                 }
@@ -590,12 +590,12 @@ namespace Ranorex.Controls
                     step.Predicates.Clear();
                     if (step.Axis == Axis.DescendantOrSelf)
                     {
-                        step.NodeTest = NodeTest.AnyNode;
+                        step.NodeTest = NodeTest.TypeNode;
                         step.Optional = false;
                     }
                     else
                     {
-                        step.NodeTest = NodeTest.Element;
+                        step.NodeTest = NodeTest.NameAll;
                         step.Optional = true;
                     }
                 }
@@ -667,7 +667,7 @@ namespace Ranorex.Controls
 
                     // updateNodeTest guards tmiNode_CheckedChanged in the same way.
                     updateNodeTest = true;
-                    if (step.NodeTest == NodeTest.Element)
+                    if (step.NodeTest == NodeTest.NameAll)
                     {
                         toolStripMenuItemNodeAll.Checked = true;
                     }
@@ -676,7 +676,7 @@ namespace Ranorex.Controls
                     {
                         foreach (ToolStripMenuItem item in ((ToolStripMenuItem)root).DropDownItems)
                         {
-                            if (step.NodeTest == NodeTest.NameTest && step.NodeTestName == item.Text)
+                            if (step.NodeTest == NodeTest.Name && step.NodeTestName == item.Text)
                             {
                                 item.Checked = true;
                             }
@@ -839,11 +839,11 @@ namespace Ranorex.Controls
                 var step = ((NodeInfo)currentContextNode.Tag).Step;
                 if (sender == toolStripMenuItemNodeAll)
                 {
-                    step.NodeTest = NodeTest.Element;
+                    step.NodeTest = NodeTest.NameAll;
                 }
                 else
                 {
-                    step.NodeTest = NodeTest.NameTest;
+                    step.NodeTest = NodeTest.Name;
                     step.NodeTestName = (sender as ToolStripMenuItem).Text;
                 }
                 pathDirty = true;

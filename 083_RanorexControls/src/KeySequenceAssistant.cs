@@ -28,7 +28,7 @@ namespace Ranorex.Controls
 			keystrokeHandler = KeystrokeHandlerFactory.Create(Configuration.Current.Recorder.UseKeystrokeOptimization);
 			
 			WinFormsThemeManager.SetupScrolly(textBoxResult, out scrolly);
-			WinFormsThemeManager.Apply(this, applyOnNewControlAdded: true);
+			WinFormsThemeManager.Apply(this, true);
 		}
 
 		/// <summary>

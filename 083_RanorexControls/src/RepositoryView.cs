@@ -381,7 +381,7 @@ namespace Ranorex.Controls
                 e.Cancel = true;
             }
 
-            if (!contextMenuStrip.HasClickableItems())
+            if (!ControlsUtil.HasClickableItems(contextMenuStrip))
             {
                 e.Cancel = true;
             }

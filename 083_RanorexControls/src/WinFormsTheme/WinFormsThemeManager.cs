@@ -162,7 +162,7 @@ public static class WinFormsThemeManager
         }
     }
 
-    public static void Apply(Control c, bool recursive = true, params Control[] toIgnore)
+    public static void Apply(this Control c, bool recursive = true, params Control[] toIgnore)
     {
         var ignore = new HashSet<Control>(toIgnore);
         if (IsEnabled)

@@ -41,6 +41,19 @@ namespace Ranorex.Core.WinApi
             return NativeMethods.SetForegroundWindow(hWnd);
         }
 
+        public static bool InvalidateRect(IntPtr hWnd, Rectangle rect, bool erase)
+        {
+            var r = new RECT(rect.Left, rect.Top, rect.Right, rect.Bottom);
+            return ControlsNativeMethods.InvalidateRect(hWnd, ref r, erase);
+        }
+
+        /// <summary>Sets the height of a combo box's selection field (CB_SETITEMHEIGHT with index -1).</summary>
+        public static void SetComboboxHeight(IntPtr comboBoxHandle, int height)
+        {
+            const uint CB_SETITEMHEIGHT = 0x0153;
+            ControlsNativeMethods.SendMessage(comboBoxHandle, CB_SETITEMHEIGHT, new IntPtr(-1), new IntPtr(height));
+        }
+
         public static bool BringToForeground(IntPtr hWnd)
         {
             return NativeUtilityMethods.BringToForeground(hWnd);
@@ -328,5 +341,14 @@ namespace Ranorex.Core.WinApi
             int creationFlags, IntPtr environment, string currentDirectory, ref STARTUPINFO startupInfo, out PROCESS_INFORMATION processInformation);
 
         #endregion
+
+        private static class ControlsNativeMethods
+        {
+            [DllImport("user32.dll")]
+            public static extern bool InvalidateRect(IntPtr hWnd, ref RECT rect, bool erase);
+
+            [DllImport("user32.dll")]
+            public static extern IntPtr SendMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
+        }
     }
 }
