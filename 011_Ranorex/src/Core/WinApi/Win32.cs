@@ -47,13 +47,6 @@ namespace Ranorex.Core.WinApi
             return ControlsNativeMethods.InvalidateRect(hWnd, ref r, erase);
         }
 
-        /// <summary>Sets the height of a combo box's selection field (CB_SETITEMHEIGHT with index -1).</summary>
-        public static void SetComboboxHeight(IntPtr comboBoxHandle, int height)
-        {
-            const uint CB_SETITEMHEIGHT = 0x0153;
-            ControlsNativeMethods.SendMessage(comboBoxHandle, CB_SETITEMHEIGHT, new IntPtr(-1), new IntPtr(height));
-        }
-
         public static bool BringToForeground(IntPtr hWnd)
         {
             return NativeUtilityMethods.BringToForeground(hWnd);
@@ -346,9 +339,6 @@ namespace Ranorex.Core.WinApi
         {
             [DllImport("user32.dll")]
             public static extern bool InvalidateRect(IntPtr hWnd, ref RECT rect, bool erase);
-
-            [DllImport("user32.dll")]
-            public static extern IntPtr SendMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
         }
     }
 }
