@@ -41,6 +41,12 @@ namespace Ranorex.Core.WinApi
             return NativeMethods.SetForegroundWindow(hWnd);
         }
 
+        public static bool InvalidateRect(IntPtr hWnd, Rectangle rect, bool erase)
+        {
+            var r = new RECT(rect.Left, rect.Top, rect.Right, rect.Bottom);
+            return ControlsNativeMethods.InvalidateRect(hWnd, ref r, erase);
+        }
+
         public static bool BringToForeground(IntPtr hWnd)
         {
             return NativeUtilityMethods.BringToForeground(hWnd);
@@ -328,5 +334,11 @@ namespace Ranorex.Core.WinApi
             int creationFlags, IntPtr environment, string currentDirectory, ref STARTUPINFO startupInfo, out PROCESS_INFORMATION processInformation);
 
         #endregion
+
+        private static class ControlsNativeMethods
+        {
+            [DllImport("user32.dll")]
+            public static extern bool InvalidateRect(IntPtr hWnd, ref RECT rect, bool erase);
+        }
     }
 }
