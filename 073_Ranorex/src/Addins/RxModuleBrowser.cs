@@ -27,6 +27,7 @@ using FileService = ICSharpCode.SharpDevelop.FileService;
 
 namespace Ranorex.Addins
 {
+	using Properties = ICSharpCode.Core.Properties;
 	/// <summary>
 	/// Description of ModuleBrowser.
 	/// </summary>

@@ -6,6 +6,7 @@ using System.IO;
 
 namespace Ranorex.Sharpdevelop
 {
+	using Properties = ICSharpCode.Core.Properties;
 	public class AlvoViaOptions
 	{
 

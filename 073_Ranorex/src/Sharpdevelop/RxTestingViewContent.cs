@@ -10,6 +10,7 @@ using Ranorex.Core.Testing;
 
 namespace Ranorex.Sharpdevelop
 {
+	using Properties = ICSharpCode.Core.Properties;
 	abstract class RxTestingViewContent : TreeViewMementoViewContent
 	{
 		protected RxTestingViewContent (OpenedFile primaryFile)

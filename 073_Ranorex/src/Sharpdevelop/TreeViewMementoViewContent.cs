@@ -4,6 +4,7 @@ using Ranorex.Controls;
 
 namespace Ranorex.Sharpdevelop
 {
+    using Properties = ICSharpCode.Core.Properties;
     internal abstract class TreeViewMementoViewContent : RxViewContent, IMementoCapable
     {
         private bool isMementoInitialized;
