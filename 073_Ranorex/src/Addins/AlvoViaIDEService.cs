@@ -26,7 +26,6 @@ using Ranorex.Core;
 using static Ranorex.Core.FileChangeWatcher;
 using Ranorex.Core.Utils.IO;
 using Ranorex.Libs.FormsTheme;
-using Ranorex.Rox.Plugin.Services;
 using Ranorex.Sharpdevelop;
 
 using TreeNode = System.Windows.Forms.TreeNode;

@@ -6,7 +6,6 @@ using System.IO;
 
 namespace Ranorex.Sharpdevelop
 {
-	using Properties = ICSharpCode.Core.Properties;
 	public class AlvoViaOptions
 	{
 
@@ -38,11 +37,11 @@ namespace Ranorex.Sharpdevelop
 			Libs.FeatureFlags.OmniSharpEditing = RxRoslynBackendAvailable && Properties.Get(RxOmniSharpEditingProperty, Libs.FeatureFlags.OmniSharpEditing);
 		}
 
-		public static Properties Properties
+		public static ICSharpCode.Core.Properties Properties
 		{
 			get
 			{
-				return PropertyService.Get(AlvoViaOptionsName, new Properties());
+				return PropertyService.Get(AlvoViaOptionsName, new ICSharpCode.Core.Properties());
 			}
 		}
 

@@ -10,7 +10,6 @@ using Ranorex.Core.Testing;
 
 namespace Ranorex.Sharpdevelop
 {
-	using Properties = ICSharpCode.Core.Properties;
 	abstract class RxTestingViewContent : TreeViewMementoViewContent
 	{
 		protected RxTestingViewContent (OpenedFile primaryFile)
@@ -30,14 +29,14 @@ namespace Ranorex.Sharpdevelop
 			base.Dispose();
 		}
 
-		public override Properties CreateMemento ()
+		public override ICSharpCode.Core.Properties CreateMemento ()
 		{
 			var memento = base.CreateMemento();
 			memento.Set ( "columnWidth", TreeView.Columns.Select ( c => c.Width ).ToList() );
 			return memento;
 		}
 
-		public override void SetMemento ( Properties memento )
+		public override void SetMemento ( ICSharpCode.Core.Properties memento )
 		{
 			base.SetMemento ( memento );
 			var columnWidthList = memento.Get ( "columnWidth", new List<int>() );

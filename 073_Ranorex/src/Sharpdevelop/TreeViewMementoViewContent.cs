@@ -4,7 +4,6 @@ using Ranorex.Controls;
 
 namespace Ranorex.Sharpdevelop
 {
-    using Properties = ICSharpCode.Core.Properties;
     internal abstract class TreeViewMementoViewContent : RxViewContent, IMementoCapable
     {
         private bool isMementoInitialized;
@@ -17,9 +16,9 @@ namespace Ranorex.Sharpdevelop
         {
         }
 
-        public virtual Properties CreateMemento ()
+        public virtual ICSharpCode.Core.Properties CreateMemento ()
         {
-            var properties = new Properties();
+            var properties = new ICSharpCode.Core.Properties();
             if ( ! isMementoInitialized )
             {
                 return properties;
@@ -30,7 +29,7 @@ namespace Ranorex.Sharpdevelop
             return properties;
         }
 
-        public virtual void SetMemento ( Properties memento )
+        public virtual void SetMemento ( ICSharpCode.Core.Properties memento )
         {
             isMementoInitialized = true;
             if ( memento.Contains ( "expand" ) )
