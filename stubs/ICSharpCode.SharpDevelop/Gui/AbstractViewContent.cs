@@ -1,8 +1,10 @@
 // Stand-in of the IDE framework's view content base (ICSharpCode.SharpDevelop, not served): keeps the opened files the
-// view shows, its window, title and dirty state; loading and saving go through the view's own Load/Save.
+// view shows, its window, title and dirty state; loading and saving go through the view's own Load/Save; the fork's
+// debugger notices reach the view through its OnDebuggerService_* methods.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using ICSharpCode.SharpDevelop.Debugging;
 
 namespace ICSharpCode.SharpDevelop.Gui
 {
@@ -15,6 +17,7 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         protected AbstractViewContent()
         {
+            HookDebuggerService();
         }
 
         protected AbstractViewContent(OpenedFile file)
@@ -26,6 +29,31 @@ namespace ICSharpCode.SharpDevelop.Gui
             files.Add(file);
             file.RegisterView(this);
             file.FileNameChanged += (sender, e) => OnFileNameChanged((OpenedFile)sender);
+            HookDebuggerService();
+        }
+
+        void HookDebuggerService()
+        {
+            DebuggerService.DebugStarted += OnDebuggerService_DebugStarted;
+            DebuggerService.DebugStopped += OnDebuggerService_DebugStopped;
+            DebuggerService.RunDetachedStarted += OnDebuggerService_RunDetachedStarted;
+            DebuggerService.RunDetachedStopped += OnDebuggerService_RunDetachedStopped;
+        }
+
+        protected virtual void OnDebuggerService_DebugStarted(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void OnDebuggerService_DebugStopped(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void OnDebuggerService_RunDetachedStarted(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void OnDebuggerService_RunDetachedStopped(object sender, EventArgs e)
+        {
         }
 
         public abstract object Control { get; }
@@ -75,6 +103,10 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public virtual void Dispose()
         {
+            DebuggerService.DebugStarted -= OnDebuggerService_DebugStarted;
+            DebuggerService.DebugStopped -= OnDebuggerService_DebugStopped;
+            DebuggerService.RunDetachedStarted -= OnDebuggerService_RunDetachedStarted;
+            DebuggerService.RunDetachedStopped -= OnDebuggerService_RunDetachedStopped;
             foreach (var file in files)
             {
                 file.UnregisterView(this);

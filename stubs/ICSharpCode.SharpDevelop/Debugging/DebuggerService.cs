@@ -1,0 +1,56 @@
+// Stand-in of the IDE framework fork's debugger service (ICSharpCode.SharpDevelop, not served): the current debugger
+// (none here: `NoDebugger`), the run-with-debugger switch and the debug and detached-run events.
+using System;
+
+namespace ICSharpCode.SharpDevelop.Debugging
+{
+    public static class DebuggerService
+    {
+        static bool runWithDebugger;
+
+        public static IDebugger CurrentDebugger { get; } = new NoDebugger();
+
+        public static bool IsDebuggerLoaded => false;
+
+        public static bool IsDebuggerStarted => CurrentDebugger.IsDebugging;
+
+        public static bool RunWithDebugger
+        {
+            get => runWithDebugger;
+            set
+            {
+                if (runWithDebugger != value)
+                {
+                    runWithDebugger = value;
+                    RunWithDebuggerChanged?.Invoke(null, EventArgs.Empty);
+                }
+            }
+        }
+
+        public static event EventHandler RunWithDebuggerChanged;
+        public static event EventHandler DebugStarted;
+        public static event EventHandler DebugStopped;
+        public static event EventHandler RunDetachedStarted;
+        public static event EventHandler RunDetachedStopped;
+
+        public static void OnRunDetachedStarted()
+        {
+            RunDetachedStarted?.Invoke(null, EventArgs.Empty);
+        }
+
+        public static void OnRunDetachedStopped()
+        {
+            RunDetachedStopped?.Invoke(null, EventArgs.Empty);
+        }
+
+        internal static void OnDebugStarted()
+        {
+            DebugStarted?.Invoke(null, EventArgs.Empty);
+        }
+
+        internal static void OnDebugStopped()
+        {
+            DebugStopped?.Invoke(null, EventArgs.Empty);
+        }
+    }
+}
