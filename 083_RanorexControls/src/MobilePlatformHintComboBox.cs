@@ -16,9 +16,9 @@ namespace Ranorex.Controls
         /// </summary>
         private static readonly Dictionary<RemotePlatform, Image> imageMap = new Dictionary<RemotePlatform, Image>
         {
-            {RemotePlatform.Default, Images.MobileDevice16},
+            {RemotePlatform.Unknown, Images.MobileDevice16},
             {RemotePlatform.Android, Images.MobileAndroid16},
-            {RemotePlatform.OSX,  Images.MobileApple16}
+            {RemotePlatform.Ios,  Images.MobileApple16}
         };
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Ranorex.Controls
                 {
                     // Unknown platforms still get an icon, so OnDrawItem never sees a missing
                     // image.
-                    var item = new ImageTextItem(entryKey, imageMap[RemotePlatform.Default]);
+                    var item = new ImageTextItem(entryKey, imageMap[RemotePlatform.Unknown]);
                     Items.Add(item);
                 }
             }

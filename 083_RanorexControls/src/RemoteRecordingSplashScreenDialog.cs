@@ -6,19 +6,20 @@ using Ranorex.Core.Recorder;
 namespace Ranorex.Controls
 {
 	using Form = System.Windows.Forms.Form;
+	using CheckBox = System.Windows.Forms.CheckBox;
 	///<summary>
 	/// This form is shown at recording start when recording against a 
 	/// mobile device.
 	/// </summary>
 	public sealed class RemoteRecordingSplashScreenDialog : Form
 	{
-		private Recorder recorder;
+		private Ranorex.Core.Recorder.Recorder recorder;
 		private System.ComponentModel.IContainer components;
 		
 		///<summary>
 		/// Initializes a new instance of the <see cref="Ranorex.Controls.RemoteRecordingSplashScreenDialog"/> class.
 		/// </summary>
-		public RemoteRecordingSplashScreenDialog(Recorder recorder)
+		public RemoteRecordingSplashScreenDialog(Ranorex.Core.Recorder.Recorder recorder)
 		{
 			InitializeComponent();
 

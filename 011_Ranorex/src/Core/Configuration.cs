@@ -744,7 +744,9 @@ namespace Ranorex.Core
         [Flags]
         public enum RepositoryVariableDefaultAction
         {
-            None = 0
+            None = 0,
+            UpdateLinkedVariable = 1,
+            OverrideLinkedVariable = 2
         }
 
         /// <summary>What to do when data bindings can be created automatically.</summary>

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Interop;
 using Ranorex.Core.Utils.Help;
-using ControlsHelper = Ranorex.Controls.Utilities.ControlsHelper;
 
 namespace Ranorex.Controls.Dialogs
 {            

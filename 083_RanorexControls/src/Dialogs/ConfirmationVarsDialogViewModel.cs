@@ -1,5 +1,6 @@
 using System.Windows.Input;
 
+using Ranorex.Core;
 using static Ranorex.Core.Configuration;
 using Ranorex.Mvvm;
 using Ranorex.Mvvm.Commands;
@@ -21,7 +22,7 @@ namespace Ranorex.Controls.Dialogs
 			// Stored action to initial flags: Undefined gives unchecked and false.
 			// UpdateLinkedVariable gives checked and true. OverrideLinkedVariable gives checked
 			// and false.
-			this.rememberSelection = Configuration.Current.Repository.RepositoryVariableStoredAction != RepositoryVariableDefaultAction.Undefined;
+			this.rememberSelection = Configuration.Current.Repository.RepositoryVariableStoredAction != RepositoryVariableDefaultAction.None;
 			this.updateLinkedVariable = Configuration.Current.Repository.RepositoryVariableStoredAction == RepositoryVariableDefaultAction.UpdateLinkedVariable;
 		}
 

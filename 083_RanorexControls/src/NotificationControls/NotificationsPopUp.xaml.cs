@@ -14,6 +14,9 @@ using Point = System.Windows.Point;
 
 namespace Ranorex.Controls.NotificationControls
 {
+	using KeyEventArgs = System.Windows.Input.KeyEventArgs;
+	using Services = Ranorex.Libs.Services;
+
 	/// <summary>A pop up window for use in the notifications control</summary>
 	public partial class NotificationsPopUp : Window
 	{

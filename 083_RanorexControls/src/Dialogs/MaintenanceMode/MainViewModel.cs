@@ -2,6 +2,7 @@ namespace Ranorex.Controls.Dialogs.MaintenanceMode {
     using System.Windows.Input;
     using Ranorex.Core;
     using Ranorex.Core.Controls.MaintenanceMode;
+    using Ranorex.Controls.Infrastructure.Extensions;
     using Ranorex.Libs;
     using Ranorex.Mvvm;
     using Ranorex.Mvvm.Commands;

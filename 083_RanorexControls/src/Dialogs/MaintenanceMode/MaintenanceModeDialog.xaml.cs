@@ -153,7 +153,7 @@ namespace Ranorex.Controls.Dialogs.MaintenanceMode
     {
       // The report is saved before the viewer opens it, so the viewer reads the current state.
       TestReport.SaveReport();
-      var form = new ReplayReportForm(reportViewFilePath);
+      var form = new ReplayReportForm(reportViewFilePath, null);
       // Wraps this WPF window's handle so the Windows Forms report form is shown modal to it.
       var parent = new System.Windows.Forms.NativeWindow();
       parent.AssignHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);

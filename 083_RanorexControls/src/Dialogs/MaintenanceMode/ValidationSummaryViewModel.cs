@@ -3,6 +3,7 @@ namespace Ranorex.Controls.Dialogs.MaintenanceMode {
     using System.Text.RegularExpressions;
     using System.Windows.Input;
     using Ranorex.Core.Controls.MaintenanceMode;
+    using Ranorex.Controls.Infrastructure.Extensions;
     using Ranorex.Libs;
 
     /// <summary>

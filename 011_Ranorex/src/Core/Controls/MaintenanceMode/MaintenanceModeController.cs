@@ -31,5 +31,12 @@ namespace Ranorex.Core.Controls.MaintenanceMode
         OpenSpy=5,
         InspectInSpy =6,
         EditAndRetry = 7,
+        OpenSpyEmpty = 8,
+        Ignore = Continue,
+        Report = OpenReport,
+        ViewInReportView = OpenReport,
+        EditInSpyAndReplay = EditAndRetry,
+        EditAttributeValues = EditAndRetry,
+        Repair = Retry,
     }
 }

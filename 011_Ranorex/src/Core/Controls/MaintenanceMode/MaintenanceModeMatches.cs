@@ -18,7 +18,10 @@ namespace Ranorex.Core.Controls.MaintenanceMode
         AttributeNotEqual,
         AttributeRegEx,
         AttributeContains,
-        AttributeNotContains
+        AttributeNotContains,
+        RegEx = AttributeRegEx,
+        CommandResult,
+        FileExists
     }
 
     /// <summary>
