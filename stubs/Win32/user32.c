@@ -78,3 +78,10 @@ unsigned int RegisterWindowMessageW(const unsigned short *name)
     memcpy(registered_names[registered_count], name, (len + 1) * sizeof *name);
     return 0xC000 + registered_count++;
 }
+
+/* Messages to the windows of this process (Mono's own windows here) go unanswered: 0, as for a message
+   the window does not handle. */
+long SendMessageW(void *hwnd, unsigned int msg, void *wParam, void *lParam)
+{
+    return 0;
+}
