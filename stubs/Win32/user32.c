@@ -85,3 +85,8 @@ long SendMessageW(void *hwnd, unsigned int msg, void *wParam, void *lParam)
 {
     return 0;
 }
+
+long SendMessage(void *hwnd, unsigned int msg, void *wParam, void *lParam)
+{
+    return 0;
+}
