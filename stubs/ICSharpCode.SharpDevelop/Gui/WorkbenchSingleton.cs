@@ -9,7 +9,7 @@ namespace ICSharpCode.SharpDevelop.Gui
 {
     public static class WorkbenchSingleton
     {
-        public static IWorkbench Workbench { get; private set; }
+        public static Workbench Workbench { get; private set; }
 
         public static event EventHandler WorkbenchCreated;
         public static event EventHandler WorkbenchUnloaded;
@@ -24,7 +24,7 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public static bool InvokeRequired => false;
 
-        public static void InitializeWorkbench(IWorkbench workbench)
+        public static void InitializeWorkbench(Workbench workbench)
         {
             Workbench = workbench;
             if (ServiceManager.Instance.GetService(typeof(ThreadSafeServiceContainer)) == null)
