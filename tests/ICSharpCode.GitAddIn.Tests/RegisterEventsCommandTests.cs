@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop;
 using ICSharpCode.SharpDevelop.Project;
 using ICSharpCode.SharpDevelop.SourceControl;
@@ -11,8 +12,9 @@ using Xunit;
 namespace ICSharpCode.GitAddIn.Tests
 {
     /// <summary>
-    /// The Git add-in's start command as the IDE runs it: a solution opened in a Git working copy makes Git the source
-    /// control; a file added to a project, then renamed, goes to the index under its new name (git on this machine).
+    /// The Git add-in's start command as the IDE runs it (created from the add-in's manifest): a solution opened in a
+    /// Git working copy makes Git the source control; a file added to a project, then renamed, goes to the index under
+    /// its new name (git on this machine).
     /// </summary>
     public class RegisterEventsCommandTests : IDisposable
     {
@@ -42,7 +44,10 @@ namespace ICSharpCode.GitAddIn.Tests
                 "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\">\n  <ItemGroup>\n    <Compile Include=\"Program.cs\" />\n  </ItemGroup>\n</Project>\n");
             File.WriteAllText(Path.Combine(root, "App", "Program.cs"), "class Program { static void Main() { } }\n");
 
-            new RegisterEventsCommand().Run();
+            // the host loads the add-in from its manifest and runs its autostart commands
+            AddInTree.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ICSharpCode.GitAddIn.addin"));
+            foreach (var codon in AddInTree.BuildCodons("/Workspace/Autostart", null))
+                ((ICommand)codon.BuildItem(null)).Run();
             ProjectService.LoadSolution(solutionFile);
             Assert.Same(GitSourceControl.Instance, SourceControlService.CurrentSourceControl);
 
