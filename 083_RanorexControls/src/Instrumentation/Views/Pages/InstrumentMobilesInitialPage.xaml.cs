@@ -1,0 +1,11 @@
+
+namespace Ranorex.Controls.Instrumentation.Views.Pages
+{
+    public partial class InstrumentMobilesInitialPage
+    {
+        public InstrumentMobilesInitialPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
