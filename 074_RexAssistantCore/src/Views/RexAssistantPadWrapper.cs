@@ -4,6 +4,7 @@ using ICSharpCode.SharpDevelop;
 using ICSharpCode.SharpDevelop.Gui;
 using RexAssistant.Core.Services;
 using RexAssistant.Core.Settings;
+using Task = System.Threading.Tasks.Task;
 
 namespace RexAssistant.Core.Views
 {
