@@ -1,5 +1,6 @@
 using Ranorex.Controls;
 using Ranorex.Controls.Services;
+using Ranorex.Contracts.Integrations;
 using Ranorex.Core;
 using Ranorex.Controls.WinFormsTheme;
 using Ranorex.Libs;
@@ -25,7 +26,8 @@ namespace Ranorex
 				Services.Locator.Register<IThemeInitializer, ControlsThemeInit> ();
 				IWhitelistingService whitelisting = null;
 				Services.Locator.Register<IWhitelistingService> (f => whitelisting ?? (whitelisting = new WhitelistingService (() => Configuration.Current)));
-				Services.Locator.Register<IAggregateOverlayService, AggregateOverlayService> (new PerContainerLifetime ());
+				IAggregateOverlayService overlays = null;
+				Services.Locator.Register<IAggregateOverlayService> (f => overlays ?? (overlays = new AggregateOverlayService (f.GetAllInstances<IOverlayService> ())));
 				Services.Locator.Register<IResourceResolver, ResourceResolver> (new PerContainerLifetime ());
 			}
 			return bootstrapper;

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using Ranorex.Core;
+using Ranorex.Core.Testing;
+using Xunit;
+
+namespace Ranorex.Controls.Tests
+{
+    /// <summary>
+    /// The test-suite editor as the test-suite runner's window creates it: it opens a suite file, shows its test
+    /// cases in its tree and saves a change back to the file.
+    /// </summary>
+    public class TestSuiteEditorTests : IDisposable
+    {
+        const string Suite = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<testsuitedoc rxversion=""9.0"">
+	<testsuiteentryhierarchy>
+		<flatlistofchildren>
+			<testsuite id=""c6a1f6a0-0000-4000-8000-000000000001"" name=""Shop"" />
+			<testcase id=""c6a1f6a0-0000-4000-8000-000000000002"" name=""Shop"" />
+			<testcase id=""c6a1f6a0-0000-4000-8000-000000000003"" name=""Login"" />
+		</flatlistofchildren>
+		<childhierarchy>
+			<testsuite id=""c6a1f6a0-0000-4000-8000-000000000001"">
+				<testcase id=""c6a1f6a0-0000-4000-8000-000000000002"">
+					<testcase id=""c6a1f6a0-0000-4000-8000-000000000003"" />
+				</testcase>
+			</testsuite>
+		</childhierarchy>
+	</testsuiteentryhierarchy>
+	<testconfigurations default=""Default"">
+		<testconfiguration name=""Default"" />
+	</testconfigurations>
+</testsuitedoc>";
+
+        readonly string folder = Path.Combine(Path.GetTempPath(), "rxtst-" + Guid.NewGuid().ToString("N"));
+
+        public TestSuiteEditorTests()
+        {
+            Directory.CreateDirectory(folder);
+            Bootstrapper.SetupCore().SetupControls();
+            // The editor loads the default plug-ins first; here that stops at the licence refusal, once per
+            // process, and the editor's own job begins behind it.
+            try
+            {
+                PluginManager.Instance.LoadDefaultPlugins();
+            }
+            catch (RanorexCoreException)
+            {
+            }
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void OpensASuiteShowsItsTestCasesAndSavesARename()
+        {
+            var file = Path.Combine(folder, "Shop.rxtst");
+            File.WriteAllText(file, Suite);
+            using (var editor = new TestSuiteEditor())
+            {
+                Assert.True(editor.LoadTestSuiteFromFile(file, false));
+
+                var shown = editor.TvTestSuite.AllNodes.Select(n => n.ToTestSuiteEntry()).OfType<TestCaseNode>().ToList();
+                Assert.Contains(shown, t => t.IsRootTestCase);
+                var login = Assert.Single(shown, t => t.Name == "Login");
+
+                login.Name = "Logon";
+                Assert.NotNull(editor.SaveTestSuiteFile(false, null, false));
+            }
+
+            var saved = File.ReadAllText(file);
+            Assert.Contains("name=\"Logon\"", saved);
+            Assert.DoesNotContain("name=\"Login\"", saved);
+        }
+
+        [Fact]
+        public void FileThatIsNoSuiteIsRefusedAndTheOpenSuiteStays()
+        {
+            var file = Path.Combine(folder, "Shop.rxtst");
+            File.WriteAllText(file, Suite);
+            var broken = Path.Combine(folder, "Broken.rxtst");
+            File.WriteAllText(broken, "<repository />");
+            using (var editor = new TestSuiteEditor())
+            {
+                editor.LoadTestSuiteFromFile(file, false);
+
+                Assert.ThrowsAny<Exception>(() => editor.LoadTestSuiteFromFile(broken, false));
+                Assert.Equal("Shop", editor.TestSuite.Name);
+            }
+        }
+    }
+}
