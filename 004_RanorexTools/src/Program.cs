@@ -3,16 +3,13 @@ using System.Windows.Forms;
 
 using NLog;
 
-using Ranorex.Bootstrapper;
 using Ranorex.Common.Types;
 using Ranorex.Controls;
 using Ranorex.Controls.Dialogs.Models.ChooseTestExecutable;
 using Ranorex.Controls.Telemetry;
 using Ranorex.Controls.Utils;
 using Ranorex.Controls.WinFormsTheme;
-using Ranorex.Controls.XmlLogViewer;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
 using Ranorex.Core.WinApi;
 using Ranorex.Core.Telemetry;
 using Ranorex.Core.Testing;
@@ -51,7 +48,7 @@ namespace Ranorex.Tools
 			RanorexEnvironment.IsRanorexApplication = true;
 
 			WinFormsThemeManager.SetupTheming();
-			RxTelemetry.InitToolTelemetry(Ranorex.Core.Telemetry.LicenseType.Normal);
+			RxTelemetry.InitToolTelemetry(Ranorex.Core.Telemetry.LicenseType.Default);
 
 			form = new TestSuiteForm();
 			// The filter is registered before Application.Run so it sees every message of the

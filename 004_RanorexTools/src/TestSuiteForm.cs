@@ -12,21 +12,23 @@ using Ranorex.Controls;
 using Ranorex.Controls.Dialogs.Models.ChooseTestExecutable;
 using Ranorex.Controls.Telemetry;
 using Ranorex.Controls.Utils;
-using Ranorex.Controls.Utils.Models;
 using Ranorex.Controls.WinFormsTheme;
-using Ranorex.Controls.XmlLogViewer;
 using Ranorex.Core;
-using Ranorex.Core.Configuration;
-using Ranorex.Core.Extensions;
-using Ranorex.Core.FeatureFlaggingFramework;
+using Ranorex.Libs;
+using Ranorex.Libs.Linq;
+using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
 using Ranorex.Core.Testing.Interfaces;
 using Ranorex.Core.Utils.Help;
+using Ranorex.Core.WinApi;
+using Ranorex.Libs.Domain;
 using Ranorex.Tools.Properties;
 using IWin32Window = System.Windows.Forms.IWin32Window;
 
 namespace Ranorex.Tools
 {
+	using Form = System.Windows.Forms.Form;
+	using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 	public partial class TestSuiteForm : Form
 	{
 		private static readonly Logger logger = LogManager.GetCurrentClassLogger();
@@ -74,7 +76,7 @@ namespace Ranorex.Tools
 			// least two arguments.
 			if (cmdLine.Arguments.Count > 1)
 			{
-				var testSuiteFileName = cmdLine.Arguments[1].RemoveProtocols(FileExtensions.TestSuiteExtension);
+				var testSuiteFileName = StringTools2.RemoveProtocols(cmdLine.Arguments[1], FileExtensions.TestSuiteExtension);
 				if (File.Exists(testSuiteFileName))
 				{
 					testSuiteEditor.LoadTestSuiteFromFile(testSuiteFileName, true);

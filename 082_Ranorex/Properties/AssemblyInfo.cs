@@ -41,3 +41,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]
+[assembly: InternalsVisibleTo("Ranorex.TestSuiteRunner")]

@@ -49,3 +49,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Tests")]
 [assembly: InternalsVisibleTo("TestExecMonitor")]
 [assembly: InternalsVisibleTo("TestExecMonitor.Tests")]
+[assembly: InternalsVisibleTo("Ranorex.TestSuiteRunner")]
