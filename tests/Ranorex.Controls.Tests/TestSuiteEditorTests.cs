@@ -5,6 +5,9 @@ using Ranorex.Core;
 using Ranorex.Core.Testing;
 using Xunit;
 
+// The editor and the other windows of these tests share Mono's one X11 connection: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Ranorex.Controls.Tests
 {
     /// <summary>
