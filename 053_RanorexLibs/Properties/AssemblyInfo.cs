@@ -34,3 +34,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Plugin.WebDriver")]
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
 [assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]
+[assembly: InternalsVisibleTo("Ranorex.TestSuiteRunner")]

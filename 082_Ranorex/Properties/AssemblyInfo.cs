@@ -43,3 +43,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Integrations.ADO.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Controls")]
+[assembly: InternalsVisibleTo("Ranorex.TestSuiteRunner")]

@@ -51,3 +51,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Tests")]
 [assembly: InternalsVisibleTo("TestExecMonitor")]
 [assembly: InternalsVisibleTo("TestExecMonitor.Tests")]
+[assembly: InternalsVisibleTo("Ranorex.TestSuiteRunner")]
