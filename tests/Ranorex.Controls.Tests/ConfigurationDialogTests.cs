@@ -26,6 +26,10 @@ namespace Ranorex.Controls.Tests
         public ConfigurationDialogTests()
         {
             File.WriteAllText(settingsFile, "");
+            // as in the settings program without a licence: no default plug-ins loaded (another test class of this
+            // process may have let the plug-in load meet the licence refusal, which marks them loaded)
+            typeof(PluginManager).GetField("defaultPluginsLoaded", System.Reflection.BindingFlags.NonPublic |
+                System.Reflection.BindingFlags.Instance).SetValue(PluginManager.Instance, false);
         }
 
         public void Dispose()
