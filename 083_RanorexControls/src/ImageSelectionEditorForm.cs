@@ -9,6 +9,9 @@ using Properties = Ranorex.Controls.Properties;
 
 namespace Ranorex.Controls
 {
+    using Form = System.Windows.Forms.Form;
+    using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
     [SupportedOSPlatform("windows")]
     public partial class ImageSelectionEditorForm : Form
     {

@@ -51,7 +51,7 @@ namespace Ranorex.Controls
 	public partial class ItemRecorder
 	{
 		private RunMobileAppRecordItem CreateRunMobileAppRecordItem(
-			DialogState dialogState, bool enableContinueOnFail, Ranorex.Core.Remoting.IRemoteEndpoint endpoint, string url)
+			DialogState dialogState, bool enableContinueOnFail, Ranorex.Core.Remoting.IRemoteEndpoint endpoint, string url = null)
 		{
 			var devName = RemotePluginService.Instance.IsOnMobileRemote ? null : endpoint.RemoteInfo.DisplayName;
 

@@ -116,7 +116,7 @@ namespace Ranorex.Controls
             // some devices may not be able to get their ui data (exception thrown),
             // the user may retry, ignore it or abort the dialog.
 
-            foreach (IRemoteEndpoint endpoint in RemoteServiceLocator.Service.AllKnownEndpoints)
+            foreach (var endpoint in RemoteServiceLocator.Service.AllKnownEndpoints)
 			{
 				// Only connected endpoints that synchronize events are refreshed. Retry repeats
 				// Synchronize, Ignore moves on to the next endpoint, and Abort closes the dialog
@@ -197,7 +197,7 @@ namespace Ranorex.Controls
 				// and spans the element's screen size, e.g. 0,0,120,30 for a 120×30 element.
 				this.ShowImageTab();
 				// create editor for image selection
-				this.imageRecordItem = new ValidationRecordItem(Duration.Zero, this.targetElementInfo, ValidationAction.ImageContains, string.Empty, string.Empty, this.table);
+				this.imageRecordItem = new ValidationRecordItem(Duration.Zero, this.targetElementInfo, ValidationAction.ContainsImage, string.Empty, string.Empty, this.table);
 				// select entire element as default choice
 				this.imageRecordItem.ImageBasedLocation.ImageSelectionRectangle = new Rectangle(0, 0, this.targetElementInfo.Element.ScreenRectangle.Width, this.targetElementInfo.Element.ScreenRectangle.Height);
 				this.selectionEditor = new ImageSelectionEditor(this.imageRecordItem, ImageSelectionEditorMode.Validation) { Dock = DockStyle.Fill };
@@ -398,7 +398,7 @@ namespace Ranorex.Controls
 					
 					hasAttributeValidation = false;
 					
-					ValidationAction valAction = ValidationAction.VerifyValue;
+					ValidationAction valAction = ValidationAction.AttributeEqual;
 
 					ValidationRecordItem validationRecordItem = new ValidationRecordItem(Duration.Zero,
 					                                             this.targetElementInfo,
@@ -439,7 +439,7 @@ namespace Ranorex.Controls
 			if (!notExistsChecked && (this.radioButtonContains.Checked || this.radioButtonCompare.Checked))
 			{
 				
-                this.imageRecordItem.Action = this.radioButtonCompare.Checked ? ValidationAction.ImageCompares : ValidationAction.ImageContains;
+                this.imageRecordItem.Action = this.radioButtonCompare.Checked ? ValidationAction.CompareImage : ValidationAction.ContainsImage;
                 this.selectionEditor?.AcceptChanges();
                 this.ResultRecordItems.Add(this.imageRecordItem);
 			}

@@ -16,6 +16,10 @@ namespace Ranorex.Core.Recorder
 		Validation,
 		ClickLocation,
 		EditLocation,
-		EditImage
+		EditImage,
+		EditClickLocation,
+		CreateValidation,
+		EditValidation,
+		ImageDataExtractor
 	}
 }

@@ -100,6 +100,13 @@ namespace Ranorex.Core.WinApi
                 WindowFromPointFlags.CWP_SKIPINVISIBLE | WindowFromPointFlags.CWP_SKIPTRANSPARENT);
         }
 
+        /// <summary>Sets the height of the selection field of a combo box.</summary>
+        public static void SetComboboxHeight(IntPtr comboBoxHandle, int height)
+        {
+            const uint CB_SETITEMHEIGHT = 0x0153;
+            SendMessage(comboBoxHandle, CB_SETITEMHEIGHT, new IntPtr(-1), new IntPtr(height));
+        }
+
         public static IntPtr SendMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam)
         {
             return SendMessageNative(hWnd, msg, wParam, lParam);

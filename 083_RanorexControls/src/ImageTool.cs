@@ -1,0 +1,10 @@
+namespace Ranorex.Controls
+{
+    internal enum ImageTool
+    {
+        SelectRegion,
+        IgnoreRegion,
+        SetHotSpot,
+        AutoSelect
+    }
+}
