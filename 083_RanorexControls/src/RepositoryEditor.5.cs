@@ -122,10 +122,7 @@ namespace Ranorex.Controls
 		}
 
 		private RepositoryFolder GetTargetFolder() {
-			var entries = GetSelectedEntries();
-			if (entries.Count == 0)
-				return Repository.RootFolder;
-			return entries[0] as RepositoryFolder ?? entries[0].ParentFolder ?? Repository.RootFolder;
+			return GetFolderFromSelectedNode(out _) ?? Repository.RootFolder;
 		}
 
 		/// <summary>

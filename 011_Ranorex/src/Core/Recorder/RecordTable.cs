@@ -589,8 +589,8 @@ namespace Ranorex.Core.Recorder
                 Name = System.IO.Path.GetFileNameWithoutExtension(recordTableName);
                 FileName = System.IO.Path.GetFullPath(recordTableName);
             }
-            CaptureChangeState();
             var doc = ToXmlDoc();
+            capturedChangeStateHash = ComputeChangeStateHash(doc);
             if (stream == null)
             {
                 using (var fileStream = new FileStream(FileName, FileMode.Create, FileAccess.Write, FileShare.None))
@@ -628,7 +628,12 @@ namespace Ranorex.Core.Recorder
         /// <summary>Calculates the hash of the recording's data.</summary>
         public long ComputeChangeStateHash()
         {
-            return LongHash.Begin().Add(ToXmlDoc().ToXmlString(XmlFormattingMode.None)).Finish();
+            return ComputeChangeStateHash(ToXmlDoc());
+        }
+
+        private static long ComputeChangeStateHash(XmlDoc doc)
+        {
+            return LongHash.Begin().Add(doc.ToXmlString(XmlFormattingMode.None)).Finish();
         }
 
         /// <summary>Validates the recorded actions and raises <see cref="IsValidChanged"/> when the validity changed.</summary>
