@@ -106,15 +106,8 @@ namespace ICSharpCode.GitAddIn
 		
 		static int Execute(string workingDirectory, string arguments)
 		{
-			var startInfo = new ProcessStartInfo(GitExecutable, arguments) {
-				WorkingDirectory = workingDirectory,
-				UseShellExecute = false,
-				CreateNoWindow = true,
-				RedirectStandardOutput = true,
-				RedirectStandardError = true
-			};
 			try {
-				using (var process = Process.Start(startInfo)) {
+				using (var process = StartGit(workingDirectory, arguments)) {
 					var error = process.StandardError.ReadToEndAsync();
 					process.StandardOutput.ReadToEnd();
 					process.WaitForExit();
@@ -134,15 +127,8 @@ namespace ICSharpCode.GitAddIn
 		/// </summary>
 		internal static string Read(string workingDirectory, string arguments)
 		{
-			var startInfo = new ProcessStartInfo(GitExecutable, arguments) {
-				WorkingDirectory = workingDirectory,
-				UseShellExecute = false,
-				CreateNoWindow = true,
-				RedirectStandardOutput = true,
-				RedirectStandardError = true
-			};
 			try {
-				using (var process = Process.Start(startInfo)) {
+				using (var process = StartGit(workingDirectory, arguments)) {
 					process.StandardError.ReadToEndAsync();
 					string output = process.StandardOutput.ReadToEnd();
 					process.WaitForExit();
@@ -154,24 +140,38 @@ namespace ICSharpCode.GitAddIn
 			}
 		}
 		
+		static Process StartGit(string workingDirectory, string arguments)
+		{
+			return Process.Start(new ProcessStartInfo(GitExecutable, arguments) {
+				WorkingDirectory = workingDirectory,
+				UseShellExecute = false,
+				CreateNoWindow = true,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true
+			});
+		}
+		
 		static string Quote(string fileName)
 		{
 			return "\"" + fileName + "\"";
 		}
 		
-		static string GitExecutable {
-			get {
-				string name = Path.DirectorySeparatorChar == '\\' ? "git.exe" : "git";
-				foreach (string directory in (Environment.GetEnvironmentVariable("PATH") ?? "").Split(Path.PathSeparator)) {
-					try {
-						string candidate = Path.Combine(directory.Trim('"'), name);
-						if (File.Exists(candidate))
-							return candidate;
-					} catch (ArgumentException) {
-					}
+		static string GitExecutable => gitExecutable.Value;
+		
+		static readonly Lazy<string> gitExecutable = new Lazy<string>(FindGitExecutable);
+		
+		static string FindGitExecutable()
+		{
+			string name = Path.DirectorySeparatorChar == '\\' ? "git.exe" : "git";
+			foreach (string directory in (Environment.GetEnvironmentVariable("PATH") ?? "").Split(Path.PathSeparator)) {
+				try {
+					string candidate = Path.Combine(directory.Trim('"'), name);
+					if (File.Exists(candidate))
+						return candidate;
+				} catch (ArgumentException) {
 				}
-				return name;
 			}
+			return name;
 		}
 	}
 }

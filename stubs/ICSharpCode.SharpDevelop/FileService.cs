@@ -38,11 +38,11 @@ namespace ICSharpCode.SharpDevelop
 
         public static OpenedFile GetOrCreateOpenedFile(string fileName)
         {
-            var file = GetOpenedFile(fileName);
-            if (file == null)
+            var key = Key(fileName);
+            if (!openedFiles.TryGetValue(key, out var file))
             {
-                file = new OpenedFile(Key(fileName));
-                openedFiles[Key(fileName)] = file;
+                file = new OpenedFile(key);
+                openedFiles[key] = file;
             }
             return file;
         }
