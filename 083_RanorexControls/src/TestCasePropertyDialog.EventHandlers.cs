@@ -208,11 +208,7 @@ namespace Ranorex.Controls
 
         private void btnChooseCustomTemplate_Click(object sender, EventArgs e)
         {
-            using (var dialog = new FolderBrowserDialog { SelectedPath = textBoxReportTemplateFolder.Text })
-            {
-                if (dialog.ShowDialog(this) == DialogResult.OK)
-                    textBoxReportTemplateFolder.Text = dialog.SelectedPath;
-            }
+            BrowseReportTemplateFolder();
         }
 
         private void btnCreateCustomTemplate_Click(object sender, EventArgs e)

@@ -21,7 +21,8 @@ namespace ICSharpCode.SharpDevelop.SourceControl
             {
                 return;
             }
-            foreach (var node in Traverse(root).Where(n => fileNames.Any(f => ICSharpCode.Core.FileUtility.IsEqualFileName(f, FileNameOf(n)))))
+            var wanted = new System.Collections.Generic.HashSet<string>(fileNames.Where(f => f != null).Select(ICSharpCode.Core.FileUtility.NormalizePath), System.StringComparer.OrdinalIgnoreCase);
+            foreach (var node in Traverse(root).Where(n => FileNameOf(n) is string name && wanted.Contains(ICSharpCode.Core.FileUtility.NormalizePath(name))))
             {
                 node.Refresh();
             }
