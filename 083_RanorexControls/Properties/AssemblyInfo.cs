@@ -7,3 +7,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Controls")]
 [assembly: InternalsVisibleTo("Ranorex.TestSuiteRunner")]
 [assembly: InternalsVisibleTo("Ranorex.Controls.Tests")]
+[assembly: InternalsVisibleTo("Ranorex.Recorder")]

@@ -1,15 +1,20 @@
 using System;
 using System.Windows.Forms;
 using Ranorex.Core;
+using Ranorex.Core.Data;
+using Ranorex.Core.Repository;
 
 namespace Ranorex.Controls
 {
 	using Form = System.Windows.Forms.Form;
 	using TreeNode = System.Windows.Forms.TreeNode;
+	using TabPage = System.Windows.Forms.TabPage;
 
 	/// <summary>
 	/// The Spy's window: the element tree over the engine's root (or over an opened snapshot), the attributes of the
-	/// selected element and its path; snapshots are opened from and saved to files.
+	/// selected element and its path; snapshots are opened from and saved to files. In repository edit mode
+	/// (<see cref="EditRepositoryEntry"/>) the path editor holds a repository entry's path, which the host
+	/// writes back through <see cref="ApplyPathToEntry"/> when <see cref="ApplyPathRequested"/> is raised.
 	/// </summary>
 	public class SpyForm : Form
 	{
@@ -17,9 +22,11 @@ namespace Ranorex.Controls
 
 		private readonly TreeView elementTree;
 		private readonly ListView attributeList;
-		private readonly TextBox pathBox;
+		private readonly RxPathEditor pathEditor;
+		private readonly TabControl tabs;
 		private readonly ToolStripStatusLabel statusLabel;
 		private ElementSnapshot snapshot;
+		private string editedEntryPath;
 
 		public SpyForm()
 		{
@@ -27,7 +34,8 @@ namespace Ranorex.Controls
 			Width = 900;
 			Height = 600;
 
-			pathBox = new TextBox { Name = "pathBox", Dock = DockStyle.Top, ReadOnly = true };
+			pathEditor = new RxPathEditor { Name = "pathEditor", Dock = DockStyle.Top, Height = 20, SupportEditMode = true };
+			pathEditor.ApplyButtonClicked += (s, e) => ApplyPathRequested?.Invoke(this, EventArgs.Empty);
 			elementTree = new TreeView { Name = "elementTree", Dock = DockStyle.Fill, HideSelection = false };
 			elementTree.BeforeExpand += ElementTree_BeforeExpand;
 			elementTree.AfterSelect += ElementTree_AfterSelect;
@@ -38,6 +46,10 @@ namespace Ranorex.Controls
 			var split = new SplitContainer { Dock = DockStyle.Fill, SplitterDistance = 450 };
 			split.Panel1.Controls.Add(elementTree);
 			split.Panel2.Controls.Add(attributeList);
+			tabs = new TabControl { Name = "tabs", Dock = DockStyle.Fill };
+			var elementTab = new TabPage("Element") { Name = "elementTab" };
+			elementTab.Controls.Add(split);
+			tabs.TabPages.Add(elementTab);
 
 			var menu = new MenuStrip();
 			var fileMenu = new ToolStripMenuItem("&File");
@@ -54,8 +66,8 @@ namespace Ranorex.Controls
 			statusLabel = new ToolStripStatusLabel { Name = "statusLabel" };
 			status.Items.Add(statusLabel);
 
-			Controls.Add(split);
-			Controls.Add(pathBox);
+			Controls.Add(tabs);
+			Controls.Add(pathEditor);
 			Controls.Add(menu);
 			Controls.Add(status);
 			MainMenuStrip = menu;
@@ -69,8 +81,53 @@ namespace Ranorex.Controls
 
 		public event EventHandler SpyFormInitialized;
 
-		/// <summary>The element selected in the tree, or null.</summary>
-		public Element CurrentElement => elementTree.SelectedNode?.Tag as Element;
+		/// <summary>Raised when the user applies the path of the edited repository entry (the path editor's apply button).</summary>
+		public event EventHandler ApplyPathRequested;
+
+		/// <summary>Raised when the tracking of an element on the screen starts.</summary>
+		public event EventHandler TrackingStarted;
+
+		/// <summary>Raised when the tracking of an element on the screen stops.</summary>
+		public event EventHandler TrackingStopped;
+
+		/// <summary>Asks the host for the repository that elements are added to.</summary>
+		public event Func<ElementRepository> CurrentRepositoryRequested;
+
+		/// <summary>The element selected in the tree, or null; setting it selects the element below the shown root.</summary>
+		public Element CurrentElement
+		{
+			get { return elementTree.SelectedNode?.Tag as Element; }
+			set { SelectElement(value); }
+		}
+
+		/// <summary>The path editor above the tree.</summary>
+		public RxPathEditor RxPathEditor => pathEditor;
+
+		/// <summary>The path in the path editor (null while it does not parse); setting it shows the path and selects its element.</summary>
+		public RxPath CurrentPath
+		{
+			get { return pathEditor.CurrentPath; }
+			set
+			{
+				pathEditor.Text = value == null ? string.Empty : value.ToString();
+				SelectElementOfPath(value);
+			}
+		}
+
+		/// <summary>True while a repository entry's path is edited.</summary>
+		public bool RepositoryEditMode { get; private set; }
+
+		/// <summary>The repository entry whose path is edited, or null.</summary>
+		internal IRepositoryEntry EditedEntry { get; private set; }
+
+		/// <summary>The robust path that goes with the path in the editor: the entry's, or that of the element last selected.</summary>
+		public RxPath RobustPath { get; private set; }
+
+		/// <summary>Whether closing with a changed path offers Cancel beside Yes and No.</summary>
+		public bool ShowRepoEditModeModifiedCancelButton { get; set; } = true;
+
+		/// <summary>True while tracking runs in instant mode (the host's windows stay as they are).</summary>
+		public bool IsInInstantTrackingMode { get; private set; }
 
 		/// <summary>The status line: the last error or what the tree shows.</summary>
 		public string StatusText => statusLabel.Text;
@@ -86,7 +143,100 @@ namespace Ranorex.Controls
 		{
 			BrowseLocalHost();
 			IsLoaded = true;
+		}
+
+		/// <summary>Raises <see cref="SpyFormInitialized"/> once the window is shown, so that hosts that subscribe after
+		/// <see cref="InitSpyForm"/> (maintenance mode's search path) are called.</summary>
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
 			SpyFormInitialized?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>Brings the element tab (tree and attributes) to the front.</summary>
+		public void SwitchToElementTab()
+		{
+			tabs.SelectedIndex = 0;
+		}
+
+		/// <summary>
+		/// Edits the path of a repository entry: the path editor shows the entry's absolute path in edit mode with its
+		/// apply button; the base path of the entry's rooted parent folder is protected. Returns that base path (the
+		/// path a new item's relative path is added to), or an empty path where the entry is rooted itself.
+		/// </summary>
+		internal RxPath EditRepositoryEntry(IRepositoryEntry entry, IDataProvider dataProvider)
+		{
+			EditedEntry = entry;
+			RepositoryEditMode = true;
+			RobustPath = entry.RobustPath;
+			Text = "Spy - " + entry.FullName;
+
+			var rootedFolder = entry.GetBestRootedParentFolderOrSelf();
+			var folderPath = rootedFolder == null || rootedFolder == entry || rootedFolder.AbsolutePath == null
+				? RxPath.Parse(string.Empty)
+				: rootedFolder.AbsolutePath;
+
+			pathEditor.DataProvider = dataProvider;
+			pathEditor.ShowApplyButton = true;
+			pathEditor.EditMode = true;
+			pathEditor.ProtectedPrefixLength = folderPath.ToString().Length;
+			editedEntryPath = entry.AbsolutePath == null ? string.Empty : entry.AbsolutePath.ToString();
+			pathEditor.Text = editedEntryPath;
+			SelectElementOfPath(entry.AbsolutePath);
+			return folderPath;
+		}
+
+		/// <summary>Writes the path editor's path (and the robust path) into the edited entry; a path that does not parse is not written.</summary>
+		public void ApplyPathToEntry()
+		{
+			var path = pathEditor.CurrentPath;
+			if (!RepositoryEditMode || EditedEntry == null || path == null)
+			{
+				statusLabel.Text = "The path is not valid: " + pathEditor.Text;
+				return;
+			}
+			EditedEntry.AbsolutePath = path;
+			EditedEntry.RobustPath = RobustPath;
+			editedEntryPath = pathEditor.Text;
+			statusLabel.Text = "Path applied to " + EditedEntry.FullName;
+		}
+
+		/// <summary>Ends repository edit mode: the path editor shows the selected element's path again.</summary>
+		public void LeaveRepositoryEditMode()
+		{
+			RepositoryEditMode = false;
+			EditedEntry = null;
+			RobustPath = null;
+			Text = "Spy";
+			pathEditor.ShowApplyButton = false;
+			pathEditor.EditMode = false;
+			pathEditor.ProtectedPrefixLength = 0;
+			pathEditor.DataProvider = null;
+		}
+
+		/// <summary>
+		/// Where the edited path differs from the entry's, asks whether to apply it (Yes raises <see cref="ApplyPathRequested"/>).
+		/// Returns false when the user cancels.
+		/// </summary>
+		public bool ConfirmApplyOnPathChanged()
+		{
+			if (!RepositoryEditMode || EditedEntry == null || pathEditor.Text == editedEntryPath)
+				return true;
+
+			var answer = MessageBox.Show(this, "The path of '" + EditedEntry.FullName + "' has changed. Apply the new path?", "Spy",
+				ShowRepoEditModeModifiedCancelButton ? MessageBoxButtons.YesNoCancel : MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+			if (answer == DialogResult.Cancel)
+				return false;
+			if (answer == DialogResult.Yes)
+				ApplyPathRequested?.Invoke(this, EventArgs.Empty);
+			return true;
+		}
+
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			if (!e.Cancel && e.CloseReason == CloseReason.UserClosing && !ConfirmApplyOnPathChanged())
+				e.Cancel = true;
+			base.OnFormClosing(e);
 		}
 
 		/// <summary>Shows the engine's local root (the desktop) in the tree.</summary>
@@ -163,7 +313,8 @@ namespace Ranorex.Controls
 			elementTree.BeginUpdate();
 			elementTree.Nodes.Clear();
 			attributeList.Items.Clear();
-			pathBox.Text = string.Empty;
+			if (!RepositoryEditMode)
+				pathEditor.Text = string.Empty;
 			var node = CreateNode(root);
 			elementTree.Nodes.Add(node);
 			node.Expand();
@@ -185,6 +336,53 @@ namespace Ranorex.Controls
 			var node = new TreeNode(element.ToString()) { Tag = element };
 			node.Nodes.Add(new TreeNode());
 			return node;
+		}
+
+		private void SelectElementOfPath(RxPath path)
+		{
+			if (path == null || path.ToString().Length == 0)
+				return;
+			try
+			{
+				Element element;
+				if (Host.Local.Element.TryFindSingle(path, Duration.Zero, out element))
+					SelectElement(element);
+			}
+			catch (Exception ex)
+			{
+				ShowError(ex);
+			}
+		}
+
+		private void SelectElement(Element element)
+		{
+			if (element == null || elementTree.Nodes.Count == 0)
+				return;
+			var ancestors = new List<Element>();
+			for (var current = element; current != null; current = current.Parent)
+				ancestors.Insert(0, current);
+
+			var nodes = elementTree.Nodes;
+			TreeNode found = null;
+			foreach (var ancestor in ancestors)
+			{
+				TreeNode next = null;
+				foreach (TreeNode node in nodes)
+				{
+					if (Equals(node.Tag, ancestor))
+					{
+						next = node;
+						break;
+					}
+				}
+				if (next == null)
+					continue;
+				found = next;
+				next.Expand();
+				nodes = next.Nodes;
+			}
+			if (found != null)
+				elementTree.SelectedNode = found;
 		}
 
 		private void ElementTree_BeforeExpand(object sender, TreeViewCancelEventArgs e)
@@ -214,7 +412,9 @@ namespace Ranorex.Controls
 			{
 				foreach (var attribute in element.Attributes)
 					attributeList.Items.Add(new ListViewItem(new[] { attribute.DisplayName, Convert.ToString(element.GetAttributeValue(attribute.DisplayName)) }));
-				pathBox.Text = element.GetPath(PathBuildMode.Default).ToString();
+				if (RepositoryEditMode)
+					RobustPath = RxPathBuilder.BuildElementPath(null, element, PathBuildMode.Default, true);
+				pathEditor.Text = element.GetPath(PathBuildMode.Default).ToString();
 			}
 			catch (Exception ex)
 			{

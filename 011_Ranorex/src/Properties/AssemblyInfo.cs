@@ -52,3 +52,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("TestExecMonitor")]
 [assembly: InternalsVisibleTo("TestExecMonitor.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.TestSuiteRunner")]
+[assembly: InternalsVisibleTo("Ranorex.Recorder")]
