@@ -459,7 +459,7 @@ namespace Ranorex.Controls
             }
 
             var form = new AddVariableForm(OwnerRecordItem.Owner.VariableStore, defValue);
-            var result = form.ShowDialog(Libs.ApplicationEx.ActiveWindow);
+            var result = form.ShowDialog(Infralution.Licensing.ApplicationEx.ActiveWindow);
             if (result == DialogResult.OK)
             {
                 newVarName = form.NewVarName;

@@ -35,7 +35,7 @@ namespace Ranorex.Controls
                 var item = GetIRecordItemArguments(context) as Ranorex.Core.Recorder.ElementRecordItem;
                 if (item != null && item.Info != null)
                 {
-                    standardValues = new StandardValuesCollection(item.Owner.GetFilteredActionsFromInfo(item.Info, true));
+                    standardValues = new StandardValuesCollection(item.Owner.GetFilteredActionsFromInfo(item.Info, true).ToArray());
                 }
                 else
                 {

@@ -4,6 +4,8 @@ using Ranorex.Libs.IO;
 
 namespace Ranorex.Controls
 {
+    using Form = System.Windows.Forms.Form;
+
     public partial class InvokeResultForm: Form
     {
         public InvokeResultForm()

@@ -119,7 +119,7 @@ namespace Ranorex.Controls
         {
             private readonly bool isArgRenamable;
 
-            public RecordItemArgumentCustomTypeDescriptor(ICustomTypeDescriptor parent, Argument recordItemArgument) : base(parent, recordItemArgument.OwnerList.Owner)
+            public RecordItemArgumentCustomTypeDescriptor(ICustomTypeDescriptor parent, Argument recordItemArgument) : base(parent, (RecordItem)recordItemArgument.OwnerList.Owner)
             {
                 Argument = recordItemArgument;
                 isArgRenamable = recordItemArgument.OwnerList.Owner.IsRenamable;

@@ -43,7 +43,7 @@ namespace Ranorex.Controls
 
             // Mouse and touch items select an image for click coordinates; all other items select
             // it for the element.
-            var mode = recordItem is MouseRecordItem || recordItem is TouchRecordItem ? ImageSelectionEditorMode.ImageSelectionForCoordinates : ImageSelectionEditorMode.ImageSelectionForElement;
+            var mode = recordItem is MouseRecordItem || recordItem is TouchRecordItem ? ImageSelectionEditorMode.ClickEditMode : ImageSelectionEditorMode.ValidationEditModeRecorder;
             
             ImageSelectionEditorForm editor = new ImageSelectionEditorForm(recordItem, mode);
             // Telemetry is sent only when the dialog returns OK, but the current values are

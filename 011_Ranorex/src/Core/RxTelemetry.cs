@@ -402,6 +402,7 @@ namespace Ranorex.Core
                     Recorder,
                     LocationPicker,
                     Rrv,
+                    Properties,
                 }
 
                 public static Func<IEvent> ImageReplaced(string mode, DialogOrigin source) => () => new Contracts.Core.Telemetry.GenericEvent("ImageReplaced")
