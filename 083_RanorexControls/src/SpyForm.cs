@@ -186,7 +186,10 @@ namespace Ranorex.Controls
 			return folderPath;
 		}
 
-		/// <summary>Writes the path editor's path (and the robust path) into the edited entry; a path that does not parse is not written.</summary>
+		/// <summary>
+		/// Writes the path editor's path (and the robust path) into the edited entry; a path that does not parse, or
+		/// that the entry refuses, is not written and the status line says why.
+		/// </summary>
 		public void ApplyPathToEntry()
 		{
 			var path = pathEditor.CurrentPath;
@@ -195,8 +198,16 @@ namespace Ranorex.Controls
 				statusLabel.Text = "The path is not valid: " + pathEditor.Text;
 				return;
 			}
-			EditedEntry.AbsolutePath = path;
-			EditedEntry.RobustPath = RobustPath;
+			try
+			{
+				EditedEntry.AbsolutePath = path;
+				EditedEntry.RobustPath = RobustPath;
+			}
+			catch (Exception ex) when (ex is ArgumentException || ex is RxPathException)
+			{
+				ShowError(ex);
+				return;
+			}
 			editedEntryPath = pathEditor.Text;
 			statusLabel.Text = "Path applied to " + EditedEntry.FullName;
 		}
