@@ -257,6 +257,18 @@ namespace Ranorex.Controls
 		}
 
 		/// <summary>
+		/// Shows the elements of a snapshot file; the snapshot's root becomes the tree's root.
+		/// </summary>
+		public ElementSnapshot LoadSnapshotFromFile(string fileName)
+		{
+			var snapshot = ElementSnapshot.CreateFromFile(fileName);
+			currentRoot = snapshot.RootElement;
+			SetModel(new ElementTreeModel(currentRoot, null));
+			OnInternalStatusChanged(EventArgs.Empty);
+			return snapshot;
+		}
+
+		/// <summary>
 		/// Expands every node of the tree.
 		/// </summary>
 		public void ExpandCompleteTree()

@@ -7,7 +7,6 @@ using Ranorex.Core.Repository;
 namespace Ranorex.Controls
 {
 	using Form = System.Windows.Forms.Form;
-	using TreeNode = System.Windows.Forms.TreeNode;
 	using TabPage = System.Windows.Forms.TabPage;
 
 	/// <summary>
@@ -20,7 +19,7 @@ namespace Ranorex.Controls
 	{
 		public const string SnapshotFilter = "Snapshot files (*.rxsnp)|*.rxsnp|All files (*.*)|*.*";
 
-		private readonly TreeView elementTree;
+		private readonly ElementTreeAdv elementTree;
 		private readonly ListView attributeList;
 		private readonly RxPathEditor pathEditor;
 		private readonly TabControl tabs;
@@ -36,9 +35,8 @@ namespace Ranorex.Controls
 
 			pathEditor = new RxPathEditor { Name = "pathEditor", Dock = DockStyle.Top, Height = 20, SupportEditMode = true };
 			pathEditor.ApplyButtonClicked += (s, e) => ApplyPathRequested?.Invoke(this, EventArgs.Empty);
-			elementTree = new TreeView { Name = "elementTree", Dock = DockStyle.Fill, HideSelection = false };
-			elementTree.BeforeExpand += ElementTree_BeforeExpand;
-			elementTree.AfterSelect += ElementTree_AfterSelect;
+			elementTree = new ElementTreeAdv { Name = "elementTree", Dock = DockStyle.Fill };
+			elementTree.InternalStatusChanged += ElementTree_InternalStatusChanged;
 			attributeList = new ListView { Name = "attributeList", Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true };
 			attributeList.Columns.Add("Attribute", 150);
 			attributeList.Columns.Add("Value", 250);
@@ -96,9 +94,12 @@ namespace Ranorex.Controls
 		/// <summary>The element selected in the tree, or null; setting it selects the element below the shown root.</summary>
 		public Element CurrentElement
 		{
-			get { return elementTree.SelectedNode?.Tag as Element; }
+			get { return elementTree.CurrentElement; }
 			set { SelectElement(value); }
 		}
+
+		/// <summary>The element tree (the engine's root or an opened snapshot).</summary>
+		public ElementTreeAdv ElementTree => elementTree;
 
 		/// <summary>The path editor above the tree.</summary>
 		public RxPathEditor RxPathEditor => pathEditor;
@@ -109,8 +110,8 @@ namespace Ranorex.Controls
 			get { return pathEditor.CurrentPath; }
 			set
 			{
-				pathEditor.Text = value == null ? string.Empty : value.ToString();
 				SelectElementOfPath(value);
+				pathEditor.Text = value == null ? string.Empty : value.ToString();
 			}
 		}
 
@@ -168,8 +169,9 @@ namespace Ranorex.Controls
 		{
 			EditedEntry = entry;
 			RepositoryEditMode = true;
-			RobustPath = entry.RobustPath;
 			Text = "Spy - " + entry.FullName;
+			SelectElementOfPath(entry.AbsolutePath);
+			RobustPath = entry.RobustPath;
 
 			var rootedFolder = entry.GetBestRootedParentFolderOrSelf();
 			var folderPath = rootedFolder == null || rootedFolder == entry || rootedFolder.AbsolutePath == null
@@ -182,7 +184,6 @@ namespace Ranorex.Controls
 			pathEditor.ProtectedPrefixLength = folderPath.ToString().Length;
 			editedEntryPath = entry.AbsolutePath == null ? string.Empty : entry.AbsolutePath.ToString();
 			pathEditor.Text = editedEntryPath;
-			SelectElementOfPath(entry.AbsolutePath);
 			return folderPath;
 		}
 
@@ -256,7 +257,9 @@ namespace Ranorex.Controls
 			snapshot = null;
 			try
 			{
-				ShowRoot(Host.Local.Element, "Local host");
+				ClearElementView();
+				elementTree.UpdateCurrentHost();
+				statusLabel.Text = "Local host";
 			}
 			catch (Exception ex)
 			{
@@ -267,7 +270,7 @@ namespace Ranorex.Controls
 		public void RefreshTree()
 		{
 			if (snapshot != null)
-				ShowRoot(snapshot.RootElement, snapshot.Description);
+				elementTree.RefreshTree(true);
 			else
 				BrowseLocalHost();
 		}
@@ -276,8 +279,9 @@ namespace Ranorex.Controls
 		{
 			try
 			{
-				snapshot = ElementSnapshot.CreateFromFile(fileName);
-				ShowRoot(snapshot.RootElement, fileName);
+				ClearElementView();
+				snapshot = elementTree.LoadSnapshotFromFile(fileName);
+				statusLabel.Text = fileName;
 			}
 			catch (Exception ex)
 			{
@@ -319,18 +323,11 @@ namespace Ranorex.Controls
 			}
 		}
 
-		private void ShowRoot(Element root, string source)
+		private void ClearElementView()
 		{
-			elementTree.BeginUpdate();
-			elementTree.Nodes.Clear();
 			attributeList.Items.Clear();
 			if (!RepositoryEditMode)
 				pathEditor.Text = string.Empty;
-			var node = CreateNode(root);
-			elementTree.Nodes.Add(node);
-			node.Expand();
-			elementTree.EndUpdate();
-			statusLabel.Text = source;
 		}
 
 		private void ShowError(Exception ex)
@@ -340,13 +337,6 @@ namespace Ranorex.Controls
 				message += " " + inner.Message;
 			statusLabel.Text = message;
 			Console.Error.WriteLine("Spy: " + message);
-		}
-
-		private static TreeNode CreateNode(Element element)
-		{
-			var node = new TreeNode(element.ToString()) { Tag = element };
-			node.Nodes.Add(new TreeNode());
-			return node;
 		}
 
 		private void SelectElementOfPath(RxPath path)
@@ -367,45 +357,10 @@ namespace Ranorex.Controls
 
 		private void SelectElement(Element element)
 		{
-			if (element == null || elementTree.Nodes.Count == 0)
-				return;
-			var ancestors = new List<Element>();
-			for (var current = element; current != null; current = current.Parent)
-				ancestors.Insert(0, current);
-
-			var nodes = elementTree.Nodes;
-			TreeNode found = null;
-			foreach (var ancestor in ancestors)
-			{
-				TreeNode next = null;
-				foreach (TreeNode node in nodes)
-				{
-					if (Equals(node.Tag, ancestor))
-					{
-						next = node;
-						break;
-					}
-				}
-				if (next == null)
-					continue;
-				found = next;
-				next.Expand();
-				nodes = next.Nodes;
-			}
-			if (found != null)
-				elementTree.SelectedNode = found;
-		}
-
-		private void ElementTree_BeforeExpand(object sender, TreeViewCancelEventArgs e)
-		{
-			var element = e.Node.Tag as Element;
-			if (element == null || e.Node.Nodes.Count != 1 || e.Node.Nodes[0].Tag != null)
-				return;
-			e.Node.Nodes.Clear();
 			try
 			{
-				foreach (var child in element.Children)
-					e.Node.Nodes.Add(CreateNode(child));
+				elementTree.UpdateElementData(element);
+				ShowElement(element);
 			}
 			catch (Exception ex)
 			{
@@ -413,9 +368,13 @@ namespace Ranorex.Controls
 			}
 		}
 
-		private void ElementTree_AfterSelect(object sender, TreeViewEventArgs e)
+		private void ElementTree_InternalStatusChanged(object sender, EventArgs e)
 		{
-			var element = e.Node.Tag as Element;
+			ShowElement(elementTree.CurrentElement);
+		}
+
+		private void ShowElement(Element element)
+		{
 			attributeList.Items.Clear();
 			if (element == null)
 				return;

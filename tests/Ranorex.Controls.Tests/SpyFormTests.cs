@@ -17,8 +17,7 @@ namespace Ranorex.Controls.Tests
             using (var spy = new SpyForm())
             {
                 spy.OpenSnapshot(Path.Combine("Files", "Plain.rxrep"));
-                var tree = (TreeView)spy.Controls.Find("elementTree", true).Single();
-                Assert.Empty(tree.Nodes);
+                Assert.Null(spy.ElementTree.CurrentRoot);
                 Assert.Contains("Failed to create snapshot", spy.StatusText);
             }
         }
