@@ -29,11 +29,30 @@ namespace Ranorex.Controls
 		private ContextMenuStrip contextMenuStrip;
 		private ToolStripMenuItem refreshToolStripMenuItem;
 		private ToolStripMenuItem expandAllToolStripMenuItem;
+		private ToolStripMenuItem addToRepositoryToolStripMenuItem;
+		private ToolStripMenuItem addToRepositoryInclSubNodesToolStripMenuItem;
+		private ToolStripMenuItem addFilterLeafItemsToolStripMenuItem;
 
 		/// <summary>
 		/// Raised when the current element or root changes; the sender is this tree.
 		/// </summary>
 		public event EventHandler InternalStatusChanged;
+
+		/// <summary>
+		/// Raised when the user sends the current element to the repository (context menu, shown with <see cref="ShowSendToRepository"/>
+		/// where a handler is registered).
+		/// </summary>
+		public event EventHandler RequestRepositoryExport;
+
+		/// <summary>
+		/// Raised when the user sends the current element with the elements below it to the repository.
+		/// </summary>
+		public event EventHandler RequestRepositoryExportInclSubNodes;
+
+		/// <summary>
+		/// Raised when the user sends the filtered leaf elements below the current element to the repository.
+		/// </summary>
+		public event EventHandler RequestRepositoryExportFilterLeafItems;
 
 		/// <summary>
 		/// Creates the tree; the elements are read when a root is set or the tree is refreshed.
@@ -51,6 +70,16 @@ namespace Ranorex.Controls
 		public Element CurrentElement
 		{
 			get { return currentElement; }
+		}
+
+		/// <summary>
+		/// The element info (path, attributes) of the selected element, or null.
+		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public ElementInfo CurrentElementInfo
+		{
+			get { return currentElement == null ? null : ElementInfo.Create(currentElement, false, true, "ElementTree"); }
 		}
 
 		/// <summary>
@@ -309,6 +338,16 @@ namespace Ranorex.Controls
 			ExpandCompleteTree();
 		}
 
+		private void contextMenuStrip_Opening(object sender, CancelEventArgs e)
+		{
+			addToRepositoryToolStripMenuItem.Visible = ShowSendToRepository && RequestRepositoryExport != null;
+			addToRepositoryInclSubNodesToolStripMenuItem.Visible = ShowSendToRepository && RequestRepositoryExportInclSubNodes != null;
+			addFilterLeafItemsToolStripMenuItem.Visible = ShowSendToRepository && UseFiltering && RequestRepositoryExportFilterLeafItems != null;
+			addToRepositoryToolStripMenuItem.Enabled = currentElement != null;
+			addToRepositoryInclSubNodesToolStripMenuItem.Enabled = currentElement != null;
+			addFilterLeafItemsToolStripMenuItem.Enabled = currentElement != null;
+		}
+
 		private void InitializeComponent()
 		{
 			this.treeView = new TreeViewAdv();
@@ -319,6 +358,9 @@ namespace Ranorex.Controls
 			this.contextMenuStrip = new ContextMenuStrip();
 			this.refreshToolStripMenuItem = new ToolStripMenuItem();
 			this.expandAllToolStripMenuItem = new ToolStripMenuItem();
+			this.addToRepositoryToolStripMenuItem = new ToolStripMenuItem();
+			this.addToRepositoryInclSubNodesToolStripMenuItem = new ToolStripMenuItem();
+			this.addFilterLeafItemsToolStripMenuItem = new ToolStripMenuItem();
 			this.toolStrip.SuspendLayout();
 			this.contextMenuStrip.SuspendLayout();
 			this.SuspendLayout();
@@ -355,8 +397,27 @@ namespace Ranorex.Controls
 			// 
 			// contextMenuStrip
 			// 
-			this.contextMenuStrip.Items.AddRange(new ToolStripItem[] { this.refreshToolStripMenuItem, this.expandAllToolStripMenuItem });
+			this.contextMenuStrip.Items.AddRange(new ToolStripItem[] { this.refreshToolStripMenuItem, this.expandAllToolStripMenuItem, this.addToRepositoryToolStripMenuItem, this.addToRepositoryInclSubNodesToolStripMenuItem, this.addFilterLeafItemsToolStripMenuItem });
 			this.contextMenuStrip.Name = "contextMenuStrip";
+			this.contextMenuStrip.Opening += new CancelEventHandler(this.contextMenuStrip_Opening);
+			// 
+			// addToRepositoryToolStripMenuItem
+			// 
+			this.addToRepositoryToolStripMenuItem.Name = "addToRepositoryToolStripMenuItem";
+			this.addToRepositoryToolStripMenuItem.Text = "Add to repository";
+			this.addToRepositoryToolStripMenuItem.Click += (s, e) => RequestRepositoryExport?.Invoke(this, EventArgs.Empty);
+			// 
+			// addToRepositoryInclSubNodesToolStripMenuItem
+			// 
+			this.addToRepositoryInclSubNodesToolStripMenuItem.Name = "addToRepositoryInclSubNodesToolStripMenuItem";
+			this.addToRepositoryInclSubNodesToolStripMenuItem.Text = "Add to repository with child elements";
+			this.addToRepositoryInclSubNodesToolStripMenuItem.Click += (s, e) => RequestRepositoryExportInclSubNodes?.Invoke(this, EventArgs.Empty);
+			// 
+			// addFilterLeafItemsToolStripMenuItem
+			// 
+			this.addFilterLeafItemsToolStripMenuItem.Name = "addFilterLeafItemsToolStripMenuItem";
+			this.addFilterLeafItemsToolStripMenuItem.Text = "Add filtered elements to repository";
+			this.addFilterLeafItemsToolStripMenuItem.Click += (s, e) => RequestRepositoryExportFilterLeafItems?.Invoke(this, EventArgs.Empty);
 			// 
 			// refreshToolStripMenuItem
 			// 

@@ -26,6 +26,8 @@ namespace Ranorex.Controls
 		private readonly ToolStripStatusLabel statusLabel;
 		private ElementSnapshot snapshot;
 		private string editedEntryPath;
+		private TrackerCheckBox tracker;
+		private bool tracking;
 
 		public SpyForm()
 		{
@@ -35,7 +37,7 @@ namespace Ranorex.Controls
 
 			pathEditor = new RxPathEditor { Name = "pathEditor", Dock = DockStyle.Top, Height = 20, SupportEditMode = true };
 			pathEditor.ApplyButtonClicked += (s, e) => ApplyPathRequested?.Invoke(this, EventArgs.Empty);
-			elementTree = new ElementTreeAdv { Name = "elementTree", Dock = DockStyle.Fill };
+			elementTree = new ElementTreeAdv { Name = "elementTree", Dock = DockStyle.Fill, ShowSendToRepository = true };
 			elementTree.InternalStatusChanged += ElementTree_InternalStatusChanged;
 			attributeList = new ListView { Name = "attributeList", Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true };
 			attributeList.Columns.Add("Attribute", 150);
@@ -57,6 +59,7 @@ namespace Ranorex.Controls
 			fileMenu.DropDownItems.Add("E&xit", null, (s, e) => Close());
 			var viewMenu = new ToolStripMenuItem("&View");
 			viewMenu.DropDownItems.Add("&Refresh", null, (s, e) => RefreshTree());
+			viewMenu.DropDownItems.Add("&Track", null, (s, e) => StartTracking());
 			menu.Items.Add(fileMenu);
 			menu.Items.Add(viewMenu);
 
@@ -152,6 +155,44 @@ namespace Ranorex.Controls
 		{
 			base.OnShown(e);
 			SpyFormInitialized?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>Tracks the element under the mouse; a click selects it in the tree.</summary>
+		public void StartTracking()
+		{
+			try
+			{
+				if (tracker == null)
+				{
+					tracker = new TrackerCheckBox { StopAfterClick = true, Size = new System.Drawing.Size(0, 0) };
+					tracker.InternalStatusChanged += Tracker_InternalStatusChanged;
+					Controls.Add(tracker);
+				}
+				tracker.CurrentRoot = Host.Local.Element;
+				tracker.Start();
+			}
+			catch (Exception ex)
+			{
+				ShowError(ex);
+			}
+		}
+
+		private void Tracker_InternalStatusChanged(object sender, EventArgs e)
+		{
+			var running = tracker.CurrentState == TrackerCheckBox.TrackerState.Running;
+			if (running && !tracking)
+			{
+				tracking = true;
+				IsInInstantTrackingMode = tracker.IsInInstantTrackingMode;
+				TrackingStarted?.Invoke(this, EventArgs.Empty);
+			}
+			else if (!running && tracking)
+			{
+				tracking = false;
+				SelectElement(tracker.CurrentElement);
+				TrackingStopped?.Invoke(this, EventArgs.Empty);
+				IsInInstantTrackingMode = false;
+			}
 		}
 
 		/// <summary>Brings the element tab (tree and attributes) to the front.</summary>
