@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 // Assemblies of the product that use internals of the core (plug-ins named in PluginManager, Studio, controls, tools).
 [assembly: InternalsVisibleTo("Ranorex.Bootstrapper")]
 [assembly: InternalsVisibleTo("Ranorex.Controls")]
+[assembly: InternalsVisibleTo("Ranorex.Controls.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Controls.Wpf")]
 [assembly: InternalsVisibleTo("Ranorex.PDFReport")]
 [assembly: InternalsVisibleTo("Ranorex.PDFReport.Tests")]
