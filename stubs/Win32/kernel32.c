@@ -9,6 +9,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <sys/socket.h>
+#include <sys/syscall.h>
 #include <sys/un.h>
 #include <unistd.h>
 
@@ -120,4 +121,16 @@ int CloseHandle(void *handle)
 {
     intptr_t fd = (intptr_t)handle;
     return fd > 2 && close((int)fd) == 0;
+}
+
+/* the calling thread's id: the system's id of the thread (the user32 stand-in's thread messages use the same) */
+unsigned int GetCurrentThreadId(void)
+{
+    return (unsigned int)syscall(SYS_gettid);
+}
+
+/* the program's own module (null name): the base address Windows loads a program at; no other module is loaded */
+void *GetModuleHandle(const unsigned short *name)
+{
+    return name ? 0 : (void *)0x400000;
 }

@@ -2,8 +2,11 @@
    Exports only the entry points that a program's start or a job's run reaches here; each answers as a
    Windows desktop with no other windows and no other processes would. */
 
+#include <pthread.h>
 #include <stdlib.h>
 #include <string.h>
+#include <sys/syscall.h>
+#include <unistd.h>
 
 int SetProcessDPIAware(void)
 {
@@ -87,6 +90,95 @@ long SendMessageW(void *hwnd, unsigned int msg, void *wParam, void *lParam)
 }
 
 long SendMessage(void *hwnd, unsigned int msg, void *wParam, void *lParam)
+{
+    return 0;
+}
+
+/* Low-level input hooks: the hook is installed, but no input reaches it, since no device reports through this
+   desktop. The hook thread's message loop receives the messages posted to it (WM_QUIT ends it). */
+void *SetWindowsHookEx(int idHook, void *proc, void *module, unsigned int threadId)
+{
+    static long next_hook = 0x20000;
+    return (void *)__sync_add_and_fetch(&next_hook, 4);
+}
+
+int UnhookWindowsHookEx(void *hook)
+{
+    return 1;
+}
+
+void *CallNextHookEx(void *hook, int code, void *wParam, void *lParam)
+{
+    return 0;
+}
+
+typedef struct
+{
+    void *hwnd;
+    unsigned int message;
+    void *wParam;
+    void *lParam;
+    unsigned int time;
+    int x;
+    int y;
+} MSG;
+
+#define WM_QUIT 0x0012
+
+/* messages posted to threads, in order; a thread's id is the system's (as the kernel32 stand-in gives it) */
+static struct { unsigned int thread; MSG msg; } posted[256];
+static int posted_count;
+static pthread_mutex_t posted_lock = PTHREAD_MUTEX_INITIALIZER;
+static pthread_cond_t posted_changed = PTHREAD_COND_INITIALIZER;
+
+int PostThreadMessage(unsigned int threadId, unsigned int message, void *wParam, void *lParam)
+{
+    int ok = 0;
+    pthread_mutex_lock(&posted_lock);
+    if (posted_count < 256)
+    {
+        memset(&posted[posted_count], 0, sizeof posted[0]);
+        posted[posted_count].thread = threadId;
+        posted[posted_count].msg.message = message;
+        posted[posted_count].msg.wParam = wParam;
+        posted[posted_count].msg.lParam = lParam;
+        posted_count++;
+        ok = 1;
+        pthread_cond_broadcast(&posted_changed);
+    }
+    pthread_mutex_unlock(&posted_lock);
+    return ok;
+}
+
+/* waits for the next message posted to the calling thread; 0 for WM_QUIT */
+int GetMessage(MSG *msg, void *hwnd, unsigned int filterMin, unsigned int filterMax)
+{
+    unsigned int self = (unsigned int)syscall(SYS_gettid);
+    int i;
+    pthread_mutex_lock(&posted_lock);
+    for (;;)
+    {
+        for (i = 0; i < posted_count; i++)
+        {
+            if (posted[i].thread != self)
+                continue;
+            *msg = posted[i].msg;
+            memmove(&posted[i], &posted[i + 1], (posted_count - i - 1) * sizeof posted[0]);
+            posted_count--;
+            pthread_mutex_unlock(&posted_lock);
+            return msg->message != WM_QUIT;
+        }
+        pthread_cond_wait(&posted_changed, &posted_lock);
+    }
+}
+
+int TranslateMessage(const MSG *msg)
+{
+    return 0;
+}
+
+/* thread messages have no window to go to */
+long DispatchMessage(const MSG *msg)
 {
     return 0;
 }

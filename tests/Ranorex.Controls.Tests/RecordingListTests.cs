@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Ranorex.Controls.Infrastructure;
 using Ranorex.Core.Recorder;
 using Xunit;
 
@@ -68,6 +69,29 @@ namespace Ranorex.Controls.Tests
 
             var ex = Assert.Throws<RanorexException>(() => RecordTable.CreateFromFile(file));
             Assert.Equal("Recording XML format is invalid.", ex.Message);
+        }
+
+        [Fact]
+        public void TheRecorderRefusesARecordingItCannotReadWithItsMessage()
+        {
+            // The recorder as the recorder program's form sets it up; its repository editor is left out, since that
+            // editor's constructor starts the element engine, which stops at the licence refusal here.
+            var broken = Path.Combine(directory, "Broken.rxrec");
+            File.WriteAllText(broken, "<repository name=\"Broken\" />");
+            using (var form = new System.Windows.Forms.Form())
+            using (var recorder = new ItemRecorder { UseFileWatching = false })
+            {
+                form.Controls.Add(recorder);
+                recorder.HostWindowProvider = new HostWindowWinForms(form);
+                recorder.HostMode = HostMode.StandAlone;
+
+                var ex = Assert.Throws<RanorexException>(() => recorder.LoadRecordingFromFile(broken, true, false));
+                Assert.StartsWith("An error occurred while loading recording file '" + broken + "'.", ex.Message);
+                Assert.Contains("Recording XML format is invalid.", ex.Message);
+
+                ex = Assert.Throws<RanorexException>(() => recorder.LoadRecordingFromFile(Path.Combine(directory, "Missing.rxrec"), true, false));
+                Assert.StartsWith("Unable to load the recording.", ex.Message);
+            }
         }
     }
 }
