@@ -21,6 +21,8 @@ using Ranorex.Libs.Domain;
 
 namespace Ranorex.Tools
 {
+    using Form = System.Windows.Forms.Form;
+
     ///<summary>
     ///The rxrecorder application
     ///</summary>
@@ -394,9 +396,9 @@ namespace Ranorex.Tools
             toolStripStatusLabel.Text = itemRecorder.CurrentStatusText;
             toolStripStatusLabel.ToolTipText = itemRecorder.CurrentStatusText;
 
-            if (itemRecorder.CurrentStatus == ItemRecorder.RecorderStatus.Init)
+            if (itemRecorder.CurrentStatus == ItemRecorder.RecorderStatus.Normal)
                 toolStripStatusImage.Image = Ranorex.Tools.Properties.Resources.Icons_Recorder_Status_init;
-            else if (itemRecorder.CurrentStatus == ItemRecorder.RecorderStatus.OK)
+            else if (itemRecorder.CurrentStatus == ItemRecorder.RecorderStatus.Success)
                 toolStripStatusImage.Image = Ranorex.Tools.Properties.Resources.Icons_Recorder_Status_OK;
             else if (itemRecorder.CurrentStatus == ItemRecorder.RecorderStatus.Error)
                 toolStripStatusImage.Image = Ranorex.Tools.Properties.Resources.Icons_Recorder_Status_Error;

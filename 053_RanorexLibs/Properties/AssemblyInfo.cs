@@ -35,3 +35,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
 [assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]
 [assembly: InternalsVisibleTo("Ranorex.TestSuiteRunner")]
+[assembly: InternalsVisibleTo("Ranorex.Recorder")]

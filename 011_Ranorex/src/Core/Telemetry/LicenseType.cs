@@ -13,6 +13,10 @@ namespace Ranorex.Core.Telemetry
     /// <summary>
     /// A released tool; sent as in the default case
     /// </summary>
-    Release
+    Release,
+    /// <summary>
+    /// A tool that names no licence type; sent as in the default case
+    /// </summary>
+    None
   }
 }
