@@ -164,6 +164,8 @@ namespace Ranorex.Rox.Client
 
         private void HandleExited(object sender, EventArgs e)
         {
+            // Exited can come before the last error lines are read; this wait ends when both readers are done.
+            ((Process)sender).WaitForExit();
             string log;
             lock (errorLog) log = errorLog.ToString();
             foreach (var answer in pending.Values)
