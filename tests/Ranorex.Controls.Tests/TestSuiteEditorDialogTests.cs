@@ -150,6 +150,42 @@ namespace Ranorex.Controls.Tests
         }
 
         [Fact]
+        public void RunConfigurationDialogAddsANamedRunConfigurationThatOkGivesTheSuite()
+        {
+            var file = Path.Combine(folder, "Shop.rxtst");
+            File.WriteAllText(file, Suite);
+            using (var editor = new TestSuiteEditor())
+            {
+                Assert.True(editor.LoadTestSuiteFromFile(file, false));
+
+                // as the editor's run combo box opens it from its last item
+                using (var dialog = new TestSuiteRunConfigForm(editor.TestSuite, 0))
+                {
+                    dialog.Show();
+                    Application.DoEvents();
+                    var list = Find<ListBox>(dialog, "listBox");
+                    Assert.Equal(new[] { "Default" }, list.Items.Cast<string>());
+                    Assert.True(Find<Control>(dialog, "buttonCancel").Top > list.Bottom);
+
+                    var toolStrip = Find<ToolStrip>(dialog, "toolStrip1");
+                    toolStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Add").PerformClick();
+                    var nameEdit = Find<TextBox>(dialog, "textBoxLabelEdit");
+                    Assert.True(nameEdit.Visible);
+                    nameEdit.Text = "Smoke";
+
+                    var ok = Find<Button>(dialog, "buttonOk");
+                    ok.PerformClick(); // ends the name edit
+                    ok.PerformClick();
+                    Application.DoEvents();
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                }
+
+                Assert.Equal(new[] { "Default", "Smoke" },
+                    editor.TestSuite.rcm.RunConfigurations.Cast<Ranorex.Core.Testing.TestSuiteRunConfig>().Select(c => c.Name).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
         public void EveryFormFindsTheResourcesItsLayoutReads()
         {
             var assembly = typeof(ConfigurationDialog).Assembly;
