@@ -68,6 +68,7 @@ namespace Ranorex.Controls.Tests
             ("Instrumentation.IosResultPage", false), ("Instrumentation.MobileSelectionPage", false),
             ("Instrumentation.SelectIosDevice", true), ("Components.Controls.ImageCheckBoxControl", true),
             ("Views.NewRecording.Pages.ChooseApplication", true), ("Views.NewRecording.Pages.ChooseTechnology", true),
+            ("ElementOverview", true),
         };
 
         readonly string folder = Path.Combine(Path.GetTempPath(), "rxtst-" + Guid.NewGuid().ToString("N"));
