@@ -13,6 +13,10 @@ namespace ICSharpCode.SharpDevelop
         string fileName;
         bool isDirty;
 
+        protected OpenedFile()
+        {
+        }
+
         public OpenedFile(string fileName, bool isUntitled = false)
         {
             this.fileName = fileName;
@@ -60,11 +64,13 @@ namespace ICSharpCode.SharpDevelop
             IsDirty = true;
         }
 
-        public IList<IViewContent> RegisteredViewContents => registeredViews.AsReadOnly();
+        public virtual event EventHandler FileClosed;
+
+        public virtual IList<IViewContent> RegisteredViewContents => registeredViews.AsReadOnly();
 
         public IViewContent CurrentView { get; private set; }
 
-        public void RegisterView(IViewContent view)
+        public virtual void RegisterView(IViewContent view)
         {
             if (!registeredViews.Contains(view))
             {
@@ -76,7 +82,7 @@ namespace ICSharpCode.SharpDevelop
             }
         }
 
-        public void UnregisterView(IViewContent view)
+        public virtual void UnregisterView(IViewContent view)
         {
             registeredViews.Remove(view);
             if (CurrentView == view)
@@ -86,6 +92,7 @@ namespace ICSharpCode.SharpDevelop
             if (registeredViews.Count == 0)
             {
                 FileService.OpenedFileClosed(this);
+                FileClosed?.Invoke(this, EventArgs.Empty);
             }
         }
 
@@ -132,6 +139,7 @@ namespace ICSharpCode.SharpDevelop
                 return;
             }
             InSaveOperation = true;
+            OnBeginSave();
             try
             {
                 using (var stream = new MemoryStream())
@@ -143,9 +151,18 @@ namespace ICSharpCode.SharpDevelop
             finally
             {
                 InSaveOperation = false;
+                OnEndSave();
             }
             IsDirty = false;
             ICSharpCode.Core.FileUtility.RaiseFileSaved(new ICSharpCode.Core.FileNameEventArgs(FileName));
+        }
+
+        protected virtual void OnBeginSave()
+        {
+        }
+
+        protected virtual void OnEndSave()
+        {
         }
     }
 }

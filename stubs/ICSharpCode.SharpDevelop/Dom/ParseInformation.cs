@@ -1,0 +1,7 @@
+// Stand-in of the IDE framework's code model (ICSharpCode.SharpDevelop.Dom, not served): the result of parsing one file
+namespace ICSharpCode.SharpDevelop.Dom
+{
+    public class ParseInformation
+    {
+    }
+}
