@@ -1,7 +1,17 @@
-// Stand-in of the IDE framework's C# parser library (ICSharpCode.NRefactory.Ast, not served): a method declaration
+// Stand-in of the IDE framework's C# parser library (ICSharpCode.NRefactory, not served): a method declaration.
+using System.Collections.Generic;
+using ICSharpCode.NRefactory.Visitors;
+
 namespace ICSharpCode.NRefactory.Ast
 {
-    public class MethodDeclaration : AbstractNode
+    public class MethodDeclaration : AttributedNode
     {
+        public TypeReference TypeReference { get; set; }
+
+        public List<ParameterDeclarationExpression> Parameters { get; } = new List<ParameterDeclarationExpression>();
+
+        public BlockStatement Body { get; set; } = BlockStatement.Null;
+
+        public override object AcceptVisitor(IAstVisitor visitor, object data) => visitor.VisitMethodDeclaration(this, data);
     }
 }

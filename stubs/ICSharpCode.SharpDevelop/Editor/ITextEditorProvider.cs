@@ -1,7 +1,8 @@
-// Stand-in of the IDE framework's text editor (ICSharpCode.SharpDevelop.Editor, not served): a view content that holds a text editor
+// Stand-in of the IDE framework's text editor (ICSharpCode.SharpDevelop.Editor, not served): a view content that holds a text editor.
 namespace ICSharpCode.SharpDevelop.Editor
 {
     public interface ITextEditorProvider
     {
+        ITextEditor TextEditor { get; }
     }
 }

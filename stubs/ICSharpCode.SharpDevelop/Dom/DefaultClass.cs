@@ -1,0 +1,73 @@
+// Stand-in of the IDE framework's code model (ICSharpCode.SharpDevelop.Dom, not served): a class, struct or interface read from a parsed file; the parts of a partial class are joined by name in the
+// project content.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ICSharpCode.SharpDevelop.Dom
+{
+    public class DefaultClass : AbstractEntity, IClass
+    {
+        readonly string nameSpace;
+
+        public DefaultClass(ICompilationUnit compilationUnit, IClass declaringType, string nameSpace, string name) : base(declaringType, name)
+        {
+            CompilationUnit = compilationUnit;
+            this.nameSpace = nameSpace ?? string.Empty;
+        }
+
+        public ICompilationUnit CompilationUnit { get; }
+
+        public override string Namespace => DeclaringType?.Namespace ?? nameSpace;
+
+        public override string FullyQualifiedName => DeclaringType != null ? DeclaringType.FullyQualifiedName + "." + Name
+            : nameSpace.Length == 0 ? Name : nameSpace + "." + Name;
+
+        public override string DotNetName => DeclaringType != null ? DeclaringType.DotNetName + "+" + Name : FullyQualifiedName;
+
+        public override IProjectContent ProjectContent => CompilationUnit?.ProjectContent;
+
+        public IList<IMethod> Methods { get; } = new List<IMethod>();
+
+        public IList<IProperty> Properties { get; } = new List<IProperty>();
+
+        public IList<IField> Fields { get; } = new List<IField>();
+
+        public IList<IClass> InnerClasses { get; } = new List<IClass>();
+
+        public IList<IReturnType> BaseTypes { get; } = new List<IReturnType>();
+
+        public bool IsPartial { get; set; }
+
+        public IList<IClass> Parts
+        {
+            get
+            {
+                if (!IsPartial || ProjectContent == null)
+                    return new List<IClass> { this };
+                var parts = ProjectContent.Classes.Where(c => c.FullyQualifiedName == FullyQualifiedName).ToList();
+                return parts.Count > 0 ? parts : new List<IClass> { this };
+            }
+        }
+
+        public IClass GetCompoundClass()
+        {
+            var parts = Parts;
+            if (parts.Count < 2)
+                return this;
+            var compound = new DefaultClass(CompilationUnit, DeclaringType, nameSpace, Name)
+            {
+                IsPartial = true, Region = Region, BodyRegion = BodyRegion, IsPublic = IsPublic, IsInternal = IsInternal, IsStatic = IsStatic,
+            };
+            foreach (var part in parts)
+            {
+                foreach (var a in part.Attributes) compound.Attributes.Add(a);
+                foreach (var m in part.Methods) compound.Methods.Add(m);
+                foreach (var p in part.Properties) compound.Properties.Add(p);
+                foreach (var f in part.Fields) compound.Fields.Add(f);
+                foreach (var c in part.InnerClasses) compound.InnerClasses.Add(c);
+                foreach (var b in part.BaseTypes) compound.BaseTypes.Add(b);
+            }
+            return compound;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in of the IDE framework's code model (ICSharpCode.SharpDevelop.Dom, not served): a parameter read from a parsed file.
+namespace ICSharpCode.SharpDevelop.Dom
+{
+    public class DefaultParameter : IParameter
+    {
+        public DefaultParameter(string name, IReturnType returnType)
+        {
+            Name = name;
+            ReturnType = returnType;
+        }
+
+        public string Name { get; }
+
+        public IReturnType ReturnType { get; }
+    }
+}
