@@ -11,5 +11,7 @@ namespace ICSharpCode.SharpDevelop.Project
         }
 
         public string Directory { get; }
+
+        public IProject Project { get; set; }
     }
 }

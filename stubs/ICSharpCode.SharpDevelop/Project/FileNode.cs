@@ -11,5 +11,9 @@ namespace ICSharpCode.SharpDevelop.Project
         }
 
         public string FileName { get; }
+
+        public IProject Project { get; set; }
+
+        public FileProjectItem ProjectItem { get; set; }
     }
 }

@@ -1,7 +1,5 @@
-// Stand-in of the IDE framework's project browser pad (ICSharpCode.SharpDevelop, not served): the open solution as a
-// tree of its solution items, projects (as their folders) and project files; rebuilt when another solution is open.
-using System.Linq;
-using System.Windows.Forms;
+// Stand-in of the IDE framework's project browser pad (ICSharpCode.SharpDevelop, not served): the pad that shows the project browser
+// control, with its selected node and project.
 using ICSharpCode.SharpDevelop.Gui;
 
 namespace ICSharpCode.SharpDevelop.Project
@@ -9,8 +7,6 @@ namespace ICSharpCode.SharpDevelop.Project
     public class ProjectBrowserPad : AbstractPadContent
     {
         static ProjectBrowserPad instance;
-        readonly TreeView treeView = new TreeView();
-        SolutionNode solutionNode;
 
         public ProjectBrowserPad()
         {
@@ -19,39 +15,34 @@ namespace ICSharpCode.SharpDevelop.Project
 
         public static ProjectBrowserPad Instance => instance ?? new ProjectBrowserPad();
 
-        public override object Control => treeView;
+        public ProjectBrowserControl ProjectBrowserControl { get; } = new ProjectBrowserControl();
 
-        public SolutionNode SolutionNode
+        public override object Control => ProjectBrowserControl;
+
+        public SolutionNode SolutionNode => ProjectBrowserControl.RootNode as SolutionNode;
+
+        public AbstractProjectBrowserTreeNode SelectedNode => ProjectBrowserControl.SelectedNode;
+
+        public IProject CurrentProject
         {
             get
             {
-                var solution = ProjectService.OpenSolution;
-                if (solution == null)
+                for (var node = (System.Windows.Forms.TreeNode)SelectedNode; node != null; node = node.Parent)
                 {
-                    solutionNode = null;
+                    if (node is DirectoryNode directory && directory.Project != null)
+                        return directory.Project;
+                    if (node is FileNode file && file.Project != null)
+                        return file.Project;
                 }
-                else if (solutionNode?.Solution != solution)
-                {
-                    solutionNode = new SolutionNode(solution);
-                    foreach (var item in solution.SolutionItems.Items)
-                    {
-                        solutionNode.Nodes.Add(new SolutionItemNode(solution.GetAbsolutePath(item)));
-                    }
-                    foreach (var project in solution.Projects)
-                    {
-                        var projectNode = new DirectoryNode(project.Directory);
-                        foreach (var item in project.Items.OfType<FileProjectItem>())
-                        {
-                            projectNode.Nodes.Add(new FileNode(item.FileName));
-                        }
-                        solutionNode.Nodes.Add(projectNode);
-                    }
-                    treeView.Nodes.Clear();
-                    treeView.Nodes.Add(solutionNode);
-                    solutionNode.Refresh();
-                }
-                return solutionNode;
+                return ProjectService.CurrentProject;
             }
+        }
+
+        /// <summary>Builds the tree again (at once: the host has one thread).</summary>
+        public static System.Threading.Tasks.Task RefreshViewCoalescedAsync()
+        {
+            Instance.ProjectBrowserControl.RefreshView();
+            return System.Threading.Tasks.Task.CompletedTask;
         }
     }
 }

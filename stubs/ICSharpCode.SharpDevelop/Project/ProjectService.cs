@@ -25,6 +25,10 @@ namespace ICSharpCode.SharpDevelop.Project
         public static event EventHandler<ProjectItemEventArgs> ProjectItemAdded;
         public static event EventHandler<ProjectItemEventArgs> ProjectItemRemoved;
         public static event EventHandler<SolutionItemEventArgs> SolutionItemAdded;
+        public static event EventHandler<ProjectItemAddingEventArgs> ProjectItemAdding;
+        public static event EventHandler<SolutionFolderEventArgs> SolutionFolderRemoved;
+        public static event EventHandler<BuildEventArgs> BuildStarting;
+        public static event EventHandler<BuildEventArgs> BuildFinished;
 
         public static void LoadSolution(string fileName)
         {
@@ -98,6 +102,12 @@ namespace ICSharpCode.SharpDevelop.Project
 
         public static void AddProjectItem(IProject project, ProjectItem item)
         {
+            var adding = new ProjectItemAddingEventArgs(project, item);
+            ProjectItemAdding?.Invoke(null, adding);
+            if (adding.Cancel)
+            {
+                return;
+            }
             item.Project = project;
             project.Items.Add(item);
             ProjectItemAdded?.Invoke(null, new ProjectItemEventArgs(project, item));

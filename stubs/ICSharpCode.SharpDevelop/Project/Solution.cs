@@ -29,7 +29,7 @@ namespace ICSharpCode.SharpDevelop.Project
                 var path = Path.Combine(Directory, match.Groups[2].Value.Replace('\\', Path.DirectorySeparatorChar));
                 if (File.Exists(path))
                 {
-                    projects.Add(new MSBuildBasedProject(this, path, match.Groups[1].Value) { IdGuid = match.Groups[3].Value });
+                    projects.Add(new CompilableProject(this, path, match.Groups[1].Value) { IdGuid = match.Groups[3].Value });
                 }
             }
         }

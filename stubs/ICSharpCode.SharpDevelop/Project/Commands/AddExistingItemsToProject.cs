@@ -1,0 +1,18 @@
+// Stand-in of the IDE framework's add-existing-items command (ICSharpCode.SharpDevelop.Project.Commands, not served): asks the handlers
+// before existing files are added to a project.
+using System;
+
+namespace ICSharpCode.SharpDevelop.Project.Commands
+{
+    public static class AddExistingItemsToProject
+    {
+        public static event EventHandler<FileItemsAddingEventArgs> ExistingFileItemsAdding;
+
+        /// <summary>False when a handler refuses the files.</summary>
+        public static bool OnExistingFileItemsAdding(FileItemsAddingEventArgs e)
+        {
+            ExistingFileItemsAdding?.Invoke(null, e);
+            return !e.Cancel;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in of the IDE framework's project browser node of a project (ICSharpCode.SharpDevelop, not served): the project's folder.
+namespace ICSharpCode.SharpDevelop.Project
+{
+    public class ProjectNode : DirectoryNode
+    {
+        public ProjectNode(IProject project) : base(project.Directory)
+        {
+            Project = project;
+            Text = project.Name;
+        }
+    }
+}
