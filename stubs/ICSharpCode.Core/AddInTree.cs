@@ -67,13 +67,13 @@ namespace ICSharpCode.Core
             {
                 foreach (var item in items)
                 {
-                    Build(item, caller, result);
+                    Build(item, caller, result, new List<Condition>());
                 }
             }
             return result;
         }
 
-        static void Build(XElement item, object caller, List<Codon> result)
+        static void Build(XElement item, object caller, List<Codon> result, List<Condition> conditions)
         {
             var attributes = item.Attributes().ToDictionary(a => a.Name.LocalName, a => a.Value);
             if (item.Name == "Condition")
@@ -87,16 +87,18 @@ namespace ICSharpCode.Core
                     }
                     conditionEvaluators[name] = evaluator = (IConditionEvaluator)CreateObject(className);
                 }
-                if (evaluator.IsValid(caller, new Condition(name, attributes)))
+                var condition = new Condition(name, attributes);
+                if (evaluator.IsValid(caller, condition))
                 {
+                    var inner = new List<Condition>(conditions) { condition };
                     foreach (var child in item.Elements())
                     {
-                        Build(child, caller, result);
+                        Build(child, caller, result, inner);
                     }
                 }
                 return;
             }
-            result.Add(new Codon(item.Name.LocalName, attributes));
+            result.Add(new Codon(item.Name.LocalName, attributes) { Conditions = conditions });
         }
     }
 }

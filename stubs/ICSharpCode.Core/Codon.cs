@@ -20,6 +20,9 @@ namespace ICSharpCode.Core
 
         public IReadOnlyDictionary<string, string> Properties => properties;
 
+        /// <summary>The conditions of the manifest that enclose this item (all held when it was built).</summary>
+        public IReadOnlyList<Condition> Conditions { get; internal set; } = new List<Condition>();
+
         public string this[string key] => properties.TryGetValue(key, out var value) ? value : "";
 
         public object BuildItem(object caller)

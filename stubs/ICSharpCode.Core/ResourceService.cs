@@ -24,6 +24,26 @@ namespace ICSharpCode.Core
             images.Add(new ResourceManager(baseResourceName, assembly));
         }
 
+        /// <summary>The image registered under the name, or null.</summary>
+        public static object GetImageResource(string name)
+        {
+            foreach (var manager in images)
+            {
+                try
+                {
+                    var value = manager.GetObject(name);
+                    if (value != null)
+                    {
+                        return value;
+                    }
+                }
+                catch (MissingManifestResourceException)
+                {
+                }
+            }
+            return null;
+        }
+
         public static string GetString(string name)
         {
             foreach (var manager in strings)

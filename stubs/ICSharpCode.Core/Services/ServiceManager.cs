@@ -9,7 +9,13 @@ namespace ICSharpCode.Core.Services
     {
         readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
 
+        static readonly ConsoleServices consoleServices = new ConsoleServices();
+
         public static ServiceManager Instance { get; } = new ServiceManager();
+
+        public IMessageService MessageService => GetService(typeof(IMessageService)) as IMessageService ?? consoleServices;
+
+        public ILoggingService LoggingService => GetService(typeof(ILoggingService)) as ILoggingService ?? consoleServices;
 
         public void AddService(Type serviceType, object service)
         {

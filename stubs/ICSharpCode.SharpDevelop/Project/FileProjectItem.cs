@@ -1,5 +1,7 @@
 // Stand-in of the IDE framework's file item (ICSharpCode.SharpDevelop, not served): a file of a project with the fork's
 // item ids (metadata "id", "dependentuponid").
+using System;
+
 namespace ICSharpCode.SharpDevelop.Project
 {
     public class FileProjectItem : ProjectItem
@@ -18,22 +20,10 @@ namespace ICSharpCode.SharpDevelop.Project
             set => SetMetadata("DependentUpon", value);
         }
 
-        public string IdGuid
+        public CopyToOutputDirectory CopyToOutputDirectory
         {
-            get => GetMetadata("id");
-            set => SetMetadata("id", value);
-        }
-
-        public string DependentUponID
-        {
-            get => GetMetadata("dependentuponid");
-            set => SetMetadata("dependentuponid", value);
-        }
-
-        public string CopyToOutputDirectory
-        {
-            get => GetMetadata("CopyToOutputDirectory");
-            set => SetMetadata("CopyToOutputDirectory", value);
+            get => Enum.TryParse(GetMetadata("CopyToOutputDirectory"), out CopyToOutputDirectory value) ? value : CopyToOutputDirectory.Never;
+            set => SetMetadata("CopyToOutputDirectory", value == CopyToOutputDirectory.Never ? null : value.ToString());
         }
 
         public bool IsLink => HasMetadata("Link");

@@ -37,6 +37,18 @@ namespace ICSharpCode.SharpDevelop.Project
             set => Include = Project == null ? value : ICSharpCode.Core.FileUtility.GetRelativePath(Project.Directory, value);
         }
 
+        public string IdGuid
+        {
+            get => GetMetadata("id");
+            set => SetMetadata("id", value);
+        }
+
+        public string DependentUponID
+        {
+            get => GetMetadata("dependentuponid");
+            set => SetMetadata("dependentuponid", value);
+        }
+
         public IEnumerable<string> MetadataNames => metadata.Keys.ToList();
 
         public bool HasMetadata(string name) => metadata.ContainsKey(name);
