@@ -1,4 +1,4 @@
-// Stand-in for AvalonEdit's DocumentLine (AvalonEdit is not served): one line of a TextDocument.
+// Stand-in for AvalonEdit's DocumentLine (AvalonEdit is not served): one line of a TextDocument, its number and neighbours.
 namespace ICSharpCode.AvalonEdit.Document
 {
     public sealed class DocumentLine
@@ -14,5 +14,15 @@ namespace ICSharpCode.AvalonEdit.Document
         public int Length { get; }
 
         public int EndOffset => Offset + Length;
+
+        public int LineNumber { get; internal set; }
+
+        public int DelimiterLength { get; internal set; }
+
+        public int TotalLength => Length + DelimiterLength;
+
+        public DocumentLine PreviousLine { get; internal set; }
+
+        public DocumentLine NextLine { get; internal set; }
     }
 }

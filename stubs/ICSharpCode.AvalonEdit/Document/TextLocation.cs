@@ -1,0 +1,22 @@
+// Stand-in for AvalonEdit's TextLocation (AvalonEdit is not served): a line and column (1-based) in a document.
+namespace ICSharpCode.AvalonEdit.Document
+{
+    public struct TextLocation
+    {
+        public static readonly TextLocation Empty = new TextLocation(0, 0);
+
+        public TextLocation(int line, int column)
+        {
+            Line = line;
+            Column = column;
+        }
+
+        public int Line { get; }
+
+        public int Column { get; }
+
+        public bool IsEmpty => Line <= 0;
+
+        public override string ToString() => $"(Line {Line} Col {Column})";
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for AvalonEdit's IDocumentAccessor (AvalonEdit is not served): the lines of a document, one after the other, for an
+// indentation strategy.
+namespace ICSharpCode.AvalonEdit.Indentation.CSharp
+{
+    public interface IDocumentAccessor
+    {
+        bool IsReadOnly { get; }
+
+        int LineNumber { get; }
+
+        string Text { get; set; }
+
+        bool MoveNext();
+    }
+}

@@ -1,0 +1,63 @@
+// Stand-in of the IDE framework's editor over the text editor control (ICSharpCode.SharpDevelop.Editor.AvalonEdit, not served).
+using System;
+using ICSharpCode.AvalonEdit;
+using ICSharpCode.Core;
+
+namespace ICSharpCode.SharpDevelop.Editor.AvalonEdit
+{
+    public class AvalonEditTextEditorAdapter : ITextEditor
+    {
+        public AvalonEditTextEditorAdapter(TextEditor textEditor, FileName fileName)
+        {
+            TextEditor = textEditor;
+            FileName = fileName;
+            Document = new AvalonEditDocumentAdapter(textEditor.Document, this);
+            Caret = new CaretAdapter(textEditor);
+            textEditor.TextArea.AddService(typeof(ITextEditor), this);
+        }
+
+        public TextEditor TextEditor { get; }
+
+        public FileName FileName { get; }
+
+        public IDocument Document { get; }
+
+        public ITextEditorCaret Caret { get; }
+
+        public bool IsReadOnly => TextEditor.IsReadOnly;
+
+        public void JumpTo(int line, int column) => TextEditor.ScrollTo(line, column);
+
+        public void ClearSelection() => TextEditor.TextArea.Selection = ICSharpCode.AvalonEdit.Editing.Selection.Empty;
+
+        public object GetService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : TextEditor.TextArea.GetService(serviceType);
+
+        sealed class CaretAdapter : ITextEditorCaret
+        {
+            readonly TextEditor textEditor;
+
+            public CaretAdapter(TextEditor textEditor)
+            {
+                this.textEditor = textEditor;
+            }
+
+            public int Offset
+            {
+                get => textEditor.TextArea.Caret.Offset;
+                set => textEditor.TextArea.Caret.Offset = value;
+            }
+
+            public int Line
+            {
+                get => textEditor.TextArea.Caret.Line;
+                set => textEditor.TextArea.Caret.Line = value;
+            }
+
+            public int Column
+            {
+                get => textEditor.TextArea.Caret.Column;
+                set => textEditor.TextArea.Caret.Column = value;
+            }
+        }
+    }
+}
