@@ -33,6 +33,12 @@ namespace ICSharpCode.NRefactory
             AddChildren(CompilationUnit, tree.GetRoot());
         }
 
+        public Expression ParseExpression()
+        {
+            var syntax = SyntaxFactory.ParseExpression(text);
+            return syntax.GetDiagnostics().Any(d => d.Severity == DiagnosticSeverity.Error) ? null : Convert(syntax) as Expression;
+        }
+
         static Location ToLocation(LinePosition position) => new Location(position.Character + 1, position.Line + 1);
 
         static void SetLocation(INode node, SyntaxNode syntax)

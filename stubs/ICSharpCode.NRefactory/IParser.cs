@@ -10,5 +10,8 @@ namespace ICSharpCode.NRefactory
         int ErrorCount { get; }
 
         void Parse();
+
+        /// <summary>Reads the text as one expression; null when it is none.</summary>
+        Expression ParseExpression();
     }
 }

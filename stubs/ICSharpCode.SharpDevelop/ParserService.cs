@@ -99,6 +99,33 @@ namespace ICSharpCode.SharpDevelop
             return System.Threading.Tasks.Task.FromResult(ParseFile(fileName, fileContent));
         }
 
+        public static IExpressionFinder GetExpressionFinder(string fileName) => GetParser(fileName) == null ? null : new Dom.CSharp.CSharpExpressionFinder();
+
+        public static IResolver CreateResolver(string fileName) => GetParser(fileName) == null ? null : new Dom.NRefactoryResolver.NRefactoryResolver(LanguageProperties.CSharp);
+
+        public static ResolveResult Resolve(ExpressionResult expressionResult, int caretLine, int caretColumn, string fileName, string fileContent)
+        {
+            return Resolve(CreateResolver(fileName), expressionResult, caretLine, caretColumn, fileName, fileContent);
+        }
+
+        /// <summary>Resolves the expression at its region (else at the line and column) of the parsed file.</summary>
+        public static ResolveResult Resolve(IResolver resolver, ExpressionResult expressionResult, int caretLine, int caretColumn, string fileName, string fileContent)
+        {
+            if (resolver == null || expressionResult.Expression == null)
+                return null;
+            if (expressionResult.Region.IsEmpty)
+                expressionResult.Region = new DomRegion(caretLine, caretColumn);
+            var info = fileContent == null ? GetParseInformation(fileName) : ParseFile(fileName, new StringTextBuffer(fileContent));
+            return resolver.Resolve(expressionResult, info, fileContent);
+        }
+
+        public static ResolveResult Resolve(int offset, Editor.IDocument document, string fileName)
+        {
+            var expression = GetExpressionFinder(fileName)?.FindFullExpression(document.Text, offset) ?? new ExpressionResult(null);
+            var line = document.GetLineForOffset(offset);
+            return Resolve(expression, line.LineNumber, offset - line.Offset + 1, fileName, document.Text);
+        }
+
         /// <summary>Forgets the parse information of the closed solution.</summary>
         internal static void Clear()
         {

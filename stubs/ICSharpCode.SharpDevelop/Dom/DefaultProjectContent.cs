@@ -17,6 +17,8 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         public object Project { get; }
 
+        public LanguageProperties Language => (Project as Project.IProject)?.Language == "VBNet" ? LanguageProperties.VBNet : LanguageProperties.CSharp;
+
         public IList<IProjectContent> ReferencedContents => referencedContents;
 
         public virtual IEnumerable<IClass> Classes

@@ -7,6 +7,8 @@ namespace ICSharpCode.SharpDevelop.Dom
     {
         object Project { get; }
 
+        LanguageProperties Language { get; }
+
         IEnumerable<IClass> Classes { get; }
 
         IList<IProjectContent> ReferencedContents { get; }
