@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace ICSharpCode.SharpDevelop.Project
 {
-    public abstract class ProjectItem : ICloneable
+    public abstract class ProjectItem : ICloneable, IProjectProperty
     {
         readonly Dictionary<string, string> metadata = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
