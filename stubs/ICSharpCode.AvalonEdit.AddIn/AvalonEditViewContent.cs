@@ -1,5 +1,9 @@
-// Stand-in of the IDE framework's code editor add-in (ICSharpCode.AvalonEdit.AddIn, not served): the view content of a code file: a code editor holding the file's text.
+// Stand-in of the IDE framework's code editor add-in (ICSharpCode.AvalonEdit.AddIn, not served): the view content of a code file: a code editor holding the file's text; the language bindings of the manifest
+// (/SharpDevelop/Workbench/LanguageBindings, by the file's extension) are attached to its editor.
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop;
@@ -8,11 +12,29 @@ using ICSharpCode.SharpDevelop.Gui;
 
 namespace ICSharpCode.AvalonEdit.AddIn
 {
-    public class AvalonEditViewContent : AbstractViewContent, ITextEditorProvider
+    public class AvalonEditViewContent : AbstractViewContent, ITextEditorProvider, IFileDocumentProvider
     {
+        readonly List<ILanguageBinding> languageBindings;
+
         public AvalonEditViewContent(OpenedFile file) : base(file)
         {
             CodeEditor = new CodeEditor { FileName = FileName.Create(file.FileName) };
+            var extension = Path.GetExtension(file.FileName);
+            languageBindings = AddInTree.BuildCodons("/SharpDevelop/Workbench/LanguageBindings", this)
+                .Where(c => c["extensions"].Split(';').Any(e => string.Equals(e.Trim(), extension, StringComparison.OrdinalIgnoreCase)))
+                .Select(c => (ILanguageBinding)c.BuildItem(this))
+                .ToList();
+            foreach (var binding in languageBindings)
+                binding.Attach(TextEditor);
+        }
+
+        public IDocument GetDocumentForFile(OpenedFile file) => file == PrimaryFile ? TextEditor.Document : null;
+
+        public override void Dispose()
+        {
+            foreach (var binding in languageBindings)
+                binding.Detach();
+            base.Dispose();
         }
 
         public CodeEditor CodeEditor { get; }

@@ -96,6 +96,16 @@ namespace ICSharpCode.SharpDevelop
             }
         }
 
+        /// <summary>Forgets the file when no view shows it any more.</summary>
+        public void CloseIfAllViewsClosed()
+        {
+            if (registeredViews.Count == 0)
+            {
+                FileService.OpenedFileClosed(this);
+                FileClosed?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
         public Stream OpenRead()
         {
             return File.OpenRead(FileName);

@@ -30,7 +30,16 @@ namespace ICSharpCode.SharpDevelop.Editor.AvalonEdit
 
         public void ClearSelection() => TextEditor.TextArea.Selection = ICSharpCode.AvalonEdit.Editing.Selection.Empty;
 
-        public object GetService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : TextEditor.TextArea.GetService(serviceType);
+        public object GetService(Type serviceType)
+        {
+            if (serviceType.IsInstanceOfType(this))
+                return this;
+            if (serviceType.IsInstanceOfType(TextEditor))
+                return TextEditor;
+            if (serviceType.IsInstanceOfType(TextEditor.TextArea))
+                return TextEditor.TextArea;
+            return TextEditor.TextArea.GetService(serviceType);
+        }
 
         sealed class CaretAdapter : ITextEditorCaret
         {
