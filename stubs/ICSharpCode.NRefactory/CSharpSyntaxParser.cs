@@ -147,9 +147,25 @@ namespace ICSharpCode.NRefactory
                     SetLocation(node, u);
                     return node;
                 }
+                case EnumDeclarationSyntax enumeration:
+                {
+                    var node = new TypeDeclaration { Type = ClassType.Enum };
+                    Fill(node, enumeration, enumeration.Identifier.ValueText);
+                    node.BodyStartLocation = Start(enumeration.OpenBraceToken);
+                    return node;
+                }
+                case DelegateDeclarationSyntax del:
+                {
+                    var node = new TypeDeclaration { Type = ClassType.Delegate };
+                    Fill(node, del, del.Identifier.ValueText);
+                    return node;
+                }
                 case TypeDeclarationSyntax type:
                 {
-                    var node = new TypeDeclaration();
+                    var node = new TypeDeclaration
+                    {
+                        Type = type is InterfaceDeclarationSyntax ? ClassType.Interface : type is StructDeclarationSyntax ? ClassType.Struct : ClassType.Class,
+                    };
                     Fill(node, type, type.Identifier.ValueText);
                     node.BodyStartLocation = Start(type.OpenBraceToken);
                     foreach (var baseType in type.BaseList?.Types ?? default(SeparatedSyntaxList<BaseTypeSyntax>))

@@ -6,6 +6,8 @@ namespace ICSharpCode.NRefactory.Ast
 {
     public class TypeDeclaration : AttributedNode
     {
+        public ClassType Type { get; set; }
+
         public List<TypeReference> BaseTypes { get; } = new List<TypeReference>();
 
         public Location BodyStartLocation { get; set; }

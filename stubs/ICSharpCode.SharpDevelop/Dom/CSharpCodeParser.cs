@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using ICSharpCode.NRefactory;
 using ICSharpCode.NRefactory.Ast;
+using ClassType = ICSharpCode.SharpDevelop.Dom.ClassType;
 
 namespace ICSharpCode.SharpDevelop.Dom
 {
@@ -42,6 +43,7 @@ namespace ICSharpCode.SharpDevelop.Dom
                         var c = new DefaultClass(unit, declaringType, nameSpace, type.Name)
                         {
                             IsPartial = (type.Modifier & Modifiers.Partial) != 0,
+                            ClassType = (ClassType)(int)type.Type,
                             Region = Region(type.StartLocation, type.EndLocation),
                             BodyRegion = Region(type.BodyStartLocation, type.EndLocation),
                         };

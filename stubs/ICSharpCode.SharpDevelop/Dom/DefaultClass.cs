@@ -17,6 +17,8 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         public ICompilationUnit CompilationUnit { get; }
 
+        public ClassType ClassType { get; set; }
+
         public override string Namespace => DeclaringType?.Namespace ?? nameSpace;
 
         public override string FullyQualifiedName => DeclaringType != null ? DeclaringType.FullyQualifiedName + "." + Name
@@ -56,7 +58,7 @@ namespace ICSharpCode.SharpDevelop.Dom
                 return this;
             var compound = new DefaultClass(CompilationUnit, DeclaringType, nameSpace, Name)
             {
-                IsPartial = true, Region = Region, BodyRegion = BodyRegion, IsPublic = IsPublic, IsInternal = IsInternal, IsStatic = IsStatic,
+                IsPartial = true, ClassType = ClassType, Region = Region, BodyRegion = BodyRegion, IsPublic = IsPublic, IsInternal = IsInternal, IsStatic = IsStatic,
             };
             foreach (var part in parts)
             {

@@ -7,6 +7,8 @@ namespace ICSharpCode.SharpDevelop.Dom
     {
         ICompilationUnit CompilationUnit { get; }
 
+        ClassType ClassType { get; }
+
         IList<IMethod> Methods { get; }
 
         IList<IProperty> Properties { get; }

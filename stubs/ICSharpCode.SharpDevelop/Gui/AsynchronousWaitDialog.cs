@@ -35,6 +35,35 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public CancellationToken CancellationToken => cancellation.Token;
 
+        /// <summary>A part of this task: its own progress, this task's name and cancellation.</summary>
+        public IProgressMonitor CreateSubTask(double workAmount) => new SubTask(this);
+
+        sealed class SubTask : IProgressMonitor
+        {
+            readonly AsynchronousWaitDialog parent;
+
+            public SubTask(AsynchronousWaitDialog parent)
+            {
+                this.parent = parent;
+            }
+
+            public double Progress { get; set; }
+
+            public string TaskName
+            {
+                get => parent.TaskName;
+                set => parent.TaskName = value;
+            }
+
+            public CancellationToken CancellationToken => parent.CancellationToken;
+
+            public IProgressMonitor CreateSubTask(double workAmount) => new SubTask(parent);
+
+            public void Dispose()
+            {
+            }
+        }
+
         public void Cancel()
         {
             cancellation.Cancel();

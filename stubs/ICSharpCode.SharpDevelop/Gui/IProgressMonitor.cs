@@ -9,5 +9,6 @@ namespace ICSharpCode.SharpDevelop.Gui
         double Progress { get; set; }
         string TaskName { get; set; }
         CancellationToken CancellationToken { get; }
+        IProgressMonitor CreateSubTask(double workAmount);
     }
 }

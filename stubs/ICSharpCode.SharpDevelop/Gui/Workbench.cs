@@ -30,6 +30,8 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public IWin32Window MainWin { get; set; }
 
+        public IWin32Window MainWin32Window => MainWin;
+
         public IWorkbenchLayout WorkbenchLayout { get; }
 
         public SdStatusBar StatusBar { get; } = new SdStatusBar();

@@ -20,6 +20,8 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public static IWin32Window MainWin => Workbench?.MainWin;
 
+        public static IWin32Window MainWin32Window => MainWin;
+
         public static SdStatusBar StatusBar => Workbench?.StatusBar;
 
         public static bool InvokeRequired => false;

@@ -13,5 +13,11 @@ namespace ICSharpCode.SharpDevelop.Project
         public string Directory { get; }
 
         public IProject Project { get; set; }
+
+        /// <summary>Builds the nodes below again (the whole project browser tree, from the open solution).</summary>
+        public void RecreateSubNodes()
+        {
+            ProjectBrowserPad.Instance.ProjectBrowserControl.RefreshView();
+        }
     }
 }

@@ -12,6 +12,14 @@ namespace ICSharpCode.SharpDevelop.Project
 
         public string FileName { get; }
 
+        public string FileExtension => Path.GetExtension(FileName);
+
+        public bool DrawBold
+        {
+            get => NodeFont != null && NodeFont.Bold;
+            set => NodeFont = value ? new System.Drawing.Font(System.Windows.Forms.Control.DefaultFont, System.Drawing.FontStyle.Bold) : null;
+        }
+
         public IProject Project { get; set; }
 
         public FileProjectItem ProjectItem { get; set; }

@@ -28,6 +28,12 @@ namespace ICSharpCode.SharpDevelop.Project
 
         public bool IsLink => HasMetadata("Link");
 
+        /// <summary>A recording (.rxrec) of the fork's test projects.</summary>
+        public bool IsRecording => string.Equals(System.IO.Path.GetExtension(Include), ".rxrec", StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>A repository (.rxrep) of the fork's test projects.</summary>
+        public bool IsRepository => string.Equals(System.IO.Path.GetExtension(Include), ".rxrep", StringComparison.OrdinalIgnoreCase);
+
         public string VirtualName => IsLink ? GetMetadata("Link") : Include;
 
         public string BuildAction

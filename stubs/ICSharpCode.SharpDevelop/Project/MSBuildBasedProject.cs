@@ -9,10 +9,10 @@ using ICSharpCode.Core;
 
 namespace ICSharpCode.SharpDevelop.Project
 {
-    public class MSBuildBasedProject : IProject
+    public class MSBuildBasedProject : IProject, IProjectItemListProvider
     {
-        readonly XDocument document;
-        readonly XNamespace ns;
+        XDocument document;
+        XNamespace ns;
         readonly List<ProjectItem> items = new List<ProjectItem>();
 
         public MSBuildBasedProject(Solution parentSolution, string fileName, string name)
@@ -20,8 +20,14 @@ namespace ICSharpCode.SharpDevelop.Project
             ParentSolution = parentSolution;
             FileName = Path.GetFullPath(fileName);
             Name = name ?? Path.GetFileNameWithoutExtension(fileName);
+            ReadItems();
+        }
+
+        void ReadItems()
+        {
             document = XDocument.Load(FileName);
             ns = document.Root.Name.Namespace;
+            items.Clear();
             foreach (var element in document.Root.Elements(ns + "ItemGroup").Elements())
             {
                 var type = new ItemType(element.Name.LocalName);
@@ -94,6 +100,57 @@ namespace ICSharpCode.SharpDevelop.Project
         }
 
         public string GetUnevaluatedProperty(string name) => GetProperty(name);
+
+        /// <summary>The property as written (conditions and property references are not evaluated here).</summary>
+        public string GetEvaluatedProperty(string name) => GetProperty(name);
+
+        public string TargetFrameworkVersion
+        {
+            get => GetProperty("TargetFrameworkVersion");
+            set => SetProperty("TargetFrameworkVersion", value);
+        }
+
+        /// <summary>The project file as MSBuild's construction model, read from disk.</summary>
+        public Microsoft.Build.Construction.ProjectRootElement MSBuildProjectFile => Microsoft.Build.Construction.ProjectRootElement.Open(FileName);
+
+        /// <summary>Reads the items of the project file again.</summary>
+        public void CreateItemsListFromMSBuild(bool skipAssemblyCheck)
+        {
+            ReadItems();
+        }
+
+        public void AddImport(string projectFile, string condition)
+        {
+            var import = new XElement(ns + "Import", new XAttribute("Project", projectFile));
+            if (!string.IsNullOrEmpty(condition))
+            {
+                import.Add(new XAttribute("Condition", condition));
+            }
+            document.Root.Add(import);
+        }
+
+        /// <summary>Sets the property in a property group of its own, guarded so that a value set before (e.g. in the
+        /// environment) wins: &lt;Name Condition="'$(Name)' == ''"&gt;value&lt;/Name&gt;.</summary>
+        public void AddOrUpdateGuardedProperty(string name, string value, out bool setMoreThanOnce)
+        {
+            var existing = Properties.Where(p => p.Name.LocalName == name).ToList();
+            setMoreThanOnce = existing.Count > 1;
+            if (existing.Count > 0)
+            {
+                existing[0].Value = value;
+                return;
+            }
+            var guard = "'$(" + name + ")' == ''";
+            document.Root.AddFirst(new XElement(ns + "PropertyGroup", new XElement(ns + name, new XAttribute("Condition", guard), value)));
+        }
+
+        void IProjectItemListProvider.AddProjectItem(ProjectItem item)
+        {
+            item.Project = this;
+            items.Add(item);
+        }
+
+        bool IProjectItemListProvider.RemoveProjectItem(ProjectItem item) => items.Remove(item);
 
         public void SetProperty(string name, string value)
         {

@@ -29,6 +29,9 @@ namespace ICSharpCode.SharpDevelop.Project
         public static event EventHandler<SolutionFolderEventArgs> SolutionFolderRemoved;
         public static event EventHandler<BuildEventArgs> BuildStarting;
         public static event EventHandler<BuildEventArgs> BuildFinished;
+        public static event EventHandler<ProjectItemCopyEventArgs> ProjectItemCopied;
+        public static event EventHandler<ProjectItemCopyEventArgs> ProjectItemMoved;
+        public static event EventHandler<SolutionEventArgs> OpenViewsFallback;
 
         public static void LoadSolution(string fileName)
         {
@@ -98,6 +101,71 @@ namespace ICSharpCode.SharpDevelop.Project
             return Projects.SelectMany(p => p.Items.OfType<FileProjectItem>())
                 .Where(i => !string.IsNullOrEmpty(idGuid) && string.Equals(i.DependentUponID, idGuid, StringComparison.OrdinalIgnoreCase))
                 .ToList();
+        }
+
+        /// <summary>The project's items that depend on the file (by the fork's item ids, else by DependentUpon).</summary>
+        static IEnumerable<FileProjectItem> Dependents(IProject project, string fileName)
+        {
+            var primary = project?.FindFile(fileName);
+            if (primary == null)
+            {
+                return Enumerable.Empty<FileProjectItem>();
+            }
+            var name = System.IO.Path.GetFileName(fileName);
+            return project.Items.OfType<FileProjectItem>().Where(i => i != primary
+                && ((!string.IsNullOrEmpty(primary.IdGuid) && string.Equals(i.DependentUponID, primary.IdGuid, StringComparison.OrdinalIgnoreCase))
+                    || (i.DependentUpon != "" && string.Equals(System.IO.Path.GetFileName(i.DependentUpon), name, StringComparison.OrdinalIgnoreCase)
+                        && FileUtility.IsEqualFileName(System.IO.Path.GetDirectoryName(i.FileName), System.IO.Path.GetDirectoryName(fileName)))));
+        }
+
+        public static void GetRelatedCodeFiles(IProject project, string fileName, List<ProjectItem> result)
+        {
+            result.AddRange(Dependents(project, fileName));
+        }
+
+        public static List<string> GetRelatedCodeFiles(string fileName)
+        {
+            var result = new List<ProjectItem>();
+            GetRelatedCodeFiles(FindFile(fileName)?.Project, fileName, result);
+            return result.Select(i => i.FileName).ToList();
+        }
+
+        /// <summary>The dependents of the file, and theirs.</summary>
+        public static void GetAllRelatedCodeFiles(string fileName, List<ProjectItem> result)
+        {
+            var project = FindFile(fileName)?.Project;
+            foreach (var item in Dependents(project, fileName))
+            {
+                if (!result.Contains(item))
+                {
+                    result.Add(item);
+                    GetAllRelatedCodeFiles(item.FileName, result);
+                }
+            }
+        }
+
+        public static List<string> GetAllRelatedCodeFiles(string fileName)
+        {
+            var result = new List<ProjectItem>();
+            GetAllRelatedCodeFiles(fileName, result);
+            return result.Select(i => i.FileName).ToList();
+        }
+
+        public static void OnProjectItemCopied(ProjectItemCopyEventArgs e) => ProjectItemCopied?.Invoke(null, e);
+
+        public static void OnProjectItemMoved(ProjectItemCopyEventArgs e) => ProjectItemMoved?.Invoke(null, e);
+
+        /// <summary>Asks the handlers to open the views of the loaded solution when no views were remembered.</summary>
+        public static void OnOpenViewsFallback(Solution solution) => OpenViewsFallback?.Invoke(null, new SolutionEventArgs(solution));
+
+        /// <summary>Takes the project of the id out of the open solution (its file stays).</summary>
+        public static void RemoveSolutionFolder(string idGuid)
+        {
+            var project = OpenSolution?.FindProjectByIdGuid(idGuid);
+            if (project != null && OpenSolution.RemoveProject(project))
+            {
+                SolutionFolderRemoved?.Invoke(null, new SolutionFolderEventArgs(project));
+            }
         }
 
         public static void AddProjectItem(IProject project, ProjectItem item)

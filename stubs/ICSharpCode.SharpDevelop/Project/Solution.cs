@@ -69,6 +69,35 @@ namespace ICSharpCode.SharpDevelop.Project
             return projects.FirstOrDefault(p => string.Equals(p.IdGuid, idGuid, StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>Takes the project out of the solution and out of the solution file (its block and its
+        /// configuration lines).</summary>
+        public bool RemoveProject(IProject project)
+        {
+            if (!projects.Remove(project))
+            {
+                return false;
+            }
+            var kept = new List<string>();
+            var skipping = false;
+            foreach (var line in File.ReadAllLines(FileName))
+            {
+                if (line.StartsWith("Project(", StringComparison.Ordinal) && line.IndexOf(project.IdGuid, StringComparison.OrdinalIgnoreCase) >= 0)
+                {
+                    skipping = true;
+                }
+                else if (skipping && line.StartsWith("EndProject", StringComparison.Ordinal))
+                {
+                    skipping = false;
+                }
+                else if (!skipping && line.IndexOf(project.IdGuid, StringComparison.OrdinalIgnoreCase) < 0)
+                {
+                    kept.Add(line);
+                }
+            }
+            File.WriteAllLines(FileName, kept);
+            return true;
+        }
+
         public void Save()
         {
             foreach (var project in projects)

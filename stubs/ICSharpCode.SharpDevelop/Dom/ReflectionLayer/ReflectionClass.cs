@@ -10,6 +10,8 @@ namespace ICSharpCode.SharpDevelop.Dom.ReflectionLayer
             : base(compilationUnit, declaringType, type.Namespace, type.Name)
         {
             IsPublic = type.IsPublic || type.IsNestedPublic;
+            ClassType = type.IsEnum ? ClassType.Enum : type.IsInterface ? ClassType.Interface : type.IsValueType ? ClassType.Struct
+                : type.BaseType?.FullName == "System.MulticastDelegate" ? ClassType.Delegate : ClassType.Class;
             const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
             foreach (var method in type.GetMethods(flags))
             {
