@@ -88,6 +88,7 @@ namespace ICSharpCode.SharpDevelop
             lock (parsed)
                 parsed[fileName] = info;
             (projectContent as DefaultProjectContent)?.UpdateCompilationUnit(unit);
+            DomCache.Clear();
             ParseInformationUpdated?.Invoke(null, new ParseInformationEventArgs(FileName.Create(fileName), projectContent, old?.CompilationUnit, info));
             return info;
         }

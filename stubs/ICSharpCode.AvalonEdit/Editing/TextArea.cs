@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
+using System.Windows.Input;
+using ICSharpCode.AvalonEdit.Indentation.CSharp;
 using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Rendering;
 
@@ -16,7 +18,21 @@ namespace ICSharpCode.AvalonEdit.Editing
         {
             Caret = new Caret(this);
             Selection = Selection.Empty;
+            CommandBindings.Add(new CommandBinding(AvalonEditCommands.IndentSelection, (s, e) => IndentSelection()));
         }
+
+        /// <summary>Re-indents the lines of the selection (the caret's line when nothing is selected); the depth
+        /// counts from the first of them.</summary>
+        void IndentSelection()
+        {
+            if (Document == null)
+                return;
+            var first = Document.GetLineByOffset(Selection.IsEmpty ? Caret.Offset : Selection.StartOffset).LineNumber;
+            var last = Document.GetLineByOffset(Selection.IsEmpty ? Caret.Offset : Selection.EndOffset).LineNumber;
+            new CSharpIndentationStrategy(Options).Indent(new TextDocumentAccessor(Document, first, last), true);
+        }
+
+        public TextEditorOptions Options { get; set; } = new TextEditorOptions();
 
         public TextView TextView { get; } = new TextView();
 

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 namespace ICSharpCode.SharpDevelop.Dom
 {
-    public interface IEntity
+    public interface IEntity : ICompletionEntry
     {
-        string Name { get; }
+        new string Name { get; }
 
         string FullyQualifiedName { get; }
 

@@ -32,8 +32,8 @@ namespace ICSharpCode.SharpDevelop.Project
             {
                 var type = new ItemType(element.Name.LocalName);
                 var include = (string)element.Attribute("Include");
-                ProjectItem item = type == ItemType.Reference
-                    ? new ReferenceProjectItem(this, include)
+                ProjectItem item = type == ItemType.Reference ? new ReferenceProjectItem(this, include)
+                    : type == ItemType.ProjectReference ? new ProjectReferenceProjectItem(this, include)
                     : (ProjectItem)new FileProjectItem(this, type, include);
                 foreach (var child in element.Elements())
                 {
