@@ -9,6 +9,8 @@ namespace ICSharpCode.SharpDevelop
 {
     public static class IconService
     {
+        public static System.Drawing.Bitmap GetBitmap(string name) => ICSharpCode.Core.WinForms.WinFormsResourceService.GetBitmap(name);
+
         public static string GetImageForFile(string fileName)
         {
             var extension = Path.GetExtension(fileName ?? string.Empty);

@@ -17,7 +17,7 @@ namespace ICSharpCode.SharpDevelop
 
         public FileName FileName { get; }
 
-        public string Description { get; }
+        public string Description { get; set; }
 
         public int Column { get; }
 

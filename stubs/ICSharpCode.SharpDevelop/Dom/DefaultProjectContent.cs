@@ -17,6 +17,8 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         public object Project { get; }
 
+        public virtual string AssemblyName => (Project as Project.IProject)?.Name;
+
         public LanguageProperties Language => (Project as Project.IProject)?.Language == "VBNet" ? LanguageProperties.VBNet : LanguageProperties.CSharp;
 
         public IList<IProjectContent> ReferencedContents => referencedContents;

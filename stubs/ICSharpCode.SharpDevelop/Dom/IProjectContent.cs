@@ -9,6 +9,8 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         LanguageProperties Language { get; }
 
+        string AssemblyName { get; }
+
         IEnumerable<IClass> Classes { get; }
 
         IList<IProjectContent> ReferencedContents { get; }

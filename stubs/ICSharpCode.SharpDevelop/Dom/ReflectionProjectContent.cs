@@ -19,7 +19,7 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         public string AssemblyFullName { get; }
 
-        public string AssemblyName => new AssemblyName(AssemblyFullName).Name;
+        public override string AssemblyName => new AssemblyName(AssemblyFullName).Name;
 
         public string RealAssemblyLocation { get; }
 

@@ -8,5 +8,7 @@ namespace ICSharpCode.SharpDevelop.Editor
         int Line { get; set; }
 
         int Column { get; set; }
+
+        Dom.TextLocation Position { get; set; }
     }
 }

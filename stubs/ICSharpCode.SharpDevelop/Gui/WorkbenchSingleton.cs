@@ -84,6 +84,32 @@ namespace ICSharpCode.SharpDevelop.Gui
             method(arg1, arg2);
         }
 
+        public static void SafeThreadCall<A, B, C>(Action<A, B, C> method, A arg1, B arg2, C arg3)
+        {
+            method(arg1, arg2, arg3);
+        }
+
+        public static void SafeThreadCall<A, B, C, D>(Action<A, B, C, D> method, A arg1, B arg2, C arg3, D arg4)
+        {
+            method(arg1, arg2, arg3, arg4);
+        }
+
+        public static R SafeThreadFunction<A, B, R>(Func<A, B, R> method, A arg1, B arg2)
+        {
+            return method(arg1, arg2);
+        }
+
+        /// <summary>Runs the code after the delay (milliseconds): at once here, the host has no message loop.</summary>
+        public static void SafeThreadAsyncCall(int delay, Action code)
+        {
+            code();
+        }
+
+        public static void SafeThreadAsyncCall<A>(int delay, Action<A> code, A arg1)
+        {
+            code(arg1);
+        }
+
         public static void CallLater(TimeSpan delay, Action method)
         {
             method();

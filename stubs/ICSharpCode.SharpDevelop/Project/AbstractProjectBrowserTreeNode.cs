@@ -15,6 +15,22 @@ namespace ICSharpCode.SharpDevelop.Project
 
         public Image Overlay { get; set; }
 
+        /// <summary>The project of the node or of its nearest parent that has one.</summary>
+        public virtual IProject Project => (Parent as AbstractProjectBrowserTreeNode)?.Project;
+
+        public DirectoryNode ParentDirectory
+        {
+            get
+            {
+                for (var node = Parent; node != null; node = node.Parent)
+                {
+                    if (node is DirectoryNode directory)
+                        return directory;
+                }
+                return null;
+            }
+        }
+
         public virtual void Refresh()
         {
             OnNodeRefreshed?.Invoke(TreeView, new TreeViewEventArgs(this));

@@ -20,7 +20,11 @@ namespace ICSharpCode.SharpDevelop.Project
             set => NodeFont = value ? new System.Drawing.Font(System.Windows.Forms.Control.DefaultFont, System.Drawing.FontStyle.Bold) : null;
         }
 
-        public IProject Project { get; set; }
+        IProject project;
+
+        public override IProject Project => project ?? base.Project;
+
+        public void SetProject(IProject value) => project = value;
 
         public FileProjectItem ProjectItem { get; set; }
     }

@@ -17,6 +17,8 @@ namespace ICSharpCode.SharpDevelop.Project
         IEnumerable<ProjectItem> GetItemsOfType(ItemType type);
         FileProjectItem FindFile(string fileName);
         bool IsFileInProject(string fileName);
+        FileProjectItem FindFileByID(string idGuid);
+        IEnumerable<FileProjectItem> FindDependentUponID(string idGuid);
         ItemType GetDefaultItemType(string fileName);
         bool IsStartable { get; }
         void Save();

@@ -4,5 +4,8 @@ namespace ICSharpCode.SharpDevelop.Project
     public interface ISolutionFolderNode
     {
         Solution Solution { get; }
+
+        /// <summary>The solution whose items the node shows.</summary>
+        Solution Container { get; }
     }
 }

@@ -82,6 +82,16 @@ namespace ICSharpCode.SharpDevelop.Project
 
         public bool IsFileInProject(string fileName) => FindFile(fileName) != null;
 
+        public FileProjectItem FindFileByID(string idGuid)
+        {
+            return string.IsNullOrEmpty(idGuid) ? null : items.OfType<FileProjectItem>().FirstOrDefault(i => string.Equals(i.IdGuid, idGuid, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public IEnumerable<FileProjectItem> FindDependentUponID(string idGuid)
+        {
+            return items.OfType<FileProjectItem>().Where(i => !string.IsNullOrEmpty(idGuid) && string.Equals(i.DependentUponID, idGuid, StringComparison.OrdinalIgnoreCase)).ToList();
+        }
+
         public ItemType GetDefaultItemType(string fileName)
         {
             var extension = Path.GetExtension(fileName);

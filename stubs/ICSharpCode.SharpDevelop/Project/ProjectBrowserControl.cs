@@ -67,12 +67,15 @@ namespace ICSharpCode.SharpDevelop.Project
                 var folder = parent.OfType<DirectoryNode>().FirstOrDefault(d => FileUtility.IsEqualFileName(d.Directory, directory));
                 if (folder == null)
                 {
-                    folder = new DirectoryNode(directory) { Project = project };
+                    folder = new DirectoryNode(directory);
+                    folder.SetProject(project);
                     parent.Add(folder);
                 }
                 parent = folder.Nodes;
             }
-            parent.Add(new FileNode(item.FileName) { Project = project, ProjectItem = item });
+            var fileNode = new FileNode(item.FileName) { ProjectItem = item };
+            fileNode.SetProject(project);
+            parent.Add(fileNode);
         }
 
         public IEnumerable<AbstractProjectBrowserTreeNode> AllNodes

@@ -37,6 +37,12 @@ namespace ICSharpCode.SharpDevelop.Project
             set => Include = Project == null ? value : ICSharpCode.Core.FileUtility.GetRelativePath(Project.Directory, value);
         }
 
+        /// <summary>The item was taken out of its project.</summary>
+        public bool IsDisposed => Project != null && !Project.Items.Contains(this);
+
+        /// <summary>Sets the metadata (as written: MSBuild does not evaluate it here).</summary>
+        public void SetEvaluatedMetadata(string name, string value) => SetMetadata(name, value);
+
         public string IdGuid
         {
             get => GetMetadata("id");

@@ -5,7 +5,7 @@ namespace ICSharpCode.SharpDevelop.Project
     {
         public ProjectNode(IProject project) : base(project.Directory)
         {
-            Project = project;
+            SetProject(project);
             Text = project.Name;
         }
     }

@@ -22,6 +22,9 @@ namespace ICSharpCode.SharpDevelop.Project
             ItemType = ItemType.ProjectReference;
         }
 
+        /// <summary>The id of the referenced project (metadata Project).</summary>
+        public string ProjectGuid => GetMetadata("Project");
+
         public IProject ReferencedProject
         {
             get

@@ -55,6 +55,14 @@ namespace ICSharpCode.SharpDevelop.Project
             set => HintPath = value;
         }
 
+        /// <summary>A copy of the reference for another project.</summary>
+        public ReferenceProjectItem CloneFor(IProject project)
+        {
+            var item = (ReferenceProjectItem)Clone();
+            item.Project = project;
+            return item;
+        }
+
         public override ProjectItem Clone()
         {
             var item = new ReferenceProjectItem(Project, Include);

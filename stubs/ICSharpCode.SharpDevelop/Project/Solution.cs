@@ -46,6 +46,12 @@ namespace ICSharpCode.SharpDevelop.Project
 
         public SolutionPreferences Preferences { get; }
 
+        /// <summary>The solution's sections (here the solution items section).</summary>
+        public IList<ProjectSection> Sections => new List<ProjectSection> { SolutionItems };
+
+        /// <summary>The solution is closed to be loaded again (source-control reload).</summary>
+        public bool CloseForReload { get; set; }
+
         public ProjectSection SolutionItems => solutionItems ?? (solutionItems = ProjectSection.ReadSolutionItems(FileName));
 
         public string GetAbsolutePath(SolutionItem item) => FileUtility.GetAbsolutePath(Directory, item.Location);

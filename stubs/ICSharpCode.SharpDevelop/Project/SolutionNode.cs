@@ -9,5 +9,7 @@ namespace ICSharpCode.SharpDevelop.Project
         }
 
         public Solution Solution { get; }
+
+        public Solution Container => Solution;
     }
 }

@@ -67,6 +67,12 @@ namespace ICSharpCode.SharpDevelop.Editor.AvalonEdit
                 get => textEditor.TextArea.Caret.Column;
                 set => textEditor.TextArea.Caret.Column = value;
             }
+
+            public Dom.TextLocation Position
+            {
+                get => new Dom.TextLocation(Line, Column);
+                set => textEditor.TextArea.Caret.Position = new TextViewPosition(value.Line, value.Column);
+            }
         }
     }
 }
