@@ -111,8 +111,7 @@ namespace ICSharpCode.SharpDevelop.Dom
             }
             foreach (var attribute in node.Attributes)
             {
-                var name = attribute.Name.EndsWith("Attribute") ? attribute.Name : attribute.Name + "Attribute";
-                var a = new DefaultAttribute(new DefaultReturnType(name, unit.ProjectContent, unit.Usings));
+                var a = new DefaultAttribute(new AttributeReturnType(attribute.Name, unit.ProjectContent, unit.Usings));
                 foreach (var argument in attribute.PositionalArguments)
                     a.PositionalArguments.Add((argument as PrimitiveExpression)?.Value ?? argument.ToString());
                 entity.Attributes.Add(a);

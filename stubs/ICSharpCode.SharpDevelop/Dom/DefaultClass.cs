@@ -40,7 +40,7 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         public bool IsPartial { get; set; }
 
-        public IList<IClass> Parts
+        public virtual IList<IClass> Parts
         {
             get
             {
@@ -51,25 +51,10 @@ namespace ICSharpCode.SharpDevelop.Dom
             }
         }
 
-        public IClass GetCompoundClass()
+        public virtual IClass GetCompoundClass()
         {
             var parts = Parts;
-            if (parts.Count < 2)
-                return this;
-            var compound = new DefaultClass(CompilationUnit, DeclaringType, nameSpace, Name)
-            {
-                IsPartial = true, ClassType = ClassType, Region = Region, BodyRegion = BodyRegion, IsPublic = IsPublic, IsInternal = IsInternal, IsStatic = IsStatic,
-            };
-            foreach (var part in parts)
-            {
-                foreach (var a in part.Attributes) compound.Attributes.Add(a);
-                foreach (var m in part.Methods) compound.Methods.Add(m);
-                foreach (var p in part.Properties) compound.Properties.Add(p);
-                foreach (var f in part.Fields) compound.Fields.Add(f);
-                foreach (var c in part.InnerClasses) compound.InnerClasses.Add(c);
-                foreach (var b in part.BaseTypes) compound.BaseTypes.Add(b);
-            }
-            return compound;
+            return parts.Count < 2 ? this : new CompoundClass(parts[0], parts);
         }
     }
 }

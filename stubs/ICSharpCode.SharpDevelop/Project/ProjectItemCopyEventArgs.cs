@@ -3,14 +3,13 @@ namespace ICSharpCode.SharpDevelop.Project
 {
     public class ProjectItemCopyEventArgs : ProjectItemEventArgs
     {
-        public ProjectItemCopyEventArgs(IProject project, ProjectItem sourceItem, ProjectItem targetItem, string targetFile, bool isDirectory, string reason)
-            : base(project, targetItem)
+        public ProjectItemCopyEventArgs(IProject project, ProjectItem sourceItem, ProjectItem targetItem, string targetFile, bool isDirectory, ReasonType reason)
+            : base(project, targetItem, reason)
         {
             SourceItem = sourceItem;
             TargetItem = targetItem;
             TargetFile = targetFile;
             IsDirectory = isDirectory;
-            Reason = reason;
         }
 
         public ProjectItem SourceItem { get; }
@@ -20,7 +19,5 @@ namespace ICSharpCode.SharpDevelop.Project
         public string TargetFile { get; }
 
         public bool IsDirectory { get; }
-
-        public string Reason { get; }
     }
 }

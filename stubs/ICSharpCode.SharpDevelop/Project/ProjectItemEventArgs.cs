@@ -5,11 +5,26 @@ namespace ICSharpCode.SharpDevelop.Project
 {
     public class ProjectItemEventArgs : EventArgs
     {
-        public ProjectItemEventArgs(IProject project, ProjectItem projectItem)
+        /// <summary>Why an item is added or removed (the fork's reasons).</summary>
+        public enum ReasonType
+        {
+            Add,
+            AddCopy,
+            Added,
+            IncludingFile,
+            Remove,
+            Removed,
+            RemovingFile,
+        }
+
+        public ProjectItemEventArgs(IProject project, ProjectItem projectItem, ReasonType reason = ReasonType.Add)
         {
             Project = project;
             ProjectItem = projectItem;
+            Reason = reason;
         }
+
+        public ReasonType Reason { get; }
 
         public IProject Project { get; }
 

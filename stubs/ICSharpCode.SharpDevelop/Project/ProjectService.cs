@@ -185,7 +185,7 @@ namespace ICSharpCode.SharpDevelop.Project
         {
             if (project.Items.Remove(item))
             {
-                ProjectItemRemoved?.Invoke(null, new ProjectItemEventArgs(project, item));
+                ProjectItemRemoved?.Invoke(null, new ProjectItemEventArgs(project, item, ProjectItemEventArgs.ReasonType.Remove));
             }
         }
 

@@ -27,9 +27,21 @@ namespace ICSharpCode.SharpDevelop.Project
                     continue;
                 }
                 var path = Path.Combine(Directory, match.Groups[2].Value.Replace('\\', Path.DirectorySeparatorChar));
-                if (File.Exists(path))
+                var extension = Path.GetExtension(path).ToLowerInvariant();
+                if (extension != ".csproj" && extension != ".vbproj")
+                {
+                    if (File.Exists(path))
+                    {
+                        projects.Add(new UnknownProject(this, path, match.Groups[1].Value, match.Groups[3].Value));
+                    }
+                }
+                else if (File.Exists(path))
                 {
                     projects.Add(new CompilableProject(this, path, match.Groups[1].Value) { IdGuid = match.Groups[3].Value });
+                }
+                else
+                {
+                    projects.Add(new MissingProject(this, path, match.Groups[1].Value, match.Groups[3].Value));
                 }
             }
         }
