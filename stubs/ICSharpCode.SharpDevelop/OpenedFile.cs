@@ -142,6 +142,13 @@ namespace ICSharpCode.SharpDevelop
             IsDirty = false;
         }
 
+        /// <summary>Saves the file under a new name (the opened file takes that name).</summary>
+        public void SaveToDisk(string newFileName)
+        {
+            FileName = newFileName;
+            SaveToDisk();
+        }
+
         public void SaveToDisk()
         {
             if (CurrentView == null)

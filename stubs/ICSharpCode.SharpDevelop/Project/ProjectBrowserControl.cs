@@ -44,7 +44,7 @@ namespace ICSharpCode.SharpDevelop.Project
                 return;
             var solutionNode = new SolutionNode(solution);
             foreach (var item in solution.SolutionItems.Items)
-                solutionNode.Nodes.Add(new SolutionItemNode(solution.GetAbsolutePath(item)));
+                solutionNode.Nodes.Add(new SolutionItemNode(solution.GetAbsolutePath(item)) { SolutionItem = item });
             foreach (var project in solution.Projects)
             {
                 var projectNode = new ProjectNode(project);

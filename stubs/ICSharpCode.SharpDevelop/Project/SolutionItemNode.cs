@@ -11,5 +11,7 @@ namespace ICSharpCode.SharpDevelop.Project
         }
 
         public string FileName { get; }
+
+        public SolutionItem SolutionItem { get; set; }
     }
 }

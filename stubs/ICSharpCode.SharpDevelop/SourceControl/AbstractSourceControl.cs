@@ -11,9 +11,11 @@ namespace ICSharpCode.SharpDevelop.SourceControl
 
         public virtual bool CanBeReadOnlyOnFileSystem => false;
 
-        public StatusKind GetStatus(string fileName)
+        public StatusKind GetStatus(string fileName) => GetStatus(fileName, true);
+
+        public StatusKind GetStatus(string fileName, bool useCachedData)
         {
-            var status = GetStatus(new[] { fileName }, true);
+            var status = GetStatus(new[] { fileName }, useCachedData);
             return status.TryGetValue(fileName, out var kind) ? kind : StatusKind.Unknown;
         }
 

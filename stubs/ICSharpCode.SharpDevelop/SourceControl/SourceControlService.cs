@@ -43,6 +43,9 @@ namespace ICSharpCode.SharpDevelop.SourceControl
 
             public ISourceControlInfo Selected { get; }
 
+            /// <summary>The provider chosen in the wizard (the selected source-control info).</summary>
+            public ISourceControlInfo SourceControlProviderInfo => Selected;
+
             public SourceControlWizardCommand Command { get; }
         }
     }
