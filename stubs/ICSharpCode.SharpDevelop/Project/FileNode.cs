@@ -11,5 +11,21 @@ namespace ICSharpCode.SharpDevelop.Project
         }
 
         public string FileName { get; }
+
+        public string FileExtension => Path.GetExtension(FileName);
+
+        public bool DrawBold
+        {
+            get => NodeFont != null && NodeFont.Bold;
+            set => NodeFont = value ? new System.Drawing.Font(System.Windows.Forms.Control.DefaultFont, System.Drawing.FontStyle.Bold) : null;
+        }
+
+        IProject project;
+
+        public override IProject Project => project ?? base.Project;
+
+        public void SetProject(IProject value) => project = value;
+
+        public FileProjectItem ProjectItem { get; set; }
     }
 }

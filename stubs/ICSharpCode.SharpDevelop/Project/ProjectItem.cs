@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace ICSharpCode.SharpDevelop.Project
 {
-    public abstract class ProjectItem : ICloneable
+    public abstract class ProjectItem : ICloneable, IProjectProperty
     {
         readonly Dictionary<string, string> metadata = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
@@ -35,6 +35,24 @@ namespace ICSharpCode.SharpDevelop.Project
                 return Path.GetFullPath(Path.Combine(Project.Directory, Include.Replace('\\', Path.DirectorySeparatorChar)));
             }
             set => Include = Project == null ? value : ICSharpCode.Core.FileUtility.GetRelativePath(Project.Directory, value);
+        }
+
+        /// <summary>The item was taken out of its project.</summary>
+        public bool IsDisposed => Project != null && !Project.Items.Contains(this);
+
+        /// <summary>Sets the metadata (as written: MSBuild does not evaluate it here).</summary>
+        public void SetEvaluatedMetadata(string name, string value) => SetMetadata(name, value);
+
+        public string IdGuid
+        {
+            get => GetMetadata("id");
+            set => SetMetadata("id", value);
+        }
+
+        public string DependentUponID
+        {
+            get => GetMetadata("dependentuponid");
+            set => SetMetadata("dependentuponid", value);
         }
 
         public IEnumerable<string> MetadataNames => metadata.Keys.ToList();

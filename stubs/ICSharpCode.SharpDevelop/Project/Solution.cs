@@ -27,9 +27,21 @@ namespace ICSharpCode.SharpDevelop.Project
                     continue;
                 }
                 var path = Path.Combine(Directory, match.Groups[2].Value.Replace('\\', Path.DirectorySeparatorChar));
-                if (File.Exists(path))
+                var extension = Path.GetExtension(path).ToLowerInvariant();
+                if (extension != ".csproj" && extension != ".vbproj")
                 {
-                    projects.Add(new MSBuildBasedProject(this, path, match.Groups[1].Value) { IdGuid = match.Groups[3].Value });
+                    if (File.Exists(path))
+                    {
+                        projects.Add(new UnknownProject(this, path, match.Groups[1].Value, match.Groups[3].Value));
+                    }
+                }
+                else if (File.Exists(path))
+                {
+                    projects.Add(new CompilableProject(this, path, match.Groups[1].Value) { IdGuid = match.Groups[3].Value });
+                }
+                else
+                {
+                    projects.Add(new MissingProject(this, path, match.Groups[1].Value, match.Groups[3].Value));
                 }
             }
         }
@@ -45,6 +57,12 @@ namespace ICSharpCode.SharpDevelop.Project
         public bool HasProjects => projects.Count > 0;
 
         public SolutionPreferences Preferences { get; }
+
+        /// <summary>The solution's sections (here the solution items section).</summary>
+        public IList<ProjectSection> Sections => new List<ProjectSection> { SolutionItems };
+
+        /// <summary>The solution is closed to be loaded again (source-control reload).</summary>
+        public bool CloseForReload { get; set; }
 
         public ProjectSection SolutionItems => solutionItems ?? (solutionItems = ProjectSection.ReadSolutionItems(FileName));
 
@@ -67,6 +85,35 @@ namespace ICSharpCode.SharpDevelop.Project
         public IProject FindProjectByIdGuid(string idGuid)
         {
             return projects.FirstOrDefault(p => string.Equals(p.IdGuid, idGuid, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>Takes the project out of the solution and out of the solution file (its block and its
+        /// configuration lines).</summary>
+        public bool RemoveProject(IProject project)
+        {
+            if (!projects.Remove(project))
+            {
+                return false;
+            }
+            var kept = new List<string>();
+            var skipping = false;
+            foreach (var line in File.ReadAllLines(FileName))
+            {
+                if (line.StartsWith("Project(", StringComparison.Ordinal) && line.IndexOf(project.IdGuid, StringComparison.OrdinalIgnoreCase) >= 0)
+                {
+                    skipping = true;
+                }
+                else if (skipping && line.StartsWith("EndProject", StringComparison.Ordinal))
+                {
+                    skipping = false;
+                }
+                else if (!skipping && line.IndexOf(project.IdGuid, StringComparison.OrdinalIgnoreCase) < 0)
+                {
+                    kept.Add(line);
+                }
+            }
+            File.WriteAllLines(FileName, kept);
+            return true;
         }
 
         public void Save()
