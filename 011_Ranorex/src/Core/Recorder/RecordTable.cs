@@ -636,6 +636,13 @@ namespace Ranorex.Core.Recorder
             return LongHash.Begin().Add(doc.ToXmlString(XmlFormattingMode.None)).Finish();
         }
 
+        /// <summary>Calculates the hash of the recording's data (high part) together with its repository's (low part).</summary>
+        public GuidHash ComputeFullChangeStateHash(long? recordTableChangeStateHash = null, long? repositoryChangeStateHash = null)
+        {
+            return GuidHash.FromLongs(recordTableChangeStateHash ?? ComputeChangeStateHash(),
+                repositoryChangeStateHash ?? (Repository != null ? Repository.ComputeChangeStateHash() : 0L));
+        }
+
         /// <summary>Validates the recorded actions and raises <see cref="IsValidChanged"/> when the validity changed.</summary>
         public IValidationResult Validate()
         {
