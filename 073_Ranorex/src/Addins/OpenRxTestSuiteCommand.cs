@@ -8,7 +8,6 @@ namespace Ranorex.Addins
 {
 	using Sharpdevelop;
 	using Libs;
-	using Extensions;
 	using Common.Extensions;
 	using Common.Types;
 	using Common.IO;

@@ -9,7 +9,6 @@ using Ranorex.Core.Testing;
 using Ranorex.Sharpdevelop;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop;
-using Misc = Ranorex.Common.Misc;
 
 
 namespace Ranorex.Addins

@@ -11,6 +11,7 @@ using Ranorex.Controls;
 using Ranorex.Controls.Infrastructure.Extensions;
 
 using Application = System.Windows.Application;
+using ResolveResult = ICSharpCode.SharpDevelop.Dom.ResolveResult;
 
 namespace RxObjectRepository
 {

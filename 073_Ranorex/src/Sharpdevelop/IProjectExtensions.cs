@@ -15,7 +15,6 @@ using Ranorex.Core;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
 using Ranorex.Controls;
-using BlueDevil.Core;
 
 namespace Ranorex.Sharpdevelop
 {

@@ -28,7 +28,6 @@ using Ranorex.Addins;
 
 using Ranorex.Libs.Domain;
 using SdLoggingService = ICSharpCode.Core.LoggingService;
-using RrLoggingService = Ranorex.Libs.Logging.RanorexLogger;
 
 namespace Ranorex.Sharpdevelop
 {
