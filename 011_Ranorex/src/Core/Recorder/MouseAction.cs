@@ -14,6 +14,8 @@ namespace Ranorex.Core.Recorder
 		/// <summary>Mouse movement</summary>
 		Move,
 		Drag,
-		MouseWheel
+		MouseWheel,
+		/// <summary>Smooth mouse movement</summary>
+		Smooth
 	};
 }
