@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
 using Ranorex.Core.Data;
 using Ranorex.Core.Testing;
@@ -68,7 +69,7 @@ namespace Ranorex.Sharpdevelop.Coach
       {
         // Conditions and data sources are counted in separate passes. Two nested conditions plus
         // two nested data sources do not add up to a hint.
-        if (HasSubtreeReachedComplexityThreshold(currentTcn, (TestCaseNode tcn) => tcn.HasCondition, 0))
+        if (HasSubtreeReachedComplexityThreshold(currentTcn, (TestCaseNode tcn) => ((IConditionContainer)tcn).HasCondition, 0))
         {
           return Opt.From(new CoachResult(RxCoachNotifications.TestSuiteComplexNoti));
         }
