@@ -1,4 +1,7 @@
+using System;
 using Ranorex.Core;
+using Ranorex.Libs;
+using Ranorex.Libs.LightInject;
 
 namespace Ranorex
 {
@@ -21,6 +24,16 @@ namespace Ranorex
         public static Bootstrapper SetupCore()
         {
             BaseServices.RegisterInLocator();
+            return instance;
+        }
+
+        /// <summary>
+        /// Registers the core's services, then the caller's own in the same locator.
+        /// </summary>
+        internal static Bootstrapper Setup(Action<IServiceRegistry> setup)
+        {
+            SetupCore();
+            setup(Services.Locator);
             return instance;
         }
     }

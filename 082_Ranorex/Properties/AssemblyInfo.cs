@@ -44,3 +44,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Sharpdevelop")]
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Controls")]
 [assembly: InternalsVisibleTo("Ranorex.TestSuiteRunner")]
+[assembly: InternalsVisibleTo("Ranorex.Bootstrapper")]

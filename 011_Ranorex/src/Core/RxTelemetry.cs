@@ -123,7 +123,10 @@ namespace Ranorex.Core
                     ContextMenu,
                     ContextMenuFromHere,
                     ClickControl,
-                    Button
+                    Button,
+                    MainMenu,
+                    RunButtonClicked,
+                    TestSuite
                 }
 
                 public enum Type
@@ -137,7 +140,8 @@ namespace Ranorex.Core
                     Play,
                     ScriptTest,
                     Replay,
-                    BeginLocal
+                    BeginLocal,
+                    ModuleRun
                 }
 
                 public static Func<IEvent> Event(Type runWhat, bool runWithDebugger, Trigger trigger)
@@ -209,6 +213,10 @@ namespace Ranorex.Core
                     TestSuiteButtonNew,
                     TestSuiteContextMenu,
                     StudioToolBar,
+                    Button,
+                    ContextMenu,
+                    MainMenu,
+                    ProjectContextMenu,
                 }
 
                 public enum Type
@@ -219,6 +227,9 @@ namespace Ranorex.Core
                     UserCodeCollection,
                     ExistingModule,
                     TestSuite,
+                    Module,
+                    Recording,
+                    UserCode,
                 }
 
                 public static Func<IEvent> Event(Type type, Trigger trigger)

@@ -44,7 +44,7 @@ namespace Ranorex.Addins {
 			itemRecorder.ShowNewOpenSave = false;
 			itemRecorder.RepositoryEditor.ShowInternExternButton = true;
 			
-			itemRecorder.HostMode = HostMode.IDEEmbedded;
+			itemRecorder.HostMode = HostMode.StudioWithProject;
 			itemRecorder.RepositoryEditor.UseLinkRepoExtern = true;
 			
 			#region ItemRecorder Event-Handler
@@ -303,7 +303,7 @@ namespace Ranorex.Addins {
             // 
             this.repositoryEditor.BackColor = System.Drawing.SystemColors.Window;
             resources.ApplyResources(this.repositoryEditor, "repositoryEditor");
-            this.repositoryEditor.HostMode = Ranorex.Controls.HostMode.IDEEmbedded;
+            this.repositoryEditor.HostMode = Ranorex.Controls.HostMode.StudioWithProject;
             this.repositoryEditor.InstantTrackingEnabled = false;
             this.repositoryEditor.IsDetailGridVisible = false;
             this.repositoryEditor.IsReadOnly = false;
@@ -318,7 +318,7 @@ namespace Ranorex.Addins {
             // 
             this.itemRecorder.BackColor = System.Drawing.SystemColors.Window;
             resources.ApplyResources(this.itemRecorder, "itemRecorder");
-            this.itemRecorder.HostMode = Ranorex.Controls.HostMode.IDEEmbedded;
+            this.itemRecorder.HostMode = Ranorex.Controls.HostMode.StudioWithProject;
             this.itemRecorder.IsReadOnly = false;
             this.itemRecorder.Name = "itemRecorder";
             this.itemRecorder.RecordReplayEnabled = true;

@@ -166,7 +166,7 @@ namespace Ranorex.Sharpdevelop
 						xmlDoc = ((RecorderPrimaryViewContent)this).RecordTable.ToXmlDoc();
 					else
 						xmlDoc = Repository.ToXmlDoc();
-					xmlDoc.Write(stream, Ranorex.Libs.Xml.XmlFormattingMode.Indent);
+					xmlDoc.Write(stream, Ranorex.Libs.Xml.XmlFormattingMode.Multiline);
 				}
 				else
 				{
@@ -388,7 +388,7 @@ namespace Ranorex.Sharpdevelop
 		{
 			if (RepositoryEditor != null && !DisposedOrDisposing)
 			{
-				RepositoryEditor.HostMode = (AllFilesHaveProject) ? HostMode.VisualStudio : HostMode.Rox;
+				RepositoryEditor.HostMode = (AllFilesHaveProject) ? HostMode.StudioWithProject : HostMode.StudioWithoutProject;
 			}
 		}
 

@@ -125,7 +125,7 @@ namespace Ranorex.Sharpdevelop
         /// </summary>
         /// <param name="pi">Project item.</param>
         /// <returns></returns>
-        public static bool IsRecFpi(ProjectItem pi)
+        public static bool IsRecFpi(this ProjectItem pi)
         {
             var fpi = pi as FileProjectItem;
 
@@ -137,7 +137,7 @@ namespace Ranorex.Sharpdevelop
         /// </summary>
         /// <param name="pi">Project item.</param>
         /// <returns></returns>
-        public static bool IsRecCodeOrRepCodeFpi(ProjectItem pi)
+        public static bool IsRecCodeOrRepCodeFpi(this ProjectItem pi)
         {
             var fpi = pi as FileProjectItem;
 
@@ -149,7 +149,7 @@ namespace Ranorex.Sharpdevelop
         /// </summary>
         /// <param name="pi">Project item.</param>
         /// <returns></returns>
-        public static bool IsRepoFpi(ProjectItem pi)
+        public static bool IsRepoFpi(this ProjectItem pi)
         {
             var fpi = pi as FileProjectItem;
 
@@ -189,7 +189,7 @@ namespace Ranorex.Sharpdevelop
         /// </summary>
         /// <param name="projectItem">Project item.</param>
         /// <returns></returns>
-        public static bool IsRecOrRepoFpi(ProjectItem projectItem)
+        public static bool IsRecOrRepoFpi(this ProjectItem projectItem)
         {
             var fileProjectItem = projectItem as FileProjectItem;
             return IsRecFpi(fileProjectItem) || IsRepoFpi(fileProjectItem);
@@ -205,7 +205,7 @@ namespace Ranorex.Sharpdevelop
         /// <param name="p">Project.</param>
         /// <param name="repoId">Repository ID.</param>
         /// <returns></returns>
-        public static FileProjectItem FindRepoFpiByRepoId(IProject p, string repoId)
+        public static FileProjectItem FindRepoFpiByRepoId(this IProject p, string repoId)
         {
             return repoId != null
                 ? FindFpi(p.Items.ToList(), (pItem) => IsRepoFpi(pItem)
@@ -219,7 +219,7 @@ namespace Ranorex.Sharpdevelop
         /// <param name="p">Project.</param>
         /// <param name="repoRootId">Repository root ID.</param>
         /// <returns></returns>
-        public static FileProjectItem FindRepoFpiByRepoRootId(IProject p, string repoRootId)
+        public static FileProjectItem FindRepoFpiByRepoRootId(this IProject p, string repoRootId)
         {
             return repoRootId != null
                 ? FindFpi(p.Items.ToList(), (pItem) => IsRepoFpi(pItem)
@@ -305,7 +305,7 @@ namespace Ranorex.Sharpdevelop
         /// </summary>
         /// <param name="pi">Project item.</param>
         /// <returns></returns>
-        internal static bool IsRecUserCodeFpi(ProjectItem pi)
+        internal static bool IsRecUserCodeFpi(this ProjectItem pi)
         {
             var fpi = pi as FileProjectItem;
 
@@ -339,7 +339,7 @@ namespace Ranorex.Sharpdevelop
             return FindAllFpis(project, IsRecFpi);
         }
 
-        internal static List<FileProjectItem> FindAllUnBoundRecFpis(IProject project)
+        internal static List<FileProjectItem> FindAllUnBoundRecFpis(this IProject project)
         {
             return FindAllFpis(project, IsUnBoundRecFpi);
         }
@@ -359,7 +359,7 @@ namespace Ranorex.Sharpdevelop
             return FindAllFpis(IsRepoCodeFpi);
         }
 
-        internal static List<FileProjectItem> FindAllRepoFpis(IProject project)
+        internal static List<FileProjectItem> FindAllRepoFpis(this IProject project)
         {
             return FindAllFpis(project, IsRepoFpi);
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using ICSharpCode.SharpDevelop;
 using ICSharpCode.SharpDevelop.Dom;
@@ -14,6 +15,7 @@ using Ranorex.Core.Repository;
 using Ranorex.Core;
 using Ranorex.Core.Testing;
 using Ranorex.Libs;
+using Ranorex.Libs.Domain;
 using Ranorex.Controls;
 
 namespace Ranorex.Sharpdevelop
@@ -23,6 +25,12 @@ namespace Ranorex.Sharpdevelop
 		public static ProjectData ToData(this IProject p)
 		{
 			return new ProjectData(p.Name, p.Directory, p.AssemblyName);
+		}
+
+		/// <summary>The test suite files of the project.</summary>
+		public static IList<FileProjectItem> GetTestSuites(this IProject project)
+		{
+			return ProjectUtil.GetFileProjectItemsByExtension(new CaseInsensitiveString("." + FileExtensions.TestSuiteExtension), project);
 		}
 	} 
 }

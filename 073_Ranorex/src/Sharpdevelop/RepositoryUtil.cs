@@ -1019,8 +1019,8 @@ namespace Ranorex.Sharpdevelop
 				return false;
 			}
 
-			var targetHashcode = targetRepo.RootFolder.GetXmlNode(new XmlNode(XmlNodeType.Element, "repository"), false, RefScreenshotStoreMode.IncludeReferencedOnly).ToXmlString(XmlFormattingMode.NoPrettyPrint).GetHashCode();
-			var sourceHashcode = sourceRepo.RootFolder.GetXmlNode(new XmlNode(XmlNodeType.Element, "repository"), false, RefScreenshotStoreMode.IncludeReferencedOnly).ToXmlString(XmlFormattingMode.NoPrettyPrint).GetHashCode();
+			var targetHashcode = targetRepo.RootFolder.GetXmlNode(new XmlNode(XmlNodeType.Element, "repository"), false, RefScreenshotStoreMode.Include).ToXmlString(XmlFormattingMode.None).GetHashCode();
+			var sourceHashcode = sourceRepo.RootFolder.GetXmlNode(new XmlNode(XmlNodeType.Element, "repository"), false, RefScreenshotStoreMode.Include).ToXmlString(XmlFormattingMode.None).GetHashCode();
 
 			return !(targetHashcode == sourceHashcode);
 		}

@@ -28,6 +28,7 @@ using ICSharpCode.SharpDevelop.Editor.Search;
 using System.Drawing;
 
 using StringTools = Ranorex.Core.StringTools;
+using TestSuiteUtil = Ranorex.Controls.TestSuiteUtil;
 using Ranorex.Core.Reporting;
 using Ranorex.Common;
 using Ranorex.Common.Types;

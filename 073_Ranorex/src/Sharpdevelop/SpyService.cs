@@ -245,7 +245,7 @@ namespace Ranorex.Sharpdevelop
 
         static void AddFilterLeafItems(RepositoryEditor repositoryEditor) {
             try {
-                var xml = repositoryEditor.Repository.ToXmlDoc(true, RefScreenshotStoreMode.Embedded, false);
+                var xml = repositoryEditor.Repository.ToXmlDoc(true, RefScreenshotStoreMode.IncludeUnflushed, false);
                 var repositoryFile = repositoryEditor.Repository.FileName;
                 using (var adder = new AsynchAddFilterListItemsDialog(repositoryEditor, elementTree)) {
                     if (adder.ShowDialog(WorkbenchSingleton.MainWin32Window) == DialogResult.Abort && xml != null) {
@@ -319,7 +319,7 @@ namespace Ranorex.Sharpdevelop
         {
             if(info != null && repositoryEditor != null)
             {
-                var xml = repositoryEditor.Repository.ToXmlDoc(true, RefScreenshotStoreMode.Embedded, false);
+                var xml = repositoryEditor.Repository.ToXmlDoc(true, RefScreenshotStoreMode.IncludeUnflushed, false);
                 var repositoryFile = repositoryEditor.Repository.FileName;
                 using (var model = new AsynchDropElementsDialog(repositoryEditor, info, elementTree))
                 {

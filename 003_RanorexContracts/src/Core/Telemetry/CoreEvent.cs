@@ -24,6 +24,7 @@ namespace Ranorex.Contracts.Core.Telemetry
         RanorexXPath,
         RemoteAgent,
         RuntimeAnalyticTools,
+        SpyModuleDataChanged,
         TestRailIntegration,
         VideoReporting,
         WebDriverIntegration,

@@ -13,6 +13,10 @@ namespace Ranorex.Core.Telemetry
     /// <summary>
     /// A released tool; sent as in the default case
     /// </summary>
-    Release
+    Release,
+    /// <summary>
+    /// The studio (its IDE add-in); sent as in the default case
+    /// </summary>
+    Team
   }
 }

@@ -26,6 +26,9 @@ namespace Ranorex.Core.Testing
 
         FlatEntryListByIdManager ITestSuiteEntryRootInternal.EntryManager { get; } = new FlatEntryListByIdManager();
 
+        /// <summary> The id registry, for the IDE add-in. </summary>
+        internal FlatEntryListByIdManager EntryManager => Impl.EntryManager;
+
         #endregion ITestSuiteEntryRootInternal Members
 
         public int CapturedChangeStateHash { get; set; }

@@ -15,5 +15,9 @@ namespace Ranorex.Core.Testing
     UserCode,
     /// <summary>Module type Group Module.</summary>
     Group,
+    /// <summary>Module of a class defined outside the solution's projects (a referenced assembly).</summary>
+    ExternalDefined,
+    /// <summary>Recording module whose recording is detached from its code.</summary>
+    DetachedRecorderModule,
   }
 }

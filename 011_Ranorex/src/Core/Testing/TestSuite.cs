@@ -295,6 +295,10 @@ namespace Ranorex.Core.Testing
     [Browsable(false)]
     FlatEntryListByIdManager ITestSuiteEntryRootInternal.EntryManager { get; } = new FlatEntryListByIdManager();
 
+    /// <summary> The id registry, for the IDE add-in. </summary>
+    [Browsable(false)]
+    internal FlatEntryListByIdManager EntryManager => Impl.EntryManager;
+
     #endregion
 
     /// <summary>
