@@ -34,7 +34,7 @@ namespace Ranorex.Addins
                                                         out SnippetReplaceableTextElement variableUserCodeMethodName)
         {
             variableUserCodeMethodName = new SnippetReplaceableTextElement { Text = "Test" };
-            if (language == CodeGenLanguage.CS)
+            if (language == CodeGenLanguage.CSharp)
             {
                 var header = StringParser.Parse(
 @"

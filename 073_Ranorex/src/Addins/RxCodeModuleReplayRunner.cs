@@ -147,7 +147,7 @@ namespace Ranorex.Addins
             // the .Runner.exe is compiled into the debug or release directory of the test suite
             targetExeName = Path.Combine(projectPath, targetExeName);
             var logFile = Path.Combine(projectPath, ReportSettings.Defaults.ReportDirectoryNameNew,
-                $"{baseFilename}_{StringTools2.GetFileTimeStampSuffix(DateTime.Now)}.{FileExtensions.ReportExtension}");
+                $"{baseFilename}_{StringTools2.GetFileTimeStampSuffix(System.DateTime.Now)}.{FileExtensions.ReportExtension}");
             var inferredBitness = ProjectUtil.GetTargetPlatform((CompilableProject)project);
             Platform = inferredBitness;
 

@@ -204,7 +204,7 @@ namespace Ranorex.Addins
 
             var exportFilename = Path.Combine(Path.GetDirectoryName(exe),
                 ReportSettings.Defaults.ReportDirectoryNameNew,
-                $"{Path.GetFileNameWithoutExtension(RecordTable.FileName)}_{StringTools2.GetFileTimeStampSuffix(DateTime.Now)}." + FileExtensions.ReportExtension);
+                $"{Path.GetFileNameWithoutExtension(RecordTable.FileName)}_{StringTools2.GetFileTimeStampSuffix(System.DateTime.Now)}." + FileExtensions.ReportExtension);
 
             var platform = ProjectUtil.GetTargetPlatform((CompilableProject)project);
 

@@ -168,7 +168,7 @@ namespace Ranorex.Sharpdevelop
 			// One timestamp is shared by the primary entry and all its children, so later
 			// comparisons against write times are consistent across them. Files written after this
 			// moment compare as newer.
-			var ticks = DateTime.Now.ToFileTimeUtc();
+			var ticks = System.DateTime.Now.ToFileTimeUtc();
 			UpdatePrimaryFileChangeInfo(info, ticks);
 			foreach (var codeFileInfo in info.CodeItems)
 			{

@@ -121,7 +121,7 @@ namespace Ranorex.Sharpdevelop
         {
             if (lang == CodeGenLanguage.CSharp)
                 (new CSharpIndentationStrategy(new TextEditorOptions(CodeEditorOptions.Instance))).Indent(new DocumentAccessor(doc), true);
-            else if (lang == CodeGenLanguage.VisualBasic)
+            else if (lang == CodeGenLanguage.VBNet)
                 (new VBNetFormattingStrategy()).IndentDocument(doc);
 
         }
@@ -227,7 +227,7 @@ namespace Ranorex.Sharpdevelop
                 case ".cs":
                     return CodeGenLanguage.CSharp;
                 case ".vb":
-                    return CodeGenLanguage.VisualBasic;
+                    return CodeGenLanguage.VBNet;
                 default:
                     throw new ArgumentException("Invalid file extention : '" + fileExt + "'");
             }
@@ -241,7 +241,7 @@ namespace Ranorex.Sharpdevelop
                 case "C#":
                     return CodeGenLanguage.CSharp;
                 case "VBNet":
-                    return CodeGenLanguage.VisualBasic;
+                    return CodeGenLanguage.VBNet;
                 default:
                     throw new ArgumentException("Invalid language string: '" + lang + "'");
             }
@@ -648,7 +648,7 @@ namespace Ranorex.Sharpdevelop
 
                     bool isCS = ((IProject)(method.DeclaringType.CompilationUnit.ProjectContent.Project)).Language == "C#";
 
-                    var provider = StringTools.GetCodeProvider(isCS ? Core.CodeGenLanguage.CSharp : Core.CodeGenLanguage.VisualBasic);
+                    var provider = StringTools.GetCodeProvider(isCS ? Core.CodeGenLanguage.CSharp : Core.CodeGenLanguage.VBNet);
 
                     for (int i = 0; i < newMethodInfo.Arguments.Count; i++)
                     {

@@ -9,7 +9,7 @@ using System.IO;
 
 namespace Ranorex.Sharpdevelop
 {
-    public class ResolveRepositoryReferenceDialog : Form
+    public class ResolveRepositoryReferenceDialog : System.Windows.Forms.Form
     {
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanelMain;
