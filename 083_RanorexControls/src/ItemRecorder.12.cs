@@ -520,6 +520,11 @@ namespace Ranorex.Controls
 		/// </summary>
 		public delegate ItemRecorder GetActiveInstanceHandler();
 
+		/// <summary>
+		/// Asks the host (the IDE's recording view) for the item recorder of the active recording.
+		/// </summary>
+		public static event GetActiveInstanceHandler GetActiveInstance;
+
 		#endregion
 
 		private struct EditorControlInfo

@@ -163,12 +163,44 @@ namespace Ranorex.Controls
         public bool SelectNode(CaseInsensitiveString refId)
         {
             var node = GetNodeByGuid(refId);
-            var treeNode = node == null ? null : tvTestModuleBrowser.FindNodeByTag(node);
+            return Select(node == null ? null : tvTestModuleBrowser.FindNodeByTag(node), false);
+        }
+
+        /// <summary>Selects the tree node of the module browser node (or, after a refresh, of the node with its id).</summary>
+        public bool SelectNode(ModuleBrowserNode node, bool addToSelection)
+        {
+            var treeNode = tvTestModuleBrowser.FindNodeByTag(node)
+                ?? (node.RefId != null ? tvTestModuleBrowser.FindNodeByTag(GetNodeByGuid(node.RefId)) : null);
+            return Select(treeNode, addToSelection);
+        }
+
+        /// <summary>Selects the node with the id below the given tree node.</summary>
+        public bool SelectNode(TreeNodeAdv parent, CaseInsensitiveString refId, bool addToSelection)
+        {
+            var treeNode = Descendants(parent).FirstOrDefault(n => (n.Tag as ModuleBrowserNode)?.RefId == refId);
+            return Select(treeNode, addToSelection);
+        }
+
+        private bool Select(TreeNodeAdv treeNode, bool addToSelection)
+        {
             if (treeNode == null)
                 return false;
-            tvTestModuleBrowser.SelectedNode = treeNode;
+            if (addToSelection)
+                treeNode.IsSelected = true;
+            else
+                tvTestModuleBrowser.SelectedNode = treeNode;
             tvTestModuleBrowser.EnsureVisible(treeNode);
             return true;
+        }
+
+        private static IEnumerable<TreeNodeAdv> Descendants(TreeNodeAdv node)
+        {
+            foreach (var child in node.Children)
+            {
+                yield return child;
+                foreach (var descendant in Descendants(child))
+                    yield return descendant;
+            }
         }
 
         public ModuleBrowserNode GetNodeByGuid(CaseInsensitiveString refId)

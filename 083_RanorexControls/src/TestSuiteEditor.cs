@@ -485,7 +485,7 @@ namespace Ranorex.Controls
 			return this.LoadTestSuiteFromFile(fileName, (Stream)null, catchErrors);
 		}
 
-		public bool LoadTestSuiteFromFile(string fileName, Stream stream, bool catchErrors)
+		public bool LoadTestSuiteFromFile(string fileName, Stream stream, bool catchErrors = true)
 		{
 			try
 			{

@@ -558,6 +558,7 @@ namespace Ranorex.Core
             public CaseInsensitiveString UseAppFolderCacheKey { get; } = "repository.useappfoldercache";
             public CaseInsensitiveString RepositoryVariableStoredActionKey { get; } = "repository.variables.actions.flags";
             public CaseInsensitiveString AutoGenerateFoldersKey { get; } = "repository.autogeneratefolders";
+            public CaseInsensitiveString RefScreenshotStoreModeKey { get; } = "repository.refscreenshotstoremode";
             public string GeneratedCodeNamespace { get => Get<string>(GeneratedCodeNamespaceKey); set => Set(GeneratedCodeNamespaceKey, value); }
             public string GeneratedCodeClassName { get => Get<string>(GeneratedCodeClassNameKey); set => Set(GeneratedCodeClassNameKey, value); }
             public CodeGenLanguage GeneratedCodeLanguage { get => Get<CodeGenLanguage>(GeneratedCodeLanguageKey); set => Set(GeneratedCodeLanguageKey, value); }
@@ -567,6 +568,7 @@ namespace Ranorex.Core
             public bool UseAppFolderCache { get => Get<bool>(UseAppFolderCacheKey); set => Set(UseAppFolderCacheKey, value); }
             public RepositoryVariableDefaultAction RepositoryVariableStoredAction { get => Get<RepositoryVariableDefaultAction>(RepositoryVariableStoredActionKey); set => Set(RepositoryVariableStoredActionKey, value); }
             public bool AutoGenerateFolders { get => Get<bool>(AutoGenerateFoldersKey); set => Set(AutoGenerateFoldersKey, value); }
+            public Ranorex.Core.Repository.RefScreenshotStoreMode RefScreenshotStoreMode { get => Get<Ranorex.Core.Repository.RefScreenshotStoreMode>(RefScreenshotStoreModeKey); set => Set(RefScreenshotStoreModeKey, value); }
         }
 
         public sealed class RxPathConfig : Section

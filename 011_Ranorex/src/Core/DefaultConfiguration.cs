@@ -504,6 +504,10 @@ namespace Ranorex.Core
 				configuration.Repository.AutoGenerateFoldersKey,
 				true,
 				false));
+			configuration.AddConfigParam(new Configuration.ConfigurationParam(
+				configuration.Repository.RefScreenshotStoreModeKey,
+				Ranorex.Core.Repository.RefScreenshotStoreMode.IncludeUnflushed,
+				false));
 			// Literal keys are not checked by the compiler. A typo creates a separate key instead
 			// of failing the build, and nothing else in this method refers to these column keys.
 			// The widths are boxed as plain int.

@@ -367,7 +367,7 @@ namespace Ranorex.Addins
         {
             WorkbenchSingleton.WorkbenchCreated -= OneTimeRegistrations;
             DebuggerService.RunWithDebuggerChanged += RaiseRunWithDebuggerChanged;
-            Keyboard.AddLostKeyboardFocusHandler(WorkbenchSingleton.MainWindow, RaiseKeyboardFocusChanged);
+            System.Windows.Input.Keyboard.AddLostKeyboardFocusHandler(WorkbenchSingleton.MainWindow, RaiseKeyboardFocusChanged);
         }
 
         private void RaiseKeyboardFocusChanged(object sender, EventArgs args)

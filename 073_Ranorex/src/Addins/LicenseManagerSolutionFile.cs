@@ -171,7 +171,7 @@ namespace Ranorex.Addins
 
         private Opt<string[]> GetLocalLicenseServer(bool skipSubscriptionLicenseKey = false)
         {
-            return RanorexPathService.CreateDefault().TryGetExistingFilePath(RanorexFile.RanorexLicense).Map((string p) => GetServer(fs, AbsoluteFilePath.FromString(p), skipSubscriptionLicenseKey))
+            return RanorexPathService.CreateDefault().TryGetExistingFilePath(RanorexFile.RanorexLicenseFile).Map((string p) => GetServer(fs, AbsoluteFilePath.FromString(p), skipSubscriptionLicenseKey))
                 .UnwrapOr(Opt<string[]>.None);
         }
 

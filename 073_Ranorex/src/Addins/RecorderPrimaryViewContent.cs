@@ -498,7 +498,7 @@ namespace Ranorex.Addins
 
         private void RepositorySelectionMenuItem_Click(object sender, EventArgs e)
         {
-            Client.Track(Events.SwitchAssignedRepository.Event(Events.SwitchAssignedRepository.Trigger.ExistingRepositorySelection));
+            Client.Track(Events.SwitchAssignedRepository.Event(Events.SwitchAssignedRepository.Trigger.SwitchToExisting));
             var fpi = ((ToolStripMenuItem) sender).Tag as FileProjectItem;
             if (fpi != null)
                 SetNewRepository(fpi);

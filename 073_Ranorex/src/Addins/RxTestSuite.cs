@@ -16,6 +16,8 @@ using ICSharpCode.Core;
 using Ranorex.Common.Extensions;
 using Ranorex.Libs.Linq;
 using static Ranorex.Core.RxTelemetry;
+using Ranorex.Core;
+using TestSuiteUtil = Ranorex.Controls.TestSuiteUtil;
 
 namespace Ranorex.Addins
 {
@@ -698,7 +700,7 @@ namespace Ranorex.Addins
             AddNewModuleGroup(insertionInfo);
         }
 
-        private void ImageButtonPlay_MouseClick(object sender, MouseEventArgs e)
+        private void ImageButtonPlay_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {

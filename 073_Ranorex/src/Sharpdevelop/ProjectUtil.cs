@@ -666,7 +666,7 @@ namespace Ranorex.Sharpdevelop
             return icon;
         }
 
-        public static ReferenceProjectItem CreateReferenceItem(IProject project, IProject referenceTo, string fileName)
+        public static ReferenceProjectItem CreateReferenceItem(IProject project, IProject referenceTo, string fileName = null)
         {
             ReferenceProjectItem item = null;
             if (referenceTo != null)

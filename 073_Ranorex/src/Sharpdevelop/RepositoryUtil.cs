@@ -1019,8 +1019,8 @@ namespace Ranorex.Sharpdevelop
 				return false;
 			}
 
-			var targetHashcode = targetRepo.RootFolder.GetXmlNode(new XmlNode(XmlNodeType.Element, "repository"), false, RefScreenshotStoreMode.Include).ToXmlString(XmlFormattingMode.None).GetHashCode();
-			var sourceHashcode = sourceRepo.RootFolder.GetXmlNode(new XmlNode(XmlNodeType.Element, "repository"), false, RefScreenshotStoreMode.Include).ToXmlString(XmlFormattingMode.None).GetHashCode();
+			var targetHashcode = targetRepo.RootFolder.GetXmlNode(new XmlNode(XmlNodeType.Element, "repository", null), false, RefScreenshotStoreMode.Include).ToXmlString(XmlFormattingMode.None).GetHashCode();
+			var sourceHashcode = sourceRepo.RootFolder.GetXmlNode(new XmlNode(XmlNodeType.Element, "repository", null), false, RefScreenshotStoreMode.Include).ToXmlString(XmlFormattingMode.None).GetHashCode();
 
 			return !(targetHashcode == sourceHashcode);
 		}
@@ -1163,7 +1163,7 @@ namespace Ranorex.Sharpdevelop
 		/// </summary>
 		/// <param name="resolveResult">The resolve result.</param>
 		/// <returns></returns>
-		internal static void OpenRepositoryView(ResolveResult resolveResult)
+		internal static void OpenRepositoryView(ICSharpCode.SharpDevelop.Dom.ResolveResult resolveResult)
 		{
 			var repoMemberResolveResult = resolveResult as MemberResolveResult;
 			if (repoMemberResolveResult != null)

@@ -691,6 +691,19 @@ namespace Ranorex.Sharpdevelop
         {
             UpdateTestingView(testingOwner, reload, false, false);
         }
+
+        /// <summary>
+        /// Updates the views of the testing owner; <paramref name="reScanModules"/> reads the module names anew,
+        /// <paramref name="updateReferencedAssemblies"/> writes the file even where it is open (its references changed).
+        /// </summary>
+        public static void UpdateTestingView(ITestSuiteEntryRoot testingOwner, bool forceUpdate = false, bool saveTestModuleIfModified = true,
+            bool reScanModules = false, bool updateReferencedAssemblies = false)
+        {
+            if (reScanModules)
+                UpdateTestModuleNames(testingOwner);
+
+            UpdateTestingView(testingOwner, forceUpdate, saveTestModuleIfModified, updateReferencedAssemblies);
+        }
         public static void UpdateTestingView(ITestSuiteEntryRoot testingOwner, bool reload, bool setViewIsDirty, bool forceWriteToFile = false)
         {
             if (forceWriteToFile || !FileService.IsOpened(testingOwner.FileName))
@@ -2036,7 +2049,7 @@ namespace Ranorex.Sharpdevelop
                                 var propNode = TestModuleBrowser.AddProperty(
                                     mg, data.Key.Name.ToString(), data.Key.Id);
 
-                                propNode.Image = RxModuleBrowser.PropertiesIcon;
+                                propNode.Image = SharpDevelopHelper.PropertiesIcon;
                                 propNode.FileName = moduleGroupTable.FileName;
                             }
 

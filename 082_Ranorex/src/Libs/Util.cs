@@ -339,7 +339,7 @@ namespace Ranorex.Libs {
 
     #region UpCaseFirst
     /// <summary>Return the input string with the first character converted to uppercase</summary>
-    public static string UpCaseFirst(string str) {
+    public static string UpCaseFirst(this string str) {
       return str.Length == 0 ?
         str : str.Substring(0, 1).ToUpperInvariant() + str.Substring(1);
     }

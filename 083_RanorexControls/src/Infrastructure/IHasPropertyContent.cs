@@ -10,5 +10,7 @@ namespace Ranorex.Controls.Infrastructure
         object[] SelectedObjects { get; }
 
         event Action SelectedObjectsChanged;
+
+        void OnPropertyValueChanged(System.Windows.Forms.PropertyValueChangedEventArgs e);
     }
 }

@@ -77,7 +77,7 @@ namespace Ranorex.Core.Testing
 			=> findInProject(GetFile(project))
 				.OrElse(() => findInProject(GetLegacyFile(project)));
 
-		internal static bool HasTestSequence(ProjectData project, Func<string, bool> findInProject)
+		internal static bool HasTestSequence(this ProjectData project, Func<string, bool> findInProject)
 			=> findInProject(GetFile(project).Value)
 			|| findInProject(GetLegacyFile(project).Value);
 

@@ -122,6 +122,16 @@ namespace Ranorex.Core.WinApi
             return NativeMethods.ShowWindow(hWnd, (ShowWindowCommands)command);
         }
 
+        public enum ShowWindowCommand
+        {
+            SW_RESTORE = 9
+        }
+
+        public static bool ShowWindow(IntPtr hWnd, ShowWindowCommand command)
+        {
+            return ShowWindow(hWnd, (int)command);
+        }
+
         public static bool MoveWindow(IntPtr hWnd, int x, int y, int width, int height)
         {
             return NativeMethods.SetWindowPos(hWnd, IntPtr.Zero, x, y, width, height,
