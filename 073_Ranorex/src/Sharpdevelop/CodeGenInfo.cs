@@ -149,7 +149,7 @@ namespace Ranorex.Sharpdevelop
         internal UpdateRequiredResult IsCodeUpdateRequired()
         {
             PrimaryUpdateRequiredResult = PrimaryUpdateRequiredResult ?? 
-                codeGenTracker.IsUpdateRequiredForFileProjectItem(PrimaryFpi, PrimaryChangeStateHash);
+                codeGenTracker.IsUpdateRequiredForFileProjectItem(PrimaryFpi, PrimaryChangeStateHash, VersionCheckRequired);
             return PrimaryUpdateRequiredResult.Value;
         }
 

@@ -692,7 +692,7 @@ namespace Ranorex.Sharpdevelop
                 if (newRi != null)
                 {
                     var curIArgs = newRi as IArguments;
-                    var oldUcri = oldActions.FirstOrDefault(oldUcri => curIArgs.Arguments.Id == oldUcri.Arguments.Id);
+                    var oldUcri = oldActions.FirstOrDefault(oldUcri => curIArgs.Arguments.Id == ((IArguments)oldUcri).Arguments.Id);
                     var args = new UserCodeRecordItem.MethodChangedArgs(newRi.MethodInfo, oldUcri != null ? oldUcri.MethodInfo : null);
                     if (args.NewMethod != null && args.NewMethod != args.OldMethod)
                     {

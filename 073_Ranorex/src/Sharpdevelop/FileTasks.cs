@@ -259,7 +259,7 @@ namespace Ranorex.Sharpdevelop
         /// <param name="fileName">The file the entry belongs to.</param>
         /// <param name="msg">The error message.</param>
         /// <param name="ex">The corresponding Exception object.</param>
-        public static void AddFileError(string fileName, string msg, Exception ex)
+        public static void AddFileError(string fileName, string msg, Exception ex = null)
         {
             msg = string.Format(msg, fileName ?? string.Empty, ExceptionHelper.GetExceptionFullMessage(ex));
             Add(new FileErrorTask(fileName ?? string.Empty, msg, ex));

@@ -353,7 +353,7 @@ namespace Ranorex.Sharpdevelop
 
 				codeFileInfo.InitCode(RecordTableClone.CreateCodeWithClass(Language, SelectedIndices, true, Project.RootNamespace));
 
-				if (IsCodeUpdateRequired(codeFileInfo) != CodeGenInfo.UpdateRequiredResult.No)
+				if (IsCodeUpdateRequired(codeFileInfo) != UpdateRequiredResult.No)
 					codeFileInfo.Code = CodeGenUtil.UpdateIndent(codeFileInfo.Code);
 
 				if (propNameChangedEventHandler != null)
@@ -573,7 +573,7 @@ namespace Ranorex.Sharpdevelop
 				{
 					codeFileInfo.InitCode(RecordTableClone.Repository.CreateCodeWithClass(Language, false, true, Project.RootNamespace));
 
-					if (IsCodeUpdateRequired(codeFileInfo) != CodeGenInfo.UpdateRequiredResult.No)
+					if (IsCodeUpdateRequired(codeFileInfo) != UpdateRequiredResult.No)
 						codeFileInfo.Code = CodeGenUtil.UpdateIndent(codeFileInfo.Code);
 
 					UpDateRepoItemNames(RecordTableClone.Repository);

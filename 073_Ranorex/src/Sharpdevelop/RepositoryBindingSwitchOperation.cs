@@ -97,7 +97,7 @@ namespace Ranorex.Sharpdevelop
 		{
 			if ( WorkbenchSingleton.InvokeRequired )
 			{
-				throw new Ranorex.Core.RanorexException ( "RepositoryBindingSwitchOperation is only valid from the main thread." );
+				throw new Ranorex.RanorexException ( "RepositoryBindingSwitchOperation is only valid from the main thread." );
 			}
 
 			if ( view == null || view.DisposedOrDisposing )
@@ -122,7 +122,7 @@ namespace Ranorex.Sharpdevelop
 			}
 			else if ( activeSwitchOperation != null )
 			{
-				throw new Ranorex.Core.RanorexException ( "Unable to start binding operation. The active binding operation can not be interrupted in its current state!" );
+				throw new Ranorex.RanorexException ( "Unable to start binding operation. The active binding operation can not be interrupted in its current state!" );
 			}
 
 			// make sure view and model are synchronized
@@ -312,11 +312,11 @@ namespace Ranorex.Sharpdevelop
 
 			// try to find existing fpi 
 			var resolvedRepoResult = RepoRefResolver.TryResolveForRepositoryFileName (
-				view: repoView.PrimaryFpi,
-				repoFileName: repoFileName,
-				changeDefaultRepository: false,
-				newRepoFpi: ref resolvedRepoFpi,
-				createTemp: true );
+				repoView.PrimaryFpi,
+				repoFileName,
+				false,
+				ref resolvedRepoFpi,
+				true );
 
 			if ( resolvedRepoResult == ResolveResult.OK )
 			{
@@ -393,7 +393,7 @@ namespace Ranorex.Sharpdevelop
 
 			// rollback
 			repoView.PrimaryFpi.DependentUponID = rollBackDependentUponID;
-			RepoRefResolver.TryResolve ( repoView.PrimaryFpi, changeDefaultRepository : false );
+			RepoRefResolver.TryResolve ( repoView.PrimaryFpi, false );
 			
 			DoNextStep ( OnFinished );
 			repoView.PrimaryFile.ReloadFromDisk();
@@ -450,7 +450,7 @@ namespace Ranorex.Sharpdevelop
 			if ( newRepoFpi != null )
 			{
 				repoView.WorkbenchWindow.SelectWindow();
-				return repoView.RepositoryEditor.SwitchToRepository ( fileName : newRepoFpi.FileName );
+				return repoView.RepositoryEditor.SwitchToRepository ( newRepoFpi.FileName );
 			}
 			return false;
 		}

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Ranorex.Common.Extensions;
 using SharpdevelopTasks = ICSharpCode.SharpDevelop.TaskService;
 using ProjectService = ICSharpCode.SharpDevelop.Project.ProjectService;
 using FileProjectItem = ICSharpCode.SharpDevelop.Project.FileProjectItem;

@@ -616,7 +616,35 @@ namespace Ranorex.Core.Recorder
         /// <summary>Deep-clones the recording; the clone shares the repository.</summary>
         public object Clone()
         {
-            return CreateFromXmlNode(ToXmlDoc(), FileName, this);
+            var clone = CreateFromXmlNode(ToXmlDoc(), FileName, this);
+            clone.IsClone = true;
+            return clone;
+        }
+
+        /// <summary>Deep-clones the recording; the clone uses <paramref name="repository"/>.</summary>
+        public object Clone(ElementRepository repository)
+        {
+            var clone = (RecordTable)Clone();
+            clone.Repository = repository;
+            return clone;
+        }
+
+        /// <summary>Gets whether this recording was created by <see cref="Clone()"/>.</summary>
+        public bool IsClone { get; private set; }
+
+        /// <summary>Gets the hash captured when the recording was loaded or saved; <see cref="IsDirty"/> compares with it.</summary>
+        public long CapturedChangeStateHash => capturedChangeStateHash;
+
+        /// <summary>Gives the recording a new id (e.g. for a copied recording file).</summary>
+        public void SetNewId(Guid id)
+        {
+            Id = id;
+        }
+
+        /// <summary>Reads the product version a recording file was saved with, without loading it.</summary>
+        public static string ResolveVersion(string recordTableFilename)
+        {
+            return XmlTools.PreviewXmlAttribute(recordTableFilename, new PreviewXmlData(XmlNodeName, XmlAttributeNames.RxVersionAttributeName));
         }
 
         /// <summary>Stores the hash of the recording's data; <see cref="IsDirty"/> compares with it.</summary>
