@@ -46,7 +46,7 @@ internal class RecAndRepoRenameMonitor : AbstractCommand
 		ProjectService.SolutionClosed += ProjectService_SolutionClosed;
 	}
 
-	internal static void SetNewClassName(string fileName, string oldClassName, string newClassName, bool allowBehindFiles)
+	internal static void SetNewClassName(string fileName, string oldClassName, string newClassName, bool allowBehindFiles = false)
 	{
 		FileProjectItem fileProjectItem = ProjectService.FindFile(fileName);
 		if (fileProjectItem is { })

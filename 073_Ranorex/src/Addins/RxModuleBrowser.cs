@@ -466,7 +466,7 @@ namespace Ranorex.Addins
 					}
 				}
 
-				if (CodeGenTracker.Instance.IsUpdateRequiredForFileProjectItem(fpi) != UpdateRequiredResult.No)
+				if (CodeGenTracker.Instance.IsUpdateRequiredForFileProjectItem(fpi, null, false) != UpdateRequiredResult.No)
 				{
 					EventHandler<CodeGenCompleteArgs> handler = null;
 					handler = delegate

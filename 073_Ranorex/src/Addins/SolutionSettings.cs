@@ -34,9 +34,9 @@ namespace Ranorex.Addins
         private static AbsoluteFilePath GetSolutionSettingsFilePath(Solution s)
         {
             AbsoluteDirPath arg = AbsoluteDirPath.FromString(s.Directory);
-            AbsoluteFilePath.Builder builder = AbsoluteFilePath.WithPath(arg);
-            FileName.Builder builder2 = FileName.WithName("Ranorex");
-            string solutionSettings = FileExtensions.SolutionSettings;
+            ISetFile builder = AbsoluteFilePath.WithPath(arg);
+            ISetExtension builder2 = FileName.WithName("Ranorex");
+            FileExtension solutionSettings = FileExtensions.SolutionSettings;
             return builder.AndFile(builder2.AndExtension(solutionSettings));
         }
 

@@ -1053,7 +1053,7 @@ namespace Ranorex.Sharpdevelop
 			var repo = GetOrOpenRepository(targetRepoFileName);
 			if (repo != null)
 			{
-				var repoCopy = ElementRepository.CreateFromXmlNode(repo.ToXmlDoc(true, GlobalDefaults.Repository.RefScreenshotStoreMode, false), true);
+				var repoCopy = ElementRepository.CreateFromXmlNode(repo.ToXmlDoc(true, GlobalDefaults.Repository.RefScreenshotStoreMode, false), true, null, null);
 				repoCopy.GeneratedCodeClassName = GlobalDefaults.Repository.GeneratedCodeClassName;
 
 				if (switchOperation != null)

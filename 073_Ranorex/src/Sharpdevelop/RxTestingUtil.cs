@@ -60,7 +60,7 @@ namespace Ranorex.Sharpdevelop
                 var testSuiteFileNames = new List<string>();
 
                 foreach (var fpi in ProjectUtil.GetFileProjectItemsByExtension(
-                                ("." + FileExtensions.TestSuiteExtension).ToCaseInsensitiveString()))
+                                (CaseInsensitiveString)("." + FileExtensions.TestSuiteExtension)))
                     testSuiteFileNames.Add(fpi.FileName);
 
                 return testSuiteFileNames;
@@ -682,7 +682,7 @@ namespace Ranorex.Sharpdevelop
                 return;
 
             if (moduleProperty != null)
-                itemRecorder.OpenVariableStoreEditorForm(moduleProperty.Text.ToCaseInsensitiveString());
+                itemRecorder.OpenVariableStoreEditorForm((CaseInsensitiveString)moduleProperty.Text);
             else
                 itemRecorder.OpenVariableStoreEditorForm(null);
         }
@@ -1155,7 +1155,7 @@ namespace Ranorex.Sharpdevelop
 
                             if (includeToFolderMap.TryGetValue(fullPath, out projectItem))
                             {
-                                refId = projectItem.IdGuid.ToCaseInsensitiveString();
+                                refId = (CaseInsensitiveString)projectItem.IdGuid;
                                 fileName = projectItem.FileName;
                             }
 
@@ -1656,7 +1656,7 @@ namespace Ranorex.Sharpdevelop
             string className;
             ICollection<CaseInsensitiveString> guids;
             if (RxModuleDomVisitor.ModuleGuidToClassNameMap.TryGetValue(moduleGuid, out className)
-                    && RxModuleDomVisitor.ClassNameToModuleGuidsMap.TryGetValue(className.ToCaseInsensitiveString(), out guids)
+                    && RxModuleDomVisitor.ClassNameToModuleGuidsMap.TryGetValue((CaseInsensitiveString)className, out guids)
                     && guids.Count > 1)
             {
                 return true;
@@ -1701,8 +1701,7 @@ namespace Ranorex.Sharpdevelop
                     && name == typeof(TestModuleAttribute).Name
                     && ImplementsITestModule(domClass))
                 {
-                    return (attribute.PositionalArguments[0] as string)
-                        .ToCaseInsensitiveString();
+                    return (CaseInsensitiveString)(attribute.PositionalArguments[0] as string);
                 }
             }
 
@@ -1987,7 +1986,7 @@ namespace Ranorex.Sharpdevelop
             if (moduleGroupTable.ModuleGroups.Count > 0
                 ||  TestModuleBrowser.ContainsModuleNode(
                         TestModuleBrowser.GetExistingNodeByGuid(
-                            moduleBrowser.RootNode, project.IdGuid.ToCaseInsensitiveString()) as ModuleBrowserProjectNode))
+                            moduleBrowser.RootNode, (CaseInsensitiveString)project.IdGuid) as ModuleBrowserProjectNode))
             {
                 ModuleBrowserFolderNode groupFolderNode, moduleFolderNode;
                 AddRootFolders(project, moduleBrowser,out groupFolderNode, out moduleFolderNode);
@@ -2120,12 +2119,12 @@ namespace Ranorex.Sharpdevelop
             }
 
             var projectNode = (ModuleBrowserProjectNode)
-                    TestModuleBrowser.GetExistingNodeByGuid(moduleBrowser.RootNode, project.IdGuid.ToCaseInsensitiveString());
+                    TestModuleBrowser.GetExistingNodeByGuid(moduleBrowser.RootNode, (CaseInsensitiveString)project.IdGuid);
 
             if (projectNode == null)
             {
                 projectNode = moduleBrowser.AddProjectNode(project.Name, project.IdGuid);
-                projectNode.RefId = project.IdGuid.ToCaseInsensitiveString();
+                projectNode.RefId = (CaseInsensitiveString)project.IdGuid;
                 projectNode.FileName = project.FileName;
                 projectNode.Image = ProjectUtil.GetProjectIcon(project);
             }
@@ -2193,7 +2192,7 @@ namespace Ranorex.Sharpdevelop
                 foreach (var data in modGroupVars)
                 {
                     var moduleGroupVar = 
-                            new ModuleVarItem(data.Name, data.Id.ToString().ToCaseInsensitiveString(),
+                            new ModuleVarItem(data.Name, (CaseInsensitiveString)data.Id.ToString(),
                             moduleGroupLeaf.Id, moduleGroupLeaf.Name, data.ModulePath, moduleGroupLeaf.DisplayedModulePath);
 
                     variables.Add(moduleGroupVar);
