@@ -20,6 +20,18 @@ namespace Ranorex.Core
         public const string TEST_EXEC_MONITOR_NAME = "TestExecMonitor.exe";
         public static readonly string SPY_LAUNCHER_NAME = AppNames.SpyExe;
 
+        /// <summary>Gets the start-up code template that replays a code module (C#).</summary>
+        public static string GetCodeModuleCSharpReplayTemplate()
+        {
+            return StringTools.SafeUtf8Encoding.GetString(CodeGeneration.CodeGen_CodeModule_Replay_CS);
+        }
+
+        /// <summary>Gets the start-up code template that replays a code module (VB.NET).</summary>
+        public static string GetCodeModuleVBReplayTemplate()
+        {
+            return StringTools.SafeUtf8Encoding.GetString(CodeGeneration.CodeGen_CodeModule_Replay_VB);
+        }
+
         /// <summary>Returns the capabilities of the element including its dynamic capability.</summary>
         public static IEnumerable<Capability> GetStaticAndDynamicCapabilities(Element element)
         {

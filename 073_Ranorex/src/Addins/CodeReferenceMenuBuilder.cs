@@ -58,11 +58,11 @@ public abstract class CodeReferenceMenuBuilder : IMenuItemBuilder, ISubmenuBuild
 
 	public ToolStripItem[] BuildSubmenu(Codon codon, object owner)
 	{
-		return BuildItems(codon, owner).OfType<MenuItem>().Select<MenuItem, ToolStripItem>(delegate(MenuItem i)
+		return BuildItems(codon, owner).OfType<System.Windows.Controls.MenuItem>().Select<System.Windows.Controls.MenuItem, ToolStripItem>(delegate(System.Windows.Controls.MenuItem i)
 		{
-			MenuItem wpfItem = i;
+			System.Windows.Controls.MenuItem wpfItem = i;
 			ToolStripMenuItem mi = new ToolStripMenuItem(wpfItem.Header as string);
-			mi.Click += (object sender, EventArgs e) => wpfItem.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+			mi.Click += (object sender, EventArgs e) => wpfItem.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.MenuItem.ClickEvent));
 			return mi;
 		}).ToArray();
 	}

@@ -164,7 +164,7 @@ namespace Ranorex.Addins
         private static void FileService_FileRenamed(object sender, FileRenameEventArgs e)
         {
             if( e.SourceFile == ProjectService.OpenSolution.FileName ) {
-                SharpDevelopHelper.RenamedRxSlnToSln(e);
+                SharpDevelopHelper.RenamedRxSlnToSln(e, null);
             }
         }
         private static void ProjectService_SolutionLoading(object sender, EventArgs e)
@@ -221,7 +221,7 @@ namespace Ranorex.Addins
                     // solution is being loaded (i.e., they will be handled later).
                     return;
                 }
-                if( RepositoryBindingSwitchOperation.GetState(addedFpi.FileName) == RepositoryBindingSwitchState.Idle ) {
+                if( RepositoryBindingSwitchOperation.GetState(addedFpi.FileName) == RepositoryBindingSwitchOperation.OperationState.None ) {
                     if( e.Reason == ProjectItemEventArgs.ReasonType.Added && !ValidateAddedFpi(addedFpi) ) {
                         return;
                     }
@@ -245,7 +245,7 @@ namespace Ranorex.Addins
                             }
                             if( RecRepoFpiChanges.Instance.MovedFpis.FindTargetByID(addedFpi.IdGuid) == null
                                 && CodeGenUtil.GetOpenViewContentWithRepository(addedFpi) == null
-                                && RepositoryBindingSwitchOperation.GetState(addedFpi.FileName) == RepositoryBindingSwitchState.Idle
+                                && RepositoryBindingSwitchOperation.GetState(addedFpi.FileName) == RepositoryBindingSwitchOperation.OperationState.None
                             ) {
                                 FileService.OpenFile(addedFpi.FileName);
                             }
@@ -400,7 +400,7 @@ namespace Ranorex.Addins
                                                               methodInfo?.Namespace ?? recordTable.GeneratedCodeNamespace, 
                                                               methodInfo?.Classname ?? recordTable.GeneratedCodeClassName, 
                                                               returnType, 
-                                                              e.UserCodeRecordItem.Arguments);
+                                                              ((IArguments)e.UserCodeRecordItem).Arguments);
                     IMethod method;
                     if (cacheContext.GetMethodInfoIMethodLookup().TryGetValue(newSignature, out method) && !method.IsAccessible(cacheContext.UserCodeClass, true)) {
                         throw new RanorexException("Invalid method name. " + newSignature + " is inaccessible due to its protection level.");

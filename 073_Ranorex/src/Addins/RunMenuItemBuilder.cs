@@ -45,7 +45,7 @@ namespace Ranorex.Addins
 				</ControlTemplate.Resources>";
 			template += @"<controls:TestSequenceConfigurationView/></ControlTemplate>";
 
-			var menu = new ContextMenu
+			var menu = new System.Windows.Controls.ContextMenu
 			{
 				Template = (ControlTemplate)XamlReader.Parse(template)
 			};

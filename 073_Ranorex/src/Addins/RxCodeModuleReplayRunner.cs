@@ -157,7 +157,7 @@ namespace Ranorex.Addins
             // build into actual project output directory. This is important, so a test in this VS project can reference module functions.
             // Otherwise, we would have to load the assembly at runtime, which would be quick and dirty.
             CompileReplayRunner(targetExeName, project.OutputAssemblyFullPath,
-                logFile, Language == CodeGenLanguage.VB && Configuration.Current.VbCodeGen.GenRootNamespace ? project.RootNamespace : null, out actualPlatform);
+                logFile, Language == CodeGenLanguage.VBNet && Configuration.Current.VbCodeGen.GenRootNamespace ? project.RootNamespace : null, out actualPlatform);
             // ensure all app.config custom sections are copied; so that some .Runner.exe executing environment can read the settings
             ReplayRunnerAttachDebuggerService.CopyStartUpAppConfig(targetExeName);
         }

@@ -213,7 +213,7 @@ namespace Ranorex.Addins
             Language = CodeGenUtil.MapLanguageToCodeGenLanguage(project.Language);
 
             CompileReplayRunner(exe, project.OutputAssemblyFullPath, exportFilename,
-                Language == CodeGenLanguage.VbNet &&
+                Language == CodeGenLanguage.VBNet &&
                 Core.Configuration.Current.VbCodeGen.GenRootNamespace
                     ? project.RootNamespace
                     : null, out actualPlatform);

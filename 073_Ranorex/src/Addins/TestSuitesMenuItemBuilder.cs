@@ -28,7 +28,7 @@ namespace Ranorex.Addins
 				if (project != null)
 				{
 					var itemName = System.IO.Path.GetFileNameWithoutExtension(testSuite.FileName);
-					var item = new MenuItem() {
+					var item = new System.Windows.Controls.MenuItem() {
 						Header = new TextBlock() { Text = itemName + " (" + project.Name + ")" },
 						Tag = testSuite.FileName,
 						IsChecked = openFile == testSuite.FileName,
@@ -44,7 +44,7 @@ namespace Ranorex.Addins
 
 		void OpenFile(object sender, RoutedEventArgs e)
 		{
-			FileService.OpenFile((string)((MenuItem)e.OriginalSource).Tag);
+			FileService.OpenFile((string)((System.Windows.Controls.MenuItem)e.OriginalSource).Tag);
 		}
 	}
 }

@@ -153,7 +153,7 @@ namespace Ranorex.Sharpdevelop
 
         void radioButtonResolve_CheckedChanged (object sender, EventArgs e)
         {
-            var rb = (RadioButton) sender;
+            var rb = (System.Windows.Forms.RadioButton) sender;
             // CheckedChanged fires for the button losing the check as well, so only the checked
             // one sets the selection; the combo box state is recomputed on every event.
             if(rb.Checked) {
@@ -182,7 +182,7 @@ namespace Ranorex.Sharpdevelop
         }
 
         /// <summary>Transforms the selection into a corresponding radio button. Does not reset the checked state.</summary>
-        RadioButton SelectionToRadioButton (ResolveSelectionType selection)
+        System.Windows.Forms.RadioButton SelectionToRadioButton (ResolveSelectionType selection)
         {
             // MergeRepository and None map to null, so such a default leaves every button
             // unchecked and OK disabled.

@@ -137,7 +137,7 @@ namespace Ranorex.Sharpdevelop
 
                                 treeElementInfoModuleNode.FileName = GetFileName(classContent);
                                 UpdateTreeNodeRecorder.Instance.Attach(treeElementInfoModuleNode);
-                                treeElementInfoModuleNode.Image = TestSuiteUtil.GetTestModuleIcon(moduleType, repoGuid);
+                                treeElementInfoModuleNode.Image = Ranorex.Controls.TestSuiteUtil.GetTestModuleIcon(moduleType, repoGuid);
                                 treeElementInfoModuleNode.RefId = repoGuid;
                                 treeElementInfoModuleNode.ModuleType = moduleType;
                                 break;

@@ -185,7 +185,7 @@ namespace Ranorex.Core.Recorder
         public CodeGenLanguage UserCodeLanguage { get; set; }
         public ElementRepository Repository { get; set; }
         public VariableStore VariableStore { get; set; }
-        public IList<string> ReferencedAssemblies { get; } = new List<string>();
+        public IList<string> ReferencedAssemblies { get; set; } = new List<string>();
 
         /// <summary>Gets or sets the recorded actions (the list itself, so changes are seen directly).</summary>
         public List<RecordItem> RecordedItems
@@ -763,9 +763,16 @@ namespace Ranorex.Core.Recorder
             return RecordItemFactory.Create(node, this);
         }
 
+        /// <summary>Asked first by <see cref="GetExistingUserCode"/> for the body of a user code method (the IDE answers from its code model).</summary>
+        public static event Func<UserCodeRecordItem, string> ExistingUserCodeRequested;
+
         /// <summary>Returns the body of the user code method of <paramref name="item"/> in the user code file; null if there is none.</summary>
         public static string GetExistingUserCode(UserCodeRecordItem item)
         {
+            var existingUserCodeRequested = ExistingUserCodeRequested;
+            if (existingUserCodeRequested != null)
+                return existingUserCodeRequested(item);
+
             var table = item.Owner;
             if (table?.FileName == null || table.UserCodeFilename == null || string.IsNullOrEmpty(item.MethodInfo?.Name))
                 return null;

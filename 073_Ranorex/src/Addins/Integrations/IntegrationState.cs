@@ -4,6 +4,7 @@ namespace Ranorex.Addins.Integrations
   using ICSharpCode.SharpDevelop.Project;
   using Ranorex.Contracts.Integrations;
   using Ranorex.Libs;
+  using Ranorex.Libs.LightInject;
 
   /// <summary>
   /// Check the integration state.
