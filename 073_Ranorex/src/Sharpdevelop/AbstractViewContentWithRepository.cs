@@ -32,7 +32,6 @@ using Ranorex.Libs.LightInject;
 using Ranorex.Dex.Common;
 using Ranorex.Dex.Client.Panel.Logic;
 using Ranorex.Core.Recorder;
-using Ranorex.Dex.Client.Panel.Logic.Views;
 
 namespace Ranorex.Sharpdevelop
 {

@@ -102,7 +102,7 @@ namespace Ranorex.Sharpdevelop
 				var icon = WinFormsResourceService.GetIcon ( IconService.GetImageForFile ( PrimaryFileName ) );
 				if ( icon != null )
 				{
-					WorkbenchWindow.Icon = Imaging.CreateBitmapSourceFromHIcon (
+					WorkbenchWindow.Icon = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon (
 						icon.Handle,
 						System.Windows.Int32Rect.Empty,
 						BitmapSizeOptions.FromEmptyOptions() );
