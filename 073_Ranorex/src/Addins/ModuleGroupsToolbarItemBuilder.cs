@@ -11,6 +11,8 @@ using Ranorex.Sharpdevelop;
 
 namespace Ranorex.Addins
 {
+	using MenuItem = System.Windows.Controls.MenuItem;
+
 	/// <summary>
 	/// Multiple toolbar items for module groups can be useful for navigating to the table
 	/// in a different project and opening it without closing the project with the active editor.

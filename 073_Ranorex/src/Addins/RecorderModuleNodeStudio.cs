@@ -24,7 +24,7 @@ namespace Ranorex.Addins
 					return table != null ? table.RecordingMode : RecordTable.ResolveRecordMode(fpi.FileName);
 				}
 				else
-					return RecordTable.RecorderMode.Element;
+					return RecordTable.RecorderMode.Global;
             }
         }
 

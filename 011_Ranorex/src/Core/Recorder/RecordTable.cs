@@ -409,6 +409,15 @@ namespace Ranorex.Core.Recorder
             return CreateFromFile(fileName, null);
         }
 
+        /// <summary>Reads the recording mode of a recording file without creating the recording.</summary>
+        public static RecorderMode ResolveRecordMode(string fileName)
+        {
+            using (var stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                return new XmlDoc(stream).Get("mode", RecorderMode.Global);
+            }
+        }
+
         /// <summary>Creates a recording from the state saved by <see cref="CreateMemento"/>; keeps the file and repository of <paramref name="current"/>.</summary>
         public static RecordTable CreateFromMemento(Memento memento, RecordTable current)
         {

@@ -1248,7 +1248,8 @@ namespace Ranorex.Core.Reporting
       internal enum ReportType
       {
          InProgress,
-         Finished
+         Finished,
+         Temporary
       }
 
       public enum VideoRecordingMode
