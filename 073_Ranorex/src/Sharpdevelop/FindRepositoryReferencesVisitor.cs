@@ -73,14 +73,14 @@ namespace Ranorex.Sharpdevelop
 			if (LoggingService.IsTraceEnabled) {
 				LoggingService.Trace("FindRepositoryReferencesVisitor.VisitMemberReferenceExpression: MemberName: " + memRefExp.MemberName);
 			}
-			ResolveResult parentRes;
+			ICSharpCode.SharpDevelop.Dom.ResolveResult parentRes;
 			Guid parentId;
 			RepoEntryNode parentNode;
-			ResolveResult mrr;
+			ICSharpCode.SharpDevelop.Dom.ResolveResult mrr;
 
 			var mbr = memRefExp.TargetObject  as MemberReferenceExpression;
 			if (mbr != null) {
-				parentRes = mbr.AcceptVisitor(this, null) as ResolveResult;
+				parentRes = mbr.AcceptVisitor(this, null) as ICSharpCode.SharpDevelop.Dom.ResolveResult;
 				if (!ValidateResult(parentRes, out parentId, out parentNode)) {
 					return null;
 				}
@@ -231,7 +231,7 @@ namespace Ranorex.Sharpdevelop
 		}
 
 		// because NRefactory might not have valid position information (look at NRefact-1.0-Locations.patch)!
-		private Expression GetExpressionFromLocation(Location location)
+		private Expression GetExpressionFromLocation(ICSharpCode.NRefactory.Location location)
 		{
 			var fe = new FindExpressionVisitor(location);
 			fullCu.AcceptVisitor(fe, null);
@@ -295,14 +295,14 @@ namespace Ranorex.Sharpdevelop
 
 					var position = RefactoringService.GetPosition(fileContent, current.ResolvePosition);
 
-					ResolveResult rr;
+					ICSharpCode.SharpDevelop.Dom.ResolveResult rr;
 					IEntity resolvedEntity;
 					if (this.TryResolveMatch(matchingEntities, position, ref expr, out rr, out resolvedEntity)) {
 						// successfully resolved (potential) match; add result
 						// use one char after the start of the match to make ResolveMember return the full
 						// MemberReferenceExpression (where ')' character of method calls are not always covered by a location)
 						var entityPosition = RefactoringService.GetPosition(fileContent, current.ResolvePosition + 1);
-						var entityLocation = new Location(entityPosition.X, entityPosition.Y);
+						var entityLocation = new ICSharpCode.NRefactory.Location(entityPosition.X, entityPosition.Y);
 						Expression expEntity = GetExpressionFromLocation(entityLocation);
 						if (null != expEntity) {
 							AddResult(expEntity, rr, repoMemberTree.EntityIdLookUp[resolvedEntity]);
@@ -312,7 +312,7 @@ namespace Ranorex.Sharpdevelop
 			} while (current.Position != TextFinderMatch.Empty.Position);
 		}
 
-		private bool TryResolveMatch(List<IEntity> candidates, Point position, ref ExpressionResult expr, out ResolveResult rr, out IEntity resolvedEntity)
+		private bool TryResolveMatch(List<IEntity> candidates, Point position, ref ExpressionResult expr, out ICSharpCode.SharpDevelop.Dom.ResolveResult rr, out IEntity resolvedEntity)
 		{
 			rr = null;
 			resolvedEntity = null;
@@ -359,7 +359,7 @@ namespace Ranorex.Sharpdevelop
 			return entityReferenceTextFinders;
 		}
 
-		private void AddResult(Expression mbr, ResolveResult mrr, Guid resultEntryId)
+		private void AddResult(Expression mbr, ICSharpCode.SharpDevelop.Dom.ResolveResult mrr, Guid resultEntryId)
 		{
 			resolveResults.Add(new RepoCodeReference(mrr, mbr, resultEntryId, codeFileName));
 			referencedIds[resultEntryId] = resultEntryId;
@@ -390,7 +390,7 @@ namespace Ranorex.Sharpdevelop
 			return null;
 		}
 
-		private bool ValidateResult(ResolveResult rr, out Guid id, out RepoEntryNode node)
+		private bool ValidateResult(ICSharpCode.SharpDevelop.Dom.ResolveResult rr, out Guid id, out RepoEntryNode node)
 		{
 			id = Guid.Empty;
 			node = null;
@@ -426,7 +426,7 @@ namespace Ranorex.Sharpdevelop
 			return false;
 		}
 
-		private ResolveResult ResolveMember(Expression exp)
+		private ICSharpCode.SharpDevelop.Dom.ResolveResult ResolveMember(Expression exp)
 		{
 			if ((resolver != null) && (exp != null)) {
 				if (LoggingService.IsTraceEnabled) {

@@ -204,7 +204,7 @@ namespace Ranorex.Sharpdevelop {
 
 		private readonly TextArea textArea;
 		private readonly string language;
-		private Location location = Location.Empty;
+		private ICSharpCode.NRefactory.Location location = ICSharpCode.NRefactory.Location.Empty;
 		private readonly AbstractViewContentWithRepository repositoryView;
 		private readonly string repositoryCodeFile;
 		private readonly IClass repositoryClass;
@@ -323,10 +323,10 @@ namespace Ranorex.Sharpdevelop {
 			}
 		}
 		
-		private Location CaretLocation {
+		private ICSharpCode.NRefactory.Location CaretLocation {
 			get {
 				if (location.IsEmpty) {
-					location = new Location(this.textArea.Caret.Column, this.textArea.Caret.Line);
+					location = new ICSharpCode.NRefactory.Location(this.textArea.Caret.Column, this.textArea.Caret.Line);
 				}
 				return location;
 			}
@@ -393,7 +393,7 @@ namespace Ranorex.Sharpdevelop {
 		private string GetLocalRepoVariableName(out bool repoVariableExists) {
 			string repoVarName = DEFAULT_REPO_VAR_NAME;
 			repoVariableExists = false;
-			Location loc = CaretLocation;
+			ICSharpCode.NRefactory.Location loc = CaretLocation;
 			if (LookupTableVisitor != null) {
 				foreach (var pair in LookupTableVisitor.Variables) {
 					if (repoVariableExists)

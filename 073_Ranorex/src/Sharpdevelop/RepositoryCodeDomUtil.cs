@@ -256,7 +256,7 @@ namespace Ranorex.Sharpdevelop
             }
         }
 
-        internal static ResolveResult GetCurrentCaretPositionResolveResult()
+        internal static ICSharpCode.SharpDevelop.Dom.ResolveResult GetCurrentCaretPositionResolveResult()
         {
             var textEditorProvider = WorkbenchSingleton.Workbench.ActiveViewContent as ITextEditorProvider;
             if (textEditorProvider != null)
@@ -283,7 +283,7 @@ namespace Ranorex.Sharpdevelop
             string replaceText = string.Empty;
             LinkedListNode<RepoCodeReference> replaceStart = null;
             LinkedListNode<RepoCodeReference> currentNodeToVisit = textReplacementParams.FullRefLinkedList.Last;
-            Location startLocation;
+            ICSharpCode.NRefactory.Location startLocation;
             //Enumerate through all references to the id
             while (currentNodeToVisit != null)
             {
@@ -370,7 +370,7 @@ namespace Ranorex.Sharpdevelop
                 if (replaceStart.Previous == null)
                 {
                     //No preceeding expression, starting on first character
-                    startLocation = new Location(startLocation.Column - 1, startLocation.Line);
+                    startLocation = new ICSharpCode.NRefactory.Location(startLocation.Column - 1, startLocation.Line);
                 }
                 return new TextReplacement(replaceText, startLocation, textReplacementParams.ReplaceEnd.Value.ExpressionResolveResult.EndLocation);
             }

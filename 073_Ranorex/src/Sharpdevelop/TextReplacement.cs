@@ -15,7 +15,7 @@ namespace Ranorex.Sharpdevelop
         /// <param name="replacementText">The desired replacement text.</param>
         /// <param name="startLocation">The position (1 based) in the original text where the replacement begins.</param>
         /// <param name="endLocation">The position (1 based) in the original text where the replacement ends.</param>
-        public TextReplacement(string replacementText, Location startLocation, Location endLocation)
+        public TextReplacement(string replacementText, ICSharpCode.NRefactory.Location startLocation, ICSharpCode.NRefactory.Location endLocation)
         {
             Text = replacementText;
             StartLocation = new ICSharpCode.AvalonEdit.Document.TextLocation(startLocation.Line - 1, startLocation.Column);
