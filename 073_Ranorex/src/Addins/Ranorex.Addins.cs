@@ -567,8 +567,8 @@ namespace Ranorex.Addins
                     }
                     var errorFpi = ProjectService.FindFile(error.FileName);
                     if( errorFpi != null ) {
-                        if( errorFpi.DependentUpon.IsRepositoryFile() ||
-                            errorFpi.DependentUpon.IsRecordingFile()
+                        if( RepositoryUtil.IsRepositoryFile(errorFpi.DependentUpon) ||
+                            RecorderUtil.IsRecordingFile(errorFpi.DependentUpon)
                           ) {
                             var parentFpi = ProjectService.FindFileByID(errorFpi.DependentUponID);
                             if( parentFpi != null && !addedTasks.Contains(parentFpi.FileName) ) {

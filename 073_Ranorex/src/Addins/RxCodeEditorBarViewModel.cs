@@ -173,7 +173,7 @@ internal sealed class RxCodeEditorBarViewModel : ViewModelBase, IDisposable {
 		var codeEditor = this.CodeEditor;
 		if (codeEditor == null) return;
 		if (e.FileName == codeEditor.FileName) {
-			var isModuleEditor = Ranorex.Sharpdevelop.RxTestingUtil.GetModuleGuid(e.NewCompilationUnit) != null;
+			var isModuleEditor = Ranorex.Sharpdevelop.RxTestingUtil.GetModuleGuid(e.NewCompilationUnit, false, true) != null;
 			if (isModuleEditor && this.HeaderVisible == Visibility.Collapsed) {
 				UpdateHeaderVisibility(isModuleEditor);
 			}
@@ -255,7 +255,7 @@ internal sealed class RxCodeEditorBarViewModel : ViewModelBase, IDisposable {
 			List<string>? modules = new List<string>();
 			modules.Add(CodeEditor.FileName);
 			Running = true;
-			this.replayRunner.Run(new List<int>(), modules);
+			this.replayRunner.Run(new List<int>(), modules, false);
 		}
 		catch (Exception ex) {
 			LoggingService.Error(ex);

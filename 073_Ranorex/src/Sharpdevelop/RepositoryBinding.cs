@@ -28,6 +28,7 @@ using ICSharpCode.NRefactory.Visitors;
 using ICSharpCode.SharpDevelop.Gui;
 using Ranorex.Controls;
 using Ranorex.Controls.Repository;
+using Ranorex.Libs;
 using Task = System.Threading.Tasks.Task;
 
 namespace Ranorex.Sharpdevelop {

@@ -71,7 +71,7 @@ namespace Ranorex.Sharpdevelop
 
 		}
 
-		private async Task<Tuple<Dictionary<RepositoryEntry, bool>, List<string>>> GetUnusedRepoItemsAsync(CancellationToken cancellation, IProgress<RequestProgress> progress)
+		private async Task<Tuple<Dictionary<RepositoryEntry, bool>, List<string>>> GetUnusedRepoItemsAsync(System.Threading.CancellationToken cancellation, IProgress<RequestProgress> progress)
 		{
 			var request = new GetUnusedRepoItemsRequest(GetPrimaryRepoFile().Value, progress)
 			{

@@ -5,6 +5,7 @@ namespace Ranorex.Addins.Integrations
 	using Ranorex.Contracts.Credential;
 	using Ranorex.Integrations.ADO.DataStore;
 	using Ranorex.Libs;
+	using Ranorex.Libs.LightInject;
 
 	/// <summary>
 	/// Proxy to detect if ADO integration is active
@@ -17,7 +18,7 @@ namespace Ranorex.Addins.Integrations
 			Condition condition)
 		{
 			try {
-				var adoServer = PropertyService.Get<string>(AdoDataStore.AdoPropertyName, null);
+				var adoServer = ICSharpCode.Core.PropertyService.Get<string>(AdoDataStore.AdoPropertyName, null);
 				if (!string.IsNullOrEmpty(adoServer)) {
 					var credetials = Services.Locator.GetInstance<ICredentialsService>().GetStoredCredentials(adoServer);
 					return credetials.HasValue;

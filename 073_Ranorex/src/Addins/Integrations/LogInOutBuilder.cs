@@ -23,6 +23,8 @@ using ICSharpCode.SharpDevelop.Gui;
 
 namespace Ranorex.Addins.Integrations
 {
+    using MenuItem = System.Windows.Controls.MenuItem;
+
     /// <summary>
     /// Builds the TestRail integration menu entries from the credential stored for the most recent
     /// TestRail URL.
