@@ -33,6 +33,12 @@ namespace ICSharpCode.SharpDevelop.Commands
 
         protected abstract void Run(string[] fileNames);
 
+        /// <summary>The given paths that are no folders.</summary>
+        protected static string[] GetPathsWithoutDir(string[] paths)
+        {
+            return paths.Where(p => !System.IO.Directory.Exists(p)).ToArray();
+        }
+
         public static bool CheckOpenedFiles()
         {
             var dirty = FileService.OpenedFiles.Where(f => f.IsDirty).ToList();

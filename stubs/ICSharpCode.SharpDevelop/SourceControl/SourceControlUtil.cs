@@ -91,6 +91,10 @@ namespace ICSharpCode.SharpDevelop.SourceControl
 
         public static void EnableFileWatcher(string fileName) => unwatchedFiles.Remove(fileName);
 
+        public static void DisableFileWatcher(string[] fileNames) => unwatchedFiles.UnionWith(fileNames);
+
+        public static void EnableFileWatcher(string[] fileNames) => unwatchedFiles.ExceptWith(fileNames);
+
         /// <summary>The merge tool of the repository image stores, beside the program.</summary>
         public static string GetRanorexRepoBlobMergeToolPath() => Path.Combine(ICSharpCode.Core.FileUtility.ApplicationBinPath, "Ranorex.MergeTool.exe");
 
