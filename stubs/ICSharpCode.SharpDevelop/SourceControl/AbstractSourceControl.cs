@@ -23,12 +23,6 @@ namespace ICSharpCode.SharpDevelop.SourceControl
             set => offlineMode = value;
         }
 
-        public StatusKind GetStatus(string fileName, bool useCachedData)
-        {
-            var status = GetStatus(new[] { fileName }, useCachedData);
-            return status.TryGetValue(fileName, out var kind) ? kind : StatusKind.Unknown;
-        }
-
         /// <summary>Reads anew the state of the files whose known state is one of <paramref name="states"/> (all when omitted).</summary>
         public void UpdateStates(string[] fileNames, StatusKind states = (StatusKind)(-1))
         {
@@ -80,9 +74,11 @@ namespace ICSharpCode.SharpDevelop.SourceControl
             return fileNames.Where(f => status.TryGetValue(f, out var kind) && matches(kind)).ToArray();
         }
 
-        public StatusKind GetStatus(string fileName)
+        public StatusKind GetStatus(string fileName) => GetStatus(fileName, true);
+
+        public StatusKind GetStatus(string fileName, bool useCachedData)
         {
-            var status = GetStatus(new[] { fileName }, true);
+            var status = GetStatus(new[] { fileName }, useCachedData);
             return status.TryGetValue(fileName, out var kind) ? kind : StatusKind.Unknown;
         }
 
