@@ -26,6 +26,7 @@ namespace Ranorex.Contracts.Core.Telemetry
         RuntimeAnalyticTools,
         SpyModuleDataChanged,
         TestRailIntegration,
+        TestRailRunInitiated,
         VideoReporting,
         WebDriverIntegration,
         Whitelisting
