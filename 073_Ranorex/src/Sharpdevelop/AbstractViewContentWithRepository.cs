@@ -295,7 +295,7 @@ namespace Ranorex.Sharpdevelop
 					IList<RepositoryEntry> allelements = Repository.AllEntries;
 					if (allelements.Count >= (line + 1))
 					{
-						RepositoryEditor.SelectRepositoryItem(allelements[line]);
+						RepositoryEditor.SelectRepositoryItem(allelements[line], false);
 					}
 				}
 				else if (this is RecorderPrimaryViewContent)

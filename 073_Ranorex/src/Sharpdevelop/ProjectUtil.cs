@@ -571,7 +571,7 @@ namespace Ranorex.Sharpdevelop
                         ITextEditorProvider textEditor = CodeGenUtil.GetTextEditorFromOpenFile(retItems[0].FileName);
                         if (textEditor != null)
                         {
-                            string codeLang = CodeGenUtil.MapLanguageToCodeGenLanguage(project.Language);
+                            CodeGenLanguage codeLang = CodeGenUtil.MapLanguageToCodeGenLanguage(project.Language);
                             CodeGenUtil.FormatDocument(codeLang, textEditor.GetDocumentForFile(viewContent.PrimaryFile));
                             
                             ICSharpCode.SharpDevelop.Commands.SaveFile.Save(viewContent.PrimaryFile);
