@@ -45,3 +45,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Integrations.TestRail.Controls")]
 [assembly: InternalsVisibleTo("Ranorex.TestSuiteRunner")]
 [assembly: InternalsVisibleTo("Ranorex.Recorder")]
+[assembly: InternalsVisibleTo("Ranorex.Bootstrapper")]

@@ -26,16 +26,12 @@ using Ranorex.Core.Data;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
-using Rx.Windows.Forms;
-using fx = Ranorex.Framework;
 using RC = Ranorex.Controls;
-using CCD = Ranorex.Controls.CodeDom;
 using Ranorex.Libs;
 using Ranorex.Libs.LightInject;
 using Ranorex.Dex.Common;
 using Ranorex.Dex.Client.Panel.Logic;
 using Ranorex.Core.Recorder;
-using Ranorex.Dex.Client.Panel.Logic.Views;
 
 namespace Ranorex.Sharpdevelop
 {
@@ -169,7 +165,7 @@ namespace Ranorex.Sharpdevelop
 						xmlDoc = ((RecorderPrimaryViewContent)this).RecordTable.ToXmlDoc();
 					else
 						xmlDoc = Repository.ToXmlDoc();
-					xmlDoc.Write(stream, Ranorex.Libs.Xml.XmlFormattingMode.Indent);
+					xmlDoc.Write(stream, Ranorex.Libs.Xml.XmlFormattingMode.Multiline);
 				}
 				else
 				{
@@ -299,7 +295,7 @@ namespace Ranorex.Sharpdevelop
 					IList<RepositoryEntry> allelements = Repository.AllEntries;
 					if (allelements.Count >= (line + 1))
 					{
-						RepositoryEditor.SelectRepositoryItem(allelements[line]);
+						RepositoryEditor.SelectRepositoryItem(allelements[line], false);
 					}
 				}
 				else if (this is RecorderPrimaryViewContent)
@@ -391,7 +387,7 @@ namespace Ranorex.Sharpdevelop
 		{
 			if (RepositoryEditor != null && !DisposedOrDisposing)
 			{
-				RepositoryEditor.HostMode = (AllFilesHaveProject) ? HostMode.VisualStudio : HostMode.Rox;
+				RepositoryEditor.HostMode = (AllFilesHaveProject) ? HostMode.StudioWithProject : HostMode.StudioWithoutProject;
 			}
 		}
 

@@ -28,6 +28,8 @@ using ICSharpCode.NRefactory.Visitors;
 using ICSharpCode.SharpDevelop.Gui;
 using Ranorex.Controls;
 using Ranorex.Controls.Repository;
+using Ranorex.Libs;
+using Task = System.Threading.Tasks.Task;
 
 namespace Ranorex.Sharpdevelop {
 	class RepositoryBinding : DefaultLanguageBinding {
@@ -203,7 +205,7 @@ namespace Ranorex.Sharpdevelop {
 
 		private readonly TextArea textArea;
 		private readonly string language;
-		private Location location = Location.Empty;
+		private ICSharpCode.NRefactory.Location location = ICSharpCode.NRefactory.Location.Empty;
 		private readonly AbstractViewContentWithRepository repositoryView;
 		private readonly string repositoryCodeFile;
 		private readonly IClass repositoryClass;
@@ -322,10 +324,10 @@ namespace Ranorex.Sharpdevelop {
 			}
 		}
 		
-		private Location CaretLocation {
+		private ICSharpCode.NRefactory.Location CaretLocation {
 			get {
 				if (location.IsEmpty) {
-					location = new Location(this.textArea.Caret.Column, this.textArea.Caret.Line);
+					location = new ICSharpCode.NRefactory.Location(this.textArea.Caret.Column, this.textArea.Caret.Line);
 				}
 				return location;
 			}
@@ -392,7 +394,7 @@ namespace Ranorex.Sharpdevelop {
 		private string GetLocalRepoVariableName(out bool repoVariableExists) {
 			string repoVarName = DEFAULT_REPO_VAR_NAME;
 			repoVariableExists = false;
-			Location loc = CaretLocation;
+			ICSharpCode.NRefactory.Location loc = CaretLocation;
 			if (LookupTableVisitor != null) {
 				foreach (var pair in LookupTableVisitor.Variables) {
 					if (repoVariableExists)

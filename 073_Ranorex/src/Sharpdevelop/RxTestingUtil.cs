@@ -28,6 +28,7 @@ using ICSharpCode.SharpDevelop.Editor.Search;
 using System.Drawing;
 
 using StringTools = Ranorex.Core.StringTools;
+using TestSuiteUtil = Ranorex.Controls.TestSuiteUtil;
 using Ranorex.Core.Reporting;
 using Ranorex.Common;
 using Ranorex.Common.Types;
@@ -59,7 +60,7 @@ namespace Ranorex.Sharpdevelop
                 var testSuiteFileNames = new List<string>();
 
                 foreach (var fpi in ProjectUtil.GetFileProjectItemsByExtension(
-                                ("." + FileExtensions.TestSuiteExtension).ToCaseInsensitiveString()))
+                                (CaseInsensitiveString)("." + FileExtensions.TestSuiteExtension)))
                     testSuiteFileNames.Add(fpi.FileName);
 
                 return testSuiteFileNames;
@@ -681,7 +682,7 @@ namespace Ranorex.Sharpdevelop
                 return;
 
             if (moduleProperty != null)
-                itemRecorder.OpenVariableStoreEditorForm(moduleProperty.Text.ToCaseInsensitiveString());
+                itemRecorder.OpenVariableStoreEditorForm((CaseInsensitiveString)moduleProperty.Text);
             else
                 itemRecorder.OpenVariableStoreEditorForm(null);
         }
@@ -689,6 +690,19 @@ namespace Ranorex.Sharpdevelop
         public static void UpdateTestingView(ITestSuiteEntryRoot testingOwner, bool reload)
         {
             UpdateTestingView(testingOwner, reload, false, false);
+        }
+
+        /// <summary>
+        /// Updates the views of the testing owner; <paramref name="reScanModules"/> reads the module names anew,
+        /// <paramref name="updateReferencedAssemblies"/> writes the file even where it is open (its references changed).
+        /// </summary>
+        public static void UpdateTestingView(ITestSuiteEntryRoot testingOwner, bool forceUpdate = false, bool saveTestModuleIfModified = true,
+            bool reScanModules = false, bool updateReferencedAssemblies = false)
+        {
+            if (reScanModules)
+                UpdateTestModuleNames(testingOwner);
+
+            UpdateTestingView(testingOwner, forceUpdate, saveTestModuleIfModified, updateReferencedAssemblies);
         }
         public static void UpdateTestingView(ITestSuiteEntryRoot testingOwner, bool reload, bool setViewIsDirty, bool forceWriteToFile = false)
         {
@@ -1141,7 +1155,7 @@ namespace Ranorex.Sharpdevelop
 
                             if (includeToFolderMap.TryGetValue(fullPath, out projectItem))
                             {
-                                refId = projectItem.IdGuid.ToCaseInsensitiveString();
+                                refId = (CaseInsensitiveString)projectItem.IdGuid;
                                 fileName = projectItem.FileName;
                             }
 
@@ -1642,7 +1656,7 @@ namespace Ranorex.Sharpdevelop
             string className;
             ICollection<CaseInsensitiveString> guids;
             if (RxModuleDomVisitor.ModuleGuidToClassNameMap.TryGetValue(moduleGuid, out className)
-                    && RxModuleDomVisitor.ClassNameToModuleGuidsMap.TryGetValue(className.ToCaseInsensitiveString(), out guids)
+                    && RxModuleDomVisitor.ClassNameToModuleGuidsMap.TryGetValue((CaseInsensitiveString)className, out guids)
                     && guids.Count > 1)
             {
                 return true;
@@ -1687,8 +1701,7 @@ namespace Ranorex.Sharpdevelop
                     && name == typeof(TestModuleAttribute).Name
                     && ImplementsITestModule(domClass))
                 {
-                    return (attribute.PositionalArguments[0] as string)
-                        .ToCaseInsensitiveString();
+                    return (CaseInsensitiveString)(attribute.PositionalArguments[0] as string);
                 }
             }
 
@@ -1973,7 +1986,7 @@ namespace Ranorex.Sharpdevelop
             if (moduleGroupTable.ModuleGroups.Count > 0
                 ||  TestModuleBrowser.ContainsModuleNode(
                         TestModuleBrowser.GetExistingNodeByGuid(
-                            moduleBrowser.RootNode, project.IdGuid.ToCaseInsensitiveString()) as ModuleBrowserProjectNode))
+                            moduleBrowser.RootNode, (CaseInsensitiveString)project.IdGuid) as ModuleBrowserProjectNode))
             {
                 ModuleBrowserFolderNode groupFolderNode, moduleFolderNode;
                 AddRootFolders(project, moduleBrowser,out groupFolderNode, out moduleFolderNode);
@@ -2035,7 +2048,7 @@ namespace Ranorex.Sharpdevelop
                                 var propNode = TestModuleBrowser.AddProperty(
                                     mg, data.Key.Name.ToString(), data.Key.Id);
 
-                                propNode.Image = RxModuleBrowser.PropertiesIcon;
+                                propNode.Image = SharpDevelopHelper.PropertiesIcon;
                                 propNode.FileName = moduleGroupTable.FileName;
                             }
 
@@ -2106,12 +2119,12 @@ namespace Ranorex.Sharpdevelop
             }
 
             var projectNode = (ModuleBrowserProjectNode)
-                    TestModuleBrowser.GetExistingNodeByGuid(moduleBrowser.RootNode, project.IdGuid.ToCaseInsensitiveString());
+                    TestModuleBrowser.GetExistingNodeByGuid(moduleBrowser.RootNode, (CaseInsensitiveString)project.IdGuid);
 
             if (projectNode == null)
             {
                 projectNode = moduleBrowser.AddProjectNode(project.Name, project.IdGuid);
-                projectNode.RefId = project.IdGuid.ToCaseInsensitiveString();
+                projectNode.RefId = (CaseInsensitiveString)project.IdGuid;
                 projectNode.FileName = project.FileName;
                 projectNode.Image = ProjectUtil.GetProjectIcon(project);
             }
@@ -2179,7 +2192,7 @@ namespace Ranorex.Sharpdevelop
                 foreach (var data in modGroupVars)
                 {
                     var moduleGroupVar = 
-                            new ModuleVarItem(data.Name, data.Id.ToString().ToCaseInsensitiveString(),
+                            new ModuleVarItem(data.Name, (CaseInsensitiveString)data.Id.ToString(),
                             moduleGroupLeaf.Id, moduleGroupLeaf.Name, data.ModulePath, moduleGroupLeaf.DisplayedModulePath);
 
                     variables.Add(moduleGroupVar);

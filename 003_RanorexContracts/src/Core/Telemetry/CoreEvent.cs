@@ -24,7 +24,9 @@ namespace Ranorex.Contracts.Core.Telemetry
         RanorexXPath,
         RemoteAgent,
         RuntimeAnalyticTools,
+        SpyModuleDataChanged,
         TestRailIntegration,
+        TestRailRunInitiated,
         VideoReporting,
         WebDriverIntegration,
         Whitelisting

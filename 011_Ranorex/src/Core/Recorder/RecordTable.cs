@@ -185,7 +185,7 @@ namespace Ranorex.Core.Recorder
         public CodeGenLanguage UserCodeLanguage { get; set; }
         public ElementRepository Repository { get; set; }
         public VariableStore VariableStore { get; set; }
-        public IList<string> ReferencedAssemblies { get; } = new List<string>();
+        public IList<string> ReferencedAssemblies { get; set; } = new List<string>();
 
         /// <summary>Gets or sets the recorded actions (the list itself, so changes are seen directly).</summary>
         public List<RecordItem> RecordedItems
@@ -409,6 +409,15 @@ namespace Ranorex.Core.Recorder
             return CreateFromFile(fileName, null);
         }
 
+        /// <summary>Reads the recording mode of a recording file without creating the recording.</summary>
+        public static RecorderMode ResolveRecordMode(string fileName)
+        {
+            using (var stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                return new XmlDoc(stream).Get("mode", RecorderMode.Global);
+            }
+        }
+
         /// <summary>Creates a recording from the state saved by <see cref="CreateMemento"/>; keeps the file and repository of <paramref name="current"/>.</summary>
         public static RecordTable CreateFromMemento(Memento memento, RecordTable current)
         {
@@ -616,7 +625,35 @@ namespace Ranorex.Core.Recorder
         /// <summary>Deep-clones the recording; the clone shares the repository.</summary>
         public object Clone()
         {
-            return CreateFromXmlNode(ToXmlDoc(), FileName, this);
+            var clone = CreateFromXmlNode(ToXmlDoc(), FileName, this);
+            clone.IsClone = true;
+            return clone;
+        }
+
+        /// <summary>Deep-clones the recording; the clone uses <paramref name="repository"/>.</summary>
+        public object Clone(ElementRepository repository)
+        {
+            var clone = (RecordTable)Clone();
+            clone.Repository = repository;
+            return clone;
+        }
+
+        /// <summary>Gets whether this recording was created by <see cref="Clone()"/>.</summary>
+        public bool IsClone { get; private set; }
+
+        /// <summary>Gets the hash captured when the recording was loaded or saved; <see cref="IsDirty"/> compares with it.</summary>
+        public long CapturedChangeStateHash => capturedChangeStateHash;
+
+        /// <summary>Gives the recording a new id (e.g. for a copied recording file).</summary>
+        public void SetNewId(Guid id)
+        {
+            Id = id;
+        }
+
+        /// <summary>Reads the product version a recording file was saved with, without loading it.</summary>
+        public static string ResolveVersion(string recordTableFilename)
+        {
+            return XmlTools.PreviewXmlAttribute(recordTableFilename, new PreviewXmlData(XmlNodeName, XmlAttributeNames.RxVersionAttributeName));
         }
 
         /// <summary>Stores the hash of the recording's data; <see cref="IsDirty"/> compares with it.</summary>
@@ -634,6 +671,13 @@ namespace Ranorex.Core.Recorder
         private static long ComputeChangeStateHash(XmlDoc doc)
         {
             return LongHash.Begin().Add(doc.ToXmlString(XmlFormattingMode.None)).Finish();
+        }
+
+        /// <summary>Calculates the hash of the recording's data (high part) together with its repository's (low part).</summary>
+        public GuidHash ComputeFullChangeStateHash(long? recordTableChangeStateHash = null, long? repositoryChangeStateHash = null)
+        {
+            return GuidHash.FromLongs(recordTableChangeStateHash ?? ComputeChangeStateHash(),
+                repositoryChangeStateHash ?? (Repository != null ? Repository.ComputeChangeStateHash() : 0L));
         }
 
         /// <summary>Validates the recorded actions and raises <see cref="IsValidChanged"/> when the validity changed.</summary>
@@ -728,9 +772,16 @@ namespace Ranorex.Core.Recorder
             return RecordItemFactory.Create(node, this);
         }
 
+        /// <summary>Asked first by <see cref="GetExistingUserCode"/> for the body of a user code method (the IDE answers from its code model).</summary>
+        public static event Func<UserCodeRecordItem, string> ExistingUserCodeRequested;
+
         /// <summary>Returns the body of the user code method of <paramref name="item"/> in the user code file; null if there is none.</summary>
         public static string GetExistingUserCode(UserCodeRecordItem item)
         {
+            var existingUserCodeRequested = ExistingUserCodeRequested;
+            if (existingUserCodeRequested != null)
+                return existingUserCodeRequested(item);
+
             var table = item.Owner;
             if (table?.FileName == null || table.UserCodeFilename == null || string.IsNullOrEmpty(item.MethodInfo?.Name))
                 return null;

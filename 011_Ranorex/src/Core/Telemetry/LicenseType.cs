@@ -17,6 +17,10 @@ namespace Ranorex.Core.Telemetry
     /// <summary>
     /// A tool that names no licence type; sent as in the default case
     /// </summary>
-    None
+    None,
+    /// <summary>
+    /// The studio (its IDE add-in); sent as in the default case
+    /// </summary>
+    Team
   }
 }

@@ -23,6 +23,8 @@ using ICSharpCode.SharpDevelop.Gui;
 
 namespace Ranorex.Addins.Integrations
 {
+    using MenuItem = System.Windows.Controls.MenuItem;
+
     /// <summary>
     /// Builds the TestRail integration menu entries from the credential stored for the most recent
     /// TestRail URL.
@@ -396,7 +398,7 @@ namespace Ranorex.Addins.Integrations
             var handle = bmp.GetHbitmap();
             try
             {
-                return Imaging.CreateBitmapSourceFromHBitmap(handle, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(handle, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             }
             finally
             {
