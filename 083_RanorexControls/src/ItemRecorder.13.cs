@@ -40,11 +40,6 @@ namespace Ranorex.Controls
         public event EventHandler ViewCode;
 
         /// <summary>
-        /// The host answers with the recorder that is active in it.
-        /// </summary>
-        public static event GetActiveInstanceHandler GetActiveInstance;
-
-        /// <summary>
         /// Raised when the plug-in pad is to be shown.
         /// </summary>
         public event EventHandler OnShowPluginPad;
