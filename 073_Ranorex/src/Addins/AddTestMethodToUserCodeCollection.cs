@@ -22,7 +22,7 @@ namespace Ranorex.Addins
         #region Methods
         public override void Run()
         {
-            var editor = WorkbenchSingleton.Workbench.ActiveWorkbenchWindow.GetTextEditorControl();
+            var editor = SharpDevelopHelper.GetTextEditorControl(WorkbenchSingleton.Workbench.ActiveWorkbenchWindow);
             if (editor == null)
                 return;
 

@@ -253,8 +253,8 @@ namespace Ranorex.Sharpdevelop
           // normal case
           if (!string.IsNullOrEmpty(id))
           {
-            if ((fpi.IsRecording && FpiUtil.FindAllRecFpis().Any(recFpi => recFpi.FileName != fpi.FileName && recFpi.GetRecordTableId() == id)) ||
-                (fpi.IsRepository && FpiUtil.FindAllRepoFpis().Any(repoFpi => repoFpi.FileName != fpi.FileName && repoFpi.GetRepoId() == id)))
+            if ((fpi.IsRecording && FpiUtil.FindAllRecFpis().Any(recFpi => recFpi.FileName != fpi.FileName && RecorderUtil.GetRecordTableId(recFpi) == id)) ||
+                (fpi.IsRepository && FpiUtil.FindAllRepoFpis().Any(repoFpi => repoFpi.FileName != fpi.FileName && RepositoryUtil.GetRepoId(repoFpi) == id)))
 
             {
               // Copied outside of solution, but another Rec/repo FPI already uses the same id

@@ -241,8 +241,8 @@ namespace Ranorex.Sharpdevelop
         () =>
         {
           // remove target file
-          targetFileName.TryDeleteFile();
-          (targetFileName + StringTools.AppConfigSuffix).TryDeleteFile();
+          FileSystem.TryDeleteFile(targetFileName);
+          FileSystem.TryDeleteFile(targetFileName + StringTools.AppConfigSuffix);
 
           HandleErrors(e, targetFileName);
         });

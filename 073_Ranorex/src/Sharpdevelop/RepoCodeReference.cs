@@ -6,7 +6,7 @@ namespace Ranorex.Sharpdevelop
 {
     class RepoCodeReference : IComparable, IComparable<RepoCodeReference>
     {
-        public RepoCodeReference(ResolveResult domResolveResult, Expression expressionResolveResult, Guid referencedId, string fileName)
+        public RepoCodeReference(ICSharpCode.SharpDevelop.Dom.ResolveResult domResolveResult, Expression expressionResolveResult, Guid referencedId, string fileName)
         {
             DomResolveResult = domResolveResult;
             ExpressionResolveResult = expressionResolveResult;
@@ -14,7 +14,7 @@ namespace Ranorex.Sharpdevelop
             FileName = fileName;
         }
         
-        internal ResolveResult DomResolveResult { get; }
+        internal ICSharpCode.SharpDevelop.Dom.ResolveResult DomResolveResult { get; }
 
         internal Expression ExpressionResolveResult { get; }
 

@@ -401,7 +401,7 @@ namespace Ranorex.Sharpdevelop {
 						break;
 					if (pair.Value != null) {
 						foreach (LocalLookupVariable variable in pair.Value) {
-							if (Resolver.IsInside(loc, variable.StartPos, variable.EndPos)) {
+							if (NRefactoryResolver.IsInside(loc, variable.StartPos, variable.EndPos)) {
 								IReturnType varType = Resolver.GetVariableType(variable);
 								if (varType != null && varType.GetUnderlyingClass() == repositoryClass) {
 									repoVariableExists = true;

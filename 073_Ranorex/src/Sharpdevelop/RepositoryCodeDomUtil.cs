@@ -127,7 +127,7 @@ namespace Ranorex.Sharpdevelop
             return refs;
         }
 
-        internal static System.Collections.Generic.List<IMember> FindMembersForEntry(RepositoryEntry repoEntry, string repoCodeFile, IProgressMonitor monitor)
+        internal static System.Collections.Generic.List<IMember> FindMembersForEntry(RepositoryEntry repoEntry, string repoCodeFile, IProgressMonitor monitor = null)
         {
             System.Collections.Generic.List<IMember> members = new System.Collections.Generic.List<IMember>();
             if(repoEntry != null)
