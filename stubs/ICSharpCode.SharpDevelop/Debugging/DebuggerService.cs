@@ -1,6 +1,8 @@
 // Stand-in of the IDE framework fork's debugger service (ICSharpCode.SharpDevelop, not served): the current debugger
-// (none here: `NoDebugger`), the run-with-debugger switch and the debug and detached-run events.
+// (the fork's host loads its .NET debugger add-in, so the current debugger is a `WindowsDebugger`: the add-in casts it
+// so), the run-with-debugger switch and the debug and detached-run events.
 using System;
+using ICSharpCode.SharpDevelop.Services;
 
 namespace ICSharpCode.SharpDevelop.Debugging
 {
@@ -8,9 +10,9 @@ namespace ICSharpCode.SharpDevelop.Debugging
     {
         static bool runWithDebugger;
 
-        public static IDebugger CurrentDebugger { get; } = new NoDebugger();
+        public static IDebugger CurrentDebugger { get; } = new WindowsDebugger();
 
-        public static bool IsDebuggerLoaded => false;
+        public static bool IsDebuggerLoaded => true;
 
         public static bool IsDebuggerStarted => CurrentDebugger.IsDebugging;
 

@@ -11,6 +11,7 @@ namespace ICSharpCode.SharpDevelop.Services
     public class WindowsDebugger : IDebugger
     {
         Process process;
+        bool coreLaunchedProcessRunning;
 
         public event EventHandler ProcessSelected;
         public event EventHandler DebugStopped;
@@ -18,7 +19,7 @@ namespace ICSharpCode.SharpDevelop.Services
 
         public bool IsDebugging => false;
 
-        public bool IsProcessRunning => process != null && !process.HasExited;
+        public bool IsProcessRunning => coreLaunchedProcessRunning || (process != null && !process.HasExited);
 
         public int DebuggedProcessID => process?.Id ?? 0;
 
@@ -36,6 +37,11 @@ namespace ICSharpCode.SharpDevelop.Services
             process.EnableRaisingEvents = true;
             process.Exited += (s, e) => RunDetachedStopped?.Invoke(this, EventArgs.Empty);
             ProcessSelected?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void SetIsCoreLaunchedProcessRunning(bool isRunning)
+        {
+            coreLaunchedProcessRunning = isRunning;
         }
 
         public void Stop()
