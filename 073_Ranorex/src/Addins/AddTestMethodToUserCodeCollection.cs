@@ -132,7 +132,7 @@ namespace Ranorex.Addins
             {
                 varietableUserCodeMethodName.Text = this.addMethodForm.NewMethodName.ToString();
                 textEditor.ClearSelection();
-                textEditor.Caret.Position = new Location(insertLocation.Column, insertLocation.Line);
+                textEditor.Caret.Position = new ICSharpCode.NRefactory.Location(insertLocation.Column, insertLocation.Line);
                 var area = (ICSharpCode.AvalonEdit.Editing.TextArea)textEditor.GetService(typeof(ICSharpCode.AvalonEdit.Editing.TextArea));
                 var before = area.Document.LineCount;
                 userCodeMethodSnippet.Insert(area);

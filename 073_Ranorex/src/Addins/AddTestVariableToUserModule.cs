@@ -180,7 +180,7 @@ namespace Ranorex.Addins
 					variableNameElement.Text = addVariableForm.NewVarName.ToString();
 					valueElement.Text = StringTools.MakeStringLiteral(addVariableForm.ValueName, language);
 					control.ClearSelection();
-					control.Caret.Position = new Location(insertLocation.Column, insertLocation.Line);
+					control.Caret.Position = new ICSharpCode.NRefactory.Location(insertLocation.Column, insertLocation.Line);
 
 					var textArea = ((TextArea)control.GetService(typeof(TextArea)));
 					snippet.Insert(textArea);
