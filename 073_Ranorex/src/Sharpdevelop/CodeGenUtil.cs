@@ -28,7 +28,7 @@ using RxDom = ICSharpCode.SharpDevelop.Dom;
 
 namespace Ranorex.Sharpdevelop
 {
-    public class CodeGenUtil
+    public static class CodeGenUtil
     {
         internal static MessageViewCategory RxCodeGenMessageViewCategory
         {
@@ -247,7 +247,7 @@ namespace Ranorex.Sharpdevelop
             }
         }
 
-        public static bool HasAttribute<T>(RxDom.IClass c)
+        public static bool HasAttribute<T>(this RxDom.IClass c)
         {
             var match = typeof(T).Name;
             foreach (var attribute in c.Attributes)
@@ -258,7 +258,7 @@ namespace Ranorex.Sharpdevelop
             return false;
         }
 
-        public static bool HasAttribute<T>(RxDom.IMethod m)
+        public static bool HasAttribute<T>(this RxDom.IMethod m)
         {
             var match = typeof(T).Name;
             foreach (var attribute in m.Attributes)
@@ -269,7 +269,7 @@ namespace Ranorex.Sharpdevelop
             return false;
         }
 
-        internal static bool IsFilteredReference(ReflectionProjectContent reflectionProjectContent)
+        internal static bool IsFilteredReference(this ReflectionProjectContent reflectionProjectContent)
         {
             if (reflectionProjectContent == null)
                 return false;
@@ -346,7 +346,7 @@ namespace Ranorex.Sharpdevelop
                 && !string.Equals(m.Name, "init", StringComparison.OrdinalIgnoreCase) && (userCodeClass == null || m.IsAccessible(userCodeClass, true)));
         }
 
-        internal static bool IsValidUserCodeMethod(RxDom.IMethod method)
+        internal static bool IsValidUserCodeMethod(this RxDom.IMethod method)
         {
             return method != null && !methodNameIgnoreList.Any(n => n.Equals(method.Name, StringComparison.OrdinalIgnoreCase));
         }
@@ -369,7 +369,7 @@ namespace Ranorex.Sharpdevelop
             return true;
         }
 
-        internal static Opt<IList<UserCodeMethodInfo.TypedArgument>> GetValidArgsFromMethod(RxDom.IMethod method)
+        internal static Opt<IList<UserCodeMethodInfo.TypedArgument>> GetValidArgsFromMethod(this RxDom.IMethod method)
         {
             List<UserCodeMethodInfo.TypedArgument> argTypes = new List<UserCodeMethodInfo.TypedArgument>(method.Parameters.Count);
             foreach (var param in method.Parameters)
@@ -382,7 +382,7 @@ namespace Ranorex.Sharpdevelop
             return new Opt<IList<UserCodeMethodInfo.TypedArgument>>(argTypes);
         }
 
-        internal static Type GetReturnType(RxDom.IMethod method)
+        internal static Type GetReturnType(this RxDom.IMethod method)
         {
             Type returnType = null;
             try
