@@ -22,7 +22,7 @@ namespace Ranorex.Addins
         {
             if (WorkbenchSingleton.Workbench.ActiveViewContent != null)
             {
-                var editor = WorkbenchSingleton.Workbench.ActiveWorkbenchWindow.GetTextEditorControl();
+                var editor = SharpDevelopHelper.GetTextEditorControl(WorkbenchSingleton.Workbench.ActiveWorkbenchWindow);
                 if (editor != null)
                 {
                     var pi = ProjectService.FindFile(editor.FileName);
@@ -56,7 +56,7 @@ namespace Ranorex.Addins
         {
             if (WorkbenchSingleton.Workbench.ActiveViewContent != null)
             {
-                var textEditor = WorkbenchSingleton.Workbench.ActiveWorkbenchWindow.GetTextEditorControl();
+                var textEditor = SharpDevelopHelper.GetTextEditorControl(WorkbenchSingleton.Workbench.ActiveWorkbenchWindow);
                 if (textEditor != null)
                 {
                     var pi = ProjectService.FindFile(textEditor.FileName);
