@@ -1,17 +1,26 @@
 // Stand-in of the IDE host's string parser (ICSharpCode.Core, the IDE framework the add-ins plug into; no registry
 // serves it). Only the member the integrations call: ${res:name} tags become the resource name, as this host loads
-// no resources.
+// no resources; other ${Name} tags take the file-creation properties (file templates), unknown ones stay.
 using System.Text.RegularExpressions;
 
 namespace ICSharpCode.Core
 {
     public static class StringParser
     {
-        static readonly Regex resourceTag = new Regex(@"\$\{res:([^}]*)\}");
+        static readonly Regex tag = new Regex(@"\$\{([^}]*)\}");
 
         public static string Parse(string input)
         {
-            return input == null ? null : resourceTag.Replace(input, m => m.Groups[1].Value);
+            return input == null ? null : tag.Replace(input, m => Replace(m.Groups[1].Value, m.Value));
+        }
+
+        static string Replace(string name, string text)
+        {
+            if (name.StartsWith("res:"))
+            {
+                return name.Substring(4);
+            }
+            return StringParserPropertyContainer.FileCreation.TryGetValue(name, out string value) ? value : text;
         }
     }
 }
