@@ -14,6 +14,7 @@ namespace ICSharpCode.SharpDevelop.Gui
         IWorkbenchWindow workbenchWindow;
         bool isReadOnly;
         string titleName;
+        string tabPageText;
 
         protected AbstractViewContent()
         {
@@ -89,7 +90,11 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public event EventHandler TitleNameChanged;
 
-        public virtual string TabPageText => TitleName;
+        public virtual string TabPageText
+        {
+            get => tabPageText ?? TitleName;
+            set => tabPageText = value;
+        }
 
         public IList<OpenedFile> Files => files;
 
