@@ -20,7 +20,6 @@ using System.Windows;
 using Ranorex.Libs;
 using Ranorex.Libs.Domain;
 using Ranorex.Common.Extensions;
-using ICSharpCode.SharpDevelop.Dom.VBNet;
 using NLog;
 
 namespace Ranorex.Addins

@@ -8,7 +8,6 @@ using System.Diagnostics;
 
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Project;
-using ICSharpCode.WinFormsAero;
 using ICSharpCode.SharpDevelop;
 using ICSharpCode.SharpDevelop.Debugging;
 using ICSharpCode.SharpDevelop.Gui;

@@ -20,7 +20,6 @@ using Ranorex.Libs;
 using Ranorex.Libs.Domain;
 using Ranorex.Libs.Threading;
 using Ranorex.Sharpdevelop;
-using ExtTreeNode = ICSharpCode.SharpDevelop.Gui.ExtTreeNode;
 using Path = System.IO.Path;
 using File = System.IO.File;
 using FileService = ICSharpCode.SharpDevelop.FileService;

@@ -3,10 +3,7 @@ using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
 using ICSharpCode.SharpDevelop.Project;
 using ICSharpCode.SharpDevelop.SourceControl;
-using ICSharpCode.SharpDevelop.Project.Converter;
-using ICSharpCode.SharpDevelop.Dom.Refactoring;
 using ICSharpCode.SharpDevelop.Refactoring;
-using ICSharpCode.SharpDevelop.Dom.CSharp.Refactoring;
 using ICSharpCode.SharpDevelop.Project.Commands;
 using SCC = ICSharpCode.SharpDevelop.SourceControl;
 

@@ -6,7 +6,6 @@ using System.Windows.Input;
 
 using ICSharpCode.SharpDevelop.Debugging;
 using ICSharpCode.SharpDevelop.Project;
-using ICSharpCode.SharpDevelop.Util;
 using Ranorex.Common;
 using Ranorex.Controls.Components.Controls;
 using Ranorex.Controls.Dialogs;

@@ -6,7 +6,6 @@ using ICSharpCode.SharpDevelop.Project;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Editor;
 using ICSharpCode.SharpDevelop.Internal.Templates;
-using ICSharpCode.SharpDevelop.Util;
 using ICSharpCode.SharpDevelop.Widgets;
 using System.CodeDom;
 using System.CodeDom.Compiler;

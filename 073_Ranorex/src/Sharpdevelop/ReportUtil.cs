@@ -2,12 +2,9 @@ using ICSharpCode.SharpDevelop;
 using ICSharpCode.SharpDevelop.Gui;
 using ICSharpCode.SharpDevelop.Editor;
 using ICSharpCode.SharpDevelop.Editor.CodeCompletion;
-using ICSharpCode.SharpDevelop.Editor.Document;
-using ICSharpCode.SharpDevelop.Workbench;
 using ICSharpCode.SharpDevelop.Project;
 using ICSharpCode.SharpDevelop.Dom;
 using ICSharpCode.Core;
-using ICSharpCode.SharpDevelop.Util;
 using ICSharpCode.SharpDevelop.Widgets;
 
 

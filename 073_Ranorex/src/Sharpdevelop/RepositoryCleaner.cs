@@ -5,7 +5,6 @@ using ICSharpCode.SharpDevelop;
 using ICSharpCode.SharpDevelop.Dom;
 using ICSharpCode.SharpDevelop.Gui;
 using ICSharpCode.SharpDevelop.Project;
-using ICSharpCode.SharpDevelop.Project.Dialogs;
 using Ranorex.Core;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Repository;
