@@ -47,6 +47,13 @@ namespace Ranorex.Sharpdevelop.Properties {
             }
         }
 
+        internal static global::System.Drawing.Bitmap Icon_Warning_48 {
+            get {
+                object obj = ResourceManager.GetObject("Icon_Warning_48", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+
         internal static string IntercomPageUrl {
             get {
                 return ResourceManager.GetString("IntercomPageUrl", resourceCulture);
