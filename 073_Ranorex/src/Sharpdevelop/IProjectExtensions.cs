@@ -32,5 +32,11 @@ namespace Ranorex.Sharpdevelop
 		{
 			return ProjectUtil.GetFileProjectItemsByExtension(new CaseInsensitiveString("." + FileExtensions.TestSuiteExtension), project);
 		}
+
+		/// <summary>The integrations' id of the project: its project guid.</summary>
+		public static Ranorex.Contracts.Integrations.Studio.Types.SuperId GetSuperId(this IProject project)
+		{
+			return Ranorex.Contracts.Integrations.Studio.Types.SuperId.NewRootId(new System.Guid(project.IdGuid));
+		}
 	} 
 }
