@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using Ranorex.Core;
 using Ranorex.Libs;
 using Ranorex.Libs.LightInject;
@@ -35,6 +39,35 @@ namespace Ranorex
             SetupCore();
             setup(Services.Locator);
             return instance;
+        }
+
+        /// <summary>
+        /// Names of the assemblies a test project references: the core, its libraries, this bootstrapper and the default plug-ins.
+        /// </summary>
+        public static IEnumerable<string> GetReferencedRanorexAssemblyNames()
+        {
+            return new[] { "Ranorex.Core", "Ranorex.Common", "Ranorex.Libs", "Ranorex.Libs.Util", "Ranorex.Core.Resolver", "Ranorex.Bootstrapper" }
+                .Concat(PluginManager.DefaultPluginAssemblies);
+        }
+
+        /// <summary>
+        /// Those of <see cref="GetReferencedRanorexAssemblyNames"/> that this installation holds.
+        /// </summary>
+        public static IEnumerable<Assembly> GetRequiredRanorexAssemblies()
+        {
+            foreach (var name in GetReferencedRanorexAssemblyNames())
+            {
+                Assembly assembly;
+                try
+                {
+                    assembly = Assembly.Load(new AssemblyName(name));
+                }
+                catch (FileNotFoundException)
+                {
+                    continue;
+                }
+                yield return assembly;
+            }
         }
     }
 }

@@ -231,6 +231,78 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap CodeModule_RunDisabled110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CodeModule_RunDisabled110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap CodeModule_RunEndpointDisabled110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CodeModule_RunEndpointDisabled110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap CodeModule_RunEndpointInactive110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CodeModule_RunEndpointInactive110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap CodeModule_RunEndpointOver110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CodeModule_RunEndpointOver110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap CodeModule_RunEndpointWithDebuggerDisabled110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CodeModule_RunEndpointWithDebuggerDisabled110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap CodeModule_RunEndpointWithDebuggerInactive110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CodeModule_RunEndpointWithDebuggerInactive110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap CodeModule_RunEndpointWithDebuggerOver110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CodeModule_RunEndpointWithDebuggerOver110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap CodeModule_RunInactive110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CodeModule_RunInactive110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap CodeModule_RunOver110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CodeModule_RunOver110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap CodeModule_RunWithDebuggerDisabled110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CodeModule_RunWithDebuggerDisabled110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap CodeModule_RunWithDebuggerInactive110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CodeModule_RunWithDebuggerInactive110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap CodeModule_RunWithDebuggerOver110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("CodeModule_RunWithDebuggerOver110x35", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap Columns16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Columns16", resourceCulture)));
@@ -849,6 +921,24 @@ namespace Ranorex.Controls {
             }
         }
         
+        internal static System.Drawing.Bitmap Recording_Stop110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Recording_Stop110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Recording_StopDisabled110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Recording_StopDisabled110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Recording_StopOver110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Recording_StopOver110x35", resourceCulture)));
+            }
+        }
+        
         internal static System.Drawing.Bitmap Recording_TechnologyRxBrowser {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Recording_TechnologyRxBrowser", resourceCulture)));
@@ -936,6 +1026,12 @@ namespace Ranorex.Controls {
         internal static System.Drawing.Bitmap Repository_EditInSpy81x17 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Repository_EditInSpy81x17", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Repository_JumpToRepository16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Repository_JumpToRepository16", resourceCulture)));
             }
         }
         
@@ -1284,6 +1380,24 @@ namespace Ranorex.Controls {
         internal static System.Drawing.Bitmap Variables_IconNotInUse16 {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Variables_IconNotInUse16", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap VariablesDisabled110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("VariablesDisabled110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap VariablesInactive110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("VariablesInactive110x35", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap VariablesOver110x35 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("VariablesOver110x35", resourceCulture)));
             }
         }
         

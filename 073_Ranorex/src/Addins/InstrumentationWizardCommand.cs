@@ -9,9 +9,9 @@ internal class InstrumentationWizardCommand : AbstractCommand
 	public override void Run()
 	{
 		Dictionary<string, string> arguments = new Dictionary<string, string>();
-		if (SolutionSettings.File.HasValue)
+		if (Ranorex.Core.Configuration.SolutionSettings.File.HasValue)
 		{
-			arguments["ss"] = "\"" + SolutionSettings.File.Value.Value + "\"";
+			arguments["ss"] = "\"" + Ranorex.Core.Configuration.SolutionSettings.File.Value.Value + "\"";
 		}
 		ControlsUtil.StartRanorexInstrumentationWizard((System.Windows.Forms.Control)null, "select", arguments);
 	}

@@ -174,7 +174,7 @@ namespace Ranorex.Addins
 						jobs.Add(jobId, BackgroundWorker.Enqueue(worker, jobId, delegate(BackgroundJobContext c)
 						                                                        	{
 						                                                        		OnJobComplete(c, jobComplete);
-						                                                        	}));
+						                                                        	}, null));
 					}
 				}
 				catch (ObjectDisposedException)

@@ -8,6 +8,7 @@ using Ranorex.Core;
 using ICSharpCode.SharpDevelop;
 using ICSharpCode.Core;
 using Ranorex.Core.Testing;
+using TextLocation = ICSharpCode.SharpDevelop.Dom.TextLocation;
 
 namespace Ranorex.Addins
 {

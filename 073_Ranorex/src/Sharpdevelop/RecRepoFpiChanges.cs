@@ -118,9 +118,9 @@ namespace Ranorex.Sharpdevelop
             RepositoryUtil.SetRepoId(fileProjectItem, repo.Id.ToString());
             RepositoryUtil.SetRepoRootId(fileProjectItem, repo.RootFolder.Id.ToString());
 
-            if (!fileProjectItem.FileName.IsOpened())
+            if (!FileService.IsOpened(fileProjectItem.FileName))
             {
-              fileProjectItem.FileName.SafeFileSave(repo.ToXmlDoc(), false);
+              FileService.SafeFileSave(fileProjectItem.FileName, repo.ToXmlDoc(), false);
             }
           }
         }
@@ -131,18 +131,18 @@ namespace Ranorex.Sharpdevelop
           {
             // Set new record table id
             recTable.SetNewId(Guid.NewGuid());
-            if (!fileProjectItem.FileName.IsOpened())
+            if (!FileService.IsOpened(fileProjectItem.FileName))
             {
-              fileProjectItem.FileName.SafeFileSave(recTable.ToXmlDoc(), false);
+              FileService.SafeFileSave(fileProjectItem.FileName, recTable.ToXmlDoc(), false);
             }
           }
         }
 
         if (recTable != null || repo != null)
         {
-          if (fileProjectItem.FileName.IsOpened())
+          if (FileService.IsOpened(fileProjectItem.FileName))
           {
-            var openedFile = fileProjectItem.FileName.GetOpenedFile();
+            var openedFile = FileService.GetOpenedFile(fileProjectItem.FileName);
             openedFile.MakeDirty();
             SaveFile.Save(openedFile);
           }
@@ -253,8 +253,8 @@ namespace Ranorex.Sharpdevelop
           // normal case
           if (!string.IsNullOrEmpty(id))
           {
-            if ((fpi.IsRecording && FpiUtil.FindAllRecFpis().Any(recFpi => recFpi.FileName != fpi.FileName && recFpi.GetRecordTableId() == id)) ||
-                (fpi.IsRepository && FpiUtil.FindAllRepoFpis().Any(repoFpi => repoFpi.FileName != fpi.FileName && repoFpi.GetRepoId() == id)))
+            if ((fpi.IsRecording && FpiUtil.FindAllRecFpis().Any(recFpi => recFpi.FileName != fpi.FileName && RecorderUtil.GetRecordTableId(recFpi) == id)) ||
+                (fpi.IsRepository && FpiUtil.FindAllRepoFpis().Any(repoFpi => repoFpi.FileName != fpi.FileName && RepositoryUtil.GetRepoId(repoFpi) == id)))
 
             {
               // Copied outside of solution, but another Rec/repo FPI already uses the same id

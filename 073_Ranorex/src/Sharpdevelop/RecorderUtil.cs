@@ -442,7 +442,7 @@ namespace Ranorex.Sharpdevelop
 			string newRecTableName = Path.GetFileNameWithoutExtension (fileName);
 			if (recordTable.Name != newRecTableName) {
 				recordModified = true;
-				recordTable.SetName (newRecTableName);
+				recordTable.Name = newRecTableName;
 			}
 			FileProjectItem fpi = ProjectService.FindFile(fileName);
 			if (fpi != null) {

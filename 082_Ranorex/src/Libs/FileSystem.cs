@@ -90,7 +90,7 @@ namespace Ranorex.Libs
         /// Deletes the specified file (if it exists)
         /// </summary>
         /// <param name="filePath">Absolute path to file which should be deleted</param>
-        public static Exception TryDeleteFile(string filePath)
+        public static Exception TryDeleteFile(this string filePath)
         {
             try
             {

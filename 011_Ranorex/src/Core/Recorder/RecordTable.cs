@@ -21,6 +21,7 @@ namespace Ranorex.Core.Recorder
     /// </summary>
     public class RecordTable : IVariableBindingContainer, ICloneable
     {
+        private string userCodeFilename;
         /// <summary>Name of the root element of a recording file.</summary>
         public const string XmlNodeName = "recordtable";
         /// <summary>Attribute telling whether the repository is stored in the recording file.</summary>
@@ -210,16 +211,19 @@ namespace Ranorex.Core.Recorder
             }
         }
 
-        /// <summary>Gets the name of the user code file beside the recording file.</summary>
+        /// <summary>Gets or sets the name of the user code file beside the recording file (by default the recording's name).</summary>
         public string UserCodeFilename
         {
             get
             {
+                if (userCodeFilename != null)
+                    return userCodeFilename;
                 if (FileName == null)
                     return null;
                 var ext = UserCodeLanguage == CodeGenLanguage.VBNet ? ".UserCode.vb" : ".UserCode.cs";
                 return System.IO.Path.GetFileNameWithoutExtension(FileName) + ext;
             }
+            set { userCodeFilename = value; }
         }
 
         /// <summary>Gets the validation result of all recorded actions.</summary>
@@ -401,6 +405,13 @@ namespace Ranorex.Core.Recorder
                 var fullName = File.Exists(fileName) ? System.IO.Path.GetFullPath(fileName) : fileName;
                 return CreateFromXmlNode(doc, fullName, null);
             }
+        }
+
+        /// <summary>Gets the file of a saved recording's external repository; null where the repository is embedded.</summary>
+        public static string ResolveExternalRepositoryFilename(string recordTableFileName)
+        {
+            var table = CreateFromFile(recordTableFileName);
+            return table.IsRepositoryEmbedded ? null : table.Repository?.FileName;
         }
 
         /// <summary>Creates a recording from a file.</summary>

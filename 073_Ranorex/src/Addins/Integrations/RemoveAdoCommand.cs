@@ -57,7 +57,7 @@ namespace Ranorex.Addins.Integrations
           RemoveAdoFile(Path.Combine(solutionDirectory, "ado_test_map.json"));
 
           // Clean up ADO credentials
-          var credentialKey = PropertyService.Get<string>(AdoDataStore.AdoPropertyName, null);
+          var credentialKey = ICSharpCode.Core.PropertyService.Get<string>(AdoDataStore.AdoPropertyName, null);
           if (credentialKey != null)
           {
             var credentialStore = (ICredentialsService)Services.Locator.GetInstance(typeof(ICredentialsService));
@@ -65,7 +65,7 @@ namespace Ranorex.Addins.Integrations
           }
 
           // Clean up ADO properties
-          PropertyService.Set<string>(AdoDataStore.AdoPropertyName, string.Empty);
+          ICSharpCode.Core.PropertyService.Set<string>(AdoDataStore.AdoPropertyName, string.Empty);
 
           ProjectBrowserPad.RefreshViewCoalescedAsync();
           MessageService.ShowMessage(ADOIntegrationResources.ADOIntegrationRemovalConfirmation,
