@@ -5,60 +5,59 @@ using System.Linq;
 namespace Ranorex.Libs
 {
     /// <summary>
-    /// A collection whose operations are synchronized by the given lock object; enumerating works on a snapshot,
-    /// so other threads may change the collection meanwhile.
+    /// A collection whose every access locks the given sync root, so that the module maps
+    /// filled by the background parser can be read from the UI thread.
     /// </summary>
     internal sealed class RxSyncCollection<T> : ICollection<T>
     {
-        private readonly ICollection<T> collection;
+        private readonly ICollection<T> inner;
         private readonly object syncRoot;
 
-        public RxSyncCollection(ICollection<T> collection, object syncRoot)
+        public RxSyncCollection(ICollection<T> inner, object syncRoot)
         {
-            this.collection = collection;
-            this.syncRoot = syncRoot ?? new object();
+            this.inner = inner;
+            this.syncRoot = syncRoot;
         }
 
         public int Count
         {
-            get { lock (syncRoot) return collection.Count; }
+            get { lock (syncRoot) return inner.Count; }
         }
 
         public bool IsReadOnly
         {
-            get { return collection.IsReadOnly; }
+            get { return inner.IsReadOnly; }
         }
 
         public void Add(T item)
         {
-            lock (syncRoot) collection.Add(item);
+            lock (syncRoot) inner.Add(item);
         }
 
         public void Clear()
         {
-            lock (syncRoot) collection.Clear();
+            lock (syncRoot) inner.Clear();
         }
 
         public bool Contains(T item)
         {
-            lock (syncRoot) return collection.Contains(item);
+            lock (syncRoot) return inner.Contains(item);
         }
 
         public void CopyTo(T[] array, int arrayIndex)
         {
-            lock (syncRoot) collection.CopyTo(array, arrayIndex);
+            lock (syncRoot) inner.CopyTo(array, arrayIndex);
         }
 
         public bool Remove(T item)
         {
-            lock (syncRoot) return collection.Remove(item);
+            lock (syncRoot) return inner.Remove(item);
         }
 
+        /// <summary>Enumerates a copy taken under the lock.</summary>
         public IEnumerator<T> GetEnumerator()
         {
-            List<T> snapshot;
-            lock (syncRoot) snapshot = collection.ToList();
-            return snapshot.GetEnumerator();
+            lock (syncRoot) return inner.ToList().GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
