@@ -9,7 +9,7 @@ using ICSharpCode.Core;
 
 namespace ICSharpCode.SharpDevelop.Project
 {
-    public class Solution
+    public class Solution : SolutionFolder
     {
         readonly List<IProject> projects = new List<IProject>();
         ProjectSection solutionItems;
@@ -50,7 +50,7 @@ namespace ICSharpCode.SharpDevelop.Project
 
         public string Directory => Path.GetDirectoryName(FileName);
 
-        public string Name => Path.GetFileNameWithoutExtension(FileName);
+        public override string Name => Path.GetFileNameWithoutExtension(FileName);
 
         public IEnumerable<IProject> Projects => projects;
 
@@ -64,7 +64,7 @@ namespace ICSharpCode.SharpDevelop.Project
         /// <summary>The solution is closed to be loaded again (source-control reload).</summary>
         public bool CloseForReload { get; set; }
 
-        public ProjectSection SolutionItems => solutionItems ?? (solutionItems = ProjectSection.ReadSolutionItems(FileName));
+        public override ProjectSection SolutionItems => solutionItems ?? (solutionItems = ProjectSection.ReadSolutionItems(FileName));
 
         public string GetAbsolutePath(SolutionItem item) => FileUtility.GetAbsolutePath(Directory, item.Location);
 
