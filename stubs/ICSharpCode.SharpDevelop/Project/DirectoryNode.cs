@@ -23,6 +23,18 @@ namespace ICSharpCode.SharpDevelop.Project
         public FileProjectItem ProjectItem => Project?.Items.OfType<FileProjectItem>()
             .FirstOrDefault(i => i.ItemType == ItemType.Folder && ICSharpCode.Core.FileUtility.IsEqualFileName(i.FileName.TrimEnd('\\', '/'), Directory));
 
+        public FileNodeStatus FileNodeStatus
+        {
+            get
+            {
+                if (!System.IO.Directory.Exists(Directory))
+                {
+                    return FileNodeStatus.Missing;
+                }
+                return ProjectItem != null ? FileNodeStatus.InProject : FileNodeStatus.None;
+            }
+        }
+
         /// <summary>The folder relative to its project's folder.</summary>
         public string RelativePath => Project == null ? Directory : ICSharpCode.Core.FileUtility.GetRelativePath(Project.Directory, Directory);
 

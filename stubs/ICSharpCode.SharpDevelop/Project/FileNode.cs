@@ -27,5 +27,21 @@ namespace ICSharpCode.SharpDevelop.Project
         public void SetProject(IProject value) => project = value;
 
         public FileProjectItem ProjectItem { get; set; }
+
+        public FileNodeStatus FileNodeStatus
+        {
+            get
+            {
+                if (!File.Exists(FileName))
+                {
+                    return FileNodeStatus.Missing;
+                }
+                if (ProjectItem == null)
+                {
+                    return FileNodeStatus.None;
+                }
+                return string.IsNullOrEmpty(ProjectItem.DependentUpon) ? FileNodeStatus.InProject : FileNodeStatus.BehindFile;
+            }
+        }
     }
 }
