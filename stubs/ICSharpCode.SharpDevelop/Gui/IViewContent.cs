@@ -6,7 +6,7 @@ using System.IO;
 
 namespace ICSharpCode.SharpDevelop.Gui
 {
-    public interface IViewContent : IDisposable
+    public interface IViewContent : IDisposable, ICanBeDirty
     {
         object Control { get; }
         IWorkbenchWindow WorkbenchWindow { get; set; }
