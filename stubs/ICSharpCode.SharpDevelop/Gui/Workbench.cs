@@ -55,8 +55,8 @@ namespace ICSharpCode.SharpDevelop.Gui
         public event EventHandler ActiveWorkbenchWindowChanged;
         public event EventHandler ActiveViewContentChanged;
         public event EventHandler ActiveContentChanged;
-        public event EventHandler<ViewContentEventArgs> ViewOpened;
-        public event EventHandler<ViewContentEventArgs> ViewClosed;
+        public event ViewContentEventHandler ViewOpened;
+        public event ViewContentEventHandler ViewClosed;
 
         public void ShowView(IViewContent content)
         {
