@@ -52,6 +52,10 @@ namespace ICSharpCode.SharpDevelop.Sda
                 view.PrimaryFile.MakeDirty();
                 view.PrimaryFile.SaveToDisk();
                 var codeFile = Path.ChangeExtension(repositoryFile, ".cs");
+                for (var waited = 0; waited < 600 && !File.Exists(codeFile); waited++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
                 if (!File.Exists(codeFile))
                 {
                     throw new InvalidOperationException("no code was generated: " + codeFile);
