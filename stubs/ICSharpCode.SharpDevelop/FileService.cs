@@ -62,6 +62,11 @@ namespace ICSharpCode.SharpDevelop
             return IsOpen(fileName);
         }
 
+        public static bool IsOpened(string fileName, Type viewType)
+        {
+            return GetOpenFile(fileName, viewType) != null;
+        }
+
         public static IViewContent GetOpenFile(string fileName)
         {
             return GetOpenFile(fileName, null);
@@ -117,6 +122,44 @@ namespace ICSharpCode.SharpDevelop
             }
             WorkbenchSingleton.Workbench.ShowView(view, switchToOpenedView);
             return view;
+        }
+
+        /// <summary>Opens an untitled file of the given name holding the content in the view its display binding makes.</summary>
+        public static IViewContent NewFile(string defaultName, string content)
+        {
+            var binding = DisplayBindingService.GetBindingPerFileName(defaultName);
+            if (binding == null)
+            {
+                LoggingService.Warn("No display binding opens " + defaultName);
+                return null;
+            }
+            var file = new OpenedFile(defaultName, true);
+            var view = binding.CreateContentForFile(file);
+            if (view == null)
+            {
+                return null;
+            }
+            file.RegisterView(view);
+            using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(content ?? string.Empty)))
+            {
+                view.Load(file, stream);
+            }
+            file.MakeDirty();
+            WorkbenchSingleton.Workbench.ShowView(view, true);
+            return view;
+        }
+
+        internal static void OpenedFileRenamed(OpenedFile file, string oldName)
+        {
+            var registered = oldName != null && GetOpenedFile(oldName) == file;
+            if (registered)
+            {
+                openedFiles.Remove(Key(oldName));
+            }
+            if (file.FileName != null && (registered || file.RegisteredViewContents.Count > 0))
+            {
+                openedFiles[Key(file.FileName)] = file;
+            }
         }
 
         public static void CloseContents(IEnumerable<OpenedFile> files, bool force)

@@ -30,13 +30,15 @@ namespace ICSharpCode.SharpDevelop
             {
                 if (fileName != value)
                 {
+                    var oldName = fileName;
                     fileName = value;
+                    FileService.OpenedFileRenamed(this, oldName);
                     FileNameChanged?.Invoke(this, EventArgs.Empty);
                 }
             }
         }
 
-        public bool IsUntitled { get; }
+        public bool IsUntitled { get; private set; }
 
         public bool InLoadOperation { get; private set; }
 
@@ -146,6 +148,7 @@ namespace ICSharpCode.SharpDevelop
         public void SaveToDisk(string newFileName)
         {
             FileName = newFileName;
+            IsUntitled = false;
             SaveToDisk();
         }
 

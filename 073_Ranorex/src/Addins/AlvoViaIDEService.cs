@@ -29,6 +29,7 @@ using Ranorex.Libs.FormsTheme;
 using Ranorex.Sharpdevelop;
 
 using TreeNode = System.Windows.Forms.TreeNode;
+using FileService = ICSharpCode.SharpDevelop.FileService;
 
 namespace Ranorex.Addins
 {

@@ -45,13 +45,13 @@ namespace Ranorex.Addins
 				{
 					throw new InvalidOperationException("Type of Owner has to be FileTemplateOptions!");
 				}
-				IEnumerable<TestSuiteRunParameters> enumerable = fileTemplateOptions.Project.GetTestSequence();
+				IEnumerable<TestSuiteRunParameters> enumerable = RxTestingUtil.GetTestSequence(fileTemplateOptions.Project);
 				if (enumerable.IsEmpty())
 				{
 					enumerable = CreateTestSequence(fileTemplateOptions.Project);
 				}
 				enumerable = enumerable.Concat((IEnumerable<TestSuiteRunParameters>)new TestSuiteRunParameters[1] { CreateTestSuiteRunParameters(CreateTestSuite(fileTemplateOptions.FileName)) });
-				fileTemplateOptions.Project.UpdateTestSequence(enumerable);
+				RxTestingUtil.UpdateTestSequence(fileTemplateOptions.Project, enumerable);
 			}
 			catch (Exception ex)
 			{

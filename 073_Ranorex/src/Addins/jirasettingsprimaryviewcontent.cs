@@ -48,7 +48,7 @@ namespace Ranorex.Addins
             viewModel.Navigation = new JiraSettingsViewModel.NavigationHandler
             {
                 StartManualEdit = new DelegateCommand(() => {
-                    OpenManualEditinigView(file.FileName);
+                    OpenManualEditinigView(FileName.Create(file.FileName));
                 })
             };
 

@@ -24,6 +24,7 @@ using Ranorex.Core.Repository;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
 using RC = Ranorex.Controls;
+using FileService = ICSharpCode.SharpDevelop.FileService;
 using Ranorex.Libs;
 using Ranorex.Libs.LightInject;
 using Ranorex.Dex.Common;

@@ -87,6 +87,21 @@ namespace ICSharpCode.SharpDevelop.Project
             return projects.FirstOrDefault(p => string.Equals(p.IdGuid, idGuid, StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>Puts the project into the solution and its block into the solution file (before the Global section).</summary>
+        public void AddProject(IProject project)
+        {
+            projects.Add(project);
+            var typeGuid = project.Language == "VBNet" ? "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}" : "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
+            var lines = File.ReadAllLines(FileName).ToList();
+            var at = lines.FindIndex(l => l.StartsWith("Global", StringComparison.Ordinal));
+            lines.InsertRange(at < 0 ? lines.Count : at, new[]
+            {
+                "Project(\"" + typeGuid + "\") = \"" + project.Name + "\", \"" + FileUtility.GetRelativePath(Directory, project.FileName).Replace('/', '\\') + "\", \"" + project.IdGuid + "\"",
+                "EndProject"
+            });
+            File.WriteAllLines(FileName, lines);
+        }
+
         /// <summary>Takes the project out of the solution and out of the solution file (its block and its
         /// configuration lines).</summary>
         public bool RemoveProject(IProject project)
