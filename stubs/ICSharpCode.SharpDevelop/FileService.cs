@@ -189,7 +189,7 @@ namespace ICSharpCode.SharpDevelop
             }
         }
 
-        public static void SafeFileSave(string fileName, Ranorex.Libs.Xml.XmlDoc document, bool raiseFileSaved = false)
+        public static void SafeFileSave(string fileName, global::Ranorex.Libs.Xml.XmlDoc document, bool raiseFileSaved = false)
         {
             using (var stream = File.Create(fileName))
             {

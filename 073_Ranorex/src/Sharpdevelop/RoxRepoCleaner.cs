@@ -1,5 +1,6 @@
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Project;
+using ICSharpCode.SharpDevelop.Ranorex.ProjAssistance.Util;
 using Ranorex.Common.Extensions;
 using Ranorex.Common.IO;
 using Ranorex.Common.Types;
