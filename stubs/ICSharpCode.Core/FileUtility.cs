@@ -1,5 +1,6 @@
 // Stand-in of the IDE host's file utility (ICSharpCode.Core, the IDE framework the add-ins plug into; no registry
-// serves it): file-name comparisons and relative paths, the file-saved notice.
+// serves it): file-name comparisons and relative paths, the file-saving and file-saved notices, a file loaded with
+// its failure reported.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,11 +64,33 @@ namespace ICSharpCode.Core
             return Directory.Exists(path) && Directory.GetFileSystemEntries(path).Length == 0;
         }
 
+        public static event EventHandler<FileNameEventArgs> FileSaving;
+
         public static event EventHandler<FileNameEventArgs> FileSaved;
+
+        public static void RaiseFileSaving(FileNameEventArgs e)
+        {
+            FileSaving?.Invoke(null, e);
+        }
 
         public static void RaiseFileSaved(FileNameEventArgs e)
         {
             FileSaved?.Invoke(null, e);
+        }
+
+        /// <summary>Runs the load of the file; a failure is shown to the user and reported as Failed.</summary>
+        public static FileOperationResult ObservedLoad(NamedFileOperationDelegate loadFile, string fileName)
+        {
+            try
+            {
+                loadFile(fileName);
+                return FileOperationResult.OK;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException)
+            {
+                MessageService.ShowError("Unable to load " + fileName + ": " + ex.Message);
+                return FileOperationResult.Failed;
+            }
         }
     }
 }

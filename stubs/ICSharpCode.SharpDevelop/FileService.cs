@@ -11,7 +11,7 @@ using ICSharpCode.SharpDevelop.Gui;
 
 namespace ICSharpCode.SharpDevelop
 {
-    public static class FileService
+    public static partial class FileService
     {
         static readonly Dictionary<string, OpenedFile> openedFiles = new Dictionary<string, OpenedFile>(StringComparer.OrdinalIgnoreCase);
 

@@ -195,7 +195,7 @@ namespace Ranorex.Addins
     public bool IsValid(object caller, Condition condition)
     {
       return SCCProviderUtil.SelectedNodesContainsFileState(new[] { StatusKind.Unknown })
-        && ProjectBrowserPad.Instance.SelectedNode.IsNodeInProject();
+        && ProjectUtil.IsNodeInProject(ProjectBrowserPad.Instance.SelectedNode);
     }
   }
 

@@ -33,7 +33,7 @@ namespace Ranorex.Addins
 
 		public override void Run()
 		{
-			GetTestSuiteToOpen().Try(t => FileService.OpenFile(t.FileName, true));
+			GetTestSuiteToOpen().Try(t => ICSharpCode.SharpDevelop.FileService.OpenFile(t.FileName, true));
 		}
 	}
 }

@@ -90,7 +90,7 @@ namespace Ranorex.Sharpdevelop
                 FileService.SafeFileSave(OpenCodeFile.FileName,
                                          CodeFileDocument.Text);
             } else {
-                WorkbenchSingleton.SafeThreadCall(Commands.SaveFile.Save, OpenCodeFile);
+                WorkbenchSingleton.SafeThreadCall(ICSharpCode.SharpDevelop.Commands.SaveFile.Save, OpenCodeFile);
             }
 
             if (enqueueForParsing)

@@ -279,7 +279,7 @@ namespace Ranorex.Sharpdevelop
         {
             IList<FileProjectItem> items = new List<FileProjectItem>();
 
-            var model = new Gui.Dialogs.CreateSolution.CreateFileViewModel(project, basePath, ft);
+            var model = new CreateFileViewModel(project, basePath, ft);
             var dlg = CreateFileView.CreateNewFileDialog(model, WorkbenchSingleton.MainWindow);
 
             bool? dialogResult = dlg.ShowDialog();

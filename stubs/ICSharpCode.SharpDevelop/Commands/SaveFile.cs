@@ -1,5 +1,6 @@
 // Stand-in of the IDE framework's save command (ICSharpCode.SharpDevelop, not served): writes an opened file through
-// its current view; a view that cannot save reports it and the file stays unsaved.
+// its current view (the file-saving notice first: e.g. source control makes the file writable); a view that cannot save
+// reports it and the file stays unsaved.
 using System;
 using ICSharpCode.Core;
 
@@ -15,6 +16,7 @@ namespace ICSharpCode.SharpDevelop.Commands
             }
             try
             {
+                ICSharpCode.Core.FileUtility.RaiseFileSaving(new ICSharpCode.Core.FileNameEventArgs(file.FileName));
                 file.SaveToDisk();
             }
             catch (FileSaveFailedException ex)

@@ -5,6 +5,8 @@ namespace ICSharpCode.SharpDevelop.Debugging
     {
         bool IsDebugging { get; }
         bool IsProcessRunning { get; }
+        void Start(System.Diagnostics.ProcessStartInfo processStartInfo);
+        void StartWithoutDebugging(System.Diagnostics.ProcessStartInfo processStartInfo);
         void Stop();
     }
 }

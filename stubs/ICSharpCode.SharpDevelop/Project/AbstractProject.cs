@@ -22,6 +22,8 @@ namespace ICSharpCode.SharpDevelop.Project
         public string Directory => Path.GetDirectoryName(FileName);
         public virtual string Language => string.Empty;
         public string RootNamespace => Name;
+        public string AssemblyName => Name;
+        public ICSharpCode.Core.Properties ProjectSpecificProperties { get; } = new ICSharpCode.Core.Properties();
         public string IdGuid { get; }
         public string OutputAssemblyFullPath => null;
         public Solution ParentSolution { get; }
@@ -30,7 +32,8 @@ namespace ICSharpCode.SharpDevelop.Project
         public FileProjectItem FindFile(string fileName) => null;
         public bool IsFileInProject(string fileName) => false;
         public FileProjectItem FindFileByID(string idGuid) => null;
-        public IEnumerable<FileProjectItem> FindDependentUponID(string idGuid) => Enumerable.Empty<FileProjectItem>();
+        public List<FileProjectItem> FindDependentUponID(string idGuid) => new List<FileProjectItem>();
+        public IList<FileProjectItem> FindDependentFileItems(string fileName, bool recursive = false) => new List<FileProjectItem>();
         public ItemType GetDefaultItemType(string fileName) => ItemType.None;
         public bool IsStartable => false;
 

@@ -1,11 +1,15 @@
 // Stand-in of the IDE framework's project browser node (ICSharpCode.SharpDevelop, not served): a Windows Forms tree
-// node with an overlay image (e.g. its source-control state); a refreshed node is announced to the add-ins.
+// node with an overlay image (e.g. its source-control state); a refreshed node is announced to the add-ins; its sub
+// nodes for the project's own tree walks.
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using Ranorex.Common.Extensions;
 
 namespace ICSharpCode.SharpDevelop.Project
 {
-    public abstract class AbstractProjectBrowserTreeNode : TreeNode
+    public abstract class AbstractProjectBrowserTreeNode : TreeNode, TreeOperationExtensions.IGetChildren<AbstractProjectBrowserTreeNode>
     {
         public static event TreeViewEventHandler OnNodeRefreshed;
 
@@ -29,6 +33,14 @@ namespace ICSharpCode.SharpDevelop.Project
                 }
                 return null;
             }
+        }
+
+        public IEnumerable<AbstractProjectBrowserTreeNode> GetChildren() => Nodes.OfType<AbstractProjectBrowserTreeNode>();
+
+        /// <summary>Takes the label the user typed; false when the node keeps its old one.</summary>
+        public virtual bool AfterLabelEdit(string newName)
+        {
+            return false;
         }
 
         public virtual void Refresh()

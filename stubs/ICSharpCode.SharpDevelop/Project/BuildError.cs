@@ -3,6 +3,10 @@ namespace ICSharpCode.SharpDevelop.Project
 {
     public class BuildError
     {
+        public BuildError() : this(string.Empty, 0, 0, string.Empty, string.Empty)
+        {
+        }
+
         public BuildError(string fileName, int line, int column, string errorCode, string errorText)
         {
             FileName = fileName;

@@ -1,5 +1,8 @@
-// Stand-in of the IDE framework's project browser node of a project file (ICSharpCode.SharpDevelop, not served).
+// Stand-in of the IDE framework's project browser node of a project file (ICSharpCode.SharpDevelop, not served);
+// renaming the node renames the file, its project item and the items that depend on it.
+using System;
 using System.IO;
+using System.Linq;
 
 namespace ICSharpCode.SharpDevelop.Project
 {
@@ -10,7 +13,7 @@ namespace ICSharpCode.SharpDevelop.Project
             FileName = fileName;
         }
 
-        public string FileName { get; }
+        public string FileName { get; private set; }
 
         public string FileExtension => Path.GetExtension(FileName);
 
@@ -27,6 +30,57 @@ namespace ICSharpCode.SharpDevelop.Project
         public void SetProject(IProject value) => project = value;
 
         public FileProjectItem ProjectItem { get; set; }
+
+        /// <summary>The typed label as a name of the item's file: trimmed, the file's extension taken off where it was typed.</summary>
+        public static string FixName(string label, FileProjectItem item)
+        {
+            var name = (label ?? string.Empty).Trim();
+            var extension = Path.GetExtension(item?.FileName ?? string.Empty);
+            if (extension.Length > 0 && name.Length > extension.Length && name.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
+            {
+                name = name.Substring(0, name.Length - extension.Length);
+            }
+            return name;
+        }
+
+        /// <summary>A name a file can have: not empty, no path or invalid file-name characters, not only dots.</summary>
+        public static bool IsValidName(string name)
+        {
+            return !string.IsNullOrWhiteSpace(name) && name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0
+                && name.IndexOfAny(new[] { '\\', '/', ':' }) < 0 && name.Trim('.').Length > 0;
+        }
+
+        /// <summary>Renames the file to the new name (the file's extension kept when the name has none), updates its
+        /// project item and the items that depend on it by name, and saves the project.</summary>
+        public override bool AfterLabelEdit(string newName)
+        {
+            if (!IsValidName(newName))
+            {
+                return false;
+            }
+            if (Path.GetExtension(newName).Length == 0)
+            {
+                newName += FileExtension;
+            }
+            var newFileName = Path.Combine(Path.GetDirectoryName(FileName), newName);
+            var dependents = Project?.FindDependentFileItems(FileName) ?? new System.Collections.Generic.List<FileProjectItem>();
+            if (!FileService.RenameFile(FileName, newFileName, false))
+            {
+                return false;
+            }
+            foreach (var dependent in dependents.Where(d => d.DependentUpon != ""))
+            {
+                dependent.DependentUpon = newName;
+            }
+            if (ProjectItem != null)
+            {
+                ProjectItem.FileName = newFileName;
+                ProjectItem.Project?.Save();
+            }
+            FileName = newFileName;
+            Text = newName;
+            return true;
+        }
 
         public FileNodeStatus FileNodeStatus
         {

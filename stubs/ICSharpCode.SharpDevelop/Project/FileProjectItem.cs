@@ -42,6 +42,23 @@ namespace ICSharpCode.SharpDevelop.Project
             set => ItemType = new ItemType(value);
         }
 
+        /// <summary>The item depends on the other: by the fork's item ids, else by DependentUpon naming the other's file in
+        /// the same folder of the same project.</summary>
+        public bool IsFileDependentUpon(FileProjectItem other)
+        {
+            if (other == null || other == this)
+            {
+                return false;
+            }
+            if (!string.IsNullOrEmpty(other.IdGuid) && string.Equals(DependentUponID, other.IdGuid, StringComparison.OrdinalIgnoreCase))
+            {
+                return true;
+            }
+            return DependentUpon != "" && Project == other.Project
+                && string.Equals(System.IO.Path.GetFileName(DependentUpon), System.IO.Path.GetFileName(other.FileName), StringComparison.OrdinalIgnoreCase)
+                && ICSharpCode.Core.FileUtility.IsEqualFileName(System.IO.Path.GetDirectoryName(FileName), System.IO.Path.GetDirectoryName(other.FileName));
+        }
+
         public override ProjectItem Clone()
         {
             var item = new FileProjectItem(Project, ItemType, Include);

@@ -87,10 +87,36 @@ namespace ICSharpCode.SharpDevelop.Project
             return string.IsNullOrEmpty(idGuid) ? null : items.OfType<FileProjectItem>().FirstOrDefault(i => string.Equals(i.IdGuid, idGuid, StringComparison.OrdinalIgnoreCase));
         }
 
-        public IEnumerable<FileProjectItem> FindDependentUponID(string idGuid)
+        public List<FileProjectItem> FindDependentUponID(string idGuid)
         {
             return items.OfType<FileProjectItem>().Where(i => !string.IsNullOrEmpty(idGuid) && string.Equals(i.DependentUponID, idGuid, StringComparison.OrdinalIgnoreCase)).ToList();
         }
+
+        public IList<FileProjectItem> FindDependentFileItems(string fileName, bool recursive = false)
+        {
+            var result = new List<FileProjectItem>();
+            var pending = new Queue<FileProjectItem>();
+            var primary = FindFile(fileName);
+            if (primary != null)
+            {
+                pending.Enqueue(primary);
+            }
+            while (pending.Count > 0)
+            {
+                var current = pending.Dequeue();
+                foreach (var item in items.OfType<FileProjectItem>().Where(i => i != primary && !result.Contains(i) && i.IsFileDependentUpon(current)))
+                {
+                    result.Add(item);
+                    if (recursive)
+                    {
+                        pending.Enqueue(item);
+                    }
+                }
+            }
+            return result;
+        }
+
+        public ICSharpCode.Core.Properties ProjectSpecificProperties { get; } = new ICSharpCode.Core.Properties();
 
         public ItemType GetDefaultItemType(string fileName)
         {
@@ -107,6 +133,24 @@ namespace ICSharpCode.SharpDevelop.Project
         public string GetProperty(string name)
         {
             return Properties.FirstOrDefault(p => p.Name.LocalName == name)?.Value;
+        }
+
+        /// <summary>The property of the configuration and platform (a property group whose condition names
+        /// 'configuration|platform'), else as <see cref="GetProperty(string)"/>; null for both: the plain property.</summary>
+        public string GetProperty(string configuration, string platform, string name)
+        {
+            if (configuration != null || platform != null)
+            {
+                var key = configuration + "|" + platform;
+                var value = document.Root.Elements(ns + "PropertyGroup")
+                    .Where(g => ((string)g.Attribute("Condition") ?? "").IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0)
+                    .Elements().FirstOrDefault(p => p.Name.LocalName == name)?.Value;
+                if (value != null)
+                {
+                    return value;
+                }
+            }
+            return GetProperty(name);
         }
 
         public string GetUnevaluatedProperty(string name) => GetProperty(name);
@@ -177,6 +221,17 @@ namespace ICSharpCode.SharpDevelop.Project
                 document.Root.AddFirst(group);
             }
             group.Add(new XElement(ns + name, value));
+        }
+
+        /// <summary>Sets the property; with tryPreserveExistingLocalReferences a value that refers to other properties
+        /// ($(...)) stays as it is.</summary>
+        public void SetProperty(string name, string value, bool tryPreserveExistingLocalReferences)
+        {
+            if (tryPreserveExistingLocalReferences && (GetProperty(name)?.Contains("$(") ?? false))
+            {
+                return;
+            }
+            SetProperty(name, value);
         }
 
         public void RemoveProperty(string name)

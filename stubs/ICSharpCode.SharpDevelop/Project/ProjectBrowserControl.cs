@@ -1,6 +1,6 @@
 // Stand-in of the IDE framework's project browser control (ICSharpCode.SharpDevelop, not served): the open solution as a tree of its
-// solution items, projects (as their folders) and project files; finds and selects the node of a file, folder or
-// project.
+// solution items, projects (as their folders) and project files, and each project's reports folder as it is on disk;
+// finds and selects the node of a file, folder or project.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,6 +50,9 @@ namespace ICSharpCode.SharpDevelop.Project
                 var projectNode = new ProjectNode(project);
                 foreach (var item in project.Items.OfType<FileProjectItem>())
                     AddFileNode(projectNode, project, item);
+                var reports = Path.Combine(project.Directory, ReportsFolderName);
+                if (Directory.Exists(reports) && !projectNode.Nodes.OfType<DirectoryNode>().Any(d => FileUtility.IsEqualFileName(d.Directory, reports)))
+                    projectNode.Nodes.Add(new CustomFolderNode(reports, project));
                 solutionNode.Nodes.Add(projectNode);
             }
             treeView.Nodes.Add(solutionNode);
@@ -76,6 +79,15 @@ namespace ICSharpCode.SharpDevelop.Project
             var fileNode = new FileNode(item.FileName) { ProjectItem = item };
             fileNode.SetProject(project);
             parent.Add(fileNode);
+        }
+
+        const string ReportsFolderName = "Reports";
+
+        /// <summary>The reports folder nodes of the projects in the project browser.</summary>
+        public static IEnumerable<CustomFolderNode> FindReportsFolderNodes()
+        {
+            return ProjectBrowserPad.Instance.ProjectBrowserControl.AllNodes.OfType<CustomFolderNode>()
+                .Where(n => string.Equals(Path.GetFileName(n.Directory), ReportsFolderName, StringComparison.OrdinalIgnoreCase)).ToList();
         }
 
         public IEnumerable<AbstractProjectBrowserTreeNode> AllNodes

@@ -13,7 +13,7 @@ namespace ICSharpCode.SharpDevelop.Project
 
         public static IProject CurrentProject { get; set; }
 
-        public static event EventHandler<SolutionEventArgs> SolutionLoading;
+        public static event EventHandler SolutionLoading;
         public static event EventHandler<SolutionEventArgs> SolutionLoaded;
         public static event EventHandler<SolutionEventArgs> SolutionCreated;
         public static event EventHandler<SolutionEventArgs> SolutionSaved;
@@ -36,8 +36,8 @@ namespace ICSharpCode.SharpDevelop.Project
         public static void LoadSolution(string fileName)
         {
             CloseSolution();
+            SolutionLoading?.Invoke(null, EventArgs.Empty);
             var solution = new Solution(fileName);
-            SolutionLoading?.Invoke(null, new SolutionEventArgs(solution));
             OpenSolution = solution;
             CurrentProject = solution.StartupProject ?? solution.Projects.FirstOrDefault();
             SolutionLoaded?.Invoke(null, new SolutionEventArgs(solution));
@@ -96,7 +96,7 @@ namespace ICSharpCode.SharpDevelop.Project
                 .FirstOrDefault(i => string.Equals(i.IdGuid, idGuid, StringComparison.OrdinalIgnoreCase));
         }
 
-        public static IEnumerable<FileProjectItem> FindDependentUponID(string idGuid)
+        public static List<FileProjectItem> FindDependentUponID(string idGuid)
         {
             return Projects.SelectMany(p => p.Items.OfType<FileProjectItem>())
                 .Where(i => !string.IsNullOrEmpty(idGuid) && string.Equals(i.DependentUponID, idGuid, StringComparison.OrdinalIgnoreCase))
@@ -106,16 +106,7 @@ namespace ICSharpCode.SharpDevelop.Project
         /// <summary>The project's items that depend on the file (by the fork's item ids, else by DependentUpon).</summary>
         static IEnumerable<FileProjectItem> Dependents(IProject project, string fileName)
         {
-            var primary = project?.FindFile(fileName);
-            if (primary == null)
-            {
-                return Enumerable.Empty<FileProjectItem>();
-            }
-            var name = System.IO.Path.GetFileName(fileName);
-            return project.Items.OfType<FileProjectItem>().Where(i => i != primary
-                && ((!string.IsNullOrEmpty(primary.IdGuid) && string.Equals(i.DependentUponID, primary.IdGuid, StringComparison.OrdinalIgnoreCase))
-                    || (i.DependentUpon != "" && string.Equals(System.IO.Path.GetFileName(i.DependentUpon), name, StringComparison.OrdinalIgnoreCase)
-                        && FileUtility.IsEqualFileName(System.IO.Path.GetDirectoryName(i.FileName), System.IO.Path.GetDirectoryName(fileName)))));
+            return project?.FindDependentFileItems(fileName) ?? Enumerable.Empty<FileProjectItem>();
         }
 
         public static void GetRelatedCodeFiles(IProject project, string fileName, List<ProjectItem> result)
@@ -151,6 +142,10 @@ namespace ICSharpCode.SharpDevelop.Project
             return result.Select(i => i.FileName).ToList();
         }
 
+        public static void OnBuildStarting(BuildEventArgs e) => BuildStarting?.Invoke(null, e);
+
+        public static void OnBuildFinished(BuildEventArgs e) => BuildFinished?.Invoke(null, e);
+
         public static void OnProjectItemCopied(ProjectItemCopyEventArgs e) => ProjectItemCopied?.Invoke(null, e);
 
         public static void OnProjectItemMoved(ProjectItemCopyEventArgs e) => ProjectItemMoved?.Invoke(null, e);
@@ -179,6 +174,37 @@ namespace ICSharpCode.SharpDevelop.Project
             item.Project = project;
             project.Items.Add(item);
             ProjectItemAdded?.Invoke(null, new ProjectItemEventArgs(project, item));
+        }
+
+        /// <summary>Adds the item as <see cref="AddProjectItem(IProject, ProjectItem)"/>; raiseEvents: with the adding and
+        /// added events; skipIfInProject: a file item whose file the project holds already is not added again;
+        /// refreshProjectBrowser: the project browser shows it (the project file is written by the project's Save).</summary>
+        public static void AddProjectItem(IProject project, ProjectItem item, bool raiseEvents, bool skipIfInProject, bool refreshProjectBrowser)
+        {
+            if (skipIfInProject && item is FileProjectItem && project.IsFileInProject(item.FileName))
+            {
+                return;
+            }
+            if (raiseEvents)
+            {
+                AddProjectItem(project, item);
+            }
+            else
+            {
+                item.Project = project;
+                project.Items.Add(item);
+            }
+            if (refreshProjectBrowser)
+            {
+                ProjectBrowserPad.Instance.ProjectBrowserControl.RefreshView();
+            }
+        }
+
+        /// <summary>The file is a solution or a project file the host loads.</summary>
+        public static bool HasProjectLoader(string fileName)
+        {
+            var extension = System.IO.Path.GetExtension(fileName ?? "").ToLowerInvariant();
+            return extension == ".sln" || extension == ".csproj" || extension == ".vbproj";
         }
 
         public static void RemoveProjectItem(IProject project, ProjectItem item)

@@ -19,32 +19,45 @@ namespace ICSharpCode.SharpDevelop.Project
             FileName = Path.GetFullPath(fileName);
             Preferences = new SolutionPreferences(this);
             var projectLine = new Regex("^Project\\(\"\\{[^}]*\\}\"\\)\\s*=\\s*\"([^\"]*)\",\\s*\"([^\"]*)\",\\s*\"(\\{[^}]*\\})\"");
-            foreach (var line in File.ReadAllLines(FileName))
+            SolutionBeingLoaded = this;
+            try
             {
-                var match = projectLine.Match(line);
-                if (!match.Success)
+                foreach (var line in File.ReadAllLines(FileName))
                 {
-                    continue;
-                }
-                var path = Path.Combine(Directory, match.Groups[2].Value.Replace('\\', Path.DirectorySeparatorChar));
-                var extension = Path.GetExtension(path).ToLowerInvariant();
-                if (extension != ".csproj" && extension != ".vbproj")
-                {
-                    if (File.Exists(path))
+                    var match = projectLine.Match(line);
+                    if (!match.Success)
                     {
-                        projects.Add(new UnknownProject(this, path, match.Groups[1].Value, match.Groups[3].Value));
+                        continue;
+                    }
+                    var path = Path.Combine(Directory, match.Groups[2].Value.Replace('\\', Path.DirectorySeparatorChar));
+                    var extension = Path.GetExtension(path).ToLowerInvariant();
+                    if (extension != ".csproj" && extension != ".vbproj")
+                    {
+                        if (File.Exists(path))
+                        {
+                            projects.Add(new UnknownProject(this, path, match.Groups[1].Value, match.Groups[3].Value));
+                        }
+                    }
+                    else if (File.Exists(path))
+                    {
+                        var project = new CompilableProject(this, path, match.Groups[1].Value) { IdGuid = match.Groups[3].Value };
+                        projects.Add(project);
+                        ProjectBindingService.OnProjectLoaded(project);
+                    }
+                    else
+                    {
+                        projects.Add(new MissingProject(this, path, match.Groups[1].Value, match.Groups[3].Value));
                     }
                 }
-                else if (File.Exists(path))
-                {
-                    projects.Add(new CompilableProject(this, path, match.Groups[1].Value) { IdGuid = match.Groups[3].Value });
-                }
-                else
-                {
-                    projects.Add(new MissingProject(this, path, match.Groups[1].Value, match.Groups[3].Value));
-                }
+            }
+            finally
+            {
+                SolutionBeingLoaded = null;
             }
         }
+
+        /// <summary>The solution whose projects are being read (null when no solution is loading).</summary>
+        public static Solution SolutionBeingLoaded { get; private set; }
 
         public string FileName { get; }
 
@@ -79,6 +92,8 @@ namespace ICSharpCode.SharpDevelop.Project
         {
             return projects.Where(p => p.IsFileInProject(fileName));
         }
+
+        public IEnumerable<IProject> FindProjectsContainingFile(string fileName) => ReturnProjectsContainingFile(fileName);
 
         public bool ContainsFile(string fileName) => FindProjectContainingFile(fileName) != null;
 

@@ -1,4 +1,5 @@
-// Stand-in of the IDE framework's solution preferences (ICSharpCode.SharpDevelop, not served): the startup project.
+// Stand-in of the IDE framework's solution preferences (ICSharpCode.SharpDevelop, not served): the startup project and
+// the add-ins' settings of the solution (for this session).
 namespace ICSharpCode.SharpDevelop.Project
 {
     public class SolutionPreferences
@@ -11,5 +12,7 @@ namespace ICSharpCode.SharpDevelop.Project
         }
 
         public IProject StartupProject { get; set; }
+
+        public ICSharpCode.Core.Properties Properties { get; } = new ICSharpCode.Core.Properties();
     }
 }

@@ -11,5 +11,7 @@ namespace ICSharpCode.SharpDevelop.Project.Commands
         }
 
         protected override string BuildFileName => project.FileName;
+
+        protected override System.Collections.Generic.IReadOnlyList<IProject> ProjectsToBuild => new[] { project };
     }
 }
