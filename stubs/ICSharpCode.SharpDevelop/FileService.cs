@@ -1,6 +1,6 @@
 // Stand-in of the IDE framework's file service (ICSharpCode.SharpDevelop, not served): the opened files, opening a
-// file in the view its display binding makes (shown in the workbench), saving, renaming and removing files on disk
-// with the framework's events.
+// file (or a new untitled one) in the view its display binding makes (shown in the workbench), saving, renaming and
+// removing files on disk with the framework's events.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -91,6 +91,14 @@ namespace ICSharpCode.SharpDevelop
         public static IViewContent OpenFile(string fileName)
         {
             return OpenFile(fileName, true);
+        }
+
+        /// <summary>Opens the file as <see cref="OpenFile(string, bool)"/>; the result tells whether loading it failed.</summary>
+        public static IViewContent OpenFile(string fileName, out FileOperationResult result)
+        {
+            IViewContent view = null;
+            result = FileUtility.ObservedLoad(name => view = OpenFile(name, true), fileName);
+            return view;
         }
 
         public static IViewContent OpenFile(string fileName, bool switchToOpenedView)
