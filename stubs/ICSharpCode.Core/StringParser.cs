@@ -1,6 +1,9 @@
 // Stand-in of the IDE host's string parser (ICSharpCode.Core, the IDE framework the add-ins plug into; no registry
 // serves it). Only the member the integrations call: ${res:name} tags become the resource name, as this host loads
-// no resources; other ${Name} tags take the file-creation properties (file templates), unknown ones stay.
+// no resources; other ${Name} tags take the given tag pairs, then the file-creation properties (file templates),
+// unknown ones stay.
+using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace ICSharpCode.Core
@@ -12,6 +15,13 @@ namespace ICSharpCode.Core
         public static string Parse(string input)
         {
             return input == null ? null : tag.Replace(input, m => Replace(m.Groups[1].Value, m.Value));
+        }
+
+        public static string Parse(string input, params StringTagPair[] args)
+        {
+            return input == null ? null : tag.Replace(input, m =>
+                args.FirstOrDefault(a => string.Equals(a.Tag, m.Groups[1].Value, StringComparison.OrdinalIgnoreCase))?.Value
+                ?? Replace(m.Groups[1].Value, m.Value));
         }
 
         static string Replace(string name, string text)

@@ -96,6 +96,20 @@ namespace ICSharpCode.SharpDevelop.Gui
             set => tabPageText = value;
         }
 
+        /// <summary>Whether saving may write a temporary file first and then replace the file.</summary>
+        public virtual bool IsSafeSavingSupported => true;
+
+        /// <summary>Whether the workbench reloads the view when its file is changed outside.</summary>
+        public virtual bool DetectExternalChanges => true;
+
+        public bool IsActiveViewContent => WorkbenchSingleton.Workbench?.ActiveViewContent == this;
+
+        /// <summary>The control of the view that shows the primary file (each file has one view here: the view's own).</summary>
+        protected static object GetPrimaryViewControl(IViewContent viewContent)
+        {
+            return viewContent?.Control;
+        }
+
         public IList<OpenedFile> Files => files;
 
         public OpenedFile PrimaryFile => files.Count > 0 ? files[0] : null;

@@ -1,7 +1,9 @@
 // Stand-in of the IDE framework's error list pad (ICSharpCode.SharpDevelop.Gui, not served): shows the task service's tasks (errors, and
-// warnings and messages when asked); the list is printed when the pad is brought to front.
+// warnings and messages when asked); the list is printed when the pad is brought to front. Its task view holds the task
+// the user selected; whether it shows after a build is the host's setting.
 using System;
 using System.Linq;
+using ICSharpCode.Core;
 
 namespace ICSharpCode.SharpDevelop.Gui
 {
@@ -21,6 +23,10 @@ namespace ICSharpCode.SharpDevelop.Gui
         public bool ShowWarnings { get; set; } = true;
 
         public bool ShowMessages { get; set; }
+
+        public TaskView TaskView { get; } = new TaskView();
+
+        public static bool ShowAfterBuild => PropertyService.Get("SharpDevelop.ShowErrorListAfterBuild", true);
 
         public override object Control => null;
 

@@ -4,6 +4,7 @@ namespace ICSharpCode.SharpDevelop.Gui
     public interface IWorkbenchLayout
     {
         bool IsVisible(PadDescriptor padContent);
+        bool IsActivated(PadDescriptor content);
         void ShowPad(PadDescriptor content);
         void ActivatePad(PadDescriptor content);
         void ActivatePad(string fullyQualifiedTypeName);

@@ -18,6 +18,12 @@ namespace ICSharpCode.SharpDevelop.Gui
             return padContent != null && padContent.IsVisible;
         }
 
+        /// <summary>A pad is activated once it is shown (no window to focus here).</summary>
+        public bool IsActivated(PadDescriptor content)
+        {
+            return IsVisible(content);
+        }
+
         public void ShowPad(PadDescriptor content)
         {
             workbench.ShowPad(content);

@@ -84,6 +84,11 @@ namespace ICSharpCode.SharpDevelop.Gui
             method(arg1, arg2);
         }
 
+        public static void SafeThreadAsyncCall<A, B, C>(Action<A, B, C> method, A arg1, B arg2, C arg3)
+        {
+            method(arg1, arg2, arg3);
+        }
+
         public static void SafeThreadCall<A, B, C>(Action<A, B, C> method, A arg1, B arg2, C arg3)
         {
             method(arg1, arg2, arg3);
@@ -99,6 +104,11 @@ namespace ICSharpCode.SharpDevelop.Gui
             return method(arg1, arg2);
         }
 
+        public static R SafeThreadFunction<A, B, C, D, R>(Func<A, B, C, D, R> method, A arg1, B arg2, C arg3, D arg4)
+        {
+            return method(arg1, arg2, arg3, arg4);
+        }
+
         /// <summary>Runs the code after the delay (milliseconds): at once here, the host has no message loop.</summary>
         public static void SafeThreadAsyncCall(int delay, Action code)
         {
@@ -110,7 +120,8 @@ namespace ICSharpCode.SharpDevelop.Gui
             code(arg1);
         }
 
-        public static void CallLater(TimeSpan delay, Action method)
+        /// <summary>Runs the method after the delay (milliseconds): at once here, as above.</summary>
+        public static void CallLater(int delay, Action method)
         {
             method();
         }
