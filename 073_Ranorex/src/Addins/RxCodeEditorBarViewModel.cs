@@ -29,7 +29,7 @@ internal sealed class RxCodeEditorBarViewModel : ViewModelBase, IDisposable {
 			
 		if (!DesignerProperties.GetIsInDesignMode(new DependencyObject())) {
 			this.VariableCommand = new RelayCommand(InsertNewVariable);
-			this.RunWithLevelCommand = new RelayCommand<ReportLevel?>(Play, _ => this.CheckIsCorrectCodeEditor() && Sharpdevelop.RxTestingUtil.GetModuleGuidByFileName(this.CodeEditor.FileName) != null);
+			this.RunWithLevelCommand = new RelayCommand<ReportLevel?>(Play, _ => this.CheckIsCorrectCodeEditor() && Sharpdevelop.RxTestingUtil.GetModuleGuidByFileName(this.CodeEditor.FileName, false) != null);
 			this.StopCommand = new RelayCommand(StopModule);
 			this.LogoCommand = new RelayCommand(() => this.OpenAboutDialog(this, System.EventArgs.Empty));
 		}

@@ -284,7 +284,7 @@ namespace Ranorex.Sharpdevelop
 		{
 			FileName fileName = new FileName(reference.FileName);
 
-			string content = ParserService.GetParseableFileContent(reference.FileName);
+			ITextBuffer content = ParserService.GetParseableFileContent(reference.FileName);
 			TextDocument document = new TextDocument(DocumentUtilitites.GetTextSource(content));
 
 			FileName fName = new FileName(reference.FileName);
