@@ -197,7 +197,7 @@ namespace Ranorex.Addins
             if (HasProject && RecordTable.IsDirty)
             {
                 PrimaryFpi.DependentUponID = System.String.Empty;
-                RecRepoCodeGenerator.Instance.Enqueue(PrimaryFpi);
+                RecRepoCodeGenerator.Instance.Enqueue(PrimaryFpi, false, true);
             }
 
             base.Dispose();
@@ -313,7 +313,7 @@ namespace Ranorex.Addins
             // do nothing if we don't have a repository
             if (PrimaryFile == null
                 || !IsLoaded
-                || (SwitchOperationState != RepositoryBindingSwitchOperation.OperationState.NotSet
+                || (SwitchOperationState != RepositoryBindingSwitchOperation.OperationState.None
                     && SwitchOperationState != RepositoryBindingSwitchOperation.OperationState.Success))
                 return;
 

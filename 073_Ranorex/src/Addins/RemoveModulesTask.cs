@@ -32,6 +32,8 @@ namespace Ranorex.Addins
             set { clickResolveText = value; }
         }
 
+        public object Tag { get; set; }
+
         protected abstract string GetDescription(string moduleName, string fileName);
 
         protected abstract void RemoveModules();

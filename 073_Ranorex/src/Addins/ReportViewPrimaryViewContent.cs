@@ -90,7 +90,7 @@ namespace Ranorex.Addins
         	{
         		if(stream is MemoryStream)
         		{
-        			stream.WriteUtf8String(xmlLogViewer.OpenLogFile.ReadUtf8StringFromFileOrStream());
+        			StringTools.WriteUtf8String(stream, StringTools.ReadUtf8StringFromFileOrStream(xmlLogViewer.OpenLogFile));
         		} else
         		{
         			if(stream != null)
@@ -213,12 +213,12 @@ namespace Ranorex.Addins
 				if (hasVars)
 				{
 					RxTelemetry.Client.Track(MaintenanceMode
-						.ReportFixApplied(startupTestSuiteId: suiteId, reportFailureReasonName: nameof(ElementNotFoundException)));
+						.ReportFixApplied(suiteId, nameof(ElementNotFoundException), true));
 				}
 				else
 				{
 					RxTelemetry.Client.Track(MaintenanceMode
-						.ReportFixApplied(startupTestSuiteId: suiteId, reportFailureReasonName: nameof(ElementNotFoundException), isRecoveringHardcodedPath: true));
+						.ReportFixApplied(suiteId, nameof(ElementNotFoundException), false));
 				}
 			}
 			catch (Exception ex)
@@ -252,13 +252,13 @@ namespace Ranorex.Addins
 			{
 				if(!ConfirmationDialog.Show(
 
-					name: TypeExtensions.GetPropertyName<RecorderDialogs>(x => x.UpdateRecordItemConfirmation)
-					, captionText: ConfirmationDialog_Resource.UpdateReferenceImageTitle
+					dialogDontShowId: "UpdateRecordItemConfirmation"
+					, titleText: ConfirmationDialog_Resource.UpdateReferenceImageTitle
 					, icon: Images.ReplaceImage64
 					, headlineText: ConfirmationDialog_Resource.UpdateReferenceImageHeadline
-					, mainText: ConfirmationDialog_Resource.UpdateReferenceImageMessage
-					, infoText: string.Empty
-					, showQuestionText: ConfirmationDialog_Resource.UpdateReferenceImageQuestion
+					, messageText: ConfirmationDialog_Resource.UpdateReferenceImageMessage
+					, hyperlinkText: string.Empty
+					, questionText: ConfirmationDialog_Resource.UpdateReferenceImageQuestion
 				))
 				{
 					return;
@@ -314,11 +314,11 @@ namespace Ranorex.Addins
 				if(recordItem == null)
 					return;
 
-				const ImageSelectionEditorMode neededMode = ImageSelectionEditorMode.ReplaceImage;
+				const ImageSelectionEditorMode neededMode = ImageSelectionEditorMode.EditImage;
 				var formResult = new ImageSelectionEditorForm(recordItem, neededMode, pathOfImageFile).ShowDialog();
 				if (formResult == DialogResult.OK)
 				{
-					RxTelemetry.Client.Track(ImageReplaced.Event(neededMode.ToString(), DialogOrigin.Report));
+					RxTelemetry.Client.Track(ImageReplaced(neededMode.ToString(), DialogOrigin.Report));
 				}
 
 				FileService.OpenFile(PrimaryFileName); //Force opening report
@@ -556,7 +556,7 @@ namespace Ranorex.Addins
 				new PreviewXmlData(ElementRepository.RootFolderXmlNodeName, "id", itemNodeCheckPredicate)
 			};
 
-			var previewResult = repoFpi.FileName.PreviewXmlAttribute(idXmlArray);
+			var previewResult = XmlTools.PreviewXmlAttribute(repoFpi.FileName, idXmlArray);
 			return previewResult != null;
 		}
 
@@ -570,6 +570,7 @@ namespace Ranorex.Addins
 			}
 		}
 
+		static readonly NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
 		XmlLogViewer xmlLogViewer = new XmlLogViewer();
 		IDictionary<string, string> capturedVarBindings;
 		Guid repoItemGuid;

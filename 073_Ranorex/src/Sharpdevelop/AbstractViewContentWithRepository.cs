@@ -371,7 +371,7 @@ namespace Ranorex.Sharpdevelop
 		protected override void OnDebuggerService_DebugStopped(object sender, EventArgs e)
 		{
 			RepositoryEditor edit = RepositoryEditor;
-			Control control = Control;
+			Control control = Control as Control;
 
 			if (edit != null && control != null)
 			{

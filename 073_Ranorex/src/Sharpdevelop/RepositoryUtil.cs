@@ -246,7 +246,7 @@ namespace Ranorex.Sharpdevelop
 						WorkbenchSingleton.SafeThreadCall(() =>
 						{
 							var rpvc = GetOpenedRepositoryViewContent(fileName, null);
-							if ((rpvc != null) && (!rpvc.IsDisposed && !rpvc.Control.Disposing))
+							if ((rpvc != null) && (!rpvc.IsDisposed && !((rpvc.Control as System.Windows.Forms.Control)?.Disposing ?? false)))
 							{
 								wasOpenLocal = true;
 								repo = rpvc.Repository;
