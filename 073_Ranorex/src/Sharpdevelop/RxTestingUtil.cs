@@ -1501,7 +1501,7 @@ namespace Ranorex.Sharpdevelop
         private static bool IsViewValid(AbstractViewContent viewContent)
         {
             return (viewContent != null && ! viewContent.IsDisposed 
-                    && (viewContent.Control as System.Windows.Forms.Control)?.Disposing != true);
+                    && viewContent.Control? .Disposing != true);
         }
 
         private static void RefreshTestSuite(string testSuiteFileName, BackgroundJobContext context)
