@@ -1,6 +1,6 @@
 // Stand-in of the IDE framework's file service (ICSharpCode.SharpDevelop, not served): the opened files, opening a
-// file in the view its display binding makes (shown in the workbench), saving, renaming and removing files on disk
-// with the framework's events.
+// file (or a new untitled one) in the view its display binding makes (shown in the workbench), saving, renaming and
+// removing files on disk with the framework's events.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +11,7 @@ using ICSharpCode.SharpDevelop.Gui;
 
 namespace ICSharpCode.SharpDevelop
 {
-    public static class FileService
+    public static partial class FileService
     {
         static readonly Dictionary<string, OpenedFile> openedFiles = new Dictionary<string, OpenedFile>(StringComparer.OrdinalIgnoreCase);
 
@@ -62,6 +62,11 @@ namespace ICSharpCode.SharpDevelop
             return IsOpen(fileName);
         }
 
+        public static bool IsOpened(string fileName, Type viewType)
+        {
+            return GetOpenFile(fileName, viewType) != null;
+        }
+
         public static IViewContent GetOpenFile(string fileName)
         {
             return GetOpenFile(fileName, null);
@@ -86,6 +91,14 @@ namespace ICSharpCode.SharpDevelop
         public static IViewContent OpenFile(string fileName)
         {
             return OpenFile(fileName, true);
+        }
+
+        /// <summary>Opens the file as <see cref="OpenFile(string, bool)"/>; the result tells whether loading it failed.</summary>
+        public static IViewContent OpenFile(string fileName, out FileOperationResult result)
+        {
+            IViewContent view = null;
+            result = FileUtility.ObservedLoad(name => view = OpenFile(name, true), fileName);
+            return view;
         }
 
         public static IViewContent OpenFile(string fileName, bool switchToOpenedView)
@@ -119,6 +132,44 @@ namespace ICSharpCode.SharpDevelop
             return view;
         }
 
+        /// <summary>Opens an untitled file of the given name holding the content in the view its display binding makes.</summary>
+        public static IViewContent NewFile(string defaultName, string content)
+        {
+            var binding = DisplayBindingService.GetBindingPerFileName(defaultName);
+            if (binding == null)
+            {
+                LoggingService.Warn("No display binding opens " + defaultName);
+                return null;
+            }
+            var file = new OpenedFile(defaultName, true);
+            var view = binding.CreateContentForFile(file);
+            if (view == null)
+            {
+                return null;
+            }
+            file.RegisterView(view);
+            using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(content ?? string.Empty)))
+            {
+                view.Load(file, stream);
+            }
+            file.MakeDirty();
+            WorkbenchSingleton.Workbench.ShowView(view, true);
+            return view;
+        }
+
+        internal static void OpenedFileRenamed(OpenedFile file, string oldName)
+        {
+            var registered = oldName != null && GetOpenedFile(oldName) == file;
+            if (registered)
+            {
+                openedFiles.Remove(Key(oldName));
+            }
+            if (file.FileName != null && (registered || file.RegisteredViewContents.Count > 0))
+            {
+                openedFiles[Key(file.FileName)] = file;
+            }
+        }
+
         public static void CloseContents(IEnumerable<OpenedFile> files, bool force)
         {
             foreach (var file in files.Where(f => f != null).ToList())
@@ -146,7 +197,7 @@ namespace ICSharpCode.SharpDevelop
             }
         }
 
-        public static void SafeFileSave(string fileName, Ranorex.Libs.Xml.XmlDoc document, bool raiseFileSaved = false)
+        public static void SafeFileSave(string fileName, global::Ranorex.Libs.Xml.XmlDoc document, bool raiseFileSaved = false)
         {
             using (var stream = File.Create(fileName))
             {

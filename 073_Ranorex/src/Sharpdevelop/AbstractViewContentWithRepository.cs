@@ -24,6 +24,7 @@ using Ranorex.Core.Repository;
 using Ranorex.Core.Reporting;
 using Ranorex.Core.Testing;
 using RC = Ranorex.Controls;
+using FileService = ICSharpCode.SharpDevelop.FileService;
 using Ranorex.Libs;
 using Ranorex.Libs.LightInject;
 using Ranorex.Dex.Common;
@@ -371,7 +372,7 @@ namespace Ranorex.Sharpdevelop
 		protected override void OnDebuggerService_DebugStopped(object sender, EventArgs e)
 		{
 			RepositoryEditor edit = RepositoryEditor;
-			Control control = Control;
+			Control control = Control as Control;
 
 			if (edit != null && control != null)
 			{

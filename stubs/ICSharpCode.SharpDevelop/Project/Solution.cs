@@ -19,32 +19,45 @@ namespace ICSharpCode.SharpDevelop.Project
             FileName = Path.GetFullPath(fileName);
             Preferences = new SolutionPreferences(this);
             var projectLine = new Regex("^Project\\(\"\\{[^}]*\\}\"\\)\\s*=\\s*\"([^\"]*)\",\\s*\"([^\"]*)\",\\s*\"(\\{[^}]*\\})\"");
-            foreach (var line in File.ReadAllLines(FileName))
+            SolutionBeingLoaded = this;
+            try
             {
-                var match = projectLine.Match(line);
-                if (!match.Success)
+                foreach (var line in File.ReadAllLines(FileName))
                 {
-                    continue;
-                }
-                var path = Path.Combine(Directory, match.Groups[2].Value.Replace('\\', Path.DirectorySeparatorChar));
-                var extension = Path.GetExtension(path).ToLowerInvariant();
-                if (extension != ".csproj" && extension != ".vbproj")
-                {
-                    if (File.Exists(path))
+                    var match = projectLine.Match(line);
+                    if (!match.Success)
                     {
-                        projects.Add(new UnknownProject(this, path, match.Groups[1].Value, match.Groups[3].Value));
+                        continue;
+                    }
+                    var path = Path.Combine(Directory, match.Groups[2].Value.Replace('\\', Path.DirectorySeparatorChar));
+                    var extension = Path.GetExtension(path).ToLowerInvariant();
+                    if (extension != ".csproj" && extension != ".vbproj")
+                    {
+                        if (File.Exists(path))
+                        {
+                            projects.Add(new UnknownProject(this, path, match.Groups[1].Value, match.Groups[3].Value));
+                        }
+                    }
+                    else if (File.Exists(path))
+                    {
+                        var project = new CompilableProject(this, path, match.Groups[1].Value) { IdGuid = match.Groups[3].Value };
+                        projects.Add(project);
+                        ProjectBindingService.OnProjectLoaded(project);
+                    }
+                    else
+                    {
+                        projects.Add(new MissingProject(this, path, match.Groups[1].Value, match.Groups[3].Value));
                     }
                 }
-                else if (File.Exists(path))
-                {
-                    projects.Add(new CompilableProject(this, path, match.Groups[1].Value) { IdGuid = match.Groups[3].Value });
-                }
-                else
-                {
-                    projects.Add(new MissingProject(this, path, match.Groups[1].Value, match.Groups[3].Value));
-                }
+            }
+            finally
+            {
+                SolutionBeingLoaded = null;
             }
         }
+
+        /// <summary>The solution whose projects are being read (null when no solution is loading).</summary>
+        public static Solution SolutionBeingLoaded { get; private set; }
 
         public string FileName { get; }
 
@@ -80,11 +93,28 @@ namespace ICSharpCode.SharpDevelop.Project
             return projects.Where(p => p.IsFileInProject(fileName));
         }
 
+        public IEnumerable<IProject> FindProjectsContainingFile(string fileName) => ReturnProjectsContainingFile(fileName);
+
         public bool ContainsFile(string fileName) => FindProjectContainingFile(fileName) != null;
 
         public IProject FindProjectByIdGuid(string idGuid)
         {
             return projects.FirstOrDefault(p => string.Equals(p.IdGuid, idGuid, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>Puts the project into the solution and its block into the solution file (before the Global section).</summary>
+        public void AddProject(IProject project)
+        {
+            projects.Add(project);
+            var typeGuid = project.Language == "VBNet" ? "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}" : "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
+            var lines = File.ReadAllLines(FileName).ToList();
+            var at = lines.FindIndex(l => l.StartsWith("Global", StringComparison.Ordinal));
+            lines.InsertRange(at < 0 ? lines.Count : at, new[]
+            {
+                "Project(\"" + typeGuid + "\") = \"" + project.Name + "\", \"" + FileUtility.GetRelativePath(Directory, project.FileName).Replace('/', '\\') + "\", \"" + project.IdGuid + "\"",
+                "EndProject"
+            });
+            File.WriteAllLines(FileName, lines);
         }
 
         /// <summary>Takes the project out of the solution and out of the solution file (its block and its
