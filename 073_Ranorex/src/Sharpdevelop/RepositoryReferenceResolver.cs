@@ -318,7 +318,7 @@ namespace Ranorex.Sharpdevelop
 		private static ResolveResult TryResolveMergeRepo(FileProjectItem recFpi, FileProjectItem targetRepoFpi, string sourceRepoFileName, ref FileProjectItem resolvedFpi)
 		{
 			var openedRecordingViewContent = RecorderUtil.GetOpenedRecordingViewContent(recFpi.FileName);
-			if (RepositoryBindingSwitchOperation.GetState(openedRecordingViewContent) == ViewContentState.Open)
+			if (RepositoryBindingSwitchOperation.GetState(openedRecordingViewContent) != RepositoryBindingSwitchOperation.OperationState.None)
 			{
 				resolvedFpi = targetRepoFpi;
 				return ResolveResult.OK;
