@@ -8,7 +8,7 @@ namespace ICSharpCode.SharpDevelop.Project
 {
     public static class BuildEngine
     {
-        static readonly Regex errorLine = new Regex(@"^\s*(?<file>[^(]*)\((?<line>\d+),(?<column>\d+)\)\s*:\s*(?<kind>error|warning)\s+(?<code>\w+)\s*:\s*(?<text>.*?)(\s*\[[^\]]*\])?$");
+        static readonly Regex errorLine = new Regex(@"^\s*(?<file>[^(]*?)(\((?<line>\d+),(?<column>\d+)\))?\s*:\s*(?<kind>error|warning)\s*(?<code>\w*)\s*:\s*(?<text>.*?)(\s*\[[^\]]*\])?$");
 
         public static bool IsGuiBuildRunning { get; private set; }
 
@@ -33,8 +33,8 @@ namespace ICSharpCode.SharpDevelop.Project
                         var match = errorLine.Match(line);
                         if (match.Success)
                         {
-                            results.Errors.Add(new BuildError(match.Groups["file"].Value, int.Parse(match.Groups["line"].Value),
-                                                              int.Parse(match.Groups["column"].Value), match.Groups["code"].Value,
+                            results.Errors.Add(new BuildError(match.Groups["file"].Value, match.Groups["line"].Success ? int.Parse(match.Groups["line"].Value) : 0,
+                                                              match.Groups["column"].Success ? int.Parse(match.Groups["column"].Value) : 0, match.Groups["code"].Value,
                                                               match.Groups["text"].Value) { IsWarning = match.Groups["kind"].Value == "warning" });
                         }
                     }
