@@ -11,7 +11,7 @@ namespace ICSharpCode.SharpDevelop.Gui
         {
         }
 
-        public void BringToFront()
+        public virtual void BringToFront()
         {
             var pad = WorkbenchSingleton.Workbench.GetPad(GetType());
             pad?.BringPadToFront();

@@ -30,7 +30,7 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public override object Control => null;
 
-        public void BringToFront()
+        public override void BringToFront()
         {
             foreach (var task in TaskService.Tasks.Where(t => (t.TaskType == TaskType.Error && ShowErrors) || (t.TaskType == TaskType.Warning && ShowWarnings) || (t.TaskType == TaskType.Message && ShowMessages)))
                 Console.WriteLine("{0}: {1} ({2}:{3})", task.TaskType, task.Description, task.FileName, task.Line);
