@@ -26,7 +26,7 @@ namespace ICSharpCode.AvalonEdit.AddIn
             Children.Add(PrimaryTextEditor);
         }
 
-        public TextEditor PrimaryTextEditor { get; } = new TextEditor();
+        public TextEditor PrimaryTextEditor { get; } = new CodeEditorView();
 
         public FrameworkElement TopContainer { get; }
 

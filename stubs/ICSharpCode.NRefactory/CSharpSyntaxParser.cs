@@ -125,6 +125,13 @@ namespace ICSharpCode.NRefactory
             foreach (var p in parameters.Parameters)
             {
                 var parameter = new ParameterDeclarationExpression { ParameterName = p.Identifier.ValueText, TypeReference = new TypeReference(p.Type?.ToString()) };
+                foreach (var modifier in p.Modifiers)
+                {
+                    if (modifier.IsKind(SyntaxKind.OutKeyword))
+                        parameter.ParamModifier |= ParameterModifiers.Out;
+                    else if (modifier.IsKind(SyntaxKind.RefKeyword))
+                        parameter.ParamModifier |= ParameterModifiers.Ref;
+                }
                 SetLocation(parameter, p);
                 list.Add(parameter);
             }

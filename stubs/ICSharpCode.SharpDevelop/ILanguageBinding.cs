@@ -5,6 +5,8 @@ namespace ICSharpCode.SharpDevelop
 {
     public interface ILanguageBinding
     {
+        IFormattingStrategy FormattingStrategy { get; }
+
         void Attach(ITextEditor editor);
 
         void Detach();

@@ -5,6 +5,7 @@ using Ranorex.Core.Data;
 using Ranorex.Core.Repository;
 using Ranorex.Core.Recorder;
 using Ranorex.Core.Testing;
+using ICSharpCode.SharpDevelop;
 using ICSharpCode.SharpDevelop.Dom;
 using ICSharpCode.SharpDevelop.Project;
 using ICSharpCode.SharpDevelop.Gui;

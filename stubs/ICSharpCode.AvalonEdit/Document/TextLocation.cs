@@ -1,7 +1,7 @@
 // Stand-in for AvalonEdit's TextLocation (AvalonEdit is not served): a line and column (1-based) in a document.
 namespace ICSharpCode.AvalonEdit.Document
 {
-    public struct TextLocation
+    public struct TextLocation : System.IComparable<TextLocation>
     {
         public static readonly TextLocation Empty = new TextLocation(0, 0);
 
@@ -16,6 +16,9 @@ namespace ICSharpCode.AvalonEdit.Document
         public int Column { get; }
 
         public bool IsEmpty => Line <= 0;
+
+        /// <summary>Orders by line, then column.</summary>
+        public int CompareTo(TextLocation other) => Line != other.Line ? Line.CompareTo(other.Line) : Column.CompareTo(other.Column);
 
         public override string ToString() => $"(Line {Line} Col {Column})";
     }

@@ -10,6 +10,8 @@ namespace ICSharpCode.NRefactory.Ast
 
         public TypeReference TypeReference { get; set; }
 
+        public ParameterModifiers ParamModifier { get; set; }
+
         public override object AcceptVisitor(IAstVisitor visitor, object data) => visitor.VisitParameterDeclarationExpression(this, data);
     }
 }

@@ -33,9 +33,33 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         public bool IsInternal { get; set; }
 
+        public bool IsProtected { get; set; }
+
         public bool IsStatic { get; set; }
 
         public virtual IProjectContent ProjectContent => DeclaringType?.ProjectContent;
+
+        /// <summary>True when code of the calling class may use this entity: public; internal from the same project;
+        /// private from its own class or a class nested in it; protected from a derived class (through a reference of
+        /// the calling class, or a static member).</summary>
+        public bool IsAccessible(IClass callingClass, bool isAccessThoughReferenceOfCurrentClass)
+        {
+            if (IsPublic)
+                return true;
+            if (callingClass == null)
+                return false;
+            if (IsInternal && callingClass.ProjectContent == ProjectContent)
+                return true;
+            var owner = DeclaringType ?? this as IClass;
+            for (var c = callingClass; c != null && owner != null; c = c.DeclaringType)
+            {
+                if (c.FullyQualifiedName == owner.FullyQualifiedName)
+                    return true;
+                if (IsProtected && (isAccessThoughReferenceOfCurrentClass || IsStatic) && c.IsTypeInInheritanceTree(owner))
+                    return true;
+            }
+            return false;
+        }
 
         public override string ToString() => FullyQualifiedName;
     }

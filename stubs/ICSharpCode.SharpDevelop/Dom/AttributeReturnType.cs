@@ -11,7 +11,11 @@ namespace ICSharpCode.SharpDevelop.Dom
         {
             withSuffix = new DefaultReturnType(name.EndsWith("Attribute") ? name : name + "Attribute", projectContent, lookupNamespaces);
             asWritten = new DefaultReturnType(name, projectContent, lookupNamespaces);
+            NameInternal = name.EndsWith("Attribute") ? name.Substring(0, name.Length - "Attribute".Length) : name;
         }
+
+        /// <summary>The name as written, without the Attribute suffix.</summary>
+        public string NameInternal { get; }
 
         IReturnType Resolved => withSuffix.GetUnderlyingClass() != null || asWritten.GetUnderlyingClass() == null ? withSuffix : asWritten;
 
@@ -22,6 +26,10 @@ namespace ICSharpCode.SharpDevelop.Dom
         public string DotNetName => Resolved.DotNetName;
 
         public IClass GetUnderlyingClass() => Resolved.GetUnderlyingClass();
+
+        public bool IsConstructedReturnType => false;
+
+        public ConstructedReturnType CastToConstructedReturnType() => null;
 
         public override string ToString() => FullyQualifiedName;
     }

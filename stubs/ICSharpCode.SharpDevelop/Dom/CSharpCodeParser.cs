@@ -91,18 +91,47 @@ namespace ICSharpCode.SharpDevelop.Dom
             }
         }
 
-        static IReturnType Type(DefaultCompilationUnit unit, TypeReference type) => type == null ? null : new DefaultReturnType(type.Type, unit.ProjectContent, unit.Usings);
+        static IReturnType Type(DefaultCompilationUnit unit, TypeReference type) => type == null ? null : Type(unit, type.Type);
+
+        /// <summary>The type of a name as written; a generic one (Name&lt;A, B&gt;) is constructed from its unbound type and its type arguments.</summary>
+        static IReturnType Type(DefaultCompilationUnit unit, string name)
+        {
+            var open = name.IndexOf('<');
+            if (open <= 0 || !name.EndsWith(">"))
+                return new DefaultReturnType(name, unit.ProjectContent, unit.Usings);
+            var arguments = new List<IReturnType>();
+            int depth = 0, start = open + 1;
+            for (var i = start; i < name.Length - 1; i++)
+            {
+                if (name[i] == '<')
+                    depth++;
+                else if (name[i] == '>')
+                    depth--;
+                else if (name[i] == ',' && depth == 0)
+                {
+                    arguments.Add(Type(unit, name.Substring(start, i - start).Trim()));
+                    start = i + 1;
+                }
+            }
+            arguments.Add(Type(unit, name.Substring(start, name.Length - 1 - start).Trim()));
+            return new ConstructedReturnType(new DefaultReturnType(name.Substring(0, open), unit.ProjectContent, unit.Usings), arguments);
+        }
 
         static void AddParameters(DefaultCompilationUnit unit, IList<IParameter> target, IEnumerable<ParameterDeclarationExpression> parameters)
         {
             foreach (var parameter in parameters)
-                target.Add(new DefaultParameter(parameter.ParameterName, Type(unit, parameter.TypeReference)));
+                target.Add(new DefaultParameter(parameter.ParameterName, Type(unit, parameter.TypeReference))
+                {
+                    IsOut = (parameter.ParamModifier & ParameterModifiers.Out) != 0,
+                    IsRef = (parameter.ParamModifier & ParameterModifiers.Ref) != 0,
+                });
         }
 
         static void Fill(DefaultCompilationUnit unit, AbstractEntity entity, AttributedNode node, BlockStatement body = null)
         {
             entity.IsPublic = (node.Modifier & Modifiers.Public) != 0;
             entity.IsInternal = (node.Modifier & Modifiers.Internal) != 0;
+            entity.IsProtected = (node.Modifier & Modifiers.Protected) != 0;
             entity.IsStatic = (node.Modifier & (Modifiers.Static | Modifiers.Const)) != 0;
             if (!(entity is DefaultClass))
             {
@@ -111,7 +140,7 @@ namespace ICSharpCode.SharpDevelop.Dom
             }
             foreach (var attribute in node.Attributes)
             {
-                var a = new DefaultAttribute(new AttributeReturnType(attribute.Name, unit.ProjectContent, unit.Usings));
+                var a = new DefaultAttribute(new AttributeReturnType(attribute.Name, unit.ProjectContent, unit.Usings)) { Region = Region(attribute.StartLocation, attribute.EndLocation) };
                 foreach (var argument in attribute.PositionalArguments)
                     a.PositionalArguments.Add((argument as PrimitiveExpression)?.Value ?? argument.ToString());
                 entity.Attributes.Add(a);

@@ -18,6 +18,10 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         public IClass GetUnderlyingClass() => c;
 
+        public bool IsConstructedReturnType => false;
+
+        public ConstructedReturnType CastToConstructedReturnType() => null;
+
         public override string ToString() => FullyQualifiedName;
     }
 }

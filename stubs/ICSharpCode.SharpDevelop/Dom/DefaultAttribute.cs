@@ -13,5 +13,7 @@ namespace ICSharpCode.SharpDevelop.Dom
         public IReturnType AttributeType { get; }
 
         public IList<object> PositionalArguments { get; } = new List<object>();
+
+        public DomRegion Region { get; set; }
     }
 }

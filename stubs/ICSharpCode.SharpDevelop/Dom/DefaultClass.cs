@@ -51,6 +51,35 @@ namespace ICSharpCode.SharpDevelop.Dom
             }
         }
 
+        /// <summary>This class, then its base classes (those the project contents hold), each once.</summary>
+        public IEnumerable<IClass> ClassInheritanceTree
+        {
+            get
+            {
+                var visited = new HashSet<string> { FullyQualifiedName };
+                yield return this;
+                var queue = new Queue<IClass>();
+                queue.Enqueue(GetCompoundClass());
+                while (queue.Count > 0)
+                {
+                    foreach (var baseType in queue.Dequeue().BaseTypes)
+                    {
+                        var baseClass = baseType.GetUnderlyingClass();
+                        if (baseClass != null && visited.Add(baseClass.FullyQualifiedName))
+                        {
+                            yield return baseClass;
+                            queue.Enqueue(baseClass);
+                        }
+                    }
+                }
+            }
+        }
+
+        public bool IsTypeInInheritanceTree(IClass possibleBaseClass)
+        {
+            return possibleBaseClass != null && ClassInheritanceTree.Any(c => c.FullyQualifiedName == possibleBaseClass.FullyQualifiedName);
+        }
+
         public virtual IClass GetCompoundClass()
         {
             var parts = Parts;

@@ -12,5 +12,9 @@ namespace ICSharpCode.SharpDevelop.Dom
         public string Name { get; }
 
         public IReturnType ReturnType { get; }
+
+        public bool IsOut { get; set; }
+
+        public bool IsRef { get; set; }
     }
 }

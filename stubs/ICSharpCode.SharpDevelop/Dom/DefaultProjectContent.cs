@@ -23,7 +23,7 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         public IList<IProjectContent> ReferencedContents => referencedContents;
 
-        public virtual IEnumerable<IClass> Classes
+        public virtual ICollection<IClass> Classes
         {
             get
             {

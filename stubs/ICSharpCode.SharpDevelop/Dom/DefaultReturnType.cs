@@ -32,6 +32,10 @@ namespace ICSharpCode.SharpDevelop.Dom
                 .FirstOrDefault(c => c != null);
         }
 
+        public bool IsConstructedReturnType => false;
+
+        public ConstructedReturnType CastToConstructedReturnType() => null;
+
         public override string ToString() => FullyQualifiedName;
     }
 }

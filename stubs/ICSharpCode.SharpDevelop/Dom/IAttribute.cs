@@ -8,5 +8,7 @@ namespace ICSharpCode.SharpDevelop.Dom
         IReturnType AttributeType { get; }
 
         IList<object> PositionalArguments { get; }
+
+        DomRegion Region { get; }
     }
 }

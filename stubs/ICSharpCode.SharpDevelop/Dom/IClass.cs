@@ -24,5 +24,9 @@ namespace ICSharpCode.SharpDevelop.Dom
         IList<IClass> Parts { get; }
 
         IClass GetCompoundClass();
+
+        IEnumerable<IClass> ClassInheritanceTree { get; }
+
+        bool IsTypeInInheritanceTree(IClass possibleBaseClass);
     }
 }

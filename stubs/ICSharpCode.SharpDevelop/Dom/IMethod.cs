@@ -8,5 +8,7 @@ namespace ICSharpCode.SharpDevelop.Dom
         IList<IParameter> Parameters { get; }
 
         bool IsConstructor { get; }
+
+        bool IsAccessible(IClass callingClass, bool isAccessThoughReferenceOfCurrentClass);
     }
 }

@@ -6,5 +6,9 @@ namespace ICSharpCode.SharpDevelop.Dom
         string Name { get; }
 
         IReturnType ReturnType { get; }
+
+        bool IsOut { get; }
+
+        bool IsRef { get; }
     }
 }

@@ -11,7 +11,7 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         string AssemblyName { get; }
 
-        IEnumerable<IClass> Classes { get; }
+        ICollection<IClass> Classes { get; }
 
         IList<IProjectContent> ReferencedContents { get; }
 

@@ -10,5 +10,9 @@ namespace ICSharpCode.SharpDevelop.Dom
         string DotNetName { get; }
 
         IClass GetUnderlyingClass();
+
+        bool IsConstructedReturnType { get; }
+
+        ConstructedReturnType CastToConstructedReturnType();
     }
 }

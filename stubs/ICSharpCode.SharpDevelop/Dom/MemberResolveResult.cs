@@ -1,7 +1,7 @@
 // Stand-in of the IDE framework's code model (ICSharpCode.SharpDevelop.Dom, not served): an expression that stands for a member (method, property or field).
 namespace ICSharpCode.SharpDevelop.Dom
 {
-    public class MemberResolveResult : ResolveResult
+    public class MemberResolveResult : ResolveResult, IResolvedMember
     {
         public MemberResolveResult(IClass callingClass, IMember callingMember, IMember resolvedMember)
             : base(callingClass, callingMember, resolvedMember?.ReturnType)

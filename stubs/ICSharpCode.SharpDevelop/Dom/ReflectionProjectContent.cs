@@ -23,7 +23,7 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         public string RealAssemblyLocation { get; }
 
-        public override IEnumerable<IClass> Classes
+        public override ICollection<IClass> Classes
         {
             get
             {

@@ -12,6 +12,8 @@ namespace ICSharpCode.SharpDevelop.Editor
 
         ITextEditorCaret Caret { get; }
 
+        ILanguageBinding Language { get; }
+
         bool IsReadOnly { get; }
 
         void JumpTo(int line, int column);

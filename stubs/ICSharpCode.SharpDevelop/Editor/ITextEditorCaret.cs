@@ -9,6 +9,6 @@ namespace ICSharpCode.SharpDevelop.Editor
 
         int Column { get; set; }
 
-        Dom.TextLocation Position { get; set; }
+        ICSharpCode.NRefactory.Location Position { get; set; }
     }
 }

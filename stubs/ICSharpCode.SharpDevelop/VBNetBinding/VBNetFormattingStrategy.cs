@@ -7,16 +7,21 @@ using ICSharpCode.SharpDevelop.Editor;
 
 namespace ICSharpCode.VBNetBinding
 {
-    public class VBNetFormattingStrategy
+    public class VBNetFormattingStrategy : IFormattingStrategy
     {
         static readonly Regex Opens = new Regex(@"^((Public|Private|Friend|Protected|Shared|Overrides|Overridable|MustOverride|NotInheritable|Partial|ReadOnly|Async)\s+)*(Namespace|Class|Module|Structure|Interface|Enum|Sub|Function|Property|Get|Set|For|While|Do|Select|Try|With|Using|SyncLock)\b|^If\b.*\bThen\s*$|^#Region\b", RegexOptions.IgnoreCase);
         static readonly Regex Closes = new Regex(@"^(End\b|Next\b|Loop\b|Wend\b|#End Region\b)", RegexOptions.IgnoreCase);
         static readonly Regex Middles = new Regex(@"^(Else|ElseIf|Case|Catch|Finally)\b", RegexOptions.IgnoreCase);
 
-        public void IndentDocument(IDocument document)
+        public void IndentDocument(IDocument document) => IndentLines(document, 1, document.LineCount);
+
+        public void IndentLines(ITextEditor editor, int beginLine, int endLine) => IndentLines(editor.Document, beginLine, endLine);
+
+        /// <summary>Lines before <paramref name="beginLine"/> count for the depth but are not changed.</summary>
+        static void IndentLines(IDocument document, int beginLine, int endLine)
         {
             var depth = 0;
-            for (var number = 1; number <= document.LineCount; number++)
+            for (var number = 1; number <= Math.Min(endLine, document.LineCount); number++)
             {
                 var line = document.GetLine(number);
                 var trimmed = line.Text.Trim();
@@ -26,7 +31,7 @@ namespace ICSharpCode.VBNetBinding
                     depth = Math.Max(0, depth - 1);
                 var lineDepth = Middles.IsMatch(code) ? Math.Max(0, depth - 1) : depth;
                 var indented = trimmed.Length == 0 ? string.Empty : new string('\t', lineDepth) + trimmed;
-                if (indented != line.Text)
+                if (indented != line.Text && number >= beginLine)
                     document.Replace(line.Offset, line.Length, indented);
                 if (Opens.IsMatch(code) && !isMustOverride && !Regex.IsMatch(code, @"^(Exit|Continue)\b", RegexOptions.IgnoreCase)
                     && !(Regex.IsMatch(code, @"^(Get|Set)\b", RegexOptions.IgnoreCase) && code.Contains(" ")) && !code.Contains("=>"))

@@ -8,15 +8,24 @@ namespace CSharpBinding.FormattingStrategy
     public sealed class DocumentAccessor : IDocumentAccessor
     {
         readonly IDocument document;
+        readonly int minLine;
+        readonly int maxLine;
         int lineNumber;
         string text;
 
-        public DocumentAccessor(IDocument document)
+        public DocumentAccessor(IDocument document) : this(document, 1, int.MaxValue)
         {
-            this.document = document;
         }
 
-        public bool IsReadOnly => false;
+        /// <summary>Lines before <paramref name="minLine"/> are read (for the depth) but not changed; reading stops after <paramref name="maxLine"/>.</summary>
+        public DocumentAccessor(IDocument document, int minLine, int maxLine)
+        {
+            this.document = document;
+            this.minLine = minLine;
+            this.maxLine = maxLine;
+        }
+
+        public bool IsReadOnly => lineNumber < minLine;
 
         public int LineNumber => lineNumber;
 
@@ -35,7 +44,7 @@ namespace CSharpBinding.FormattingStrategy
 
         public bool MoveNext()
         {
-            if (lineNumber >= document.LineCount)
+            if (lineNumber >= document.LineCount || lineNumber >= maxLine)
                 return false;
             lineNumber++;
             text = document.GetLine(lineNumber).Text;

@@ -83,6 +83,34 @@ namespace ICSharpCode.SharpDevelop.Dom.NRefactoryResolver
             return parser.CompilationUnit;
         }
 
+        /// <summary>The lines between the braces of the body of the member the resolver was initialized in (from the
+        /// line after the opening brace to the line before the closing one); null without a member or body.</summary>
+        public string ExtractCurrentMethodBody(string fileContent)
+        {
+            var body = CallingMember?.BodyRegion ?? DomRegion.Empty;
+            if (fileContent == null || body.IsEmpty || body.EndLine < body.BeginLine)
+                return null;
+            var begin = OffsetOfLine(fileContent, body.BeginLine) + body.BeginColumn - 1;
+            var end = OffsetOfLine(fileContent, body.EndLine) + body.EndColumn - 1;
+            if (begin < 0 || end > fileContent.Length || end < begin)
+                return null;
+            var bodyStart = fileContent.IndexOf('\n', begin) + 1;
+            var bodyEnd = fileContent.LastIndexOf('\n', System.Math.Max(0, end - 1)) + 1;
+            return bodyStart <= 0 || bodyEnd < bodyStart ? string.Empty : fileContent.Substring(bodyStart, bodyEnd - bodyStart);
+        }
+
+        static int OffsetOfLine(string text, int line)
+        {
+            var offset = 0;
+            for (var i = 1; i < line; i++)
+            {
+                offset = text.IndexOf('\n', offset) + 1;
+                if (offset <= 0)
+                    return -1;
+            }
+            return offset;
+        }
+
         public static bool IsInside(Location between, Location start, Location end)
         {
             if (between.Line < start.Line || between.Line > end.Line)

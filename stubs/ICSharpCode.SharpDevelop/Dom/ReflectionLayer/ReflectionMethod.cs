@@ -11,7 +11,11 @@ namespace ICSharpCode.SharpDevelop.Dom.ReflectionLayer
             IsStatic = method.IsStatic;
             ReturnType = new DefaultReturnType(method.ReturnType.FullName ?? method.ReturnType.Name, null, null);
             foreach (var parameter in method.GetParameters())
-                Parameters.Add(new DefaultParameter(parameter.Name, new DefaultReturnType(parameter.ParameterType.FullName ?? parameter.ParameterType.Name, null, null)));
+                Parameters.Add(new DefaultParameter(parameter.Name, new DefaultReturnType(parameter.ParameterType.FullName ?? parameter.ParameterType.Name, null, null))
+                {
+                    IsOut = parameter.IsOut,
+                    IsRef = parameter.ParameterType.IsByRef && !parameter.IsOut,
+                });
         }
     }
 }

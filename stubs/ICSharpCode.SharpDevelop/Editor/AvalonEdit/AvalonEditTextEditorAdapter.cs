@@ -13,6 +13,11 @@ namespace ICSharpCode.SharpDevelop.Editor.AvalonEdit
             FileName = fileName;
             Document = new AvalonEditDocumentAdapter(textEditor.Document, this);
             Caret = new CaretAdapter(textEditor);
+            Language = new DefaultLanguageBinding
+            {
+                FormattingStrategy = string.Equals(System.IO.Path.GetExtension(fileName ?? string.Empty), ".vb", StringComparison.OrdinalIgnoreCase)
+                    ? new ICSharpCode.VBNetBinding.VBNetFormattingStrategy() : (IFormattingStrategy)new CSharpBinding.FormattingStrategy.CSharpFormattingStrategy(),
+            };
             textEditor.TextArea.AddService(typeof(ITextEditor), this);
         }
 
@@ -23,6 +28,9 @@ namespace ICSharpCode.SharpDevelop.Editor.AvalonEdit
         public IDocument Document { get; }
 
         public ITextEditorCaret Caret { get; }
+
+        /// <summary>The language of the file (by its extension): Visual Basic, else C#.</summary>
+        public ILanguageBinding Language { get; }
 
         public bool IsReadOnly => TextEditor.IsReadOnly;
 
@@ -68,9 +76,9 @@ namespace ICSharpCode.SharpDevelop.Editor.AvalonEdit
                 set => textEditor.TextArea.Caret.Column = value;
             }
 
-            public Dom.TextLocation Position
+            public ICSharpCode.NRefactory.Location Position
             {
-                get => new Dom.TextLocation(Line, Column);
+                get => new ICSharpCode.NRefactory.Location(Column, Line);
                 set => textEditor.TextArea.Caret.Position = new TextViewPosition(value.Line, value.Column);
             }
         }

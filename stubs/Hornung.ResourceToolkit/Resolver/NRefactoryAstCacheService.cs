@@ -1,4 +1,6 @@
-// Stand-in of the IDE's resource toolkit add-in (Hornung.ResourceToolkit, not served): parses code files and expressions with the parser library and resolves expressions in them.
+// Stand-in of the IDE's resource toolkit add-in (Hornung.ResourceToolkit, not served): parses code files and expressions with the parser library and resolves expressions in them;
+// while the cache is enabled, the syntax tree of a file is parsed once for each content it has.
+using System.Collections.Generic;
 using System.IO;
 using ICSharpCode.NRefactory;
 using ICSharpCode.NRefactory.Ast;
@@ -6,16 +8,42 @@ using ICSharpCode.SharpDevelop;
 using ICSharpCode.SharpDevelop.Dom;
 using ICSharpCode.SharpDevelop.Dom.NRefactoryResolver;
 
-namespace Hornung.ResourceToolkit
+namespace Hornung.ResourceToolkit.Resolver
 {
     public static class NRefactoryAstCacheService
     {
+        static readonly Dictionary<string, KeyValuePair<string, CompilationUnit>> cache = new Dictionary<string, KeyValuePair<string, CompilationUnit>>(System.StringComparer.OrdinalIgnoreCase);
+
+        public static bool CacheEnabled { get; private set; }
+
+        public static void EnableCache()
+        {
+            CacheEnabled = true;
+        }
+
+        public static void DisableCache()
+        {
+            CacheEnabled = false;
+            lock (cache)
+                cache.Clear();
+        }
+
         public static CompilationUnit GetFullAst(SupportedLanguage language, string fileName, string fileContent)
         {
             if (language != SupportedLanguage.CSharp)
                 return null;
+            lock (cache)
+            {
+                if (CacheEnabled && fileName != null && cache.TryGetValue(fileName, out var cached) && cached.Key == fileContent)
+                    return cached.Value;
+            }
             var parser = ParserFactory.CreateParser(language, new StringReader(fileContent ?? string.Empty));
             parser.Parse();
+            if (CacheEnabled && fileName != null)
+            {
+                lock (cache)
+                    cache[fileName] = new KeyValuePair<string, CompilationUnit>(fileContent, parser.CompilationUnit);
+            }
             return parser.CompilationUnit;
         }
 
