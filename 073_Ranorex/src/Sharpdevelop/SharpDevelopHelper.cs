@@ -268,7 +268,7 @@ namespace Ranorex.Sharpdevelop
 
 		internal static void AddMatchResult(List<SearchResultMatch> results, String displayText, int line, String fileName)
 		{
-			var result = new SimpleSearchResultMatch(new FileName(fileName), new Location(1, line + 1), 1, displayText);
+			var result = new SimpleSearchResultMatch(new FileName(fileName), new ICSharpCode.NRefactory.Location(1, line + 1), 1, displayText);
 			results.Add(result);
 		}
 
@@ -290,8 +290,8 @@ namespace Ranorex.Sharpdevelop
 			FileName fName = new FileName(reference.FileName);
 			ISyntaxHighlighter highlighter = EditorControlService.Instance.CreateHighlighter(new AvalonEditDocumentAdapter(document, null), fName);
 
-			Location start = document.GetLocation(reference.Offset).ToLocation();
-			Location end = document.GetLocation(reference.Offset + reference.Length).ToLocation();
+			ICSharpCode.NRefactory.Location start = document.GetLocation(reference.Offset).ToLocation();
+			ICSharpCode.NRefactory.Location end = document.GetLocation(reference.Offset + reference.Length).ToLocation();
 			HighlightedInlineBuilder inlineBuilder = SearchResultsPad.CreateInlineBuilder(start, end, document, highlighter);
 
 			HighlightingColor defaultTextColor = highlighter != null ? highlighter.DefaultTextColor : null;
