@@ -48,17 +48,23 @@ namespace ICSharpCode.SharpDevelop.Sda
             Step("open the repository", () => Opened(FileService.OpenFile(repositoryFile)));
             Step("generate the repository code", () =>
             {
-                var view = FileService.GetOpenFile(repositoryFile) ?? throw new InvalidOperationException("the repository is not open");
-                view.PrimaryFile.MakeDirty();
-                view.PrimaryFile.SaveToDisk();
+                // the add-in generates the code when the solution has opened and again when the repository is saved
+                var view = FileService.GetOpenFile(repositoryFile);
+                if (view != null)
+                {
+                    view.PrimaryFile.MakeDirty();
+                    view.PrimaryFile.SaveToDisk();
+                }
                 var codeFile = Path.ChangeExtension(repositoryFile, ".cs");
-                for (var waited = 0; waited < 600 && !File.Exists(codeFile); waited++)
+                Task error = null;
+                for (var waited = 0; waited < 600 && !File.Exists(codeFile) && error == null; waited++)
                 {
                     System.Threading.Thread.Sleep(100);
+                    error = TaskService.Tasks.FirstOrDefault(t => t.TaskType == TaskType.Error && t.FileName == repositoryFile);
                 }
                 if (!File.Exists(codeFile))
                 {
-                    throw new InvalidOperationException("no code was generated: " + codeFile);
+                    throw new InvalidOperationException(error?.Description ?? "no code was generated: " + codeFile);
                 }
                 Console.WriteLine("generated " + codeFile);
             });

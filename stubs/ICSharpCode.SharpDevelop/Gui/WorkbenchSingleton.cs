@@ -1,5 +1,6 @@
 // Stand-in of the IDE framework's workbench singleton (ICSharpCode.SharpDevelop, not served): the one workbench, its
-// created/unloaded events (the workbench's service container is registered with the service manager) and the calls
+// created/unloaded events (the workbench's service container is registered with the service manager; a created handler
+// that fails is logged and the others still run) and the calls
 // onto the main thread (the host's thread: a call runs at once).
 using System;
 using System.Windows.Forms;
@@ -31,7 +32,17 @@ namespace ICSharpCode.SharpDevelop.Gui
             Workbench = workbench;
             if (ServiceManager.Instance.GetService(typeof(ThreadSafeServiceContainer)) == null)
                 ServiceManager.Instance.AddService(typeof(ThreadSafeServiceContainer), new ThreadSafeServiceContainer());
-            WorkbenchCreated?.Invoke(null, EventArgs.Empty);
+            foreach (EventHandler handler in WorkbenchCreated?.GetInvocationList() ?? new Delegate[0])
+            {
+                try
+                {
+                    handler(null, EventArgs.Empty);
+                }
+                catch (Exception e)
+                {
+                    ICSharpCode.Core.LoggingService.Error("A handler of the created workbench failed", e);
+                }
+            }
         }
 
         public static void OnWorkbenchUnloaded()
