@@ -11,7 +11,8 @@ namespace ICSharpCode.SharpDevelop.Project
 {
     public class MSBuildBasedProject : IProject, IProjectItemListProvider
     {
-        XDocument document;
+        XDocument xml;
+        Microsoft.Build.Construction.ProjectRootElement msbuildProjectFile;
         XNamespace ns;
         readonly List<ProjectItem> items = new List<ProjectItem>();
 
@@ -25,10 +26,11 @@ namespace ICSharpCode.SharpDevelop.Project
 
         void ReadItems()
         {
-            document = XDocument.Load(FileName);
-            ns = document.Root.Name.Namespace;
+            xml = XDocument.Load(FileName);
+            msbuildProjectFile = null;
+            ns = xml.Root.Name.Namespace;
             items.Clear();
-            foreach (var element in document.Root.Elements(ns + "ItemGroup").Elements())
+            foreach (var element in xml.Root.Elements(ns + "ItemGroup").Elements())
             {
                 var type = new ItemType(element.Name.LocalName);
                 var include = (string)element.Attribute("Include");
@@ -164,13 +166,33 @@ namespace ICSharpCode.SharpDevelop.Project
             set => SetProperty("TargetFrameworkVersion", value);
         }
 
-        /// <summary>The project file as MSBuild's construction model, read from disk.</summary>
-        public Microsoft.Build.Construction.ProjectRootElement MSBuildProjectFile => Microsoft.Build.Construction.ProjectRootElement.Open(FileName);
+        /// <summary>The project file's XML, with the changes made through <see cref="MSBuildProjectFile"/> taken in.</summary>
+        XDocument document
+        {
+            get
+            {
+                if (msbuildProjectFile != null)
+                {
+                    var declaration = xml.Declaration;
+                    xml = XDocument.Parse(msbuildProjectFile.RawXml);
+                    xml.Declaration = declaration;
+                    msbuildProjectFile = null;
+                }
+                return xml;
+            }
+        }
 
-        /// <summary>Reads the items of the project file again.</summary>
+        /// <summary>The project file (as it is in the project, saved or not) as MSBuild's construction model; its changes
+        /// go into the project (and are written by Save).</summary>
+        public Microsoft.Build.Construction.ProjectRootElement MSBuildProjectFile =>
+            msbuildProjectFile ?? (msbuildProjectFile = Microsoft.Build.Construction.ProjectRootElement.Create(
+                System.Xml.XmlReader.Create(new StringReader(document.ToString()))));
+
+        /// <summary>Takes the changes made through <see cref="MSBuildProjectFile"/> into the project; the items list stays
+        /// the project's (items are added and removed through the project).</summary>
         public void CreateItemsListFromMSBuild(bool skipAssemblyCheck)
         {
-            ReadItems();
+            ns = document.Root.Name.Namespace;
         }
 
         public void AddImport(string projectFile, string condition)
