@@ -1,8 +1,7 @@
 // Stand-in of the IDE framework's project browser node of a project file (ICSharpCode.SharpDevelop, not served);
-// renaming the node renames the file, its project item and the items that depend on it.
+// renaming the node renames the file (and so its project item and the items that depend on it).
 using System;
 using System.IO;
-using System.Linq;
 
 namespace ICSharpCode.SharpDevelop.Project
 {
@@ -50,8 +49,8 @@ namespace ICSharpCode.SharpDevelop.Project
                 && name.IndexOfAny(new[] { '\\', '/', ':' }) < 0 && name.Trim('.').Length > 0;
         }
 
-        /// <summary>Renames the file to the new name (the file's extension kept when the name has none), updates its
-        /// project item and the items that depend on it by name, and saves the project.</summary>
+        /// <summary>Renames the file to the new name (the file's extension kept when the name has none) through the file
+        /// service (the project service renames its item and the items that depend on it).</summary>
         public override bool AfterLabelEdit(string newName)
         {
             if (!IsValidName(newName))
@@ -63,19 +62,9 @@ namespace ICSharpCode.SharpDevelop.Project
                 newName += FileExtension;
             }
             var newFileName = Path.Combine(Path.GetDirectoryName(FileName), newName);
-            var dependents = Project?.FindDependentFileItems(FileName) ?? new System.Collections.Generic.List<FileProjectItem>();
             if (!FileService.RenameFile(FileName, newFileName, false))
             {
                 return false;
-            }
-            foreach (var dependent in dependents.Where(d => d.DependentUpon != ""))
-            {
-                dependent.DependentUpon = newName;
-            }
-            if (ProjectItem != null)
-            {
-                ProjectItem.FileName = newFileName;
-                ProjectItem.Project?.Save();
             }
             FileName = newFileName;
             Text = newName;

@@ -1,5 +1,6 @@
 // Stand-in of the IDE framework's project service (ICSharpCode.SharpDevelop, not served): the open solution over its
-// MSBuild project files, finding a file's project item, adding and removing items, with the framework's events.
+// MSBuild project files, finding a file's project item, adding and removing items, with the framework's events; the
+// items follow the files and folders the file service renames.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +10,11 @@ namespace ICSharpCode.SharpDevelop.Project
 {
     public static class ProjectService
     {
+        static ProjectService()
+        {
+            FileService.FileRenamed += FileServiceFileRenamed;
+        }
+
         public static Solution OpenSolution { get; private set; }
 
         public static IProject CurrentProject { get; set; }
@@ -140,6 +146,43 @@ namespace ICSharpCode.SharpDevelop.Project
             var result = new List<ProjectItem>();
             GetAllRelatedCodeFiles(fileName, result);
             return result.Select(i => i.FileName).ToList();
+        }
+
+        /// <summary>The items of the renamed file (or of the files under the renamed folder) take the new name, the items
+        /// that depend on a renamed file by name name the new file; the changed projects are saved.</summary>
+        static void FileServiceFileRenamed(object sender, FileRenameEventArgs e)
+        {
+            foreach (var project in Projects.OfType<MSBuildBasedProject>().ToList())
+            {
+                var changed = false;
+                foreach (var item in project.Items.OfType<FileProjectItem>())
+                {
+                    if (FileUtility.IsEqualFileName(item.FileName, e.SourceFile))
+                    {
+                        item.FileName = e.TargetFile;
+                    }
+                    else if (e.IsDirectory && FileUtility.IsBaseDirectory(e.SourceFile, item.FileName))
+                    {
+                        var relative = FileUtility.GetRelativePath(e.SourceFile, item.FileName).Replace('\\', System.IO.Path.DirectorySeparatorChar);
+                        item.FileName = System.IO.Path.Combine(e.TargetFile, relative);
+                    }
+                    else if (!e.IsDirectory && item.DependentUpon != ""
+                        && string.Equals(System.IO.Path.GetFileName(item.DependentUpon), System.IO.Path.GetFileName(e.SourceFile), StringComparison.OrdinalIgnoreCase)
+                        && FileUtility.IsEqualFileName(System.IO.Path.GetDirectoryName(item.FileName), System.IO.Path.GetDirectoryName(e.SourceFile)))
+                    {
+                        item.DependentUpon = System.IO.Path.GetFileName(e.TargetFile);
+                    }
+                    else
+                    {
+                        continue;
+                    }
+                    changed = true;
+                }
+                if (changed)
+                {
+                    project.Save();
+                }
+            }
         }
 
         public static void OnBuildStarting(BuildEventArgs e) => BuildStarting?.Invoke(null, e);
