@@ -1,5 +1,6 @@
 // Stand-in of the IDE framework's solution (ICSharpCode.SharpDevelop, not served): reads the projects of a .sln file
-// (its Project(...) = "name", "path", "{guid}" lines) and its solution items, and keeps the preferences.
+// (its Project(...) = "name", "path", "{guid}" lines) and its solution items (written back on Save), and keeps the
+// preferences.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -137,7 +138,40 @@ namespace ICSharpCode.SharpDevelop.Project
             {
                 project.Save();
             }
+            if (solutionItems != null)
+            {
+                WriteSolutionItems();
+            }
             FileUtility.RaiseFileSaved(new FileNameEventArgs(FileName));
+        }
+
+        /// <summary>Writes the solution items into the .sln's SolutionItems section (a "Solution Items" folder block is
+        /// added before the Global section where the file has none).</summary>
+        void WriteSolutionItems()
+        {
+            var lines = File.ReadAllLines(FileName).ToList();
+            var itemLines = solutionItems.Items.Select(i => "\t\t" + i.Location + " = " + i.Location).ToList();
+            var start = lines.FindIndex(l => l.Trim().StartsWith("ProjectSection(SolutionItems)", StringComparison.Ordinal));
+            if (start >= 0)
+            {
+                var end = lines.FindIndex(start, l => l.Trim().StartsWith("EndProjectSection", StringComparison.Ordinal));
+                lines.RemoveRange(start + 1, end - start - 1);
+                lines.InsertRange(start + 1, itemLines);
+            }
+            else if (itemLines.Count > 0)
+            {
+                var at = lines.FindIndex(l => l.StartsWith("Global", StringComparison.Ordinal));
+                var block = new List<string>
+                {
+                    "Project(\"{2150E333-8FDC-42A3-9474-1A3956D46DE8}\") = \"Solution Items\", \"Solution Items\", \"{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}\"",
+                    "\tProjectSection(SolutionItems) = preProject"
+                };
+                block.AddRange(itemLines);
+                block.Add("\tEndProjectSection");
+                block.Add("EndProject");
+                lines.InsertRange(at < 0 ? lines.Count : at, block);
+            }
+            File.WriteAllLines(FileName, lines);
         }
     }
 }
