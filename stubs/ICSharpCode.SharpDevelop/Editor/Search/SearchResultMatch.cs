@@ -1,5 +1,5 @@
-// Stand-in of the IDE framework's search (ICSharpCode.SharpDevelop.Editor.Search, not served): a match in a file, its
-// place (start and end, offset and length) and the highlighted text of its line.
+// Stand-in of the IDE framework's search (ICSharpCode.SharpDevelop.Editor.Search, not served): a match in a file, where
+// it is; the highlighted line and colour the results pad would draw are handed in (this pad prints the place).
 using ICSharpCode.AvalonEdit.Highlighting;
 using ICSharpCode.Core;
 using ICSharpCode.NRefactory;
@@ -8,35 +8,19 @@ namespace ICSharpCode.SharpDevelop.Editor.Search
 {
     public class SearchResultMatch
     {
+        readonly FileName fileName;
+        readonly Location startLocation;
+
         public SearchResultMatch(FileName fileName, Location startLocation, Location endLocation, int offset, int length, HighlightedInlineBuilder builder, HighlightingColor defaultTextColor)
         {
-            FileName = fileName;
-            StartLocation = startLocation;
-            EndLocation = endLocation;
-            Offset = offset;
-            Length = length;
-            Builder = builder;
-            DefaultTextColor = defaultTextColor;
+            this.fileName = fileName;
+            this.startLocation = startLocation;
         }
-
-        public FileName FileName { get; }
-
-        public Location StartLocation { get; }
-
-        public Location EndLocation { get; }
-
-        public int Offset { get; }
-
-        public int Length { get; }
-
-        public HighlightedInlineBuilder Builder { get; }
-
-        public HighlightingColor DefaultTextColor { get; }
 
         /// <summary>How the search results pad lists the match.</summary>
         public override string ToString()
         {
-            return FileName + "(" + StartLocation.Line + "," + StartLocation.Column + ")";
+            return fileName + "(" + startLocation.Line + "," + startLocation.Column + ")";
         }
     }
 }
