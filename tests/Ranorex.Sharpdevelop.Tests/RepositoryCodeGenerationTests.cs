@@ -45,29 +45,23 @@ namespace Ranorex.Sharpdevelop.Tests
         }
 
         [Fact]
-        public void OpeningTheSolutionRunsTheRepositoryCodeGenerationUpToTheLicenceCheck()
+        public void OpeningTheSolutionGeneratesTheRepositoryCode()
         {
             Assert.NotNull(addIn);
             var repositoryFile = CreateSolution(
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" +
                 "<repository id=\"c7d2e3f4-0000-4000-8000-000000000001\" name=\"CalcRepository\">\n" +
                 "  <codegen classname=\"CalcRepository\" namespace=\"CalcTests\" />\n" +
-                "  <rootfolder id=\"c7d2e3f4-0000-4000-8000-000000000002\" name=\"Root\">\n" +
-                "    <appfolder id=\"c7d2e3f4-0000-4000-8000-000000000003\" name=\"Calculator\" capname=\"form\">\n" +
-                "      <basepath>/form[@title='Calculator']</basepath>\n" +
-                "      <item id=\"c7d2e3f4-0000-4000-8000-000000000004\" name=\"ButtonOne\" capname=\"button\">/form[@title='Calculator']//button[@text='1']</item>\n" +
-                "    </appfolder>\n" +
-                "  </rootfolder>\n" +
+                "  <rootfolder id=\"c7d2e3f4-0000-4000-8000-000000000002\" name=\"Root\" />\n" +
                 "</repository>\n");
+            var codeFile = Path.ChangeExtension(repositoryFile, ".cs");
 
             // the generator's workers run on their own threads
-            for (int i = 0; i < 600 && !TaskService.Tasks.OfType<FileErrorTask>().Any(); i++)
+            for (int i = 0; i < 600 && !File.Exists(codeFile); i++)
                 Thread.Sleep(100);
 
-            var error = Assert.Single(TaskService.Tasks.OfType<FileErrorTask>(), t => (string)t.FileName == repositoryFile);
-            Assert.Contains("Failed to update code", error.Description);
-            Assert.Contains("LicensingSystem", error.Description);
-            Assert.False(File.Exists(Path.ChangeExtension(repositoryFile, ".cs")));
+            Assert.True(File.Exists(codeFile), string.Join("; ", TaskService.Tasks.Select(t => t.Description)));
+            Assert.Contains("CalcRepository", File.ReadAllText(codeFile));
         }
 
         private string CreateSolution(string repository)
