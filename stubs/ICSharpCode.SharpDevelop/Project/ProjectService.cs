@@ -98,15 +98,12 @@ namespace ICSharpCode.SharpDevelop.Project
             {
                 return null;
             }
-            return Projects.SelectMany(p => p.Items.OfType<FileProjectItem>())
-                .FirstOrDefault(i => string.Equals(i.IdGuid, idGuid, StringComparison.OrdinalIgnoreCase));
+            return Projects.Select(p => p.FindFileByID(idGuid)).FirstOrDefault(i => i != null);
         }
 
         public static List<FileProjectItem> FindDependentUponID(string idGuid)
         {
-            return Projects.SelectMany(p => p.Items.OfType<FileProjectItem>())
-                .Where(i => !string.IsNullOrEmpty(idGuid) && string.Equals(i.DependentUponID, idGuid, StringComparison.OrdinalIgnoreCase))
-                .ToList();
+            return Projects.SelectMany(p => p.FindDependentUponID(idGuid)).ToList();
         }
 
         /// <summary>The project's items that depend on the file (by the fork's item ids, else by DependentUpon).</summary>
