@@ -1,5 +1,6 @@
 // Stand-in of the IDE host's resource service (ICSharpCode.Core, the IDE framework the add-ins plug into; no registry
-// serves it): holds the string and image resource tables that add-ins register and looks names up in them.
+// serves it): holds the string and image resource tables that add-ins register and looks names up in them, the last
+// registered first.
 using System.Collections.Generic;
 using System.Reflection;
 using System.Resources;
@@ -16,12 +17,12 @@ namespace ICSharpCode.Core
 
         public static void RegisterStrings(string baseResourceName, Assembly assembly)
         {
-            strings.Add(new ResourceManager(baseResourceName, assembly));
+            strings.Insert(0, new ResourceManager(baseResourceName, assembly));
         }
 
         public static void RegisterImages(string baseResourceName, Assembly assembly)
         {
-            images.Add(new ResourceManager(baseResourceName, assembly));
+            images.Insert(0, new ResourceManager(baseResourceName, assembly));
         }
 
         /// <summary>The image registered under the name, or null.</summary>
