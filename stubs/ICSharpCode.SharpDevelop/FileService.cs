@@ -59,7 +59,7 @@ namespace ICSharpCode.SharpDevelop
 
         public static bool IsOpened(string fileName)
         {
-            return IsOpen(fileName);
+            return GetOpenedFile(fileName) != null;
         }
 
         public static bool IsOpened(string fileName, Type viewType)

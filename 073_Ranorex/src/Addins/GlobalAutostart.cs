@@ -72,7 +72,7 @@ namespace Ranorex.Addins
         {
             BaseServices.Ide = new AlvoViaIDEService(BaseServices.FileSystem, new SolutionSettings());
 
-            Bootstrapper.Setup(SharpDevelopBootstrap);
+            Bootstrapper.Setup(SharpDevelopBootstrap).SetupControls();
             
             TelemetryControlsService.AskForConfirmation();
 
