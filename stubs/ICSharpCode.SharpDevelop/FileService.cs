@@ -119,7 +119,19 @@ namespace ICSharpCode.SharpDevelop
                 return null;
             }
             var file = GetOrCreateOpenedFile(fileName);
-            var view = binding.CreateContentForFile(file);
+            IViewContent view = null;
+            try
+            {
+                view = binding.CreateContentForFile(file);
+            }
+            finally
+            {
+                if (view == null)
+                {
+                    // no view shows the file: it is not open
+                    file.CloseIfAllViewsClosed();
+                }
+            }
             if (view == null)
             {
                 return null;
