@@ -60,6 +60,7 @@ namespace Ranorex.Sharpdevelop.Tests
             var shown = Record.Exception(() => FileService.OpenFile(file));
             Assert.True(shown == null || shown is FileNotFoundException && shown.Message.Contains("PresentationCore"), shown?.ToString());
             var view = FileService.GetOpenFile(file);
+            Assert.NotNull(view);
 
             var tree = (TreeViewAdv)((Control)view.Control).Controls.Find("tvTestSuite", true).Single();
             var add = Assert.Single(tree.AllNodes.Select(n => ((TestSuiteNode)n.Tag).Tag).OfType<TestCaseNode>(), t => t.Name == "Add");
