@@ -215,6 +215,10 @@ namespace ICSharpCode.SharpDevelop.Project
                 return;
             }
             item.Project = project;
+            if (item is FileProjectItem && string.IsNullOrEmpty(item.IdGuid))
+            {
+                item.IdGuid = Guid.NewGuid().ToString();
+            }
             project.Items.Add(item);
             ProjectItemAdded?.Invoke(null, new ProjectItemEventArgs(project, item));
         }

@@ -34,7 +34,7 @@ namespace Ranorex.Libs.Domain
 
         public static class RecordTable
         {
-            public const string RecordTableDoc = "recordtabledoc";
+            public const string RecordTableDoc = "recordtable";
         }
 
         public static class ElementRepository
