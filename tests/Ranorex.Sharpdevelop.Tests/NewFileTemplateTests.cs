@@ -47,7 +47,7 @@ namespace Ranorex.Sharpdevelop.Tests
             Assert.NotEqual(first.Id, second.Id);
         }
 
-        // what ProjectUtil.AddNewProjectItems does after its name dialog; then waits for the recording's code generation
+        // what ProjectUtil.AddNewProjectItems does after its name dialog; then waits for the code generation, as a run does
         private static RecordTable AddNewRecording(FileTemplate template, IProject project)
         {
             var model = new CreateFileViewModel(project, project.Directory, template);
@@ -55,7 +55,7 @@ namespace Ranorex.Sharpdevelop.Tests
             var created = model.CreatedFiles.Single();
             var item = ProjectUtil.AddItemFromTemplateToProjectBrowser(project, created.Key, created.Value);
 
-            for (int i = 0; i < 600 && RecorderUtil.GetRecordTableId(item).Length == 0; i++)
+            for (int i = 0; i < 600 && (RecRepoCodeGenerator.Instance.Busy || RecorderUtil.GetRecordTableId(item).Length == 0); i++)
                 Thread.Sleep(100);
 
             var recording = RecordTable.CreateFromFile(item.FileName);
