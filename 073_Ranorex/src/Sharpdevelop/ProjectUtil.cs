@@ -1464,7 +1464,7 @@ namespace Ranorex.Sharpdevelop
                     MessageService.ShowException(e);
                 }
             }
-            return StringTools2.FixName(StringParser.Parse(SelectedTemplate.DefaultName));
+            return StringTools2.FixName(StringParser.Parse(SelectedTemplate.DefaultName), false, ".");
         }
 
         private static bool IsFilenameAvailable(string fileName)

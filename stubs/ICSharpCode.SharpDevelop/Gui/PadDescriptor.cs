@@ -1,5 +1,5 @@
 // Stand-in of the IDE framework's pad descriptor (ICSharpCode.SharpDevelop, not served): a pad of the manifest, its
-// class created by name on first use.
+// class created by name on first use; or a pad of the host itself.
 using ICSharpCode.Core;
 
 namespace ICSharpCode.SharpDevelop.Gui
@@ -13,6 +13,13 @@ namespace ICSharpCode.SharpDevelop.Gui
             Class = codon["class"];
             Title = StringParser.Parse(codon["title"]);
             Category = codon["category"];
+        }
+
+        /// <summary>A pad of the host itself, made by the host.</summary>
+        public PadDescriptor(IPadContent padContent)
+        {
+            Class = padContent.GetType().FullName;
+            this.padContent = padContent;
         }
 
         public string Class { get; }

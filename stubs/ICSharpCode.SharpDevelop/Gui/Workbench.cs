@@ -1,10 +1,12 @@
 // Stand-in of the IDE framework's workbench (ICSharpCode.SharpDevelop, not served): holds the open view contents (each
-// in a workbench window) and the pads, tracks the active one and raises the workbench's events. No window is drawn.
+// in a workbench window) and the pads (the host's project browser and the add-ins' pads), tracks the active one and
+// raises the workbench's events. No window is drawn.
 // A class, not an interface: members of WPF types in an interface stop it from loading where WPF is missing (Mono).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using ICSharpCode.SharpDevelop.Project;
 
 namespace ICSharpCode.SharpDevelop.Gui
 {
@@ -17,6 +19,8 @@ namespace ICSharpCode.SharpDevelop.Gui
         public Workbench()
         {
             WorkbenchLayout = new WorkbenchLayout(this);
+            // the host's own pad, always there
+            pads.Add(new PadDescriptor(ProjectBrowserPad.Instance));
         }
 
         // kept as object: a field of a WPF type would stop the class from loading where WPF is missing (Mono)
