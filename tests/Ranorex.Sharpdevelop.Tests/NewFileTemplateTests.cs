@@ -55,7 +55,7 @@ namespace Ranorex.Sharpdevelop.Tests
             var created = model.CreatedFiles.Single();
             var item = ProjectUtil.AddItemFromTemplateToProjectBrowser(project, created.Key, created.Value);
 
-            for (int i = 0; i < 600 && (RecRepoCodeGenerator.Instance.Busy || RecorderUtil.GetRecordTableId(item).Length == 0); i++)
+            for (int i = 0; i < 600 && (RecRepoCodeGenerator.Instance.Busy || RecorderUtil.GetRecordTableId(item).Length == 0 || !File.Exists(Path.ChangeExtension(item.FileName, ".cs"))); i++)
                 Thread.Sleep(100);
 
             var recording = RecordTable.CreateFromFile(item.FileName);
