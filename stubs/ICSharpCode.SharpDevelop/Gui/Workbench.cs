@@ -1,6 +1,6 @@
 // Stand-in of the IDE framework's workbench (ICSharpCode.SharpDevelop, not served): holds the open view contents (each
-// in a workbench window) and the pads (the host's project browser and the add-ins' pads), tracks the active one and
-// raises the workbench's events. No window is drawn.
+// in a workbench window) and the pads (the host's project browser, error list and properties pads and the add-ins'
+// pads), tracks the active one and raises the workbench's events. No window is drawn.
 // A class, not an interface: members of WPF types in an interface stop it from loading where WPF is missing (Mono).
 using System;
 using System.Collections.Generic;
@@ -19,8 +19,10 @@ namespace ICSharpCode.SharpDevelop.Gui
         public Workbench()
         {
             WorkbenchLayout = new WorkbenchLayout(this);
-            // the host's own pad, always there
+            // the host's own pads, always there
             pads.Add(new PadDescriptor(ProjectBrowserPad.Instance));
+            pads.Add(new PadDescriptor(ErrorListPad.Instance));
+            pads.Add(new PadDescriptor(new PropertyPad()));
         }
 
         // kept as object: a field of a WPF type would stop the class from loading where WPF is missing (Mono)
