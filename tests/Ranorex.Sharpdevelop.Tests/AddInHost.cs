@@ -15,6 +15,24 @@ namespace Ranorex.Sharpdevelop.Tests
     /// The add-in loaded once per process as the IDE host loads it (its .addin manifest, the autostart commands, the
     /// workbench), and a solution with one test project holding one file.
     /// </summary>
+    /// <summary>A test with its own folder for a solution: the solution is closed and the folder removed after it.</summary>
+    public abstract class SolutionTest : IDisposable
+    {
+        protected readonly string root = Path.Combine(Path.GetTempPath(), "addin-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            ProjectService.CloseSolution();
+            try
+            {
+                Directory.Delete(root, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+
     internal static class AddInHost
     {
         internal static readonly object Loaded = LoadAddIn();

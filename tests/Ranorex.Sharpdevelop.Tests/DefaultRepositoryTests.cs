@@ -13,22 +13,8 @@ namespace Ranorex.Sharpdevelop.Tests
     /// as a new file in the repository editor, whose constructor runs the element engine's static constructor: the
     /// licence refusal (in force) stops it there. A default repository file already in the project's folder is added.
     /// </summary>
-    public class DefaultRepositoryTests : IDisposable
+    public class DefaultRepositoryTests : SolutionTest
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "defrepo-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose()
-        {
-            ProjectService.CloseSolution();
-            try
-            {
-                Directory.Delete(root, true);
-            }
-            catch (IOException)
-            {
-            }
-        }
-
         [Fact]
         public void ANewDefaultRepositoryOpensInTheRepositoryEditor()
         {

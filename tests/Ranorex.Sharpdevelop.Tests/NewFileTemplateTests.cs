@@ -16,22 +16,8 @@ namespace Ranorex.Sharpdevelop.Tests
     /// id with its project item, and a recording added with an id that another recording of the solution has gets a
     /// fresh one. The core reads each back with its own id.
     /// </summary>
-    public class NewFileTemplateTests : IDisposable
+    public class NewFileTemplateTests : SolutionTest
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "newfile-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose()
-        {
-            ProjectService.CloseSolution();
-            try
-            {
-                Directory.Delete(root, true);
-            }
-            catch (IOException)
-            {
-            }
-        }
-
         [Fact]
         public void EachNewRecordingGetsItsOwnId()
         {

@@ -15,22 +15,8 @@ namespace Ranorex.Sharpdevelop.Tests
     /// solution runs the code generation of its repository. A repository with only its root folder needs no element
     /// engine (whose licence check refuses here and stays in force): its code file is written.
     /// </summary>
-    public class RepositoryCodeGenerationTests : IDisposable
+    public class RepositoryCodeGenerationTests : SolutionTest
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "codegen-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose()
-        {
-            ProjectService.CloseSolution();
-            try
-            {
-                Directory.Delete(root, true);
-            }
-            catch (IOException)
-            {
-            }
-        }
-
         [Fact]
         public void OpeningTheSolutionGeneratesTheRepositoryCode()
         {

@@ -18,10 +18,8 @@ namespace Ranorex.Sharpdevelop.Tests
     /// The editor loads the element engine's plug-ins first, which stops at the licence refusal (in force) once per
     /// process; the add-in's start then sets up the core's and the controls' services. The test begins behind both.
     /// </summary>
-    public class TestSuiteEditorTests : IDisposable
+    public class TestSuiteEditorTests : SolutionTest
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "rxtst-" + Guid.NewGuid().ToString("N"));
-
         public TestSuiteEditorTests()
         {
             Assert.NotNull(AddInHost.Loaded);
@@ -33,12 +31,6 @@ namespace Ranorex.Sharpdevelop.Tests
             {
             }
             Bootstrapper.SetupCore().SetupControls();
-        }
-
-        public void Dispose()
-        {
-            ProjectService.CloseSolution();
-            Directory.Delete(root, true);
         }
 
         [Fact]
