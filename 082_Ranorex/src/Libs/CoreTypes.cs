@@ -89,7 +89,7 @@ namespace Ranorex.Libs
         /// <summary>
         /// Holds one parse delegate per type, built on the first Parse call for that type.
         /// </summary>
-        private static readonly Dictionary<Type, Func<string, object>> parseDelegates = new Dictionary<Type, Func<string, object>>();
+        private static readonly ConcurrentDictionary<Type, Func<string, object>> parseDelegates = new ConcurrentDictionary<Type, Func<string, object>>();
         #endregion Dynamic types
 
         #region Type helper methods
