@@ -48,6 +48,9 @@ namespace Ranorex.MagicMerger.Tests
         // relative to the working folder: the program's path types take only drive-rooted paths as absolute
         readonly string folder = "merge-" + Guid.NewGuid().ToString("N");
 
+        // what the program logs when it refuses a silent merge
+        Exception failure;
+
         public SilentMergeTests()
         {
             Directory.CreateDirectory(folder);
@@ -104,6 +107,20 @@ namespace Ranorex.MagicMerger.Tests
             Assert.False(File.Exists(Path.Combine(folder, "output.rxtst")));
         }
 
+        [Fact]
+        public void UnknownFileTypeIsRefusedWithItsMessage()
+        {
+            const string Settings = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<settings><value name=""Browser"">chrome</value></settings>";
+
+            var exitCode = RunSilentMerge(".xml", Settings, Settings.Replace("chrome", "edge"), Settings);
+
+            Assert.Equal(1, exitCode);
+            Assert.IsType<InvalidOperationException>(failure);
+            Assert.Equal("Could not read: `settings`", failure.Message);
+            Assert.False(File.Exists(Path.Combine(folder, "output.xml")));
+        }
+
         /// <summary>
         /// What the program does for a silent merge: its input from the command line, the XML merge with a resolver
         /// that refuses every conflict left to the user, the result saved unless the merge reports an error.
@@ -136,8 +153,9 @@ namespace Ranorex.MagicMerger.Tests
                 result.Save();
                 return 0;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                failure = ex;
                 return 1;
             }
         }
