@@ -71,6 +71,24 @@ namespace Ranorex.Dex.Client.Tests
         }
 
         [Fact]
+        public async Task ManageAgents_NamesTheEnteredAddress_WhenNoAgentAnswersThere()
+        {
+            var config = new PanelConfig();
+            var networkUtil = ApiFactory.Create(new UserId(BaseServices.Network, config.UserIdFormat))
+                .CreateNetworkUtil(config.ApiPort, config.DiscoveryPort);
+            var manageAgents = new ManageAgentsViewModel(networkUtil, config);
+
+            manageAgents.EnterServerUrl.ServerUrl = $"localhost:{apiPort}";
+            for (var i = 0; i < 300 && manageAgents.EnterServerUrl.ServerProbeStatus == Localization.Panel.InfoConnectingTo; i++)
+            {
+                await Task.Delay(100);
+            }
+
+            Assert.Equal($"No valid agent found at 'localhost:{apiPort}'.", manageAgents.EnterServerUrl.ServerProbeStatus);
+            Assert.False(manageAgents.CommandAddManually.CanExecute(null));
+        }
+
+        [Fact]
         public async Task AgentExecutor_RunsTestExecutableOnAgent_UntilTheWindowsProcessStart()
         {
             await StartAgentProgramAsync();
