@@ -8,8 +8,7 @@ namespace TestExecMonitor.Tests
 {
     /// <summary>
     /// The core starts the test monitor by its program name with "&lt;parent process id&gt; &lt;mode&gt;"; the monitor
-    /// (WPF, not run here) reads its start with the same rule. Its polling goes through the .NET Remoting IPC
-    /// service, which Mono does not start.
+    /// (WPF, not run here) reads its start with the same rule.
     /// </summary>
     public class MonitorStartTests
     {

@@ -18,12 +18,12 @@ namespace TestExecMonitor.ReplayProxy
         /// </summary>
         public ReplayServiceProxy(int testProcessId)
         {
-            proxy = IpcRemotingService.GetClientInterface<IReplayService>(serviceTypeName + testProcessId, serviceTypeName);
+            proxy = Ranorex.Core.Ipc.IpcTransportSelector.Connect<IReplayService>(serviceTypeName + testProcessId, serviceTypeName);
         }
 
         public TestExeState GetCurrentState()
         {
-            if (!IpcRemotingService.IsProxyAlive((IpcRemotingService.IPingable)proxy))
+            if (!Ranorex.Core.Ipc.IpcRemotingService.IsProxyAlive((IpcRemotingService.IPingable)proxy))
                 return null;
 
             return JsonConvert.DeserializeObject<TestExeState>(proxy.GetCurrentExeState());
@@ -35,7 +35,7 @@ namespace TestExecMonitor.ReplayProxy
         public TestMonitorUserSettings GetCurrentUserSettings()
         {
             // Null when the service misses its ping. The caller then stores null as the settings.
-            if (!IpcRemotingService.IsProxyAlive((IpcRemotingService.IPingable)proxy))
+            if (!Ranorex.Core.Ipc.IpcRemotingService.IsProxyAlive((IpcRemotingService.IPingable)proxy))
                 return null;
 
             return JsonConvert.DeserializeObject<TestMonitorUserSettings>(proxy.GetCurrentUserSettings());
