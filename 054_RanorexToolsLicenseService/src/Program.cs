@@ -1,4 +1,7 @@
+extern alias RanorexCore;
+
 using System.Threading;
+using Infralution.Licensing;
 
 namespace Ranorex.Tools.LicenseService
 {
@@ -9,6 +12,8 @@ namespace Ranorex.Tools.LicenseService
         /// </summary>
         static void Main(string[] args)
         {
+            // as the element engine does before anything reads the licensing system
+            LicensingSystem.Init(new RanorexCore::Ranorex.Core.LicensingConfiguration(), null);
             new LicenseService().Start(args);
             Thread.Sleep(Timeout.Infinite);
         }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Ranorex.Tools.LicenseService.Tests
@@ -8,11 +9,16 @@ namespace Ranorex.Tools.LicenseService.Tests
     public class LicenseServiceTests
     {
         [Fact]
-        public void StartStopsAtTheLicensingSystemWithoutItsConfiguration()
+        public void StartStopsAtTheLicensingSystemsRefusal()
         {
-            // The service logs through the licensing system's configuration, which only a
-            // vendor-signed assembly may provide; without it the start goes no further.
-            Assert.Throws<NullReferenceException>(() => new LicenseService().Start(new[] { "0" }));
+            // The start initialises licensing as the product does; the licensing system hands out
+            // its configuration and clock only from vendor-signed assemblies, so it goes no further.
+            var start = typeof(LicenseService).Assembly.EntryPoint;
+            var run = Task.Run(() => start.Invoke(null, new object[] { new[] { "0" } }));
+
+            var refusal = Assert.Throws<AggregateException>(() => run.Wait(TimeSpan.FromSeconds(30))).InnerException.GetBaseException();
+            Assert.IsType<InvalidOperationException>(refusal);
+            Assert.Equal("LicensingSystem: clock tampered.", refusal.Message);
         }
 
         [Fact]

@@ -41,6 +41,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Plugin.CefHost")]
 [assembly: InternalsVisibleTo("Ranorex.Plugin.WebDriver")]
 [assembly: InternalsVisibleTo("Ranorex.LicenseManager")]
+[assembly: InternalsVisibleTo("Ranorex.Tools.LicenseService")]
 [assembly: InternalsVisibleTo("Ranorex.MSBuildTasks")]
 [assembly: InternalsVisibleTo("Ranorex.PluginLoading.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Spy")]
