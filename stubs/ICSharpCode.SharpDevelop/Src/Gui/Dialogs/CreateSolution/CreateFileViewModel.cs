@@ -1,5 +1,6 @@
 // Stand-in of the IDE framework's new-file dialog model (Src.Gui.Dialogs.CreateSolution, not served): the files of a
-// file template created under a name in a folder of a project (${Name} tags filled), then the template's actions run.
+// file template created under a name in a folder of a project (${Name} tags filled, ${GUID} a fresh GUID per file), then
+// the template's actions run.
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -60,6 +61,7 @@ namespace Src.Gui.Dialogs.CreateSolution
             properties["StandardNamespace"] = Project?.RootNamespace ?? string.Empty;
             foreach (var file in Template.FileDescriptionTemplates)
             {
+                properties["GUID"] = System.Guid.NewGuid().ToString();
                 var name = Path.Combine(BasePath, StringParser.Parse(file.Name));
                 Directory.CreateDirectory(Path.GetDirectoryName(name));
                 File.WriteAllText(name, StringParser.Parse(file.Content), Encoding.UTF8);
