@@ -9,6 +9,11 @@ namespace Ranorex.Plugin.ChromeWebPlugin
 {
     internal class Service
     {
+#if FIREFOX
+        const string Browser = "Firefox";
+#else
+        const string Browser = "Chrome";
+#endif
         static int browserProcessId;
         static bool registered;
 
@@ -17,18 +22,24 @@ namespace Ranorex.Plugin.ChromeWebPlugin
             try
             {
                 var tabProcess = Process.GetCurrentProcess();
+#if FIREFOX
+                // Firefox starts the host itself: its parent is the browser, no command process between.
+                var cmdProcess = tabProcess;
+                browserProcessId = GetParentProcess(tabProcess).Id;
+#else
                 var cmdProcess = GetParentProcess(tabProcess);
                 // The parent of the parent must be the browser: this process is started through an
                 // intermediate command process. If either lookup returns null, the Id access
                 // throws and the catch below ends the host.
                 browserProcessId = GetParentProcess(cmdProcess).Id;
-                Trace.WriteLine("Ranorex: Chrome message host starting: " + RanorexEnvironment.GetRanorexVersionString() + " tabPid:" + tabProcess.Id + " cmdPid:" + cmdProcess.Id + " browserPid:" + browserProcessId + " sid: " + tabProcess.SessionId);
-                MsgService.Run("ChromeMsgHost", Console.OpenStandardInput(), Console.OpenStandardOutput(), OnNotifyMessage, 0);
-                Trace.WriteLine("Ranorex: Chrome message host shutting down");
+#endif
+                Trace.WriteLine("Ranorex: " + Browser + " message host starting: " + RanorexEnvironment.GetRanorexVersionString() + " tabPid:" + tabProcess.Id + " cmdPid:" + cmdProcess.Id + " browserPid:" + browserProcessId + " sid: " + tabProcess.SessionId);
+                MsgService.Run(Browser + "MsgHost", Console.OpenStandardInput(), Console.OpenStandardOutput(), OnNotifyMessage, 0);
+                Trace.WriteLine("Ranorex: " + Browser + " message host shutting down");
             }
             catch (Exception e)
             {
-                Trace.WriteLine("Ranorex: Chrome message host unable to start. " + e.Message);
+                Trace.WriteLine("Ranorex: " + Browser + " message host unable to start. " + e.Message);
             }
         }
 
@@ -51,9 +62,13 @@ namespace Ranorex.Plugin.ChromeWebPlugin
             // notification; later ones and all other messages are ignored.
             if (!registered && o.GetString("notify") == "init-background")
             {
-                Trace.WriteLine("Ranorex: Chrome message host register master interface..");
+                Trace.WriteLine("Ranorex: " + Browser + " message host register master interface..");
+#if FIREFOX
+                FirefoxHostDom.RegisterRemoting(MsgService.Instance, browserProcessId);
+#else
                 ChromeHostDom.RegisterRemoting(MsgService.Instance, browserProcessId);
-                Trace.WriteLine("Ranorex: Chrome message host register master interface complete");
+#endif
+                Trace.WriteLine("Ranorex: " + Browser + " message host register master interface complete");
                 // Set only after RegisterRemoting returns, so a throwing registration leaves a
                 // later notification free to retry.
                 registered = true;

@@ -1,75 +1,25 @@
 using System;
-using System.IO;
-using System.IO.Pipes;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using FpJson;
+using Microsoft.Win32;
 using Ranorex.Core;
 using Xunit;
 
 namespace Ranorex.Plugin.ChromeMsgHost.Tests
 {
-    /// <summary>
-    /// The message host's loop as its Main runs it (MsgService.Run with the host's notify handler and no WebSocket
-    /// port), over pipes that stand for the browser's stdin and stdout. Main's first step, finding the browser
-    /// through WMI, has no implementation under Mono.
-    /// </summary>
-    public class MessageHostTests : IDisposable
+    public class MessageHostTests : MessageHostLoop
     {
-        private static readonly Type Service = Type.GetType("Ranorex.Plugin.ChromeWebPlugin.Service, Ranorex.Plugin.ChromeMsgHost");
-
-        private readonly AnonymousPipeServerStream toHost = new AnonymousPipeServerStream(PipeDirection.Out);
-        private readonly AnonymousPipeServerStream fromHost = new AnonymousPipeServerStream(PipeDirection.In);
-        private readonly Thread host;
-
-        public MessageHostTests()
+        public MessageHostTests() : base("Ranorex.Plugin.ChromeMsgHost", "ChromeMsgHost")
         {
-            var hostIn = new AnonymousPipeClientStream(PipeDirection.In, toHost.ClientSafePipeHandle);
-            var hostOut = new AnonymousPipeClientStream(PipeDirection.Out, fromHost.ClientSafePipeHandle);
-            var notify = (MsgService.NotifyMsgDelegate)Delegate.CreateDelegate(typeof(MsgService.NotifyMsgDelegate),
-                Service.GetMethod("OnNotifyMessage", BindingFlags.NonPublic | BindingFlags.Static));
-            host = new Thread(() => MsgService.Run("ChromeMsgHost", hostIn, hostOut, notify, 0)) { IsBackground = true };
-            host.Start();
-        }
-
-        public void Dispose()
-        {
-            toHost.Dispose();
-            fromHost.Dispose();
-        }
-
-        private void Write(string json)
-        {
-            var bytes = Encoding.UTF8.GetBytes(json);
-            toHost.Write(BitConverter.GetBytes(bytes.Length), 0, 4);
-            toHost.Write(bytes, 0, bytes.Length);
-            toHost.Flush();
-        }
-
-        private JsonObject Read()
-        {
-            var length = new byte[4];
-            ReadExactly(length);
-            var message = new byte[BitConverter.ToInt32(length, 0)];
-            ReadExactly(message);
-            return JsonObject.FromString(Encoding.UTF8.GetString(message));
-        }
-
-        private void ReadExactly(byte[] buffer)
-        {
-            for (var read = 0; read < buffer.Length; )
-                read += fromHost.Read(buffer, read, buffer.Length - read);
         }
 
         [Fact]
         public void InitBackgroundRegistersTheHostDomWhoseCallsGoOverStdio()
         {
-            Write("{\"notify\":\"init-background\"}");
-            var registered = Service.GetField("registered", BindingFlags.NonPublic | BindingFlags.Static);
-            for (var i = 0; i < 100 && !(bool)registered.GetValue(null); i++)
-                Thread.Sleep(50);
-            Assert.True((bool)registered.GetValue(null));
+            InitBackground();
 
             var dom = new ChromeHostDom();
             Exception error = null;
@@ -99,6 +49,26 @@ namespace Ranorex.Plugin.ChromeMsgHost.Tests
             toHost.Flush();
             toHost.Dispose();
             Assert.True(host.Join(5000));
+        }
+
+        [Fact]
+        public void WorkersRegisterTheManifestBesideThisHostForTheExtension()
+        {
+            var worker = Type.GetType("Ranorex.Controls.Instrumentation.Workers.ChromiumBasedWorker, Ranorex.Core");
+            var util = Type.GetType("Ranorex.Controls.Instrumentation.Workers.ChromiumBasedBrowserUtil, Ranorex.Core");
+            var key = @"SOFTWARE\Google\Chrome\NativeMessagingHosts\" + worker.GetField("MessageHostName", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var entry = new object[] { RegistryHive.CurrentUser, RegistryView.Default, key };
+            Assert.True((bool)util.GetMethod("CreateOrUpdateMsgHostRegistryEntry", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, entry));
+            try
+            {
+                var origins = RegisteredManifest(key).Get<JsonArray>("allowed_origins").Cast<object>();
+                var extension = worker.GetField("ChromeExtensionID", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                Assert.Equal(new object[] { "chrome-extension://" + extension + "/" }, origins);
+            }
+            finally
+            {
+                util.GetMethod("DeleteMsgHostRegistryEntry", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, entry);
+            }
         }
     }
 }
