@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.Bootstrapper")]
 [assembly: InternalsVisibleTo("Ranorex.Controls")]
 [assembly: InternalsVisibleTo("Ranorex.Controls.Tests")]
+[assembly: InternalsVisibleTo("Ranorex.Core.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.Controls.Wpf")]
 [assembly: InternalsVisibleTo("Ranorex.PDFReport")]
 [assembly: InternalsVisibleTo("Ranorex.PDFReport.Tests")]
