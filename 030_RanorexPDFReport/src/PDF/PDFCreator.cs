@@ -23,7 +23,8 @@ namespace Ranorex.PDFReport.PDF
     /// <summary>
     /// The PDF report engine: reads the report data file of the current run (<see cref="TestReport.ReportEnvironment"/>)
     /// and writes it as a PDF into the report settings' PDF folder: title page, table of contents (<see cref="Bookmark"/>),
-    /// a heading per suite, test case, folder, module group and module, and their report items.
+    /// a heading per suite, test case, folder, module group and module, and their report items; or the part of one
+    /// test container into a PDF of its own.
     /// </summary>
     class PDFCreator : IPdfCreator
     {
@@ -32,6 +33,7 @@ namespace Ranorex.PDFReport.PDF
         internal static ConfigurationHandler ch;
         internal static Table headerTable;
 
+        private Document document;
         private Section section;
         private Paragraph tocRef;
         private ReportSettings settings;
@@ -41,11 +43,57 @@ namespace Ranorex.PDFReport.PDF
 
         public void CreatePdf()
         {
+            var data = LoadReportData();
+            if (data == null)
+                return;
+            var env = TestReport.ReportEnvironment;
+            var root = data.SelectSingleNode("/report/activity") as XmlElement;
+            BeginDocument(root, env.ReportName);
+            if (root != null)
+                foreach (XmlElement child in root.SelectNodes("activity"))
+                    AddActivity(child, 0, env.ReportFileDirectory);
+
+            var folder = Path.Combine(env.ReportFileDirectory, settings?.SingleReportPDFDirectory ?? string.Empty);
+            Directory.CreateDirectory(folder);
+            PdfPath = Path.Combine(folder, env.ReportName + ".pdf");
+            for (var i = 1; File.Exists(PdfPath) && settings != null && !settings.OverwriteFile; i++)
+                PdfPath = Path.Combine(folder, env.ReportName + "_" + i + ".pdf");
+            Save();
+        }
+
+        /// <summary>
+        /// Writes the activities of one test container (each of its iterations) into a PDF at <paramref name="pdfPath"/>.
+        /// </summary>
+        public void CreateIndividualPdf(string testContainerId, string pdfPath)
+        {
+            var data = LoadReportData();
+            if (data == null)
+                return;
+            var entries = new List<XmlElement>();
+            FindActivities(data.DocumentElement, testContainerId, entries);
+            if (entries.Count == 0)
+            {
+                logger.Warn("The report holds nothing of test container '" + testContainerId + "': no PDF at " + pdfPath);
+                return;
+            }
+            BeginDocument(entries[0], Path.GetFileNameWithoutExtension(pdfPath));
+            foreach (var entry in entries)
+                AddActivity(entry, 0, TestReport.ReportEnvironment.ReportFileDirectory);
+
+            Directory.CreateDirectory(Path.GetDirectoryName(pdfPath));
+            PdfPath = pdfPath;
+            Save();
+        }
+
+        /// <summary>Saves the run's report as it stands and reads its data file.</summary>
+        private XmlDocument LoadReportData()
+        {
+            TestReport.SaveReport();
             var env = TestReport.ReportEnvironment;
             if (env == null || !File.Exists(env.ReportDataFilePath))
             {
                 logger.Warn("No report data to convert to PDF.");
-                return;
+                return null;
             }
             settings = (TestSuite.Current as TestSuite)?.ReportSettings;
             ch = settings != null ? new ConfigurationHandler(settings) : new ConfigurationHandler();
@@ -54,9 +102,24 @@ namespace Ranorex.PDFReport.PDF
 
             var data = new XmlDocument();
             data.Load(env.ReportDataFilePath);
-            var root = data.SelectSingleNode("/report/activity") as XmlElement;
+            return data;
+        }
 
-            var document = new Document();
+        /// <summary>The outermost activities of the test container (an iteration container holds its iterations).</summary>
+        private static void FindActivities(XmlElement parent, string testContainerId, List<XmlElement> found)
+        {
+            foreach (XmlElement activity in parent.SelectNodes("activity"))
+            {
+                if (activity.GetAttribute("testcontainerid") == testContainerId)
+                    found.Add(activity);
+                else
+                    FindActivities(activity, testContainerId, found);
+            }
+        }
+
+        private void BeginDocument(XmlElement titleActivity, string title)
+        {
+            document = new Document();
             document.Styles[StyleNames.Normal].Font = ch.defaultFont.Clone();
             section = document.AddSection();
             section.PageSetup.TopMargin = Unit.FromCentimeter(ch.globalTopMargin);
@@ -64,7 +127,8 @@ namespace Ranorex.PDFReport.PDF
             section.PageSetup.LeftMargin = Unit.FromCentimeter(ch.leftMargin);
             section.PageSetup.RightMargin = Unit.FromCentimeter(ch.rightMargin);
 
-            AddTitlePage(root, env.ReportName);
+            AddTitlePage(titleActivity, title);
+            headerTable = null;
             if (ch.showTOC)
             {
                 var toc = section.AddParagraph("Contents");
@@ -76,17 +140,12 @@ namespace Ranorex.PDFReport.PDF
                 headerTable.AddColumn(section.PageSetup.PageWidth - section.PageSetup.LeftMargin - section.PageSetup.RightMargin - Unit.FromCentimeter(0.8));
                 section.AddPageBreak();
             }
-            if (root != null)
-                foreach (XmlElement child in root.SelectNodes("activity"))
-                    AddActivity(child, 0, env.ReportFileDirectory);
+        }
 
+        private void Save()
+        {
             var renderer = new PdfDocumentRenderer { Document = document };
             renderer.RenderDocument();
-            var folder = Path.Combine(env.ReportFileDirectory, settings?.SingleReportPDFDirectory ?? string.Empty);
-            Directory.CreateDirectory(folder);
-            PdfPath = Path.Combine(folder, env.ReportName + ".pdf");
-            for (var i = 1; File.Exists(PdfPath) && settings != null && !settings.OverwriteFile; i++)
-                PdfPath = Path.Combine(folder, env.ReportName + "_" + i + ".pdf");
             renderer.PdfDocument.Save(PdfPath);
             logger.Info("PDF report written: " + PdfPath);
         }
@@ -106,6 +165,8 @@ namespace Ranorex.PDFReport.PDF
                 return;
             foreach (var attribute in new[] { "result", "timestamp", "duration", "user", "host", "osversion", "rxversion" })
             {
+                if (!root.HasAttribute(attribute))
+                    continue;
                 var info = section.AddParagraph(attribute + ": " + root.GetAttribute(attribute));
                 info.Format.Font = (ch.titlePageInformationFont ?? ch.defaultFont).Clone();
             }

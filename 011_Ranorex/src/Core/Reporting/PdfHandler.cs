@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using NLog;
 using Ranorex.Core.Reporting.Activities.Interfaces;
 using Ranorex.Core.Testing;
@@ -59,11 +60,8 @@ namespace Ranorex.Core.Reporting
             var creator = GetCreator();
             if (creator == null)
                 return;
-            foreach (var path in TestCasenamesAndIds.Values)
-                logger.Debug(() => "Individual PDF report: " + path);
-            foreach (var path in SmartfolderTestnamesAndIds.Values)
-                logger.Debug(() => "Individual PDF report: " + path);
-            creator.CreatePdf();
+            foreach (var entry in TestCasenamesAndIds.Concat(SmartfolderTestnamesAndIds))
+                creator.CreateIndividualPdf(entry.Key, entry.Value);
         }
 
         private IPdfCreator GetCreator()

@@ -9,5 +9,10 @@ namespace Ranorex.Core.Reporting.Activities.Interfaces
     /// Creates a pdf after all the activities have completed.
     /// </summary>
     void CreatePdf ( );
+
+    /// <summary>
+    /// Creates a pdf of the part of the report that belongs to one test container (test case or smart folder).
+    /// </summary>
+    void CreateIndividualPdf ( string testContainerId, string pdfPath );
   }
 }
