@@ -99,7 +99,8 @@ namespace Ranorex.MSBuildTasks.Tests
             var resource = Path.Combine(dir, "RepositoryImages", "Repod1e2f3a4.rximg");
             using (var zip = new ZipFile(resource))
             {
-                Assert.Equal(new[] { "e5f6a7b8-0000-4000-8000-000000000001" }, zip.Cast<ZipEntry>().Select(e => e.Name));
+                Assert.Equal(new[] { "e5f6a7b8-0000-4000-8000-000000000001", "e5f6a7b8-0000-4000-8000-000000000002" },
+                             zip.Cast<ZipEntry>().Select(e => e.Name).OrderBy(n => n));
             }
         }
 
