@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Threading;
 using Ranorex.Core;
+using Ranorex.Core.Injection;
 using Xunit;
 
 namespace Ranorex.BitBridge.Tests
@@ -59,6 +61,76 @@ namespace Ranorex.BitBridge.Tests
                         bridge.Kill();
                 }
             }
+        }
+
+        static readonly int ProcessId = Process.GetCurrentProcess().Id;
+
+        const Injector.InjectionFlags Flags = Injector.InjectionFlags.Managed | Injector.InjectionFlags.NetFramework;
+
+        // The stand-in opens no other process, so no process is of the other bitness here (the factory keeps its own
+        // access), and a 64-bit Mono runs both bridge programs as 64-bit, on the 64-bit channel: the factory's branch
+        // for a process of the other bitness is entered as from a 32-bit engine, whose bridge is the 64-bit one.
+        [Fact]
+        public void TheFactoryReachesTheCommonControlsOfAProcessOfTheOtherBitnessThroughItsBridge()
+        {
+            using (var bridge = StartBridge("1"))
+            {
+                try
+                {
+                    Connect("CommonControls_Bridge64", "LocalCommonControls");
+
+                    var controls = BridgedCommonControls.Create(ProcessId, false, out var limitation);
+                    Assert.Null(limitation);
+
+                    // the bridge's injector finds no such window in its process; the bridge answers the error
+                    var injected = controls.InjectManagedEndpoint(new IntPtr(0x1234), ProcessId, Flags);
+                    Assert.True(injected.HasError);
+                    Assert.Equal("The window 0x1234 does not exist.", injected.ErrorMessage);
+                    Assert.False(controls.GetToolBarItemRect(new IntPtr(0x1234), 0, out var rect));
+                    Assert.Equal(Rectangle.Empty, rect);
+
+                    bridge.Kill();
+                    bridge.WaitForExit();
+                    Assert.ThrowsAny<Exception>(() => controls.GetControlName(new IntPtr(0x1234)));
+                }
+                finally
+                {
+                    if (!bridge.HasExited)
+                        bridge.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void WithTheSettingOffTheAccessAnswersNothingWithTheDisabledLimitation()
+        {
+            var settings = Configuration.Current.Plugins.Win32;
+            settings.EnableBitBridge = false;
+            try
+            {
+                var controls = BridgedCommonControls.Create(ProcessId, false, out var limitation);
+
+                Assert.Equal(CoreResourcesLimitationWarnings.BitBridgeDisabledLimitation, limitation.Message);
+                Assert.Equal(ProcessId, limitation.ProcessId);
+                Assert.Null(controls.GetControlName(new IntPtr(0x1234)));
+                var injected = controls.InjectManagedEndpoint(new IntPtr(0x1234), ProcessId, Flags);
+                Assert.True(injected.HasError);
+                Assert.Equal(limitation.Message, injected.ErrorMessage);
+            }
+            finally
+            {
+                settings.EnableBitBridge = true;
+            }
+        }
+
+        [Fact]
+        public void ABridgeThatCannotBeReachedGivesTheBridgeLimitation()
+        {
+            // nothing serves the 32-bit channel here, and the 32-bit bridge program is not beside the core to be started
+            var controls = BridgedCommonControls.Create(ProcessId, true, out var limitation);
+
+            Assert.Equal(CoreResourcesLimitationWarnings.BitBridgeLimitation, limitation.Message);
+            Assert.False(controls.GetToolBarItemRect(new IntPtr(0x1234), 0, out _));
         }
 
         [Fact]

@@ -51,3 +51,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("TestExecMonitor.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.TestSuiteRunner")]
 [assembly: InternalsVisibleTo("Ranorex.Recorder")]
+[assembly: InternalsVisibleTo("Ranorex.BitBridge64")]
+[assembly: InternalsVisibleTo("Ranorex.BitBridge32")]
+[assembly: InternalsVisibleTo("Ranorex.BitBridge.Tests")]
+[assembly: InternalsVisibleTo("Ranorex.DesktopPlugins.Tests")]

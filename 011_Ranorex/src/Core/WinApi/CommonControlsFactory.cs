@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
+using Ranorex.Core.Injection;
 using Ranorex.Core.WinApi;
 using Ranorex.Libs.WinApi;
 
@@ -9,7 +10,8 @@ namespace Ranorex.Core
     /// <summary>
     /// Creates the common controls access for the process of a window. Messages whose answer the
     /// control writes to a pointer need memory in the control's process: the access allocates it
-    /// there and reads the answer back.
+    /// there and reads the answer back. A process of the other bitness is served by the BitBridge of
+    /// its bitness (<see cref="BridgedCommonControls"/>).
     /// </summary>
     internal static class CommonControlsFactory
     {
@@ -17,22 +19,30 @@ namespace Ranorex.Core
         private const int ControlNameBufferChars = 1024;
 
         /// <summary>
-        /// Returns the access for the process of <paramref name="hwnd"/>; one that answers nothing, with a limitation,
-        /// when the process cannot be opened from this one (another bitness or no access).
+        /// Returns the access for the process of <paramref name="hwnd"/>; for a process of the other bitness, the
+        /// bridge's, or one that answers nothing with the limitation when the bridge is off or cannot be reached.
         /// </summary>
         public static ICommonControls Create(IntPtr hwnd, out TechnologyLimitation limitation)
         {
             limitation = null;
             int pid;
             Win32.GetWindowThreadProcessId(hwnd, out pid);
-            var process = NativeUtilityMethods.OpenProcessReadWrite((uint)pid);
-            if (process == null || process.IsInvalid)
-            {
-                limitation = new TechnologyLimitation("commoncontrols_process", "Common Controls",
-                    "The common controls of process " + pid + " cannot be read from this process (other bitness or no access).", null);
-                return new RemoteProcessCommonControls(null);
-            }
-            return new RemoteProcessCommonControls(process);
+            bool x86BitBridge;
+            if (NativeUtilityMethods.IsBitBridgeNeeded((uint)pid, out x86BitBridge) == true)
+                return BridgedCommonControls.Create(pid, x86BitBridge, out limitation);
+            return CreateLocal(hwnd);
+        }
+
+        /// <summary>
+        /// The access of this process to the process of <paramref name="hwnd"/> (also the one a BitBridge serves);
+        /// where the process cannot be opened, its memory calls answer nothing.
+        /// </summary>
+        internal static ICommonControls CreateLocal(IntPtr hwnd)
+        {
+            int pid;
+            Win32.GetWindowThreadProcessId(hwnd, out pid);
+            var process = NativeUtilityMethods.OpenProcessReadWrite((uint)pid, false);
+            return new RemoteProcessCommonControls(process == null || process.IsInvalid ? null : process);
         }
 
         private sealed class RemoteProcessCommonControls : ICommonControls
@@ -96,6 +106,11 @@ namespace Ranorex.Core
                 {
                     NativeUtilityMethods.FreeProcessMemory(process, remote);
                 }
+            }
+
+            public Result<IDotNetThingy> InjectManagedEndpoint(IntPtr hwnd, int callerProcessId, Injector.InjectionFlags injectionFlags)
+            {
+                return Injector.Connect(Injector.Inject(hwnd, callerProcessId, injectionFlags));
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using Ranorex.Core.Injection;
 
 namespace Ranorex.Core
 {
@@ -13,5 +14,11 @@ namespace Ranorex.Core
 
         /// <summary>Gets the name of the Windows Forms control of the window, or null.</summary>
         string GetControlName(IntPtr handle);
+
+        /// <summary>
+        /// Injects the managed endpoint into the process of the window for the process <paramref name="callerProcessId"/>
+        /// (see <see cref="Injector"/>) and connects to it.
+        /// </summary>
+        Result<IDotNetThingy> InjectManagedEndpoint(IntPtr hwnd, int callerProcessId, Injector.InjectionFlags injectionFlags);
     }
 }
