@@ -71,6 +71,7 @@ namespace Ranorex.Plugin
         },
         new Flavor[] { QtFlavor.Instance, QtWebFlavor.Instance },
         new LineageGlueRule[] {
+          new QtWindowRule(),
           new QtChildrenRule(),
           new QtNativeChildrenRule(),
           new QtWebDocumentRule(),

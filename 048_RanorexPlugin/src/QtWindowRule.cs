@@ -23,7 +23,7 @@ namespace Ranorex.Plugin
 		private static readonly object qtInjectLock = new object();
 
 		public QtWindowRule()
-			: base("qt_window", "Creates the default top level Qt window object.", "win32", "qt", LineageGlueRule.Action.CreateNewChildElement, null, new string[] { "msaa_window" })
+			: base("qt_window", "Creates the default top level Qt window object.", "win32", "qt", LineageGlueRule.Action.Create, null, new string[] { "msaa_window" })
 		{
 		}
 
@@ -141,7 +141,7 @@ namespace Ranorex.Plugin
 						// give up, if we have already reinjected (this may occur due to race conditions if the app is shutting down)
 						if (i == 1)
 						{
-							logger.Warn(() => $"Failed to fetch QtBase interface from hwnd: {hwnd}. {ex.PrettyExceptionToString()}");
+							logger.Warn(() => $"Failed to fetch QtBase interface from hwnd: {hwnd}. {ExceptionHelper.PrettyExceptionToString(ex)}");
 							break;
 						}
 					}
