@@ -18,7 +18,5 @@ namespace ICSharpCode.AvalonEdit
         public int Line { get; set; }
 
         public int Column { get; set; }
-
-        public TextLocation Location => new TextLocation(Line, Column);
     }
 }

@@ -3,6 +3,5 @@ namespace ICSharpCode.Core
 {
     public abstract class AbstractMenuCommand : AbstractCommand
     {
-        public virtual bool IsEnabled { get; set; } = true;
     }
 }

@@ -18,8 +18,6 @@ namespace ICSharpCode.Core
 
         public string Id => this["id"];
 
-        public IReadOnlyDictionary<string, string> Properties => properties;
-
         /// <summary>The conditions of the manifest that enclose this item (all held when it was built).</summary>
         public IReadOnlyList<Condition> Conditions { get; internal set; } = new List<Condition>();
 

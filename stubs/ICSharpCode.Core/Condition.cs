@@ -15,7 +15,5 @@ namespace ICSharpCode.Core
         public string Name { get; }
 
         public IDictionary<string, string> Properties { get; }
-
-        public string this[string key] => Properties.TryGetValue(key, out var value) ? value : null;
     }
 }

@@ -22,10 +22,6 @@ namespace ICSharpCode.Core
             return fileName == null ? null : new FileName(fileName);
         }
 
-        public string GetFileName() => Path.GetFileName(normalizedFileName);
-
-        public string GetExtension() => Path.GetExtension(normalizedFileName);
-
         public static implicit operator string(FileName fileName) => fileName?.normalizedFileName;
 
         public override string ToString() => normalizedFileName;

@@ -45,11 +45,6 @@ namespace ICSharpCode.SharpDevelop
             defaultCodons[extension] = codonId;
         }
 
-        public static string GetDefaultCodonId(string extension)
-        {
-            return defaultCodons.TryGetValue(extension, out var id) ? id : null;
-        }
-
         public static IDisplayBinding GetBindingPerFileName(string fileName)
         {
             foreach (var binding in Bindings)

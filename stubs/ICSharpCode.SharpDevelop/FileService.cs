@@ -293,13 +293,6 @@ namespace ICSharpCode.SharpDevelop
             return true;
         }
 
-        public static bool CopyFile(string oldName, string newName, bool isDirectory, bool overwrite)
-        {
-            File.Copy(oldName, newName, overwrite);
-            FileCopied?.Invoke(null, new FileRenameEventArgs(oldName, newName, isDirectory));
-            return true;
-        }
-
         public static bool IsFileReadOnly(string fileName)
         {
             return File.Exists(fileName) && (File.GetAttributes(fileName) & FileAttributes.ReadOnly) != 0;

@@ -126,14 +126,5 @@ namespace ICSharpCode.SharpDevelop
             var line = document.GetLineForOffset(offset);
             return Resolve(expression, line.LineNumber, offset - line.Offset + 1, fileName, document.Text);
         }
-
-        /// <summary>Forgets the parse information of the closed solution.</summary>
-        internal static void Clear()
-        {
-            lock (parsed)
-                parsed.Clear();
-            lock (projectContents)
-                projectContents.Clear();
-        }
     }
 }

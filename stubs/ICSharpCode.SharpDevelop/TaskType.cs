@@ -5,7 +5,6 @@ namespace ICSharpCode.SharpDevelop
     {
         Error,
         Warning,
-        Message,
-        Comment
+        Message
     }
 }

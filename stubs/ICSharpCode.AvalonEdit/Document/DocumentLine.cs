@@ -19,8 +19,6 @@ namespace ICSharpCode.AvalonEdit.Document
 
         public int DelimiterLength { get; internal set; }
 
-        public int TotalLength => Length + DelimiterLength;
-
         public DocumentLine PreviousLine { get; internal set; }
 
         public DocumentLine NextLine { get; internal set; }

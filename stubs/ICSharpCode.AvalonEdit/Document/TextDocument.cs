@@ -63,8 +63,6 @@ namespace ICSharpCode.AvalonEdit.Document
             return new TextLocation(line.LineNumber, offset - line.Offset + 1);
         }
 
-        public int GetOffset(TextLocation location) => GetOffset(location.Line, location.Column);
-
         public string GetText(int offset, int length) => text.ToString(offset, length);
 
         public char GetCharAt(int offset) => text[offset];
@@ -75,8 +73,6 @@ namespace ICSharpCode.AvalonEdit.Document
             text.Insert(offset, value);
             OnChanged();
         }
-
-        public ITextSource CreateSnapshot() => new StringTextSource(Text);
 
         public IList<DocumentLine> Lines => lines.AsReadOnly();
 

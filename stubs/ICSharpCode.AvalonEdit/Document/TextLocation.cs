@@ -3,8 +3,6 @@ namespace ICSharpCode.AvalonEdit.Document
 {
     public struct TextLocation : System.IComparable<TextLocation>
     {
-        public static readonly TextLocation Empty = new TextLocation(0, 0);
-
         public TextLocation(int line, int column)
         {
             Line = line;
@@ -14,8 +12,6 @@ namespace ICSharpCode.AvalonEdit.Document
         public int Line { get; }
 
         public int Column { get; }
-
-        public bool IsEmpty => Line <= 0;
 
         /// <summary>Orders by line, then column.</summary>
         public int CompareTo(TextLocation other) => Line != other.Line ? Line.CompareTo(other.Line) : Column.CompareTo(other.Column);

@@ -9,6 +9,5 @@ namespace ICSharpCode.NRefactory.Ast
         Interface,
         Struct,
         Delegate,
-        Module,
     }
 }

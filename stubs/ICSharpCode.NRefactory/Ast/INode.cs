@@ -14,8 +14,6 @@ namespace ICSharpCode.NRefactory.Ast
 
         Location EndLocation { get; set; }
 
-        object AcceptChildren(IAstVisitor visitor, object data);
-
         object AcceptVisitor(IAstVisitor visitor, object data);
     }
 }

@@ -4,7 +4,6 @@ namespace ICSharpCode.NRefactory.Ast
     [System.Flags]
     public enum ParameterModifiers
     {
-        None = 0,
         Out = 1,
         Ref = 2,
     }

@@ -34,25 +34,5 @@ namespace ICSharpCode.SharpDevelop.Debugging
         public static event EventHandler DebugStopped;
         public static event EventHandler RunDetachedStarted;
         public static event EventHandler RunDetachedStopped;
-
-        public static void OnRunDetachedStarted()
-        {
-            RunDetachedStarted?.Invoke(null, EventArgs.Empty);
-        }
-
-        public static void OnRunDetachedStopped()
-        {
-            RunDetachedStopped?.Invoke(null, EventArgs.Empty);
-        }
-
-        internal static void OnDebugStarted()
-        {
-            DebugStarted?.Invoke(null, EventArgs.Empty);
-        }
-
-        internal static void OnDebugStopped()
-        {
-            DebugStopped?.Invoke(null, EventArgs.Empty);
-        }
     }
 }

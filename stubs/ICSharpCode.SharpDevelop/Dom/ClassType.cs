@@ -8,6 +8,5 @@ namespace ICSharpCode.SharpDevelop.Dom
         Interface,
         Struct,
         Delegate,
-        Module,
     }
 }

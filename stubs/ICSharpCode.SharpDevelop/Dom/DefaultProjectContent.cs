@@ -44,12 +44,6 @@ namespace ICSharpCode.SharpDevelop.Dom
                 units[unit.FileName] = unit;
         }
 
-        public void RemoveCompilationUnit(string fileName)
-        {
-            lock (units)
-                units.Remove(fileName);
-        }
-
         public IClass GetClass(string typeName, int typeParameterCount)
         {
             return FindClass(Classes, typeName) ?? referencedContents.Select(c => FindClass(c.Classes, typeName)).FirstOrDefault(c => c != null);

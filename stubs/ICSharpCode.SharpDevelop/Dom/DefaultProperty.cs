@@ -9,8 +9,6 @@ namespace ICSharpCode.SharpDevelop.Dom
         {
         }
 
-        public IList<IParameter> Parameters { get; } = new List<IParameter>();
-
         public DomRegion GetterRegion { get; set; }
 
         public DomRegion SetterRegion { get; set; }

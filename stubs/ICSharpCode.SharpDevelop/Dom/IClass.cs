@@ -21,8 +21,6 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         bool IsPartial { get; }
 
-        IList<IClass> Parts { get; }
-
         IClass GetCompoundClass();
 
         IEnumerable<IClass> ClassInheritanceTree { get; }

@@ -3,8 +3,6 @@ namespace ICSharpCode.SharpDevelop.Dom
 {
     public interface IExpressionFinder
     {
-        ExpressionResult FindExpression(string text, int offset);
-
         ExpressionResult FindFullExpression(string text, int offset);
     }
 }

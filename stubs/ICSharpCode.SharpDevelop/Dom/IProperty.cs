@@ -5,8 +5,6 @@ namespace ICSharpCode.SharpDevelop.Dom
 {
     public interface IProperty : IMember
     {
-        IList<IParameter> Parameters { get; }
-
         DomRegion GetterRegion { get; }
 
         DomRegion SetterRegion { get; }

@@ -3,8 +3,6 @@ namespace ICSharpCode.SharpDevelop.Dom
 {
     public struct TextLocation
     {
-        public static readonly TextLocation Empty = new TextLocation(0, 0);
-
         public TextLocation(int line, int column)
         {
             Line = line;
@@ -14,8 +12,6 @@ namespace ICSharpCode.SharpDevelop.Dom
         public int Line { get; }
 
         public int Column { get; }
-
-        public bool IsEmpty => Line <= 0;
 
         public override string ToString() => $"(Line {Line} Col {Column})";
     }

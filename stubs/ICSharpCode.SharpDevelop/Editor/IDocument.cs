@@ -17,14 +17,6 @@ namespace ICSharpCode.SharpDevelop.Editor
 
         string GetText(int offset, int length);
 
-        char GetCharAt(int offset);
-
-        void Insert(int offset, string text);
-
-        void Remove(int offset, int length);
-
         void Replace(int offset, int length, string newText);
-
-        event EventHandler TextChanged;
     }
 }

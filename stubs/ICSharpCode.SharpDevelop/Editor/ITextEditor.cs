@@ -14,8 +14,6 @@ namespace ICSharpCode.SharpDevelop.Editor
 
         ILanguageBinding Language { get; }
 
-        bool IsReadOnly { get; }
-
         void JumpTo(int line, int column);
 
         void ClearSelection();

@@ -16,11 +16,6 @@ namespace ICSharpCode.SharpDevelop.Gui
         string titleName;
         string tabPageText;
 
-        protected AbstractViewContent()
-        {
-            HookDebuggerService();
-        }
-
         protected AbstractViewContent(OpenedFile file)
         {
             if (file == null)
@@ -58,8 +53,6 @@ namespace ICSharpCode.SharpDevelop.Gui
         }
 
         public abstract object Control { get; }
-
-        public virtual object InitiallyFocusedControl => Control;
 
         public IWorkbenchWindow WorkbenchWindow
         {

@@ -64,11 +64,6 @@ namespace ICSharpCode.SharpDevelop.Gui
             }
         }
 
-        public void Cancel()
-        {
-            cancellation.Cancel();
-        }
-
         public void Dispose()
         {
             cancellation.Dispose();

@@ -5,9 +5,7 @@ namespace ICSharpCode.SharpDevelop.Gui
     {
         bool IsVisible(PadDescriptor padContent);
         bool IsActivated(PadDescriptor content);
-        void ShowPad(PadDescriptor content);
         void ActivatePad(PadDescriptor content);
-        void ActivatePad(string fullyQualifiedTypeName);
         void HidePad(PadDescriptor content);
     }
 }

@@ -6,12 +6,10 @@ namespace ICSharpCode.SharpDevelop.Gui
 {
     public interface IWorkbenchWindow
     {
-        string Title { get; set; }
         object Icon { get; set; }
         bool IsLocked { get; set; }
         IViewContent ActiveViewContent { get; }
         void SelectWindow();
         bool CloseWindow(bool force);
-        event EventHandler CloseEvent;
     }
 }

@@ -19,15 +19,6 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public string DisplayCategory { get; }
 
-        public string Text
-        {
-            get
-            {
-                lock (text)
-                    return text.ToString();
-            }
-        }
-
         public static void Create(ref MessageViewCategory category, string name, string displayCategory)
         {
             if (category == null)

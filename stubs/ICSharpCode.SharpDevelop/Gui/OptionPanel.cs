@@ -6,10 +6,6 @@ namespace ICSharpCode.SharpDevelop.Gui
 {
     public class OptionPanel : UserControl
     {
-        public virtual object Owner { get; set; }
-
-        public virtual object Control => this;
-
         public virtual void LoadOptions()
         {
         }

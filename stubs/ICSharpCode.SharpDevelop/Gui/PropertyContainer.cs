@@ -4,8 +4,6 @@ namespace ICSharpCode.SharpDevelop.Gui
 {
     public class PropertyContainer
     {
-        public object SelectedObject { get; set; }
-
         public object[] SelectedObjects { get; set; }
     }
 }

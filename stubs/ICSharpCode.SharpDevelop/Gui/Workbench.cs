@@ -46,8 +46,6 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public IEnumerable<IViewContent> PrimaryViewContents => ViewContentCollection;
 
-        public IList<IWorkbenchWindow> WorkbenchWindowCollection => windows.AsReadOnly();
-
         public IList<PadDescriptor> PadContentCollection => pads;
 
         public IWorkbenchWindow ActiveWorkbenchWindow => activeWindow;
@@ -63,11 +61,6 @@ namespace ICSharpCode.SharpDevelop.Gui
         public event EventHandler ActiveContentChanged;
         public event ViewContentEventHandler ViewOpened;
         public event ViewContentEventHandler ViewClosed;
-
-        public void ShowView(IViewContent content)
-        {
-            ShowView(content, true);
-        }
 
         public void ShowView(IViewContent content, bool switchToOpenedView)
         {

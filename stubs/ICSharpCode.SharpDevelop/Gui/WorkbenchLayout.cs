@@ -24,23 +24,9 @@ namespace ICSharpCode.SharpDevelop.Gui
             return IsVisible(content);
         }
 
-        public void ShowPad(PadDescriptor content)
-        {
-            workbench.ShowPad(content);
-        }
-
         public void ActivatePad(PadDescriptor content)
         {
             workbench.ShowPad(content);
-        }
-
-        public void ActivatePad(string fullyQualifiedTypeName)
-        {
-            var pad = workbench.PadContentCollection.FirstOrDefault(p => p.Class == fullyQualifiedTypeName);
-            if (pad != null)
-            {
-                workbench.ShowPad(pad);
-            }
         }
 
         public void HidePad(PadDescriptor content)

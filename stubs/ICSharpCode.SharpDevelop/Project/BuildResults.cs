@@ -12,7 +12,5 @@ namespace ICSharpCode.SharpDevelop.Project
         public List<IBuildable> BuiltProjects { get; } = new List<IBuildable>();
 
         public int ErrorCount => Errors.Count(e => !e.IsWarning);
-
-        public int WarningCount => Errors.Count(e => e.IsWarning);
     }
 }

@@ -5,6 +5,5 @@ namespace ICSharpCode.SharpDevelop.Project
     {
         Build,
         Rebuild,
-        Clean,
     }
 }

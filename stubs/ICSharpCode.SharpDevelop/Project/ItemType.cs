@@ -11,7 +11,6 @@ namespace ICSharpCode.SharpDevelop.Project
         public static readonly ItemType Folder = new ItemType("Folder");
         public static readonly ItemType Reference = new ItemType("Reference");
         public static readonly ItemType ProjectReference = new ItemType("ProjectReference");
-        public static readonly ItemType EmbeddedResource = new ItemType("EmbeddedResource");
 
         public ItemType(string itemName)
         {

@@ -19,8 +19,6 @@ namespace ICSharpCode.SharpDevelop.Project
             Controls.Add(treeView);
         }
 
-        public TreeView TreeView => treeView;
-
         public AbstractProjectBrowserTreeNode RootNode
         {
             get
@@ -119,8 +117,6 @@ namespace ICSharpCode.SharpDevelop.Project
                 default: return null;
             }
         }
-
-        public AbstractProjectBrowserTreeNode FindNode(string fileName) => FindNode(fileName, false);
 
         public AbstractProjectBrowserTreeNode FindNode(string fileName, bool select)
         {

@@ -186,13 +186,6 @@ namespace ICSharpCode.SharpDevelop.Project
 
         public static void OnBuildFinished(BuildEventArgs e) => BuildFinished?.Invoke(null, e);
 
-        public static void OnProjectItemCopied(ProjectItemCopyEventArgs e) => ProjectItemCopied?.Invoke(null, e);
-
-        public static void OnProjectItemMoved(ProjectItemCopyEventArgs e) => ProjectItemMoved?.Invoke(null, e);
-
-        /// <summary>Asks the handlers to open the views of the loaded solution when no views were remembered.</summary>
-        public static void OnOpenViewsFallback(Solution solution) => OpenViewsFallback?.Invoke(null, new SolutionEventArgs(solution));
-
         /// <summary>Takes the project of the id out of the open solution (its file stays).</summary>
         public static void RemoveSolutionFolder(string idGuid)
         {
@@ -262,16 +255,6 @@ namespace ICSharpCode.SharpDevelop.Project
         public static void OnProjectAdded(IProject project)
         {
             ProjectAdded?.Invoke(null, new ProjectEventArgs(project));
-        }
-
-        public static void OnSolutionItemAdded(Solution solution, string absoluteFilePath)
-        {
-            SolutionItemAdded?.Invoke(null, new SolutionItemEventArgs(solution, absoluteFilePath));
-        }
-
-        public static void OnSolutionCreated(Solution solution)
-        {
-            SolutionCreated?.Invoke(null, new SolutionEventArgs(solution));
         }
     }
 }

@@ -82,11 +82,6 @@ namespace ICSharpCode.SharpDevelop.SourceControl
             return status.TryGetValue(fileName, out var kind) ? kind : StatusKind.Unknown;
         }
 
-        public string[] Checkout(string[] fileNames, string comment)
-        {
-            return CheckoutInternal(fileNames, comment);
-        }
-
         public virtual string[] GetModifiedFiles(string[] fileNames)
         {
             var status = GetStatus(fileNames, false);

@@ -17,12 +17,6 @@ namespace ICSharpCode.SharpDevelop.SourceControl
 
         public static event EventHandler<WizardFinishedEventArgs> SourceControlWizardFinished;
 
-        public static void OnSourceControlWizardFinished(ISourceControlInfo selected, SourceControlWizardCommand command = SourceControlWizardCommand.Create)
-        {
-            selectedSourceControlInfo = selected;
-            SourceControlWizardFinished?.Invoke(null, new WizardFinishedEventArgs(selected, command));
-        }
-
         public static void ShowMergeToolIntegrationDialog()
         {
             LoggingService.Info("Merge tool integration dialog (WPF) not shown by this host");

@@ -6,8 +6,6 @@ namespace ICSharpCode.AvalonEdit.Indentation.CSharp
     {
         bool IsReadOnly { get; }
 
-        int LineNumber { get; }
-
         string Text { get; set; }
 
         bool MoveNext();

@@ -20,8 +20,6 @@ namespace ICSharpCode.AvalonEdit.Indentation.CSharp
 
         public bool IsReadOnly => false;
 
-        public int LineNumber => lineNumber;
-
         public string Text
         {
             get => text;

@@ -27,8 +27,6 @@ namespace CSharpBinding.FormattingStrategy
 
         public bool IsReadOnly => lineNumber < minLine;
 
-        public int LineNumber => lineNumber;
-
         public string Text
         {
             get => text;

@@ -5,8 +5,6 @@ namespace ICSharpCode.SharpDevelop.Dom.CSharp
 {
     public class CSharpExpressionFinder : IExpressionFinder
     {
-        public ExpressionResult FindExpression(string text, int offset) => Find(text, offset, false);
-
         public ExpressionResult FindFullExpression(string text, int offset) => Find(text, offset, true);
 
         static bool IsName(char c) => char.IsLetterOrDigit(c) || c == '_';

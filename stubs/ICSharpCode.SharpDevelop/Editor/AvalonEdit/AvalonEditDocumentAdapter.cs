@@ -37,17 +37,9 @@ namespace ICSharpCode.SharpDevelop.Editor.AvalonEdit
 
         public string GetText(int offset, int length) => TextDocument.GetText(offset, length);
 
-        public char GetCharAt(int offset) => TextDocument.GetCharAt(offset);
-
-        public void Insert(int offset, string text) => TextDocument.Insert(offset, text);
-
-        public void Remove(int offset, int length) => TextDocument.Remove(offset, length);
-
         public void Replace(int offset, int length, string newText) => TextDocument.Replace(offset, length, newText);
 
         public ITextBuffer CreateSnapshot() => new StringTextBuffer(Text);
-
-        public object GetService(Type serviceType) => parentServiceProvider?.GetService(serviceType);
 
         sealed class LineAdapter : IDocumentLine
         {

@@ -32,8 +32,6 @@ namespace ICSharpCode.SharpDevelop.Editor.AvalonEdit
         /// <summary>The language of the file (by its extension): Visual Basic, else C#.</summary>
         public ILanguageBinding Language { get; }
 
-        public bool IsReadOnly => TextEditor.IsReadOnly;
-
         public void JumpTo(int line, int column) => TextEditor.ScrollTo(line, column);
 
         public void ClearSelection() => TextEditor.TextArea.Selection = ICSharpCode.AvalonEdit.Editing.Selection.Empty;

@@ -7,12 +7,5 @@ namespace ICSharpCode.SharpDevelop.Project.Commands
     public static class AddExistingItemsToProject
     {
         public static event EventHandler<FileItemsAddingEventArgs> ExistingFileItemsAdding;
-
-        /// <summary>False when a handler refuses the files.</summary>
-        public static bool OnExistingFileItemsAdding(FileItemsAddingEventArgs e)
-        {
-            ExistingFileItemsAdding?.Invoke(null, e);
-            return !e.Cancel;
-        }
     }
 }

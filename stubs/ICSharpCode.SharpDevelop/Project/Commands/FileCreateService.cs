@@ -7,12 +7,5 @@ namespace ICSharpCode.SharpDevelop.Project.Commands
     public static class FileCreateService
     {
         public static event EventHandler<FileItemsAddingEventArgs> NewFileItemAdding;
-
-        /// <summary>False when a handler refuses the new files.</summary>
-        public static bool OnNewFileItemAdding(FileItemsAddingEventArgs e)
-        {
-            NewFileItemAdding?.Invoke(null, e);
-            return !e.Cancel;
-        }
     }
 }
