@@ -628,12 +628,14 @@ public class UiaFlavorElement : FlavorElement
 					else if(name == "textcolor")
 					{
 						var textPattern = GetTextPattern();
-						return textPattern != null ? textPattern.DocumentRange.GetText(-1) : Name;
+						var color = textPattern != null ? textPattern.DocumentRange.GetAttributeValue(TextPattern.ForegroundColorAttribute) : null;
+						return color is int ? ColorTranslator.ToHtml(ColorTranslator.FromWin32((int)color)) : null;
 					}
 					else if(name == "backgroundcolor")
 					{
 						var textPattern = GetTextPattern();
-						return textPattern != null ? textPattern.DocumentRange.GetText(-1) : Name;
+						var color = textPattern != null ? textPattern.DocumentRange.GetAttributeValue(TextPattern.BackgroundColorAttribute) : null;
+						return color is int ? ColorTranslator.ToHtml(ColorTranslator.FromWin32((int)color)) : null;
 					}
 				}
 				else if(role == Role.TitleBar)
