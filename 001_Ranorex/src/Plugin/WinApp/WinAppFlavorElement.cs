@@ -48,7 +48,7 @@ namespace Ranorex.Plugin.WinApp
 					return false;
 
 				var workArea = Screen.WorkingAreaFromRectangle(boundingRect);
-				if (!workArea.IntersectsWith(boundingRect))
+				if (workArea.IntersectsWith(boundingRect))
 					return true;
 
 				// Only the Core Window can overlap
