@@ -107,7 +107,7 @@ namespace Ranorex.Integrations.Jira.Settings
             // the DTO constructor has already created CreateLinkSettings and UpdateIssueSettings.
             return new JiraSettingsDto
             {
-                ServerUrl = ServerUrl.ToString(),
+                ServerUrl = ServerUrl?.ToString(),
                 ProjectKey = ProjectKey?.Value,
                 Templates = Templates.Select(
                         t => new JiraSettingsDto.JiraIssueTemplateDto
