@@ -27,6 +27,7 @@ namespace Ranorex.Integrations.Jira.ViewModels
         private Project selectedProject;
         private IssueType selectedIssueType;
         private IEnumerable<IssueType> issueTypes;
+        private Task<ObservableCollection<CIName>> issueTypeSelectionTask;
         /// <summary>
         /// Shows the 'Finish' button on the UI.
         /// </summary>
@@ -54,7 +55,7 @@ namespace Ranorex.Integrations.Jira.ViewModels
                 // rather than capturing this value.
                 SetProperty(ref selectedIssueType, value, () => SelectedIssueType);
                 // do not block the UI, perform this on a different thread
-                Task.Run<ObservableCollection<CIName>>(OnIssueTypeSelection)
+                (issueTypeSelectionTask = Task.Run<ObservableCollection<CIName>>(OnIssueTypeSelection))
                     // when the task is finished, update OutdatedField list on the UI thread
                     .ContinueWith(task =>
                     {
@@ -138,9 +139,9 @@ namespace Ranorex.Integrations.Jira.ViewModels
             api = apiFac();
             await LoadStoredData();
             // SelectedIssueType is set inside LoadStoredData, and that setter already starts a
-            // statuses load in the background, so statuses may be loaded twice here.
-            if (SelectedIssueType != null)
-                await StatusesViewModel.Load(api, new Name(selectedProject.Id.ToString()), SelectedIssueType.Name);
+            // statuses load in the background, so that load is awaited here instead of starting another.
+            if (SelectedIssueType != null && issueTypeSelectionTask != null)
+                await issueTypeSelectionTask;
         }
 
         /// <inheritdoc />
