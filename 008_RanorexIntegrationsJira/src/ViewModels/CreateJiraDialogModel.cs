@@ -51,7 +51,7 @@ namespace Ranorex.Integrations.Jira.ViewModels
                         // stored value.
                         var basicTypeField = Create(info, new Common.Types.Name(itemType), null);
                         if (basicTypeField is IgnoredField)
-                            return basicTypeField;
+                            return new IgnoredField(info, value);
 
                         Field finalField = itemType == "string" ? (Field)new ArrayField(info, value)
                             : new TypeNotSupportedField(info);
