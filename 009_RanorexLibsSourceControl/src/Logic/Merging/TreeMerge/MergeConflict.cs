@@ -80,7 +80,7 @@ namespace Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge
         public MergeProgress Progress { get; internal set; }
 
         /// <inheritdoc />
-        public override string ToString() => $"(MergeConflict type:{Type} diff:{RelatedDiffItem.Change})"
+        public override string ToString() => $"(MergeConflict type:{Type} diff:{RelatedDiffItem?.Change})"
             + " res:" + string.Join(", ", AllowedResolutions.Select(r => r.ToString()).ToArray()); 
     }
 
