@@ -133,6 +133,8 @@ namespace Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge
 						// TakeBase reinserts under the original parent. This lookup can return
 						// null if the target has lost that parent.
 						new_target = target.FindNodeByIdentity(Original.Parent.Identity);
+						if (new_target == null)
+							return resolution;
 						break;
 					default:
 						throw new UnresolvedMergeConflictException<T>(resolution, conflict);
