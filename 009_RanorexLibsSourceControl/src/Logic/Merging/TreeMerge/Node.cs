@@ -322,9 +322,10 @@ namespace Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge
         /// </summary>
         public void SetName(string changedName)
         {
-            // Neither the hash nor the identity is updated here, so a renamed node keeps its old
-            // identity and may keep a stale cached hash.
+            // The identity is not updated here, so a renamed node keeps its old identity.
             this.Name = changedName;
+
+            InvalidateLineageHash();
         }
 
         /// <summary>
