@@ -77,7 +77,7 @@ namespace Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge
 
 			// The nearest ancestor that is itself a rooted folder or item in that tree.
 			var ancestorFolders = sameNodeInOtherTree.GetAncestors()
-				.FirstOrDefault(a => itemsAndFolders.ContainsKey(a.Attributes.GetOrDefault(IdAttribute, (string)null)));
+				.FirstOrDefault(a => a.Attributes.GetOrDefault(IdAttribute, (string)null) is string ancestorId && itemsAndFolders.ContainsKey(ancestorId));
 
 			return ancestorFolders;
 		}
