@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -21,6 +22,21 @@ namespace Ranorex.Libs.SourceControl.Tests
 
             var diff = TreeDiff<XmlNode>.Diff(baseTree, mineTree);
             var result = TreeDiff<XmlNode>.Apply(theirsTree, diff.ToList(), resolver, false);
+            return XElement.Parse(result.Render().ToXmlString(XmlFormattingMode.None));
+        }
+
+        // Merges a file as the merge tool does for its type: pre-process all three trees, diff base
+        // against mine, apply onto theirs, post-process the result.
+        private static XElement MergeFile(ITreeAdapter<XmlNode> adapter, Func<Tree<XmlNode>, Tree<XmlNode>> preProcess,
+            Func<Tree<XmlNode>, Tree<XmlNode>> postProcess, string baseXml, string mine, string theirs)
+        {
+            var builder = new TreeBuilder<XmlNode>(adapter);
+            var baseTree = preProcess(builder.Build(XmlDoc.CreateFromString(baseXml)));
+            var mineTree = preProcess(builder.Build(XmlDoc.CreateFromString(mine)));
+            var theirsTree = preProcess(builder.Build(XmlDoc.CreateFromString(theirs)));
+
+            var diff = TreeDiff<XmlNode>.Diff(baseTree, mineTree);
+            var result = postProcess(TreeDiff<XmlNode>.Apply(theirsTree, diff.ToList(), c => ConflictResolution.Fail, false));
             return XElement.Parse(result.Render().ToXmlString(XmlFormattingMode.None));
         }
 
@@ -53,6 +69,23 @@ namespace Ranorex.Libs.SourceControl.Tests
             Assert.Equal(ConflictType.AttributeModifyModify, conflict.Type);
             Assert.Equal("b", conflict.RelatedLeftNode.Identity);
             Assert.Equal("Mine", Names(merged)["b"]);
+        }
+
+        [Fact]
+        public void RepositoryMergeKeepsPathsUnderFolderWithOwnAbsolutePath()
+        {
+            const string repo = "<repository id='r' name='Repo'><rootfolder id='root' name='Root'>"
+                + "<appfolder id='app' name='App'><basepath>/form[@title='App']</basepath>"
+                + "<appfolder id='dlg' name='Dialog'><basepath>/form[@title='Dialog']</basepath>"
+                + "<item id='ok' name='{0}'>/form[@title='Dialog']//button[@text='OK']</item>"
+                + "</appfolder></appfolder></rootfolder></repository>";
+
+            var merged = MergeFile(new RepositoryXmlTreeAdapter(), RepositoryProcessor.ProcessBeforeMerge, RepositoryProcessor.ProcessAfterMerge,
+                string.Format(repo, "Ok"), string.Format(repo, "OkButton"), string.Format(repo, "Ok"));
+
+            var item = merged.Descendants("item").Single();
+            Assert.Equal("OkButton", (string)item.Attribute("name"));
+            Assert.Equal("/form[@title='Dialog']//button[@text='OK']", item.Value);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Ranorex.Libs.Xml;
 
@@ -49,9 +50,25 @@ namespace Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge
 				if (!node.Attributes.TryGetValue(RelativePathAttributeName, out string relativeNodePath))
 					continue; // no relative path here
 
-				// Concatenates the ancestors' relative paths from root downwards to rebuild the
-				// parent's absolute path.
-				var parentPaths = node.GetAncestors().Where(n => n.Attributes.ContainsKey(RelativePathAttributeName)).Select(n => n.Attributes[RelativePathAttributeName]).Reverse().ToArray();
+				// Concatenates the ancestors' relative paths, starting at the nearest ancestor that
+				// kept an absolute path (or the root), downwards to rebuild the parent's absolute path.
+				var parentPathList = new List<string>();
+				foreach (var ancestor in node.GetAncestors())
+				{
+					if (ancestor.Attributes.TryGetValue(RelativePathAttributeName, out string ancestorRelativePath))
+					{
+						parentPathList.Add(ancestorRelativePath);
+						continue;
+					}
+					var ancestorPath = GetPath(ancestor);
+					if (ancestorPath?.Length > 0)
+					{
+						parentPathList.Add(ancestorPath);
+						break;
+					}
+				}
+				parentPathList.Reverse();
+				var parentPaths = parentPathList.ToArray();
 				node.SetAttribute(RelativePathAttributeName, null);
 
 				var parentPath = string.Join(string.Empty, parentPaths);
