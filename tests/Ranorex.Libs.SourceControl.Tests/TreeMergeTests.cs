@@ -87,5 +87,21 @@ namespace Ranorex.Libs.SourceControl.Tests
             Assert.Equal("OkButton", (string)item.Attribute("name"));
             Assert.Equal("/form[@title='Dialog']//button[@text='OK']", item.Value);
         }
+
+        [Fact]
+        public void TestSuiteMergeKeepsGlobalParameters()
+        {
+            const string suite = "<testsuitedoc rxversion='9.0'><testsuiteentryhierarchy><flatlistofchildren>"
+                + "<testsuite id='s1' name='Suite'><parameters><param name='User' value='alice' /></parameters></testsuite>"
+                + "<testcase id='c1' name='{0}' />"
+                + "</flatlistofchildren><childhierarchy><testsuite id='s1'><testcase id='c1' /></testsuite></childhierarchy>"
+                + "</testsuiteentryhierarchy></testsuitedoc>";
+
+            var merged = MergeFile(new TestSuiteXmlTreeAdapter(), TestSuiteProcessor.ProcessBeforeMerge, TestSuiteProcessor.ProcessAfterMerge,
+                string.Format(suite, "Login"), string.Format(suite, "LoginMine"), string.Format(suite, "Login"));
+
+            Assert.Equal("LoginMine", (string)merged.Descendants("testcase").First(e => e.Attribute("name") != null).Attribute("name"));
+            Assert.Equal("alice", (string)merged.Descendants("param").Single().Attribute("value"));
+        }
     }
 }

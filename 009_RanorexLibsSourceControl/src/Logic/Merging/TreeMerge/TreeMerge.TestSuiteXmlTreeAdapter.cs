@@ -68,9 +68,9 @@ namespace Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge
 
             if (node.Name == "param")
             {
-                // This assumes a smartfoldernode or testcase ancestor exists; without one, the
+                // Without a smartfoldernode or testcase ancestor, the
                 // result is "/param-" followed by the name.
-                return node.GetAncestor("smartfoldernode", "testcase").GetOrDefault("id", string.Empty) + "/param-" + node.GetOrDefault("name", string.Empty);
+                return (node.GetAncestor("smartfoldernode", "testcase")?.GetOrDefault("id", string.Empty)) + "/param-" + node.GetOrDefault("name", string.Empty);
             }
 
             if (node.Name == "reference")
