@@ -41,7 +41,7 @@ namespace Ranorex.Controls
 			newConfigWrapper.configControl = this.configControl.CreateCopy(newName);
 			newConfigWrapper.ConnectorName = newName;
 
-			if (this.cache != null) {
+			if (this.DataCache != null) {
 				newConfigWrapper.configControl.MaskedColumnNames = this.configControl.MaskedColumnNames;
 				newConfigWrapper.configControl.LabelColumnName = this.configControl.LabelColumnName;
 
