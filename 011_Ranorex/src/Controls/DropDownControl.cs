@@ -35,6 +35,7 @@ namespace Ranorex.Controls
         string _Text;
         Rectangle _AnchorClientBounds;
         private bool mousePressed;
+        private bool itemCheckPending;
         private IContainer components;
 
 
@@ -549,6 +550,22 @@ namespace Ranorex.Controls
             {
                 BeginInvoke(new MethodInvoker(OnItemChecked));
             }
+            else
+            {
+                itemCheckPending = true;
+            }
+        }
+
+        /// <summary/>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+
+            if (itemCheckPending)
+            {
+                itemCheckPending = false;
+                BeginInvoke(new MethodInvoker(OnItemChecked));
+            }
         }
 
         private void dropDownList_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
@@ -652,10 +669,10 @@ namespace Ranorex.Controls
         private Point GetDropDownLocation(DropDownContainer ddc)
         {
             Rectangle workingArea = Screen.GetWorkingArea(ddc);
-            Point point = PointToScreen(Location);
+            Point point = PointToScreen(Point.Empty);
             // The list opens above the control when dropping below would reach the bottom of the
             // working area.
-            bool blnBelow = point.Y + Height + ddc.Height >= workingArea.Height;
+            bool blnBelow = point.Y + Height + ddc.Height >= workingArea.Bottom;
 
             // Without a parent the location falls back to (0, 0).
             return Parent?.PointToScreen(
