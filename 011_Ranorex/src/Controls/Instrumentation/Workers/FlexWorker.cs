@@ -198,9 +198,9 @@ namespace Ranorex.Controls.Instrumentation.Workers
             {
                 var downloadLocation = installMsu ? Path.Combine(Path.GetTempPath(), "rx-fp-inst-" + DateTime.Now.Ticks.ToString() + ".msu") : Path.Combine(Path.GetTempPath(), "rx-fp-inst-" + DateTime.Now.Ticks.ToString() + ".exe");
                 tempDownloadFile = downloadLocation;
-                webClient.DownloadFileAsync(new Uri(url), downloadLocation);
                 webClient.DownloadFileCompleted += DownloadFileCompleted;
                 webClient.DownloadProgressChanged += DownloadProgressChanged;
+                webClient.DownloadFileAsync(new Uri(url), downloadLocation);
                 PublishMessage(new Message(MessageTypes.Status, label));
                 downloadCompleted.WaitOne();
                 downloadCompleted.Reset();
@@ -257,6 +257,10 @@ namespace Ranorex.Controls.Instrumentation.Workers
                                     CoreResources.FlexInstallErrorBrowserClosedMessage,
                                     CoreResources.FlexInstallErrorTitle, MessageBoxButtons.RetryCancel,
                                     MessageBoxIcon.Error);
+                    }
+                    else
+                    {
+                        retry = DialogResult.Cancel;
                     }
                 }
             }
