@@ -356,13 +356,15 @@ namespace Ranorex.Core
 
             internal XmlNode ToXmlNode()
             {
-                return new Libs.Xml.XmlNode(XmlNodeType.Element, "condition", null)
+                var conditionNode = new Libs.Xml.XmlNode(XmlNodeType.Element, "condition", null)
                 {
                     ["source"] = Source,
                     ["attribute"] = Attribute,
-                    ["match"] = Match.ToString(),
                     ["negate"] = ValueConverter.ToString(Negate)
                 };
+                if (Match != null)
+                    conditionNode["match"] = Match.ToString();
+                return conditionNode;
             }
         }
 
