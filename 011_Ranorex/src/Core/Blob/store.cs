@@ -122,7 +122,7 @@ namespace Ranorex.Core.Blob
                     if (TryFindEntry(guid, out info))
                     {
                         // read blob data
-                        value = ReadRegion(info.StartPage * PageSize, info.BlobLen);
+                        value = ReadRegion(info.StartPage * (long)PageSize, info.BlobLen);
                         return true;
                     }
                     else
@@ -197,7 +197,7 @@ namespace Ranorex.Core.Blob
                         if (TryGetFreeRegion(blobData.Length, existingItem, out pageNum, out pageLen))
                         {
                             // reserve free region
-                            WriteRegion(blobData, (pageNum * PageSize), 0, blobData.Length);
+                            WriteRegion(blobData, (pageNum * (long)PageSize), 0, blobData.Length);
                             int targetIndexStartPage;
                             byte[] targetIndexPages;
                             if (TryAppendItemRef(guid, existingItem, pageNum, blobData.Length,
@@ -406,7 +406,7 @@ namespace Ranorex.Core.Blob
                             else
                             {
                                 var guid = new Guid(GetEntryGuid(indexPageBuf, entry));
-                                var page = ReadRegion(GetEntryRefOffset(indexPageBuf, entry) * PageSize,
+                                var page = ReadRegion(GetEntryRefOffset(indexPageBuf, entry) * (long)PageSize,
                                                         GetEntryRefLen(indexPageBuf, entry));
                                 newFile.Put(guid, page);
                             }
@@ -521,6 +521,13 @@ namespace Ranorex.Core.Blob
                 if (ownsMutex)
                     streamLock.ReleaseMutex();
                 throw new BlobStoreException("Failed to create file stream.", ex);
+            }
+            catch (Exception)
+            {
+                // release lock if an exception was thrown.
+                if (ownsMutex)
+                    streamLock.ReleaseMutex();
+                throw;
             }
         }
 
@@ -971,7 +978,7 @@ namespace Ranorex.Core.Blob
             // since the size of a master index page is always correct, we can skip checking the returned size
             if (stream == null) throw new InvalidOperationException("Invalid state.");
             var pos = stream.Position;
-            var offPos = pageNum * PageSize;
+            var offPos = pageNum * (long)PageSize;
             if (pos != offPos) stream.Seek(offPos, SeekOrigin.Begin);
             stream.Read(buf, 0, PageSize);
         }
@@ -981,7 +988,7 @@ namespace Ranorex.Core.Blob
             // since the size of a master index page is always correct, we can skip checking the returned size
             if (stream == null) throw new InvalidOperationException("Invalid state.");
             var pos = stream.Position;
-            var offPos = pageNum * PageSize;
+            var offPos = pageNum * (long)PageSize;
             if (pos != offPos) stream.Seek(offPos, SeekOrigin.Begin);
             byte[] page;
             if (buffer != null && buffer.Length == PageSize * indexLen) page = buffer;
@@ -1016,7 +1023,7 @@ namespace Ranorex.Core.Blob
         {
             if (stream == null) throw new BlobStoreException("Invalid state.");
             var pos = stream.Position;
-            var offPos = startPage * PageSize;
+            var offPos = startPage * (long)PageSize;
             if (pos != offPos) stream.Seek(offPos, SeekOrigin.Begin);
             stream.Write(pages, 0, PageSize * pageNum);
         }
@@ -1026,7 +1033,7 @@ namespace Ranorex.Core.Blob
         {
             if (stream == null) throw new BlobStoreException("Invalid state.");
             var pos = stream.Position;
-            var offPos = startPage * PageSize;
+            var offPos = startPage * (long)PageSize;
             if (pos != offPos) stream.Seek(offPos, SeekOrigin.Begin);
             stream.Write(pages, 0, pages.Length);
         }
@@ -1052,6 +1059,8 @@ namespace Ranorex.Core.Blob
                 BitMap.Set(bitmap, bitmapPage, bitmap.Length / PageSize, false);
                 // new bigger bitmap
                 var newBitMapPages = 2 * bitmap.Length / PageSize;
+                while ((long)newBitMapPages * PageSize * 8 < (long)requiredPages + newBitMapPages)
+                    newBitMapPages *= 2;
                 var newBitmap = new byte[newBitMapPages * PageSize];
                 Array.Copy(bitmap, newBitmap, bitmap.Length);
                 // update bitmap allocation data
@@ -1120,7 +1129,7 @@ namespace Ranorex.Core.Blob
             var masterIndexPage = ReadIndexPages(masterIndexHeaderBuf, 0, 1);
             if (CompareGuidEntry(BitMapRef, masterIndexPage, 1))
             {
-                return ReadRegion(GetEntryRefOffset(masterIndexPage, 1) * PageSize, GetEntryRefLen(masterIndexPage, 1) * PageSize);
+                return ReadRegion(GetEntryRefOffset(masterIndexPage, 1) * (long)PageSize, GetEntryRefLen(masterIndexPage, 1) * PageSize);
             }
             return null;
         }
