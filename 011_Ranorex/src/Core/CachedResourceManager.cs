@@ -218,7 +218,10 @@ namespace Ranorex.Core
         {
             // Clearing the cache first means the next GetObject loads again from the wrapped
             // manager.
-            cache.Clear();
+            lock (cache)
+            {
+                cache.Clear();
+            }
             wrapped.ReleaseAllResources();
         }
 
@@ -241,10 +244,13 @@ namespace Ranorex.Core
         {
             var tuple = new KeyValuePair<string, CultureInfo>(name, culture);
             object ret;
-            if (!cache.TryGetValue(tuple, out ret))
+            lock (cache)
             {
-                ret = wrapped.GetObject(name, culture);
-                cache[tuple] = ret;
+                if (!cache.TryGetValue(tuple, out ret))
+                {
+                    ret = wrapped.GetObject(name, culture);
+                    cache[tuple] = ret;
+                }
             }
             return ret;
         }
