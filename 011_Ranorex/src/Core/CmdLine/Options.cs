@@ -124,7 +124,7 @@ namespace Ranorex.Core.CmdLine
                     }
                 }
             }
-            additionalOptions.Add(argumentName, argumentValue.ToString());
+            additionalOptions.Add(argumentName, argumentValue?.ToString());
         }
 
         internal void RaiseOptionsCreated()
@@ -147,6 +147,7 @@ namespace Ranorex.Core.CmdLine
             if (pi.PropertyType.IsEnum)
             {
                 pi.SetValue(this, Enum.Parse(pi.PropertyType, value.ToString(), true), null);
+                propertiesThatWereSet.Add(pi.Name);
                 return;
             }
             try
