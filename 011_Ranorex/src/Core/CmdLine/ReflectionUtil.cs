@@ -111,7 +111,7 @@ namespace Ranorex.Core.CmdLine
       {
         foreach (PropertyInfo pi in t.GetProperties())
         {
-          if (pi.GetType() == propertyType)
+          if (pi.PropertyType == propertyType)
           {
             types.Add(t);
           }
