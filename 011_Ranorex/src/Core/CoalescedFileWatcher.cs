@@ -46,6 +46,7 @@ namespace Ranorex.Core
 
         public void Dispose()
         {
+            watcher.Dispose();
             settingsFileChangesCollecter.Dispose();
         }
 
