@@ -73,6 +73,10 @@ public class CommandLine {
                         } else {
                             state = ParseState.Arg;
                             i0 = i;
+                            if (cNext == '\0') {
+                                state = ParseState.WS;
+                                args.Add(GetStr(cmdLine, i0, i + 1, CleanUpOption.Trim));
+                            }
                         }
                     }
                     // The | binds tighter than &&, so this reads as not whitespace and (slash or
