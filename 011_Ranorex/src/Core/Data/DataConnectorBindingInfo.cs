@@ -159,7 +159,7 @@ namespace Ranorex.Core.Data
                 }
 
                 int? columnIndex = cache.Columns?.IndexOf(Name);
-                if (!columnIndex.HasValue)
+                if (!columnIndex.HasValue || columnIndex.Value < 0)
                 {
                     return new string[0];
                 }
