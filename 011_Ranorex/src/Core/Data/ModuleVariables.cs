@@ -581,6 +581,15 @@ namespace Ranorex.Core.Data {
 			if (!string.IsNullOrEmpty(item.ModuleName)) {
 				moduleVarModuleNameMap.Remove(item.ModuleName);
 			}
+			foreach (ModuleVarItem other in moduleVarItemList) {
+				if (other.Name == item.Name) {
+					moduleVarNameMap[other.Name] = other;
+				}
+				if (!string.IsNullOrEmpty(item.ModuleName) && !string.IsNullOrEmpty(other.ModuleName) &&
+					(CaseInsensitiveString)other.ModuleName == (CaseInsensitiveString)item.ModuleName) {
+					moduleVarModuleNameMap[other.ModuleName] = other;
+				}
+			}
 		}
 
 		/// <summary>
