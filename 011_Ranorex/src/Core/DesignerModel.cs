@@ -29,10 +29,10 @@ namespace Ranorex.Core
 		
 		public override ICustomTypeDescriptor GetTypeDescriptor(Type objectType, object instance)
 		{
-			// Derived element types get this descriptor too, built on the descriptor captured for
-			// Element itself.
+			// Derived element types get this descriptor too, built on the original provider's
+			// descriptor for the requested type and instance.
 			if(typeof(Element).IsAssignableFrom(objectType))
-				return new ElementTypeDescriptor(instance as Element, originalTypeDescriptor);
+				return new ElementTypeDescriptor(instance as Element, originalProvider.GetTypeDescriptor(objectType, instance));
 			return base.GetTypeDescriptor(objectType, instance);
 		}
 		
