@@ -116,6 +116,7 @@ namespace Ranorex.Core
             var layerMemSrcDC = IntPtr.Zero;
             var layerbmp = IntPtr.Zero;
             var layerhmem = IntPtr.Zero;
+            var oldBitmap = IntPtr.Zero;
             // Cropping is needed only when the child's rectangle differs from the root's;
             // otherwise PrintWindow writes straight into the result bitmap.
             var useLayer = xsrc != 0 || ysrc != 0 || width != widthp || heightp != height;
@@ -130,7 +131,7 @@ namespace Ranorex.Core
                 if (phbmp == IntPtr.Zero)
                     return (null);
 
-                var oldBitmap = NativeMethods.SelectObject(phmem, phbmp);
+                oldBitmap = NativeMethods.SelectObject(phmem, phbmp);
                 var memSrcDC = phmem;
 
                 if (useLayer)
@@ -199,6 +200,8 @@ namespace Ranorex.Core
                     NativeMethods.SelectObject(layerhmem, targetMemSrcDC);
                 NativeMethods.DeleteObject(layerbmp);
                 NativeMethods.DeleteDC(layerhmem);
+                if (phmem != IntPtr.Zero && oldBitmap != IntPtr.Zero)
+                    NativeMethods.SelectObject(phmem, oldBitmap);
                 NativeMethods.DeleteObject(phbmp);
                 NativeMethods.DeleteDC(phmem);
                 // Released against the root handle, the window GetWindowDC was called for.
