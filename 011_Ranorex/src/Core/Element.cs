@@ -2029,16 +2029,6 @@ namespace Ranorex.Core
 								break;
 							}
 						}
-
-						if (child.Visible)
-						{
-							if (child.ScreenRectangle.Contains(screenLocation))
-							{
-								moreRefine = true;
-								candidate = child;
-								break;
-							}
-						}
 					}
 				}
 				while (moreRefine == true);
