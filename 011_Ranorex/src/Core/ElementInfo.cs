@@ -66,7 +66,7 @@ namespace Ranorex.Core
             SetScreenshot(capturedElement, screenshot);
         }
 
-        [NonSerialized] private readonly HashSet<object> recorderTags = new HashSet<object>();
+        [NonSerialized] private HashSet<object> recorderTags = new HashSet<object>();
         private readonly RxPath relativePath;
         [NonSerialized] Element element;
         [NonSerialized] Element liveReferenceElement;
@@ -333,7 +333,12 @@ namespace Ranorex.Core
                     elem = ElementSnapshot.GetElementFromXmlNode(null, elemInfoNode.Child("element"), new CacheSession());
                 }
                 RxPath path = new RxPath(elemInfoNode.Child("path").InnerText);
-                elemInfo = new ElementInfo(elem, path, null,
+                RxPath robustPath = null;
+                if (elemInfoNode.HasChild("robustPath") && !string.IsNullOrEmpty(elemInfoNode.Child("robustPath").InnerText))
+                {
+                    robustPath = new RxPath(elemInfoNode.Child("robustPath").InnerText);
+                }
+                elemInfo = new ElementInfo(elem, path, robustPath, null,
                                             elemInfoNode["sourcename"], elemInfoNode.Get<Guid>("id"));
 
             }
@@ -419,6 +424,7 @@ namespace Ranorex.Core
         [OnDeserialized]
         private void OnDeserialized(StreamingContext context)
         {
+            recorderTags = new HashSet<object>();
             if (elementSerializationData != null)
             {
                 element = ElementSnapshot.GetElementFromXmlNode(null, XmlDoc.CreateFromString(elementSerializationData, false), new CacheSession());
