@@ -347,7 +347,7 @@ namespace Ranorex.Core {
                         attrNode["description"] = ad.Description;
                     }
                     int weight = ad.ResolveWeight(elem);
-                    if(weight >= 100) attrNode.Set("weight", weight);
+                    if(weight != 10) attrNode.Set("weight", weight);
                     if(!ad.ReadOnly) attrNode.Set("readonly", ad.ReadOnly);
                     if(ad.TruncationLength < int.MaxValue) attrNode.Set("truncationlength", ad.TruncationLength);
                     if(rawValue == string.Empty) attrNode.Set("isempty", true);
