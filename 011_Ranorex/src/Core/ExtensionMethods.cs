@@ -155,7 +155,7 @@ namespace Ranorex.Core
           if(a == null || b == null) return false;
           if(a.Count != b.Count) return false; 
           for(int i=a.Count; --i >= 0; )
-            if(!a[i].Equals(b[i]))
+            if(!object.Equals(a[i], b[i]))
               return false;
           return true;
         }
