@@ -235,7 +235,7 @@ namespace Ranorex.Core.Instrumentation
         /// <summary>
         /// Uninstall Instrumented Mobile App
         /// </summary>
-        [global::Ranorex.Core.CmdLine.Option("us", "UninstallMobileApp", false, DefaultValue = false, HelpText = "Set this switch to uninstall Ranorex Instrumented Mobile Application before deploy")]
+        [global::Ranorex.Core.CmdLine.Option("um", "UninstallMobileApp", false, DefaultValue = false, HelpText = "Set this switch to uninstall Ranorex Instrumented Mobile Application before deploy")]
         public bool UninstallMobileApp { get; set; }
         /// <summary>
         /// Handling failure in uninstallation process
