@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.IO.Pipes;
 using System.Reflection;
@@ -21,6 +22,8 @@ namespace Ranorex.Core.Ipc
         private readonly object instance;
         private readonly Type contractType;
         private volatile bool running;
+        private volatile NamedPipeServerStream pendingPipe;
+        private readonly ConcurrentDictionary<NamedPipeServerStream, byte> connections = new ConcurrentDictionary<NamedPipeServerStream, byte>();
 
         internal NamedPipeServerHost(string pipeName, object instance, Type contractType)
         {
@@ -40,6 +43,11 @@ namespace Ranorex.Core.Ipc
         public void Dispose()
         {
             running = false;
+            pendingPipe?.Dispose();
+            foreach (var c in connections.Keys)
+            {
+                c.Dispose();
+            }
         }
 
         private async Task AcceptLoopAsync()
@@ -55,6 +63,13 @@ namespace Ranorex.Core.Ipc
                         NamedPipeServerStream.MaxAllowedServerInstances,
                         PipeTransmissionMode.Byte,
                         PipeOptions.Asynchronous);
+
+                    pendingPipe = pipe;
+                    if (!running)
+                    {
+                        pipe.Dispose();
+                        break;
+                    }
 
                     await pipe.WaitForConnectionAsync().ConfigureAwait(false);
                 }
@@ -77,6 +92,14 @@ namespace Ranorex.Core.Ipc
                 // Hand the connected pipe off to its own task so a long-running/blocking method on one
                 // client cannot stall the accept loop (which would deny EVERY other connection).
                 var connectedPipe = pipe;
+                connections.TryAdd(connectedPipe, 0);
+                pendingPipe = null;
+                if (!running)
+                {
+                    connectedPipe.Dispose();
+                    break;
+                }
+
                 _ = Task.Run(() => HandleConnectionAsync(connectedPipe));
             }
         }
@@ -120,6 +143,10 @@ namespace Ranorex.Core.Ipc
             catch (ObjectDisposedException)
             {
                 // The pipe/host disposed while we were reading — shutdown, not an error.
+            }
+            finally
+            {
+                connections.TryRemove(pipe, out _);
             }
         }
 
