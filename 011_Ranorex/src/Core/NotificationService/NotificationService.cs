@@ -144,6 +144,7 @@ namespace Ranorex.Core.NotificationService
             if (newNoti.SupportsList && notifications.All(n => n.TokenId != newNoti.TokenId))
             {
                 notifications.Add(newNoti);
+                store.Save(notifications);
                 NotificationListChanged?.Invoke(this, EventArgs.Empty);
             }
         }
