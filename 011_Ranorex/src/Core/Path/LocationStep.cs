@@ -319,7 +319,7 @@ namespace Ranorex.Core.Path
 
             return new ComparisonPredicate(compOp,
                 GetOperandFromTree(tree.GetChild(0), owner, false),
-                    GetOperandFromTree(tree.GetChild(1), owner, compOp == ComparisonOperator.Equal || compOp == ComparisonOperator.NotLike));
+                    GetOperandFromTree(tree.GetChild(1), owner, compOp == ComparisonOperator.Like || compOp == ComparisonOperator.NotLike));
         }
 
         private static ISimpleOperand GetOperandFromTree(ITree tree, RxPath owner, bool strAsRegex)
