@@ -407,7 +407,7 @@ namespace Ranorex.Core.Proxy
                 {
                     // Runtime types must be exactly equal; a derived or boxed-convertible argument
                     // does not count as a match.
-                    typesMatch &= methodInfo.Args[i].Type == args[i].GetType();
+                    typesMatch &= args[i] != null && methodInfo.Args[i].Type == args[i].GetType();
                 }
 
                 if (typesMatch == true)
@@ -484,7 +484,7 @@ namespace Ranorex.Core.Proxy
                     {
                         // A name missing from the metadata still reaches the raw accessor, as a
                         // PropertyInfo holding only InternalName.
-                        newObj = remObj.GetRawProperty(GetInternalPropertyInfo(name));
+                        newObj = remObj.GetRawProperty(remObj.GetInternalPropertyInfo(name));
                     }
                 }
                 catch (Exception exc)
@@ -522,7 +522,7 @@ namespace Ranorex.Core.Proxy
             if (target != null)
             {
                 var propName = GetTail(propNames);
-                var propInfo = GetInternalPropertyInfo(propName);
+                var propInfo = target.GetInternalPropertyInfo(propName);
 
                 // The read-only check needs a known Type. Names absent from the metadata get a
                 // PropertyInfo with a null Type and skip this check.
@@ -565,7 +565,7 @@ namespace Ranorex.Core.Proxy
 
                 try
                 {
-                    return target.InvokeRawMethod(GetInternalMethodInfo(methodName, args), args);
+                    return target.InvokeRawMethod(target.GetInternalMethodInfo(methodName, args), args);
                 }
                 catch (RanorexException)
                 {
