@@ -316,7 +316,23 @@ public class CloseApplicationRecordItem : ElementRecordItem, IRecordItem, IValid
                 break;
             case ProcessIDFieldName:
                 RecordItemHelpers.UpdateRecordItemProperty<CloseApplicationRecordItem, string>(this, editorText, ProcessIDTarget, selectedVariable,
-                                                          (o, v) => { ((CloseApplicationRecordItem)o).ProcessID = int.Parse(v); });
+                                                          (o, v) => {
+                                                              int processId;
+                                                              if (int.TryParse(v, out processId)) {
+                                                                  ((CloseApplicationRecordItem)o).ProcessID = processId;
+                                                              } else {
+                                                                  success = false;
+                                                                  MessageBox.Show(
+                                                                      "The string '" +
+                                                                          editorText +
+                                                                          "' is not a valid process ID.",
+                                                                      "Invalid Process ID",
+                                                                      MessageBoxButtons.
+                                                                          OK,
+                                                                      MessageBoxIcon.
+                                                                          Warning);
+                                                              }
+                                                          });
                 break;
             default:
                 return false;
