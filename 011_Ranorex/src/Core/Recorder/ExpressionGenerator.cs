@@ -239,7 +239,7 @@ namespace Ranorex.Core.Recorder
                 retValueExpr = $"{param.ExpressionGenerator.MakeItemInfoExpr(recordItem)}.Get{featureName}({MakeRectangleExpr(rect)})";
 
                 var old_As_ElemBased = recordItem as ElementRecordItem;
-                if (old_As_ElemBased != null)
+                if (isInternalUserCode && old_As_ElemBased != null)
                 {
                     old_As_ElemBased.RepoItemArg = oldItemArg;
                 }
