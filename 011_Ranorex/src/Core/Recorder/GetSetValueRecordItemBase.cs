@@ -69,7 +69,7 @@ namespace Ranorex.Core.Recorder
             {
                 var setValueRecordItem = (this as SetValueRecordItem);
                 if (setValueRecordItem.DateTimeValue != null
-                    && !AttributeName.Contains("Value"))
+                    && !attrName.Contains("Value"))
                 {
                     attrName = "Value";
                 }
