@@ -84,6 +84,8 @@ internal class ImageHelper
     {
       IBindToRepository bindRefs = imageBasedLocation.Owner;
       var entry = bindRefs.BindToRepository();
+      if (entry == null)
+        return;
       
       var imageFeatureName = entry.Name + "_" + imageBasedLocation.ScreenshotName;
       if (repoImgRefCntMap.TryGetValue(imageFeatureName, out int refCnt) == false)
