@@ -62,7 +62,7 @@ namespace Ranorex.Core.Recorder
                 args = new Arguments(this);
                 AddArgumentFromNode(node, args, 1);
                 AddArgumentFromNode(node, args, 2);
-                if (!args[0].IsBound && String.IsNullOrEmpty(args[0].Value) &&
+                if (args.Count >= 2 && !args[0].IsBound && String.IsNullOrEmpty(args[0].Value) &&
                     !args[1].IsBound && String.IsNullOrEmpty(args[1].Value))
                     //legacy code passed null/none for both of the args, hence we dont add the args
                     args = new Arguments(this);
