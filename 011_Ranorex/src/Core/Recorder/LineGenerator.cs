@@ -480,7 +480,7 @@ namespace Ranorex.Core.Recorder
 			}
 
 			string metaInfoExpr = Params.ExpressionGenerator.MakeItemInfoExpr(item);
-			string actionName = item.Action.IsTyped ? item.Action.MethodInfo.Name : item.ActionName;
+			string actionName = item.Action != null && item.Action.IsTyped && item.Action.MethodInfo != null ? item.Action.MethodInfo.Name : item.ActionName;
 
 			// try to resolve the name to a method (otherwise resolve to string argument)
 			var actionType = item.ActionType;
