@@ -122,7 +122,7 @@ namespace Ranorex.Core.Recorder.PostProcessor
             FixRecordedItemDuration(item);
         }
 
-        inputList.RemoveRange(first, last - first);
+        inputList.RemoveRange(first, Math.Min(inputList.Count, last) - first);
         if (current != null)
           inputList.InsertRange(first, current.Output);
 
