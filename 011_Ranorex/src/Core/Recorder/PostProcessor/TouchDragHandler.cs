@@ -21,7 +21,7 @@ namespace Ranorex.Core.Recorder.PostProcessor
         return;
       if ((first.PointerId != second.PointerId) || (first.PointerId != 0))
         return;
-      if ((first.Info == second.Info) && ((first.Info == null) || (second.Info == null) ||
+      if ((first.Info == second.Info) || ((first.Info == null) || (second.Info == null) ||
                                           (first.Info.Id == second.Info.Id)))
         return;
       if (!Util.IsTouchMove(first.ScreenLocation, second.ScreenLocation))
