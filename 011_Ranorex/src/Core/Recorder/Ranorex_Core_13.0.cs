@@ -975,7 +975,7 @@ namespace Ranorex.Core.Recorder
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
                 sb.Append('(');
                 foreach(TypedArgument arg in wrappedInfo.Arguments)
-                    sb.Append($"{arg.Type.Name} {arg.Name}, ");
+                    sb.Append($"{(arg.Type?.Name ?? "?")} {arg.Name}, ");
                 if (wrappedInfo.Arguments.Count > 0)
                     sb.Length -= 2;
                 sb.Append(')');
