@@ -59,6 +59,7 @@ namespace Ranorex.Core.Recorder
       dataBindings = new Dictionary<string, CaseInsensitiveString>(recordItem.dataBindings);
       owner = recordItem.owner;
       comment = recordItem.comment;
+      enabled = recordItem.enabled;
       optional = recordItem.optional;
     }
 
