@@ -951,7 +951,7 @@ namespace Ranorex.Controls.Repository
 						entry = RepositoryGenerator.MergeItemIntoFolder(repoEntry, targetContainerFolder, oldIdNewIdMap);
 						repoChanged = true;
 					}
-					if (data.Place != DropData.DropPlace.Inside)
+					if (entry != null && data.Place != DropData.DropPlace.Inside)
 					{
 						// entry may by now be the item returned by MergeItemIntoFolder, so the
 						// merged item is the one reordered.

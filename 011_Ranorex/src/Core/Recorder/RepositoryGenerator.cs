@@ -141,6 +141,7 @@ namespace Ranorex.Core.Recorder
             bool checkForEquivalentPaths,
             out bool nothingInserted)
         {
+            config ??= Configuration.Current;
             repo.RefreshApplicationFolderTokens();
 
             RepositoryAppFolder appFolder = null;
@@ -598,6 +599,7 @@ namespace Ranorex.Core.Recorder
                         // found a better entry, so try again
                         return MergeItemIntoFolder(child, folder, oldIdNewIdMap);
                     }
+                    return null;
                 }
                 preferredTargetFolder.AddChild(newItem);
             }
@@ -796,7 +798,7 @@ namespace Ranorex.Core.Recorder
                             newFolder = RootedRepositoryFolder.Create(repo, curFolder,
                                                       TryBuildItemLabel(elementPathMap, realPrefix, repo, curFolder),
                                                       realPrefix.GetCapabilityForTailNodeTest().Name,
-                                                      absolutePrefix, config.Repository.FolderTimeout, false);
+                                                      absolutePrefix, (config ?? Configuration.Current).Repository.FolderTimeout, false);
                             newFolder.IsNew = true;
 
                             var info = GetInfoByPath(elementPathMap, realPrefix);
