@@ -91,6 +91,8 @@ namespace Ranorex.Core.Recorder
 			: base( setValueRecordItem )
 		{
 			Initialize( setValueRecordItem.attributeValue );
+			maskPassword = setValueRecordItem.maskPassword;
+			DateTimeValue = setValueRecordItem.DateTimeValue;
 		}
 		/// <summary>
 		/// Gets the native attributes type.
