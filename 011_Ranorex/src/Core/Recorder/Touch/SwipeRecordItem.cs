@@ -81,6 +81,7 @@ namespace Ranorex.Core.Recorder.Touch
 			this.Distance = item.Distance;
 			this.Steps = item.Steps;
 			this.StartLocation = item.StartLocation;
+			this.disableBoundsWarning = item.disableBoundsWarning;
 		}
 
 		[DisplayName("Distance")]
