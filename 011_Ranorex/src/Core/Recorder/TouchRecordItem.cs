@@ -271,7 +271,14 @@ namespace Ranorex.Core.Recorder
         public override RecordItem Clone()
         {
             TouchRecordItem ret =
-                new TouchRecordItem(touchEvt, screenLocation, Duration, Info, Comment, UseDefaultLogging, string.Empty, Owner, default(Rectangle), isRemoteItem, disableBoundsWarning);
+                new TouchRecordItem(new TouchEvent() {
+                    TouchType = touchEvt.TouchType,
+                    PointerId = touchEvt.PointerId,
+                    ElementLocation = touchEvt.ElementLocation,
+                    TouchDuration = touchEvt.TouchDuration,
+                    LongTouchDuration = touchEvt.LongTouchDuration,
+                    MoveDuration = touchEvt.MoveDuration
+                }, screenLocation, Duration, Info, Comment, UseDefaultLogging, string.Empty, Owner, default(Rectangle), isRemoteItem, disableBoundsWarning);
 
             return ret;
         }
