@@ -232,6 +232,7 @@ namespace Ranorex.Core.Recorder
 			isExternalTestMethod = userCodeRecordItem.isExternalTestMethod;
 
 			returnType = userCodeRecordItem.returnType;
+			AutoGenMethod = userCodeRecordItem.AutoGenMethod;
 		}
 
 		internal bool HasReturnValue
@@ -313,10 +314,12 @@ namespace Ranorex.Core.Recorder
 									ucri.MethodInfo == oldMethodInfo)
 								{
 									ucri.methodName = newName;
+									ucri.existingMethodInfo = null;
 								}
 							}
 						}
 						OnMethodRenamed(oldName, newName, this);
+						existingMethodInfo = null;
 					}
 				}
 				if (GetExistingMethodInfo() == null)
