@@ -19,7 +19,9 @@ namespace Ranorex.Core
 		internal IEnumerable<IRemoteEndpoint> GetAllByTechnology(string technology)
 		{
 			return RemotePluginService.Instance.GetAll()
-				.FirstOrDefault(plugin => plugin.Key.Technology.Name.Value.ToLowerInvariant() == technology.ToLowerInvariant()).Value
+				.Where(plugin => plugin.Key.Technology.Name.Value.ToLowerInvariant() == technology.ToLowerInvariant())
+				.Take(1)
+				.SelectMany(plugin => plugin.Value)
 				.Where(runtimeEndpoint => runtimeEndpoint.Endpoint.HasValue)
 				.Select(runtimeEndpoint => runtimeEndpoint.Endpoint.Value)
 				.ToList();
