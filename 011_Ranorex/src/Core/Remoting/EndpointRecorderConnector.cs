@@ -87,6 +87,7 @@ namespace Ranorex.Core.Remoting
 		{
 			// Unregister from Endpoint.
 			this.UnregisterEndpointEvents();
+			this.UnregisterRecorderEvents();
 			if (remoteEndpoint != null)
 			{
 				remoteEndpoint.EnableEventSynchronization(false);
