@@ -348,7 +348,7 @@ namespace Ranorex.Core.Remoting.RecordItems
 			else if (fieldName == FieldTagInstrument)
 			{
 				CaseInsensitiveString varName = GetBoundVariableName(InstrumentBindTarget);
-				return controlFactory.CreateEditComboBox(ValueConverter.ToFriendlyString(true), varName, subItem.Bounds, new object[] { true, false }, true, true);
+				return controlFactory.CreateEditComboBox(ValueConverter.ToFriendlyString(InstrumentApk), varName, subItem.Bounds, new object[] { true, false }, true, true);
 			}
 			else if (fieldName == FieldTagTimeout)
 			{
