@@ -141,7 +141,7 @@ namespace Ranorex.Core.Remoting.RecordItems
 		/// <returns>The created clone.</returns>
 		public override RecordItem Clone()
 		{
-			return new DeployIosAppRecordItem(DeviceDisplayName, ArchivePath, AppId, Duration, Comment, Owner);
+			return new DeployIosAppRecordItem(DeviceDisplayName, ArchivePath, AppId, Duration, Comment, Owner) { InstrumentationOptions = InstrumentationOptions.Clone() };
 		}
 
 		/// <summary>
