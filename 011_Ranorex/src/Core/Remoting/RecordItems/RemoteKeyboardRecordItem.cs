@@ -67,7 +67,7 @@ namespace Ranorex.Core.Remoting.RecordItems
         public RemoteKeyboardRecordItem(string key, Duration time, ElementInfo info, string comment, bool? useDefaultLogging, string screenshotName, RecordTable owner, System.Drawing.Rectangle selectionRectangle)
             : base(time, info, comment, owner, screenshotName, selectionRectangle)
         {
-
+            UseDefaultLogging = useDefaultLogging;
             AssertKeyValueIsValid(key);
             keyValue = key;
         }
