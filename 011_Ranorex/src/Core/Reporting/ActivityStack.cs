@@ -214,6 +214,8 @@ namespace Ranorex.Core.Reporting
                 {
                     instance.paused = false;
                 }
+
+                instance.OnResumed(activity);
             }
         }
 
