@@ -56,7 +56,7 @@ namespace Ranorex.Core.Reporting
         {
             // Every entry is logged as HTML under the "Internal" category with the logger
             // metadata.
-            Report.LogHtml(ConvertLogLevel(logEvent.Level), ReportingCategory, logEvent.Message, loggerMetadata);
+            Report.LogHtml(ConvertLogLevel(logEvent.Level), ReportingCategory, logEvent.FormattedMessage, loggerMetadata);
         }
     }
 }
