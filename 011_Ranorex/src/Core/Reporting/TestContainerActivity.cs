@@ -316,7 +316,7 @@ namespace Ranorex.Core.Reporting
                 foreach (var kv in Data)
                 {
                     var mask = ExecuteType == ActivityExecType.Execute
-                                   ? ParameterMasks.TryGetValue(key: kv.Key, value: out _)
+                                   ? ParameterMasks != null && ParameterMasks.TryGetValue(key: kv.Key, value: out _)
                                          ? ParameterMasks[kv.Key]
                                          : "False"
                                    : "False";

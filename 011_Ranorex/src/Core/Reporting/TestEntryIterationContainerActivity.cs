@@ -121,7 +121,7 @@ namespace Ranorex.Core.Reporting
 
                 foreach (var kv in parameters)
                 {
-                    var mask = parametermasks.TryGetValue(key: kv.Key, value: out _)
+                    var mask = parametermasks != null && parametermasks.TryGetValue(key: kv.Key, value: out _)
                                    ? parametermasks[kv.Key]
                                    : "False";
 
