@@ -68,9 +68,9 @@ namespace Ranorex.Core.Reporting
         public int Index { get { return index; } }
 
         /// <summary>
-        /// All iterations share this MergeId, so merging cannot tell them apart by id.
+        /// Each iteration gets its own MergeId based on its index.
         /// </summary>
-        internal override string MergeId => "testiter";
+        internal override string MergeId => "testiter" + index.ToString();
 
         /// <summary>
         /// Gets the name of this activity.
