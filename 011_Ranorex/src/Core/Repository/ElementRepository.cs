@@ -843,6 +843,7 @@ namespace Ranorex.Core.Repository
 				if (oldFileName != null && fileName != oldFileName)
 				{
 					string oldImageStoreName = GetImageStoreFilename(oldFileName);
+					ImageStoreFileName = null;
 					if (System.IO.File.Exists(oldImageStoreName))
 					{
 						using (BlobStore oldImageStore = new BlobStore(oldImageStoreName, false))
@@ -1737,13 +1738,13 @@ namespace Ranorex.Core.Repository
 			{
 				FileNameResolveEventArgs args = new FileNameResolveEventArgs();
 				ImageStoreFileNameResolving?.Invoke(this, args);
-				tmpname = args.FileName ?? ImageStoreFileName;
+				tmpname = args.FileName ?? (repFileName == FileName ? ImageStoreFileName : null);
 			}
 			catch (Exception ex)
 			{
 				logger.Warn(() => "Unhandled exception in ImageStoreFileNameResolving event handler. " + ex);
 			}
-			if (tmpname == null && !string.IsNullOrEmpty(FileName))
+			if (tmpname == null && !string.IsNullOrEmpty(repFileName))
 			{ // infere name from repo filename
 				tmpname = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(repFileName),
 									   System.IO.Path.GetFileNameWithoutExtension(repFileName) + "." +
@@ -1776,7 +1777,7 @@ namespace Ranorex.Core.Repository
 							{
 								result[entry.RefImageId] = entry.RefImageToSave;
 							}
-							if (imageResourceStore != null)
+							else if (imageResourceStore != null)
 							{
 								result[entry.RefImageId] = new CompressedImage(imageResourceStore.Get(entry.RefImageId));
 							}
