@@ -691,7 +691,7 @@ namespace Ranorex.Core.Repository
           return;
         }
 
-        moreTries = (BaseServices.Time.UtcNow - startTime) < Duration.ToTimeSpan(waitTimeout);
+        moreTries = (BaseServices.Time.UtcNow - startTime) < Duration.ToTimeSpan(waitTimeout * factor);
         ThreadOps.TracedSleep(ElementEngine.Instance.timeoutEpsilon);
       } while (moreTries);
 
