@@ -244,7 +244,7 @@ namespace Ranorex.Core.Repository
 			}
 
 			//do not allow a parent folder to be moved to it's own successor hierarchy
-			if (child is RepositoryFolder && ((RepositoryFolder)child).IsParent(targetFolder))
+			if (child is RepositoryFolder && (child == targetFolder || ((RepositoryFolder)child).IsParent(targetFolder)))
 			{
 				reason |= MoveDisallowedReason.WouldCreateCycle;
 				logger.Trace (() => CoreResources.RepositoryFolderMoveNotAllowedParentIntoChild);
@@ -426,6 +426,7 @@ namespace Ranorex.Core.Repository
 		/// </summary>
 		public void MoveChild(RepositoryEntry child, RepositoryFolder targetFolder, bool rebase)
 		{
+			var oldIndex = children.IndexOf(child);
 			if (!children.Remove(child))
 			{
 				throw new ArgumentException("Entry '" + child.Name + "' is not a child of this folder '" + Name + "'.");
@@ -433,6 +434,7 @@ namespace Ranorex.Core.Repository
 
 			if (!rebase && !IsMoveChildAllowed(child, targetFolder))
 			{
+				children.Insert(oldIndex, child);
 				throw new ArgumentException("Cannot move entry '" + child.Name + "' to folder '" + targetFolder.Name + "'.");
 			}
 
