@@ -58,7 +58,7 @@ namespace Ranorex.Core
 
         public override int GetHashCode()
         {
-            int result = flavor.GetHashCode();
+            int result = flavor?.GetHashCode() ?? 0;
             foreach(object item in vals)
             {
                 if(item != null)
@@ -71,7 +71,7 @@ namespace Ranorex.Core
 
         public override string ToString()
         {
-            ulong result = (ulong)flavor.GetHashCode();
+            ulong result = (ulong)(flavor?.GetHashCode() ?? 0);
             foreach(object item in vals)
             {
                 if(item != null)
