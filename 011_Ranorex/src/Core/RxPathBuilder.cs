@@ -604,7 +604,7 @@ namespace Ranorex.Core
           if (removeTagStart != -1)
           {
             int removedIdxCount = i - removeTagStart;
-            int startIndex = pathIndexAtList[removeTagStart - firstIdx];
+            int startIndex = pathIndexAtList[removeTagStart];
             if (removedIdxCount == 1)
               removalHelperList.Add(new PathReplaceInfo { Action = PathRemoveAction.ReplaceWith2Opt, StartIndex = startIndex, Len = removedIdxCount });
             else
