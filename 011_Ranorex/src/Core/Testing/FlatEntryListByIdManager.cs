@@ -98,11 +98,11 @@ namespace Ranorex.Core.Testing
 				// Assigning by key overwrites an entry already stored under the same id instead of
 				// throwing.
 				flatEntryListById[item.Id] = item;
-				if (!hackTSEtoIndexMap.ContainsKey(entry))
+				if (!hackTSEtoIndexMap.ContainsKey(item))
 				{
 					// Indices start at 0 and only grow, since the counter is never decreased, so
 					// an index freed by removal is not handed out again.
-					hackTSEtoIndexMap[entry] = hackUniqueIdCount++;
+					hackTSEtoIndexMap[item] = hackUniqueIdCount++;
 				}
 			}
         	}
@@ -112,7 +112,7 @@ namespace Ranorex.Core.Testing
            	 	foreach (var item in TestSuiteEntryHierarchy.GetCurrentAndDescendantsAsList(entry))
            	 	{
            	     		flatEntryListById.Remove(item.Id);
-           	     		hackTSEtoIndexMap.Remove(entry);
+           	     		hackTSEtoIndexMap.Remove(item);
            	 	}
 		}
 	}
