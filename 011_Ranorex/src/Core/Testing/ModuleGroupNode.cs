@@ -907,6 +907,13 @@ namespace Ranorex.Core.Testing
 
         void RemoveReAddedBindingsFromTheMissingList(BindingsToReAdd reAddedPreviouslyMissingBindings)
         {
+            foreach (var groupVar in reAddedPreviouslyMissingBindings.ModuleGroupBindings)
+            {
+                var moduleVarItemList = MissingAndRemovedBindings1toN[groupVar.Key];
+                moduleVarItemList.Remove(groupVar.Value);
+                if (moduleVarItemList.Count == 0)
+                    MissingAndRemovedBindings1toN.Remove(groupVar.Key);
+            }
             foreach (var constValue in reAddedPreviouslyMissingBindings.ConstantValueBindings)
             {
                 var moduleVarItemList = MissingAndRemovedBindings1toN[constValue.Key];
