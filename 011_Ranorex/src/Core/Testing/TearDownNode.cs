@@ -59,7 +59,6 @@ namespace Ranorex.Core.Testing
             if (testResult != TestResult.Passed ||
                 TestSuiteRunner.RunAborted)
             {
-                monitorSink?.SetupTeardownEnded(this);
                 return endAction(testResult);
             }
 
@@ -82,7 +81,6 @@ namespace Ranorex.Core.Testing
                 }
                 ActivityStack.Current.Status = TestSuite.InferStatus(testResult);
 
-                monitorSink?.SetupTeardownEnded(this);
                 return endAction(testResult);
             }
         }
