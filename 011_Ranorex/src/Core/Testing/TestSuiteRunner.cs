@@ -782,7 +782,7 @@ namespace Ranorex.Core.Testing
                     testRunResult = testModuleToRun.Run(tc.DataContext, false);
                     ActivityStack.Instance.RootActivity.Status = TestSuite.InferStatus(testRunResult);
                 }
-                while (tc.DataContext.Next(true) && testRunResult == TestResult.Passed);
+                while (tc.DataContext != null && tc.DataContext.Next(true) && testRunResult == TestResult.Passed);
 
                 result = new Opt<TestResult>(testRunResult);
             }
