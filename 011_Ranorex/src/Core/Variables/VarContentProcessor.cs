@@ -50,7 +50,7 @@ namespace Ranorex.Core.Variables
                 }
 
                 var replacement = variableSnap.Vars.TryGetValue(new CIName(varNameBuilder.ToString()), out var value)
-                    ? value.ToString()
+                    ? value?.ToString() ?? string.Empty
                     : $"$({varNameBuilder.ToString()})";
 
                 // Replaced values are JSON escaped to prevent injection.
