@@ -154,6 +154,11 @@ namespace Ranorex.Core.Variables
 
       private void RemoveContext(Func<VariableContext, bool> match)
       {
+         if (!allContexts.Any(match))
+         {
+            return;
+         }
+
          var popped = allContexts.Pop();
          while (!match(popped))
          {
