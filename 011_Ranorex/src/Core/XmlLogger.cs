@@ -201,7 +201,7 @@ namespace Ranorex.Core
 					xmlHeaderReplaced =
 						XmlHeader
 						.Replace( "@XSLFILE@", ReportStylesheetUrl )
-						.Replace( "@LOGTITLE@", Title );
+						.Replace( "@LOGTITLE@", HttpUtil.HtmlAttributeEncode( Title ?? "" ) );
 					xmlHeaderReplaced = xmlHeaderReplaced.Replace("@RXVERSION@", RanorexEnvironment.FormatVersionName("", 4));
 					xmlHeaderReplaced = xmlHeaderReplaced.Replace("@OSVERSION@", HostMachineInformation.GetOSVersionString());
 					xmlHeaderReplaced = xmlHeaderReplaced.Replace("@RUNTIMEVERSION@", Environment.Version.ToString());
