@@ -622,7 +622,7 @@ namespace Ranorex.Core
         /// </summary>
         public static void WriteUtf8String(Stream stream, string content)
         {
-            using (var sw = new StreamWriter(stream, SafeUtf8Encoding))
+            using (var sw = new StreamWriter(stream, SafeUtf8Encoding, WriteBufferSize, true))
             {
                 sw.Write(content);
             }
