@@ -579,7 +579,7 @@ namespace Ranorex {
         /// <param name="right">The second operand.</param>
         /// <returns>A <see cref="Duration"/> representing the sum of the two operands.</returns>
         public static Duration operator +(Duration left, Duration right) {
-            return FromMilliseconds((left ?? Zero).Milliseconds + (right ?? Zero).Milliseconds);
+            return FromTimeSpan((left ?? Zero).timeSpan + (right ?? Zero).timeSpan);
         }
 
         /// <summary>
@@ -629,7 +629,7 @@ namespace Ranorex {
         /// <param name="right">The second operand.</param>
         /// <returns>A <see cref="Duration"/> representing the difference of the two operands.</returns>
         public static Duration operator -(Duration left, Duration right) {
-            return FromMilliseconds((left ?? Zero).Milliseconds - (right ?? Zero).Milliseconds);
+            return FromTimeSpan((left ?? Zero).timeSpan - (right ?? Zero).timeSpan);
         }
 
         /// <summary>
