@@ -665,8 +665,12 @@ namespace Ranorex {
                 return;
             }
 
-			foreach (var p in processes)
-			    GetApplicationForm( p, Duration.Zero).Close();
+			foreach (var p in processes) {
+			    try {
+			        GetApplicationForm( p, Duration.Zero).Close();
+			    } catch( ElementNotFoundException) {
+			    }
+			}
 		}
 
 		/// <summary>
@@ -718,6 +722,13 @@ namespace Ranorex {
 			if (!process.CloseMainWindow())
 				process.Kill ();
 			WaitForProcRemoved (killPid);
+			if (!process.HasExited) {
+				try {
+					process.Kill ();
+				} catch (InvalidOperationException) {
+				}
+				WaitForProcRemoved (killPid);
+			}
 		}
 
 		/// <summary>
@@ -1182,7 +1193,7 @@ namespace Ranorex {
 						logger.Error(() => nameof(ActivateWindowsAppInternal) + ": StdOut handle is invalid.");
 
 					// wait for launch completion
-					if (timeout == Duration.Zero) {
+					if (timeout != Duration.Zero) {
 						using (var avHandle = new ProcessWaitHandle(phProcess)) {
 							avHandle.WaitOne();
 
