@@ -1653,7 +1653,7 @@ namespace Ranorex
                 return new ArgumentNullException("feature");
 
             var opts = options ?? FindOptions.Default;
-            var matches = Find(imageSource, feature, options, opts.BestMatch ? 0 : 1);
+            var matches = Find(imageSource, feature, opts, opts.BestMatch ? 0 : 1);
 
             if (matches.Count <= 0) return new ImageNotFoundException(imageSource.Image, feature);
 
