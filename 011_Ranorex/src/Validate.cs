@@ -1457,6 +1457,7 @@ namespace Ranorex
                         // note: we sleep for some epsilon timeout
                         Libs.Threading.ThreadOps.TracedSleep(ElementEngine.Instance.TimeoutEpsilon.Milliseconds);
                     }
+                    options.ExceptionOnFail = exceptionOnFail;
 
                     // note: report and exception at once (but we deferred the exception from HandleValidateAttribute
                     // until we reach retry timeout)
@@ -1492,7 +1493,7 @@ namespace Ranorex
 
                 if (actual == null)
                 {
-                    actualResult = value == null;
+                    actualResult = value == null ? comparisonFunc(string.Empty, string.Empty) : comparisonFunc(value, actual);
                 }
                 else
                 {
