@@ -78,6 +78,8 @@ namespace Ranorex.SharedWeb.ObroNix.Http.WS
                 // EndOfMessage.
                 var buffer = new byte[8192];
                 var builder = new StringBuilder();
+                var decoder = Encoding.UTF8.GetDecoder();
+                var chars = new char[Encoding.UTF8.GetMaxCharCount(buffer.Length)];
 
                 try
                 {
@@ -95,9 +97,10 @@ namespace Ranorex.SharedWeb.ObroNix.Http.WS
                             return null;
                         }
 
-                        // Each chunk is decoded on its own, so a multibyte UTF-8 character split
-                        // across chunks would be decoded wrongly.
-                        builder.Append(Encoding.UTF8.GetString(buffer, 0, result.Count));
+                        // The decoder keeps state between chunks, so a multibyte UTF-8 character
+                        // split across chunks is joined before it is decoded.
+                        int charCount = decoder.GetChars(buffer, 0, result.Count, chars, 0, result.EndOfMessage);
+                        builder.Append(chars, 0, charCount);
                     } while (!result.EndOfMessage);
                 }
                 catch (OperationCanceledException)
