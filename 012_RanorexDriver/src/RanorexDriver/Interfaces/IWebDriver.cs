@@ -172,7 +172,7 @@ namespace RanorexDriver.Interfaces
 		/// <para/>Operation: POST
 		/// <para/> URI template: /session/{sid}/element/{elementId}/elements
 		/// </summary>
-		[ApiPost("session/:sid/element/:elemendId/elements")] IWebDriverResponse FindElements(string sid, string elementId, WebDriverFindBy by);
+		[ApiPost("session/:sid/element/:elementId/elements")] IWebDriverResponse FindElements(string sid, string elementId, WebDriverFindBy by);
 
 		/// <summary>
 		/// Is element selected 
