@@ -32,7 +32,7 @@ namespace RanorexDriver.Model
         public JToken ToJson()
         {
             var json = JsonConvert.SerializeObject(this);
-            return json;
+            return JToken.Parse(json);
         }
     }
 }
