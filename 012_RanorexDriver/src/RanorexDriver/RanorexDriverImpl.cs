@@ -50,9 +50,9 @@ namespace RanorexDriver
         {
             if (url.Contains("://"))
             {
-                //if it's an URI, get the AbsolutePath attribute 
+                //if it's an URI, get the LocalPath attribute 
                 //and replace forward slashes with backward slashes (file path)
-                var app = new Uri(url).AbsolutePath.Replace('/', '\\');
+                var app = new Uri(url).LocalPath.Replace('/', '\\');
                 StartApp(app, "");
             }
             else
