@@ -105,7 +105,8 @@ namespace RanorexDriverLauncher
                 // running, we cannot rely on expressions like
                 // typeof(Ranorex.Core.Config).Assembly.CodeBase
                 // always returning the Ranorex bin folder.
-                if (String.IsNullOrWhiteSpace(Environment.GetEnvironmentVariable("RANOREX_BIN_PATH")))
+                if (String.IsNullOrWhiteSpace(Environment.GetEnvironmentVariable("RANOREX_BIN_PATH"))
+                    && System.IO.Directory.Exists(@"C:\Work\Ranorex\Repos\Ranorex\bin\debug"))
                 {
                     Environment.SetEnvironmentVariable("RANOREX_BIN_PATH", @"C:\Work\Ranorex\Repos\Ranorex\bin\debug");
                 }
