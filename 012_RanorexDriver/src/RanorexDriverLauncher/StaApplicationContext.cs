@@ -129,13 +129,14 @@ namespace RanorexDriverLauncher
             }
         }
         /// <summary>
-        /// Requires the tray menu to have been opened once, because _stopDeviceMenuItem is created
-        /// in ContextMenuStrip_Opening and is null until then.
+        /// _stopDeviceMenuItem is created in ContextMenuStrip_Opening and is null until the tray
+        /// menu has been opened once; it is then built from the stored config.
         /// </summary>
         public void ApplyConfig(RanorexDriverLauncher.Utils.DriverConfig config)
         {
             m_RanorexDriverConfig = config;
-            _stopDeviceMenuItem.Text = "Port Number : " + System.Convert.ToString(m_RanorexDriverConfig.LocalPort);
+            if (_stopDeviceMenuItem != null)
+                _stopDeviceMenuItem.Text = "Port Number : " + System.Convert.ToString(m_RanorexDriverConfig.LocalPort);
         }
 
         /// <summary>
