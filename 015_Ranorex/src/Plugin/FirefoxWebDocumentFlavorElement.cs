@@ -227,7 +227,7 @@ namespace Ranorex.Plugin
             if (name == "browserversion")
             {
                 if (browserVersion == null)
-                    browserVersion = GetTabInfo().BrowserVersion;
+                    browserVersion = GetTabInfo()?.BrowserVersion;
                 return browserVersion;
             }
             if (name == "handle")
@@ -492,7 +492,7 @@ namespace Ranorex.Plugin
                 if (double.TryParse(
                     Proxy.GetElementStyle(CalcWindowId(), tabId, 0L, NpPtr.Invalid, "#ZOOM"),
                     System.Globalization.NumberStyles.Any,
-                    System.Threading.Thread.CurrentThread.CurrentUICulture,
+                    System.Globalization.CultureInfo.InvariantCulture,
                     out zoom))
                 {
                     return zoom;

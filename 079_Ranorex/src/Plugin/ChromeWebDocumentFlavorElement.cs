@@ -337,7 +337,7 @@ namespace Ranorex.Plugin {
 
 			if (name == "browserversion") {
 				if(this.browserVersion == null) {
-					this.browserVersion = this.GetTabInfo().BrowserVersion;
+					this.browserVersion = this.GetTabInfo()?.BrowserVersion;
 				}
 
 				return this.browserVersion;
