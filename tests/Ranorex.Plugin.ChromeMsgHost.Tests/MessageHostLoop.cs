@@ -64,8 +64,10 @@ namespace Ranorex.Plugin.ChromeMsgHost.Tests
 
         protected void InitBackground()
         {
-            Write("{\"notify\":\"init-background\"}");
+            // the host DOM keeps the message service of the last registration, so each test's host registers anew
             var registered = Service.GetField("registered", BindingFlags.NonPublic | BindingFlags.Static);
+            registered.SetValue(null, false);
+            Write("{\"notify\":\"init-background\"}");
             for (var i = 0; i < 100 && !(bool)registered.GetValue(null); i++)
                 Thread.Sleep(50);
             Assert.True((bool)registered.GetValue(null));

@@ -42,6 +42,28 @@ namespace Ranorex.Plugin.ChromeMsgHost.Tests
         }
 
         [Fact]
+        public void ReplyWhoseLengthArrivesInTwoReadsIsTakenWhole()
+        {
+            InitBackground();
+
+            var dom = new ChromeHostDom();
+            Exception error = null;
+            var call = new Thread(() => { try { dom.SelectTab(3, 7); } catch (Exception e) { error = e; } });
+            call.Start();
+            var request = Read();
+            var reply = Encoding.UTF8.GetBytes("{\"_n\":" + (long)request.GetNumber("_n") + "}");
+            var length = BitConverter.GetBytes(reply.Length);
+            toHost.Write(length, 0, 2);
+            toHost.Flush();
+            Thread.Sleep(200);
+            toHost.Write(length, 2, 2);
+            toHost.Write(reply, 0, reply.Length);
+            toHost.Flush();
+            Assert.True(call.Join(5000));
+            Assert.Null(error);
+        }
+
+        [Fact]
         public void MessageShorterThanItsLengthEndsTheHost()
         {
             toHost.Write(BitConverter.GetBytes(100), 0, 4);

@@ -231,7 +231,15 @@ namespace Ranorex.Plugin
             {
                 while (true)
                 {
-                    if (input.Read(buffer, 0, 4) <= 0)
+                    int headerRead = 0;
+                    while (headerRead < 4)
+                    {
+                        int headerPart = input.Read(buffer, headerRead, 4 - headerRead);
+                        if (headerPart <= 0)
+                            break;
+                        headerRead += headerPart;
+                    }
+                    if (headerRead < 4)
                         break;
                     int bytesAvailable = buffer[0] | (buffer[1] << 8) | (buffer[2] << 16) | (buffer[3] << 24);
                     var msgData = new byte[bytesAvailable];
