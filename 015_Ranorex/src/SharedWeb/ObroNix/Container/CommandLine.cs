@@ -43,7 +43,7 @@ namespace Ranorex.SharedWeb.ObroNix.Container
                                 if (!Char.IsWhiteSpace(c) && !isParamStart)
                                 {
                                     if (c == '"') { state = ParseState.QuotArg; idx = i + 1; }
-                                    else { state = ParseState.Arg; idx = i; }
+                                    else { state = ParseState.Arg; idx = i; if (n == '\0') args.Add(GetStr(cmdLine, idx, i + 1, false)); }
                                 }
                                 if (!Char.IsWhiteSpace(c) && isParamStart)
                                 {

@@ -60,7 +60,7 @@ namespace Ranorex.SharedWeb.ObroNix.Container
                                 if (!char.IsWhiteSpace(c) && !idDel)
                                 {
                                     if (c == '"') { state = ParseState.QuotArg; start = i + 1; }
-                                    else { state = ParseState.Arg; start = i; }
+                                    else { state = ParseState.Arg; start = i; if (next == '\0') args.Add(GetStr(cmdLine, start, i + 1, false)); }
                                 }
 
                                 if (!char.IsWhiteSpace(c) & idDel) { state = ParseState.Ident; start = i; }
