@@ -166,6 +166,7 @@ namespace Ranorex.SharedWeb.ObroNix.Web
                 catch (Exception ex)
                 {
                     result = new Http.HttpResponse(Http.HttpStatus.InternalServerError);
+                    procComplete = true;
                     var msg = "An internal error occurred while processing the request (stage: " + stage + ").\r\n" +
                               (Settings.ShowErrorStackTrace ? ex.ToString() : ex.Message);
                     result.SetContent(msg, "text/plain");

@@ -116,6 +116,7 @@ namespace Ranorex.SharedWeb.ObroNix.Web
                     // The error replaces any response built so far, and the loop keeps going, so
                     // later response filters still apply to the error.
                     result = new HttpResponse(HttpStatus.InternalServerError);
+                    procComplete = true;
                     var errMsg = $"An internal error occurred while processing the request (stage: {stage?.ToString()}).\r\n";
                     // Stack traces are included unless ShowErrorStackTrace is turned off.
                     errMsg += Settings.ShowErrorStackTrace ? ex.ToString() : ex.Message;
