@@ -62,6 +62,10 @@ namespace Ranorex.SharedWeb.ObroNix.Container {
               else
                 state = ParseState.Arg;
               iBegin = (c == '"') ? i + 1 : i;
+              if(state == ParseState.Arg && next == '\0') {
+                state = ParseState.WS;
+                args.Add(GetStr(cmdLine, iBegin, i + 1, false));
+              }
             }
 
             if(!Char.IsWhiteSpace(c) & slash) {
