@@ -55,6 +55,8 @@ namespace Ranorex.SharedWeb.ObroNix.Http.WS {
         var buffer = new byte[8192];
 
         var sb = new StringBuilder();
+        var decoder = Encoding.UTF8.GetDecoder();
+        var chars = new char[Encoding.UTF8.GetMaxCharCount(buffer.Length)];
         try {
           WebSocketReceiveResult response;
           do {
@@ -69,9 +71,10 @@ namespace Ranorex.SharedWeb.ObroNix.Http.WS {
               return null;
             }
 
-            // Each fragment is decoded separately, so a multi-byte character split across two
-            // receives can decode wrongly.
-            sb.Append(Encoding.UTF8.GetString(buffer, 0, response.Count));
+            // A stateful decoder carries a multi-byte character split across two receives over
+            // to the next fragment.
+            var charCount = decoder.GetChars(buffer, 0, response.Count, chars, 0, response.EndOfMessage);
+            sb.Append(chars, 0, charCount);
           } while(!response.EndOfMessage);
         } catch(OperationCanceledException) {
           // A timeout and a transport failure both report null, the same as a closed connection.
