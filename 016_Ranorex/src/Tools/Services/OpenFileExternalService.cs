@@ -37,12 +37,12 @@ namespace Ranorex.Tools.Services
             if(node.IsMemberOfTestSuite())
             {
                 externalEditor = Paths.GetTestSuiteRunnerPath();
-                arguments = fileWithExtension.Path.Value;
+                arguments = "\"" + fileWithExtension.Path.Value + "\"";
             }
             else if(node.IsMemberOfRepository())
             {
                 externalEditor = Paths.GetSpyPath();
-                arguments = fileWithExtension.Path.Value;
+                arguments = "\"" + fileWithExtension.Path.Value + "\"";
             }
             else
             {
