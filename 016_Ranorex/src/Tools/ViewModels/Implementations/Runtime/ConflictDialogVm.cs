@@ -34,6 +34,13 @@ namespace Ranorex.Tools.ViewModels.Implementations.Runtime
             conflictResolutionVm.ResolveConflictsAsync().ContinueWith(
                 t =>
                 {
+                    if (t.IsFaulted || t.IsCanceled)
+                    {
+                        MessageBox.Show(t.Exception?.GetBaseException().Message ?? "Conflict resolution was cancelled.");
+                        this.OnCloseRequested();
+                        return;
+                    }
+
                     var mergeValidationViewModel = new MergeValidationViewModel(new WpfMessageBoxService())
                     {
                         FileType = conflictResolutionVm.FileType,
