@@ -105,6 +105,7 @@ namespace Ranorex.Plugin
                 var r = form.ScreenRectangle;
                 if (!TryReduceFormHeight(form, r))
                 {
+                    form.Resize(r.Width, r.Height);
                     return Empty;
                 }
 
