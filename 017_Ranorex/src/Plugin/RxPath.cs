@@ -187,12 +187,13 @@ namespace Ranorex.Plugin
 		{
 			var o = obj as Pattern;
 
-			return o?.Regex.Equals(Regex) == true;
+			return o?.Regex != null && Regex != null &&
+				o.Regex.ToString() == Regex.ToString();
 		}
 
 		public override int GetHashCode()
 		{
-			return Regex.GetHashCode();
+			return Regex?.ToString().GetHashCode() ?? 0;
 		}
 
 		/// <summary>
@@ -268,17 +269,24 @@ namespace Ranorex.Plugin
 			{
 				var sc = s[i];
 				var atEnd = i == cb.Length - 1;
-				if (!(char.IsDigit(sc) ||
+				var isHex = char.IsDigit(sc) ||
 					'a' <= sc && sc <= 'f' ||
-					'A' <= sc && sc <= 'F') || atEnd)
+					'A' <= sc && sc <= 'F';
+				var end = atEnd && isHex ? i + 1 : i;
+				if (atEnd && isHex)
+				{
+					hexlen++;
+				}
+
+				if (!isHex || atEnd)
 				{
 					if (hexlen >= 6 &&
 						(cb[i] == 'S' || atEnd))
 					{
 						// start from the init postion
-						var start = i - hexlen;
+						var start = end - hexlen;
 
-						for (var j = start; j < i; j++)
+						for (var j = start; j < end; j++)
 						{
 							cb[j] = 'H';
 						}
