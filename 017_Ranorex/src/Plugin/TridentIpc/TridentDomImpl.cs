@@ -131,11 +131,11 @@ namespace Ranorex.Plugin.TridentIpc
                     Rectangle parentRect;
                     if (htmlElement.parentElement.tagName.ToLowerInvariant() == "optgroup")
                     {
-                        parentRect = GetRect(htmlElement.parentElement.parentElement, Tail(parentFrameElements), ieHandle);
+                        parentRect = GetRect(htmlElement.parentElement.parentElement, parentFrameElements, ieHandle);
                     }
                     else
                     {
-                        parentRect = GetRect(htmlElement.parentElement, Tail(parentFrameElements), ieHandle);
+                        parentRect = GetRect(htmlElement.parentElement, parentFrameElements, ieHandle);
                     }
                     var checkPoint = parentRect.Location;
                     checkPoint.Offset(4, 4);
@@ -213,7 +213,7 @@ namespace Ranorex.Plugin.TridentIpc
                             var rect = currentElement.getBoundingClientRect();
                             var bounds = new Rectangle(rect.left, rect.top, rect.right - rect.left, rect.bottom - rect.top);
                             bounds = WebFlavor.TransformToScreen(zoom, bounds); // zoom adjustment
-                            var r = GetRect(img as mshtml.IHTMLElement, Tail(parentFrameElements), ieHandle);
+                            var r = GetRect(img as mshtml.IHTMLElement, parentFrameElements, ieHandle);
                             bounds.Location += new Size(r.Left, r.Top);
                             return bounds;
                         }
