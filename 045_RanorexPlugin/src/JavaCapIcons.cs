@@ -16,7 +16,8 @@ namespace Ranorex.Plugin
                 if (javaLogo == null)
                 {
                     using (var resource = Assembly.GetExecutingAssembly().GetManifestResourceStream("Ranorex.Plugin.Resources.java.png"))
-                        javaLogo = new Bitmap(resource);
+                    using (var bitmap = new Bitmap(resource))
+                        javaLogo = new Bitmap(bitmap);
                 }
                 return javaLogo;
             }

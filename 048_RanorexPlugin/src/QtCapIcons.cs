@@ -13,7 +13,8 @@ namespace Ranorex.Plugin
                 if (qt_Icon == null)
                 {
                     using (var s = Assembly.GetExecutingAssembly().GetManifestResourceStream("Ranorex.Plugin.Resources.qt.png"))
-                        qt_Icon = new Bitmap(s);
+                    using (var b = new Bitmap(s))
+                        qt_Icon = new Bitmap(b);
                 }
                 return qt_Icon;
             }

@@ -14,7 +14,8 @@ namespace Ranorex.Plugin
       {
         if (uIAutomation == null)
           using (var stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Ranorex.Plugin.Resources.UIAutomation.png"))
-            uIAutomation = new Bitmap(stream);
+          using (var bitmap = new Bitmap(stream))
+            uIAutomation = new Bitmap(bitmap);
 
         return uIAutomation;
       }
@@ -30,7 +31,8 @@ namespace Ranorex.Plugin
       {
         if (winApp == null)
           using (var stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Ranorex.Plugin.Resources.WinApp.png"))
-            winApp = new Bitmap(stream);
+          using (var bitmap = new Bitmap(stream))
+            winApp = new Bitmap(bitmap);
 
         return winApp;
       }

@@ -213,7 +213,10 @@ namespace Ranorex.Plugin
                 {
                     // Written through the ref parameter so the caller's static field holds the
                     // bitmap for every later call.
-                    cache = new System.Drawing.Bitmap(resStream);
+                    using (var streamBitmap = new System.Drawing.Bitmap(resStream))
+                    {
+                        cache = new System.Drawing.Bitmap(streamBitmap);
+                    }
                 }
             }
 

@@ -20,8 +20,9 @@ namespace Ranorex.Plugin
                 if (sapIcon == null)
                 {
                     using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Ranorex.Plugin.Resources.SapIcon.png"))
+                    using (var bitmap = new Bitmap(stream))
                     {
-                        sapIcon = new Bitmap(stream);
+                        sapIcon = new Bitmap(bitmap);
                     }
                 }
 
