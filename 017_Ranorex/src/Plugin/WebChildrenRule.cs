@@ -241,9 +241,8 @@ namespace Ranorex.Plugin
                         var cinfo = new Dictionary<string, object>();
                         cinfo["tagname"] = child[1];
                         cinfo["id"] = child[2];
-                        // Once a child sets the flag, it stays set for all later children in this
-                        // loop.
-                        isFrameAccess = isFrameAccess || (child.Length >= 4 && (bool)child[3]);
+                        // A child's own frame flag applies to that child only.
+                        var childFrameAccess = isFrameAccess || (child.Length >= 4 && (bool)child[3]);
 
                         var f = new WebRemoteFlavorElement(
                             (nint)child[0],
@@ -254,7 +253,7 @@ namespace Ranorex.Plugin
                             cinfo,
                             false);
                         allRefedHandles.AddRange(f.RefedHandles);
-                        if (isFrameAccess)
+                        if (childFrameAccess)
                         {
                             f.ParentFrameElemRefs.Add(remoteWebElement.ElemRef);
                         }
