@@ -171,7 +171,7 @@ namespace Ranorex.Plugin
                     }
                 }
 
-                if (Url.StartsWith("ms-appx:"))
+                if (Url?.StartsWith("ms-appx:") == true)
                 {
                     var form = Browser;
                     if (form != null)
