@@ -604,7 +604,7 @@ namespace Ranorex.Plugin
       if (value == null)
         SetTagAttribute(name, "");
       else if (value is bool)
-        SetTagAttribute(name, (bool)value ? name : ""); // in HTML the value of boolean attributes is equal to their name (if set to false, it is empty)
+        SetTagAttribute(name, WebPlugin.IsValuelessAttribute(WebFlavor.FixTagAttributeNameIe(tag, name)) ? ((bool)value ? "true" : "false") : ((bool)value ? name : "")); // in HTML the value of boolean attributes is equal to their name (if set to false, it is empty); valueless attributes take "true"/"false"
       else
       {
         AssertArgumentType(typeof(string), value, true);
