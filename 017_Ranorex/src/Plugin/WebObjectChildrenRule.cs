@@ -108,6 +108,10 @@ namespace Ranorex.Plugin
                 // stored, the window found at the point is used.
                 parentWnd = wndsystem[wndsystem.Count - 1];
             }
+            else
+            {
+                parentWnd = hwnd;
+            }
 
             if (parentWnd != IntPtr.Zero && !Win32Flavor.Instance.IsFilteredWindow(parentWnd, false))
             {
