@@ -452,7 +452,7 @@ namespace Ranorex.Plugin
 		{
 			name = WebFlavor.FixTagAttributeNameIe(tag, name);
 			if (WebPlugin.IsValuelessAttribute(name)) {
-				proxy.SetElementValue(elemRef, name, value.ToLowerInvariant() == "true" ? name : "");
+				proxy.SetElementValue(elemRef, name, value.ToLowerInvariant() == "true" || string.Equals(value, name, StringComparison.OrdinalIgnoreCase) ? name : "");
 				return;
 			}
 			proxy.SetElementValue(elemRef, name, value);
