@@ -180,7 +180,7 @@ namespace Ranorex
                     }
 
                     // wait for the view to update...
-                    WaitForScreenshotState(compareDelay, findOptions, redrawRetries, lastPanScreenshot, changeDesired: true, iterateBaseline: false);
+                    WaitForScreenshotState(compareDelay, findOptions, redrawRetries, lastPanScreenshot, changeDesired: true, iterateBaseline: false)?.Dispose();
                     var panScreenshot = WaitForScreenshotState(compareDelay, findOptions, redrawRetries, lastPanScreenshot, changeDesired: false, iterateBaseline: true);
 
                     // paint screenshot into composite screenshot object
@@ -218,10 +218,16 @@ namespace Ranorex
         private System.Drawing.Bitmap WaitForScreenshotState(int compareDelay, Imaging.FindOptions findOptions, int retries, System.Drawing.Bitmap baseScreenshot, bool changeDesired, bool iterateBaseline)
         {
             var screenshot = baseScreenshot;   
+            var initialBaseline = baseScreenshot;
             do
             {
                 ForceUpdateScreenshot();
-                if (iterateBaseline) baseScreenshot = screenshot;
+                if (iterateBaseline)
+                {
+                    if (baseScreenshot != initialBaseline && baseScreenshot != screenshot) baseScreenshot?.Dispose();
+                    baseScreenshot = screenshot;
+                }
+                else if (screenshot != initialBaseline) screenshot?.Dispose();
                 screenshot = Imaging.CaptureDesktopImage(Element);
                 if (baseScreenshot != null)
                 {
@@ -230,6 +236,7 @@ namespace Ranorex
                     ThreadOps.TracedSleep(compareDelay);
                 }
             } while (retries-- > 0);
+            if (iterateBaseline && baseScreenshot != initialBaseline && baseScreenshot != screenshot) baseScreenshot?.Dispose();
             return screenshot;
         }
 
