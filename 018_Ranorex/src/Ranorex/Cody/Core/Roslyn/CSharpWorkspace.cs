@@ -128,7 +128,7 @@ public sealed class CSharpWorkspace : Ranorex.Rox.Plugin.Roslyn.IWorkspace
 			    }
 		    }
 
-		    if (stringValue != null)
+		    if (stringValue != null && propSymbol.DeclaringSyntaxReferences.Length > 0)
 		    {
 			    // Guid.Parse throws on a value that is not a GUID. The id is keyed by the file
 			    // that declares the property.
