@@ -95,6 +95,14 @@ namespace Ranorex.Mvvm.Binding
         }
 
         /// <summary>
+        /// Creates a new int binding using field as backing store.
+        /// </summary>
+        public static IntBind<T> Create<T>(T value)
+        {
+            return IntBind<T>.Create(value);
+        }
+
+        /// <summary>
         /// Creates a new int binding using the callbacks for getting and setting of the value.
         /// </summary>
         public static IntBind<T> Create<T>(Func<T> getter, Action<T> setter)
