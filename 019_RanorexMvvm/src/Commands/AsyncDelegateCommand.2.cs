@@ -42,15 +42,17 @@ namespace Ranorex.Mvvm.Commands
         /// <returns>Waitable task</returns>
         public Task ExecuteAsync(Object obj = null)
         {
-            isExecuting = true;
-            RaiseCanExecuteChanged();
             // (T)obj throws InvalidCastException for another type, and NullReferenceException for
             // null when T is a non-nullable value type.
-            return toExecute((T)obj).ContinueWith(
-                _ => 
+            T parameter = (T)obj;
+            isExecuting = true;
+            RaiseCanExecuteChanged();
+            return toExecute(parameter).ContinueWith(
+                t => 
                 { 
                     isExecuting = false; 
                     RaiseCanExecuteChanged(); 
+                    t.GetAwaiter().GetResult();
                 }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
