@@ -124,10 +124,10 @@ namespace Ranorex.Mvvm.Commands
             isExecuting = true;
             RaiseCanExecuteChanged();
             // ContinueWith runs whether the task succeeds, faults or is canceled, so the flag
-            // resets once it ends. The returned task is the continuation and completes normally
-            // even when the delegate's task faults.
+            // resets once it ends. The returned task ends as the delegate's task ended, after the
+            // reset.
             return toExecute(obj).ContinueWith(
-                _ =>
+                t =>
                 {
                     // Runs on the synchronization context captured at the call, so
                     // CanExecuteChanged reaches WPF on the UI thread. With no current context
@@ -135,7 +135,8 @@ namespace Ranorex.Mvvm.Commands
                     // ExecuteAsync from the UI thread.
                     isExecuting = false;
                     RaiseCanExecuteChanged();
-                },  TaskScheduler.FromCurrentSynchronizationContext());
+                    return t;
+                },  TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
         }
 
         /// <inheritdoc/>
