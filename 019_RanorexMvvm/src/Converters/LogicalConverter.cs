@@ -14,8 +14,10 @@ namespace Ranorex.Mvvm.Converters
 
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // The cast throws for null or non-bool values, which includes unset values during
-            // binding setup.
+            // Null or non-bool values, which includes unset values during binding setup,
+            // give an unset result instead of a cast.
+            if (values.Any(v => !(v is bool)))
+                return DependencyProperty.UnsetValue;
             var convValues = values.Select(v => (bool) v).ToList();
 
             switch (Operation)
