@@ -53,8 +53,8 @@ namespace Ranorex.Mvvm.Converters
             AddBiDirConverter<BinarySize, string>(bs => bs.ToString(), BinarySize.Parse);
             AddBiDirConverter<BinarySize, int>(bs => System.Convert.ToInt32(bs.Value), i => new BinarySize(i));
             AddBiDirConverter<BinarySize, long>(bs => bs.Value, l => new BinarySize(l));
-            // The double is truncated by the int cast, so 3.9 becomes a size of 3.
-            AddBiDirConverter<BinarySize, double>(bs => System.Convert.ToDouble(bs.Value), d => new BinarySize((int)d));
+            // The double is truncated by the long cast, so 3.9 becomes a size of 3.
+            AddBiDirConverter<BinarySize, double>(bs => System.Convert.ToDouble(bs.Value), d => new BinarySize((long)d));
             AddBiDirConverter<CIName, string>(cin => cin.Value, s => new CIName(s));
             AddBiDirConverter<CIString, string>(cis => cis.Value, s => new CIString(s));
             AddBiDirConverter<DirName, string>(dn => dn.Value, DirName.FromString);
