@@ -92,11 +92,16 @@ namespace Ranorex.Mvvm.ViewModels.Navigation
             }
             else
             {
+                var previousPageIndex = zeroBasedCurrentPageIndex;
                 SwitchPage(continueAction.Offset);
                 // Remembers the jump so that Back returns to the page it came from, e.g. offset 3
-                // from page 0 sets a back offset of -3. The back step is coerced too, so
-                // FinishWizard's large offset gives a back step to the first page.
-                goBackOffset = -continueAction.Offset;
+                // from page 0 sets a back offset of -3. The back step is the distance actually
+                // moved, so a clipped jump returns to the page it came from, and staying on the
+                // page keeps the earlier back step.
+                if (zeroBasedCurrentPageIndex != previousPageIndex)
+                {
+                    goBackOffset = previousPageIndex - zeroBasedCurrentPageIndex;
+                }
             }
         }
 
