@@ -13,12 +13,6 @@ namespace Ranorex.Core.Ipc
 	/// </summary>
 	public sealed class GdiPlusImageFormatter<T> : IMessagePackFormatter<T> where T : Image
 	{
-		/// <summary>
-		/// Images larger than this (on their longest side) are down-scaled before
-		/// PNG encoding.
-		/// </summary>
-		public const int MaxEncodedDimension = 1024;
-
 		/// <inheritdoc />
 		public void Serialize(ref MessagePackWriter writer, T value, MessagePackSerializerOptions options)
 		{
@@ -49,26 +43,8 @@ namespace Ranorex.Core.Ipc
 
 		private static byte[] EncodeToPng(Image image)
 		{
-			var maxDim = image.Width > image.Height ? image.Width : image.Height;
-			if (maxDim <= MaxEncodedDimension)
-			{
-				using var ms = new MemoryStream();
-				image.Save(ms, ImageFormat.Png);
-				return ms.ToArray();
-			}
-
-			// Draw into a new, smaller bitmap; the caller's image is never modified.
-			var scale = (double)MaxEncodedDimension / maxDim;
-			var w = Math.Max(1, (int)(image.Width * scale));
-			var h = Math.Max(1, (int)(image.Height * scale));
-			using var scaled = new Bitmap(w, h);
-			using (var g = Graphics.FromImage(scaled))
-			{
-				g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
-				g.DrawImage(image, 0, 0, w, h);
-			}
 			using var origMs = new MemoryStream();
-			scaled.Save(origMs, ImageFormat.Png);
+			image.Save(origMs, ImageFormat.Png);
 			return origMs.ToArray();
 		}
 	}
