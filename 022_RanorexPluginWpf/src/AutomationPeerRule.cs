@@ -36,7 +36,7 @@ namespace Ranorex.Plugin.Wpf
             // Several control types share a role. Document, Group and Pane all become Container.
             // Spinner maps to ProgressBar, SplitButton and Thumb map to Grip, and Header maps to
             // Row with HeaderItem as Cell.
-            switch (automationPeer.GetAutomationControlType())
+            switch (dependencyObject.Dispatcher.Invoke(() => automationPeer.GetAutomationControlType()))
             {
                 case AutomationControlType.Button:
                     return RanorexRole.Button;
@@ -113,7 +113,7 @@ namespace Ranorex.Plugin.Wpf
                 // A Custom control type carries no role of its own, so its supported patterns
                 // decide it.
                 case AutomationControlType.Custom:
-                    return GetCustomRool(automationPeer);
+                    return dependencyObject.Dispatcher.Invoke(() => GetCustomRool(automationPeer));
                 default:
                     return RanorexRole.Unknown;
             }

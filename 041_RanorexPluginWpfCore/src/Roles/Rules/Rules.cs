@@ -104,7 +104,7 @@ namespace Ranorex.Plugin.Wpf.Core.Roles.Rules
 
             // Several control types share a role: Document, Group and Pane all become Container,
             // and both Thumb and SplitButton become Grip.
-            switch (peer.GetAutomationControlType())
+            switch (dependencyObject.Dispatcher.Invoke(() => peer.GetAutomationControlType()))
             {
                 case AutomationControlType.Button:
                     return RanorexRole.Button;
@@ -179,7 +179,7 @@ namespace Ranorex.Plugin.Wpf.Core.Roles.Rules
                 case AutomationControlType.Window:
                     return RanorexRole.Form;
                 case AutomationControlType.Custom:
-                    return GetCustomRool(peer);
+                    return dependencyObject.Dispatcher.Invoke(() => GetCustomRool(peer));
                 default:
                     return RanorexRole.Unknown;
             }
