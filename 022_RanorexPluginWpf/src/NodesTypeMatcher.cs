@@ -108,12 +108,8 @@ namespace Ranorex.Plugin.Wpf
             // null], [P, null], [null] the order is (A,P,null), (A,null,null), (null,P,null),
             // (null,null,null), and the first one found in the rule set wins.
             return 
-                (from ct in rgCurrentLineage
-                select ct
-                    into curr
-                from pt in rgParentLineage
-                select pt
-                    into par
+                (from curr in rgCurrentLineage
+                from par in rgParentLineage
                 from at in rgApparentLineage
                 select new NodeDescription(curr, par, at)).ToArray();
         }
