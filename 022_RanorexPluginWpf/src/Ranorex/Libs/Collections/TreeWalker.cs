@@ -253,13 +253,13 @@ namespace Ranorex.Libs.Collections
                         {
                             // A child whose walk is exhausted adds nothing to the level, so
                             // subtrees of different depths merge correctly.
-                            var range = generators.Choose(walk => walk.NextOrDefault())
-                                                  .Cached()
-                                                  .ChooseMany(x => x.ToNullables());
+                            var levels = generators.Choose(walk => walk.NextOrDefault())
+                                                   .Cached();
+                            var range = levels.ChooseMany(x => x.ToNullables());
 
-                            // The loop ends after an empty level is yielded; that last empty
+                            // The loop ends once every child walk is exhausted; that last empty
                             // sequence adds nothing after flattening.
-                            hasNext = range.Any();
+                            hasNext = levels.Any();
                             yield return range;
                         }
                     }
