@@ -27,6 +27,7 @@ namespace Ranorex.Dex.Components.Domain
 		/// </summary>
 		readonly ThreadSafeSwitch isExecuting = new ThreadSafeSwitch();
 		readonly ISystemIO systemIO = BaseServices.SystemIO;
+		readonly object queueLock = new object();
 		private static readonly Logger logger = LogManager.GetCurrentClassLogger();
 
 		Opt<IRunnable> currentRunnable = Opt<IRunnable>.None;
@@ -84,7 +85,9 @@ namespace Ranorex.Dex.Components.Domain
 
 		void AddJobInternal(JobData job)
 		{
-			QueuedJobs.Enqueue(job);
+			lock (queueLock) {
+				QueuedJobs.Enqueue(job);
+			}
 			ExecuteNextJobAsync();
 		}
 
@@ -136,10 +139,12 @@ namespace Ranorex.Dex.Components.Domain
 		{
 			// Queue has no remove operation, so the queue is rebuilt without the job, keeping the
 			// order of the others.
-			var x = new List<JobData>(QueuedJobs.ToList());
+			lock (queueLock) {
+				var x = new List<JobData>(QueuedJobs.ToList());
 
-			if (x.RemoveAll(a => a.Id == job.Id) > 0) {
-				QueuedJobs = new Queue<JobData>(x);
+				if (x.RemoveAll(a => a.Id == job.Id) > 0) {
+					QueuedJobs = new Queue<JobData>(x);
+				}
 			}
 		}
 
@@ -152,18 +157,21 @@ namespace Ranorex.Dex.Components.Domain
 
 		void ExecuteNextJobAsync()
 		{
-			// keeps method async returing, but creating only 1 new task at a time per agent
-			if (QueuedJobs.Count == 0) {
-				return;
-			}
+			JobData job;
+			lock (queueLock) {
+				// keeps method async returing, but creating only 1 new task at a time per agent
+				if (QueuedJobs.Count == 0) {
+					return;
+				}
 
-			// If a job is already running, this returns and the job stays queued; the finally
-			// block of ExecuteJob picks it up later.
-			if (isExecuting.TestAndSet()) {
-				return;
-			}
+				// If a job is already running, this returns and the job stays queued; the finally
+				// block of ExecuteJob picks it up later.
+				if (isExecuting.TestAndSet()) {
+					return;
+				}
 
-			var job = QueuedJobs.Dequeue();
+				job = QueuedJobs.Dequeue();
+			}
 
 			// Jobs that are no longer pending (for example canceled) are dropped here, and the
 			// flag is released so the next call can start another.
