@@ -48,8 +48,11 @@ namespace Ranorex.Dex.Components.Domain {
                     var nextActivity = activity.Cast<IRemoteLogEntry>();
                     OnNewEntries.Invoke(nextActivity.OrderBy(r => r.Timestamp).ToList());
                 }
-                if (jobs.Any(j => j.State == JobState.Executing)) {
-                    var target = jobs.FirstOrDefault(j => j.State == JobState.Executing);
+                JobData target;
+                lock (jobs) {
+                    target = jobs.FirstOrDefault(j => j.State == JobState.Executing);
+                }
+                if (target != null) {
                     var response = await api.GetStatusAsync(target);
                     // A null status skips this round; finally still restarts polling.
                     if (response == null) {

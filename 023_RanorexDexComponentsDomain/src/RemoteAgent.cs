@@ -137,10 +137,16 @@ namespace Ranorex.Dex.Components.Domain
 
         async Task UpdateJobData()
         {
-            // While the fetch is awaited the shared list stays empty, and a failed fetch leaves it
-            // empty.
-            jobs.Clear();
-            jobs.AddRange(await agentApi.GetJobsAsync(MaxJobAge));
+            // The shared list keeps its previous jobs while the fetch is awaited, and a failed
+            // fetch (an empty fallback with the API in error state) keeps them as they are.
+            var fetched = await agentApi.GetJobsAsync(MaxJobAge);
+            if (fetched == null || !fetched.Any() && agentApi.InErrorState)
+                return;
+            var fetchedList = fetched.ToList();
+            lock (jobs) {
+                jobs.Clear();
+                jobs.AddRange(fetchedList);
+            }
         }
 
         private void OnNewEntires(IList<IRemoteLogEntry> e)

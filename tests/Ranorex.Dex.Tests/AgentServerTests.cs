@@ -70,6 +70,30 @@ namespace Ranorex.Dex.Tests
             Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
         }
 
+        [Fact]
+        public async Task RemoteAgent_KeepsItsJobs_WhenTheAgentStopsAnswering()
+        {
+            await StartAgentAsync();
+            var factory = new RemoteAgentFactory();
+            var posted = await CreateClient().AssignNewJobAsync(new JobData
+            {
+                DisplayName = "Suite",
+                TestExecutionArguments = "Suite.exe",
+            });
+
+            using (var remote = await factory.CreateAgentAsync(factory.CreateAgentApi(CreateClient())))
+            {
+                Assert.Contains(remote.Jobs, j => j.Id == posted.Id);
+
+                agent.Dispose();
+                agent = null;
+                await remote.UpdateAsync();
+
+                Assert.True(remote.ErrorState.InErrorState);
+                Assert.Contains(remote.Jobs, j => j.Id == posted.Id);
+            }
+        }
+
         private async Task StartAgentAsync()
         {
             var container = new ServiceContainer();
