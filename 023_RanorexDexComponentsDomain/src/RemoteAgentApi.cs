@@ -133,8 +133,8 @@ namespace Ranorex.Dex.Components.Domain
             // again.
             CanBeReseted = !(error is VersionIncompatibleException);
             InErrorState = true;
-            // Errors only grow and are never cleared here; LastError reports the first one added,
-            // not the latest.
+            // Errors holds only the most recent error, which LastError reports.
+            Errors.Clear();
             Errors.Add(error);
             OnError(error);
         }
