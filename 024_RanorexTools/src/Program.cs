@@ -46,8 +46,8 @@ namespace Ranorex.Tools
                     try
                     {
                         // Delete first because File.Copy without overwrite throws if the temp file
-                        // already exists. If either call fails, myPath still equals resultPath and
-                        // the merge runs on the original file.
+                        // already exists. If either call fails, the error goes to the outer handler
+                        // and no merge runs.
                         File.Delete (myTempPath);
                         File.Copy (myPath, myTempPath);
 
@@ -55,6 +55,7 @@ namespace Ranorex.Tools
                     }
                     catch
                     {
+                        throw;
                     }
                 }
 
