@@ -381,9 +381,9 @@ namespace Ranorex.Plugin
                 if (name == "selectiontext")
                     return null;
                 if (name == "backgroundcolor")
-                    return (AccessibleRole == AccessibleRole.StaticText) ? Name : null;
+                    return null;
                 if (name == "textcolor")
-                    return (AccessibleRole == AccessibleRole.StaticText) ? Name : null;
+                    return null;
             }
             else if (element.Role == Role.TitleBar)
             {
@@ -894,7 +894,7 @@ namespace Ranorex.Plugin
                 }
                 catch (Exception ex)
                 {
-                    HandleException(ex);
+                    HandleException(ex, false);
                 }
 
                 return value;
