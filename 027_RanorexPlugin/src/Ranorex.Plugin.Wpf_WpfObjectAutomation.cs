@@ -163,10 +163,10 @@ namespace Ranorex.Plugin
 		
 		  public Res<Unit, WpfError> SetPropertyValue(string name, object value)
 		{
-			WpfPropertyDescription description;
-			if (localProperties.TryGetValue(name, out description))
+			WpfPropertyDescription? description = TryGetPropertyDescription(name);
+			if (description.HasValue)
 			{
-				switch (description.PropertyType)
+				switch (description.Value.PropertyType)
 				{
 					case WpfPropertyType.InstanceProperty:
 						return SetInstancePropertyValue(name, value);
