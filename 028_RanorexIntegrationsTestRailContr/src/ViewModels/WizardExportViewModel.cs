@@ -118,9 +118,8 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
             if (studioProjsInSync.Any() && syncData.TestRailProject != null)
             {
                 // When the solution is already linked, the list narrows to the linked project
-                // only. If that project is not among the infos, FirstOrDefault yields null and the
-                // list holds a single null entry.
-                testRailProjectInfos = testRailProjectInfos.FirstOrDefault(trpi => trpi.Id == syncData.TestRailProject.Id).ToEnumerable();
+                // only. If that project is not among the infos, the list is empty.
+                testRailProjectInfos = testRailProjectInfos.Where(trpi => trpi.Id == syncData.TestRailProject.Id).Take(1).ToList();
             }
 
             // Passing whether a link exists decides if the "new project" entry is offered; a
@@ -291,10 +290,14 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
                     var selectedIds = selectedTrSuites.Select(x => x.Id);
 
                     // Suites are matched by name, because tree suite ids are the suite names, so
-                    // two suites sharing a name are both exported. This narrows RxProjects on the
-                    // loaded solution object itself, not on a copy.
-                    rxSelectedStudioSolution.RxProjects = rxSelectedStudioSolution.RxProjects.Where(
-                        p => p.TestSuites.Any(ts => selectedIds.Contains(ts.Name)));
+                    // two suites sharing a name are both exported. This narrows RxProjects on a
+                    // copy, so the loaded solution object is left untouched.
+                    rxSelectedStudioSolution = new RxSolution
+                    {
+                        Name = rxSelectedStudioSolution.Name,
+                        RxProjects = rxSelectedStudioSolution.RxProjects.Where(
+                            p => p.TestSuites.Any(ts => selectedIds.Contains(ts.Name))).ToList()
+                    };
 
                     suiteToExport = suiteToExport.Where(s => selectedIds.Contains(s.Name)).ToList();
                 }
