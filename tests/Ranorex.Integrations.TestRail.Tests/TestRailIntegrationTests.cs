@@ -54,6 +54,8 @@ namespace Ranorex.Integrations.TestRail.Tests
         {
             server = new Server(User, Password).Start();
             Store.Destroy();
+            // no server URL stored by an earlier test's sign-in: the wizard's sign-in form starts empty
+            Libs.Services.Locator.GetInstance<IPropertyService>().Set("TestRail.ServerUrl", string.Empty);
         }
 
         public void Dispose()
@@ -216,6 +218,40 @@ namespace Ranorex.Integrations.TestRail.Tests
                 var sectionNode = Assert.Single(suiteNode.Children);
                 Assert.Equal("Cart", sectionNode.Name);
                 Assert.Equal("Checkout", Assert.Single(sectionNode.Children).Name);
+            });
+        }
+
+        [Fact]
+        public void SynchronizationWizard_AFailedImportLeavesNextAndBackOn()
+        {
+            var api = TestRailApiWrapper.Create(server.BaseUri, User, Secure(Password));
+            var project = api.AddProjectAsync(new Project { Name = "Shop", Suite_mode = 3 }).Result;
+            api.AddSuiteAsync(new TestRailProjectId(project.Id.Value), new Suite { Name = "Smoke" }).Wait();
+            studio.Solution = null;
+            UiThread.Run(async () =>
+            {
+                var wizard = new SynchronizationWizardViewModel(
+                    Libs.Services.Locator.GetInstance<ISynchronizationLogicFactory>(),
+                    Libs.Services.Locator.GetInstance<ICredentialsService>(),
+                    Libs.Services.Locator.GetInstance<ITestRailUrlHistory>(),
+                    new TelemetryService(RxTelemetry.Client));
+                await wizard.MoveNextCommand.ExecuteAsync();
+                await SignIn((WizardConnectViewModel)wizard.CurrentPage, Password);
+                await wizard.MoveNextCommand.ExecuteAsync();
+                ((WizardDataReferenceViewModel)wizard.CurrentPage).ImportSelected = true;
+                await wizard.MoveNextCommand.ExecuteAsync();
+                var import = Assert.IsType<WizardImportViewModel>(wizard.CurrentPage);
+                for (var i = 0; i < 100 && import.TreeViewModel == null; i++)
+                {
+                    await Task.Delay(50);
+                }
+
+                // no solution is open in the studio, so the import fails with an error on the page
+                await wizard.MoveNextCommand.ExecuteAsync();
+                Assert.True(import.ErrorViewModel.HasError);
+                Assert.Same(import, wizard.CurrentPage);
+                Assert.True(wizard.MovePreviousCommand.CanExecute(null));
+                Assert.True(wizard.MoveNextCommand.CanExecute(null));
             });
         }
 

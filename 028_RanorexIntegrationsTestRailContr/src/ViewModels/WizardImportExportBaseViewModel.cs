@@ -259,10 +259,11 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
             }
             catch (HttpRequestException ex)
             {
-                // HTTP and unknown errors leave Status as it was, which is still Operating, so
-                // navigation stays disabled.
+                // HTTP and unknown errors also reset Status to Ready so the user can retry or
+                // navigate.
                 SynchronizationWizardErrorHelper.ShowHttpError(ErrorViewModel, ex);
                 OnPropertyChanged(nameof(ErrorViewModel));
+                Status = TestRailOperationStatus.Ready;
             }
             catch (Exception ex)
             {
@@ -272,6 +273,7 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
                 // Only unexpected exceptions are logged; the known client and HTTP errors are only
                 // shown.
                 logger.Error("Exception caught during Import/Export: " + ex);
+                Status = TestRailOperationStatus.Ready;
             }
         }
 
@@ -279,8 +281,8 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
         {
             try
             {
-                // On any exception the indicator is not turned off again, because the reset sits
-                // inside the try block.
+                // The indicator is also turned off in the finally block, so it is cleared on any
+                // exception.
                 SetActivityIndicator(true);
                 await LoadExistingTestRailSuites().ConfigureAwait(true);
                 SetActivityIndicator(false);
@@ -308,6 +310,10 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
                 OnPropertyChanged(nameof(ErrorViewModel));
 
                 logger.Error("Exception caught during fetching: " + ex);
+            }
+            finally
+            {
+                SetActivityIndicator(false);
             }
         }
 
