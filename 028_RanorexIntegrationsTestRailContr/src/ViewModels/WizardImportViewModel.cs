@@ -153,10 +153,16 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
                 Task.Run(async () =>
                 {
                     SetActivityIndicator(true);
-                    await FetchSelectedProjectData();
-                    UpdateImportExportDataInformation();
-                    SetActivityIndicator(false);
-                }).ContinueWith(task => { OnPropertyChanged(nameof(IsMoveNextValid)); }, TaskScheduler.FromCurrentSynchronizationContext());
+                    try
+                    {
+                        await FetchSelectedProjectData();
+                        UpdateImportExportDataInformation();
+                    }
+                    finally
+                    {
+                        SetActivityIndicator(false);
+                    }
+                }).ContinueWith(task => { _ = task.Exception; OnPropertyChanged(nameof(IsMoveNextValid)); }, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
 
@@ -166,9 +172,14 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
         /// </summary>
         private async Task FetchSelectedProjectData()
         {
+            var project = selectedProject;
             var syncData = syncDataStore.Load();
             var selectedTestRailProjInfo = GetSelectedTestRailProjInfo();
             var testRailProject = await testRailDataAccess.GetProjectAsync(selectedTestRailProjInfo);
+            if (!ReferenceEquals(project, selectedProject))
+            {
+                return;
+            }
             // Import uses this object, not the tree, so it must match the project that is selected
             // when the user moves on.
             selectedTestRailProjectFromBackend = testRailProject;
@@ -190,7 +201,7 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
 
             // Writes the field, not the property, so no property change is raised for this
             // assignment; the tree is rebuilt explicitly right after.
-            selectedProject.Children = children;
+            project.Children = children;
             UpdateTreeView();
         }
 
