@@ -115,7 +115,7 @@ namespace Ranorex.Dex.Components.TestExecution.Steps
 
 		private static bool ContainsEqualMinor(System.Collections.Generic.List<Version> installedVersions, Version v)
 		{
-			return installedVersions.Any(i => i.Major == v.Major && i.Minor >= v.Minor && !(i.Build < v.Build));
+			return installedVersions.Any(i => i.Major == v.Major && (i.Minor > v.Minor || i.Minor == v.Minor && i.Build >= v.Build));
 		}
 
 		private static string GetRuntimeErrorMessage(Version fileVersion, System.Collections.Generic.List<Version> installedVersions)
