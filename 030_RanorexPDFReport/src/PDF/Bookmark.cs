@@ -119,7 +119,7 @@ namespace Ranorex.PDFReport.PDF
             Random rnd = new Random();
             DateTime timestamp = DateTime.Now;
 
-            if (hyperlinkNames.Contains(hyperlink))
+            while (hyperlinkNames.Contains(hyperlink))
             {
                 hyperlink = hyperlink + rnd.Next().ToString() + timestamp.ToString("dMMMyyyyHH:mm:ss.fff");
             }
