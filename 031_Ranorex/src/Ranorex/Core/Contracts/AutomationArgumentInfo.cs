@@ -28,12 +28,12 @@ namespace Ranorex.Core.Contracts
 
         public static AutomationArgumentInfo From(object arg)
         {
-            return new AutomationArgumentInfo(string.Empty, arg.GetType().Name, arg);
+            return new AutomationArgumentInfo(string.Empty, arg?.GetType().Name ?? string.Empty, arg);
         }
 
         public static AutomationArgumentInfo[] From(object[] args)
         {
-            return args.Select(a => new AutomationArgumentInfo(string.Empty, a.GetType().Name, a)).ToArray();
+            return args.Select(a => new AutomationArgumentInfo(string.Empty, a?.GetType().Name ?? string.Empty, a)).ToArray();
         }
 
         public override bool Equals(object obj)
