@@ -88,7 +88,7 @@ namespace Ranorex.Plugin.WinForms.Core.Automation.CustomControls.Mescius.FpSprea
                 case nameof(SetActiveCell):
                     return SetActiveCell(control, x == null ? (MethodArgs)methodArgs : x.ToObject<MethodArgs>());
                 case nameof(SetCellValue):
-                    return SetCellValue(control, methodArgs as SetCellValueMethodArgs);
+                    return SetCellValue(control, x == null ? (SetCellValueMethodArgs)methodArgs : x.ToObject<SetCellValueMethodArgs>());
                 // Unknown method names yield null.
                 default:
                     return null;
@@ -289,7 +289,7 @@ namespace Ranorex.Plugin.WinForms.Core.Automation.CustomControls.Mescius.FpSprea
                                                                     // staying null; any other name uses SetValue with
                                                                     // the raw value. The result is whatever the invoked
                                                                     // method returns, or null on failure.
-                                                                    return methodArgs.Name.Equals("text", StringComparison.InvariantCultureIgnoreCase) ? CommonHelpers.InvokeMethod(activeSheet, "SetText", new object[] { methodArgs.RowIndex, methodArgs.ColumnIndex, methodArgs.Name, methodArgs.Value?.ToString() }, bindingFlagsInstancePublicNonPublic) : CommonHelpers.InvokeMethod(activeSheet, "SetValue", new object[] { methodArgs.RowIndex, methodArgs.ColumnIndex, methodArgs.Name, methodArgs.Value }, bindingFlagsInstancePublicNonPublic);
+                                                                    return methodArgs.Name.Equals("text", StringComparison.InvariantCultureIgnoreCase) ? CommonHelpers.InvokeMethod(activeSheet, "SetText", new object[] { methodArgs.RowIndex, methodArgs.ColumnIndex, methodArgs.Value?.ToString() }, bindingFlagsInstancePublicNonPublic) : CommonHelpers.InvokeMethod(activeSheet, "SetValue", new object[] { methodArgs.RowIndex, methodArgs.ColumnIndex, methodArgs.Value }, bindingFlagsInstancePublicNonPublic);
                                                                 }
                                                                 catch (Exception)
                                                                 {
