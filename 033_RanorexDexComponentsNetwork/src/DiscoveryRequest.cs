@@ -44,6 +44,10 @@ namespace Ranorex.Dex.Components.Network
 
         public async Task DiscoverAgentsAsync(TimeSpan discoverTime)
         {
+            PeerDiscovery.PeerDiscoveredHandler peerHandler = (shortGuid, endPoints) =>
+            {
+                HandleValidEndpoints(endPoints[ConnectionType.UDP]);
+            };
             try
             {
                 discoveryRunning = true;
@@ -52,10 +56,7 @@ namespace Ranorex.Dex.Components.Network
                 DefaultDiscoverTimeMS = (int)discoverTime.TotalMilliseconds;
                 DefaultIPDiscoveryMethod = DiscoveryMethod.UDPBroadcast;
                 EnableDiscoverable(DiscoveryMethod.UDPBroadcast);
-                OnPeerDiscovered += (shortGuid, endPoints) =>
-                {
-                    HandleValidEndpoints(endPoints[ConnectionType.UDP]);
-                };
+                OnPeerDiscovered += peerHandler;
                 await Task.Run(() =>
                 {
                     DiscoverPeers(DiscoveryMethod.UDPBroadcast, 1);
@@ -78,16 +79,18 @@ namespace Ranorex.Dex.Components.Network
                     stream.ThreadSafeStream.Dispose(true);
                 });
                 await Task.Delay(discoverTime);
-                DisableDiscoverable(DiscoveryMethod.UDPBroadcast);
-                NetworkComms.CloseAllConnections(ConnectionType.UDP);
                 return;
             }
-            catch
+            catch (Exception e)
             {
+                Console.WriteLine(e.Message);
                 return;
             }
             finally
             {
+                OnPeerDiscovered -= peerHandler;
+                DisableDiscoverable(DiscoveryMethod.UDPBroadcast);
+                NetworkComms.CloseAllConnections(ConnectionType.UDP);
                 discoveryRunning = false;
             }
         }
