@@ -119,19 +119,25 @@ namespace Ranorex.Dex.Components.Network.Internal
 
             public List<string> MoveToStorage()
             {
-                var tempName = AbsoluteFilePath.FromString(FileData.Select(fd => fd.LocalFileName).First());
-                lock (moveLock)
+                var result = new List<string>();
+                foreach (var fd in FileData)
                 {
-                    if (!io.File.Exists(file))
+                    var tempName = AbsoluteFilePath.FromString(fd.LocalFileName);
+                    var target = storageLocation/FileName.FromString(fd.Headers.ContentDisposition.FileName.Replace("\"", string.Empty));
+                    lock (moveLock)
                     {
-                        io.File.Move(tempName, file);
+                        if (!io.File.Exists(target))
+                        {
+                            io.File.Move(tempName, target);
+                        }
+                        else
+                        {
+                            io.File.Delete(tempName);
+                        }
                     }
-                    else
-                    {
-                        io.File.Delete(tempName);
-                    }
+                    result.Add(target.Value);
                 }
-                return new List<string> {file.Value};
+                return result;
             }
         
         }
