@@ -516,6 +516,10 @@ namespace Ranorex.Dex.Components.Network
 						var data = BuildPeerDiscoveryResponse(remoteEp);
 						discoveryListener.Send(data, data.Length, remoteEp);
 					}
+					catch (SocketException e) when (e.SocketErrorCode == SocketError.ConnectionReset)
+					{
+						continue; // a requester went away; keep listening
+					}
 					catch (SocketException)
 					{
 						break; // socket closed → shutdown
