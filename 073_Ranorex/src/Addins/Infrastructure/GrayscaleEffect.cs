@@ -1,5 +1,4 @@
 using System;
-using Drawing = System.Drawing;
 using Windows = System.Windows;
 using Media = System.Windows.Media;
 
@@ -41,9 +40,9 @@ namespace Ranorex.Addins.Infrastructure
 
         #region properties
 
-        public Drawing.Brush Input
+        public Media.Brush Input
         {
-            get { return (Drawing.Brush)GetValue(InputProperty); }
+            get { return (Media.Brush)GetValue(InputProperty); }
             set { SetValue(InputProperty, value); }
         }
 

@@ -25,9 +25,9 @@ namespace Ranorex.Dex.Client.Api.Controls.Wpf.Effects
             UpdateShaderValue(BrightnessProperty);
         }
 
-        public System.Drawing.Brush Input
+        public Brush Input
         {
-            get { return (System.Drawing.Brush)GetValue(InputProperty);  }
+            get { return (Brush)GetValue(InputProperty);  }
             set { SetValue(InputProperty, value); }
         }
 
