@@ -138,9 +138,9 @@ namespace Ranorex.Plugin.CustomControls.Mescius.FpSpread
         if (IsCellCheckbox)
         {
           var value = GetCellValue();
-          // The cast assumes the remote value is a bool; GetCellValue returns an empty string on
-          // failure, which this cast cannot handle.
-          SetCellValue(value.ToString(), !(bool)value);
+          // GetCellValue returns an empty string on failure; anything but true counts as
+          // unchecked.
+          SetCellValue("value", !(value is true));
         }
       }
 

@@ -186,7 +186,7 @@ public class WinFormsGcMultiRowCellItemFlavorElement(
             if (IsCellCheckbox)
             {
                 var nextValue = GetCellValue();
-                SetCellValue(nextValue.ToString(), !(bool)nextValue);
+                SetCellValue("value", !(nextValue is true));
             }
 
             return SelectCell();
@@ -299,7 +299,7 @@ public class WinFormsGcMultiRowCellItemFlavorElement(
 
     private void SetCellValue(string name, object value)
     {
-        object[] dataObject = [..BuildDataObject(),..name, value];
+        object[] dataObject = [..BuildDataObject(), name, value];
 
         wfe.InvokeRemotely(RemotelyInvokedMethods.GcMultiRow.SetCellValue, dataObject);
     }
