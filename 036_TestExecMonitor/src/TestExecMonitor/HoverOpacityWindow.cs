@@ -52,6 +52,11 @@ namespace TestExecMonitor
         private void Mouse_SetOpacityOnHover(object sender, EventArgs eventArgs)
         {
             var mousePos = new Point(System.Windows.Forms.Cursor.Position.X, System.Windows.Forms.Cursor.Position.Y);
+            var source = PresentationSource.FromVisual(this);
+            if (source?.CompositionTarget != null)
+            {
+                mousePos = source.CompositionTarget.TransformFromDevice.Transform(mousePos);
+            }
 
             double windowOpacity = ViewModel?.UserSettings?.ProgressOpacity ?? fullyVisible;
             if (CurrentArea().Contains(mousePos))
