@@ -16,7 +16,7 @@ namespace Infralution.Licensing
                     return form;
 
                 // WPF
-                if (System.Windows.Application.Current.Windows.Cast<Window>().SingleOrDefault(w => w.IsActive) is { } window)
+                if (System.Windows.Application.Current?.Windows.Cast<Window>().SingleOrDefault(w => w.IsActive) is { } window)
                     return new WpfWin32Window(window);
 
                 return null;
