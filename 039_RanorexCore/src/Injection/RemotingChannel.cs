@@ -47,7 +47,7 @@ namespace Ranorex.Core.Injection
 			if (channel == null)
 			{
 				var identity =
-					(NTAccount)new SecurityIdentifier(WellKnownSidType.WorldSid, null).Translate(typeof(NTAccount));
+					(NTAccount)WindowsIdentity.GetCurrent().User.Translate(typeof(NTAccount));
 
 				var properties = new Dictionary<string, object>
 				{
