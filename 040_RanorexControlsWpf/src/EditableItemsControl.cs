@@ -73,6 +73,8 @@ namespace Ranorex.Controls.Wpf
         private const string ModeEdit = "Edit";
         private const string ModeAdd = "Add";
 
+        private bool templateApplied;
+
         public static readonly DependencyProperty CommandAddItemProperty =
             DependencyProperty.Register(
                 nameof(CommandAddItem),
@@ -223,6 +225,7 @@ namespace Ranorex.Controls.Wpf
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
+            templateApplied = true;
             // Rebuilds when the template is applied, because a value bound to ItemsSource does not
             // pass through the CLR setter, which also rebuilds.
             UpdateInternalItemsSource();
@@ -254,6 +257,10 @@ namespace Ranorex.Controls.Wpf
             {
                 source.CollectionChanged += control.HandleCollectionChanged;
             }
+            if (control.templateApplied)
+            {
+                control.UpdateInternalItemsSource();
+            }
         }
 
         private void HandleCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -267,8 +274,11 @@ namespace Ranorex.Controls.Wpf
         /// </summary>
         private void UpdateInternalItemsSource()
         {
-            var newCollection = new ObservableCollection<object>(this.ItemsSource.Cast<object>().Select(CreateItemWithMode));
-            newCollection.Add(CreateAddItemPlaceholder());
+            var newCollection = new ObservableCollection<object>((this.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>()).Select(CreateItemWithMode));
+            if (this.ItemsSource != null || this.NewItemActivator != null)
+            {
+                newCollection.Add(CreateAddItemPlaceholder());
+            }
 
             this.InternalItemsSource = newCollection;
 
@@ -279,7 +289,7 @@ namespace Ranorex.Controls.Wpf
         {            
             // The overlay replaces the list only when an overlay template exists, the source is
             // empty and the placeholder is not being edited; exactly one of the two is visible.
-            var hasItems = !(this.EmptyOverlayTemplate != null && !this.ItemsSource.Cast<object>().Any() && !this.IsInAddingMode);
+            var hasItems = !(this.EmptyOverlayTemplate != null && !(this.ItemsSource?.Cast<object>().Any() ?? false) && !this.IsInAddingMode);
 
             this.ListVisibility = hasItems ? Visibility.Visible : Visibility.Hidden;
             this.OverlayVisibility = hasItems ? Visibility.Hidden : Visibility.Visible;
@@ -343,7 +353,7 @@ namespace Ranorex.Controls.Wpf
                 this.owner = owner;
                 this.Item = item;
                 this.CommandEnterEdit = new DelegateCommand(m => this.Mode = ModeEdit);
-                this.CommandExitEdit = new DelegateCommand(m => this.Mode = ModeAdd);
+                this.CommandExitEdit = new DelegateCommand(m => this.Mode = ReferenceEquals(this.owner.InternalItemsSource.LastOrDefault(), this) ? ModeAdd : ModeDisplay);
                 this.CommandAddItem = new DelegateCommand(this.AddItem, this.CanAddItem);
                 this.CommandDeleteItem = new DelegateCommand(this.DeleteItem, this.CanDeleteItem);
             }
