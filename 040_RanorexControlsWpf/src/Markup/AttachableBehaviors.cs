@@ -62,13 +62,17 @@ namespace Ranorex.Controls.Wpf.Markup
                         RoutedEvent = UIElement.MouseWheelEvent,
                         Source = sender,
                     };
-                    (((Control)sender).Parent as UIElement).RaiseEvent(eventArg);
+                    ((sender as FrameworkElement)?.Parent as UIElement)?.RaiseEvent(eventArg);
                 }
             }
 
             // Only UIElements get the handler.
             if (d is UIElement ue)
-                ue.PreviewMouseWheel += HandleUIElementPreviewMouseDown;
+            {
+                ue.PreviewMouseWheel -= HandleUIElementPreviewMouseDown;
+                if ((bool)e.NewValue)
+                    ue.PreviewMouseWheel += HandleUIElementPreviewMouseDown;
+            }
         }
     }
 }
