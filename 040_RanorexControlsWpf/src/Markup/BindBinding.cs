@@ -122,6 +122,10 @@ namespace Ranorex.Controls.Wpf.Markup
             // Without a DependencyObject target there is nothing to bind, so no value is provided.
             if (targetObject == null)
             {
+                // Inside a template the target is a shared placeholder; the extension itself is
+                // returned so it is evaluated again for each template instance.
+                if (target?.TargetObject != null && target.TargetObject.GetType().FullName == "System.Windows.SharedDp")
+                    return this;
                 return null;
             }
 
@@ -160,10 +164,8 @@ namespace Ranorex.Controls.Wpf.Markup
             if (Source != null)
                 binding.Source = Source;
 
-            // The binding is attached to the target directly, and the value it currently yields is
-            // returned as the property value.
-            BindingOperations.SetBinding(targetObject, targetProperty, binding);
-            return targetObject.GetValue(targetProperty);
+            // The binding provides the expression that is applied to the target property.
+            return binding.ProvideValue(serviceProvider);
         }
         #endregion
     }
