@@ -20,8 +20,7 @@ namespace Ranorex.Controls.Dialogs
 		/// </summary>
 		public static ImageSource ConvertToImageSource(Bitmap bmp)
 		{
-			return Imaging.CreateBitmapSourceFromHBitmap(bmp.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty,
-                BitmapSizeOptions.FromWidthAndHeight(bmp.Width, bmp.Height));
+			return Ranorex.Controls.Wpf.Util.BitmapExtension.ConvertToImageSource(bmp);
 		}
 
 		private readonly DontShowAgainViewModel vm;
