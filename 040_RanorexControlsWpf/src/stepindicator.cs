@@ -113,6 +113,7 @@ namespace Ranorex.Controls.Wpf
         protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
         {
             base.OnItemsChanged(e);
+            CoerceValue(ProgressProperty);
             UpdateTitles();
         }
 
