@@ -228,10 +228,7 @@ namespace Ranorex.Plugin.Wpf
 		/// <exception cref="System.ArgumentNullException">depo is <c>null</c>.</exception>
 		public Dictionary<string, DependencyProperty> GetPropertiesOfInstance(DependencyObject depo)
 		{
-			// Adds the local properties straight into the cached per-type dictionary, so they
-			// become visible to every later lookup on that type; a type lookup is never a fresh
-			// copy here.
-			Dictionary<string, DependencyProperty> retVal = GetPropertiesOfType(depo.GetType());
+			Dictionary<string, DependencyProperty> retVal = new Dictionary<string, DependencyProperty>(GetPropertiesOfType(depo.GetType()));
 			foreach (var prop in GetLocalProperties(depo))
 			{
 				// Type-level properties win over local ones of the same name.

@@ -147,7 +147,7 @@ namespace Ranorex.Plugin.Wpf.Core.Tools.Cool
         /// <returns>All readable properties of <paramref name="depo"/>.</returns>
         public Dictionary<string, DependencyProperty> GetPropertiesOfInstance(DependencyObject depo)
         {
-            var properties = this.GetPropertiesOfType(depo.GetType());
+            var properties = new Dictionary<string, DependencyProperty>(this.GetPropertiesOfType(depo.GetType()), StringComparer.InvariantCultureIgnoreCase);
 
             foreach (var localValue in this.GetLocalProperties(depo))
             {
