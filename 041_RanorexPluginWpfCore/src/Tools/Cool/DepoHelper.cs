@@ -113,9 +113,15 @@ namespace Ranorex.Plugin.Wpf.Core.Tools.Cool
         }
       }
 
-      return WpfResult.From(XamlWriter.Save(prop == null
-                                              ? pi.GetValue(depo, null)
-                                              : depo.GetValue(prop)));
+      var value = prop == null
+                    ? pi.GetValue(depo, null)
+                    : depo.GetValue(prop);
+      if (value == null)
+      {
+        return WpfResult.From((string)null);
+      }
+
+      return WpfResult.From(XamlWriter.Save(value));
     }
 
     public Contracts.Res<Contracts.Unit, WpfError> SetXaml(DependencyObject depo, string propertyName, string xamlText)
