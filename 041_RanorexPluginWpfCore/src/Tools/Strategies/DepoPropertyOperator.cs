@@ -122,8 +122,25 @@ namespace Ranorex.Plugin.Wpf.Core.Tools.Strategies
             if (!alternatives.Any())
                 return WpfResult.ErrorFrom<Unit>(WpfErrorCase.UnknownProperty, name);
 
+            var first = alternatives.FirstOrDefault();
             var v = AttributeTranslator.TranslateValueTo(value);
-            return dh.SetDependencyPropertyValue(depo, alternatives.FirstOrDefault().Name, v);
+            switch (first.Type)
+            {
+                case WpfPropertyType.DependencyProperty:
+                    return dh.SetDependencyPropertyValue(depo, first.Name, v);
+                case WpfPropertyType.InstanceProperty:
+                    return SetInstancePropertyValue(depo, first.Name, v);
+                case WpfPropertyType.XamlProperty:
+                    return SetXaml(depo, first.Name, v?.ToString());
+                case WpfPropertyType.SyntheticProperty:
+                    // A synthetic alternative of the same name (IsHeader) is computed only and
+                    // would recurse forever.
+                    return string.Equals(first.Name, name, StringComparison.OrdinalIgnoreCase)
+                        ? WpfResult.ErrorFrom<Unit>(WpfErrorCase.UnknownProperty, name)
+                        : SetSyntheticPropertyValue(depo, first.Name, value);
+                default:
+                    throw new ArgumentException("Invalid enum value.");
+            }
         }
 
         public Res<string, WpfError> GetXaml(DependencyObjectHandle depo, string name)
