@@ -36,8 +36,10 @@ return null;
 }
 var scrollViewer = (ScrollViewer) scrollViewerSw;
 // Maps the value onto the viewer's scrollable extent, e.g. Min 0, Max 200, value 50 with
-// ScrollableHeight 400 gives offset 100. Min equal to Max divides by zero.
-var percent = (value - asScrollBar.Minimum) / (asScrollBar.Maximum - asScrollBar.Minimum);
+// ScrollableHeight 400 gives offset 100. Min equal to Max gives offset 0.
+var percent = asScrollBar.Maximum > asScrollBar.Minimum
+? (value - asScrollBar.Minimum) / (asScrollBar.Maximum - asScrollBar.Minimum)
+: 0;
 var verticalOffset = (asScrollBar.Orientation == Orientation.Horizontal ?
 scrollViewer.ScrollableWidth : scrollViewer.ScrollableHeight) * percent;
 if (asScrollBar.Orientation == Orientation.Horizontal)

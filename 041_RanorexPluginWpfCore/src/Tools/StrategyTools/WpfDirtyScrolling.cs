@@ -36,7 +36,9 @@ namespace Ranorex.Plugin.Wpf.Core.Tools.StrategyTools
 			var viewer = (ScrollViewer)result;
 			// Example: Minimum 0, Maximum 200 and value 50 give percent 0.25. With a
 			// ScrollableHeight of 800 the vertical offset becomes 200.
-			var percent = (value - scrollBar.Minimum) / (scrollBar.Maximum - scrollBar.Minimum);
+			var percent = scrollBar.Maximum > scrollBar.Minimum
+				? (value - scrollBar.Minimum) / (scrollBar.Maximum - scrollBar.Minimum)
+				: 0;
 			var scrollDistance = (scrollBar.Orientation == Orientation.Horizontal
 							     ? viewer.ScrollableWidth
 							     : viewer.ScrollableHeight) * percent;
