@@ -101,9 +101,15 @@ namespace Ranorex.Plugin.Wpf.Core.TreeBuilding.Remagined
         {
             return depos.Max(depo =>
                 {
-                    // This takes Value without a check, so every candidate must have a client
-                    // rectangle or this throws.
-                    Size size = DepoVisualOperator.Instance.GetClientRectangle(depo).Value.Size;
+                    // A candidate without a client rectangle adds nothing to the largest size.
+                    Rect? rect = DepoVisualOperator.Instance.GetClientRectangle(depo);
+
+                    if (!rect.HasValue)
+                    {
+                        return 0d;
+                    }
+
+                    Size size = rect.Value.Size;
 
                     return size.Width + size.Height;
                 }
