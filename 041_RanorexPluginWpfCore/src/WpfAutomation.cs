@@ -518,9 +518,12 @@ namespace Ranorex.Plugin.Wpf.Core
 		}
 		private WpfHandle AddAuxData(ClientContext ctx, WpfHandle handle, DependencyObject value)
 		{
-			if (_AuxCache.TryGetValue(handle.Value, out var hit))
+			lock (_AuxCache)
 			{
-				return new WpfHandle(handle.Value, hit);
+				if (_AuxCache.TryGetValue(handle.Value, out var hit))
+				{
+					return new WpfHandle(handle.Value, hit);
+				}
 			}
 			var typeDescriberContext = GetTypeDescriberContext(ctx);
 			var wpfTypeDescriber = DepoStrategySelection.GetTypeDescriber(typeDescriberContext, value);
@@ -543,9 +546,16 @@ namespace Ranorex.Plugin.Wpf.Core
 			var aux = new WpfElementAuxData(role, wpfType, isVisible, isEnabled, properties);
 
 
-			// Reached only after TryGetValue missed. Dictionary.Add throws if the key is already
-			// present.
-			_AuxCache.Add(handle.Value, aux);
+			// Another thread may have cached the same handle meanwhile. The first entry stored is
+			// kept.
+			lock (_AuxCache)
+			{
+				if (_AuxCache.TryGetValue(handle.Value, out var existing))
+				{
+					return new WpfHandle(handle.Value, existing);
+				}
+				_AuxCache.Add(handle.Value, aux);
+			}
 			return new WpfHandle(handle.Value, aux);
 		}
 		private TypeDescriberContext GetTypeDescriberContext(ClientContext ctx)
