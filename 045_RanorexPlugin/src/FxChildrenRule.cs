@@ -256,7 +256,7 @@ namespace Ranorex.Plugin {
 			// Children are processed in reversed order; the same reversal is applied in the raw
 			// child walk.
 			nodeChildren.Reverse();
-			rawChildren = nodeChildren;
+			rawChildren = new List<JavaObjectWrapper>(nodeChildren);
 			int index = 0;
 			foreach (var child in nodeChildren) {
 				if (!FxFilterRules.IsNodeProcessedElsewhere(child)) {
@@ -270,9 +270,9 @@ namespace Ranorex.Plugin {
 						index++;
 					} else {
 						// A filtered node is passed over and its children are lifted to this
-						// parent; rawChildren is replaced by that child's list, so it ends as the
-						// list of the last node descended into.
-						AddFxChildrenFiltered(state, parentElement, child, out rawChildren);
+						// parent; that child's list is appended to rawChildren.
+						AddFxChildrenFiltered(state, parentElement, child, out var subChildren);
+						rawChildren.AddRange(subChildren);
 					}
 				}
 			}
