@@ -175,7 +175,7 @@ namespace Ranorex.Plugin
 			{
 				// A Java cell value is asked through its text method; a plain value uses its
 				// string form.
-				return itemObject == null ? itemPrimitive.ToString() : itemObject.Invoke<string>(FxFlavor.Method_GetText);
+				return itemObject == null ? (itemPrimitive == null ? null : itemPrimitive.ToString()) : itemObject.Invoke<string>(FxFlavor.Method_GetText);
 			}
 
 			if(name == Attributes.Rowindex)

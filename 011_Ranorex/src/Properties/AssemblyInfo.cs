@@ -57,3 +57,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ranorex.BitBridge32")]
 [assembly: InternalsVisibleTo("Ranorex.BitBridge.Tests")]
 [assembly: InternalsVisibleTo("Ranorex.DesktopPlugins.Tests")]
+[assembly: InternalsVisibleTo("Ranorex.Plugin.Java.Tests")]
