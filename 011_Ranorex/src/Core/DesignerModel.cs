@@ -21,7 +21,6 @@ namespace Ranorex.Core
 		
 		private static ElementTypeDescriptionProvider typeDescriptionInstance;
 		private static TypeDescriptionProvider originalProvider;
-		private static ICustomTypeDescriptor originalTypeDescriptor;
 		
 		private ElementTypeDescriptionProvider(TypeDescriptionProvider parent) : base(parent)
 		{
@@ -43,9 +42,6 @@ namespace Ranorex.Core
 			{
 				Type t = typeof(Element);
 				originalProvider = TypeDescriptor.GetProvider(t);
-				// Captured before AddProvider so the wrapped descriptor is the one already in
-				// place; taking it afterwards would route Element lookups back into this provider.
-				originalTypeDescriptor = originalProvider.GetTypeDescriptor(t);
 				typeDescriptionInstance = new ElementTypeDescriptionProvider(originalProvider);
 				TypeDescriptor.AddProvider(typeDescriptionInstance, t);
 			}
