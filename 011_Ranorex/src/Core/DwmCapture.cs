@@ -175,9 +175,6 @@ namespace Ranorex.Core
                     bmp = convertedBmp;
                 }
 
-                // Deselecting the result bitmap lets DeleteObject in finally release it.
-                NativeMethods.SelectObject(phmem, oldBitmap);
-
                 // Handle DirectOutput content, which can be captured as black image, even
                 // if the application is on the primary display and the primary display has
                 // its DWM composition on
