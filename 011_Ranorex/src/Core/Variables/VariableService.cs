@@ -128,12 +128,6 @@ namespace Ranorex.Core.Variables
 
       private void HandleActivityEnd(object sender, EventArgs e)
       {
-         // Ignore activities that have no context of their own.
-         if (allContexts.All(c => c.Tag != sender))
-         {
-            return;
-         }
-
          RemoveContext(c => c.Tag == sender);
       }
 
