@@ -43,20 +43,13 @@ namespace Ranorex.Tools
 
                     myTempPath = myPath + ".tmp";
 
-                    try
-                    {
-                        // Delete first because File.Copy without overwrite throws if the temp file
-                        // already exists. If either call fails, the error goes to the outer handler
-                        // and no merge runs.
-                        File.Delete (myTempPath);
-                        File.Copy (myPath, myTempPath);
+                    // Delete first because File.Copy without overwrite throws if the temp file
+                    // already exists. If either call fails, the error goes to the outer handler
+                    // and no merge runs.
+                    File.Delete (myTempPath);
+                    File.Copy (myPath, myTempPath);
 
-                        myPath = myTempPath;
-                    }
-                    catch
-                    {
-                        throw;
-                    }
+                    myPath = myTempPath;
                 }
 
                 BlobMerge.MergeBlobs (basePath, theirPath, myPath, resultPath, true);
