@@ -281,11 +281,10 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
         {
             try
             {
-                // The indicator is also turned off in the finally block, so it is cleared on any
+                // The indicator is turned off in the finally block, so it is cleared on any
                 // exception.
                 SetActivityIndicator(true);
                 await LoadExistingTestRailSuites().ConfigureAwait(true);
-                SetActivityIndicator(false);
             }
             catch (ClientException<Error> ex)
             {
