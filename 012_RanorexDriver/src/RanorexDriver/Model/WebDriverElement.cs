@@ -31,8 +31,7 @@ namespace RanorexDriver.Model
 
         public JToken ToJson()
         {
-            var json = JsonConvert.SerializeObject(this);
-            return JToken.Parse(json);
+            return JToken.FromObject(this);
         }
     }
 }
