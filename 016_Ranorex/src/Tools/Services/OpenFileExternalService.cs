@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.IO;
 using Ranorex.Common.Types;
 using Ranorex.Core;
+using Ranorex.Libs.Linq;
 using Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge;
 using Ranorex.Libs.Xml;
 using Ranorex.Tools.Logic.Extensions;
@@ -37,12 +38,12 @@ namespace Ranorex.Tools.Services
             if(node.IsMemberOfTestSuite())
             {
                 externalEditor = Paths.GetTestSuiteRunnerPath();
-                arguments = "\"" + fileWithExtension.Path.Value + "\"";
+                arguments = fileWithExtension.Path.Value.QuoteIfNeeded();
             }
             else if(node.IsMemberOfRepository())
             {
                 externalEditor = Paths.GetSpyPath();
-                arguments = "\"" + fileWithExtension.Path.Value + "\"";
+                arguments = fileWithExtension.Path.Value.QuoteIfNeeded();
             }
             else
             {
