@@ -883,10 +883,6 @@ namespace Ranorex.Plugin
 									&& (elementRect.Width < vpRect.Width);
 						var yScrollNeeded = (System.Math.Abs(yPixelOffset) > 1) 
 									&& (elementRect.Height < vpRect.Height);
-						if ((!xScrollNeeded && !yScrollNeeded)) {
-							parent = parent.Invoke<Ranorex.Plugin.JavaObjectWrapper>("getParent", new object[0]);
-							continue;
-						}
 						// A false return means the pane has no content, so that axis is left
 						// unscrolled. Each axis asks for its own scale and discards the other.
 						if ((xScrollNeeded && GetScrollScales(parent, vpRect, out var factorX, out _))) {
