@@ -8,6 +8,7 @@ using Ranorex.Plugin.Wpf.Core.Tools.StrategyTools;
 using Ranorex.Plugin.Wpf.Core.Tools.Strategies;
 using Ranorex.Plugin.Wpf.Core.TreeBuilding.Base;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -39,7 +40,7 @@ namespace Ranorex.Plugin.Wpf.Core
 		/// never removed in this class, so a handle returned again carries the role, visibility and
 		/// enabled state read when it was first cached, not the current ones.
 		/// </summary>
-		private static readonly Dictionary<Guid, WpfElementAuxData> _AuxCache = new Dictionary<Guid, WpfElementAuxData>();
+		private static readonly ConcurrentDictionary<Guid, WpfElementAuxData> _AuxCache = new ConcurrentDictionary<Guid, WpfElementAuxData>();
 		public WpfAutomation()
 		{
 			var dependencyPropertyCache = new DependencyPropertyCache();
@@ -518,12 +519,9 @@ namespace Ranorex.Plugin.Wpf.Core
 		}
 		private WpfHandle AddAuxData(ClientContext ctx, WpfHandle handle, DependencyObject value)
 		{
-			lock (_AuxCache)
+			if (_AuxCache.TryGetValue(handle.Value, out var hit))
 			{
-				if (_AuxCache.TryGetValue(handle.Value, out var hit))
-				{
-					return new WpfHandle(handle.Value, hit);
-				}
+				return new WpfHandle(handle.Value, hit);
 			}
 			var typeDescriberContext = GetTypeDescriberContext(ctx);
 			var wpfTypeDescriber = DepoStrategySelection.GetTypeDescriber(typeDescriberContext, value);
@@ -548,15 +546,7 @@ namespace Ranorex.Plugin.Wpf.Core
 
 			// Another thread may have cached the same handle meanwhile. The first entry stored is
 			// kept.
-			lock (_AuxCache)
-			{
-				if (_AuxCache.TryGetValue(handle.Value, out var existing))
-				{
-					return new WpfHandle(handle.Value, existing);
-				}
-				_AuxCache.Add(handle.Value, aux);
-			}
-			return new WpfHandle(handle.Value, aux);
+			return new WpfHandle(handle.Value, _AuxCache.GetOrAdd(handle.Value, aux));
 		}
 		private TypeDescriberContext GetTypeDescriberContext(ClientContext ctx)
 		{
