@@ -6,18 +6,12 @@ namespace ICSharpCode.SharpDevelop.Editor.AvalonEdit
 {
     public class AvalonEditDocumentAdapter : IDocument
     {
-        readonly IServiceProvider parentServiceProvider;
-
         public AvalonEditDocumentAdapter(TextDocument document, IServiceProvider parentServiceProvider)
         {
             TextDocument = document;
-            this.parentServiceProvider = parentServiceProvider;
-            document.Changed += (s, e) => TextChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public TextDocument TextDocument { get; }
-
-        public event EventHandler TextChanged;
 
         public string Text
         {
