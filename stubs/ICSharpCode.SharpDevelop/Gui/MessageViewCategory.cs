@@ -1,14 +1,11 @@
 // Stand-in of the IDE framework's message view category (ICSharpCode.SharpDevelop, not served): a category of the output pad; its text is
-// kept and each line printed.
+// printed, not kept.
 using System;
-using System.Text;
 
 namespace ICSharpCode.SharpDevelop.Gui
 {
     public class MessageViewCategory
     {
-        readonly StringBuilder text = new StringBuilder();
-
         public MessageViewCategory(string category, string displayCategory)
         {
             Category = category;
@@ -27,14 +24,10 @@ namespace ICSharpCode.SharpDevelop.Gui
 
         public void ClearText()
         {
-            lock (text)
-                text.Clear();
         }
 
         public void AppendText(string value)
         {
-            lock (text)
-                text.Append(value);
             Console.Write(value);
         }
 
