@@ -1,7 +1,7 @@
 // Stand-in of the IDE framework's display binding service (ICSharpCode.SharpDevelop, not served): the manifest's
 // display bindings (path /SharpDevelop/Workbench/DisplayBindings, attribute fileNamePattern), the first that accepts
 // a file name makes its view (a binding whose class cannot be created is left out with a warning); SetDefaultCodon
-// names the binding (by id) a file extension opens with.
+// is taken and not kept (nothing here asks which binding an extension opens with).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +14,6 @@ namespace ICSharpCode.SharpDevelop
     {
         public const string DisplayBindingPath = "/SharpDevelop/Workbench/DisplayBindings";
 
-        static readonly Dictionary<string, string> defaultCodons = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         static List<KeyValuePair<Codon, IDisplayBinding>> bindings;
 
         static List<KeyValuePair<Codon, IDisplayBinding>> Bindings
@@ -42,7 +41,6 @@ namespace ICSharpCode.SharpDevelop
 
         public static void SetDefaultCodon(string extension, string codonId)
         {
-            defaultCodons[extension] = codonId;
         }
 
         public static IDisplayBinding GetBindingPerFileName(string fileName)
