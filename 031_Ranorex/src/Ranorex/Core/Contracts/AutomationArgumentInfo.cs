@@ -33,7 +33,7 @@ namespace Ranorex.Core.Contracts
 
         public static AutomationArgumentInfo[] From(object[] args)
         {
-            return args.Select(a => new AutomationArgumentInfo(string.Empty, a?.GetType().Name ?? string.Empty, a)).ToArray();
+            return args.Select(a => From(a)).ToArray();
         }
 
         public override bool Equals(object obj)
