@@ -13,22 +13,14 @@ namespace Ranorex.Libs.SourceControl.Tests
         private const string Base = "<suite id='s'><item id='a' name='A'/><item id='b' name='B'/></suite>";
 
         // Diffs base against mine and applies the diff onto theirs, as the merge tool does.
-        private static XElement Merge(string mine, string theirs, MergeConflictResolverDelegate<XmlNode> resolver)
-        {
-            var builder = new TreeBuilder<XmlNode>(new XmlTreeAdapter());
-            var baseTree = builder.Build(XmlDoc.CreateFromString(Base));
-            var mineTree = builder.Build(XmlDoc.CreateFromString(mine));
-            var theirsTree = builder.Build(XmlDoc.CreateFromString(theirs));
-
-            var diff = TreeDiff<XmlNode>.Diff(baseTree, mineTree);
-            var result = TreeDiff<XmlNode>.Apply(theirsTree, diff.ToList(), resolver, false);
-            return XElement.Parse(result.Render().ToXmlString(XmlFormattingMode.None));
-        }
+        private static XElement Merge(string mine, string theirs, MergeConflictResolverDelegate<XmlNode> resolver) =>
+            MergeFile(new XmlTreeAdapter(), t => t, t => t, Base, mine, theirs, resolver);
 
         // Merges a file as the merge tool does for its type: pre-process all three trees, diff base
         // against mine, apply onto theirs, post-process the result.
         private static XElement MergeFile(ITreeAdapter<XmlNode> adapter, Func<Tree<XmlNode>, Tree<XmlNode>> preProcess,
-            Func<Tree<XmlNode>, Tree<XmlNode>> postProcess, string baseXml, string mine, string theirs)
+            Func<Tree<XmlNode>, Tree<XmlNode>> postProcess, string baseXml, string mine, string theirs,
+            MergeConflictResolverDelegate<XmlNode> resolver)
         {
             var builder = new TreeBuilder<XmlNode>(adapter);
             var baseTree = preProcess(builder.Build(XmlDoc.CreateFromString(baseXml)));
@@ -36,7 +28,7 @@ namespace Ranorex.Libs.SourceControl.Tests
             var theirsTree = preProcess(builder.Build(XmlDoc.CreateFromString(theirs)));
 
             var diff = TreeDiff<XmlNode>.Diff(baseTree, mineTree);
-            var result = postProcess(TreeDiff<XmlNode>.Apply(theirsTree, diff.ToList(), c => ConflictResolution.Fail, false));
+            var result = postProcess(TreeDiff<XmlNode>.Apply(theirsTree, diff.ToList(), resolver, false));
             return XElement.Parse(result.Render().ToXmlString(XmlFormattingMode.None));
         }
 
@@ -81,7 +73,7 @@ namespace Ranorex.Libs.SourceControl.Tests
                 + "</appfolder></appfolder></rootfolder></repository>";
 
             var merged = MergeFile(new RepositoryXmlTreeAdapter(), RepositoryProcessor.ProcessBeforeMerge, RepositoryProcessor.ProcessAfterMerge,
-                string.Format(repo, "Ok"), string.Format(repo, "OkButton"), string.Format(repo, "Ok"));
+                string.Format(repo, "Ok"), string.Format(repo, "OkButton"), string.Format(repo, "Ok"), c => ConflictResolution.Fail);
 
             var item = merged.Descendants("item").Single();
             Assert.Equal("OkButton", (string)item.Attribute("name"));
@@ -98,7 +90,7 @@ namespace Ranorex.Libs.SourceControl.Tests
                 + "</testsuiteentryhierarchy></testsuitedoc>";
 
             var merged = MergeFile(new TestSuiteXmlTreeAdapter(), TestSuiteProcessor.ProcessBeforeMerge, TestSuiteProcessor.ProcessAfterMerge,
-                string.Format(suite, "Login"), string.Format(suite, "LoginMine"), string.Format(suite, "Login"));
+                string.Format(suite, "Login"), string.Format(suite, "LoginMine"), string.Format(suite, "Login"), c => ConflictResolution.Fail);
 
             Assert.Equal("LoginMine", (string)merged.Descendants("testcase").First(e => e.Attribute("name") != null).Attribute("name"));
             Assert.Equal("alice", (string)merged.Descendants("param").Single().Attribute("value"));
