@@ -60,6 +60,7 @@ namespace Ranorex.Plugin
 			// test the Java class directly, in that order, so a Tooltip wins over the more general
 			// PopupWindow.
 			MapClassToRole(clazzes, out mappedClazz);
+			this.mappedClazz = mappedClazz;
 
 			role = Role.Form;
 			if (mappedClazz == "javafx.scene.control.ContextMenu")
