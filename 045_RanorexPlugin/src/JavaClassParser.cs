@@ -84,13 +84,18 @@ namespace Ranorex.Plugin
                 {
                     class_name[i] = ru2(cv);
                 }
-                else if (tag == 7 || tag == 8)
+                else if (tag == 7 || tag == 8 || tag == 16)
                 {
                     ru2(cv);
                 }
-                else if (tag == 3 || tag == 4 || tag == 9 || tag == 10 || tag == 11 || tag == 12)
+                else if (tag == 3 || tag == 4 || tag == 9 || tag == 10 || tag == 11 || tag == 12 || tag == 17 || tag == 18)
                 {
                     ru4(cv);
+                }
+                else if (tag == 15)
+                {
+                    ru1(cv);
+                    ru2(cv);
                 }
                 else if (tag == 5 || tag == 6)
                 {
