@@ -293,6 +293,7 @@ namespace Ranorex.Plugin
 					else
 						return ValueConverter.FromString(ValueConverter.ToString(val), fget.Key);
 				}
+				return null;
 			}
 
 			// Neither a getter nor a field: the name is sent to the remote side as a method name.
