@@ -483,10 +483,9 @@ namespace Ranorex.Plugin
                 catch( ObjectDisposedException )
                 {
                     Recreate();
-                    // The function id passed here already includes the technology offset. The
-                    // retry therefore sends the same byte again only if adding the offset a second
-                    // time keeps the low byte unchanged.
-                    return CallFunction( tech, func, args, out status );
+                    // The function id here already includes the technology offset, so the
+                    // offset is removed before the retry adds it again.
+                    return CallFunction( tech, func - (int)tech, args, out status );
                 }
             }
         }
