@@ -151,8 +151,8 @@ namespace Ranorex.Plugin
 			}
 			else if (name == "selected")
 			{
-				// Selected means the container's selection index equals this item's index.
-				return ((SwtFlavorElement)containerFlavorElement).jow.Invoke<int>("getSelectionIndex") == index;
+				// Selected means this item is expanded.
+				return jow.Invoke<bool>("getExpanded");
 			}
 			else if (name == "image")
 			{
