@@ -504,14 +504,12 @@ namespace Ranorex.Plugin
 									return this.jow.Invoke<string>("getText", new object[0]);
 								}
 								else {
-									// textcolor and backgroundcolor both return the text content,
-									// just as shown.
 									if ((name == "textcolor")) {
-										return this.jow.Invoke<string>("getText", new object[0]);
+										return null;
 									}
 									else {
 										if ((name == "backgroundcolor")) {
-											return this.jow.Invoke<string>("getText", new object[0]);
+											return null;
 										}
 									}
 								}

@@ -123,7 +123,8 @@ namespace Ranorex.Plugin
 				}
 				else if(name == "selecteditemtext")
 				{
-					return this.jow.Invoke<string>("getItem", this.jow.Invoke<int>("getSelectionIndex"));
+					int index = this.jow.Invoke<int>("getSelectionIndex");
+					return index >= 0 ? this.jow.Invoke<string>("getItem", index) : null;
 				}
 				else if(name == "text")
 				{
@@ -201,7 +202,7 @@ namespace Ranorex.Plugin
 				{
 					int index = this.jow.Invoke<int>("getSelectionIndex");
 					// A selection index of -1 means nothing is selected and yields null. The combo
-					// branch above does not guard this.
+					// branch above guards this the same way.
 					if(index >= 0)
 					{
 						return this.jow.Invoke<string>("getItem", index);
@@ -341,25 +342,13 @@ namespace Ranorex.Plugin
 				}
 				else if(name == "textcolor")
 				{
-					if(this.mappedClazz == "org.eclipse.swt.custom.StyledText")
-					{
-						JavaObjectWrapper wrapper = this.jow.Invoke<JavaObjectWrapper>("getContent");
-						int a = wrapper.Invoke<int>("getCharCount");
-						return wrapper.Invoke<string>("getTextRange", 0, a);
-					}
-
-					return this.jow.Invoke<string>("getText");
+					JavaObjectWrapper color = this.jow.Invoke<JavaObjectWrapper>("getForeground");
+					return ColorTranslator.ToHtml(Color.FromArgb(color.Invoke<int>("getRed"), color.Invoke<int>("getGreen"), color.Invoke<int>("getBlue")));
 				}
 				else if(name == "backgroundcolor")
 				{
-					if(this.mappedClazz == "org.eclipse.swt.custom.StyledText")
-					{
-						JavaObjectWrapper wrapper = this.jow.Invoke<JavaObjectWrapper>("getContent");
-						int a = wrapper.Invoke<int>("getCharCount");
-						return wrapper.Invoke<string>("getTextRange", 0, a);
-					}
-
-					return this.jow.Invoke<string>("getText");
+					JavaObjectWrapper color = this.jow.Invoke<JavaObjectWrapper>("getBackground");
+					return ColorTranslator.ToHtml(Color.FromArgb(color.Invoke<int>("getRed"), color.Invoke<int>("getGreen"), color.Invoke<int>("getBlue")));
 				}
 				else if(name == "selectionstart")
 				{
@@ -976,7 +965,7 @@ namespace Ranorex.Plugin
 			Win32FlavorElement zy = elem.AsEquivalentWin32FlavorElement();
 			// A native window element can stand in for this one only when its handle equals
 			// nativePeer's. For trees that is the tree's parent window.
-			return (zy != null) && ((IntPtr)zy.Handle == this.nativePeer.Handle);
+			return (zy != null) && (this.nativePeer != null) && ((IntPtr)zy.Handle == this.nativePeer.Handle);
 		}
 
 		internal static Rectangle CalcControlRect(JavaObjectWrapper jow)
