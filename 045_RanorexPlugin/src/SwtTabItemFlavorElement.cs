@@ -82,7 +82,7 @@ namespace Ranorex.Plugin
 				// A CTabFolder gets showItem on the folder. Every other container is made visible
 				// by selecting the tab at the stored index.
 				if (swtContainer!=null && swtContainer.MappedClazz.Contains("CTabFolder")) {				
-					((SwtFlavorElement)containerFlavorElement).jow.InvokeMethod("showItem");
+					((SwtFlavorElement)containerFlavorElement).jow.InvokeMethod("showItem", jow);
 				} else {
 					SelectTabByIndex();
 				}
