@@ -45,7 +45,7 @@ namespace Ranorex.Plugin
 		public override bool Enabled {
 			get {
 				try {
-					return jow.Invoke<bool>("getGrayed");
+					return !jow.Invoke<bool>("getGrayed");
 				} catch (Exception) {
 					return true;
 				}
