@@ -167,6 +167,26 @@ namespace Ranorex.Plugin.Java.Tests
         }
 
         [Fact]
+        public void OrdinarySwtRowsCellsAndTreeItemsAreEnabled()
+        {
+            // the SWT agent answers getGrayed with false, as for any item without a grayed check box
+            using (var agent = new Agent(func => func == Invoke + 0x40 ? Reply(0, new byte[] { 1, 0 }) : Reply(0)))
+            {
+                var proxy = Connect(agent);
+                var item = new JavaObjectWrapper(proxy, JavaTech.Swt, 7);
+                var clazzes = new[] { "org.eclipse.swt.widgets.TableItem" };
+
+                using (FlavorElement.__ForTestingOnly__DisableFlavorCheck())
+                {
+                    Assert.True(new SwtTableRowFlavorElement(item, clazzes, null, null, null, 0).Enabled);
+                    Assert.True(new SwtTableCellFlavorElement(item, clazzes, null, null, null, 1).Enabled);
+                    Assert.True(new SwtTreeItemFlavorElement(item, clazzes, null, null, null, 0).Enabled);
+                    Assert.True(new SwtTreeCellFlavorElement(item, clazzes, null, null, null, 1).Enabled);
+                }
+            }
+        }
+
+        [Fact]
         public void AJavaExceptionOfTheAgentIsThrownWithItsMessage()
         {
             using (var agent = new Agent(func => func == Invoke ? Reply(1, Str("java.lang.NoSuchMethodException: foo")) : Reply(0)))
