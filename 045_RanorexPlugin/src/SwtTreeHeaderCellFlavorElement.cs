@@ -96,9 +96,8 @@ namespace Ranorex.Plugin
 				try
 				{
 					Rectangle rectangle = CalcItemRect();
-					// Unlike the table header, a zero height alone does not make this invisible
-					// unless the rectangle is empty.
-					return !rectangle.IsEmpty;
+					// Like the table header, a zero height makes this invisible.
+					return !rectangle.IsEmpty && rectangle.Height > 0;
 				}
 				catch (Exception)
 				{
