@@ -243,13 +243,13 @@ namespace Ranorex.Plugin
                     {
                         if(sapComp is GuiLabel)
                             return null;
-                        return sapComp.Text;
+                        return null;
                     }
                     if(name=="backgroundcolor")
                     {
                         if(sapComp is GuiLabel)
                             return null;
-                        return sapComp.Text;
+                        return null;
                     }
                 }
                 else if(element.Role==Role.MenuItem)
