@@ -142,7 +142,7 @@ namespace Ranorex.Plugin
             }
             else if (rowIndex >= lstRow)
             {
-                sapGrid.FirstVisibleRow = rowIndex - sapGrid.VisibleRowCount;
+                sapGrid.FirstVisibleRow = rowIndex - sapGrid.VisibleRowCount + 1;
             }
             return true;
         }
