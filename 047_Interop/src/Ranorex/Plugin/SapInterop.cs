@@ -53,6 +53,7 @@ namespace Ranorex.Plugin
                 throw new RanorexException("SAP GUI is not running.");
 
             }
+            status = SapInteropStatus.OK;
             return _sapApp;
         }
 
