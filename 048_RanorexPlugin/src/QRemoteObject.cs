@@ -72,7 +72,8 @@ namespace Ranorex.Plugin
         {
             if(value is string && QEnumHelper.IsEnum(internalProp.InternalType))
                 qtBase.SetObjectProperty((long)handle, internalProp.InternalName, QEnumHelper.ToValue(internalProp.InternalType, (string)value));
-            qtBase.SetObjectProperty((long)handle, internalProp.InternalName, value);
+            else
+                qtBase.SetObjectProperty((long)handle, internalProp.InternalName, value);
         }
 
         public override object InvokeRawMethod(MethodInfo method, params object[] args)
