@@ -99,10 +99,13 @@ namespace Ranorex.Plugin
                 var quick = qtWidget2.QtBaseProxy.GetQuickAutomation();
                 ObjPtr item = (ObjPtr)quick.GetQuickProperty(qtWidget2.ElemId, "#itemfromwc");
                 var childs = quick.GetChildren(item.Value);
-                var childId = childs[0].Id;
-                var qtQuick = new QtQuickFlavorElement(qtWidget2.QtBaseProxy, quick, qtWidget2, qtWidget2.RootContainer, QtFlavor.CreateObjInfo(qtWidget2, childId));
-                qtQuick.WidgetContainer = qtWidget2;
-                state.AddElement(qtQuick);
+                if (childs.Count > 0)
+                {
+                    var childId = childs[0].Id;
+                    var qtQuick = new QtQuickFlavorElement(qtWidget2.QtBaseProxy, quick, qtWidget2, qtWidget2.RootContainer, QtFlavor.CreateObjInfo(qtWidget2, childId));
+                    qtQuick.WidgetContainer = qtWidget2;
+                    state.AddElement(qtQuick);
+                }
             }
 
             var qfe = state.SourceFlavorElement as QtWidgetFlavorElement;
