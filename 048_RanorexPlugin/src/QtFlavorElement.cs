@@ -119,6 +119,7 @@ namespace Ranorex.Plugin
 		        {
 			        AssertArgumentTypes([typeof(string), typeof(object)], args);
 			        remoteObject.Set((string)args[0], args[1]);
+			        return null;
 				}
 		        else if (name == "invokemethod")
 		        {
