@@ -187,6 +187,7 @@ namespace Ranorex.Plugin
 		/// <inheritdoc />
 		public override object InvokeAction(Core.Element element, string name, object[] args)
 		{
+			EnsureRemoteObjectCreated();
 			if (remoteObject != null)
 				return remoteObject.Invoke(name, args);
 
@@ -196,6 +197,7 @@ namespace Ranorex.Plugin
 		/// <inheritdoc />
 		public override void SetAttributeValue(Core.Element element, string name, object value)
 		{
+			EnsureRemoteObjectCreated();
 			if (remoteObject != null)
 				remoteObject.Set(name, value);
 		}
@@ -224,7 +226,7 @@ namespace Ranorex.Plugin
 		{
 			var hash = 0x03;
 			for (int i = 0; i < index.Length; ++i)
-				unchecked { hash += 7829 * index[i] + 2239; }
+				unchecked { hash = hash * 7829 + index[i] + 2239; }
 			return new object[] { "qtgfxitem", parent.ElemId, hash };
 		}
 
