@@ -484,7 +484,7 @@ namespace Ranorex.Plugin
           // elementType is set to "tab" for tuib from QML-controlled TabView
           VisitAncestors((id, fe) => {
             if(((qtBase.GetObjectProperty(id, "#types") ?? "") + string.Empty).Contains("TabView_")) {
-              qtBase.SetObjectProperty(id, "currentIndex", index);
+              qtBase.SetObjectProperty(id, "currentIndex", element.ChildIndex);
               return false;
             }
             return true;
