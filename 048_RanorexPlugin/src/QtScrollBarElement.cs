@@ -53,7 +53,7 @@ namespace Ranorex.Plugin
                                 result = new Rectangle(rect.Width-rect.Height, 0, rect.Height, rect.Height);
                     }
                     else{//Vertical
-                        buttonSize= buttonRect.Width+buttonRect.Width;
+                        buttonSize= buttonRect.Width;
                         if(kind==ScrollBarButtonKind.LeftArrow)
                             result = new Rectangle(0, 0, rect.Width, rect.Width);
                         else if(kind==ScrollBarButtonKind.Thumb)
