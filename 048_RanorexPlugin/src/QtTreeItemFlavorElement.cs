@@ -378,7 +378,7 @@ namespace Ranorex.Plugin
 
 			for (int i = 0; i < index.Length; i++)
 			{
-				pathval += 7829 * index[i] + 2239;
+				pathval = unchecked(pathval * 7829 + index[i] + 2239);
 			}
 			return new object[] { "qttreeitem", parent.ElemId, pathval, colIndex };
 		}
