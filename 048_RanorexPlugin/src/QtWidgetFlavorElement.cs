@@ -438,6 +438,7 @@ namespace Ranorex.Plugin
 					else
 					{
 						AssertArgumentType(typeof(Ranorex.DateTime), value);
+						dt = ((Ranorex.DateTime)value).Value;
 					}
 					if (mappedClazz == "QCalendarWidget")
 					{
