@@ -36,10 +36,9 @@ namespace Ranorex.Common.IO
         /// </summary>
         public DirectoryInfo CreateDirectory(AbsoluteDirPath path, DirectorySecurity security)
         {
-            // The directory is created with inherited permissions first, then the given security
-            // is applied, so it briefly exists without it.
-            var directoryInfo = System.IO.Directory.CreateDirectory(path.Value);
-            directoryInfo.SetAccessControl(security);
+            // The directory is created with the given security applied at creation time.
+            var directoryInfo = new DirectoryInfo(path.Value);
+            directoryInfo.Create(security);
             return directoryInfo;
         }
 
