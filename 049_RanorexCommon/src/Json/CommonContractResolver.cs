@@ -58,9 +58,9 @@ namespace Ranorex.Common.Json
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Opt<>))
                 property.ShouldSerialize = instance =>
                 {
-                    // Looks the property up by its JSON name, so a PropertyName that differs from
-                    // the member name finds no property and the lookup fails.
-                    var prop = instance.GetType().GetProperty(property.PropertyName);
+                    // Looks the property up by its member name, which stays the same whatever
+                    // JSON name the property is given.
+                    var prop = instance.GetType().GetProperty(property.UnderlyingName);
                     var opt = prop.GetValue(instance, null);
                     // Use HasValue property to check for set value
                     var hasValue = opt.GetType().GetProperty(nameof(Opt<object>.HasValue)).GetValue(opt, null);
