@@ -53,11 +53,11 @@ namespace Ranorex.Common.Network
                 });
             }
 
-            // If any probe faulted or was cancelled, t.Result throws inside this continuation, so
-            // the combined task never completes unless a true result already arrived.
+            // A probe that faulted or was cancelled counts as having no true result, so the
+            // combined task completes once every probe has finished.
             Task
                 .WhenAll(allTasks)
-                .ContinueWith(_ => tcs.TrySetResult(allTasks.Any(t => t.Result)));
+                .ContinueWith(_ => tcs.TrySetResult(allTasks.Any(t => t.Status == TaskStatus.RanToCompletion && t.Result)));
 
             return tcs.Task;
         }
