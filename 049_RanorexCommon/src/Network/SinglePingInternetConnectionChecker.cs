@@ -59,8 +59,8 @@ namespace Ranorex.Common.Network
                 return;
             }
 
-            // Any reply without error counts as connected, whatever the reply status.
-            tcs.TrySetResult(true);
+            // Only a successful reply counts as connected.
+            tcs.TrySetResult(e.Reply != null && e.Reply.Status == IPStatus.Success);
         }
     }
 }
