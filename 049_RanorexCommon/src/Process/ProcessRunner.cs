@@ -278,9 +278,16 @@ namespace Ranorex.Common.Process
             // RunShortProcess passes again.
             if (process != null)
             {
-                if (!process.HasExited)
+                try
                 {
-                    process.Kill();
+                    if (!process.HasExited)
+                    {
+                        process.Kill();
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    // The process was never started or has already been disposed.
                 }
 
                 process.Dispose();
@@ -400,6 +407,10 @@ namespace Ranorex.Common.Process
 
                     // Reached when the process outlives the timeout, or when a stream stays open
                     // past it while the flag is set.
+                    if (!process.HasExited)
+                    {
+                        process.Kill();
+                    }
                     process.Dispose();
                     throw new TimeoutException(string.Format("Process did not finish within the specified timeout of '{0}'." , timeout));
                 }
