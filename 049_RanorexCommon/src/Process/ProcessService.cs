@@ -266,7 +266,11 @@ namespace Ranorex.Common.Process
                 tcs.SetResult(new Process(p));
                 p.Dispose();
             };
-            p.Start();
+            if (!p.Start())
+            {
+                p.Dispose();
+                tcs.SetResult(null);
+            }
 
             return tcs.Task;
         }
