@@ -48,5 +48,13 @@ namespace Ranorex.Common.Tests
 			Assert.Equal(2000L, BinarySize.Parse("2kb").Value);
 			Assert.ThrowsAny<ArgumentException>(() => BinarySize.Parse("-1 kB"));
 		}
+
+		[Fact]
+		public void BinarySizeSurvivesAJsonRoundTrip()
+		{
+			var size = new BinarySize(1234);
+
+			Assert.Equal(size, JsonConvert.DeserializeObject<BinarySize>(JsonConvert.SerializeObject(size)));
+		}
 	}
 }

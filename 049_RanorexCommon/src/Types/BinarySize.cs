@@ -112,9 +112,8 @@ namespace Ranorex.Common.Types
         {
             protected override string ToJson(BinarySize obj)
             {
-                // The JSON text is rounded by ToString, so reading it back can change the value.
-                // For example, 1234 bytes is written as "1.23 kB" and read back as 1230 bytes.
-                return obj.ToString();
+                // The JSON text holds the exact byte count, e.g. 1234 bytes is written as "1234 B".
+                return obj.Value.ToString(CultureInfo.InvariantCulture) + " B";
             }
 
             protected override BinarySize ToObj(string json)
