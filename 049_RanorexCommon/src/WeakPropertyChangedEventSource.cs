@@ -104,7 +104,8 @@ namespace Ranorex.Common
             {
                 // Invokes handlers in subscription order and removes every entry whose target is
                 // gone.
-                handlers.RemoveAll(h => !h.Invoke(sender, e));
+                var dead = handlers.ToArray().Where(h => !h.Invoke(sender, e)).ToList();
+                handlers.RemoveAll(dead.Contains);
             }
         }
 
