@@ -55,6 +55,17 @@ namespace Ranorex.Plugin.Wpf {
         && object.Equals(cfg.Classical, Classical);
     }
 
+    private static int HashContents(string[] values)
+    {
+      unchecked {
+        var hash = 17;
+        foreach (var value in values) {
+          hash = hash * 23 + (value?.GetHashCode() ?? 0);
+        }
+        return hash;
+      }
+    }
+
     public override int GetHashCode()
     {
       unchecked {
@@ -98,9 +109,9 @@ namespace Ranorex.Plugin.Wpf {
       public override int GetHashCode()
       {
         unchecked {
-          // Hashes the array references, while Equals compares the contents; two equal
-          // configurations with separate arrays can get different hashes.
-          var result = ((((17 * 23) + ShowAll.GetHashCode()) * 23 + RealizeVirtualizedItems.GetHashCode()) * 23 + AllowedInstanceProperties.GetHashCode()) * 23 + Flags.GetHashCode();
+          // Hashes the array contents, as Equals compares the contents; two equal
+          // configurations with separate arrays get the same hash.
+          var result = ((((17 * 23) + ShowAll.GetHashCode()) * 23 + RealizeVirtualizedItems.GetHashCode()) * 23 + HashContents(AllowedInstanceProperties)) * 23 + HashContents(Flags);
           return result;
         }
       }
@@ -136,8 +147,8 @@ namespace Ranorex.Plugin.Wpf {
       public override int GetHashCode()
       {
         unchecked {
-          // Hashes the Roles array reference rather than its contents, unlike Equals.
-          return ((17 * 23) + Roles.GetHashCode()) * 23 + IncludeContentPresenter.GetHashCode();
+          // Hashes the Roles array contents, like Equals.
+          return ((17 * 23) + HashContents(Roles)) * 23 + IncludeContentPresenter.GetHashCode();
         }
       }
 
