@@ -81,16 +81,19 @@ namespace Ranorex.Plugin.Wpf
         }
 
         /// <summary>
-        /// Equality is decided by the combined hash alone, so IsDepoGroup never affects it.
+        /// Equality is decided by the type name, assembly name and code base hash, so IsDepoGroup never affects it.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return (obj is WpfType wpf) && (GetHashCode() == wpf.GetHashCode());
+            return (obj is WpfType wpf) && Equals(wpf);
         }
 
         public bool Equals(WpfType other)
         {
-            return GetHashCode() == other.GetHashCode();
+            return GetHashCode() == other.GetHashCode() &&
+                   string.Equals(TypeName ?? string.Empty, other.TypeName ?? string.Empty, StringComparison.Ordinal) &&
+                   string.Equals(AssemblyFullName ?? string.Empty, other.AssemblyFullName ?? string.Empty, StringComparison.Ordinal) &&
+                   CodeBaseHash == other.CodeBaseHash;
         }
 
         public static bool operator ==(WpfType type1, WpfType type2)
