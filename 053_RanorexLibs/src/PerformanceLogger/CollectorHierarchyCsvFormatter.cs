@@ -102,7 +102,7 @@ internal sealed partial class CollectorHierarchyCsvFormatter<TValue, TUpdate>
             foreach (var field in printer.GetFieldValues((TUpdate)entry.Value))
             {
                 writer.Write(fieldSeparator);
-                writer.Write($"{field}");
+                writer.Write(string.Format(culture, "{0}", field));
             }
 
             writer.WriteLine();
