@@ -399,13 +399,13 @@ namespace Ranorex.Tools.LicenseService
                             var file = new FileInfo(DataFilePath);
                             // Integer division in decimal megabytes; with a limit of 512, a 512.9
                             // MB file is not trimmed yet.
-                            if (file.Length / 1000000 > MaxDbSize)
+                            if (file.Length / 1000000 > MaxDbSize && GetUsedDbSize() / 1000000 > MaxDbSize)
                             {
                                 using (var conn = CreateConnection())
                                 {
                                     // Removes the 1000 oldest rows per pass; the file does not
-                                    // shrink on disk, so trimming repeats every 3 seconds while it
-                                    // stays large.
+                                    // shrink on disk, but freed pages are reused, so trimming
+                                    // stops once the used size is back under the limit.
                                     using (var cmd = DeleteOldData(FixDbSizeDeleteRowCount, conn))
                                     {
                                         cmd.ExecuteNonQuery();
@@ -473,6 +473,27 @@ namespace Ranorex.Tools.LicenseService
             var cmd = new SqliteCommand("DELETE FROM LeaseLog WHERE Id IN (SELECT Id FROM LeaseLog ORDER BY Id LIMIT @count)", conn);
             cmd.Parameters.AddWithValue("@count", howMany);
             return cmd;
+        }
+
+        private static long GetUsedDbSize()
+        {
+            using (var conn = CreateConnection())
+            {
+                long pageCount, freeCount, pageSize;
+                using (var cmd = new SqliteCommand("PRAGMA page_count", conn))
+                {
+                    pageCount = Convert.ToInt64(cmd.ExecuteScalar());
+                }
+                using (var cmd = new SqliteCommand("PRAGMA freelist_count", conn))
+                {
+                    freeCount = Convert.ToInt64(cmd.ExecuteScalar());
+                }
+                using (var cmd = new SqliteCommand("PRAGMA page_size", conn))
+                {
+                    pageSize = Convert.ToInt64(cmd.ExecuteScalar());
+                }
+                return (pageCount - freeCount) * pageSize;
+            }
         }
 
         private static SqliteCommand GetLeasesCommand(int lastN, SqliteConnection conn)
