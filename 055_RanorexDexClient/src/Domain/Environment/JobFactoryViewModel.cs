@@ -35,13 +35,22 @@ namespace Ranorex.Dex.Client.Domain.Environment
             }
             // here: not busy
 
-            if (!IsValidDirectory(project))
+            bool updated;
+            try
+            {
+                if (!IsValidDirectory(project))
+                {
+                    isBusy.Reset();
+                    return Opt<JobData>.None;
+                }
+
+                updated = jobFactory.Update(agent, project.Value);
+            }
+            catch
             {
                 isBusy.Reset();
-                return Opt<JobData>.None;
+                throw;
             }
-
-            var updated = jobFactory.Update(agent, project.Value);
 
             if (!updated)
             {
