@@ -65,6 +65,7 @@ namespace Ranorex.Dex.Client.Panel.Logic
 
         public void Dispose()
         {
+            timer.Dispose();
             Inner.Dispose();
         }
 
