@@ -135,6 +135,7 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
         {
             IsCreating = true;
             CreateError = false;
+            TryDisposeAgent();
             // Not awaited; the two-second delay keeps repeated OK clicks from hammering an
             // unreachable agent.
             Task.Run(async () =>
