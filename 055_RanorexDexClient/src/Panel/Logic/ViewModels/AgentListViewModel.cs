@@ -109,7 +109,7 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
             Projects = new ObservableCollection<TestProjectInfo>();
             // Subscribed before UpdateAgents runs, so config changes during start-up also reach
             // OnNext.
-            config.Subscribe(this);
+            configSubscription = config.Subscribe(this);
 
             SelectedProject = Opt<TestProjectInfo>.None;
             this.ideService.EnvironmentChanged += EnvironmentChangedEventHandler;
@@ -353,6 +353,8 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
 
         public void Dispose()
         {
+            configSubscription?.Dispose();
+            ideService.EnvironmentChanged -= EnvironmentChangedEventHandler;
             // Removes every container, which unhooks its handlers and disposes its agent.
             RemoveAgentContainers(AgentContainers.ToList());
         }
@@ -373,6 +375,7 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
         private string viewFilter = string.Empty;
         private readonly Func<Uri, Task<IAgentViewModel>> asyncAgentViewModelCreator;
         private readonly IRemotePanelConfig config;
+        private IDisposable configSubscription;
         private readonly IIDEService ideService;
         private ObservableCollection<TestProjectInfo> projects;
         private Opt<TestProjectInfo> selectedProject = Opt<TestProjectInfo>.None;
