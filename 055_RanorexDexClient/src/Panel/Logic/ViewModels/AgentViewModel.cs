@@ -80,6 +80,7 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels {
 				ResetUserInteraction();
 				DetailedInformation = GetMetadata();
 				this.agent.Data.Metadata.TryGetValue(MetadataKeys.TagsKey, out tags);
+				OnPropertyChanged(nameof(Tags));
 			};
 
 			this.agent.NewLogEntries += (_, args) => { ProcessActivityLog(args.NewEntries); };
