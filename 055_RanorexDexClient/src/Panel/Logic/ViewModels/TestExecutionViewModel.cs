@@ -204,10 +204,10 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels {
 			try {
 				if (await ideService.BuildSolution()) {
 					await ExecuteTestSuiteAsync();
-					// Cleared only after the job is issued, so upload errors set in
-					// ExecuteTestSuiteAsync stay visible only when an exception was caught there
-					// before this line.
-					DisplayMessage = null;
+					// Cleared only after the job is issued, and only when ExecuteTestSuiteAsync
+					// reported no error, so upload errors set there stay visible.
+					if (!lastExecutionFailed)
+						DisplayMessage = null;
 				} else {
 					DisplayMessage = "Build failed.";
 				}
@@ -233,9 +233,11 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels {
 				} else {
 					// No job data means the factory rejected the upload; its LastResult explains
 					// why.
+					lastExecutionFailed = true;
 					DisplayMessage = jobFactoryVm.LastResult;
 				}
 			} catch (Exception e) {
+				lastExecutionFailed = true;
 				DisplayMessage = e.Message;
 			} finally {
 				Progress.Report(JobProgress.From(string.Empty, 0));
