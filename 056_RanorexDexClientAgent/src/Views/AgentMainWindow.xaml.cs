@@ -134,5 +134,11 @@ namespace Ranorex.Dex.Client.Agent.Views
 			AppCommands.OnMinimizeToTray.Execute();
 			base.OnClosing(e);
 		}
+
+		protected override void OnClosed(EventArgs e)
+		{
+			this.windowsInterop.RemoteSessionDisconnected -= WindowsRemoteSessionDisconnected;
+			base.OnClosed(e);
+		}
 	}
 }
