@@ -40,7 +40,6 @@ namespace Ranorex.Integrations.ADO.ViewModels
                 RequestNext?.Invoke(this, EventArgs.Empty);
             }
 
-            RequestNext?.Invoke(this, EventArgs.Empty);
             return base.Continue();
         }
 
