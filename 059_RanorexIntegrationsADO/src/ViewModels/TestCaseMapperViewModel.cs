@@ -812,29 +812,38 @@ namespace Ranorex.Integrations.ADO.ViewModels;
 
         public async Task<List<TestItem>> LoadSuitesFromAdo(string planId, string planName)
         {
-            // IsLoading is cleared only on the normal path. The early return without an API, or an
-            // exception from the call, leaves it set, and that keeps LoadAdoTests disabled.
+            // IsLoading is cleared on every path. A failed call is reported and yields the
+            // suites gathered so far.
             IsLoading = true;
             List<TestItem> suites = new List<TestItem>();
-            if (AdoApi == null)
-                return suites;
-            var loadedSuites = await AdoApi.GetAllTestSuites(Organization, Project, PAT, planId) as List<TestItem>;
-            if (loadedSuites != null)
+            try
             {
-                foreach (var suite in loadedSuites)
+                if (AdoApi == null)
+                    return suites;
+                var loadedSuites = await AdoApi.GetAllTestSuites(Organization, Project, PAT, planId) as List<TestItem>;
+                if (loadedSuites != null)
                 {
-                    suite.Type = "Suite";
-                    suite.TestPlan = planName;
-                    suite.TestPlanId = planId;
-                    suite.OnExpanded += async () =>
+                    foreach (var suite in loadedSuites)
                     {
-                        await OnNodeExpandedAsync(suite);
-                    };
-                    suites.Add(suite);
+                        suite.Type = "Suite";
+                        suite.TestPlan = planName;
+                        suite.TestPlanId = planId;
+                        suite.OnExpanded += async () =>
+                        {
+                            await OnNodeExpandedAsync(suite);
+                        };
+                        suites.Add(suite);
+                    }
                 }
             }
-
-            IsLoading = false;
+            catch (Exception ex)
+            {
+                MessageBox.Show(string.Format(Resources.ADOIntegrationResources.Error, ex.Message), Resources.ADOIntegrationResources.Error, MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+            finally
+            {
+                IsLoading = false;
+            }
             return suites;
         }
 
@@ -842,32 +851,41 @@ namespace Ranorex.Integrations.ADO.ViewModels;
         {
             IsLoading = true;
             List<TestItem> cases = new List<TestItem>();
-            // Only suite nodes load cases. Existing children are cleared before the remote call.
-            if (suiteNode.Type != "Suite") return cases;
-            suiteNode.Children.Clear();
-            if (AdoApi == null)
-                return cases;
-            var loadTestCases = await AdoApi.GetAllTestCases(Organization, Project, PAT, suiteNode.TestPlanId, suiteNode.Id) as List<TestItem>;
-            if (loadTestCases != null)
+            try
             {
-                foreach (var tc in loadTestCases)
+                // Only suite nodes load cases. Existing children are cleared before the remote call.
+                if (suiteNode.Type != "Suite") return cases;
+                suiteNode.Children.Clear();
+                if (AdoApi == null)
+                    return cases;
+                var loadTestCases = await AdoApi.GetAllTestCases(Organization, Project, PAT, suiteNode.TestPlanId, suiteNode.Id) as List<TestItem>;
+                if (loadTestCases != null)
                 {
-                    // Cases are copied into new leaf items that carry their plan and suite names.
-                    // No expansion handler is attached, because cases have no children.
-                    var testItem = new TestItem
+                    foreach (var tc in loadTestCases)
                     {
-                        Id = tc.Id,
-                        Name = tc.Name,
-                        Type = "Test Case",
-                        TestPlan = suiteNode.TestPlan,
-                        TestSuite = suiteNode.Name,
-                        Tags = tc.Tags
-                    };
-                    cases.Add(testItem);
+                        // Cases are copied into new leaf items that carry their plan and suite names.
+                        // No expansion handler is attached, because cases have no children.
+                        var testItem = new TestItem
+                        {
+                            Id = tc.Id,
+                            Name = tc.Name,
+                            Type = "Test Case",
+                            TestPlan = suiteNode.TestPlan,
+                            TestSuite = suiteNode.Name,
+                            Tags = tc.Tags
+                        };
+                        cases.Add(testItem);
+                    }
                 }
             }
-
-            IsLoading = false;
+            catch (Exception ex)
+            {
+                MessageBox.Show(string.Format(Resources.ADOIntegrationResources.Error, ex.Message), Resources.ADOIntegrationResources.Error, MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+            finally
+            {
+                IsLoading = false;
+            }
             return cases;
         }
 
