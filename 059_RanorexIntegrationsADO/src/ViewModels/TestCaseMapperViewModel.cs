@@ -196,6 +196,7 @@ namespace Ranorex.Integrations.ADO.ViewModels;
                         // entries were removed.
                         int removed = Mappings.Count;
                         Mappings.Clear();
+                        ChangeDetector = true;
                         MessageBox.Show(
                             string.Format(Resources.ADOIntegrationResources.UnmapAllSuccess, removed),
                             Resources.ADOIntegrationResources.BulkUnmapComplete,

@@ -123,8 +123,8 @@ namespace Ranorex.Integrations.ADO.Views
             // With no unsaved changes the window closes without a prompt; with no view model the
             // checks below are skipped as well.
             if (viewModel != null && !viewModel.ChangeDetector) return;
-            // If the ViewModel is not available or there are no mappings, allow closing without save prompt
-            if (viewModel?.Mappings.Count > 0)
+            // If the ViewModel is not available, allow closing without save prompt
+            if (viewModel != null)
             {
                 // Yes saves and closes, No discards and closes, Cancel keeps the window open.
                 var result = MessageBox.Show(ADOIntegrationResources.WishToSaveMappings, ADOIntegrationResources.SaveMappings, MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
