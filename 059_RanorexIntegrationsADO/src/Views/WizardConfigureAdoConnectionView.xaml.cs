@@ -25,8 +25,11 @@ public partial class WizardConfigureAdoConnectionView : UserControl
         if (sender is PasswordBox { DataContext: ConfigureAdoConnectionViewModel viewModel } passwordBox)
         {
             // Prefills the box from the stored token when the view model is attached; this raises
-            // PasswordChanged, which prefixes the token again.
-            passwordBox.Password = viewModel.Pat;
+            // PasswordChanged, which adds the prefix, so the box is given the token without it.
+            var pat = viewModel.Pat;
+            passwordBox.Password = pat != null && pat.StartsWith("Bearer ", System.StringComparison.Ordinal)
+                ? pat.Substring("Bearer ".Length)
+                : pat;
         }
     }
 }
