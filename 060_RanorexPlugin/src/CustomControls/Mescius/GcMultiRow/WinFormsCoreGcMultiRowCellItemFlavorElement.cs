@@ -355,7 +355,9 @@ namespace Ranorex.Plugin.CustomControls.Mescius.GcMultiRow
 		{
 			if (name == "select")
 			{
-				if (IsCellCheckbox)
+				// The cell is activated first, so the control-level toggle below applies to it.
+				var selected = SelectCell();
+				if (selected && IsCellCheckbox)
 				{
 					// In checkbox cells, select action modifies the ticking
 					var currentValue = GetCellValue();
@@ -368,7 +370,7 @@ namespace Ranorex.Plugin.CustomControls.Mescius.GcMultiRow
 				}
 				// The return value reports only whether activating the cell succeeded, not the
 				// check-box toggle.
-				return SelectCell();
+				return selected;
 			}
 			return null;
 		}
