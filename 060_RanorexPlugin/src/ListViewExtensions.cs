@@ -18,14 +18,16 @@ namespace Ranorex.Plugin
             // A count that is missing or not an int reads as 0, which yields nothing.
             var cols = GetListViewColumnsCount(listView);
             var sortedIndices = new List<int>();
+            var displayIndices = new int[cols];
             for (var i = 0; i < cols; i++)
             {
-                sortedIndices.Add(GetColumnDisplayIndex(listView, i));
+                sortedIndices.Add(i);
+                displayIndices[i] = GetColumnDisplayIndex(listView, i);
             }
-            // This sorts display indices, then maps each one back through
-            // Columns[displayIndex].Index. The Columns[...] position used here is a display index,
-            // not a column index.
-            sortedIndices.Sort();
+            // This sorts column indices by their display index, then maps each one back through
+            // Columns[index].Index. The Columns[...] position used here is a column index,
+            // not a display index.
+            sortedIndices.Sort((a, b) => displayIndices[a] != displayIndices[b] ? displayIndices[a].CompareTo(displayIndices[b]) : a.CompareTo(b));
             foreach (var index in sortedIndices)
             {
                 var indexObj = listView.GetPropertyValue(BindingFlags.Default, string.Format("Columns[{0}].Index", index));
