@@ -40,7 +40,10 @@ namespace Ranorex.Plugin
       // completes.
       if (timeout != null)
       {
-        task.Wait(timeout.Value);
+        if (!task.Wait(timeout.Value))
+        {
+          throw new TimeoutException();
+        }
       }
 
       // A cancelled or faulted task is reported as the generic Unknown error, not as its inner
