@@ -145,7 +145,7 @@ namespace Ranorex.Plugin
 
         private IndexStore ToIndexStore()
         {
-            return new IndexStore(Index, -1);
+            return new IndexStore(-1, Index);
         }
     }
 }

@@ -176,6 +176,18 @@ namespace Ranorex.Plugin.WinForms.Core
 		/// </summary>
 		private static object GetImage(ListView listView, IndexStore store)
 		{
+			if (store.ItemIndex < 0)
+			{
+				var column = listView.Columns[store.SubItemIndex];
+				if (listView.SmallImageList == null)
+					return null;
+
+				if (column.ImageIndex > -1)
+					return listView.SmallImageList.Images[column.ImageIndex];
+
+				return string.IsNullOrEmpty(column.ImageKey) ? null : listView.SmallImageList.Images[column.ImageKey];
+			}
+
 			if (store.SubItemIndex > 0)
 				return null;
 
