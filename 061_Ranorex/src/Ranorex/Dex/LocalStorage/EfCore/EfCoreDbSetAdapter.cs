@@ -14,9 +14,9 @@ namespace Ranorex.Dex.LocalStorage.EfCore
     /// </summary>
     internal sealed class EfCoreDbSetAdapter<T> : IDbSet<T> where T : class
     {
-        private readonly DbSet<T> inner;
+        private readonly Microsoft.EntityFrameworkCore.DbSet<T> inner;
 
-        public EfCoreDbSetAdapter(DbSet<T> inner) {
+        public EfCoreDbSetAdapter(Microsoft.EntityFrameworkCore.DbSet<T> inner) {
             this.inner = inner;
         }
 
