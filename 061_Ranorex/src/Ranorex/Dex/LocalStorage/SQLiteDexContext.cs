@@ -93,7 +93,7 @@ namespace Ranorex.Dex.LocalStorage
 						{
 							foreach (var i in a.Indexes)
 							{
-								if (i.IsUnique)
+								if (i.IsUnique && string.IsNullOrEmpty(i.Name))
 								{
 									cons.Add("UNIQUE");
 								}
@@ -104,7 +104,7 @@ namespace Ranorex.Dex.LocalStorage
 									Index indexInfo;
 									if (!indexInfos.TryGetValue(i.Name, out indexInfo))
 									{
-										indexInfo = new Index { Name = i.Name, Table = et.Name, Columns = new List<string>() };
+										indexInfo = new Index { Name = i.Name, Table = et.Name, Columns = new List<string>(), IsUnique = i.IsUnique };
 										indexInfos.Add(indexInfo.Name, indexInfo);
 									}
 									indexInfo.Columns.Add(p.Name);
@@ -131,7 +131,7 @@ namespace Ranorex.Dex.LocalStorage
 				foreach (var index in indexInfos.Values)
 				{
 					var columns = string.Join(", ", index.Columns);
-					var sql = string.Format("CREATE INDEX {0} ON {1} ({2});", index.Name, index.Table, columns);
+					var sql = string.Format("CREATE {3}INDEX {0} ON {1} ({2});", index.Name, index.Table, columns, index.IsUnique ? "UNIQUE " : "");
 					db.ExecuteSqlCommand(sql);
 				}
 			}
@@ -149,6 +149,8 @@ namespace Ranorex.Dex.LocalStorage
 				public string Table { get; set; }
 
 				public List<string> Columns { get; set; }
+
+				public bool IsUnique { get; set; }
 			}
 
 			private bool dbExists;
