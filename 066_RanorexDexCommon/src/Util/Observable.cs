@@ -25,7 +25,7 @@ namespace Ranorex.Dex.Common.Util
 		{
 			lock (subscriptons)
 			{
-				foreach (var subscription in subscriptons)
+				foreach (var subscription in subscriptons.ToArray())
 				{
 					subscription.Notify(value);
 				}
@@ -55,7 +55,10 @@ namespace Ranorex.Dex.Common.Util
 			{
 				if (disposing)
 				{
-					subscriptionOwner.subscriptons.Remove(this);
+					lock (subscriptionOwner.subscriptons)
+					{
+						subscriptionOwner.subscriptons.Remove(this);
+					}
 				}
 			}
 
