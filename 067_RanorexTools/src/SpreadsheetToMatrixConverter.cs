@@ -21,11 +21,37 @@ internal static class SpreadsheetToMatrixConverter
         var sheet = (Sheet)document.WorkbookPart.Workbook.Sheets.FirstChild;
         var wsPart = (WorksheetPart)document.WorkbookPart.GetPartById(sheet.Id);
 
-        // Each row keeps its cells in document order, so a row with fewer cells comes out shorter
+        // Each row places its cells by their column reference, so a row with fewer cells comes out shorter
         // here and is padded below.
-        var argumentMatrix = wsPart.Worksheet.Elements<SheetData>().First().ChildElements.OfType<Row>().ToList().Select(r => r.ChildElements.OfType<Cell>().Select(c => GetCellValue(document, c)).ToArray()).ToList();
+        var argumentMatrix = wsPart.Worksheet.Elements<SheetData>().First().ChildElements.OfType<Row>().ToList().Select(r => GetRowValues(document, r)).ToList();
 
         return CapabilitiesMatrix.Create(CreateRectangularArray(argumentMatrix));
+    }
+
+    private static string[] GetRowValues(SpreadsheetDocument document, Row row)
+    {
+        var values = new List<string>();
+        foreach (var cell in row.ChildElements.OfType<Cell>())
+        {
+            var reference = cell.CellReference?.Value;
+            if (!string.IsNullOrEmpty(reference))
+            {
+                int column = 0;
+                foreach (var ch in reference.TakeWhile(char.IsLetter))
+                {
+                    column = column * 26 + (char.ToUpperInvariant(ch) - 'A' + 1);
+                }
+
+                while (values.Count < column - 1)
+                {
+                    values.Add(null);
+                }
+            }
+
+            values.Add(GetCellValue(document, cell));
+        }
+
+        return values.ToArray();
     }
 
     private static string GetCellValue(SpreadsheetDocument document, Cell cell)

@@ -87,6 +87,22 @@ namespace Ranorex.ParallelRunner.Tests
         private static string ConfigOf(string argsFile) => argsFile.Substring(0, argsFile.Length - ".args".Length);
 
         [Fact]
+        public void ACapabilityGivenOnlyForALaterBrowserStaysInItsColumn()
+        {
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Files/SparseMatrix.xlsx"), Path.Combine(dir, "SparseMatrix.xlsx"));
+
+            var (exitCode, output) = Run("-m", "SparseMatrix.xlsx", "-p");
+
+            Assert.Equal(0, exitCode);
+            Assert.Equal(new[]
+            {
+                "[1]:   browser=chrome, platform=LINUX, version=70",
+                "[2]:   browser=chrome, platform=LINUX, version=71",
+                "[3]:   browser=firefox, platform=WINDOWS, version=60, acceptInsecureCerts=true",
+            }, output.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        [Fact]
         public void WrongOptionPrintsTheUsage()
         {
             var (exitCode, output) = Run("-x");
