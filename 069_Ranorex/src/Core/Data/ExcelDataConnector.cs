@@ -625,7 +625,7 @@ namespace Ranorex.Core.Data
                 IWorkbookContext workbookContext = null;
                 try
                 {
-                    workbookContext = GetWorkbookContext(ResolvedFileName);
+                    workbookContext = new WorkbookContext(ResolvedFileName);
                     var wb = workbookContext.Workbook;
                     var app = wb.Application;
                     var ws = GetOpenWorkSheet(wb, WorksheetName);
