@@ -93,27 +93,44 @@ namespace Ranorex.Core.Data
 							logger.Trace(() => $"Creating {nameof(WbRef)}. - Filename: {filename} - Stack Trace: {new StackTrace(true).ToString()}");
 							var app = new Application();
 							var wbs = app.Workbooks;
-							app.DisplayAlerts = false;
-							app.EnableEvents = false;
-							app.AskToUpdateLinks = false;
-							using (FileChangeWatcherService.Instance.EnterDisableContext(filename))
+							var appHwnd = new IntPtr(app.Hwnd);
+							try
 							{
-								var wb = wbs.Open(filename,
-								              3,
-								              true,
-								              Type.Missing,
-								              Type.Missing,
-								              Type.Missing,
-								              true,
-								              Type.Missing,
-								              Type.Missing,
-								              Type.Missing,
-								              Type.Missing,
-								              Type.Missing,
-								              Type.Missing,
-								              Type.Missing,
-								              Type.Missing);
-								wbref = new WbRef(wb, app, filename, fileInfo.LastWriteTimeUtc.ToFileTimeUtc(), new IntPtr(app.Hwnd));
+								app.DisplayAlerts = false;
+								app.EnableEvents = false;
+								app.AskToUpdateLinks = false;
+								using (FileChangeWatcherService.Instance.EnterDisableContext(filename))
+								{
+									var wb = wbs.Open(filename,
+									              3,
+									              true,
+									              Type.Missing,
+									              Type.Missing,
+									              Type.Missing,
+									              true,
+									              Type.Missing,
+									              Type.Missing,
+									              Type.Missing,
+									              Type.Missing,
+									              Type.Missing,
+									              Type.Missing,
+									              Type.Missing,
+									              Type.Missing);
+									wbref = new WbRef(wb, app, filename, fileInfo.LastWriteTimeUtc.ToFileTimeUtc(), appHwnd);
+								}
+							}
+							catch
+							{
+								try
+								{
+									app.Quit();
+								}
+								catch (Exception ex)
+								{
+									logger.Debug(ex, "Failed to quit application object. Filename: " + filename);
+								}
+								SafeReleaseAndCloseExcel(new object[] {wbs, app}, appHwnd);
+								throw;
 							}
 						}
 						else
