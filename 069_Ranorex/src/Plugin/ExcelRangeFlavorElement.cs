@@ -560,7 +560,7 @@ namespace Ranorex.Plugin
 			FindRefineMode retVal = FindRefineMode.SearchHierarchy;
 			if(range != null) {
 				if(this.elementRole == Role.Row || this.elementRole == Role.Column) {
-					ExcelRangeFlavorElement cellFlavor = new ExcelRangeFlavorElement(Role.Row, Role.Cell, GetCellAddress(range.Row, range.Column), this.WorkBook.Name, this.WorkSheet.Name, this.excelWorkSheetFlavorElement);
+					ExcelRangeFlavorElement cellFlavor = new ExcelRangeFlavorElement(this.elementRole, Role.Cell, GetCellAddress(range.Row, range.Column), this.WorkBook.Name, this.WorkSheet.Name, this.excelWorkSheetFlavorElement);
 					lineage.AddLast(cellFlavor);
 					retVal = FindRefineMode.None;
 				}
