@@ -49,10 +49,10 @@ namespace Ranorex.Plugin
         }
         
         /// <summary>
-        /// The bounds are the visible window plus a 25-cell margin, widened to take in where the
-        /// used range starts. For example, visible rows 100 to 139 (Row 100, 40 rows) and a used
-        /// range starting at row 1 give StartRow min(1, max(75, 1)) = 1 and EndRow max(100 + 40 +
-        /// 25, 1) = 165. Visible columns 3 to 12 and a used range of columns 2 to 6 give
+        /// The bounds are the visible window plus a 25-cell margin, widened to take in the
+        /// used range. For example, visible rows 100 to 139 (Row 100, 40 rows) and a used
+        /// range of rows 1 to 10 give StartRow min(1, max(75, 1)) = 1 and EndRow max(100 + 40 +
+        /// 25, 1 + 10) = 165. Visible columns 3 to 12 and a used range of columns 2 to 6 give
         /// StartColumn min(2, 1) = 1 and EndColumn max(38, 7) = 38.
         /// </summary>
         internal static RangeBounds GetApplicableRangeBounds(Window wbWind, Worksheet ws)
@@ -66,7 +66,7 @@ namespace Ranorex.Plugin
             applicableRangeBounds.StartRow = Math.Min(usedRange.Row, Math.Max(visibleRange.Row - 25, 1));
             applicableRangeBounds.StartColumn = Math.Min(usedRange.Column, Math.Max(visibleRange.Column - 25, 1));
             applicableRangeBounds.EndRow =
-                Math.Max(visibleRange.Row + visibleRange.Rows.Count + 25, usedRange.Row);
+                Math.Max(visibleRange.Row + visibleRange.Rows.Count + 25, usedRange.Row + usedRange.Rows.Count);
             applicableRangeBounds.EndColumn = Math.Max(visibleRange.Column + visibleRange.Columns.Count + 25,
                 usedRange.Column + usedRange.Columns.Count);
 
