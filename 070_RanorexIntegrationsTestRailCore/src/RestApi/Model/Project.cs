@@ -56,8 +56,8 @@ namespace Ranorex.Integrations.TestRail.Core.RestApi.Model
             }
             set
             {
-                // Assigning null throws here, because ToString is called on the value.
-                baseUri = value.ToString();
+                // Assigning null clears the stored URI.
+                baseUri = value?.ToString();
             }
         }
 
