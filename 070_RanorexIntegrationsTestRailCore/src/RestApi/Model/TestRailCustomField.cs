@@ -223,15 +223,15 @@ namespace Ranorex.Integrations.TestRail.Core.RestApi.Model
 		}
 	}
 
-	internal class TestRailCustomStepResultsField : TestRailCustomField
+	internal class TestRailCustomStepResultsField : TestRailCustomStepsField
 	{
 		/// <summary>
-		/// Returns the steps field type, so the result carries the steps default without the actual
-		/// text or the status ID.
+		/// Returns the step results field type, so the result carries the step results default with
+		/// the actual text and the status ID.
 		/// </summary>
 		public new static TestRailCustomStepsField FromNativeField(FieldDefinition trFieldDefinition, FieldDefinitionConfig config)
 		{
-			return FromNativeField<TestRailCustomStepsField>(trFieldDefinition, config);
+			return FromNativeField<TestRailCustomStepResultsField>(trFieldDefinition, config);
 		}
 
 		public override object DefaultValue
