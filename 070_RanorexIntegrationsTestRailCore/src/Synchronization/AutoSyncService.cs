@@ -456,6 +456,12 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization
 
         private async Task PerformAutoSyncAsync()
         {
+            if (syncService == null || studioService == null)
+            {
+                logger.Warn("Auto-sync services are not initialized, skipping");
+                return;
+            }
+
             // Guards against overlapping runs from ForceSyncAsync and the timer.
             if (isSyncing)
             {
