@@ -38,6 +38,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization.Results
             syncResultsToAppend.CheckNotNull(nameof(syncResultsToAppend));
 
             StudioChanges.Append(syncResultsToAppend.StudioChanges);
+            TestRailChanges.Append(syncResultsToAppend.TestRailChanges);
         }
     }
 }
