@@ -227,7 +227,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization
         public bool IsSynched(RxTestSuite suite)
         {
             // Matching is by studio identifier only. Entries without a Ranorex side never match.
-            return store.Load().TestSuites.Any(si => si.Ranorex?.StudioIdentifier == suite.StudioIdentifier);
+            return store.Load()?.TestSuites.Any(si => si.Ranorex?.StudioIdentifier == suite.StudioIdentifier) ?? false;
         }
 
         /// <inheritdoc cref="ISynchronizationService.GetTestCasesForExportAsync"/>
@@ -272,7 +272,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization
                 throw new InvalidOperationException(ExceptionLocalization.NoEnabledTestCaseMappings);
             }
 
-            var syncData = store.Load();
+            var syncData = store.Load() ?? new SyncData();
             // The project stored in the sync data wins over the one passed in. The lookup below
             // runs only when both are null. It dereferences testRailProject.Id, so it fails with a
             // null reference before it can throw its own message.
