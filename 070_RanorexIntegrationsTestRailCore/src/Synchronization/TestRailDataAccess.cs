@@ -148,9 +148,10 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization
 
     public async Task<TestRailProject> CreateTestRailProject(TestRailProject project)
     {
-      // The template info is written to the passed-in project, not to the returned createdProject.
+      // The template info is written to both the passed-in project and the returned createdProject.
       TestRailProject createdProject = (await apiWrapper.AddProjectAsync(project.ToNativeTrProject())).ToTrWrapperType();
       project.TemplateInfo = await TemplateInfoManager.TryUpdateTemplateInfoAsync(apiWrapper, store, createdProject.Id);
+      createdProject.TemplateInfo = project.TemplateInfo;
 
       return createdProject;
     }
