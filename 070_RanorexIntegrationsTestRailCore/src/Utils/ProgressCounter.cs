@@ -39,8 +39,8 @@ namespace Ranorex.Integrations.TestRail.Core.Utils
 
         public void SetCalcParams(int currentPercentage, int maximumPercentage, int numberOfSteps)
         {
-            // Runs before currentPercentage is stored, so the step size is computed from the
-            // previous current value, not the one passed here.
+            // Runs before currentPercentage is stored to validate the limits; the step size is
+            // computed again below from the current value passed here.
             SetCalcParams(maximumPercentage, numberOfSteps);
 
             if (currentPercentage > maximumPercentage)
@@ -49,6 +49,7 @@ namespace Ranorex.Integrations.TestRail.Core.Utils
             }
 
             this.currentPercentage = currentPercentage;
+            SetCalcParams(maximumPercentage, numberOfSteps);
         }
 
         public void Reset()
