@@ -24,7 +24,7 @@ namespace Ranorex.Plugin.Controls {
 		}
 
 		public override int GetHashCode() {
-			return Value.GetHashCode();
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(Value);
 		}
 
 		public override string ToString() {
