@@ -89,6 +89,9 @@ namespace Ranorex.Plugin.DomUpdate
             };
             using (var writeSignals = updateWaitSignals.Access())
             {
+                if (stopped)
+                    return;
+
                 // Rewound under the lock so the next tick starts an update.
                 nextUpdateTime = clock.UtcNow;
                 writeSignals.Value.Add(waitSignal);
