@@ -77,8 +77,8 @@ namespace Ranorex.Plugin.Driver
         {
             get
             {
-                var offsetX = (int)(long)TryGetAttribute("sx".ToName());
-                var offsetY = (int)(long)TryGetAttribute("sy".ToName());
+                var offsetX = (int)(long)(TryGetAttribute("sx".ToName()) ?? 0L);
+                var offsetY = (int)(long)(TryGetAttribute("sy".ToName()) ?? 0L);
 
                 return new Size(offsetX, offsetY);
             }
@@ -162,7 +162,6 @@ namespace Ranorex.Plugin.Driver
             switch (updateResult.Status)
             {
                 case DomFetchResult.Unchanged:
-                    InvalidateCurrentDom();
                     break;
 
                 case DomFetchResult.New:
