@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -73,6 +74,23 @@ namespace Ranorex.Plugin.WebDriver.Tests
             var e = Assert.Throws<InvalidOperationException>(() =>
                 new RemoteWebDriverFactory().CreateNew(url, new Dictionary<string, object> { { "browserName", "chrome" } }));
             Assert.Contains("SessionNotCreated", e.Message);
+        }
+
+        [Fact]
+        public void AlertButtonWithoutARectangleHasAnEmptyOne()
+        {
+            var driver = new RemoteWebDriverFactory().CreateNew(url, new Dictionary<string, object> { { "browserName", "Ranorex" } });
+            try
+            {
+                // the alert box's OK button as the alert flavor element makes it: its data has no "rect"
+                var ok = new DocElement(new DomElementData { Properties = { { "tag", "button" }, { "type", "accept" } } }, driver, driver);
+
+                Assert.Equal(Rectangle.Empty, ok.ElementRectangle);
+            }
+            finally
+            {
+                driver.DeleteRemoteSession();
+            }
         }
     }
 }

@@ -68,7 +68,8 @@ namespace Ranorex.Plugin.Driver
 
         private Rectangle InitRect()
         {
-            var rectString = Properties["rect"] as string;
+            Properties.TryGetValue("rect", out var rectValue);
+            var rectString = rectValue as string;
             return rectString != null
                 ? scalingStrategy.Scale(rectString.ToRectangle())
                 : Rectangle.Empty;
