@@ -39,7 +39,7 @@ namespace Ranorex.Plugin.Driver
 
         public override int GetHashCode()
         {
-            return Value.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(Value);
         }
     }
 }
