@@ -143,8 +143,10 @@ namespace Ranorex.Plugin.Integrate
             {
                 // if the next token is not an object
                 // then fall back on standard deserializer (strings, numbers etc.)
-                if ( reader.TokenType != JsonToken.StartObject
-                    && reader.TokenType != JsonToken.StartArray )
+                if ( reader.TokenType == JsonToken.StartArray )
+                    return serializer.Deserialize<List<object>>( reader );
+
+                if ( reader.TokenType != JsonToken.StartObject )
                 {
                     return serializer.Deserialize( reader );
                 }
