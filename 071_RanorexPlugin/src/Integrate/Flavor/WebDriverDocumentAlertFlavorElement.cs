@@ -81,7 +81,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
 			get
 			{
 				var isVisible = TryGetAttribute("visible".ToName(), false);
-                var intersects = Tag.Equals("body", StringComparison.OrdinalIgnoreCase) || document.ElementRectangle.IntersectsWith(ElementRectangle);
+                var intersects = (Tag?.Equals("body", StringComparison.OrdinalIgnoreCase) ?? false) || document.ElementRectangle.IntersectsWith(ElementRectangle);
 
                 return isVisible && intersects;
             }
@@ -114,7 +114,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
 		{
 			var list = new List<WebDriverFlavorElement>();
 
-			if (Tag.Equals("alertbox", StringComparison.OrdinalIgnoreCase))
+			if (Tag?.Equals("alertbox", StringComparison.OrdinalIgnoreCase) ?? false)
 			{
 				var okButtonElement = new DocElement(new DomElementData() { Properties =
 				{
@@ -255,7 +255,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
 
 		void IRemoteElement.Touch(TouchEvent evt)
 		{
-            if (Tag.Equals("button", StringComparison.OrdinalIgnoreCase))
+            if (Tag?.Equals("button", StringComparison.OrdinalIgnoreCase) ?? false)
             {
                 var type = (string) TryGetAttribute("type".ToName(), (object) "unknown");
 
