@@ -31,7 +31,7 @@ internal class CaretExpressionResolver : NRefactoryResourceResolver {
 					return null;
 				}
 				caretOffset++;
-				if (document.GetLineForOffset(caretOffset).LineNumber != caretLine) {
+				if (document.GetLineForOffset(caretOffset).LineNumber != caretLine + 1) {
 					return null;
 				}
 
