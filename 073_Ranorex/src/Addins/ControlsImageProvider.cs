@@ -43,6 +43,6 @@ namespace Ranorex.Addins
 
         #endregion
 
-        public static Bitmap Variables_IconNotInUse16 => Controls.Images.Variables_IconInUse16;
+        public static Bitmap Variables_IconNotInUse16 => Controls.Images.Variables_IconNotInUse16;
     }
 }
