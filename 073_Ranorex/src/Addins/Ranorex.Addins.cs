@@ -551,7 +551,9 @@ namespace Ranorex.Addins
                     recRepoGenerator.ShowProgressDialog(true);
                 }
             } catch( Exception exc ) {
+                recRepoGenerator.CodeGenComplete -= onCodeGenComplete;
                 MessageService.ShowException(exc, "An unexpected error has occurred while attempting to update code.");
+                buildFeedbackSink.PreBuildDone(false);
             }
         }
 
