@@ -345,7 +345,7 @@ namespace Ranorex.Addins
         {
             // add report path and info to structure. Indicates an open operation
             // for this report path.
-            if (!pendingFileOperations.TryAdd(reportInfo.ReportFilePath, reportInfo))
+            if (pendingFileOperations.TryAdd(reportInfo.ReportFilePath, reportInfo))
             {
                 fileOperationRescheduleCounter.TryAdd(reportInfo.ReportFilePath, 0);
                 WorkbenchSingleton.SafeThreadAsyncCall(500, OpenReportCoalescedInternal, reportInfo);
