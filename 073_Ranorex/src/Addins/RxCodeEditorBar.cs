@@ -38,6 +38,8 @@ public partial class RxCodeEditorBar : UserControl, ISupportsReadonly, IDebugger
 
 	internal CodeEditor CodeEditor => (CodeEditor)this.Tag;
 
+	private bool initialized;
+
 	public void Dispose()
 	{
 		(this.DataContext as IDisposable)?.Dispose();
@@ -50,6 +52,10 @@ public partial class RxCodeEditorBar : UserControl, ISupportsReadonly, IDebugger
 		{
 			var viewModel = (RxCodeEditorBarViewModel)this.DataContext;
 			viewModel.CodeEditor = CodeEditor;
+			if (this.initialized) {
+				return;
+			}
+			this.initialized = true;
 			viewModel.OpenAboutDialog += this.vm_OpenAboutDialog;
 			viewModel.InitCommand.Execute(null);
 		});
