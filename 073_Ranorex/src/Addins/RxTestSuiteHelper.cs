@@ -69,7 +69,7 @@ namespace Ranorex.Addins
                         {
                             foreach (var field in containingField.Fields)
                             {
-                                if (ContainsCaret(field, caret.Line + 1, caret.Column + 1))
+                                if (ContainsCaret(field, caretLine + 1, caretColumn + 1))
                                 {
                                     containingMember = field;
                                 }
@@ -79,7 +79,7 @@ namespace Ranorex.Addins
                             {
                                 foreach (var property in containingField.Properties)
                                 {
-                                    if (ContainsCaret(property, caret.Line + 1, caret.Column + 1))
+                                    if (ContainsCaret(property, caretLine + 1, caretColumn + 1))
                                     {
                                         containingMember = property;
                                     }
@@ -90,7 +90,7 @@ namespace Ranorex.Addins
                             {
                                 foreach (var method in containingField.Methods)
                                 {
-                                    if (ContainsCaret(method, caret.Line + 1, caret.Column + 1))
+                                    if (ContainsCaret(method, caretLine + 1, caretColumn + 1))
                                     {
                                         containingMember = method;
                                     }
