@@ -76,7 +76,7 @@ namespace Ranorex.Addins
 					return;
 				}
 				// Files in SCC are always UPTODATE unless overriden by another status looked for above
-				if (Directory.Exists(FileName))
+				if (File.Exists(FileName) || Directory.Exists(FileName))
 				{
 					this.fileState = StatusKind.Normal;	
 				}
