@@ -331,12 +331,12 @@ namespace Ranorex.Addins
 					{
 						tfsProjectInfo = new TFSProjectInfo(solution);
 					}
-					if (entry.Name.StartsWith(SccProjectName))
+					if (entry.Name.StartsWith(SccProjectName) || entry.Name.StartsWith("SccProjectName"))
 					{
 						tfsProjectInfo.ProjectName = entry.Location;
 					}
 					if (String.IsNullOrEmpty(tfsProjectInfo.LocalPath) &&   // LocalPath should only be initialized once
-					    entry.Name.StartsWith(SccLocalPath))
+					    (entry.Name.StartsWith(SccLocalPath) || entry.Name.StartsWith("SccLocalPath")))
 					{
 						tfsProjectInfo.LocalPath = entry.Location;
 					}
