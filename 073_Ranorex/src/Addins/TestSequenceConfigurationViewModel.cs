@@ -52,7 +52,9 @@ namespace Ranorex.Addins
             set
             {
                 SetProperty(ref selectedStartableProject, value, "SelectedStartableProject");
-                ProjectService.OpenSolution.Preferences.StartupProject = SelectedStartableProject;
+                var solution = ProjectService.OpenSolution;
+                if (solution != null)
+                    solution.Preferences.StartupProject = SelectedStartableProject;
 
                 var testSequenceViewModel = new TestSequenceViewModel(SelectedStartableProject);
 
