@@ -210,7 +210,7 @@ namespace Ranorex.Sharpdevelop.Coach
         return true;
       }
 
-      if (testCaseNode.Children.OfExactType<TestCaseNode>().Any()) { return false; }
+      if (!testCaseNode.Children.OfType<TestCaseNode>().Any()) { return false; }
 
       foreach (TestCaseNode tcn in testCaseNode.Children.OfType<TestCaseNode>())
       {
