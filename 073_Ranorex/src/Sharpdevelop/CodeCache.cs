@@ -41,6 +41,10 @@ namespace Ranorex.Sharpdevelop
                 {
                     relativeNameSpace = relativeNameSpace.Remove(0, recNsParts[i].Length).TrimStart('.');
                 }
+                else
+                {
+                    break;
+                }
             }
 
             return relativeNameSpace;
