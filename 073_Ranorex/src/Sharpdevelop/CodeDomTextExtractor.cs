@@ -22,6 +22,8 @@ namespace Ranorex.Sharpdevelop
                 var startMemberLine = member.Region.BeginLine;
                 var endMemberLine = member.BodyRegion.EndLine;
                 var lastDelimiter = lineDelimiterSegment;
+                lastDelimiter.Offset = 0;
+                lastDelimiter.Length = 0;
                 var textIndex = 0;
                 while (currentLine < startMemberLine)
                 {
