@@ -561,10 +561,11 @@ namespace Ranorex.Sharpdevelop
 				{
 					if(!codeGenFileChangeInfos.TryGetValue(primaryFileId, out primaryinfo))
 					{
-						// Whatever FromPrimaryFpiID returns is cached, including null. Later
+						// A non-null result from FromPrimaryFpiID is cached. Later
 						// lookups then find the key and skip rebuilding it.
 						primaryinfo = CodeGenFileChangeInfo.FromPrimaryFpiID(primaryFileId);
-						codeGenFileChangeInfos[primaryFileId] = primaryinfo;
+						if(primaryinfo != null)
+							codeGenFileChangeInfos[primaryFileId] = primaryinfo;
 					}
 				}
 				if (primaryinfo != null && childFileId != null)
