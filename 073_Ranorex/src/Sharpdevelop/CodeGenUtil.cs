@@ -631,7 +631,8 @@ namespace Ranorex.Sharpdevelop
 
                 if (needsSave)
                 {
-                    method = GetMethodUpdateInfo(rt, newMethodInfo, new UserCodeMethodInfo(existingMethodInfo.Name, existingMethodInfo.Namespace, existingMethodInfo.Classname, existingMethodInfo.ReturnType, builder));
+                    var baseMethodInfo = existingMethodInfo ?? newMethodInfo;
+                    method = GetMethodUpdateInfo(rt, newMethodInfo, new UserCodeMethodInfo(baseMethodInfo.Name, baseMethodInfo.Namespace, baseMethodInfo.Classname, baseMethodInfo.ReturnType, builder));
                 }
 
                 // update user code args
@@ -772,7 +773,7 @@ namespace Ranorex.Sharpdevelop
             if (expressionResult.Expression != null)
             {
                 var sdTextEditor = textArea.GetService(typeof(ITextEditor)) as ITextEditor;
-                return ParserService.Resolve(expressionResult, textArea.Caret.Line + 1, textArea.Caret.Column + 1, sdTextEditor.FileName, textArea.Document.Text);
+                return ParserService.Resolve(expressionResult, textArea.Caret.Line, textArea.Caret.Column, sdTextEditor.FileName, textArea.Document.Text);
             }
             return null;
         }
