@@ -55,6 +55,7 @@ namespace Ranorex.Sharpdevelop
 
                     instance?.spyEditForm?.LeaveRepositoryEditMode();
                     instance?.CloseEditSpyForm();
+                    instance?.UnregisterStaticEvents();
                     instance = new EditInSpyHandler();
                 }
 
@@ -195,6 +196,7 @@ namespace Ranorex.Sharpdevelop
                 spyEditForm.Owner = null;     
                 spyEditForm.LeaveRepositoryEditMode();
                 UnregisterEvents();
+                UnregisterStaticEvents();
                 instance = null;
             }
         }
@@ -290,6 +292,13 @@ namespace Ranorex.Sharpdevelop
         void UnregisterEvents()
         {
             spyEditForm.ApplyPathRequested -= SpyForm_ApplyPathRequested;
+        }
+
+        private void UnregisterStaticEvents()
+        {
+            Cmd.RunSelectedStartUpProject.Starting -= Execute_Starting;
+            DebuggerService.DebugStarted -= DebuggerService_DebugStarted;
+            ProjectService.BeforeSolutionClosing -= ProjectService_SolutionClosing;
         }
         #endregion EventHandling
     }
