@@ -268,7 +268,7 @@ namespace Ranorex.Sharpdevelop
         public static void AddFileUpdateCodeError(string fileName, Exception ex, string extendedMessage = null)
         {
             string message = "Failed to update code for '{0}'.";
-            if (extendedMessage != null) message += " " + extendedMessage;
+            if (extendedMessage != null) message += " " + extendedMessage.Replace("{", "{{").Replace("}", "}}");
             if (ex != null) message += " {1}";
 
             AddFileError(fileName, message, ex);

@@ -254,7 +254,7 @@ namespace Ranorex.Sharpdevelop
       {
         FileErrorTask.AddFileError(
           targetFileName,
-          e.ErrorMessage);
+          e.ErrorMessage.Replace("{", "{{").Replace("}", "}}"));
       }
 
       if (e.CompileErrors != null)
@@ -262,7 +262,7 @@ namespace Ranorex.Sharpdevelop
         foreach (CompilerError err in e.CompileErrors)
         {
           FileErrorTask.AddFileError(
-            targetFileName, "Compile Error:" + err.ErrorText);
+            targetFileName, "Compile Error:" + err.ErrorText.Replace("{", "{{").Replace("}", "}}"));
         }
       }
 
