@@ -159,7 +159,7 @@ namespace Ranorex.Sharpdevelop
 		/// </summary>
 		public bool Remove(FileProjectItem fpi)
 		{
-			return RemoveSource(fpi) || RemoveTarget(fpi);
+			return RemoveSource(fpi) & RemoveTarget(fpi);
 		}
 
 		/// <summary>
