@@ -723,7 +723,11 @@ namespace Ranorex.Sharpdevelop
             {
                 IProjectContent projectContent = AssemblyParserService.GetProjectContentForReference(reference);
                 
-                AddReferencedContent(projectContent);
+                IProjectContent consumerContent = ParserService.GetProjectContent(reference.Project);
+                if (projectContent != null && consumerContent != null)
+                {
+                    consumerContent.AddReferencedContent(projectContent);
+                }
                 if (updateInterDependencies)
                 {
                     UpdateReferenceInterDependencies(projectContent);
