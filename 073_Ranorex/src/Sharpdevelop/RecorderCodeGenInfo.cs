@@ -228,7 +228,6 @@ namespace Ranorex.Sharpdevelop
 			var recordingCodeFileFullPath = CodeGenUtil.GetFullPathForCodeFile(PrimaryFpi.Project, recordingCodeFileName, PrimaryFpi.FileName);
 
 			RecordingCodeFileInfo = new CodeFileInfo(recordingCodeFileFullPath, Project, InitializeRecordingCode, "RecorderCode");
-			codeItems.Add(new CodeFileInfo(recordingCodeFileFullPath, Project, InitializeRecordingCode, "RecorderCode"));
 			codeItems.Add(RecordingCodeFileInfo);
 			
 			var userCodeFilePath = RecorderUtil.GetOrCreateUserCodeFileName(recordTable, true);
