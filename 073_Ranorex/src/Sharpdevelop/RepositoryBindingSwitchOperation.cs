@@ -373,6 +373,7 @@ namespace Ranorex.Sharpdevelop
 			catch ( Exception e )
 			{
 				LoggingService.Error ( e );
+				state = OperationState.Finished;
 				Dispose();
 				throw;
 			}
