@@ -78,8 +78,20 @@ namespace Ranorex.Sharpdevelop
                 RepoIMembers itemImageGetIMembers = new RepoIMembers();
                 RepoIMembers itemImageGetWithRectIMembers = new RepoIMembers();
                 GetItemImageMethodIMemgers(parentClass, itemImageGetIMembers, itemImageGetWithRectIMembers, monitor);
-                members.AddRange(itemImageGetIMembers.Values);
-                members.AddRange(itemImageGetWithRectIMembers.Values);
+                foreach (IMember imageMember in itemImageGetIMembers.Values)
+                {
+                    if (TryGetItemImageId(imageMember, out System.Guid imageId) && imageId == id)
+                    {
+                        members.Add(imageMember);
+                    }
+                }
+                foreach (IMember imageMember in itemImageGetWithRectIMembers.Values)
+                {
+                    if (TryGetItemImageId(imageMember, out System.Guid imageId) && imageId == id)
+                    {
+                        members.Add(imageMember);
+                    }
+                }
             }
             return members;
         }
