@@ -469,16 +469,18 @@ namespace Ranorex.Sharpdevelop
 				else if (resolveSelection == ResolveSelectionType.MergeRepository)
 				{
 					IDictionary<Guid, Guid> guidMap;
-					RepositoryUtil.TryMergeRepository(RepositoryUtil.GetOrOpenRepository(mergeTarget.FileName), RepositoryUtil.GetOrOpenRepository(targetRepoFileName), out guidMap);
-					RecordTable recording = recordingViewContent?.RecordTable ?? RecorderUtil.GetOrOpenRecordTable(recFpi.FileName);
-					if (!guidMap.IsNullOrEmpty())
+					if (RepositoryUtil.TryMergeRepository(RepositoryUtil.GetOrOpenRepository(mergeTarget.FileName), RepositoryUtil.GetOrOpenRepository(targetRepoFileName), out guidMap))
 					{
-						recording.UpdateRecordItemInfos(guidMap);
-						FileService.SafeFileSave(recFpi.FileName, recording.ToXmlDoc(), true);
-					}
+						RecordTable recording = recordingViewContent?.RecordTable ?? RecorderUtil.GetOrOpenRecordTable(recFpi.FileName);
+						if (!guidMap.IsNullOrEmpty())
+						{
+							recording.UpdateRecordItemInfos(guidMap);
+							FileService.SafeFileSave(recFpi.FileName, recording.ToXmlDoc(), true);
+						}
 
-					resultRepoFpi = mergeTarget;
-					result = ResolveResult.OK;
+						resultRepoFpi = mergeTarget;
+						result = ResolveResult.OK;
+					}
 				}
 
 				if (result == ResolveResult.OK)
