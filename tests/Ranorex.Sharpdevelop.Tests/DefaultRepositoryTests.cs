@@ -46,5 +46,22 @@ namespace Ranorex.Sharpdevelop.Tests
             Assert.True(item.IsRepository);
             Assert.Contains("<projectdefaultrepository>" + item.IdGuid + "</projectdefaultrepository>", File.ReadAllText(project.FileName));
         }
+
+        [Fact]
+        public void ARepositoryWithTheGlobalIdStaysTheDefaultUnderItsNewId()
+        {
+            Assert.NotNull(AddInHost.Loaded);
+            AddInHost.OpenSolution(root, "CalcTestsRepository.rxrep",
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<repository id=\"d1e2f3a4-0000-4000-8000-000000000002\" name=\"CalcTestsRepository\">\n" +
+                "  <codegen classname=\"CalcTestsRepository\" namespace=\"CalcTests\" />\n</repository>\n");
+            var project = ProjectService.OpenSolution.Projects.Single();
+            var item = project.Items.OfType<FileProjectItem>().Single();
+            item.IdGuid = RepositoryUtil.GlobalRepositoryId;
+
+            var newId = RepositoryUtil.FixLegacyRepoFpiId(item);
+
+            Assert.NotEqual(RepositoryUtil.GlobalRepositoryId, newId);
+            Assert.Contains("<projectdefaultrepository>" + newId + "</projectdefaultrepository>", File.ReadAllText(project.FileName));
+        }
     }
 }

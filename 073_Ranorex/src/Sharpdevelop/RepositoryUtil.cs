@@ -627,7 +627,6 @@ namespace Ranorex.Sharpdevelop
 				if (repoFpi.IdGuid == GlobalRepositoryId)
 				{
 					generateNewId = Guid.NewGuid().ToString();
-					SetRepositoryAsDefault(repoFpi);
 				}
 
 				//ensure ID is unique
@@ -644,6 +643,10 @@ namespace Ranorex.Sharpdevelop
 					if (UpDateBoundTo(repoFpi, oldBoundToId))
 					{
 						repoFpi.Project.Save();
+					}
+					if (oldBoundToId == GlobalRepositoryId)
+					{
+						SetRepositoryAsDefault(repoFpi);
 					}
 				}
 
@@ -1006,8 +1009,9 @@ namespace Ranorex.Sharpdevelop
 				var mergedRepo = targetVM.TryMergeRepository(targetRepo, origRepo, out oldIdNewIdMap);
 				RepositoryViewModelService.Instance.DeregisterViewModel(targetVM, RepositoryViewModelService.Instance);
 				FileService.SafeFileSave(mergedRepo.FileName, mergedRepo.ToXmlDoc(), true);
+				return true;
 			}
-			return true;
+			return false;
 		}
 
 		internal static bool IsMergeRequired(string targetRepoFileName, string sourceRepoFileName, out ElementRepository targetRepo, out ElementRepository sourceRepo)
