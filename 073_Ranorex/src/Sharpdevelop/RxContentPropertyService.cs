@@ -58,6 +58,10 @@ namespace Ranorex.Sharpdevelop
 
             propertyControls.Remove(content);
             propertyContainers.Remove(content);
+            if (Equals(currentContent, content))
+            {
+                currentContent = null;
+            }
         }
 
         private static void Workbench_ActiveContentChanged (object sender, EventArgs e)
