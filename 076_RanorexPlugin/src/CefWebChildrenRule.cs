@@ -60,9 +60,13 @@ namespace Ranorex.Plugin
                     // whose Url is empty.
                     var src = state.SourceElement.GetAttributeValue("src") as string ?? "";
                     var replaceWindowsResult = cwfe.ParentDocument.Proxy.GetAlreadyMappedWindowInfos();
-                    // The success value of the mapped-window call is passed on without checking
-                    // IsSuccess.
+                    // An error from the mapped-window or tab call leaves the wrapper without
+                    // children.
+                    if (replaceWindowsResult.IsError)
+                        return;
                     var allTabsResult = cwfe.ParentDocument.Proxy.GetAllTabs(replaceWindowsResult.Success);
+                    if (allTabsResult.IsError)
+                        return;
                     // A tab matches only on same window handle, same URL and same size as the
                     // wrapper, since the web_view wrapper and its document share the same bounds.
                     var tabs = allTabsResult.Success.Where(t =>
@@ -111,7 +115,11 @@ namespace Ranorex.Plugin
                             var hwnd = state.SourceElement.GetAttributeValue("handle") as nint? ?? webViewParentHwnd;
                             var src = state.SourceElement.GetAttributeValue("src") as string ?? "";
                             var replaceWindowsResult = cwfe.ParentDocument.Proxy.GetAlreadyMappedWindowInfos();
+                            if (replaceWindowsResult.IsError)
+                                return;
                             var allTabsResult = cwfe.ParentDocument.Proxy.GetAllTabs(replaceWindowsResult.Success);
+                            if (allTabsResult.IsError)
+                                return;
                             var tabs = allTabsResult.Success.Where(t => t.WindowInfo.Hwnd.Equals(hwnd) && t.Url.Equals(src))
                                                     .ToArray();
                             if (tabs.Any())
