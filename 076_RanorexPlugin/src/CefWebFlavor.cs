@@ -68,7 +68,7 @@ namespace Ranorex.Plugin
                 resultLineage.AddLast(new CefWebFlavorElement(parentDoc, null, null, 1, "html"));
             }
 
-            CefWebFlavorElement previousElement = null;
+            CefWebFlavorElement previousElement = parentFrame == null ? (CefWebFlavorElement)resultLineage.First.Value : null;
             foreach (var cefNodeRef in lineage)
             {
                 var fe = new CefWebFlavorElement(parentDoc, previousElement, parentFrame, cefNodeRef.Id, cefNodeRef.TagName);
