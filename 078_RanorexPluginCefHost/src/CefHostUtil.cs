@@ -105,7 +105,7 @@ namespace Ranorex.Plugin.CefHost
 			return CefResult.FromEnumerable(
 					query
 							.Where(t => ports.Contains(t.LocalPort) && t.owningPid == Process.GetCurrentProcess().Id)
-							.Select(r => r.owningPid));
+							.Select(r => (int)r.LocalPort));
 		}
 
 		internal static CefResult<int[]> TryGetProcessIdFromTcpTable(int port)
