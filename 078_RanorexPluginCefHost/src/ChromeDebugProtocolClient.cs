@@ -392,6 +392,7 @@ namespace Ranorex.Plugin.CefHost
                     // A new document makes every cached id invalid, so the cache is cleared before
                     // a reload.
                     domState.Reset();
+                    rootNodeResolved = false;
                     UpdateDocument();
                     return;
 
