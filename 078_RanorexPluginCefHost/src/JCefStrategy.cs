@@ -25,9 +25,8 @@ namespace Ranorex.Plugin.CefHost
 					&& unboundWindowInfos.Count() == 1)
 			{
 				var topLevelHandle = unboundWindowInfos.First();
-				// Looks only for a null ParentID. A root whose ParentID is an empty string passes
-				// the count above but makes First throw.
-				var topLevelEndpoint = unboundEndpoints.First(e => e.ChromiumTabPage.ParentID == null);
+				// Looks for a null or empty ParentID, matching the count above.
+				var topLevelEndpoint = unboundEndpoints.First(e => string.IsNullOrEmpty(e.ChromiumTabPage.ParentID));
 				result.Add(KeyValuePair.From(topLevelEndpoint, topLevelHandle));
 
 				foreach (var endpoint in unboundEndpoints.Where(e => !string.IsNullOrEmpty(e.ChromiumTabPage.ParentID)))
