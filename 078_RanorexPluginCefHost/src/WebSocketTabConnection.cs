@@ -139,7 +139,7 @@ namespace Ranorex.Plugin.CefHost
             if (webSocket.ReadyState != WebSocketState.Open)
             {
                 log.Debug($"WebSocket is {webSocket.ReadyState} (tab {this.id})");
-                tcs.SetResult(CefResult.Error<JObject>(CefErrorType.NotConnected));
+                tcs.TrySetResult(CefResult.Error<JObject>(CefErrorType.NotConnected));
             }
             else
             {
@@ -229,6 +229,11 @@ namespace Ranorex.Plugin.CefHost
             {
                 log.Debug("Unclean websocket close (tab " + id + "): " + e.Reason);
             }
+
+            foreach (var pending in responseEvents.Values)
+            {
+                pending.TrySetResult(CefResult.Error<JObject>(CefErrorType.NotConnected));
+            }
         }
 
         private void WebSocket_OnError(object sender, ErrorEventArgs e)
@@ -269,12 +274,12 @@ namespace Ranorex.Plugin.CefHost
                 var result = (JObject)message["result"];
                 if (result != null)
                 {
-                    tcs.SetResult(CefResult.Ok(result));
+                    tcs.TrySetResult(CefResult.Ok(result));
                     return;
                 }
 
                 var error = (JObject)message["error"];
-                tcs.SetResult(CefResult.Error<JObject>(error?.ToString()));
+                tcs.TrySetResult(CefResult.Error<JObject>(error?.ToString()));
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Net;
@@ -30,6 +31,14 @@ namespace Ranorex.Plugin.CefHost.Tests
                     ["id"] = command["id"],
                     ["result"] = new JObject { ["method"] = command["method"], ["params"] = command["params"] }
                 }.ToString());
+            }
+        }
+
+        sealed class ClosingPageTarget : WebSocketBehavior
+        {
+            protected override void OnMessage(MessageEventArgs e)
+            {
+                Context.WebSocket.CloseAsync();
             }
         }
 
@@ -79,6 +88,29 @@ namespace Ranorex.Plugin.CefHost.Tests
 
                 connector.Dispose();
                 Assert.False(connector.HasOccupiedEndpoints());
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
+        [Fact]
+        public void ASentCommandEndsNotConnectedWhenThePageClosesTheSocketBeforeAnswering()
+        {
+            var port = FreePort();
+            var server = new HttpServer(IPAddress.Loopback, port);
+            server.AddWebSocketService<ClosingPageTarget>("/devtools/page/T2");
+            server.Start();
+            try
+            {
+                var connection = new WebSocketTabConnection("T2", new WebSocketSharpFactory().Create("ws://127.0.0.1:" + port + "/devtools/page/T2"));
+
+                var response = connection.Send("Page.reload");
+
+                Assert.True(response.Wait(TimeSpan.FromSeconds(10)));
+                Assert.Equal(CefErrorType.NotConnected, response.Result.Error?.Error);
+                connection.Dispose();
             }
             finally
             {
