@@ -473,6 +473,10 @@ namespace Ranorex.Plugin.Mobile.Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                RemoteServiceLocator.Service.EndpointsChangedEvent -= RemoteEndpointFactory_EndpointsChangedEvent;
+            }
             if (disposing && components != null)
             {
                 components.Dispose();
