@@ -47,7 +47,7 @@ namespace Ranorex.Plugin.Mobile.Controls
 		/// </summary>
 		public AppInformation RunApplicationArgument {
 			get {
-				if( appInfos.Count > 0 && cbApplication.SelectedIndex >= 0 ) {
+				if( appInfos != null && appInfos.Count > 0 && cbApplication.SelectedIndex >= 0 ) {
 					return appInfos[cbApplication.SelectedIndex];
 				}
 				return null;
@@ -207,7 +207,13 @@ namespace Ranorex.Plugin.Mobile.Controls
 						// shown with a generic message.
 						endpoint.RefreshRanorexCompatibleApps( true );
 						appInfos = GetVisibleApps( endpoint );
-						UpdateAppList();
+						updateLastSelectedApp = false;
+						try {
+							UpdateAppList();
+						}
+						finally {
+							updateLastSelectedApp = true;
+						}
 					}
 				}
 			}
