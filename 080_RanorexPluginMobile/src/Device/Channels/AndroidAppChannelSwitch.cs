@@ -48,11 +48,11 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
             if (!disposed)
             {
                 disposed = true;
-                if (!isMonkey)
+                if (!isMonkey && activeChannel != null)
                 {
                     activeChannel.RemoteCallEvent -= HandleActiveChannelRemoteCallEvent;
                 }
-                activeChannel.Dispose();
+                activeChannel?.Dispose();
                 activeChannel = null;
             }
         }
