@@ -196,7 +196,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
                 var toolRunner = GetToolRunner(info);
                 // The search for a local port starts one above the device port and wraps within 16
                 // bits, e.g. 8080 gives 8081 and 65535 gives 0.
-                int localDevicePort = (info.Port + 1) & 65535;
+                int localDevicePort = (targetPort + 1) & 65535;
                 // Android asks for a port tied to this device; iOS takes the next free TCP port
                 // from the start value.
                 int localPort = info.Platform.MobilePlatform == Core.Remoting.RemotePlatform.Android ? 
