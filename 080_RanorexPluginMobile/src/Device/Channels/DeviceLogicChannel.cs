@@ -121,9 +121,9 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
         {
             try
             {
-                // A non-null arguments array must hold at least two items; only the first two are
+                // A non-empty arguments array must hold at least two items; only the first two are
                 // sent.
-                var request = arguments == null 
+                var request = arguments == null || arguments.Length == 0
                     ? MethodCallFactory.CreateMethodCall("InvokeActionEx", name) 
                     : MethodCallFactory.CreateMethodCall("InvokeActionEx", name, arguments[0], arguments[1]);
                 var result = protocolChannel.Call(request, XmlRpcProtocolChannel.DefaultTimeout);
