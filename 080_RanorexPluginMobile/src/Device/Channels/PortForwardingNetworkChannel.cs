@@ -50,6 +50,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
             RegisterTransportChannelEvents();
 
             ConnectTimeout = connectTimeout;
+            IsConnected = true;
         }
 
         public void Dispose()
@@ -67,6 +68,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
             {
                 UnregisterTransportChannelEvents();
                 IsDisposed = true;
+                IsConnected = false;
                 TransportChannel = null;
             }
         }
