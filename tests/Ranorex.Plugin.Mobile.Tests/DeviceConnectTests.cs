@@ -113,6 +113,17 @@ namespace Ranorex.Plugin.Mobile.Tests
 			Assert.True(lost.Wait(ShortTimeout + ShortTimeout), mobile.Status + " " + mobile.ErrorReason);
 		}
 
+		[Fact]
+		public void TextFromTheDeviceKeepsItsTabsAndLineBreaks()
+		{
+			device.Apps[0].Name = "Demo\tApp\nBeta";
+			var mobile = CreateDevice(Discover());
+
+			mobile.Connect();
+
+			Assert.Equal("Demo\tApp\nBeta", Assert.Single(mobile.RefreshRanorexCompatibleApps()).DisplayName);
+		}
+
 		EndpointInformation Discover()
 		{
 			return new DeviceDiscoveryClient(IPAddress.Loopback, device.DiscoveryPort)

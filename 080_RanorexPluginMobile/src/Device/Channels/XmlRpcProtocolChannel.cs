@@ -243,10 +243,11 @@ namespace Ranorex.Plugin.Mobile.Device.Channels {
 		}
 
 		private void RemoveUselessCharacters() {
-			receivedData = receivedData.Replace("\r", "").
-				Replace("\t", "").
-				Replace("\n", "").
-				Replace("\0", "");
+			receivedData = receivedData.Replace("\0", "");
+			var leading = 0;
+			while(leading < receivedData.Length && char.IsWhiteSpace(receivedData[leading]))
+				leading++;
+			receivedData.Remove(0, leading);
 		}
 
 		private void RemoveXmlHeaderTags() {
