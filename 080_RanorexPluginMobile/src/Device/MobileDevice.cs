@@ -70,6 +70,8 @@ namespace Ranorex.Plugin.Mobile.Device
 		public MobileDevice(EndpointInformation info, IDeviceStateManagerFactory stateManagerFactory, CompatibilityDefinition compatibility, IToolRunner toolRunner, Action<IRemoteEndpointInformation> update)
 		{
 			RemoteInfo = info ?? throw new ArgumentNullException(nameof(info));
+			Host = info.Host;
+			Port = info.Port;
 			this.compatibility = compatibility ?? throw new ArgumentNullException(nameof(compatibility));
 			this.toolRunner = toolRunner ?? throw new ArgumentNullException(nameof(toolRunner));
 			this.update = update;
