@@ -75,7 +75,7 @@ namespace Ranorex.Plugin.Mobile.Device.RequestHandlers
             if (origHelperScreenshot != null)
             {
                 // intersect the helper screen with the bounding rectangle of the recording element
-                if (ele.FlavorElement is DomFlavorElement)
+                if (ele != null && ele.FlavorElement is DomFlavorElement)
                 {
                     var elenScreenRectParentCropped = ele.ScreenRectangle;
                     elenScreenRectParentCropped.Intersect(ele.Screen.VirtualScreen);
