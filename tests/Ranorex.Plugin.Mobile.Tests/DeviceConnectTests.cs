@@ -124,6 +124,20 @@ namespace Ranorex.Plugin.Mobile.Tests
 			Assert.Equal("Demo\tApp\nBeta", Assert.Single(mobile.RefreshRanorexCompatibleApps()).DisplayName);
 		}
 
+		[Fact]
+		public void DiscoveryStartedAgainRunsUntilItsOwnTimeout()
+		{
+			var client = new DeviceDiscoveryClient(IPAddress.Loopback, device.DiscoveryPort);
+			client.BeginDiscover(TimeSpan.FromSeconds(3));
+			System.Threading.Thread.Sleep(2000);
+			client.BeginDiscover(TimeSpan.FromSeconds(3));
+
+			System.Threading.Thread.Sleep(2000);
+
+			Assert.True(client.IsDiscovering);
+			client.Abort();
+		}
+
 		EndpointInformation Discover()
 		{
 			return new DeviceDiscoveryClient(IPAddress.Loopback, device.DiscoveryPort)

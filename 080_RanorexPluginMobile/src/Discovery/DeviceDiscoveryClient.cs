@@ -31,6 +31,8 @@ namespace Ranorex.Plugin.Mobile.Discovery
         private TimeSpan timeout;
 
         private IList<IRemoteEndpointInformation> infos;
+        private readonly object infosLock = new object();
+        private volatile int discoveryRun;
         public bool IsDiscovering { get; private set; }
 
         private List<DiscoveryEndpoint> discoveryEndpoints = new List<DiscoveryEndpoint>();
@@ -52,7 +54,10 @@ namespace Ranorex.Plugin.Mobile.Discovery
             BeginDiscover(timeout);
             var waiter = new AutoResetEvent(false);
             waiter.WaitOne(timeout);
-            return infos;
+            lock (infosLock)
+            {
+                return infos.ToList();
+            }
         }
 
         public void BeginDiscover(TimeSpan timeout)
@@ -66,6 +71,7 @@ namespace Ranorex.Plugin.Mobile.Discovery
 
                 IsDiscovering = true;
                 this.timeout = timeout;
+                discoveryRun++;
                 this.infos = new List<IRemoteEndpointInformation>();
                 discoveryEndpoints = CreateDiscoveryEndpoints();
                 SendDiscoveryPacket();
@@ -241,10 +247,12 @@ namespace Ranorex.Plugin.Mobile.Discovery
 
         private void CheckTimeout()
         {
+            int run = discoveryRun;
+            List<DiscoveryEndpoint> runEndpoints = discoveryEndpoints;
             try
             {
                 DateTime startTime = Now;
-                while ((Now - startTime) <= this.timeout)
+                while (run == discoveryRun && (Now - startTime) <= this.timeout)
                 {
                     Ranorex.Libs.Threading.ThreadOps.TracedSleep(1000);
                     try
@@ -263,13 +271,16 @@ namespace Ranorex.Plugin.Mobile.Discovery
             }
             finally
             {
-                foreach (DiscoveryEndpoint endpoint in discoveryEndpoints)
+                foreach (DiscoveryEndpoint endpoint in runEndpoints)
                 {
                     endpoint.Client.Close();
                 }
-                discoveryEndpoints = new List<DiscoveryEndpoint>();
-                IsDiscovering = false;
-                FireDiscoveryFinishedEvent();
+                if (run == discoveryRun)
+                {
+                    discoveryEndpoints = new List<DiscoveryEndpoint>();
+                    IsDiscovering = false;
+                    FireDiscoveryFinishedEvent();
+                }
             }
         }
 
@@ -283,9 +294,17 @@ namespace Ranorex.Plugin.Mobile.Discovery
                 logger.Trace("Discovery data received: {0}", payload);
                 EndpointInformation info = (EndpointInformation)ParseInfo(payload);
                 
-                if (null != info && !infos.Contains(info))
+                bool added = false;
+                lock (infosLock)
                 {
-                    infos.Add(info);
+                    if (null != info && !infos.Contains(info))
+                    {
+                        infos.Add(info);
+                        added = true;
+                    }
+                }
+                if (added)
+                {
                     FireDeviceDiscoveredEvent(info);
                 }
                 // Receive next datagram
