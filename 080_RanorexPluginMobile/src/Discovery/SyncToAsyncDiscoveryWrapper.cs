@@ -73,6 +73,7 @@ namespace Ranorex.Plugin.Mobile.Discovery
 
                 SetupAbortTimer(timeout);
 
+                this.discovered = new List<IRemoteEndpointInformation>();
                 discoverThread.Start(waiter);
                 IsDiscovering = true;
             }
@@ -131,21 +132,42 @@ namespace Ranorex.Plugin.Mobile.Discovery
 
         private void DiscoverOperationFinished(object waiter)
         {
-            lock (this.discoverLock)
+            var finished = false;
+            while (!finished)
             {
-                this.abortTimer.Dispose();
-                this.abortTimer = null;
+                try
+                {
+                    lock (this.discoverLock)
+                    {
+                        this.abortTimer.Dispose();
+                        this.abortTimer = null;
 
-                IsDiscovering = false;
-                this.discoverThread = null;
-
-                var waitHandle = waiter as EventWaitHandle;
-
-                FireDiscoverFinishedEvent();
-
-                if (waitHandle != null)
-                    waitHandle.Set();
+                        IsDiscovering = false;
+                        this.discoverThread = null;
+                    }
+                    finished = true;
+                }
+                catch (ThreadInterruptedException)
+                {
+                    // Interrupted while waiting for the lock, try again
+                }
             }
+
+            try
+            {
+                Thread.Sleep(0);
+            }
+            catch (ThreadInterruptedException)
+            {
+                // Pending interrupt from an abort that came too late, ignore
+            }
+
+            var waitHandle = waiter as EventWaitHandle;
+
+            FireDiscoverFinishedEvent();
+
+            if (waitHandle != null)
+                waitHandle.Set();
         }
 
         private void ForceDiscoverOperationFinish(object state)
