@@ -142,7 +142,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Bridge
                 {
                     var deployer = new WifiDeploymentService(toolConfig, PluginInfo.Port);
                     deployer.ProgressChanged += (a, b) => { };
-                    deployer.Deploy(PluginInfo.Address, serviceApkPath, exception => { }, appPackageName,
+                    deployer.Deploy(PluginInfo.Address, serviceApkPath, exception => onError.Invoke(MobileResources.DeviceErrorUpdateFailed, exception), appPackageName,
                         PluginInfo.Metadata);
                 }
                 else if (PluginInfo.ConnectionType == RemoteConnectionType.Usb)
