@@ -96,6 +96,11 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Elements
         {
             get
             {
+                if (this.DomTree == null)
+                {
+                    return new List<MobileFlavorElement>();
+                }
+
                 return this.DomTree.RootElement.Children.Select((de) => new DomFlavorElement(de, this, this)).Cast<MobileFlavorElement>().ToList();
             }
         }
