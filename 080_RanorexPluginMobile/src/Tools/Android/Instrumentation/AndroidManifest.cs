@@ -121,7 +121,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
                 // An encoded result of 8 bytes or fewer is treated as a failed encode, and nothing
                 // is written.
                 if (mbuf.Length > 8)
-                    using (Stream fout = File.OpenWrite(fileName))
+                    using (Stream fout = File.Create(fileName))
                     {
                         fout.Write(mbuf.ToArray(), 0, (int)mbuf.Length);
                     }
@@ -302,12 +302,12 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
             var node = (XmlElement)manifestAppNode;
             // The attribute is rewritten only when it is already present and the option is on; an
             // absent attribute stays absent. testOnly below follows the same rule.
-            if (node.HasAttribute("extractNativeLibs", ANDROID_XMLNS) && instrumentOptions.ExtractNativeLibs)
+            if (node.HasAttribute("extractNativeLibs", ANDROID_XMLNS) && instrumentOptions != null && instrumentOptions.ExtractNativeLibs)
             {
                 node.SetAttribute("extractNativeLibs", ANDROID_XMLNS, "true");
             }
 
-            if (node.HasAttribute("testOnly", ANDROID_XMLNS) && instrumentOptions.SetTestOnlyFalse)
+            if (node.HasAttribute("testOnly", ANDROID_XMLNS) && instrumentOptions != null && instrumentOptions.SetTestOnlyFalse)
             {
                 node.SetAttribute("testOnly", ANDROID_XMLNS, "false");
             }
