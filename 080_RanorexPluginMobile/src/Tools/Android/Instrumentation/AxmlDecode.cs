@@ -211,11 +211,14 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
         if (length != 0)
         {
           sb = new StringBuilder(length + 1);
+          var decoder = Encoding.UTF8.GetDecoder();
           for (var j = 0; j < length; j++)
           {
             var bytes = new byte[1];
             bytes[0] = inBytes[currPos++];
-            sb.Append(Encoding.UTF8.GetString(bytes));
+            var chars = new char[2];
+            var charCount = decoder.GetChars(bytes, 0, 1, chars, 0);
+            sb.Append(chars, 0, charCount);
           } // for
           xmlStrings[i] = sb.ToString();
         }
@@ -400,7 +403,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
         } // if
       } // if
 
-      if (xmlStrings[name] == null)
+      if (string.IsNullOrEmpty(xmlStrings[name]))
       {
         if (name >= xmlAttributeResourceId.Length)
         {
