@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Ranorex.Plugin.Mobile.Tools.Android.Instrumentation;
 using Xunit;
 
@@ -48,11 +49,38 @@ namespace Ranorex.Plugin.Mobile.Tests
             Assert.Equal(File.ReadAllBytes(fresh), File.ReadAllBytes(reused));
         }
 
+        [Fact]
+        public void EncodedManifestEndsEveryNamespaceItStarts()
+        {
+            var binary = Path.Combine(dir, "binary.xml");
+
+            WriteBinary(binary);
+
+            // chunk types: 0x0100 starts a namespace, 0x0101 ends one
+            var types = ChunkTypes(File.ReadAllBytes(binary));
+            Assert.Equal(2, types.Count(t => t == 0x0100));
+            Assert.Equal(2, types.Count(t => t == 0x0101));
+        }
+
         private void WriteBinary(string fileName)
         {
             var manifest = new AndroidManifest(null, new InstrumentationFeatureFlags("-nores"));
             var doc = manifest.ReadAndroidManifest(Path.Combine(dir, "AndroidManifest.xml"));
             manifest.WriteAndroidManifest(doc, fileName);
+        }
+
+        /// <summary>
+        /// The types of the chunks inside the main chunk (each: 2-byte type, 2-byte header size, 4-byte size).
+        /// </summary>
+        private static ushort[] ChunkTypes(byte[] data)
+        {
+            var total = BitConverter.ToUInt32(data, 4);
+            var types = new System.Collections.Generic.List<ushort>();
+            for (uint pos = 8; pos < total; pos += BitConverter.ToUInt32(data, (int)pos + 4))
+            {
+                types.Add(BitConverter.ToUInt16(data, (int)pos));
+            }
+            return types.ToArray();
         }
     }
 }

@@ -122,6 +122,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
             }
             xmlManager = null;
             decoded = null;
+            GC.SuppressFinalize(this);
         }
 
         ~AxmlEncode()
@@ -612,8 +613,9 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
         /// <summary>
         /// The end chunk is 24 bytes: the 16-byte header plus namespace and name. When the closing
         /// name equals the tag that opened the innermost namespace, that namespace is ended right
-        /// after. Peek throws on an empty stack, so the document needs a namespace declared on an
-        /// enclosing element.
+        /// after, repeating while the next one was opened by the same tag. Peek throws on an empty
+        /// stack unless the loop has just emptied it, so the document needs a namespace declared
+        /// on an enclosing element.
         /// </summary>
         private void AxmlEndElement(XmlNode node)
         {
@@ -637,7 +639,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
 
             uint iName = GetStringId(node.Name);
             this.elementBuffer.Write(BitConverter.GetBytes(iName), 0, 4);
-            if (node.Name.Equals(namespaceNodeStack.Peek()))
+            while (namespaceNodeStack.Count > 0 && node.Name.Equals(namespaceNodeStack.Peek()))
             {
                 AxmlEndNamespace();
             }
