@@ -126,7 +126,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
 
         private void SetData(string data)
         {
-            var roundedLength = RoundMultipleOf4(data.Length);
+            var roundedLength = RoundMultipleOf4(data.Length + 1);
             var dataBytes = new byte[roundedLength];
             Encoding.ASCII.GetBytes(data).CopyTo(dataBytes, 0);
 
