@@ -16,10 +16,10 @@ namespace Ranorex.Plugin.Mobile.Utils
         }
 
         [DllImport("Advapi32.dll", CharSet = CharSet.Auto)]
-        private static extern uint RegOpenKeyEx(nuint hKey, string lpSubKey, uint ulOptions, Int32 samDesired, out Int32 phkResult);
+        private static extern uint RegOpenKeyEx(nuint hKey, string lpSubKey, uint ulOptions, Int32 samDesired, out nint phkResult);
 
         [DllImport("Advapi32.dll")]
-        private static extern uint RegCloseKey(int hKey);
+        private static extern uint RegCloseKey(nint hKey);
 
         public static bool HasRegKey64(nuint inHive, string inKeyName)
         {
@@ -33,7 +33,7 @@ namespace Ranorex.Plugin.Mobile.Utils
 
         private static bool HasRegKey64(nuint inHive, string inKeyName, RegSAM in32or64key)
         {
-            int hOut = 0;
+            nint hOut = 0;
             try
             {
                 return RegOpenKeyEx(inHive, inKeyName, 0, (int)RegSAM.QueryValue | (int)in32or64key, out hOut) == 0;
