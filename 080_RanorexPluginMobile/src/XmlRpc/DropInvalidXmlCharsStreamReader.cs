@@ -106,7 +106,8 @@ namespace Ranorex.Plugin.Mobile.XmlRpc
         {
             // http://www.w3.org/TR/xml/#charsets
             // Char ::= #x9 | #xA | #xD | [#x20-#xD7FF] | [#xE000-#xFFFD] | [#x10000-#x10FFFF] /* any Unicode character, excluding the surrogate blocks, FFFE, and FFFF. */
-            return c == 0x9 || c == 0xA || c == 0xD || c >= 0x20 && c <= 0xD7FF || c >= 0xE000 && c <= 0xFFFD || c >= 0x10000 && c <= 0x10FFFF;
+            // In UTF-16, characters in [#x10000-#x10FFFF] are read as two surrogate code units.
+            return c == 0x9 || c == 0xA || c == 0xD || c >= 0x20 && c <= 0xD7FF || c >= 0xD800 && c <= 0xDFFF || c >= 0xE000 && c <= 0xFFFD || c >= 0x10000 && c <= 0x10FFFF;
         }
     }
 }
