@@ -25,6 +25,8 @@ namespace Ranorex.Libs
             // Only defined single values map to a field. A flags combination or undefined value
             // matches no member, so fi is null.
             var fi = t.GetField(value.ToString());
+            if (fi == null)
+                return value.ToString();
             var localizationAttribute = fi.GetCustomAttributes(typeof(LocalizationAttribute), false).FirstOrDefault() as LocalizationAttribute;
             if (localizationAttribute != null)
             {
