@@ -13,7 +13,7 @@ namespace Ranorex.Libs
         {
             // Resolved to an absolute path so that relative input still matches the dictionary
             // keys and BasePath.
-            SourceDir = Path.GetFullPath(sourcePath);
+            SourceDir = Path.GetFullPath(string.IsNullOrEmpty(sourcePath) ? "." : sourcePath);
             SourceFileName = sourceFilename;
             DestinationFileName = destinationFilename;
             SourcePath = Path.Combine(SourceDir.ToString(), sourceFilename);
