@@ -33,11 +33,11 @@ namespace Ranorex.Libs
                 DirectoryInfo info = new DirectoryInfo(fullPath);
                 DirectorySecurity directorySecurity = info.GetAccessControl();
                 // ContainerInherit and ObjectInherit pass the rule to child folders and files.
-                // NoPropagateInherit stops it below the direct children.
-                directorySecurity.AddAccessRule(new FileSystemAccessRule("everyone", FileSystemRights.FullControl,
+                // PropagationFlags.None passes it on to all deeper levels.
+                directorySecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl,
                                                                          InheritanceFlags.ContainerInherit |
                                                                          InheritanceFlags.ObjectInherit,
-                                                                         PropagationFlags.NoPropagateInherit,
+                                                                         PropagationFlags.None,
                                                                          AccessControlType.Allow));
                 info.SetAccessControl(directorySecurity);
                 return true;
