@@ -881,7 +881,7 @@ namespace Ranorex.Libs.Xml
 			if (Name != null)
 				hash = MixHash(hash, Name.GetHashCode(), seed);
 
-			if (Attributes != null)
+			if (Attributes != null && Attributes.Count > 0)
 			{
 				hash = MixHash(hash, Attributes.Count, seed);
 
@@ -894,7 +894,7 @@ namespace Ranorex.Libs.Xml
 				}
 			}
 
-			if (children != null)
+			if (children != null && children.Count > 0)
 			{
 				hash = MixHash(hash, children.Count, seed);
 
