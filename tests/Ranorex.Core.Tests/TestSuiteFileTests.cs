@@ -48,6 +48,19 @@ namespace Ranorex.Core.Tests
         }
 
         [Fact]
+        public void CommentWithCDataEndIsLoadedAgain()
+        {
+            var file = Path.Combine(dir, "Plain.rxtst");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Files", "Plain.rxtst"), file);
+
+            var suite = TestSuite.CreateFromFile(file);
+            Login(suite).Comment = "Checks that items[ids[0]]> 0";
+            suite.SaveToFile(null, false);
+
+            Assert.Equal("Checks that items[ids[0]]> 0", Login(TestSuite.CreateFromFile(file)).Comment);
+        }
+
+        [Fact]
         public void NewSuiteSavedByTheEditorOpensAgain()
         {
             // the editor creates a suite in memory and saves it to the stream of the chosen file

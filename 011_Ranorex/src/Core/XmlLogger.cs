@@ -424,7 +424,7 @@ namespace Ranorex.Core
 			foreach( var line in message.Split( new[]{ "\r\n" }, StringSplitOptions.RemoveEmptyEntries ) )
 			{
 				result.Append( "<![CDATA[" );
-				result.Append( line );
+				result.Append( line.Replace( "]]>", "]]]]><![CDATA[>" ) );
 				result.Append( "]]><br/>\r\n" );
 			}
 

@@ -508,6 +508,8 @@ namespace Ranorex.Libs.Xml
                         cur.AddChild(cdatadom);
                     
                         skipWsS();
+                        if(checkCDataS())
+                            continue;
                         // Consumes up to and including the next '<', leaving the position just
                         // behind it, as the text branch does.
                         nextTagOpenS();

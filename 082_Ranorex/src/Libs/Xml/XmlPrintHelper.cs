@@ -17,8 +17,8 @@ namespace Ranorex.Libs.Xml
 				PrintIndent(sw, indentCount);
 				
 			sw.Write("<![CDATA[");
-			// The text is written as it is; a "]]>" inside it would end the section early.
-			sw.Write(innerText);
+			// A "]]>" inside the text is split across two sections so the section does not end early.
+			sw.Write(innerText.Replace("]]>", "]]]]><![CDATA[>"));
 			sw.Write("]]>");
 
 			if (formattingMode == XmlFormattingMode.Multiline)
