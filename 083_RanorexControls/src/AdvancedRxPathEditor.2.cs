@@ -203,6 +203,7 @@ namespace Ranorex.Controls
         {
             if (value != null)
             {
+                canceled = false;
                 undoStack = new UndoStack<Arguments, ArgsMemento>(CaptureState, 100);
 
                 editArgs  = new Arguments((Arguments) value);
