@@ -261,6 +261,7 @@ namespace Ranorex.Controls
 		{
 			// Without a root element, the host element is used.
 			this.rootElement = rootElement ?? ((IAdapter)Host.Current).Element;
+			this.rootElementAvailable = this.rootElement != null;
 			// An index of -1 selects the last step of the path.
 			this.index = index != -1 ? index : (path != null ? path.Length - 1 : 0);
 			
