@@ -55,10 +55,10 @@ namespace Ranorex.Controls
 		{
 			long ticks = (long)((TimeSpan)(DateTime.Now - lastTask)).TotalMilliseconds;
 			// Within filterTime ms of the last run, only the latest delegate and arguments are
-			// kept. With a task already pending, the interval becomes the remaining time:
+			// kept. With no task pending yet, the interval becomes the remaining time:
 			// filterTime 500 with 200 ms elapsed gives 300.
 			if(ticks < filterTime) { // we need to delay execution
-				if(currentTask != null)
+				if(currentTask == null)
 					timer.Interval = (int)(filterTime-ticks);
 				timer.Enabled = true;
 				currentTask = delg;
