@@ -18,6 +18,6 @@ namespace Ranorex.Controls.Components.Controls
 	    /// <summary>
 	    /// Message id sent to a list view handle to make it rearrange its items.
 	    /// </summary>
-	    public static readonly int LVM_ARRANGE = 0x102A;
+	    public static readonly int LVM_ARRANGE = 0x1016;
     }
 }
