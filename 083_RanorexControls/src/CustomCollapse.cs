@@ -66,7 +66,7 @@ namespace Ranorex.Controls
 
 		internal Point GetLocation()
 		{
-			return new Point((int)w.Left, (int)w.Top);
+			return new Point((int)w.Left, IsCollapsed ? (int)w.Top - reduceOnCollapse : (int)w.Top);
 		}
 
 		internal void SetLocation(Point value)
