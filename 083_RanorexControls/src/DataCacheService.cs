@@ -498,9 +498,9 @@ namespace Ranorex.Controls
 			if (!context.Canceled)
 				activeDataJobs.Remove(jobState.ConnectorId);
 			var lastLoadedWorkbookContext = jobState.LastLoadedWorkbookContext;
-			// The shared workbook is closed once no tracked job remains, or when this job was
-			// cancelled.
-			if (activeDataJobs.Count == 0 || context.Canceled)
+			// The shared workbook is closed once no tracked job of this batch remains, or when
+			// this job was cancelled.
+			if (!new List<BackgroundJobContext>(activeDataJobs.Values).Any(job => ((JobState)job.State).WorkbookContextRef == jobState.WorkbookContextRef) || context.Canceled)
 			{
 				if (lastLoadedWorkbookContext != null)
 				{
