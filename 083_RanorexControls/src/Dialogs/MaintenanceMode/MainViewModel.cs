@@ -74,9 +74,9 @@ namespace Ranorex.Controls.Dialogs.MaintenanceMode {
                                                }, () => canRetry);
 
             //Add correct summaryViewModel
-            if (canRetry) {
-                // canRetry wins over the path checks below, so a retryable error always gets edit
-                // and retry, whatever the path is.
+            if (canRetry && path != null) {
+                // canRetry wins over the path checks below, so a retryable error with a known
+                // path always gets edit and retry.
                 SummaryViewModel = new EditAndRetrySummaryViewModel(new DelegateCommand(() => DialogResult = MaintenanceModeResult.EditAndRetry), path);
             }
             else if (path == null || path == RxPath.Parse(string.Empty)) {
