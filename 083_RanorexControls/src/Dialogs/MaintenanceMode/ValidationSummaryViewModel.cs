@@ -45,9 +45,9 @@ namespace Ranorex.Controls.Dialogs.MaintenanceMode {
             // The original value is always the first entry.
             MatchValueSource = new ObservableCollection<string> { originalMatchValue };
 
-            // Only these three types offer the element's actual value as a second choice. If both
+            // Every type except these three offers the element's actual value as a second choice. If both
             // are equal, the list holds the same text twice.
-            if (attributeValidation.Match.Type is MatchType.CommandResult or MatchType.FileExists or MatchType.RegEx) {
+            if (attributeValidation.Match.Type is not (MatchType.CommandResult or MatchType.FileExists or MatchType.RegEx)) {
                 MatchValueSource.Add(sysAttributeValue);
             }
 
