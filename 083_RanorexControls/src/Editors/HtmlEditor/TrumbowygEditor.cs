@@ -53,7 +53,7 @@ namespace Ranorex.Controls.Editors.HtmlEditor
 
 		void HtmlUpdateTimerTick(object sender, EventArgs e)
 		{
-			if ((bool)(webBrowser.Document.InvokeScript("hasEditorContentChanged") ?? false))
+			if ((bool)(webBrowser.Document?.InvokeScript("hasEditorContentChanged") ?? false))
 				HtmlChanged?.Invoke(this, EventArgs.Empty);
 
 			// Runs every 500 ms. Pending HTML is cleared only once it has been sent; while
