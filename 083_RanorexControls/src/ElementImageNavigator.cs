@@ -935,7 +935,7 @@ namespace Ranorex.Controls
                 return;
 
             var viewPos = PointToClient(Ranorex.Mouse.Position);
-            if (!this.Bounds.Contains(viewPos))
+            if (!this.ClientRectangle.Contains(viewPos))
                 return;
 
             fromPointPosition = TransformViewToScreen(viewPos);
