@@ -134,7 +134,7 @@ namespace Ranorex.Controls
 			{
 				elementOverview.UpdateElementData(sender, e);
 				elementTree.UpdateElementData(sender, e);
-				elementImageNavigator.UpdateModuleData(sender, e);
+				elementImageNavigator.UpdateElementData(sender, e);
 
 				// Unlike UpdateModuleData, this leaves the stored root unchanged.
 				currentElement = iface.CurrentElement;
