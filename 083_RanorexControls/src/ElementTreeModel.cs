@@ -441,13 +441,13 @@ namespace Ranorex.Controls
             }
             else
             {
-                tmpNodes = GetChildren(GetPath(theNode)) as List<ElementTreeNode>;
+                tmpNodes = GetChildren(GetPath(theNode)) as List<ElementTreeNode> ?? new List<ElementTreeNode>();
             }
 
             for (int i = 0; i < tmpNodes.Count; i++)
             {
                 ElementTreeNode currentNode = tmpNodes[i];
-                int subItemCount = (GetChildren(GetPath(currentNode)) as List<ElementTreeNode>).Count;
+                int subItemCount = (GetChildren(GetPath(currentNode)) as List<ElementTreeNode>)?.Count ?? 0;
                 if (subItemCount > 0 )
                 {
                     GetCurrentAndSubNodes(currentNode, level + 1);
