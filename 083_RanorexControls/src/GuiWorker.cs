@@ -380,8 +380,10 @@ namespace Ranorex.Controls
             catch (Exception ex)
             {
                 // Handler exceptions are logged and swallowed, and the run continues. A throwing
-                // DoWork therefore ends up here and does not reach WorkerException.
+                // DoWork ends up here and is kept in WorkerException.
                 logger.Warn(() => $"GuiWorker event handler ({handler.Method.Name}) exception: {ex}");
+                if (!useInvoke)
+                    workerException = ex;
             }
         }
     }
