@@ -194,6 +194,8 @@ namespace Ranorex.Controls
         /// </summary>
         public void Dispose()
         {
+            hlHideTimer.Dispose();
+            hlUpdateTimer.Dispose();
             nativeHl.Dispose();
             nativeHl = null;
         }
