@@ -319,7 +319,7 @@ namespace Ranorex.Controls
                     CalcNoImageMsgRect(gfx, out msgRect, out iconRect);
                     // The hit test runs the same layout routine as painting, so the clickable area
                     // matches what was drawn. It also allows a 5 px margin around it.
-                    var clickable = RectangleF.Union(msgRect, iconRect);
+                    var clickable = iconRect.IsEmpty ? msgRect : RectangleF.Union(msgRect, iconRect);
                     clickable.Inflate(5f, 5f);
                     if (clickable.Contains(e.X, e.Y))
                     {
