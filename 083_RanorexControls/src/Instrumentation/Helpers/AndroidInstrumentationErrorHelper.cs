@@ -114,7 +114,7 @@ namespace Ranorex.Controls.Instrumentation.Helpers
 			}
 			else if (exception.Message.Contains(TestOnlyError))
 			{
-				androidOptions.InstrumentationOptions.SetTestOnlyFalse = false;
+				androidOptions.InstrumentationOptions.SetTestOnlyFalse = true;
 				return Properties.Resources.ModifiedSetTestOnly;
 			}
 			else if (exception.Message.Contains(ExtractNativeLibs))
