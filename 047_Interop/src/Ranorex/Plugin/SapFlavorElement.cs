@@ -241,14 +241,10 @@ namespace Ranorex.Plugin
                     }
                     if(name=="textcolor")
                     {
-                        if(sapComp is GuiLabel)
-                            return null;
                         return null;
                     }
                     if(name=="backgroundcolor")
                     {
-                        if(sapComp is GuiLabel)
-                            return null;
                         return null;
                     }
                 }
