@@ -28,7 +28,6 @@ namespace Ranorex.Plugin
                     Marshal.ReleaseComObject(obj);
                     if (_sapApp != null)
                     {
-                        status = SapInteropStatus.OK;
                         break;
                     }
                 }
