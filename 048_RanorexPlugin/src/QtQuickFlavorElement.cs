@@ -16,8 +16,6 @@ namespace Ranorex.Plugin
   {
     protected readonly IQtQuickAutomation qtQuick;
 
-    private int index = -1;
-
     internal QtQuickFlavorElement(IQtBaseAutomation qtBase, IQtQuickAutomation qtQuick, FlavorElement container, Win32FlavorElement rootContainer, ObjInfo objInfo)
       : base(qtBase, container, rootContainer, objInfo)
     {
@@ -329,8 +327,6 @@ namespace Ranorex.Plugin
     
     public override object GetAttributeValue(Element element, string name)
     {
-      index = element.ChildIndex;
-      
       if(element.HasCapability("qtelement")) {
         if(name == "name") {
           if(mappedClazz == "QQuickStyleItem") {
