@@ -55,12 +55,10 @@ namespace Ranorex.Plugin
         /// <summary>Called to retrieve the element's capabilities.</summary>
         public override void GetElementCapabilities(Element parent, out Role role, out string[] capabilities, out string preferredCap)
 		{
-			string mappedClazz;
 			// Only the mapped class is used for the context-menu check; tooltip and popup checks
 			// test the Java class directly, in that order, so a Tooltip wins over the more general
 			// PopupWindow.
 			MapClassToRole(clazzes, out mappedClazz);
-			this.mappedClazz = mappedClazz;
 
 			role = Role.Form;
 			if (mappedClazz == "javafx.scene.control.ContextMenu")
