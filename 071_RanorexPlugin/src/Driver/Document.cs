@@ -170,12 +170,6 @@ namespace Ranorex.Plugin.Driver
             }
         }
 
-        private void InvalidateCurrentDom()
-        {
-            data = new DomElementData();
-            children.Clear();
-        }
-
         private void CreateNewDom(string json)
         {
             using (Performance.ThreadScope(45, "updatedom-deser"))
