@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using Ranorex.Plugin.Extensions;
 using Ranorex.Common;
+using Ranorex.Common.Extensions;
 using Ranorex.Common.Types;
 using Ranorex.Common.Validation;
 using Ranorex.Libs;
@@ -68,8 +69,7 @@ namespace Ranorex.Plugin.Driver
 
         private Rectangle InitRect()
         {
-            Properties.TryGetValue("rect", out var rectValue);
-            var rectString = rectValue as string;
+            var rectString = Properties.TryGet("rect") as string;
             return rectString != null
                 ? scalingStrategy.Scale(rectString.ToRectangle())
                 : Rectangle.Empty;
