@@ -42,7 +42,7 @@ namespace Ranorex.Plugin.CefHost.Tests
             }
         }
 
-        static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using WebSocketSharp;
@@ -36,10 +35,7 @@ namespace Ranorex.Plugin.CefHost.Tests
         [Fact]
         public void TheRootIsFetchedAgainWhenTheFetchAfterADocumentUpdateFailed()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = DebugPortTests.FreePort();
             var server = new HttpServer(IPAddress.Loopback, port);
             server.AddWebSocketService<ReloadingPageTarget>("/devtools/page/T3");
             server.Start();
