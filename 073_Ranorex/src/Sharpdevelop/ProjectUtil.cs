@@ -1523,16 +1523,6 @@ namespace Ranorex.Sharpdevelop
             return SharpDevelopHelper.RxModuleBrowser.ContainsFolder(project);
         }
 
-        private static void AddReferencedContent(IProjectContent pc)
-        {
-            if (pc == null)
-            {
-                return;
-            }
-
-            pc.AddReferencedContent(pc);
-        }
-
         private static void UpdateReferenceInterDependencies(IProjectContent pc)
         {
             ReflectionProjectContent[] contents = pc.ReferencedContents.OfType<ReflectionProjectContent>().ToArray();
