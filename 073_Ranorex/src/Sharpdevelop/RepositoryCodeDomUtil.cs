@@ -78,19 +78,14 @@ namespace Ranorex.Sharpdevelop
                 RepoIMembers itemImageGetIMembers = new RepoIMembers();
                 RepoIMembers itemImageGetWithRectIMembers = new RepoIMembers();
                 GetItemImageMethodIMemgers(parentClass, itemImageGetIMembers, itemImageGetWithRectIMembers, monitor);
-                foreach (IMember imageMember in itemImageGetIMembers.Values)
+                IMember imageMember;
+                if (itemImageGetIMembers.TryGetValue(id, out imageMember))
                 {
-                    if (TryGetItemImageId(imageMember, out System.Guid imageId) && imageId == id)
-                    {
-                        members.Add(imageMember);
-                    }
+                    members.Add(imageMember);
                 }
-                foreach (IMember imageMember in itemImageGetWithRectIMembers.Values)
+                if (itemImageGetWithRectIMembers.TryGetValue(id, out imageMember))
                 {
-                    if (TryGetItemImageId(imageMember, out System.Guid imageId) && imageId == id)
-                    {
-                        members.Add(imageMember);
-                    }
+                    members.Add(imageMember);
                 }
             }
             return members;
