@@ -613,9 +613,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
         /// <summary>
         /// The end chunk is 24 bytes: the 16-byte header plus namespace and name. When the closing
         /// name equals the tag that opened the innermost namespace, that namespace is ended right
-        /// after, repeating while the next one was opened by the same tag. Peek throws on an empty
-        /// stack unless the loop has just emptied it, so the document needs a namespace declared
-        /// on an enclosing element.
+        /// after, repeating while the next one was opened by the same tag.
         /// </summary>
         private void AxmlEndElement(XmlNode node)
         {
