@@ -260,8 +260,7 @@ namespace Ranorex.Controls
 		public void SetPaths(RxPath path, RxPath basePath, Element rootElement, int index, bool runWorker)
 		{
 			// Without a root element, the host element is used.
-			this.rootElement = rootElement ?? ((IAdapter)Host.Current).Element;
-			this.rootElementAvailable = this.rootElement != null;
+			this.RootElement = rootElement ?? ((IAdapter)Host.Current).Element;
 			// An index of -1 selects the last step of the path.
 			this.index = index != -1 ? index : (path != null ? path.Length - 1 : 0);
 			
