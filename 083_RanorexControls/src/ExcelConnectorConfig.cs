@@ -101,16 +101,14 @@ namespace Ranorex.Controls
 
             foreach (var item in comboBoxWorksheets.Items)
             {
-                if (!config.comboBoxWorksheets.Items.Contains(item))
-                    config.comboBoxWorksheets.Items.Add(item);
+                config.comboBoxWorksheets.Items.Add(item);
             }
             config.comboBoxWorksheets.Enabled = comboBoxWorksheets.Enabled;
             config.comboBoxWorksheets.SelectedItem = comboBoxWorksheets.SelectedItem;
 
             foreach (var item in comboBoxRange.Items)
             {
-                if (!config.comboBoxRange.Items.Contains(item))
-                    config.comboBoxRange.Items.Add(item);
+                config.comboBoxRange.Items.Add(item);
             }
             config.comboBoxRange.Enabled = comboBoxRange.Enabled;
             config.comboBoxRange.SelectedItem = comboBoxRange.SelectedItem;
