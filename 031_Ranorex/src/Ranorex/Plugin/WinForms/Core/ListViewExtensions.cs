@@ -172,7 +172,7 @@ namespace Ranorex.Plugin.WinForms.Core
 		}
 
 		/// <summary>
-		/// Only the item itself has an image; ImageIndex is preferred over ImageKey.
+		/// A column header (item index -1) has its column's image, of the items only the item itself has one; ImageIndex is preferred over ImageKey.
 		/// </summary>
 		private static object GetImage(ListView listView, IndexStore store)
 		{
