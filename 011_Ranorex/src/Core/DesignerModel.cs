@@ -31,7 +31,7 @@ namespace Ranorex.Core
 			// Derived element types get this descriptor too, built on the original provider's
 			// descriptor for the requested type and instance.
 			if(typeof(Element).IsAssignableFrom(objectType))
-				return new ElementTypeDescriptor(instance as Element, originalProvider.GetTypeDescriptor(objectType, instance));
+				return new ElementTypeDescriptor(instance as Element, base.GetTypeDescriptor(objectType, instance));
 			return base.GetTypeDescriptor(objectType, instance);
 		}
 		
