@@ -292,12 +292,9 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
                     // Suites are matched by name, because tree suite ids are the suite names, so
                     // two suites sharing a name are both exported. This narrows RxProjects on a
                     // copy, so the loaded solution object is left untouched.
-                    rxSelectedStudioSolution = new RxSolution
-                    {
-                        Name = rxSelectedStudioSolution.Name,
-                        RxProjects = rxSelectedStudioSolution.RxProjects.Where(
-                            p => p.TestSuites.Any(ts => selectedIds.Contains(ts.Name))).ToList()
-                    };
+                    rxSelectedStudioSolution = (RxSolution)rxSelectedStudioSolution.Clone();
+                    rxSelectedStudioSolution.RxProjects = rxSelectedStudioSolution.RxProjects.Where(
+                        p => p.TestSuites.Any(ts => selectedIds.Contains(ts.Name)));
 
                     suiteToExport = suiteToExport.Where(s => selectedIds.Contains(s.Name)).ToList();
                 }
