@@ -179,26 +179,25 @@ namespace Ranorex.Plugin.WinForms.Core
 			if (store.ItemIndex < 0)
 			{
 				var column = listView.Columns[store.SubItemIndex];
-				if (listView.SmallImageList == null)
-					return null;
-
-				if (column.ImageIndex > -1)
-					return listView.SmallImageList.Images[column.ImageIndex];
-
-				return string.IsNullOrEmpty(column.ImageKey) ? null : listView.SmallImageList.Images[column.ImageKey];
+				return GetImage(listView.SmallImageList, column.ImageIndex, column.ImageKey);
 			}
 
 			if (store.SubItemIndex > 0)
 				return null;
 
 			var item = listView.Items[store.ItemIndex];
-			if (item.ImageList == null)
+			return GetImage(item.ImageList, item.ImageIndex, item.ImageKey);
+		}
+
+		private static object GetImage(ImageList imageList, int imageIndex, string imageKey)
+		{
+			if (imageList == null)
 				return null;
 
-			if (item.ImageIndex > -1)
-				return item.ImageList.Images[item.ImageIndex];
+			if (imageIndex > -1)
+				return imageList.Images[imageIndex];
 
-			return string.IsNullOrEmpty(item.ImageKey) ? null : item.ImageList.Images[item.ImageKey];
+			return string.IsNullOrEmpty(imageKey) ? null : imageList.Images[imageKey];
 		}
 
 		/// <summary>
