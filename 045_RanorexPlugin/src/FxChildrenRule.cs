@@ -71,7 +71,7 @@ namespace Ranorex.Plugin {
 			// rawChildren stays empty when the node is not a Parent or its children are filtered,
 			// so items below are then added without visuals.
 			if (isVisualNode && !FxFilterRules.AreNodeChildrenFiltered(jfe.jow)) {
-				AddFxChildrenFiltered(state, jfe, visualNode, out rawChildren);
+				AddFxChildrenFiltered(state, jfe, visualNode, rawChildren);
 			}
 			AddListViewItems(state, jfe, rawChildren);
 			AddTableRows(state, jfe, rawChildren);
@@ -251,12 +251,12 @@ namespace Ranorex.Plugin {
 		}
 
 		static void AddFxChildrenFiltered(GlueRuleExecutionState state, FxFlavorElement parentElement,
-			JavaObjectWrapper parentNode, out List<JavaObjectWrapper> rawChildren) {
+			JavaObjectWrapper parentNode, List<JavaObjectWrapper> rawChildren) {
 			var nodeChildren = parentNode.InvokeGetChildren();
 			// Children are processed in reversed order; the same reversal is applied in the raw
 			// child walk.
 			nodeChildren.Reverse();
-			rawChildren = new List<JavaObjectWrapper>(nodeChildren);
+			rawChildren.AddRange(nodeChildren);
 			int index = 0;
 			foreach (var child in nodeChildren) {
 				if (!FxFilterRules.IsNodeProcessedElsewhere(child)) {
@@ -271,8 +271,7 @@ namespace Ranorex.Plugin {
 					} else {
 						// A filtered node is passed over and its children are lifted to this
 						// parent; that child's list is appended to rawChildren.
-						AddFxChildrenFiltered(state, parentElement, child, out var subChildren);
-						rawChildren.AddRange(subChildren);
+						AddFxChildrenFiltered(state, parentElement, child, rawChildren);
 					}
 				}
 			}
