@@ -2,6 +2,7 @@ namespace Ranorex.Plugin.Wpf {
   using System;
   using System.Linq;
   using System.Globalization;
+  using Ranorex.Core.Contracts;
 
   /// <summary>
   /// Represents necessary data to properly build the tree. Must be serializable!
@@ -55,17 +56,6 @@ namespace Ranorex.Plugin.Wpf {
         && object.Equals(cfg.Classical, Classical);
     }
 
-    private static int HashContents(string[] values)
-    {
-      unchecked {
-        var hash = 17;
-        foreach (var value in values) {
-          hash = hash * 23 + (value?.GetHashCode() ?? 0);
-        }
-        return hash;
-      }
-    }
-
     public override int GetHashCode()
     {
       unchecked {
@@ -111,7 +101,7 @@ namespace Ranorex.Plugin.Wpf {
         unchecked {
           // Hashes the array contents, as Equals compares the contents; two equal
           // configurations with separate arrays get the same hash.
-          var result = ((((17 * 23) + ShowAll.GetHashCode()) * 23 + RealizeVirtualizedItems.GetHashCode()) * 23 + HashContents(AllowedInstanceProperties)) * 23 + HashContents(Flags);
+          var result = ((((17 * 23) + ShowAll.GetHashCode()) * 23 + RealizeVirtualizedItems.GetHashCode()) * 23 + HashHelper.HashCode(AllowedInstanceProperties)) * 23 + HashHelper.HashCode(Flags);
           return result;
         }
       }
@@ -148,7 +138,7 @@ namespace Ranorex.Plugin.Wpf {
       {
         unchecked {
           // Hashes the Roles array contents, like Equals.
-          return ((17 * 23) + HashContents(Roles)) * 23 + IncludeContentPresenter.GetHashCode();
+          return ((17 * 23) + HashHelper.HashCode(Roles)) * 23 + IncludeContentPresenter.GetHashCode();
         }
       }
 
