@@ -35,35 +35,24 @@ namespace Ranorex.Dex.Client.Domain.Environment
             }
             // here: not busy
 
-            bool updated;
             try
             {
                 if (!IsValidDirectory(project))
                 {
-                    isBusy.Reset();
                     return Opt<JobData>.None;
                 }
 
-                updated = jobFactory.Update(agent, project.Value);
-            }
-            catch
-            {
-                isBusy.Reset();
-                throw;
-            }
+                var updated = jobFactory.Update(agent, project.Value);
 
-            if (!updated)
-            {
-                LastResult = project
-                    .Map(i => string.Format("No test suite found for {0}.", i.ProjectExecutable.File)).UnwrapOr("No project loaded.");
+                if (!updated)
+                {
+                    LastResult = project
+                        .Map(i => string.Format("No test suite found for {0}.", i.ProjectExecutable.File)).UnwrapOr("No project loaded.");
 
-                isBusy.Reset();
-                return Opt<JobData>.None;
-            }
+                    return Opt<JobData>.None;
+                }
 
-            LastResult = null;
-            try
-            {
+                LastResult = null;
                 var uploaded = await jobFactory.UploadAsync(progress);
                 return Opt.From(uploaded.CreateJobForProject());
             }
