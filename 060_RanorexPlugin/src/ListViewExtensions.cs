@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace Ranorex.Plugin
@@ -17,17 +18,10 @@ namespace Ranorex.Plugin
         {
             // A count that is missing or not an int reads as 0, which yields nothing.
             var cols = GetListViewColumnsCount(listView);
-            var sortedIndices = new List<int>();
-            var displayIndices = new int[cols];
-            for (var i = 0; i < cols; i++)
-            {
-                sortedIndices.Add(i);
-                displayIndices[i] = GetColumnDisplayIndex(listView, i);
-            }
             // This sorts column indices by their display index, then maps each one back through
             // Columns[index].Index. The Columns[...] position used here is a column index,
-            // not a display index.
-            sortedIndices.Sort((a, b) => displayIndices[a] != displayIndices[b] ? displayIndices[a].CompareTo(displayIndices[b]) : a.CompareTo(b));
+            // not a display index. The sort is stable, so tied display indices keep column order.
+            var sortedIndices = Enumerable.Range(0, cols).OrderBy(i => GetColumnDisplayIndex(listView, i));
             foreach (var index in sortedIndices)
             {
                 var indexObj = listView.GetPropertyValue(BindingFlags.Default, string.Format("Columns[{0}].Index", index));
