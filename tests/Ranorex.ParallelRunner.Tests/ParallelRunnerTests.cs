@@ -19,7 +19,7 @@ namespace Ranorex.ParallelRunner.Tests
         public ParallelRunnerTests()
         {
             Directory.CreateDirectory(dir);
-            foreach (var file in new[] { "Files/Matrix.xlsx", "Files/NoBrowserName.xlsx", "RecordArguments.exe" })
+            foreach (var file in new[] { "Files/Matrix.xlsx", "Files/NoBrowserName.xlsx", "Files/SparseMatrix.xlsx", "RecordArguments.exe" })
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(dir, Path.GetFileName(file)));
             Environment.CurrentDirectory = dir;
         }
@@ -89,8 +89,6 @@ namespace Ranorex.ParallelRunner.Tests
         [Fact]
         public void ACapabilityGivenOnlyForALaterBrowserStaysInItsColumn()
         {
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Files/SparseMatrix.xlsx"), Path.Combine(dir, "SparseMatrix.xlsx"));
-
             var (exitCode, output) = Run("-m", "SparseMatrix.xlsx", "-p");
 
             Assert.Equal(0, exitCode);
