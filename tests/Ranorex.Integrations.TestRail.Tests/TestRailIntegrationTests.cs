@@ -180,11 +180,7 @@ namespace Ranorex.Integrations.TestRail.Tests
             UiThread.Run(async () =>
             {
                 // the wizard as its dialog makes it, with the services the integration registers
-                var wizard = new SynchronizationWizardViewModel(
-                    Libs.Services.Locator.GetInstance<ISynchronizationLogicFactory>(),
-                    Libs.Services.Locator.GetInstance<ICredentialsService>(),
-                    Libs.Services.Locator.GetInstance<ITestRailUrlHistory>(),
-                    new TelemetryService(RxTelemetry.Client));
+                var wizard = NewWizard();
                 await wizard.MoveNextCommand.ExecuteAsync();
                 var connect = Assert.IsType<WizardConnectViewModel>(wizard.CurrentPage);
 
@@ -202,14 +198,7 @@ namespace Ranorex.Integrations.TestRail.Tests
                 Assert.Equal(User, wizard.Credentials.Username);
                 Assert.Equal(new Uri(server.BaseUri), Libs.Services.Locator.GetInstance<ITestRailUrlHistory>().Get());
 
-                await wizard.MoveNextCommand.ExecuteAsync();
-                ((WizardDataReferenceViewModel)wizard.CurrentPage).ImportSelected = true;
-                await wizard.MoveNextCommand.ExecuteAsync();
-                var import = Assert.IsType<WizardImportViewModel>(wizard.CurrentPage);
-                for (var i = 0; i < 100 && import.TreeViewModel == null; i++)
-                {
-                    await Task.Delay(50);
-                }
+                var import = await MoveToImportAsync(wizard);
 
                 Assert.False(import.ErrorViewModel.HasError, import.ErrorViewModel.OverlayMessageViewModel?.Message);
                 Assert.Equal("Shop", Assert.Single(import.Projects).Caption);
@@ -230,21 +219,10 @@ namespace Ranorex.Integrations.TestRail.Tests
             studio.Solution = null;
             UiThread.Run(async () =>
             {
-                var wizard = new SynchronizationWizardViewModel(
-                    Libs.Services.Locator.GetInstance<ISynchronizationLogicFactory>(),
-                    Libs.Services.Locator.GetInstance<ICredentialsService>(),
-                    Libs.Services.Locator.GetInstance<ITestRailUrlHistory>(),
-                    new TelemetryService(RxTelemetry.Client));
+                var wizard = NewWizard();
                 await wizard.MoveNextCommand.ExecuteAsync();
                 await SignIn((WizardConnectViewModel)wizard.CurrentPage, Password);
-                await wizard.MoveNextCommand.ExecuteAsync();
-                ((WizardDataReferenceViewModel)wizard.CurrentPage).ImportSelected = true;
-                await wizard.MoveNextCommand.ExecuteAsync();
-                var import = Assert.IsType<WizardImportViewModel>(wizard.CurrentPage);
-                for (var i = 0; i < 100 && import.TreeViewModel == null; i++)
-                {
-                    await Task.Delay(50);
-                }
+                var import = await MoveToImportAsync(wizard);
 
                 // no solution is open in the studio, so the import fails with an error on the page
                 await wizard.MoveNextCommand.ExecuteAsync();
@@ -253,6 +231,29 @@ namespace Ranorex.Integrations.TestRail.Tests
                 Assert.True(wizard.MovePreviousCommand.CanExecute(null));
                 Assert.True(wizard.MoveNextCommand.CanExecute(null));
             });
+        }
+
+        private static SynchronizationWizardViewModel NewWizard() =>
+            new SynchronizationWizardViewModel(
+                Libs.Services.Locator.GetInstance<ISynchronizationLogicFactory>(),
+                Libs.Services.Locator.GetInstance<ICredentialsService>(),
+                Libs.Services.Locator.GetInstance<ITestRailUrlHistory>(),
+                new TelemetryService(RxTelemetry.Client));
+
+        /// <summary>
+        /// From the signed-in connect page: import chosen on the next page, then the import page, given up to 5 s to load its tree.
+        /// </summary>
+        private static async Task<WizardImportViewModel> MoveToImportAsync(SynchronizationWizardViewModel wizard)
+        {
+            await wizard.MoveNextCommand.ExecuteAsync();
+            ((WizardDataReferenceViewModel)wizard.CurrentPage).ImportSelected = true;
+            await wizard.MoveNextCommand.ExecuteAsync();
+            var import = Assert.IsType<WizardImportViewModel>(wizard.CurrentPage);
+            for (var i = 0; i < 100 && import.TreeViewModel == null; i++)
+            {
+                await Task.Delay(50);
+            }
+            return import;
         }
 
         private async Task SignIn(WizardConnectViewModel page, string password)
