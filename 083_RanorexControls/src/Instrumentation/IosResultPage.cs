@@ -24,7 +24,7 @@ namespace Ranorex.Controls.Instrumentation
 
         private Exception lastError;
         /// <summary>
-        /// Set only by ReportSuccess, so the wizard offers Finish only after a successful run.
+        /// Set to true only by ReportSuccess, so the wizard offers Finish only after a successful run.
         /// </summary>
         private bool canFinish;
 
@@ -124,6 +124,8 @@ namespace Ranorex.Controls.Instrumentation
         {
             try
             {
+                reportingHandled = false;
+                canFinish = false;
                 SetStatusControlStates(DeploymentStates.InProgress);
 
                 // Removing first keeps the handlers from being attached twice when the page loads
