@@ -36,6 +36,7 @@ namespace Ranorex.Controls.Instrumentation
             this.radioButtonIos.Name = "radioButtonIos";
             this.radioButtonIos.TabStop = true;
             this.radioButtonIos.UseVisualStyleBackColor = true;
+            this.radioButtonIos.CheckedChanged += new System.EventHandler(this.radioButtonCheckedChanged);
             // 
             // radioButtonAndroid
             // 

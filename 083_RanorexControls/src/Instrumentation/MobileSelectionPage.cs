@@ -44,8 +44,7 @@ namespace Ranorex.Controls.Instrumentation
 
         private void radioButtonCheckedChanged(object sender, EventArgs e)
         {
-            // Only Android raises this. It fires when Android is checked and when iOS takes the
-            // check over, so one handler covers both.
+            // Both buttons raise this, so checking either one lets the wizard ask for the next page.
             OnStatusChanged(this, EventArgs.Empty);
         }
 
