@@ -197,6 +197,13 @@ namespace Ranorex.Controls.Instrumentation.ViewModels.Pages
         // </summary>
         void InstallMobileApp()
         {
+            if (Worker.IsBusy)
+            {
+                return;
+            }
+            IsInstalling = true;
+            OnPropertyChanged("IsInstalling");
+            OnPropertyChanged("InstallationFinished");
             Worker.RunWorkerAsync();
         }
     }
