@@ -179,6 +179,12 @@ namespace Ranorex.Controls.Instrumentation.ViewModels.Pages
         /// </summary>
         void InstallMobileApp()
         {
+            if (Worker.IsBusy)
+            {
+                return;
+            }
+            IsInstalling = true;
+            NotifyViewInstallationCompleted();
             Worker.RunWorkerAsync();
         }
     }
