@@ -181,11 +181,15 @@ namespace Ranorex.Controls
 					validationForm.CreateControl();
 					overlay.HideOverlay();
 					recorder.AddFilteredWindows(new []{validationForm.Handle});
-					if (validationForm.ShowDialog(ToolWindowVisible ? (IWin32Window) toolWindow : this) == DialogResult.OK) {
-						retVal = validationForm.ResultRecordItems;
+					try {
+						if (validationForm.ShowDialog(ToolWindowVisible ? (IWin32Window) toolWindow : this) == DialogResult.OK) {
+							retVal = validationForm.ResultRecordItems;
+						}
 					}
-					overlay.ShowOverlay();
-					recorder.RemoveFilteredWindows(new []{validationForm.Handle});
+					finally {
+						overlay.ShowOverlay();
+						recorder.RemoveFilteredWindows(new []{validationForm.Handle});
+					}
 				}
 
 				validationForm = null;
@@ -196,6 +200,8 @@ namespace Ranorex.Controls
 			catch (Exception) {
 				MessageBox.Show("Validation failed. The element might no longer be available.", "Error",
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
+				validationForm = null;
+				recorder.Continue();
 				return new List<ValidationRecordItem>();
 			}
 		}
