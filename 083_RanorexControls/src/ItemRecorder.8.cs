@@ -458,10 +458,10 @@ namespace Ranorex.Controls
                             }
 
                         }
-                        RecordTable.IsValidChanged += recordTable_IsValidChanged;
                         SetPlayButtonState();
                         
                     }
+                    RecordTable.IsValidChanged += recordTable_IsValidChanged;
                 }
             }
         }
@@ -729,6 +729,7 @@ namespace Ranorex.Controls
             var matchingArg = ItemRecorderUtil.GetArgFromTagName(tagString, iArgs);
             if (!this.AddToolStripMenuItemBindArgumentToRepoItem(matchingArg, bindToArgItems, onBeforeAddElementAction))
             {
+                matchingArg = null;
                 foreach (var arg in iArgs.Arguments)
                 {
                     this.AddToolStripMenuItemBindArgumentToRepoItem(arg, bindToArgItems, onBeforeAddElementAction);
