@@ -144,10 +144,10 @@ namespace Ranorex.Controls
 
 		void UpdateFromKeyList()
 		{
-			currentSequence = keystrokeHandler.GetSequenceFromKeyEvents(keys, 10);
+			string recordedSequence = keystrokeHandler.GetSequenceFromKeyEvents(keys, 10);
 			// The whole sequence is rebuilt from all recorded events on every key. Example: with
 			// text "abc" and offset 3, the result is "abc" followed by the new sequence.
-			textBoxResult.Text = textBoxResult.Text.Substring(0, recordStartOffset) + currentSequence;
+			textBoxResult.Text = textBoxResult.Text.Substring(0, recordStartOffset) + recordedSequence;
 			textBoxResult.SelectionStart = textBoxResult.Text.Length;
 			textBoxResult.SelectionLength = 0;
 		}
