@@ -102,6 +102,15 @@ namespace Ranorex.Controls
 			UnregisterKeyEvents ();
 		}
 
+		/// <summary>
+		/// Tears down the keyboard handlers when the window handle goes away.
+		/// </summary>
+		protected override void OnHandleDestroyed (EventArgs e)
+		{
+			UnregisterKeyEvents ();
+			base.OnHandleDestroyed(e);
+		}
+
 		void Keyboard_KeyDown (
 			object sender,
 			Ranorex.KeyEventArgs e

@@ -93,6 +93,15 @@ namespace Ranorex.Controls
 			Keyboard.KeyDown -= Keyboard_KeyDown;
 		}
 
+		/// <summary>
+		/// Tears down the keyboard handler when the window handle goes away.
+		/// </summary>
+		protected override void OnHandleDestroyed (EventArgs e)
+		{
+			Keyboard.KeyDown -= Keyboard_KeyDown;
+			base.OnHandleDestroyed(e);
+		}
+
 		void textBoxKey_KeyDown (
 			object sender,
 			System.Windows.Forms.KeyEventArgs e
