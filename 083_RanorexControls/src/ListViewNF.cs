@@ -48,7 +48,8 @@ namespace Ranorex.Controls
         {
             SetStyle(ControlStyles.OptimizedDoubleBuffer, true);
             SetStyle(ControlStyles.ResizeRedraw, true);
-            SetStyle(ControlStyles.UserPaint, true);
+            SetStyle(ControlStyles.UserPaint, false);
+            SetStyle(ControlStyles.EnableNotifyMessage, true);
             DoubleBuffered = true;
 
             scrollTimer = new Timer();
@@ -424,6 +425,7 @@ namespace Ranorex.Controls
                         }
 
                         graphics.DrawImageUnscaled(bmp, bounds.Location);
+                        bmp.Dispose();
                     }
                 }
             }
