@@ -85,7 +85,7 @@ namespace Ranorex.Controls
                 }
 
                 Uri uri;
-                return Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.IsFile;
+                return Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.IsFile && !uri.IsUnc;
             }
 
             public int QueryCustomPolicy([MarshalAs(UnmanagedType.LPWStr)] string pwszUrl, ref Guid guidKey, out IntPtr ppPolicy, out int pcbPolicy, IntPtr pContext, int cbContext, int dwReserved)
