@@ -25,9 +25,10 @@ namespace Ranorex.Controls
 					PropertyInfo modelProp = model.GetType().GetProperty(viewProp.Name);
 					// A property is copied only when the model has one with the same name and
 					// exactly the same type.
-					if (modelProp != null && modelProp.PropertyType.Equals(viewProp.PropertyType))
+					if (modelProp != null && modelProp.CanWrite && modelProp.PropertyType.Equals(viewProp.PropertyType))
 					{
-						object val = Convert.ChangeType(viewProp.GetValue(view, null), modelProp.PropertyType);
+						object raw = viewProp.GetValue(view, null);
+						object val = raw == null ? null : Convert.ChangeType(raw, Nullable.GetUnderlyingType(modelProp.PropertyType) ?? modelProp.PropertyType);
 						// A null view value is not copied, so the model keeps its previous value.
 						if(val != null) modelProp.SetValue(model, val, null);
 					}
@@ -58,7 +59,7 @@ namespace Ranorex.Controls
 						// A null model value leaves the view property unchanged.
 						if (val != null)
 						{
-							object converted = Convert.ChangeType(val, viewProp.PropertyType);
+							object converted = Convert.ChangeType(val, Nullable.GetUnderlyingType(viewProp.PropertyType) ?? viewProp.PropertyType);
 							if(converted != null) viewProp.SetValue(view, converted, null);
 						}
 					}
