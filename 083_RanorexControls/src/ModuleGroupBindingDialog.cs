@@ -134,6 +134,9 @@ namespace Ranorex.Controls
         /// </summary>
         private void ModuleGroupBindingDialog_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
+            if (Core.Configuration.Current == null)
+                return;
+
             var lastSize = this.WindowState == FormWindowState.Normal ? this.Size : this.RestoreBounds.Size;
             if (Core.Configuration.Current.ModuleGroupBindingDialog.DialogSize != lastSize)
             {
