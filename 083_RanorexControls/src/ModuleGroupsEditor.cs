@@ -682,12 +682,12 @@ namespace Ranorex.Controls
 
         private ModuleGroupNode GetModuleLeafGroupParent(TestSuiteEntry leaf)
         {
-            while (!(leaf.Parent is ModuleGroupNode))
+            while (leaf != null && !(leaf.Parent is ModuleGroupNode))
             {
                 leaf = leaf.Parent;
             }
 
-            return leaf.Parent as ModuleGroupNode;
+            return leaf?.Parent as ModuleGroupNode;
         }
 
         private void OpenPropertyDialogOnModuleNodeGroupNode(TestSuiteEntry entry)
@@ -700,6 +700,9 @@ namespace Ranorex.Controls
             {
                 moduleGroupNode = GetModuleLeafGroupParent(entry);
             }
+
+            if (moduleGroupNode == null)
+                return;
 
             OpenModuleGroupPropertyDialog(moduleGroupNode, null);
         }
@@ -722,7 +725,7 @@ namespace Ranorex.Controls
                 }
             }
 
-            if (ControlsUtil.IsPasteShortcut(e) && tvModuleGroups.IsPasteAllowed())
+            if (ControlsUtil.IsPasteShortcut(e) && !IsReadOnly && tvModuleGroups.IsPasteAllowed())
             {
                 toolStripButtonPaste_Click(sender, e);
             }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Ranorex.Core;
 using Ranorex.Core.Testing;
 using Xunit;
@@ -10,6 +12,9 @@ using Xunit;
 
 namespace Ranorex.Controls.Tests
 {
+    using Form = System.Windows.Forms.Form;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+
     /// <summary>
     /// The test-suite editor as the test-suite runner's window creates it: it opens a suite file, shows its test
     /// cases in its tree and saves a change back to the file.
@@ -36,6 +41,25 @@ namespace Ranorex.Controls.Tests
 		<testconfiguration name=""Default"" />
 	</testconfigurations>
 </testsuitedoc>";
+
+        // A module group file with a folder in a root-level folder and no group above them.
+        const string Groups = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<modulegroupdoc rxversion=""9.0"">
+	<testsuiteentryhierarchy>
+		<flatlistofchildren>
+			<modulegroups id=""c6a1f6a0-0000-4000-8000-000000000011"" name=""Groups"" />
+			<simplefolder id=""c6a1f6a0-0000-4000-8000-000000000012"" name=""Outer"" />
+			<simplefolder id=""c6a1f6a0-0000-4000-8000-000000000013"" name=""Inner"" />
+		</flatlistofchildren>
+		<childhierarchy>
+			<modulegroups id=""c6a1f6a0-0000-4000-8000-000000000011"">
+				<simplefolder id=""c6a1f6a0-0000-4000-8000-000000000012"">
+					<simplefolder id=""c6a1f6a0-0000-4000-8000-000000000013"" />
+				</simplefolder>
+			</modulegroups>
+		</childhierarchy>
+	</testsuiteentryhierarchy>
+</modulegroupdoc>";
 
         readonly string folder = Path.Combine(Path.GetTempPath(), "rxtst-" + Guid.NewGuid().ToString("N"));
 
@@ -94,6 +118,36 @@ namespace Ranorex.Controls.Tests
 
                 Assert.ThrowsAny<Exception>(() => editor.LoadTestSuiteFromFile(broken, false));
                 Assert.Equal("Shop", editor.TestSuite.Name);
+            }
+        }
+
+        [Fact]
+        public void DoubleClickOnTheBindingOfAFolderWithNoGroupAboveOpensNothing()
+        {
+            var file = Path.Combine(folder, "Groups.rxtmg");
+            File.WriteAllText(file, Groups);
+            using (var form = new Form { Width = 800, Height = 400 })
+            using (var editor = new ModuleGroupsEditor { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(editor);
+                form.Show();
+                editor.LoadFromFile(file, null);
+                var tree = editor.TvModuleGroups;
+                tree.ExpandAll();
+                Application.DoEvents();
+
+                // a point on the inner folder's data binding column
+                var point = Enumerable.Range(0, tree.Height / 4).SelectMany(y => Enumerable.Range(0, tree.Width / 4),
+                        (y, x) => new System.Drawing.Point(x * 4, y * 4))
+                    .First(p =>
+                    {
+                        var info = tree.GetNodeControlInfoAt(p);
+                        return info.Control == tree.NodeControls[2] && info.Node.ToTestSuiteEntry().Name == "Inner";
+                    });
+                typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Left, 2, point.X, point.Y, 0) });
+
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is ModuleGroupBindingDialog);
             }
         }
     }
