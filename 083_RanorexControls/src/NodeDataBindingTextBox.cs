@@ -122,7 +122,7 @@ namespace Ranorex.Controls
                 if (!string.IsNullOrEmpty(displayInfo.DataUnboundText))
                 {
                     CreateUnboundBrush(context, out backgroundBrush, out textColor);
-                    nodeTextDrawer.DrawNodeText(displayInfo.DataUnboundText, Font, textColor, drawingPoint);
+                    drawingPoint = nodeTextDrawer.DrawNodeText(displayInfo.DataUnboundText, Font, textColor, drawingPoint);
                 }
                 if (!string.IsNullOrEmpty(displayInfo.AdditionalText))
                 {
