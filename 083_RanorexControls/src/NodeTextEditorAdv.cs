@@ -75,7 +75,7 @@ namespace Ranorex.Controls
 
             if (!eventArgs.IsSetTextAlreadyHandled)
             {
-                currentEditor.Text = GetValue(node).ToString();
+                currentEditor.Text = Convert.ToString(GetValue(node));
             }
 
             return currentEditor.EditControl;
