@@ -1446,9 +1446,9 @@ namespace Ranorex.Controls
 
                         DataGridViewRow dragCol = e.Data.GetData(
                             typeof(DataGridViewRow).FullName) as DataGridViewRow;
-                        Rows.RemoveAt(dragDropSourceIndex);
-
                         OnRxRowDrag(dragDropSourceIndex);
+
+                        Rows.RemoveAt(dragDropSourceIndex);
 
                         Rows.Insert(index, dragCol);
                         Rows[index].Selected = true;
@@ -1636,7 +1636,7 @@ namespace Ranorex.Controls
             catch (Exception ex)
             {
                 logger.Warn(() => "Invoke failed - " + ex);
-                if (!Disposing || !IsDisposed)
+                if (!Disposing && !IsDisposed)
                     throw;
             }
         }
