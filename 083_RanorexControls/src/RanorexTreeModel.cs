@@ -501,10 +501,12 @@ namespace Ranorex.Controls
             {
                 var node = CreateNode(entry, parent);
                 createdNodes.Add(node);
-                // Every entry goes to the same index, so with a non-negative index later entries
-                // land in front of earlier ones: inserting [a, b] at 0 gives [b, a]. A negative
-                // index appends and keeps the order. NodesInserted is raised per node here.
+                // With a non-negative index each entry goes right after the previous one, so
+                // inserting [a, b] at 0 gives [a, b]. A negative index appends and keeps the
+                // order. NodesInserted is raised per node here.
                 parent.InsertNode(node, index, false);
+                if (index >= 0)
+                    index++;
             }
             // The hooks run only after the whole batch is in place.
             foreach (var createdNode in createdNodes)
