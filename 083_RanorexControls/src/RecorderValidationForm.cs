@@ -215,6 +215,7 @@ namespace Ranorex.Controls
 			}
 			else
 			{
+				this.imageRecordItem = null;
 				this.HideImageTab();
 			}
 		}
@@ -335,7 +336,7 @@ namespace Ranorex.Controls
 				string stringValue = value != null ? ValueConverter.ToString(value) : "";
 				string name = attribute.DisplayName;
                 
-				// The display name goes into Tag and later becomes the attribute name of the
+				// The attribute name goes into Tag and later becomes the attribute name of the
 				// VerifyValue check. Only the preferred capability's content attribute is
 				// pre-checked, only when it has a value and useDefaultAttrs is set.
 				ListViewItem item = new ListViewItem(new string[]
@@ -344,7 +345,7 @@ namespace Ranorex.Controls
 				                                     	stringValue
 				                                     })
 				{
-					Tag = attribute.DisplayName,
+					Tag = attribute.Name,
 					ForeColor = value != null ? this.ForeColor : WinFormsThemeManager.InactiveText.Color,
 					Checked = useDefaultAttrs && cap == element.PreferredCapability && cap.ContentAttributeName == attribute.Name && value != null,
 					Group = group
@@ -436,7 +437,7 @@ namespace Ranorex.Controls
 			
 			// A checked NotExists suppresses the image check. The action is taken from the radio
 			// buttons here, and pending editor changes are accepted before the item is added.
-			if (!notExistsChecked && (this.radioButtonContains.Checked || this.radioButtonCompare.Checked))
+			if (!notExistsChecked && this.imageRecordItem != null && (this.radioButtonContains.Checked || this.radioButtonCompare.Checked))
 			{
 				
                 this.imageRecordItem.Action = this.radioButtonCompare.Checked ? ValidationAction.CompareImage : ValidationAction.ContainsImage;
@@ -654,13 +655,14 @@ namespace Ranorex.Controls
         /// </summary>
         void loadTimer_Tick(object sender, EventArgs e)
         {
+            this.loadTimer.Enabled = false;
+
             // ensure settings panel is rendered before waiting cursor is shown
             System.Windows.Forms.Application.DoEvents();
 
             // fix controls CustomTabControl used to bypass topmost
             LateInitToBypassTopmost();
 
-            this.loadTimer.Enabled = false;
             this.InitializeValidation();
             this.buttonOk.Focus();
         }
