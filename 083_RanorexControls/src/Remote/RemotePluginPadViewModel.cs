@@ -82,7 +82,7 @@ namespace Ranorex.Controls.Remote
 		}
 
 		/// <summary>
-		/// Returns true only when it just pushed the welcome page, so the caller stops navigating.
+		/// Returns true whenever the welcome page is shown, so the caller stops navigating.
 		/// </summary>
 		bool ShowWelcomeIfNeeded ()
 		{
@@ -95,6 +95,7 @@ namespace Ranorex.Controls.Remote
 					}
 					return true;
 				}
+				return true;
 			}
 
 			// Once endpoints exist, the list replaces the welcome page as the new root.
