@@ -23,6 +23,13 @@ namespace Ranorex.Controls
 		{
 			InitializeComponent();
 
+			this.recorder = recorder;
+			if (recorder != null)
+			{
+				recorder.ItemRecorded += HandleRecorderItemRecorded;
+				recorder.RecordingStopped += HandleRecorderRecordingStopped;
+			}
+
 			//Link label has Microsoft style which does not support
 			//transparent colors, so we have to make the label transparent 
 			//ourselves. We adopt to our background.
