@@ -278,9 +278,9 @@ namespace Ranorex.Controls.Repository
 				var fileName = newRepo?.FileName ?? ShowLoadRepository?.Invoke();
 				// Cancelling the dialog, choosing a missing file, or declining or cancelling the
 				// save prompt all throw RepositoryLoadException. This method therefore returns
-				// true or throws, never false. The save prompt appears only when the current
-				// repository has an existing file.
-				if (fileName == null || !File.Exists(fileName) || (File.Exists(Repository.FileName) && !CheckDirtyAndShowSaveDialog())) {
+				// true or throws, never false. The save prompt appears whenever the current
+				// repository has unsaved changes.
+				if (fileName == null || !File.Exists(fileName) || !CheckDirtyAndShowSaveDialog()) {
 					throw new RepositoryLoadException();
 				}
 				LoadRepositoryFromFile(fileName);
