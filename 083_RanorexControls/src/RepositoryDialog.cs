@@ -47,6 +47,7 @@ namespace Ranorex.Controls
 			if (InvokeRequired)
 			{
 				Invoke((PerformDropInvoker)PerformDrop);
+				return;
 			}
 
 			// The cache session covers the whole loop and ends before the repository update.
