@@ -464,6 +464,7 @@ namespace Ranorex.Controls
 
         private void LoadColumnSettings()
         {
+            updatingColumns = true;
             tvRepo.Columns[0].Width = Configuration.Current.Get<int>("repository.ui.name.width");
             tvRepo.Columns[1].Width = Configuration.Current.Get<int>("repository.ui.path.width");
             tvRepo.Columns[2].Width = Configuration.Current.Get<int>("repository.ui.comment.width");
