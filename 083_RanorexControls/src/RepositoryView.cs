@@ -149,6 +149,7 @@ namespace Ranorex.Controls
                 if (item == null)
                 {
                     tvRepo.ClearSelection();
+                    tvRepo_SelectionChanged(tvRepo, EventArgs.Empty);
                     return;
                 }
                 else
