@@ -686,7 +686,7 @@ namespace Ranorex.Controls
         /// <inheritdoc />
         public override void PaintValue(PaintValueEventArgs e)
         {
-            Rectangle iconRect = new Rectangle(4, 1, e.Bounds.Height, e.Bounds.Height);
+            Rectangle iconRect = new Rectangle(e.Bounds.X + 4, e.Bounds.Y + 1, e.Bounds.Height, e.Bounds.Height);
             e.Graphics.DrawImage(icon, iconRect);
         }
 

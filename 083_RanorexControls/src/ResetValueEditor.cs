@@ -45,8 +45,8 @@ namespace Ranorex.Controls
             Image secureImage = onlyWarn ? Images.Recorder_StatusWarning16 : Images.Recorder_StatusError16;
         
             // The icon is a square with sides equal to the row height, at 4 px from the left and 1
-            // px down. For example, a 16 px row gives a 16x16 icon at (4,1).
-            var rect = new Rectangle( 4, 1, e.Bounds.Height, e.Bounds.Height);
+            // px down within the value box. For example, a 16 px row gives a 16x16 icon at (4,1) in the box.
+            var rect = new Rectangle(e.Bounds.X + 4, e.Bounds.Y + 1, e.Bounds.Height, e.Bounds.Height);
             e.Graphics.DrawImage(secureImage, rect);
         }
     }
