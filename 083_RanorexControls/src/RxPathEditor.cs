@@ -1395,7 +1395,7 @@ namespace Ranorex.Controls
 
 						if (form.SelectedValue != null)
 						{
-							if (!replacement)
+							if (!replacement || token == null)
 								ReplaceText(selectionStart, selectionEnd, form.SelectedValue.Text);
 							else
 								ReplaceText(token.Start, token.End + 1, form.SelectedValue.Text);
