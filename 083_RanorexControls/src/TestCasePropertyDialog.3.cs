@@ -632,7 +632,8 @@ namespace Ranorex.Controls
                     if (ideService.CurrentProjectFolder.HasValue)
                     {
                         string projectPath = ideService.CurrentProjectFolder.Value;
-                        string relPath = ideService.GetRelativePathToProjectFolder(path).Value;
+                        string relPath = path;
+                        ideService.GetRelativePathToProjectFolder(path).Map(v => relPath = v);
                         string fullPath = Path.Combine(projectPath, relPath);
                         if (Directory.Exists(fullPath))
                         {
