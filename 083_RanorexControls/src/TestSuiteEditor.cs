@@ -1265,7 +1265,7 @@ namespace Ranorex.Controls
 					|| this.Editor.TestSuite.FileName == null)
 					return;
 
-				if (this.IsSelectedNodeATestCase)
+				if (this.IsSelectedNodeATestCase || this.IsSelectedNodeATestModuleLeaf)
 					this.MenuStripItems.Add(this.Editor.ContextMenuItemPlay);
 
 				if (this.SelectedEntry == this.Editor.TestSuite.TestSuiteEntry)
