@@ -220,7 +220,7 @@ namespace Ranorex.Controls
             out DataBindingModel dataBindingModel, out IDictionary<IDataSourceDescriptor, IList<IModuleVariableId>> bindableSourceSinks,
             Func<IDictionary<IDataSourceDescriptor, IList<IModuleVariableId>>, IDictionary<IDataSourceDescriptor, IList<IModuleVariableId>>> filter = null)
         {
-            var parent = module?.GetAncestors().OfType<IBindingProvider>().First();
+            var parent = module?.GetAncestors().OfType<IBindingProvider>().FirstOrDefault();
             if (parent == null)
             {
                 dataBindingModel = null;
