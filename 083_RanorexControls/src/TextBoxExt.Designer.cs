@@ -29,7 +29,7 @@ namespace Ranorex.Controls
         /// </summary>
         public override bool Focused
         {
-            get { return base.Focused || this.buttonExt.Focused; }
+            get { return base.Focused || this.textBox.Focused || this.buttonExt.Focused; }
         }
 
         /// <summary>
