@@ -58,6 +58,7 @@ namespace Ranorex.Controls.Tree
                 if (oldName != newName)
                 {
                     var labelArgs = new LabelCancelEventArgs(namedTreeNode, oldName, newName);
+                    namedTreeNode.Name = newName;
                     if (NodeRenaming != null)
                     {
                         NodeRenaming(this, labelArgs);
