@@ -83,6 +83,8 @@ namespace Ranorex.Controls.Views.NewRecording.Pages
         public void ResetApplications()
         {
             UpdateAppsFromInfo(storedApplications);
+            UpdateApps();
+            appControl.SelectFirst();
         }
 
         private void ChooseApplication_Resize(object sender, EventArgs e)
