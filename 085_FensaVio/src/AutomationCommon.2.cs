@@ -239,6 +239,7 @@ namespace FensaVio
                             // executed again without assigning a new connection.
                             sqlCommand.Connection = myConnection;
                             sqlCommand.ExecuteNonQuery();
+                            success = true;
                             if (_ActivateRanorexOutput) Ranorex.Report.Info(string.Format("Written to {0} \\ {1}", myConnection.Database, myConnection.DataSource));
                         }
                         catch (Exception ex)
@@ -274,6 +275,7 @@ namespace FensaVio
                         {
                             sqlCommand.Connection = myConnection;
                             sqlCommand.ExecuteNonQuery();
+                            success = true;
                             if (_ActivateRanorexOutput) Ranorex.Report.Info(string.Format("Written to {0} \\ {1}", myConnection.Database, myConnection.DataSource));
                         }
                         catch (Exception ex)
