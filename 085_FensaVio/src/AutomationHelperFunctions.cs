@@ -161,13 +161,13 @@ using OfficeOpenXml;
             {
                 string stringPath = String.Empty;
 
-                stringPath = Path.Combine(folder, fileName);
+                stringPath = Path.Combine(folder, Path.GetFileName(fileName));
 
-                if (File.Exists(fileName))
+                if (File.Exists(stringPath))
                 {
                     try
                     {
-                        using (Stream stream = File.OpenRead(fileName))
+                        using (Stream stream = File.OpenRead(stringPath))
                         {
                             XmlSerializer serializer = new XmlSerializer(typeof(T));
                             T data = (T)serializer.Deserialize(stream);
