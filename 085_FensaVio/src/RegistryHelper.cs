@@ -173,10 +173,11 @@ namespace FensaVio
             bool returnValue = false;
             try
             {
-                // Registry.LocalMachine uses the process's default view, so for a 64-bit process
-                // this is the 64-bit view despite the method name. A missing key gives null, and
+                // The 32-bit view is opened explicitly, so a 64-bit process also reaches the
+                // WOW6432Node branch. A missing key gives null, and
                 // the call on it fails into the catch.
-                using (RegistryKey registrySubKey32 = Registry.LocalMachine.OpenSubKey(registryKey, true))
+                using (RegistryKey registryKeyLM32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+                using (RegistryKey registrySubKey32 = registryKeyLM32.OpenSubKey(registryKey, true))
                 {
                     // throwOnMissingValue is true, so deleting a value name that does not exist is
                     // reported as an error, not ignored.
