@@ -27,10 +27,14 @@ namespace FensaVio
         public void StartService(string serviceName)
         {
             ServiceController operationController = new ServiceController(serviceName);
-            // StopPending counts as startable, but Start on a service that has not fully stopped
-            // normally fails with InvalidOperationException, which is not caught here.
+            // StopPending counts as startable; the service is first awaited until it has fully
+            // stopped, because Start on a service that has not fully stopped fails.
             if (operationController.Status.Equals(ServiceControllerStatus.Stopped) || operationController.Status.Equals(ServiceControllerStatus.StopPending))
             {
+                if (operationController.Status.Equals(ServiceControllerStatus.StopPending))
+                {
+                    operationController.WaitForStatus(ServiceControllerStatus.Stopped);
+                }
                 // Start only sends the request and does not wait for Running, so the report on the
                 // next line may come before the service is up.
                 operationController.Start();
@@ -93,7 +97,10 @@ namespace FensaVio
                                 int[] processIDs = GetProcessIDsByServiceName(serviceName);
                                 foreach (int i in processIDs)
                                 {
-                                    app.KillProcessByID(i);
+                                    if (i != 0 && CountServicesInProcess(i) == 1)
+                                    {
+                                        app.KillProcessByID(i);
+                                    }
                                 }
                                 if (this._ActivateRanorexOutput)
                                 {
@@ -309,6 +316,16 @@ namespace FensaVio
             }
             // An unknown service name yields an empty array, so the caller kills nothing.
             return returnList.ToArray();
+        }
+
+        private int CountServicesInProcess(int processId)
+        {
+            string query = string.Format("SELECT Name FROM Win32_Service WHERE ProcessId={0}", processId);
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(query))
+            using (ManagementObjectCollection results = searcher.Get())
+            {
+                return results.Count;
+            }
         }
     }
 }
