@@ -548,10 +548,14 @@ namespace FensaVio
                 performanceExport.DevicePerformance.Legend = performanceExport.DevicePerformance.GetLegend();
             }
 
-            if (performanceExport.GlobalStatistic.ViewerStatistic != null)
+            if (performanceExport.GlobalStatistic?.ViewerStatistic != null)
             {
                 performanceExport.GlobalStatistic.ViewerStatistic.Legend = performanceExport.GlobalStatistic.ViewerStatistic.GetLegend();
-                performanceExport.GlobalStatistic.MediaChannelStatistic.Legend = performanceExport.GlobalStatistic.ViewerStatistic.Legend = performanceExport.GlobalStatistic.ViewerStatistic.GetLegend();
+            }
+
+            if (performanceExport.GlobalStatistic?.MediaChannelStatistic != null)
+            {
+                performanceExport.GlobalStatistic.MediaChannelStatistic.Legend = performanceExport.GlobalStatistic.MediaChannelStatistic.GetLegend();
             }
 
             var xmlFile = DateTime.Now.ToString("yyyy-dd-M_HH-mm") + "_ViewerPerformance_" + fileName + ".xml";
