@@ -27,7 +27,7 @@ namespace FensaVio {
 
         /// <summary>
         /// One auto-reset signal is shared by all action handlers, so several actions arriving
-        /// before the waiter wakes collapse into one wake-up; the wait loops take at most one
+        /// before the waiter wakes collapse into one wake-up; the filtered wait loops check every
         /// queued action per wake-up.
         /// </summary>
         private readonly AutoResetEvent _WaitForAction = new AutoResetEvent(false);
@@ -167,7 +167,7 @@ namespace FensaVio {
                     }
 
                     CustomAction customAction;
-                    if (_CustomActionQueue.TryDequeue(out customAction))
+                    while (action == null && _CustomActionQueue.TryDequeue(out customAction))
                     {
                         // A non-matching action leaves action null, so the loop keeps waiting for
                         // the next one until the timeout.
@@ -231,7 +231,7 @@ namespace FensaVio {
                     break;
                 }
                 UserLogin userLogin;
-                if (_UserLoginQueue.TryDequeue(out userLogin))
+                while (!success && _UserLoginQueue.TryDequeue(out userLogin))
                 {
                     // A login that does not match keeps success false and the loop waits for the
                     // next login.
@@ -538,9 +538,11 @@ namespace FensaVio {
                 GSetConfigurationObject dlgt = new GSetConfigurationObject(_registry);
                 List<Guid> timeRangeGuids = new List<Guid>();
                 _registry.GetTimeRanges(out timeRangeGuids);
-                // Throws if no channel has this global number, because FirstOrDefault returns null
-                // before .MediaChannel is read.
-                Guid mediaChannel = dlgt.MediaChannels.FirstOrDefault(x => x.GlobalNumber == globalNumber).MediaChannel;
+                // Returns 0 if no channel has this global number.
+                MediaChannelInfoStruct mediaChannelInfo = dlgt.MediaChannels.FirstOrDefault(x => x.GlobalNumber == globalNumber);
+                if (mediaChannelInfo == null)
+                    return rate;
+                Guid mediaChannel = mediaChannelInfo.MediaChannel;
                 GngMediaTask mediaTask;
                 bool IsExtensionNode;
                 _registry.GetLiveStreamSettings(mediaChannel, timeRangeGuids[0], out mediaTask, out IsExtensionNode);
