@@ -154,6 +154,8 @@ namespace FensaVio
                         this._connectServerTimer.Stop();
                         if (this._ActivateRanorexOutput)
                             Ranorex.Report.Failure(String.Format("Could not connect to: {0}", this._GngConnectionBase.Name));
+                        this._GngConnectionBase.Dispose();
+                        this._GngConnectionBase = null;
                         throw new Exception(("GCoreServerHelper: " + Properties.Resources.Error_NotConnected));
                     }
                 }
@@ -231,6 +233,8 @@ namespace FensaVio
                         this._connectServerTimer.Stop();
                         if (this._ActivateRanorexOutput)
                             Ranorex.Report.Failure(String.Format("Could not connect to: {0}", this._GngConnectionBase.Name));
+                        this._GngConnectionBase.Dispose();
+                        this._GngConnectionBase = null;
                         throw new Exception(("GCoreServerHelper: " + Properties.Resources.Error_NotConnected));
                     }
                 }
@@ -257,6 +261,7 @@ namespace FensaVio
                 this._connectServerTimer.Interval = duration;
             }
             this._connectServerTimer.Stop();
+            this._WaitForConnection.Reset();
             this._connectServerTimer.Start();
         }
 
@@ -275,6 +280,7 @@ namespace FensaVio
                 this._connectServerTimeout.Interval = duration;
             }
             this._connectServerTimeout.Stop();
+            this._ServerConnectTimeout.Reset();
             this._connectServerTimeout.Start();
         }
     }
