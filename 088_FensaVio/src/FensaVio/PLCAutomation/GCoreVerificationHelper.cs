@@ -222,6 +222,12 @@ namespace FensaVio.PLCAutomation
                     throw new Exception(ex.Message);
                 }
             }
+            if (gTectGlobalStatistic == null)
+            {
+                if (_ActivateRanorexOutput)
+                    Report.Failure("Did not receive GTect statistic. Framerate could not be verified");
+                throw new Exception("Did not receive GTect statistic. Framerate could not be verified");
+            }
             if (gTectGlobalStatistic.GTectPerformance.ImageCountSummary >= expectedFrameRate)
             {
                 if (_ActivateRanorexOutput)
