@@ -124,11 +124,11 @@ namespace   Gng
         /// Disconnects from the server and frees all refs.
         /// </summary>
         /// <param name="disposing"></param>
-        /// <remarks>Does not set Status=cstDisconnect!</remarks>
+        /// <remarks>Sets Status=cstDisconnect; listeners are notified only if attached.</remarks>
         protected virtual void Dispose(bool disposing)
         {
             // Passing false closes the callback and unsubscribes cleanly; the status is then set
-            // to cstDisconnect only if a handler is attached.
+            // to cstDisconnect and attached handlers are notified.
             DisconnectFromServer(false);
         }
 
@@ -160,8 +160,19 @@ namespace   Gng
             {
                 // EndInvoke must be called to release the async call's resources, and clearing the
                 // delegate allows the next async connect.
-                Connection.ConnectAsyncFunction.EndInvoke(result);
-                Connection.ConnectAsyncFunction = null;
+                try
+                {
+                    Connection.ConnectAsyncFunction.EndInvoke(result);
+                }
+                catch (Exception ex)
+                {
+                    Trace.WriteLine(ex.ToString());
+                    Connection.bcon_IsConnecting = false;
+                }
+                finally
+                {
+                    Connection.ConnectAsyncFunction = null;
+                }
             }
         }
 
@@ -271,12 +282,12 @@ namespace   Gng
                 this.bcon_GscServer = null;
             }
 
+            this.bcon_Status = ConnectionStatus.cstDisconnect;
+            // A lost connection is reported as cstConnectError instead of cstDisconnect so
+            // listeners can tell it apart from a requested disconnect.
+            if (ConnectionGotLost) { this.bcon_Status = ConnectionStatus.cstConnectError; }
             if (this.OnConnectionStatusChanged != null)
             {
-                this.bcon_Status = ConnectionStatus.cstDisconnect;
-                // A lost connection is reported as cstConnectError instead of cstDisconnect so
-                // listeners can tell it apart from a requested disconnect.
-                if (ConnectionGotLost) { this.bcon_Status = ConnectionStatus.cstConnectError; }
                 this.OnConnectionStatusChanged(this, this.bcon_Status);
             }
         }
