@@ -57,15 +57,15 @@ namespace GFilesCheck
                             {
                                 List<string> fileList = GetFilesFromFolderByProductName(directory, versionKey);
                                 int directoryErrorCount = 0;
-                                // A directory with no file list adds -1 here, which lowers the
-                                // total error count instead of raising it.
+                                // A directory with no file list returns -1 here, which counts
+                                // as one error.
                                 directoryErrorCount = CheckFilesForVersion(fileList, info.Versions[versionKey]);
 
                                 if (directoryErrorCount == 0)
                                 {
                                     MessageOutput(string.Format("No error found in {0}", directory));
                                 }
-                                errorCount += directoryErrorCount;
+                                errorCount += Math.Abs(directoryErrorCount);
                             }
                         }
                         else

@@ -32,5 +32,27 @@ namespace GFilesCheck.Tests
         {
             Assert.Equal(-1, new GFilesCheckHelper().CheckFilesForVersion(null, "1.0.0"));
         }
+
+        [Fact]
+        public void AFreeProductWithoutFolderDoesNotPass()
+        {
+            // answers: free product, its name, its version, no folder (asked twice), Enter to go on
+            var output = new StringWriter();
+            TextReader oldIn = Console.In;
+            TextWriter oldOut = Console.Out;
+            Console.SetIn(new StringReader("99\nFensaVio\n1.0.0.0\n\n\n\n"));
+            Console.SetOut(output);
+            try
+            {
+                new GFilesCheckHelper().StartCheck();
+            }
+            finally
+            {
+                Console.SetIn(oldIn);
+                Console.SetOut(oldOut);
+            }
+
+            Assert.Contains(Environment.NewLine + "1 files did not match the expected version", output.ToString());
+        }
     }
 }
