@@ -230,9 +230,9 @@ namespace GRemovalTool
                 Console.ReadLine();
             }
 
-            if (_ExitCode == -1)
+            if (_ExitCode != 0)
             {
-                return -1;
+                return _ExitCode;
             }
 
 
@@ -320,6 +320,7 @@ namespace GRemovalTool
         private RemovalInfo CallStartParams(RemovalInfo info)
         {
             bool foundExistingProduct = false;
+            int parsedProductID;
 
             if (info == null)
             {
@@ -330,11 +331,9 @@ namespace GRemovalTool
             string[] arguments = System.Environment.GetCommandLineArgs(); ;
             for (int i = 0; i < arguments.Length; i++)
             {
-                if (arguments[i] == "-p")
+                if (arguments[i] == "-p" && i + 1 < arguments.Length && int.TryParse(arguments[i + 1], out parsedProductID))
                 {
-                    // -p as the last argument makes arguments[i + 1] throw
-                    // IndexOutOfRangeException; a non-numeric value throws FormatException in
-                    // Convert.ToInt32.
+                    // -p is only taken when it is followed by a number.
                     switch (arguments[i + 1])
                     {
                         case "1":
