@@ -202,8 +202,7 @@ namespace Ranorex.Controls.Instrumentation.ViewModels.Pages
                 return;
             }
             IsInstalling = true;
-            OnPropertyChanged("IsInstalling");
-            OnPropertyChanged("InstallationFinished");
+            NotifyViewInstallationCompleted();
             Worker.RunWorkerAsync();
         }
     }
