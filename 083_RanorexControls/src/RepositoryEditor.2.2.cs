@@ -471,7 +471,6 @@ namespace Ranorex.Controls
             tvRepo.Columns[1].IsVisible = Configuration.Current.Get<bool>("repository.ui.path.visible");
             tvRepo.Columns[2].IsVisible = Configuration.Current.Get<bool>("repository.ui.comment.visible");
 
-            updatingColumns = true;
             splitContainer.Panel2Collapsed = !Configuration.Current.Get<bool>("repository.ui.screenshot.visible");
             toolStripMenuItemShowPathCol.Checked = tvRepo.Columns[1].IsVisible;
             toolStripMenuItemShowCommentCol.Checked = tvRepo.Columns[2].IsVisible;
