@@ -149,8 +149,6 @@ namespace Ranorex.Controls
                 if (item == null)
                 {
                     tvRepo.ClearSelection();
-                    tvRepo_SelectionChanged(tvRepo, EventArgs.Empty);
-                    return;
                 }
                 else
                 {
