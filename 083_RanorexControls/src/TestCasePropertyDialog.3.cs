@@ -632,8 +632,7 @@ namespace Ranorex.Controls
                     if (ideService.CurrentProjectFolder.HasValue)
                     {
                         string projectPath = ideService.CurrentProjectFolder.Value;
-                        string relPath = path;
-                        ideService.GetRelativePathToProjectFolder(path).Map(v => relPath = v);
+                        string relPath = ideService.GetRelativePathToProjectFolder(path).UnwrapOr(path);
                         string fullPath = Path.Combine(projectPath, relPath);
                         if (Directory.Exists(fullPath))
                         {
