@@ -98,7 +98,7 @@ namespace Ranorex.Controls
 		/// </summary>
 		protected override void OnHandleDestroyed (EventArgs e)
 		{
-			Keyboard.KeyDown -= Keyboard_KeyDown;
+			OnClosing ();
 			base.OnHandleDestroyed(e);
 		}
 
