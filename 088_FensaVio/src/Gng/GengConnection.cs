@@ -169,10 +169,7 @@ namespace   Gng
                     Trace.WriteLine(ex.ToString());
                     Connection.bcon_IsConnecting = false;
                 }
-                finally
-                {
-                    Connection.ConnectAsyncFunction = null;
-                }
+                Connection.ConnectAsyncFunction = null;
             }
         }
 
