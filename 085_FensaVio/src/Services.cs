@@ -31,10 +31,7 @@ namespace FensaVio
             // stopped, because Start on a service that has not fully stopped fails.
             if (operationController.Status.Equals(ServiceControllerStatus.Stopped) || operationController.Status.Equals(ServiceControllerStatus.StopPending))
             {
-                if (operationController.Status.Equals(ServiceControllerStatus.StopPending))
-                {
-                    operationController.WaitForStatus(ServiceControllerStatus.Stopped);
-                }
+                operationController.WaitForStatus(ServiceControllerStatus.Stopped);
                 // Start only sends the request and does not wait for Running, so the report on the
                 // next line may come before the service is up.
                 operationController.Start();
