@@ -4,6 +4,9 @@ using Ranorex.Plugin.WinForms;
 using Ranorex.Plugin.WinForms.ControlTypes;
 using Xunit;
 
+// Mono's Windows Forms crashes the test host when these classes run at once: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Ranorex.DesktopPlugins.Tests
 {
     public class WinFormsInProcessTests
