@@ -91,10 +91,15 @@ namespace Demo
         public async Task ServerThatExitsIsReportedAndRefusesFurtherRequests()
         {
             var exited = new TaskCompletionSource<OmniServerExitedEventArgs>();
-            var server = StartServer("");
+            var swapped = new TaskCompletionSource<bool>();
+            var process = new OmniServer(Path.Combine(baseDir, "OmniSharp.Host.exe"), "");
+            var server = new CrashHandlingOmniServer(process);
             server.OmniServerExited += (s, e) => exited.TrySetResult(e);
-            var crash = await Task.WhenAny(exited.Task, Task.Delay(30000));
-            Assert.Same(exited.Task, crash);
+            // the wrapper's own handler, subscribed first, reports the exit and then puts its crashed server in place
+            process.OmniServerExited += (s, e) => swapped.TrySetResult(true);
+            server.Start(Path.Combine(project, "Demo.csproj"));
+            var crash = await Task.WhenAny(swapped.Task, Task.Delay(30000));
+            Assert.Same(swapped.Task, crash);
             Assert.StartsWith("OmniSharp server exited unexpectedly: usage:", exited.Task.Result.Error);
 
             var refused = await Assert.ThrowsAsync<InvalidOperationException>(() =>
