@@ -1,23 +1,17 @@
-namespace Ranorex.Plugin.Mobile.Device.Channels
-{
-    /// <summary>
-    /// Interface to create new communication channels
-    /// </summary>
-    internal interface IChannelFactory
-    {
-        /// <summary>
-        /// Creates a new device communication channel
-        /// </summary>
-        IDeviceLogicChannel CreateDeviceChannel(Discovery.EndpointInformation info, JalvaLor.ITechnologyLimitationSink limitationSink);
+using Ranorex.Core.Remoting;
+using Ranorex.Plugin.Mobile.Discovery;
+using Ranorex.Plugin.Mobile.PlatformComponents.Tools;
+using Ranorex.Plugin.Mobile.JalvaLor;
 
-        /// <summary>
-        /// Create a new app communication channel
-        /// </summary>
-        IAppLogicChannel CreateAppChannel(Discovery.EndpointInformation info, Core.Remoting.AppInformation appInfo, IDeviceLogicChannel deviceChannel);
-
-        /// <summary>
-        /// Retrieve a tool runner instance for current device
-        /// </summary>
-        PlatformComponents.Tools.IToolRunner GetToolRunner(Discovery.EndpointInformation info);
-    }
+namespace Ranorex.Plugin.Mobile.Device.Channels {
+	/// <summary>
+	/// CreateAppChannel builds on an existing device channel, while CreateAndroidStandardChannel
+	/// needs none.
+	/// </summary>
+	interface IChannelFactory {
+		IDeviceLogicChannel CreateDeviceChannel( EndpointInformation info, ITechnologyLimitationSink limitationSink );
+		IAppLogicChannel CreateAppChannel( EndpointInformation info, AppInformation appInfo, IDeviceLogicChannel deviceChannel );
+		IToolRunner GetToolRunner( EndpointInformation info );
+		IAppLogicChannel CreateAndroidStandardChannel( EndpointInformation deviceInfo, AppInformation appInfo );
+	}
 }
