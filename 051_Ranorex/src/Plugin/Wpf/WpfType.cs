@@ -1,168 +1,181 @@
+using System;
+using System.Collections.Concurrent;
+using Newtonsoft.Json;
+
 namespace Ranorex.Plugin.Wpf
 {
-  using Ranorex.Core.Contracts;
-  using System;
-  using System.Globalization;
-  using System.Linq;
-
-  public struct WpfArgumentInfo
-  {
-    public WpfArgumentInfo(string name, WpfType type)
+    /// <summary>
+    /// Defines information for a native WPF class type
+    /// </summary>
+    [Serializable]
+    public struct WpfType : IEquatable<WpfType>
     {
-      // Null names are rejected; Type may be any value.
-      Name = name.CheckNotNull(nameof(name));
-      Type = type;
+        public static WpfType Empty => empty;
+
+        /// <summary>
+        /// Builds the identity from a live type. The code base hash comes from the assembly's
+        /// location, so the same type loaded from two paths gives two different values.
+        /// </summary>
+        public WpfType(Type type, bool isDepoGroup)
+        {
+            var codeBaseHash = HashCodeBase(type.Assembly.Location);
+            TypeName = type.FullName;
+            AssemblyFullName = type.Assembly.FullName;
+            CodeBaseHash = codeBaseHash;
+            IsDepoGroup = isDepoGroup;
+
+            hashCode = CalculateHashCode(type.FullName, type.Assembly.FullName, codeBaseHash);
+            typeString = GetTypeString(TypeName, AssemblyFullName);
+        }
+
+        /// <summary>
+        /// Used by JSON deserialization. The hash and the type string are recomputed from the
+        /// stored parts, not read back.
+        /// </summary>
+        [JsonConstructor]
+        public WpfType(string typeName, string assemblyFullName, int codeBaseHash, bool isDepoGroup)
+        {
+            TypeName = typeName;
+            AssemblyFullName = assemblyFullName;
+            CodeBaseHash = codeBaseHash;
+            IsDepoGroup = isDepoGroup;
+
+            hashCode = CalculateHashCode(TypeName, AssemblyFullName, codeBaseHash);
+            typeString = GetTypeString(TypeName, AssemblyFullName);
+        }
+
+        /// <summary>
+        /// Setting these properties after construction does not refresh the cached hash or type
+        /// string.
+        /// </summary>
+        public string TypeName { readonly get; set; }
+
+        public string AssemblyFullName { readonly get; set; }
+
+        public int CodeBaseHash { readonly get; set; }
+
+        public bool IsDepoGroup { readonly get; set; }
+
+        public override string ToString()
+        {
+            if (typeString == null)
+            {
+                typeString = GetTypeString(TypeName, AssemblyFullName);
+            }
+
+            return typeString;
+        }
+
+        /// <summary>
+        /// A default value such as Empty has no cached hash yet. It computes one from empty strings
+        /// and a zero code base hash. The cached value lives in this copy of the struct only.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            if (!hashCode.HasValue)
+            {
+                hashCode = CalculateHashCode(TypeName, AssemblyFullName, CodeBaseHash);
+            }
+
+            return hashCode.Value;
+        }
+
+        /// <summary>
+        /// Equality is decided by the type name, assembly name and code base hash, so IsDepoGroup never affects it.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            return (obj is WpfType wpf) && Equals(wpf);
+        }
+
+        public bool Equals(WpfType other)
+        {
+            return GetHashCode() == other.GetHashCode() &&
+                   string.Equals(TypeName ?? string.Empty, other.TypeName ?? string.Empty, StringComparison.Ordinal) &&
+                   string.Equals(AssemblyFullName ?? string.Empty, other.AssemblyFullName ?? string.Empty, StringComparison.Ordinal) &&
+                   CodeBaseHash == other.CodeBaseHash;
+        }
+
+        public static bool operator ==(WpfType type1, WpfType type2)
+        {
+            return type1.Equals(type2);
+        }
+
+        public static bool operator !=(WpfType type1, WpfType type2)
+        {
+            return !type1.Equals(type2);
+        }
+
+        /// <summary>
+        /// Null or empty paths hash to 0. For "ab": 23*31+97 = 810, then 810*31+98 = 25208. This
+        /// does not depend on the runtime's string hashing.
+        /// </summary>
+        internal static int HashCodeBase(string codeBase)
+        {
+            if (string.IsNullOrEmpty(codeBase))
+            {
+                return 0;
+            }
+
+            int hash = 23;
+
+            foreach (var stringPart in codeBase)
+                hash = (hash * 31) + stringPart;
+
+            return hash;
+        }
+
+        internal static int CalculateHashCode(Type type)
+        {
+            return CalculateHashCode(type.FullName, type.Assembly.FullName, HashCodeBase(type.Assembly.Location));
+        }
+
+        /// <summary>
+        /// Ordinal string hashes may differ between processes, so the result is only meaningful
+        /// within one application session.
+        /// </summary>
+        internal static int CalculateHashCode(string typeName, string assemblyFullName, int codeBaseHash)
+        {
+            return ((unchecked(23 * 31) + StringComparer.Ordinal.GetHashCode(typeName ?? string.Empty)) * 31 +
+                    StringComparer.Ordinal.GetHashCode(assemblyFullName ?? string.Empty)) * 31 + codeBaseHash;
+        }
+
+        private static string GetTypeString(string typeName, string assemblyFullName)
+        {
+            // With no assembly name the bare type name is returned, which is null for Empty.
+            if (string.IsNullOrEmpty(assemblyFullName))
+            {
+                return typeName;
+            }
+
+            //Special-case WpfProxy
+            if (assemblyFullName.StartsWith("Ranorex.Plugin.WpfProxy"))
+            {
+                // Types from the proxy assembly are resolved against the assembly that holds
+                // WpfType instead.
+                return typeName + ", " + typeof(WpfType).Assembly.FullName;
+            }
+
+            // Rewrites the core library reference to the one the running runtime uses.
+            // System.Private.CoreLib becomes mscorlib when running on mscorlib, and the reverse
+            // otherwise. Results are cached per assembly name, and a concurrent duplicate just
+            // loses the TryAdd.
+            if (!conversionCache.TryGetValue(assemblyFullName, out string conversion))
+            {
+                conversion = typeof(bool).Assembly.FullName == "mscorlib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089" ?
+                    assemblyFullName.Replace("System.Private.CoreLib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=7cec85d7bea7798e", "mscorlib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089") :
+                    assemblyFullName.Replace("mscorlib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089", "System.Private.CoreLib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=7cec85d7bea7798e");
+
+                conversionCache.TryAdd(assemblyFullName, conversion);
+            }
+
+            return typeName + ", " + conversion;
+        }
+
+        private int? hashCode;
+        private string typeString;
+
+        private static readonly WpfType empty;
+        private static readonly ConcurrentDictionary<string, string> conversionCache = new ConcurrentDictionary<string, string>();
     }
-
-    public string Name { get; set; }
-    public WpfType Type { get; set; }
-    public override bool Equals(object obj) => (obj as WpfArgumentInfo?)?.Name == Name && (obj as WpfArgumentInfo?)?.Type == Type;
-
-    public override int GetHashCode() => Ranorex.Core.Contracts.HashHelper.HashCode(Name, Type);
-  }
-
-  /// Generic container to remote WPF runtime method informations.
-  public struct WpfMethodInfo
-  {
-    /// <summary>
-    /// With no arguments passed, params yields an empty array; an explicit null is rejected.
-    /// </summary>
-    public WpfMethodInfo(string name, WpfType resultType, params WpfArgumentInfo[] arguments)
-    {
-      Name = name.CheckNotNull(nameof(name));
-      ResultType = resultType;
-      Arguments = arguments.CheckNotNull(nameof(arguments));
-    }
-
-    public string Name { get; set; }
-
-    public WpfType ResultType { get; set; }
-
-    public WpfArgumentInfo[] Arguments { get; set; }
-
-    public override string ToString()
-    {
-      return string.Format(
-        CultureInfo.InvariantCulture, "{0}: ({1}) -> {2}",
-        Name, string.Join(",", Arguments.Select(x => x.Type).ToArray()), ResultType
-      );
-    }
-
-    public override bool Equals(object obj) => obj is WpfMethodInfo && Equals((WpfMethodInfo)obj);
-
-    /// <summary>
-    /// Argument lists are compared in order. Arguments is not null-checked, so a
-    /// default-constructed instance throws here.
-    /// </summary>
-    public bool Equals(WpfMethodInfo other)
-      => other.Name == Name && other.ResultType == ResultType && other.Arguments.SequenceEqual(Arguments);
-
-    /// <summary>
-    /// Leaves out Arguments, so overloads share a hash code and Equals has to tell them apart.
-    /// </summary>
-    public override int GetHashCode() => Ranorex.Core.Contracts.HashHelper.HashCode(Name, ResultType);
-  }
-
-  /// Exact inheritance lineage of a .NET type starting with the
-  /// type and and deriving up to the System.Object type.
-  public class TypeLineage : IEquatable<TypeLineage>
-  {
-    public WpfType[] Value {
-      get; set;
-    }
-
-    public TypeLineage()
-    {
-    }
-
-    /// <summary>
-    /// Converts each runtime Type in order, keeping the lineage from the most derived type up to
-    /// Object.
-    /// </summary>
-    public TypeLineage(Type[] typeValues) : this(typeValues.Select(t => t.ToWpfType()).ToArray()) {
-    }
-
-    /// Json constructor.
-    [Newtonsoft.Json.JsonConstructor]
-    public TypeLineage(params WpfType[] value)
-    {
-      value.CheckNotNull(nameof(value));
-      value.CheckNotEmpty(nameof(value));
-      // Rejects an empty array, so Value[0] exists for instances built through this constructor.
-      if (value.Length == 0)
-      {
-        throw new ArgumentException($"type-lineage must have at last one non-empty entry", "value");
-      }
-      Value = value;
-    }
-
-
-    /// <summary>
-    /// Hashes only the most derived type; this fails when Value is null, as after the parameterless
-    /// constructor.
-    /// </summary>
-    public override int GetHashCode() => Value[0].GetHashCode();
-
-    /// <summary>
-    /// Calls other.Equals(this), which compares sequences in order.
-    /// </summary>
-    public override bool Equals(object obj) => (obj as TypeLineage)?.Equals(this) == true;
-
-    /// <summary>
-    /// False when this Value is null. other.Value null throws from SequenceEqual.
-    /// </summary>
-    public bool Equals(TypeLineage other) => Value?.SequenceEqual(other.Value) == true;
-
-    public override string ToString() => string.Join(";", Value);
-
-    public bool Contains(WpfType wpfType) => Value?.Contains(wpfType) == true;
-  }
-
-  /// Generic container to remote WPF Control type informations.
-  public struct WpfTypeInfo : IEquatable<WpfTypeInfo>
-  {
-    public WpfTypeInfo(TypeLineage typeLineage, WpfPropertyDescription[] properties, WpfMethodInfo[] methods) {
-      TypeLineage = typeLineage.CheckNotNull(nameof(typeLineage));
-      Properties = properties.CheckNotNull(nameof(properties));
-      Methods = methods.CheckNotNull(nameof(methods));
-    }
-
-    public TypeLineage TypeLineage { get; set; }
-
-    public WpfPropertyDescription[] Properties { get; set; }
-
-    public WpfMethodInfo[] Methods { get; set; }
-
-    public override string ToString()
-    {
-      return string.Format(
-        CultureInfo.InvariantCulture,
-        "WpfTypeInfo{{Type:{0},DependencyProperties:{1},Methods:{2}}}",
-        TypeLineage,
-        string.Join(";", Properties.Select(x => x.ToString()).ToArray()),
-        string.Join(";", Methods.Select(x => x.ToString()).ToArray())
-      );
-    }
-
-    public override bool Equals(object obj) => obj is WpfTypeInfo && Equals((WpfTypeInfo)obj);
-
-    /// <summary>
-    /// Lineage and Properties compare in order, while Methods compare as sets, so method order and
-    /// duplicates do not matter.
-    /// </summary>
-    public bool Equals(WpfTypeInfo other)
-      => other.TypeLineage.Equals(TypeLineage) && other.Properties.SequenceEqual(Properties) && Methods.ToSet().SetEquals(other.Methods);
-
-    /// <summary>
-    /// Only the lineage is hashed; equal infos always share a lineage, so the hash stays consistent
-    /// with Equals.
-    /// </summary>
-    public override int GetHashCode() => TypeLineage.GetHashCode();
-  }
-
-  /// Wpf value that cannot be remoted.
-  public struct WpfUnremoteable
-  {
-    public override string ToString() => "(value not remoteable)";
-  }
 }
