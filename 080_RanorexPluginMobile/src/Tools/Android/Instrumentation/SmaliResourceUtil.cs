@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
 {
     /// <summary>
-    /// Mends decompiled resources that the resource compiler refuses when the app is built again: resources the
+    /// Fixes decompiled resources that the resource compiler refuses when the app is built again: resources the
     /// original build generated with a '$' name (e.g. "$avd_hide_password__0"), as files and as names or references
     /// in the XML files, get a plain name.
     /// </summary>
@@ -26,9 +26,9 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
             foreach (var file in Directory.GetFiles(resDir, "*.xml", SearchOption.AllDirectories))
             {
                 var text = File.ReadAllText(file);
-                var mended = dollarNameRegex.Replace(text, "$1" + Replacement);
-                if (mended != text)
-                    File.WriteAllText(file, mended);
+                var fixedText = dollarNameRegex.Replace(text, "$1" + Replacement);
+                if (fixedText != text)
+                    File.WriteAllText(file, fixedText);
             }
         }
     }
