@@ -449,8 +449,7 @@ namespace Ranorex.Plugin.Wpf.Core
 			if (value is DependencyObject visual && !visual.IsSealed)
 			{
 				// Returns null when the element has no handle in depoMap.
-				var handle = GetHandleWithAux(ctx, visual);
-				return handle;
+				return GetHandleWithAux(ctx, visual);
 			}
 			if (value is IntPtr intptr)
 			{

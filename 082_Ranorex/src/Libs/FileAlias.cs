@@ -36,8 +36,7 @@ namespace Ranorex.Libs
             {
                 string path = Path.GetDirectoryName(filename);
                 string name = Path.GetFileName(filename);
-                FileAlias filealias = new FileAlias(path, name, name);
-                return filealias;
+                return new FileAlias(path, name, name);
             }
             catch
             {

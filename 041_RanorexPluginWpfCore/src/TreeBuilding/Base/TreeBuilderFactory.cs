@@ -51,8 +51,7 @@ namespace Ranorex.Plugin.Wpf.Core.TreeBuilding.Base {
             }
             else {
                 // A new realizer is made on each call; only the no-op realizer is shared.
-                IVirtualizedElementRealizer result = new VirtualizedElementRealizer(depoHelper);
-                return result;
+                return new VirtualizedElementRealizer(depoHelper);
             }
         }
 

@@ -69,8 +69,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
 			if (cachedElement != null)
 				return cachedElement.Children;
 
-			IList<MobileFlavorElement> empty = new List<MobileFlavorElement>();
-			return empty;
+			return new List<MobileFlavorElement>();
 		}
 
 		public MobileFlavorElement GetFullHierachy()

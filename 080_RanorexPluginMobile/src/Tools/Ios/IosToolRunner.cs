@@ -286,8 +286,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
 
         private static AppInformation EnumerateAppInfoToAppInformation(EnumerateAppInfo eai)
         {
-            var retval = new AppInformation(eai.PlatformName, eai.DisplayName, 31001, "0.0.0", true, "", "");
-            return retval;
+            return new AppInformation(eai.PlatformName, eai.DisplayName, 31001, "0.0.0", true, "", "");
         }
 
         private static IList<EnumerateDeviceInfo> EnumerateDevicesInternal(IPathService pathService)
@@ -441,8 +440,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios
 
                 lineNumber++;
             }
-            var info = new EnumerateDeviceInfo(deviceName, udId, cpuArch, iosVersion, uiDeviceFamilies);
-            return info;
+            return new EnumerateDeviceInfo(deviceName, udId, cpuArch, iosVersion, uiDeviceFamilies);
         }
 
         private static List<EnumerateAppInfo> ParseEnumerateAppsConsoleOutput(string output)

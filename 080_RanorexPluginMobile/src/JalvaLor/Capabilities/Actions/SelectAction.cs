@@ -16,8 +16,7 @@ namespace Ranorex.Plugin.Mobile.JalvaLor.Capabilities.Actions
         {
             get
             {
-                var args = new List<Argument>();
-                return args;
+                return new List<Argument>();
             }
         }
         

@@ -285,8 +285,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
             string signApkJarPath, string toSignApk, string signedApk,
             string keystore, string keypass, string storepass, string alias)
         {
-            var args = string.Format(ArgsCustomSigning, signApkJarPath, keystore, keypass, storepass, alias, toSignApk, signedApk);
-            return args;
+            return string.Format(ArgsCustomSigning, signApkJarPath, keystore, keypass, storepass, alias, toSignApk, signedApk);
         }
 
         private static void CustomSignInstrumentedApkFile(
