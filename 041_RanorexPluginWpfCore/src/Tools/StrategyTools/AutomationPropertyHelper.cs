@@ -55,15 +55,15 @@ namespace Ranorex.Plugin.Wpf.Core.Tools.StrategyTools
 
 			if (lowered == (prefix + AutomationProperties.IsColumnHeaderProperty.Name).ToLower()) {
 				// The bool is boxed so it fits the object-typed result.
-				return Res<WpfError>.Ok<object>((object)AutomationProperties.GetIsColumnHeader(depo));
+				return Res<WpfError>.Ok<object>(AutomationProperties.GetIsColumnHeader(depo));
 			}
 
 			if (lowered == (prefix + AutomationProperties.IsRequiredForFormProperty.Name).ToLower()) {
-				return Res<WpfError>.Ok<object>((object)AutomationProperties.GetIsRequiredForForm(depo));
+				return Res<WpfError>.Ok<object>(AutomationProperties.GetIsRequiredForForm(depo));
 			}
 
 			if (lowered == (prefix + AutomationProperties.IsRowHeaderProperty.Name).ToLower()) {
-				return Res<WpfError>.Ok<object>((object)AutomationProperties.GetIsRowHeader(depo));
+				return Res<WpfError>.Ok<object>(AutomationProperties.GetIsRowHeader(depo));
 			}
 
 			if (lowered == (prefix + AutomationProperties.ItemStatusProperty.Name).ToLower()) {
