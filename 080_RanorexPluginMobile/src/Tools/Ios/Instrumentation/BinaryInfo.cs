@@ -82,36 +82,36 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
                             db.ReadUInt32();
                             db.ReadUInt32();
                             CodeDirFlags = IosUtil.GetUInt32(db.ReadBytes(IosUtil.SizeOfInt32), false);
-                            int num = (int)IosUtil.GetUInt32(db.ReadBytes(IosUtil.SizeOfInt32), false);
-                            int count3 = (int)IosUtil.GetUInt32(db.ReadBytes(IosUtil.SizeOfInt32), false);
+                            int hashOffset = (int)IosUtil.GetUInt32(db.ReadBytes(IosUtil.SizeOfInt32), false);
+                            int bundleIdOffset = (int)IosUtil.GetUInt32(db.ReadBytes(IosUtil.SizeOfInt32), false);
                             // Skips the special slot count, code slot count and code limit fields
                             // so the next two bytes are hash size and hash type.
                             db.ReadUInt32();
                             db.ReadUInt32();
                             db.ReadUInt32();
-                            byte b5 = db.ReadByte();
-                            byte b6 = db.ReadByte();
-                            // The stored hash is the last b5 bytes before the hash offset num,
-                            // i.e. the special slot just below slot zero; with b5 = 20 and num =
+                            byte hashSize = db.ReadByte();
+                            byte hashType = db.ReadByte();
+                            // The stored hash is the last hashSize bytes before hashOffset,
+                            // i.e. the special slot just below slot zero; with hashSize = 20 and hashOffset =
                             // 0x100 it starts at position + 0xEC.
-                            long num2 = position + num - b5;
-                            db.BaseStream.Position = num2;
+                            long storedHashPosition = position + hashOffset - hashSize;
+                            db.BaseStream.Position = storedHashPosition;
 
-                            byte[] storedAppSpecificHash = db.ReadBytes(b5);
+                            byte[] storedAppSpecificHash = db.ReadBytes(hashSize);
 
                             // SHA-256 is chosen only when the hash size is 32 and the type is 2;
                             // any other pair falls back to SHA-1.
-                            bool use256Hash = b5 == 32 && b6 == 2;
+                            bool use256Hash = hashSize == 32 && hashType == 2;
                             var computeDigest = use256Hash ? new Func<byte[], byte[]>(IosUtil.GetSHA256Digest) : IosUtil.GetSHA1Digest;
                             var doSubDigest = use256Hash ? new Func<byte[], int, int, byte[]>(IosUtil.GetSHA256Digest) : IosUtil.GetSHA1Digest;
                             string digestAlgorithm = use256Hash ? Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha256 : Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha1;
 
-                            HashInfo = new HashInfo(b5, b6, computeDigest, doSubDigest, digestAlgorithm, storedAppSpecificHash);
+                            HashInfo = new HashInfo(hashSize, hashType, computeDigest, doSubDigest, digestAlgorithm, storedAppSpecificHash);
                             // The identifier offset is relative to the start of the code
                             // directory, and the identifier is read up to its terminating zero
                             // byte.
-                            long num3 = position + count3;
-                            db.BaseStream.Position = num3;
+                            long bundleIdPosition = position + bundleIdOffset;
+                            db.BaseStream.Position = bundleIdPosition;
                             var byteList = new List<byte>();
                             while ((b3 = db.ReadByte()) != 0)
                             {
