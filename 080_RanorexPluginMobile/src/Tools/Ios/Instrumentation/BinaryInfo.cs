@@ -44,7 +44,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
 
         internal HashInfo HashInfo { get; private set; }
 
-        private static readonly byte[] CodedirBytes = IosUtil.GetBytesFromUInt(0xFADE0C02u, false);
+        private static readonly byte[] CodedirBytes = IosUtil.GetBytesFromUInt(MachODefines.MAGIC_CODEDIRECTORY, false);
 
         private void LoadData()
         {

@@ -50,7 +50,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
 
         private byte[] _generatedCodeDirectory;
 
-        private static readonly byte[] CodedirBytes = IosUtil.GetBytesFromUInt(0xFADE0C02, false);
+        private static readonly byte[] CodedirBytes = IosUtil.GetBytesFromUInt(MachODefines.MAGIC_CODEDIRECTORY, false);
         private byte hashSize;
         private byte hashType;
         private static readonly uint SpecialSlotsSupportNb = 7;
@@ -381,7 +381,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Ios.Instrumentation
             using (var s = new MemoryStream())
             using (var writer = new BinaryWriter(s))
             {
-                writer.Write(IosUtil.GetBytesFromUInt(0xFADE0C02, false)); // CodeDirectory magic
+                writer.Write(IosUtil.GetBytesFromUInt(MachODefines.MAGIC_CODEDIRECTORY, false)); // CodeDirectory magic
                 writer.Write(IosUtil.GetBytesFromUInt(size, false));
                 writer.Write(IosUtil.GetBytesFromUInt((uint)CodeDirCompatibilityVersion, false));
                 writer.Write(IosUtil.GetBytesFromUInt(CodeDirFlags, false));
