@@ -393,7 +393,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
     {
       var nodeAttributeName = new StringBuilder(64);
 
-      if (ns != 0xffffffff)
+      if (ns != AxmlDef.XML_CHUNK_VALUE_EMPTY)
       {
         var prefix = LookupPrefix(ns);
         if (prefix != null)
@@ -473,7 +473,7 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
         var nodeAttributeName = parseAtrributeName(attr_ns, attr_name);
         var nodeAttributeValue = new StringBuilder(64);
 
-        if (attr_raw_val != 0xffffffff)
+        if (attr_raw_val != AxmlDef.XML_CHUNK_VALUE_EMPTY)
         {
           nodeAttributeValue.Append(xmlStrings[attr_raw_val]);
         }
