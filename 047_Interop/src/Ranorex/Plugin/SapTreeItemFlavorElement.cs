@@ -38,18 +38,16 @@ namespace Ranorex.Plugin
             {
                 try
                 {
-                    var p1 = new Rectangle(0,
+                    var bounds = new Rectangle(0,
                         tree.GetNodeTop(nodeKey),
                         0,
                         tree.GetNodeHeight(nodeKey));
-                    p1.X = tree.GetHierarchyLevel(nodeKey) * 20 + 5 + ((tree.IsFolder(nodeKey) == 0) ? 16 : 0);
+                    bounds.X = tree.GetHierarchyLevel(nodeKey) * 20 + 5 + ((tree.IsFolder(nodeKey) == 0) ? 16 : 0);
 
-                    var p0 = p1;
-                    p0.Width = tree.GetNodeWidth(nodeKey) != 0 ? tree.Width - p0.X - 18 : 0;
+                    bounds.Width = tree.GetNodeWidth(nodeKey) != 0 ? tree.Width - bounds.X - 18 : 0;
 
-                    p0.Offset(tree.ScreenLeft, tree.ScreenTop);
-                    p1 = p0;
-                    return p1;
+                    bounds.Offset(tree.ScreenLeft, tree.ScreenTop);
+                    return bounds;
                 }
                 catch (Exception)
                 {
