@@ -180,7 +180,7 @@ namespace Ranorex.Core {
               catch (Exception ex) {
                 nLogger.Error (() => "Error calling abort handler: " + ex);
               }
-              // Remove the abort handler from the event that it doesn't block DI, see bug 12200
+              // Remove the abort handler from the event that it doesn't block DI
               Aborted -= handler;
             }
           }

@@ -87,7 +87,7 @@ namespace Ranorex.Plugin.Wpf.Core.Tools.Cool
       Guid handle = GetRanorexObjectId(value);
       if (WpfHandle.HandleNotSet == handle) // not buffered, yet
       {
-        if (value.IsSealed) // protected against Style.Setters, see bug #5473
+        if (value.IsSealed) // protected against Style.Setters
         {
           return default(Guid?);
         }
