@@ -2085,8 +2085,7 @@ namespace Ranorex.Controls
             SizeF RowHeaderSize = TextRenderer.MeasureText(RowCount.ToString(), RowTemplate.HeaderCell.Style.Font);
 
             // Assign the maximum of the two widths to RowHeadersWidth
-            int calculatedRowHeaderWidth = (int)RowHeaderSize.Width + MinimumRowHeaderWidth;
-            return calculatedRowHeaderWidth;
+            return (int)RowHeaderSize.Width + MinimumRowHeaderWidth;
         }
 
         bool PopulateDataRows(DataCache dataCache, BackgroundJobContext context, out Exception exception)

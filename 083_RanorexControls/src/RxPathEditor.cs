@@ -1474,8 +1474,7 @@ namespace Ranorex.Controls
 				}
 			}
 
-			RxPath result = new RxPath(baseText);
-			return result;
+			return new RxPath(baseText);
 		}
 
 		private void RxPathEditor_Leave(object sender, EventArgs e)

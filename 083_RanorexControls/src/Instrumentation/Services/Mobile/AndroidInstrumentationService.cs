@@ -106,8 +106,7 @@ namespace Ranorex.Controls.Instrumentation.Services.Mobile
             opion.DeployMode = AndroidOptions.DeploymentModes.Auto;
             opion.AdditionalOptions[LaunchServiceKey] = "true";
             opion.SourceApk = appToInstall;
-            var worker = RemoteServiceLocator.Instrumentation.CreateInstrumentationWorker(opion, backgroundWorker);
-            return worker;
+            return RemoteServiceLocator.Instrumentation.CreateInstrumentationWorker(opion, backgroundWorker);
         }
 
         /// <summary>
@@ -122,8 +121,7 @@ namespace Ranorex.Controls.Instrumentation.Services.Mobile
             opion.DeployMode = AndroidOptions.DeploymentModes.Auto;
             opion.UnInstallAppId = appPath;
             opion.SourceApk = string.Empty;
-            var worker = RemoteServiceLocator.Instrumentation.CreateInstrumentationWorker(opion, backgroundWorker);
-            return worker;
+            return RemoteServiceLocator.Instrumentation.CreateInstrumentationWorker(opion, backgroundWorker);
         }
 
         /// <summary>
@@ -141,8 +139,7 @@ namespace Ranorex.Controls.Instrumentation.Services.Mobile
             opion.SourceApk = InstrumentationApkPath;
             opion.SkipInstrumentation = options.SkipInstrumentation;
             AndroidOptions = opion;
-            var worker = RemoteServiceLocator.Instrumentation.CreateInstrumentationWorker(opion, backgroundWorker);
-            return worker;
+            return RemoteServiceLocator.Instrumentation.CreateInstrumentationWorker(opion, backgroundWorker);
         }
 
         public string GetAndroidInstrumentationPath()
