@@ -431,7 +431,7 @@ namespace Ranorex.Controls
 		private static void FillComboBox (string textValue, VarComboBox cbRight)
 		{
 			// left value must not be empty
-			// added empty left check since selection of empty value breaks keyboard-path-edit mechanism (RX-1323)
+			// added empty left check since selection of empty value breaks keyboard-path-edit mechanism
 			if (!string.IsNullOrEmpty (textValue))
 			{
 				// added to support variables
@@ -480,7 +480,7 @@ namespace Ranorex.Controls
 			// Each attribute name maps to every capability that declares it.
 			foreach (var pair in ElementEngine.Instance.Capabilities)
 			{
-				// RX-1831: exclude controlnet11 since it is a fallback capability
+				// exclude controlnet11 since it is a fallback capability
 				if (pair.Value.Name == "controlnet11")
 					continue;
 				
