@@ -113,8 +113,8 @@ namespace Ranorex.Controls
         public void Layout(int ypos, int w)
         {
             var withVarStores = DataProvider is VariableStore;
-            var itemWidth = (w - 16 - 40) / 2  - (withVarStores ? 12 : 0);
-            CbLeft.Left = 8;
+            var itemWidth = (w - 16 - AdvancedRxPathEditor.LayoutLw) / 2  - (withVarStores ? 12 : 0);
+            CbLeft.Left = AdvancedRxPathEditor.LayoutMargin;
             if (ypos != -1)
             {
                 CbLeft.Top = ypos;
@@ -125,9 +125,9 @@ namespace Ranorex.Controls
 
             if (CbOp != null)
             {
-                LabelOp.Width = CbOp.Width = 40;
+                LabelOp.Width = CbOp.Width = AdvancedRxPathEditor.LayoutLw;
                 LabelOp.Height = CbOp.Height = CbLeft.Height;
-                LabelOp.Left = CbOp.Left = CbLeft.Right + 8;
+                LabelOp.Left = CbOp.Left = CbLeft.Right + AdvancedRxPathEditor.LayoutMargin;
                 if (ypos != -1)
                 {
                     LabelOp.Top = CbOp.Top = ypos;                    
@@ -137,7 +137,7 @@ namespace Ranorex.Controls
             }
 
             var binaryOpSeparatorSpace = 48;
-            var rightLeftSpace = (CbOp != null ? CbOp.Right : (CbLeft.Right + binaryOpSeparatorSpace)) + 8;
+            var rightLeftSpace = (CbOp != null ? CbOp.Right : (CbLeft.Right + binaryOpSeparatorSpace)) + AdvancedRxPathEditor.LayoutMargin;
             LabelRight.Left = CbRight.Left = rightLeftSpace;
             CbRight.Width = itemWidth;
             LabelRight.Width = itemWidth + (withVarStores ? 12 : 0);
