@@ -521,7 +521,7 @@ namespace Ranorex.Controls
             editArgs.ArgumentAdded -= OnArgumentAddedOrRemoved;
             editArgs.ArgumentRemoved -= OnArgumentAddedOrRemoved;
             collectionForm.EditValue = restoredArgs;
-            AttachEvents((Arguments)restoredArgs);
+            AttachEvents(restoredArgs);
         }
         #endregion
     }

@@ -22,7 +22,7 @@ namespace Ranorex.Controls
 			var currentvalue = GetCurrentValue(context);
 			TypeConverter converter = context.PropertyDescriptor.Converter;
 			foreach (var value in converter.GetStandardValues(context)) {
-				string item = (string)converter.ConvertToString(context, value);
+				string item = converter.ConvertToString(context, value);
 				this.List.Items.Add(item);
 				// An empty or unreadable current value preselects nothing, so closing without a
 				// pick returns the original value.

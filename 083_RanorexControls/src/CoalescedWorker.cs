@@ -53,7 +53,7 @@ namespace Ranorex.Controls
 		/// <param name="args">The arguments</param>
 		public void Do(Delegate delg, params object[] args)
 		{
-			long ticks = (long)((TimeSpan)(DateTime.Now - lastTask)).TotalMilliseconds;
+			long ticks = (long)(DateTime.Now - lastTask).TotalMilliseconds;
 			// Within filterTime ms of the last run, only the latest delegate and arguments are
 			// kept. With no task pending yet, the interval becomes the remaining time:
 			// filterTime 500 with 200 ms elapsed gives 300.

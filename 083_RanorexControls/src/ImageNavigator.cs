@@ -352,7 +352,7 @@ namespace Ranorex.Controls
                 // The smaller ratio makes the whole image fit, and the image is then centred in
                 // the area below the header. Example: an 800×600 image in a 400×330 control leaves
                 // a 400×300 area, giving scale 0.5 and offset (0, 30).
-                zoomScale = (float)Math.Min(scaleWidth, scaleHeight);
+                zoomScale = Math.Min(scaleWidth, scaleHeight);
                 zoomOffset.X = pbArea / 2 - imgWidth * zoomScale / 2;
                 zoomOffset.Y = header + pbAreaHeight / 2 - imgHeight * zoomScale / 2;
             }

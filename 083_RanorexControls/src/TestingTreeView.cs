@@ -868,7 +868,7 @@ namespace Ranorex.Controls
 
 				if (dropEntriesXml.IsNullOrWhiteSpace())
 				{
-					dropEntriesXml = ((string)CopyPasteDragDrop.SerializeNodes(dropEntries));
+					dropEntriesXml = CopyPasteDragDrop.SerializeNodes(dropEntries);
 				}
 
 				var targetRoot = targetParentEntry.Root;

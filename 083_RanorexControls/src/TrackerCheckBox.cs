@@ -1137,7 +1137,7 @@ namespace Ranorex.Controls
             }
 
             Win32.GetWindowThreadProcessId(hwnd, out var tid);
-            var gen = PluginConnectionSignal.GetGeneration((int)tid);
+            var gen = PluginConnectionSignal.GetGeneration(tid);
             if (PluginConnectionCacheGate.ShouldFlush(gen, ref this.lastSeenPluginConnectionGeneration))
             {
                 this.trackerCacheSession.Clear();

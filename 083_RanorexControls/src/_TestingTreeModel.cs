@@ -355,12 +355,12 @@ internal class NodeTrinity
 
 			// Get root node for model, and cast it to TestSuiteNode
 			var testSuiteNode = treeView.TreeModel.Root as TestSuiteNode; // .Root -> <virtual invisible root node>
-			var rootTreeViewNode = (TreeNodeAdv)treeView.TestingRootNodeAdv; // The first real node of test case view, test data view, etc.
+			var rootTreeViewNode = treeView.TestingRootNodeAdv; // The first real node of test case view, test data view, etc.
 
 			var treeViewOfType = treeView.GetType();
 			if (treeViewOfType.Name == "TestSuiteTreeView") // Recorder shows the test data root node first -> Lets show context menu there
 			{
-				rootTreeViewNode = (TreeNodeAdv)(treeView.Root);
+				rootTreeViewNode = treeView.Root;
 
 				// testSuiteNode = <virtual invisible root node>.Nodes[0] -> <TestingRootNode>
 				testSuiteNode = testSuiteNode.Nodes[0] as TestSuiteNode;

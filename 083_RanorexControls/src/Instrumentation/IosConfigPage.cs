@@ -299,7 +299,7 @@ namespace Ranorex.Controls.Instrumentation
             this.IosOptions.InputPath = this.textBoxAppPath.Text;
             this.IosOptions.SkipInstrumentation = !this.cbInstrument.Checked;
             this.IosOptions.SkipDeployment = !this.checkBoxDeploy.Checked;
-            this.IosOptions.Udid = this.selectIosDevice.Selected != null ? (string)this.selectIosDevice.Selected.Metadata : null;
+            this.IosOptions.Udid = this.selectIosDevice.Selected != null ? this.selectIosDevice.Selected.Metadata : null;
             // The combo shows PlatformName, so the sentinel's DisplayName is stored instead of the
             // combo text.
             this.IosOptions.AppId = this.comboBoxAppId.SelectedItem == AutoResolveAppId
