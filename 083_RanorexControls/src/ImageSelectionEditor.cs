@@ -1,5 +1,5 @@
-// Written for this build: the image selection control of the image editor form and the validation form
-// (declared nowhere in the tree); shows the item's screenshot in a SelectorPictureBox and keeps the selection.
+// The image selection control of the image editor form and the validation form: shows the item's screenshot
+// in a SelectorPictureBox and keeps the selection.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
