@@ -506,7 +506,7 @@ namespace Ranorex
             if (screenShotElem == null)
                 return null;
            
-            var image = (Bitmap)CompressedImage.ToImage(screenShotElem.Screenshot);
+            var image = CompressedImage.ToImage(screenShotElem.Screenshot);
             if (image == null)
                 return null;
 

@@ -1995,7 +1995,7 @@ namespace Ranorex
                         errorReason = " (" + EscapeForFormat(Ranorex.Libs.ExceptionHelper.GetExceptionFullMessage(ex)) + ")";
                     }
 
-                    screenshot = (Bitmap)imageSource.Image;
+                    screenshot = imageSource.Image;
                 }
             }
             using (screenshot) // dispose of the taken screenshot
@@ -2103,7 +2103,7 @@ namespace Ranorex
                         errorReason = " (" + EscapeForFormat(Ranorex.Libs.ExceptionHelper.GetExceptionFullMessage(ex)) + ")";
                     }
 
-                    screenshot = (Bitmap)bitmapSource.Image;
+                    screenshot = bitmapSource.Image;
                 }
             }
             using (screenshot) // dispose of the taken screenshot

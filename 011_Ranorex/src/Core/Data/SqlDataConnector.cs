@@ -125,17 +125,17 @@ namespace Ranorex.Core.Data
         public static DbProviderFactory GetFactory(string name)
         {
             if (name == "System.Data.SqlClient")
-                return (DbProviderFactory)SqlDataFactory();
+                return SqlDataFactory();
             if (name == "Microsoft.Data.SqlClient")
                 return MicrosoftSqlDataFactory();
             if (name == "System.Data.OracleClient")
-                return (DbProviderFactory)OracleDataFactory();
+                return OracleDataFactory();
             if (name == "System.Data.OleDb")
-                return (DbProviderFactory)OleDBDataFactory();
+                return OleDBDataFactory();
             if (name == "System.Data.Odbc")
-                return (DbProviderFactory)OdbcDataFactory();
+                return OdbcDataFactory();
             if (name == "System.Data.SqlCeClient")
-                return (DbProviderFactory)SqlCeDataFactory();
+                return SqlCeDataFactory();
             return null;
         }
 

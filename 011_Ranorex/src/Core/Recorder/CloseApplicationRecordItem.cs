@@ -319,7 +319,7 @@ public class CloseApplicationRecordItem : ElementRecordItem, IRecordItem, IValid
                                                           (o, v) => {
                                                               int processId;
                                                               if (int.TryParse(v, out processId)) {
-                                                                  ((CloseApplicationRecordItem)o).ProcessID = processId;
+                                                                  o.ProcessID = processId;
                                                               } else {
                                                                   success = false;
                                                                   MessageBox.Show(
