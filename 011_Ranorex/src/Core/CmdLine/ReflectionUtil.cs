@@ -79,8 +79,7 @@ namespace Ranorex.Core.CmdLine
       if (!includeInherited)
         flags |= BindingFlags.DeclaredOnly;
 
-      PropertyInfo[] pis = t.GetProperties(flags);
-      return pis;
+      return t.GetProperties(flags);
     }
 
 

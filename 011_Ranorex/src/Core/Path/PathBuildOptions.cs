@@ -25,8 +25,7 @@ namespace Ranorex.Core.Path
         /// <returns>An object that contains all the saved path build options</returns>
         public static PathBuildOptions CreateFromConfig(Configuration cfg)
         {
-            var result = CreateFromXmlNode(cfg.Get<XmlNode>(cfg.RxPath.PathBuildOptionsKey));
-            return result;
+            return CreateFromXmlNode(cfg.Get<XmlNode>(cfg.RxPath.PathBuildOptionsKey));
         }
 
 

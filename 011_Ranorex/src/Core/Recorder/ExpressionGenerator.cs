@@ -292,8 +292,7 @@ namespace Ranorex.Core.Recorder
         internal string MakeObjectInitializerExpr(string newInstanceExpr, string optionArgs)
         {
             string newInstance = this.Language == CodeGenLanguage.VBNet ? " With " : string.Empty;
-            var expr = newInstanceExpr + newInstance + "{" + optionArgs + "}";
-            return expr;
+            return newInstanceExpr + newInstance + "{" + optionArgs + "}";
         }
 
         internal string MakeKeysExpr(Keys key)

@@ -89,8 +89,7 @@ namespace Ranorex.Core.Recorder
 				}
 			}
 			stringArgs.Append(")");
-			var text = string.Format("{0} {1}", methodName, stringArgs.ToString());
-			return text;
+			return string.Format("{0} {1}", methodName, stringArgs.ToString());
 		}
 	}
 }

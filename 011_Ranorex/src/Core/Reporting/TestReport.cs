@@ -1208,15 +1208,13 @@ namespace Ranorex.Core.Reporting
                   return null;
                }
 
-               string text = string.Format(XmlLogger.SnapshotAnchor, fileName, message);
-               return text;
+               return string.Format(XmlLogger.SnapshotAnchor, fileName, message);
             }
 
             if (data is Uri)
             {
                string filePath = ((Uri)data).OriginalString;
-               string text = string.Format(XmlLogger.LinkAnchor, filePath, Path.GetFileName(filePath), message);
-               return text;
+               return string.Format(XmlLogger.LinkAnchor, filePath, Path.GetFileName(filePath), message);
             }
 
             return message + (data != null ? data.GetType().ToString() : Report.NullString);

@@ -889,8 +889,7 @@ namespace Ranorex.Core.Testing
                     }
                 }
             }
-            var context = new BindingsToReAdd(moduleVarBindingsToReAdd, constBindingsToReAdd);
-            return context;
+            return new BindingsToReAdd(moduleVarBindingsToReAdd, constBindingsToReAdd);
         }
 
         void ReAddPreviouslyMissingBindings(BindingsToReAdd bindingsToReAdd)

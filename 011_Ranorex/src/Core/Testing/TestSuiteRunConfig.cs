@@ -91,8 +91,7 @@ namespace Ranorex.Core.Testing
         public TestSuiteRunConfig CreateCopy()
         {
             var copyXmlNode = new XmlNode("copy");
-            var result      = new TestSuiteRunConfig(GetXMLNode(copyXmlNode), testSuite);
-            return result;
+            return new TestSuiteRunConfig(GetXMLNode(copyXmlNode), testSuite);
         }
 
         /// <exclude/>

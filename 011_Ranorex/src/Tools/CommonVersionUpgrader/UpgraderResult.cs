@@ -213,8 +213,7 @@ namespace Ranorex.Tools.CommonVersionUpgrader
             // both exist.
             var report = first.Report ?? other.Report;
             var fileToUpgrade = first.FileToUpgrade ?? other.FileToUpgrade;
-            var result = new UpgraderResult(added, deleted, moved, upgraded, others, report, fileToUpgrade);
-            return result;
+            return new UpgraderResult(added, deleted, moved, upgraded, others, report, fileToUpgrade);
         }
     }
 }

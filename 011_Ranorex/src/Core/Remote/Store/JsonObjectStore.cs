@@ -31,8 +31,7 @@ namespace Ranorex.Core.Remote.Store
                 else
                 {
                     var value = this.wrapper.Unwrap(this.store.Data);
-                    var result = JsonConvert.DeserializeObject<T>(value);
-                    return result;
+                    return JsonConvert.DeserializeObject<T>(value);
                 }
             }
         }
