@@ -123,10 +123,10 @@ namespace Ranorex.Tools.CommonVersionUpgrader
         /// </summary>
         public void CheckChainValidity()
         {
-            // Despite its name, this is true when every pair is gapless; a chain of zero or one
+            // True when every pair is gapless; a chain of zero or one
             // upgrader always passes.
-            var hasInvalidConsecutiveVersionRanges = chain.Select(x => x.Key).Zip(chain.Select(x => x.Key).Skip(1), Tuple.Create).All(IsGapless);
-            if (!hasInvalidConsecutiveVersionRanges) throw new Exception("Registered upgrader's meta-information is not strictly increasing or overlapping");
+            var allConsecutiveVersionRangesGapless = chain.Select(x => x.Key).Zip(chain.Select(x => x.Key).Skip(1), Tuple.Create).All(IsGapless);
+            if (!allConsecutiveVersionRangesGapless) throw new Exception("Registered upgrader's meta-information is not strictly increasing or overlapping");
         }
 
         private static bool IsCreatorValid(Func<AbsoluteFilePath, Upgrader> createUpgrader)
