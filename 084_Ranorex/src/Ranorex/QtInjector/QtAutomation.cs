@@ -29,57 +29,57 @@ namespace Ranorex.QtInjector
 
         public virtual string GetAppInfo()
         {
-            string veczzz = invoker.Call(new Invoker.CallFunc<string>(impl.GetAppInfo));
+            string result = invoker.Call(new Invoker.CallFunc<string>(impl.GetAppInfo));
             GC.KeepAlive(this);
-            return veczzz;
+            return result;
         }
 
         public virtual object GetObjectProperty(long a0, string a1)
         {
-            object veczzz = invoker.Call(new Invoker.CallFunc<object, long, string>(impl.GetObjectProperty), a0, a1);
+            object result = invoker.Call(new Invoker.CallFunc<object, long, string>(impl.GetObjectProperty), a0, a1);
             GC.KeepAlive(this);
-            return veczzz;
+            return result;
         }
 
         public virtual bool SetObjectProperty(long a0, string a1, object a2)
         {
-            bool veczzz = invoker.Call(new Invoker.CallFunc<bool, long, string, object>(impl.SetObjectProperty), a0, a1, a2);
+            bool result = invoker.Call(new Invoker.CallFunc<bool, long, string, object>(impl.SetObjectProperty), a0, a1, a2);
             GC.KeepAlive(this);
-            return veczzz;
+            return result;
         }
 
         public virtual object GetObjectPropertyByIndex(long a0, int a1)
         {
-            object veczzz = invoker.Call(new Invoker.CallFunc<object, long, int>(impl.GetObjectPropertyByIndex), a0, a1);
+            object result = invoker.Call(new Invoker.CallFunc<object, long, int>(impl.GetObjectPropertyByIndex), a0, a1);
             GC.KeepAlive(this);
-            return veczzz;
+            return result;
         }
 
         public virtual bool SetObjectPropertyByIndex(long a0, int a1, object a2)
         {
-            bool veczzz = invoker.Call(new Invoker.CallFunc<bool, long, int, object>(impl.SetObjectPropertyByIndex), a0, a1, a2);
+            bool result = invoker.Call(new Invoker.CallFunc<bool, long, int, object>(impl.SetObjectPropertyByIndex), a0, a1, a2);
             GC.KeepAlive(this);
-            return veczzz;
+            return result;
         }
 
         public virtual object InvokeObjectMethodByIndex(long a0, int a1, object[] a2)
         {
-            object veczzz = invoker.Call(new Invoker.CallFunc<object, long, int, object[]>(impl.InvokeObjectMethodByIndex), a0, a1, a2);
+            object result = invoker.Call(new Invoker.CallFunc<object, long, int, object[]>(impl.InvokeObjectMethodByIndex), a0, a1, a2);
             GC.KeepAlive(this);
-            return veczzz;
+            return result;
         }
         public virtual object InvokeObjectMethod(long a0, string a1, object[] a2)
         {
-            object veczzz = invoker.Call(new Invoker.CallFunc<object, long, string, object[]>(impl.InvokeObjectMethod), a0, a1, a2);
+            object result = invoker.Call(new Invoker.CallFunc<object, long, string, object[]>(impl.InvokeObjectMethod), a0, a1, a2);
             GC.KeepAlive(this);
-            return veczzz;
+            return result;
         }
 
         public virtual string[] GetObjectMetadata(long a0)
         {
-            string[] veczzz = invoker.Call(new Invoker.CallFunc<string[], long>(impl.GetObjectMetadata), a0);
+            string[] result = invoker.Call(new Invoker.CallFunc<string[], long>(impl.GetObjectMetadata), a0);
             GC.KeepAlive(this);
-            return veczzz;
+            return result;
         }
 
         public virtual IQtWidgetAutomation GetWidgetAutomation()
