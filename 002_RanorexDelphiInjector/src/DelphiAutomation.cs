@@ -762,27 +762,24 @@ namespace Ranorex.DelphiInjector {
         /// </summary>
         private DelphiRootElement ToDelphiRootElement(InteropRootElement arg)
         {
-            var root = new DelphiRootElement {
+            return new DelphiRootElement {
                 RootElement = ToDelphiElement(arg.Element),
                 Version = Enum.IsDefined(typeof(DelphiVersion), arg.Version) ? (DelphiVersion)arg.Version : DelphiVersion.Unknown,
                 Technology = Enum.IsDefined(typeof(DelphiTechnology), arg.Technology) ? (DelphiTechnology)arg.Technology : DelphiTechnology.Unknown,
                 Platform = IntPtr.Size == 4 ? DelphiPlatform.X86 : DelphiPlatform.X64,
                 PEHeaderInfo = PeHeaderInfo
             };
-
-            return root;
         }
 
 
         private DelphiRect ToDelphiRect(InteropRect arg)
         {
-            var rect = new DelphiRect {
+            return new DelphiRect {
                 Left = arg.Left,
                 Top = arg.Top,
                 Width = arg.Width,
                 Height = arg.Height,
             };
-            return rect;
         }
 
 

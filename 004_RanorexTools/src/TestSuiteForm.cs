@@ -147,10 +147,8 @@ namespace Ranorex.Tools
 
         static DialogResult ShowAskSaveChangesBox()
         {
-            var result = MessageBox.Show("The test suite has unsaved changes.\r\n\r\nWould you like to save your changes?",
+            return MessageBox.Show("The test suite has unsaved changes.\r\n\r\nWould you like to save your changes?",
                 "Test suite", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
-
-            return result;
         }
 
 		void ContextMenuItemPlay_Click(object sender, EventArgs e)

@@ -44,12 +44,11 @@ namespace Ranorex.Core.Ipc
 		/// <returns>an instance of a formatter resolver</returns>
 		public static IFormatterResolver CreateMessagePackResolver()
 		{
-			IFormatterResolver resolver = CompositeResolver.Create(
+			return CompositeResolver.Create(
 				IntPtrResolver.Instance,
 				EnumFlatteningResolver.Instance,
 				GdiPlusResolver.Instance,
 				TypelessContractlessStandardResolver.Instance);
-			return resolver;
 		}
 
 		static readonly MessagePackSerializerOptions ObjectPathOptions = MessagePackSerializerOptions.Standard.WithResolver(CreateMessagePackResolver());

@@ -44,8 +44,7 @@ namespace Ranorex.Dex.Components.Domain {
                 // one returned if the job changes in between.
                 var jobDetails = Inner.CurrentJob.Map(v => v.ToString()).UnwrapOr("No Job");
                 using (NewCtx(Getter(nameof(CurrentJob)), jobDetails)) {
-                    var ret = Inner.CurrentJob;
-                    return ret;
+                    return Inner.CurrentJob;
                 }
             }
         }

@@ -69,8 +69,7 @@ namespace Ranorex.Dex.Components.Domain
 
         public async Task<JobData> IssueJobAsync(JobData j)
         {
-            var issuedJob = await agentApi.AssignNewJobAsync(j);
-            return issuedJob;
+            return await agentApi.AssignNewJobAsync(j);
         }
 
         public async Task CancelJobAsync(JobData job)

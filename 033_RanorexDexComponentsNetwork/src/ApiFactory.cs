@@ -34,8 +34,7 @@ namespace Ranorex.Dex.Components.Network
     public IAgentNetworkApi CreateAgentApi(CreateAgentApiOptions options)
     {
       // Each call returns a new client for this factory's user; clients are not shared or cached.
-      var api = new AgentApiClient(userId, options);
-      return api;
+      return new AgentApiClient(userId, options);
     }
 
     /// <summary>
@@ -47,8 +46,7 @@ namespace Ranorex.Dex.Components.Network
     public IAgentNetworkUtil CreateNetworkUtil(Port apiPort, Port discoveryPort)
     {
       // Uses the same user as the API clients made by this factory.
-      var networkUtil = new AgentNetworkUtilCore(userId, apiPort, discoveryPort);
-      return networkUtil;
+      return new AgentNetworkUtilCore(userId, apiPort, discoveryPort);
     }
   }
 }

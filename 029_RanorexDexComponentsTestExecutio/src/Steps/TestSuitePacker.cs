@@ -124,8 +124,7 @@ internal class TestSuitePacker : ITestSuitePacker
         var filtered = new List<AbsoluteFilePath>();
         filtered.AddRange(FilterBlacklist(files));
         filtered.AddRange(FindCustomReportFiles(files));
-        var hashset = new HashSet<AbsoluteFilePath>(filtered);
-        return hashset;
+        return new HashSet<AbsoluteFilePath>(filtered);
     }
 
     private static IEnumerable<AbsoluteFilePath> FilterBlacklist(IEnumerable<AbsoluteFilePath> files) => files

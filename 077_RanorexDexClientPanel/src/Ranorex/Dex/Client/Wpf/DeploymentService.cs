@@ -19,8 +19,7 @@ namespace Ranorex.Dex.Client.Wpf
             BaseServices.WebIO = new WebIO();
 
             IRemotePanelViewModel viewModel = ViewModelsFactory.CreateRemotePanelViewModel(ideService);
-            var view = new RemotePanelView { DataContext = viewModel };
-            return view;
+            return new RemotePanelView { DataContext = viewModel };
         }
 
         public static IRunConfigReader CreateRunConfigReader(AbsoluteFilePath testSuiteFile)
