@@ -18,7 +18,7 @@ namespace Ranorex.Core.Ipc
 		/// <inheritdoc />
 		public void Serialize(ref MessagePackWriter writer, nint value, MessagePackSerializerOptions options)
 		{
-			writer.WriteInt64((long)(IntPtr)value);
+			writer.WriteInt64((long)value);
 		}
 	}
 
@@ -36,7 +36,7 @@ namespace Ranorex.Core.Ipc
 		/// <inheritdoc />
 		public void Serialize(ref MessagePackWriter writer, nuint value, MessagePackSerializerOptions options)
 		{
-			writer.WriteInt64((long)(ulong)(UIntPtr)value);
+			writer.WriteInt64((long)(ulong)value);
 		}
 	}
 }
