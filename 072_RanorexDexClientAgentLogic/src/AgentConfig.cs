@@ -63,7 +63,7 @@ namespace Ranorex.Dex.Client.Agent.Logic
             KeepSessionConnected = true;
             // Stored in the TOML file as whole seconds, so this is written as 5.
             SessionReconnectTimeout = TimeSpan.FromSeconds(5);
-            LauncherPort = new Port(44789);
+            LauncherPort = new Port(ConfigSharedWithAgent.DefaultPort);
             Launcher = LaunchMode.Both;
             KeepTempFilesAndFolders = TimeSpan.FromHours(1);
             KeepFiles = TimeSpan.FromDays(1);

@@ -279,7 +279,7 @@ namespace Ranorex.Dex.Components.TestExecution.Env
 
         private static void WriteFramed(Stream stream, ReadOnlySpan<byte> payload)
         {
-            Span<byte> lengthBytes = stackalloc byte[4];
+            Span<byte> lengthBytes = stackalloc byte[LengthPrefixSize];
             BinaryPrimitives.WriteInt32LittleEndian(lengthBytes, payload.Length);
             stream.Write(lengthBytes);
             if (payload.Length > 0) stream.Write(payload);
@@ -288,7 +288,7 @@ namespace Ranorex.Dex.Components.TestExecution.Env
 
         private static int ReadLengthPrefix(Stream stream)
         {
-            Span<byte> lengthBytes = stackalloc byte[4];
+            Span<byte> lengthBytes = stackalloc byte[LengthPrefixSize];
             ReadExact(stream, lengthBytes);
             int length = BinaryPrimitives.ReadInt32LittleEndian(lengthBytes);
             if (length < 0)
