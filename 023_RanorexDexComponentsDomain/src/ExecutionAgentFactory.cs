@@ -19,10 +19,10 @@ namespace Ranorex.Dex.Components.Domain {
         internal IAgentFactoryConfig config;
         internal ISystemIO systemIO = new SystemIO();
         internal IFileStorage storage;
-        internal ITestExecutionFactory exexFactory;
+        internal ITestExecutionFactory testExecutionFactory;
 
         public ExecutionAgentFactory(IAgentFactoryConfig config, ITestExecutionFactory execFactory) {
-            exexFactory = execFactory;
+            testExecutionFactory = execFactory;
             this.config = config;
         }
 
@@ -35,7 +35,7 @@ namespace Ranorex.Dex.Components.Domain {
 
         public IRunnable CreateRunnerFor(JobData job) {
             job.CheckNotNull(nameof(job));
-            return new RunTestSuite(job, exexFactory, storage, config);
+            return new RunTestSuite(job, testExecutionFactory, storage, config);
         }
     }
 
