@@ -60,10 +60,9 @@ namespace Ranorex.Dex.Components.Domain {
                 // Counting enumerates the inner sequence once just for logging, and the caller
                 // enumerates it again.
                 using (NewCtx(Getter(nameof(QueuedJobs)), $"{Inner.QueuedJobs.Count()}")) {
-                    var u = Inner.QueuedJobs;
                     // The sequence is returned without being copied, so enumerating it later
                     // happens outside this logging context.
-                    return u;
+                    return Inner.QueuedJobs;
                 }
             }
         }
