@@ -53,13 +53,12 @@ namespace FensaVio
             // The instance is always appended after a backslash. For example, host "srv" and
             // instance "SQL1" give "Data Source= srv\SQL1". An empty instance leaves a trailing
             // "srv\". A null user or password formats as an empty value.
-            string connectionString = string.Format("Data Source= {0}\\{1}; ", host, instance)
+            return string.Format("Data Source= {0}\\{1}; ", host, instance)
                         + string.Format("Initial Catalog= {0}; ", sqlDatabase)
                         + string.Format("Integrated Security= {0}; ", integratedSecurity)
                         + string.Format("User ID= {0}; ", sqlUser)
                         + string.Format("Password= {0}; ", sqlUserPassword)
                         + string.Format("Connection Timeout= {0}", timeout);
-            return connectionString;
         }
 
         /// <summary>
@@ -211,7 +210,7 @@ namespace FensaVio
                 {
                     // The using block disposes this connection again. SqlConnection allows Dispose
                     // to be called more than once.
-                    if (masterConnection != null) ((IDisposable)masterConnection).Dispose();
+                    if (masterConnection != null) masterConnection.Dispose();
                 }
             }
             return success;
