@@ -178,15 +178,15 @@ namespace FensaVio
                         try
                         {
                             var cmd = new SqlCommand(idpText, masterConnection);
-                            string valu1 = cmd.ExecuteScalar().ToString();
+                            string defaultDataPath = cmd.ExecuteScalar().ToString();
                             // The data path is concatenated directly with the file name. For
                             // example, "D:\Data\" and "Test" give "D:\Data\Test.mdf". The logical
                             // file names in the backup must be exactly the database name and the
                             // database name followed by "_log".
                             restoreText = string.Format("USE[master] RESTORE DATABASE[{0}] ", QuoteIdentifier(sqlDatabase))
                                         + string.Format(@"FROM DISK = N'{0}' WITH FILE = 1, ", QuoteLiteral(file))
-                                        + string.Format(@"MOVE N'{0}' TO N'{1}{2}.mdf', ", QuoteLiteral(sqlDatabase), QuoteLiteral(valu1), QuoteLiteral(sqlDatabase))
-                                        + string.Format(@"MOVE N'{0}_log' TO N'{1}{2}_log.ldf', ", QuoteLiteral(sqlDatabase), QuoteLiteral(valu1), QuoteLiteral(sqlDatabase))
+                                        + string.Format(@"MOVE N'{0}' TO N'{1}{2}.mdf', ", QuoteLiteral(sqlDatabase), QuoteLiteral(defaultDataPath), QuoteLiteral(sqlDatabase))
+                                        + string.Format(@"MOVE N'{0}_log' TO N'{1}{2}_log.ldf', ", QuoteLiteral(sqlDatabase), QuoteLiteral(defaultDataPath), QuoteLiteral(sqlDatabase))
                                         + string.Format(@"NOUNLOAD,  REPLACE,  STATS = 5, RECOVERY");
                             cmd.CommandText = restoreText;
                             cmd.ExecuteNonQuery();
