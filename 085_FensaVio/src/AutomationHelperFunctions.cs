@@ -170,22 +170,19 @@ using OfficeOpenXml;
                         using (Stream stream = File.OpenRead(stringPath))
                         {
                             XmlSerializer serializer = new XmlSerializer(typeof(T));
-                            T data = (T)serializer.Deserialize(stream);
-                            return data;
+                            return (T)serializer.Deserialize(stream);
                         }
                     }
                     catch (Exception)
                     {
                         // An unreadable or non-deserializable file returns null just like a
                         // missing one, so callers must check for null.
-                        T recv = null;
-                        return recv;
+                        return null;
                     }
                 }
                 else
                 {
-                    T recv = null;
-                    return recv;
+                    return null;
                 }
             }
 
