@@ -342,7 +342,6 @@ namespace GFilesCheck
                 if (args[i].ToLower() == "-f")
                 {
                     _LogResult = true;
-                    int count = args.Count();
                     // Only a rooted path is taken; otherwise the next argument is left alone and
                     // C:\Log\ is used.
                     if (args.Count() - 1 >= i + 1 && Path.IsPathRooted(args[i + 1]))
