@@ -160,8 +160,7 @@ namespace ICSharpCode.SharpDevelop.Project
 
         public FileNode FindAndSelectFileNode(string fileName, IProject project)
         {
-            var node = GetNodes(fileName, true, project).OfType<FileNode>().FirstOrDefault();
-            return node;
+            return GetNodes(fileName, true, project).OfType<FileNode>().FirstOrDefault();
         }
 
         void Select(AbstractProjectBrowserTreeNode node)
