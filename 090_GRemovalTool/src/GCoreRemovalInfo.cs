@@ -38,21 +38,17 @@ namespace GRemovalTool
         {
 
             // Removing the whole Gng key also removes the subkeys that the G-Sim list names.
-            List<string> registryPathList = new List<string>() { 
+            return new List<string>() { 
                 @"SOFTWARE\Alvezo\Gng",
                 @"SOFTWARE\Alvezo\VCA"
             };
-
-            return registryPathList;
         }
 
         public static List<string> GetAllDatabases()
         {
-            List<string> databasesList = new List<string>() { 
+            return new List<string>() { 
                 "GSqlDB"
             };
-
-            return databasesList;
         }
 }
 }

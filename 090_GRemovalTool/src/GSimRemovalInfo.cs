@@ -40,26 +40,22 @@ namespace GRemovalTool
 
             // Paths are relative to HKEY_LOCAL_MACHINE; the Gng subkeys removed here are shared
             // with G-Core and deleted individually, not the parent.
-            List<string> registryPathList = new List<string>() { 
+            return new List<string>() { 
                 @"SOFTWARE\Alvezo\GSIM",
                 @"SOFTWARE\FS",
                 @"SOFTWARE\Alvezo\Gng\GngMediaProcessor",
                 @"SOFTWARE\Alvezo\Gng\GNGView"
             };
-
-            return registryPathList;
         }
 
         public static List<string> GetAllDatabases()
         {
-            List<string> databasesList = new List<string>() { 
+            return new List<string>() { 
                 "dbGSIM",
                 "dbGSIM_Audit",
                 "dbGSIM_State",
                 "GSimSQLDB"
             };
-
-            return databasesList;
         }
     }
 }
