@@ -4,8 +4,7 @@ namespace Common
     public enum ConnectionStatus
     {
         /// <summary>
-        /// cstUnknown is the value before any connect attempt; cstNew is never assigned in the code
-        /// shown.
+        /// cstUnknown is the value before any connect attempt; cstNew is never assigned.
         /// </summary>
         cstUnknown,
         cstConnect,
