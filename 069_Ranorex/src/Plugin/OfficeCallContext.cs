@@ -54,11 +54,11 @@ namespace Ranorex.Plugin
                 ++retryCount;
 
                 logger.Debug(() => "RetryRejectedCall called during an office method call. Retrying call.");
-                return (int)99;
+                return 99;
             }
 
             logger.Warn(() => "RetryRejectedCall called during an office method call. Retry call failed. Rejecting call.");
-            return (int)-1;
+            return -1;
         }
 
         int IOleMessageFilter.MessagePending(IntPtr hTaskCallee, int dwTickCount, int dwPendingType)

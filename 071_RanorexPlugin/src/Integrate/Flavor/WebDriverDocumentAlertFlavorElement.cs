@@ -273,7 +273,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
 
 		void IRemoteElement.PressKeys(string keySequence)
 		{
-			using (Performance.ThreadScope((int)PerformanceMeasurePoint.DocumentElement, "docfele-presskeys"))				
+			using (Performance.ThreadScope(PerformanceMeasurePoint.DocumentElement, "docfele-presskeys"))				
             {
                 alertElement.SendKeys(keySequence);
             }
@@ -297,7 +297,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
 
 		private void InvalidateDocument()
 		{
-			using (Performance.ThreadScope((int)PerformanceMeasurePoint.DocumentElement, "docfele-invalidate"))
+			using (Performance.ThreadScope(PerformanceMeasurePoint.DocumentElement, "docfele-invalidate"))
 			{
 				document.RequestDomUpdate();
 
