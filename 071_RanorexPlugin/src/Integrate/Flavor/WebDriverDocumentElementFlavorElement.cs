@@ -274,7 +274,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
 
         void IRemoteElement.Touch(TouchEvent evt)
         {
-            using (Performance.ThreadScope(45, "docfele-touch"))
+            using (Performance.ThreadScope(PerformanceMeasurePoint.DocumentElement, "docfele-touch"))
             {
                 switch (evt.TouchType)
                 {
@@ -308,7 +308,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
 
         void IRemoteElement.PressKeys(string keySequence)
         {
-            using (Performance.ThreadScope(45, "docfele-presskeys"))
+            using (Performance.ThreadScope(PerformanceMeasurePoint.DocumentElement, "docfele-presskeys"))
             {
                 TryExecute(e => e.PressKeys(keySequence));
                 InvalidateDocument();
@@ -333,7 +333,7 @@ namespace Ranorex.Plugin.Integrate.Flavor
 
         private void InvalidateDocument()
         {
-            using (Performance.ThreadScope(45, "docfele-invalidate"))
+            using (Performance.ThreadScope(PerformanceMeasurePoint.DocumentElement, "docfele-invalidate"))
             {
                 document.RequestDomUpdate();
 
