@@ -202,8 +202,7 @@ namespace Ranorex.Integrations.TestRail.Service
         private string ComposeInfoMessage(IResult testCaseResult)
         {
             var testCase = FindTestRailCaseInSyncData(syncDataStore.Load(), testCaseResult);
-            string infoMessage = $"TestRail TestCase Id: '{testCase.Id}', Ranorex TestCase: '{testCaseResult.TestCaseName}'";
-            return infoMessage;
+            return $"TestRail TestCase Id: '{testCase.Id}', Ranorex TestCase: '{testCaseResult.TestCaseName}'";
         }
 
         private void OnTestSuiteCompleted(object sender, EventArgs e)

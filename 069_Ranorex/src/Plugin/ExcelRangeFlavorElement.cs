@@ -466,8 +466,7 @@ namespace Ranorex.Plugin
 			if(startCol > 0 && endCol <= 0) throw new ArgumentOutOfRangeException("endCol", "Value must be greater than 0 if startCol param is greater than 0.");
 			if(endCol > 0 && startCol <= 0) throw new ArgumentOutOfRangeException("startCol", "Value must be greater than 0 if endCol param is greater than 0.");
 
-			string addres = GetCellAddress(row, startCol) + ":"+ GetCellAddress(row, endCol);
-			return addres;
+			return GetCellAddress(row, startCol) + ":"+ GetCellAddress(row, endCol);
 		}
 		/// <summary>
 		/// 

@@ -83,8 +83,7 @@ namespace Ranorex.Integrations.TestRail.Core.Extensions
             Match match = regex.Match(responseBody);
             // When nothing matches, the group value is an empty string, so the message gets an
             // empty response part.
-            string value = match.Groups["value"].Value;
-            return value;
+            return match.Groups["value"].Value;
         }
 
         /// <summary>

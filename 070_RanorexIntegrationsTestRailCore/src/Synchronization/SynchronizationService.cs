@@ -61,8 +61,7 @@ namespace Ranorex.Integrations.TestRail.Core.Synchronization
         {
             return Task.Run(() =>
             {
-                var solution = studioService.GetCurrentlyOpenRxSolution();
-                return solution;
+                return studioService.GetCurrentlyOpenRxSolution();
             });
         }
 

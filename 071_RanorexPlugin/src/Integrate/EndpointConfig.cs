@@ -69,8 +69,7 @@ namespace Ranorex.Plugin.Integrate
                 if ( string.IsNullOrWhiteSpace( Json ) )
                     return new Dictionary<string, object>();
 
-                var asDict = JsonConvert.DeserializeObject<Dictionary<string, object>>( Json, new DeserDeepDictConverter() );
-                return asDict;
+                return JsonConvert.DeserializeObject<Dictionary<string, object>>( Json, new DeserDeepDictConverter() );
             }
             catch ( JsonException ex )
             {

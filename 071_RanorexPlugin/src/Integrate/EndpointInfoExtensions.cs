@@ -120,8 +120,7 @@ namespace Ranorex.Plugin.Integrate
             if ( string.IsNullOrWhiteSpace( capabilitiesJson ) )
                 return new Dictionary<string, object>();
 
-            var deserialized = JsonConvert.DeserializeObject<Dictionary<string, object>>( capabilitiesJson, new DeserDeepDictConverter() );
-            return deserialized;
+            return JsonConvert.DeserializeObject<Dictionary<string, object>>( capabilitiesJson, new DeserDeepDictConverter() );
         }
 
         /// <summary>

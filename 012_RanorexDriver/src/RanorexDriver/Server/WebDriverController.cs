@@ -356,8 +356,7 @@ namespace RanorexDriver.Server
 				// screenshots use.
 				bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
 
-				string screenshot = Convert.ToBase64String(ms.ToArray());
-				return screenshot;
+				return Convert.ToBase64String(ms.ToArray());
 			}, sid);
 		}
 
@@ -494,8 +493,7 @@ namespace RanorexDriver.Server
 				var ms = new System.IO.MemoryStream();
 				bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
 
-				string screenshot = Convert.ToBase64String(ms.ToArray());
-				return screenshot;
+				return Convert.ToBase64String(ms.ToArray());
 			}, sid);
 		}
 

@@ -806,8 +806,7 @@ namespace Ranorex.Core.Data
                 Microsoft.Office.Interop.Excel.Worksheet ws = refUsedRange.Worksheet;
                 Microsoft.Office.Interop.Excel.Range cells = ws.Cells;
                 // create la new range
-                var effRange = ws.get_Range(cells[start_row, start_col], cells[end_row, end_col]);
-                return effRange;
+                return ws.get_Range(cells[start_row, start_col], cells[end_row, end_col]);
             }
             catch
             {

@@ -34,8 +34,7 @@ namespace Ranorex.Core
             // The factory is not consulted: a new WebDriverRemotePlugin builds the endpoint, so it
             // is not added to any registry. The cast throws InvalidCastException if Create returns
             // something other than an IWebDriverEndpoint.
-            var endpoint = ( IWebDriverEndpoint ) new WebDriverRemotePlugin().Create( info.ToEndpointInfo() );
-            return endpoint;
+            return ( IWebDriverEndpoint ) new WebDriverRemotePlugin().Create( info.ToEndpointInfo() );
         }
 
         /// <summary>
