@@ -227,7 +227,7 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels.TestRun
             set
             {
                 // Names are cut to 250 characters, so a 300-character input keeps its first 250.
-                if (value != null && value.Length > 250) value = value.Substring(0, 250);
+                if (value != null && value.Length > TestRunTitleGenerator.MaxRunTitleLength) value = value.Substring(0, TestRunTitleGenerator.MaxRunTitleLength);
 
                 this.SetProperty(ref this.testRunName, value, nameof(this.TestRunName));
                 this.OnPropertyChanged(nameof(this.CommandLineArgs));
