@@ -489,10 +489,9 @@ namespace Ranorex.Plugin
 			if(startRow > 0 && endRow <= 0) throw new ArgumentOutOfRangeException("endRow", "Value must be greater than 0 if startRow param is greater than 0.");
 			if(endRow > 0 && startRow <= 0) throw new ArgumentOutOfRangeException("startRow", "Value must be greater than 0 if endRow param is greater than 0.");
 
-			string addres = (startRow > 0)
+			return (startRow > 0)
 				? GetCellAddress(startRow, col) + ":" + GetCellAddress(endRow, col)
 				: GetColumName(col) + ":" + GetColumName(col);
-			return addres;
 		}
 		/// <summary>
 		/// 
@@ -508,10 +507,9 @@ namespace Ranorex.Plugin
 		/// </param>
 		internal static string GetCellAddress(int row, int col)
 		{
-			string addres = string.Format("{0}{1}",
-			                              GetColumName(col),
-			                              row);
-			return addres;
+			return string.Format("{0}{1}",
+			                     GetColumName(col),
+			                     row);
 		}
 		
 		/// <summary>

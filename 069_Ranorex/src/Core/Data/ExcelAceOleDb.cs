@@ -299,13 +299,11 @@ namespace Ranorex.Core.Data
                             sn.Substring(1, sn.Length-3);
                     }
                     
-                    var names = 
+                    return
                                 from r in schemaRows
                                     let value = r["TABLE_NAME"].ToString()
                                 where IsAtomicWorkSheetName(value)
                                 select GetAtomicWorkSheetName(value);
-
-                    return names;
                 }
 
                 var schemaRows = GetExcelSchema(fileName).Rows.Cast<DataRow>();
