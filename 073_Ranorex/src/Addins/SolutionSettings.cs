@@ -33,11 +33,7 @@ namespace Ranorex.Addins
 
         private static AbsoluteFilePath GetSolutionSettingsFilePath(Solution s)
         {
-            AbsoluteDirPath arg = AbsoluteDirPath.FromString(s.Directory);
-            ISetFile builder = AbsoluteFilePath.WithPath(arg);
-            ISetExtension builder2 = FileName.WithName("Ranorex");
-            FileExtension solutionSettings = FileExtensions.SolutionSettings;
-            return builder.AndFile(builder2.AndExtension(solutionSettings));
+            return AbsoluteFilePath.WithPath(AbsoluteDirPath.FromString(s.Directory)).AndFile(FileName.WithName("Ranorex").AndExtension(FileExtensions.SolutionSettings));
         }
 
         private static void Try(string actionName, Action a)

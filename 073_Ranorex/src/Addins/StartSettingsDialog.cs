@@ -18,8 +18,7 @@ namespace Ranorex.Addins
 			configurationDialog.Config = Ranorex.Core.Configuration.Current;
 			configurationDialog.ShowRecorderConfig = true;
 			configurationDialog.ShowRepoConfig = true;
-			ConfigurationDialog configurationDialog2 = configurationDialog;
-			if (configurationDialog2.ShowDialog(WorkbenchSingleton.MainWin32Window) == System.Windows.Forms.DialogResult.OK)
+			if (configurationDialog.ShowDialog(WorkbenchSingleton.MainWin32Window) == System.Windows.Forms.DialogResult.OK)
 			{
 				Ranorex.Core.Configuration.SolutionSettings.File.Map(delegate (AbsoluteFilePath sf)
 				{
