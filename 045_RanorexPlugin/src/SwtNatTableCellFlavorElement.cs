@@ -215,8 +215,7 @@ namespace Ranorex.Plugin
 
 		private JavaObjectWrapper GetCellData()
 		{
-			var value = this.tableParent.jow.Invoke<JavaObjectWrapper>("getCellByPosition", colIndex, rowIndex);
-			return value;
+			return this.tableParent.jow.Invoke<JavaObjectWrapper>("getCellByPosition", colIndex, rowIndex);
 		}
 
 		/// <summary>

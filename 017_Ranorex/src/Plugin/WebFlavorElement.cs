@@ -389,8 +389,7 @@ namespace Ranorex.Plugin
             {
               return null;
             }
-            var r = bdr.ToString();
-            return r;
+            return bdr.ToString();
           }
           else
           {

@@ -118,8 +118,7 @@ namespace Ranorex.Addins
 
             List<AbsoluteFilePath> GetFilesRecursively(AbsoluteDirPath path)
             {
-                var files = fileSystem.Directory.GetFiles(path, new Pattern("*"), SearchOption.AllDirectories).ToList();
-                return files;
+                return fileSystem.Directory.GetFiles(path, new Pattern("*"), SearchOption.AllDirectories).ToList();
             }
 
             if (!IsSubDirectoryOfProject(directory))

@@ -453,8 +453,7 @@ namespace Ranorex.Plugin.TridentIpc
             var webBrowser = obj as global::SHDocVw.IWebBrowser2;
             if (webBrowser != null)
             {
-                mshtml.IHTMLDocument2 doc = (mshtml.IHTMLDocument2)webBrowser.Document;
-                return doc;
+                return (mshtml.IHTMLDocument2)webBrowser.Document;
             }
             else
             {
