@@ -39,7 +39,7 @@ namespace ICSharpCode.GitAddIn
 		{
 			// Directory renames are ignored and only single files are tracked.
 			FileService.FileRenamed += (sender, e) => { if (IsGitControlled && !e.IsDirectory) RenameFile(e.SourceFile, e.TargetFile); };
-			FileUtility.FileSaved += ((sender, e) => { if (IsGitControlled && IsInWorkingCopy((string)e.FileName)) SourceControlUtil.UpdateProjectBrowserNode((string)e.FileName); });
+			FileUtility.FileSaved += ((sender, e) => { if (IsGitControlled && IsInWorkingCopy(e.FileName)) SourceControlUtil.UpdateProjectBrowserNode(e.FileName); });
 			AbstractProjectBrowserTreeNode.OnNodeRefreshed += TreeNodeCreated;
 			CustomRun();
 		}
