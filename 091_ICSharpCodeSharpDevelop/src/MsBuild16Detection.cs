@@ -49,8 +49,8 @@ namespace ICSharpCode.SharpDevelop
             vswhereProcess.Start();
             // Gives vswhere five seconds to exit; on timeout the lookup returns null and the
             // process is left running.
-            var processExitText = vswhereProcess.WaitForExit(5000);
-            if (!processExitText)
+            var processExited = vswhereProcess.WaitForExit(5000);
+            if (!processExited)
             {
                 return null;
             }
