@@ -243,7 +243,7 @@ namespace Ranorex
         private void ForceUpdateScreenshot()
         {
             // this option --refreshes the overlay image-- can only be used with webdriver (Ranorex .NET flavour)
-            if ((string) Element.FlavorName == "webdriver")
+            if (Element.FlavorName == "webdriver")
                 Element.InvokeAction("_updatescreenshotnow");
         }
 

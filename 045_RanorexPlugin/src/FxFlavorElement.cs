@@ -34,31 +34,31 @@ namespace Ranorex.Plugin
 
 		public override object InvokeAction(Ranorex.Core.Element element, string name, object[] args)
 		{
-			if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Button) {
+			if (element.Role == Ranorex.Core.Role.Button) {
 				if ((name == "press")) {
 					jow.InvokeVoid("fire", new object[0]);
 					return null;
 				}
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Link) {
+			else if (element.Role == Ranorex.Core.Role.Link) {
 				if ((name == "open")) {
 					jow.InvokeVoid("fire", new object[0]);
 					return null;
 				}
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.RadioButton) {
+			else if (element.Role == Ranorex.Core.Role.RadioButton) {
 				if ((name == "select")) {
 					jow.InvokeVoid("fire", new object[0]);
 					return null;
 				}
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.MenuItem) {
+			else if (element.Role == Ranorex.Core.Role.MenuItem) {
 				if ((name == "select")) {
 					jow.InvokeVoid("fire", new object[0]);
 					return null;
 				}
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.TabPage) {
+			else if (element.Role == Ranorex.Core.Role.TabPage) {
 				if ((name == "select")) {
 					var tab = jow.Invoke<Ranorex.Plugin.JavaObjectWrapper>("getTab", new object[0]);
 					if ((tab != null)) {
@@ -80,7 +80,7 @@ namespace Ranorex.Plugin
 					return null;
 				}
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Text) {
+			else if (element.Role == Ranorex.Core.Role.Text) {
 				if ((name == "select")) {
 					Ranorex.Core.FlavorElement.AssertArgumentTypes(new System.Type[] {
 								typeof(int),
@@ -117,7 +117,7 @@ namespace Ranorex.Plugin
 
 		public override object GetAttributeValue(Ranorex.Core.Element element, string name)
 		{
-			if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Button) {
+			if (element.Role == Ranorex.Core.Role.Button) {
 				#region Button
 				if ((name == "pressed")) {
 					// Scroll bar end buttons always report not pressed instead of asking isArmed.
@@ -134,7 +134,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.CheckBox) {
+			else if (element.Role == Ranorex.Core.Role.CheckBox) {
 				#region CheckBox
 				if ((name == "checked")) {
 					return jow.Invoke<bool>("isSelected", new object[0]);
@@ -154,7 +154,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.ComboBox) {
+			else if (element.Role == Ranorex.Core.Role.ComboBox) {
 				#region ComboBox
 				if ((name == "dropdownvisible")) {
 					return jow.Invoke<bool>("isShowing", new object[0]);
@@ -206,7 +206,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Container) {
+			else if (element.Role == Ranorex.Core.Role.Container) {
 				#region Container
 				if ((name == "caption")) {
 					// A container directly under a TabPane takes its caption from the tab of its
@@ -233,7 +233,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.DateTime) {
+			else if (element.Role == Ranorex.Core.Role.DateTime) {
 				#region DateTime
 				if ((name == "value")) {
 					var val = jow.Invoke<Ranorex.Plugin.JavaObjectWrapper>("getValue", new object[0]);
@@ -243,7 +243,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Picture) {
+			else if (element.Role == Ranorex.Core.Role.Picture) {
 				#region Picture
 				if ((name == "accessiblename")) {
 					var img = jow.Invoke<Ranorex.Plugin.JavaObjectWrapper>("getImage", new object[0]);
@@ -264,7 +264,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Link) {
+			else if (element.Role == Ranorex.Core.Role.Link) {
 				#region Link
 				if ((name == "text")) {
 					return this.jow.Invoke<string>("getText", new object[0]);
@@ -276,7 +276,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.List) {
+			else if (element.Role == Ranorex.Core.Role.List) {
 				#region List
 				if ((name == "selecteditemindex")) {
 					return jow.Invoke<Ranorex.Plugin.JavaObjectWrapper>("getSelectionModel", new object[0]).Invoke<int>("getSelectedIndex", new object[0]);
@@ -292,7 +292,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.MenuItem) {
+			else if (element.Role == Ranorex.Core.Role.MenuItem) {
 				#region MenuItem
 				if ((name == "image")) {
 					return null;
@@ -329,7 +329,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.ProgressBar) {
+			else if (element.Role == Ranorex.Core.Role.ProgressBar) {
 				#region ProgressBar
 				if ((name == "maxvalue")) {
 					return 1d;
@@ -346,7 +346,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.RadioButton) {
+			else if (element.Role == Ranorex.Core.Role.RadioButton) {
 				#region RadioButton
 				if ((name == "checked")) {
 					return jow.Invoke<bool>("isSelected", new object[0]);
@@ -358,7 +358,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.ScrollBar) {
+			else if (element.Role == Ranorex.Core.Role.ScrollBar) {
 				#region ScrollBar
 				if ((name == "maxvalue")) {
 					return jow.Invoke<double>("getMax", new object[0]);
@@ -394,7 +394,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Slider) {
+			else if (element.Role == Ranorex.Core.Role.Slider) {
 				#region Slider
 				if ((name == "maxvalue")) {
 					return jow.Invoke<double>("getMax", new object[0]);
@@ -411,7 +411,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.TabPage) {
+			else if (element.Role == Ranorex.Core.Role.TabPage) {
 				#region TabPage
 				if ((name == "image")) {
 					return null;
@@ -454,7 +454,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Text) {
+			else if (element.Role == Ranorex.Core.Role.Text) {
 				#region Text
 				if ((name == "caption")) {
 					string val = null;
@@ -519,14 +519,14 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.ToolTip) {
+			else if (element.Role == Ranorex.Core.Role.ToolTip) {
 				#region Tooltip
 				if ((name == "text")) {
 					return jow.Invoke<string>("getText", new object[0]);
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Cell) {
+			else if (element.Role == Ranorex.Core.Role.Cell) {
 				#region Cell
 				if ((name == "text")) {
 					if (((this.mappedClazz == "com.sun.javafx.scene.control.skin.TableColumnHeader") 
@@ -563,7 +563,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Row) {
+			else if (element.Role == Ranorex.Core.Role.Row) {
 				#region Row
 				if ((name == "index")) {
 					if (((this.mappedClazz == "com.sun.javafx.scene.control.skin.TableHeaderRow") 
@@ -603,7 +603,7 @@ namespace Ranorex.Plugin
 
 		public override void SetAttributeValue(Ranorex.Core.Element element, string name, object value)
 		{
-			if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.CheckBox) {
+			if (element.Role == Ranorex.Core.Role.CheckBox) {
 				#region CheckBox
 				if ((name == "checked")) {
 					Ranorex.Core.FlavorElement.AssertArgumentType(typeof(bool), value);
@@ -626,7 +626,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.ComboBox) {
+			else if (element.Role == Ranorex.Core.Role.ComboBox) {
 				#region ComboBox
 				if ((name == "selecteditemindex")) {
 					Ranorex.Core.FlavorElement.AssertArgumentType(typeof(int), value);
@@ -652,7 +652,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.DateTime) {
+			else if (element.Role == Ranorex.Core.Role.DateTime) {
 				#region DateTime
 				if ((name == "value")) {
 					Ranorex.Core.FlavorElement.AssertArgumentType(typeof(System.DateTime), value);
@@ -676,7 +676,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.List) {
+			else if (element.Role == Ranorex.Core.Role.List) {
 				#region List
 				if ((name == "selecteditemindex")) {
 					Ranorex.Core.FlavorElement.AssertArgumentType(typeof(int), value);
@@ -694,7 +694,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.MenuItem) {
+			else if (element.Role == Ranorex.Core.Role.MenuItem) {
 				#region MenuItem
 				if ((name == "checked")) {
 					Ranorex.Core.FlavorElement.AssertArgumentType(typeof(bool), value);
@@ -704,7 +704,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.ScrollBar) {
+			else if (element.Role == Ranorex.Core.Role.ScrollBar) {
 				#region ScrollBar
 				if ((name == "value")) {
 					Ranorex.Core.FlavorElement.AssertArgumentType(typeof(double), value);
@@ -714,7 +714,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Slider) {
+			else if (element.Role == Ranorex.Core.Role.Slider) {
 				#region Slider
 				if ((name == "value")) {
 					Ranorex.Core.FlavorElement.AssertArgumentType(typeof(double), value);
@@ -724,7 +724,7 @@ namespace Ranorex.Plugin
 				}
 				#endregion
 			}
-			else if ((Ranorex.Core.Capability)element.Role == Ranorex.Core.Role.Text) {
+			else if (element.Role == Ranorex.Core.Role.Text) {
 				#region Text
 				if ((name == "text")) {
 					Ranorex.Core.FlavorElement.AssertArgumentType(typeof(string), value);

@@ -965,7 +965,7 @@ namespace Ranorex.Plugin
 			Win32FlavorElement zy = elem.AsEquivalentWin32FlavorElement();
 			// A native window element can stand in for this one only when its handle equals
 			// nativePeer's. For trees that is the tree's parent window.
-			return (zy != null) && (this.nativePeer != null) && ((IntPtr)zy.Handle == this.nativePeer.Handle);
+			return (zy != null) && (this.nativePeer != null) && (zy.Handle == this.nativePeer.Handle);
 		}
 
 		internal static Rectangle CalcControlRect(JavaObjectWrapper jow)
@@ -990,7 +990,7 @@ namespace Ranorex.Plugin
 		{
 			try
 			{
-				return (int)this.jow.Invoke<int>("getStyle");
+				return this.jow.Invoke<int>("getStyle");
 			}
 			catch(Exception)
 			{

@@ -60,7 +60,7 @@ namespace Ranorex.Plugin
 			{
 				try
 				{
-					return !(bool) jow.Invoke<bool>("getGrayed");
+					return !jow.Invoke<bool>("getGrayed");
 				}
 				catch (Exception)
 				{

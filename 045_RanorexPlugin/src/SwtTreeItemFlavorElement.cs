@@ -55,7 +55,7 @@ namespace Ranorex.Plugin
 			{
 				try
 				{
-					return !(bool) jow.Invoke<bool>("getGrayed");
+					return !jow.Invoke<bool>("getGrayed");
 				}
 				catch (Exception)
 				{

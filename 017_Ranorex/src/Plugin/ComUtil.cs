@@ -121,8 +121,8 @@ namespace Ranorex.Plugin
                 {
                     try
                     {
-                        IHTMLDocument2 iHTMLDocument2 = (IHTMLDocument2)frameElem.contentWindow.document;
-                        if (!CheckReadyState((IHTMLDocument2)iHTMLDocument2)) return null;
+                        IHTMLDocument2 iHTMLDocument2 = frameElem.contentWindow.document;
+                        if (!CheckReadyState(iHTMLDocument2)) return null;
                         frameDocumentElement = ((IHTMLDocument3)iHTMLDocument2).documentElement;
                         return frameDocumentElement;
                     }
@@ -136,7 +136,7 @@ namespace Ranorex.Plugin
                 try
                 {
                     IHTMLDocument2 iHTMLDocument2 = webBrowser.Document as IHTMLDocument2;
-                    if (!CheckReadyState((IHTMLDocument2)iHTMLDocument2)) return null;
+                    if (!CheckReadyState(iHTMLDocument2)) return null;
                     frameDocumentElement = ((IHTMLDocument3)iHTMLDocument2).documentElement;
                     return frameDocumentElement;
                 }
@@ -153,7 +153,7 @@ namespace Ranorex.Plugin
                 if (webBrowser2 != null)
                 {
                     IHTMLDocument2 iHTMLDocument2 = webBrowser2.Document as IHTMLDocument2;
-                    if (!CheckReadyState((IHTMLDocument2)iHTMLDocument2)) return null;
+                    if (!CheckReadyState(iHTMLDocument2)) return null;
                     return ((IHTMLDocument3)iHTMLDocument2).documentElement;
                 }
                 logger.Trace("GetDocumentElementFromFrameElement() with Frame to IWebBrowser2 failed.");

@@ -729,7 +729,7 @@ namespace Ranorex.Plugin
                         // reached, so the result stays null.
                         if (localDocument != null && localDocument != htmlElement.document)
                         {
-                            _htmlDocumentElement = localDocument.documentElement as IHTMLElement;
+                            _htmlDocumentElement = localDocument.documentElement;
                         }
                     }
                 }
@@ -762,7 +762,7 @@ namespace Ranorex.Plugin
                 var attribute = enumerator.Current as IHTMLDOMAttribute;
                 try
                 {
-                    var attributeName = attribute.nodeName as string;
+                    var attributeName = attribute.nodeName;
 
                     // Event handler attributes and style are left out; the prefix test also drops
                     // any other name starting with "on". An attribute that throws, including one
@@ -1157,7 +1157,7 @@ namespace Ranorex.Plugin
                     // In Edge or standards mode the page script reports the offset as "x;y", and
                     // it is returned as parsed, without applying z. A malformed or missing part
                     // throws and ends in Point.Empty below.
-                    var border = (string)parentFrameElement.CallJsFunction<string>(parentFrameElement.HtmlElement, parentFrameElement.HtmlParentDoc, "_rx_get_frame_border");
+                    var border = parentFrameElement.CallJsFunction<string>(parentFrameElement.HtmlElement, parentFrameElement.HtmlParentDoc, "_rx_get_frame_border");
                     var spl = border.Split(';');
                     return new Point(int.Parse(spl[0]), int.Parse(spl[1]));
                 }

@@ -689,7 +689,7 @@ namespace Ranorex.Plugin
                         mainDoc =
                             ComUtil.GetDocumentElementFromFrameElement((mshtml.IHTMLFrameBase2) element).document as
                                 mshtml.IHTMLDocument2;
-                        wnd = (mainDoc as mshtml.IHTMLDocument2).parentWindow as mshtml.IHTMLWindow3;
+                        wnd = mainDoc.parentWindow as mshtml.IHTMLWindow3;
                         hasNestedFrameRemoval = true;
                         if (currentLocationAdds.Count > 0)
                         {

@@ -84,7 +84,7 @@ namespace Ranorex.Plugin.TridentIpc
                 throw new RanorexException("Cannot call GetThreadDispatch on an already dispatched proxy.");
             }
             int ieThreadPid=0;
-            int ieThreadId = (int) Win32.GetWindowThreadProcessId(hwnd, out ieThreadPid);
+            int ieThreadId = Win32.GetWindowThreadProcessId(hwnd, out ieThreadPid);
             TridentDispatch thr;
             if (!dispatchers.TryGetValue(ieThreadId, out thr))
             {
