@@ -65,11 +65,11 @@ internal class RecAndRepoRenameMonitor : AbstractCommand
 				ElementRepository elementRepository = ElementRepository.CreateFromFile(fileName);
 				elementRepository.GeneratedCodeClassName = newClassName;
 				ICSharpCode.SharpDevelop.FileService.SafeFileSave(fileName, elementRepository.ToXmlDoc(), false);
-				CodeGenMonitor.EnqueueRepository(((ProjectItem)fileProjectItem).Project, elementRepository, fileName, false, true);
+				CodeGenMonitor.EnqueueRepository(fileProjectItem.Project, elementRepository, fileName, false, true);
 			}
 			else if (allowBehindFiles || string.IsNullOrEmpty(fileProjectItem.DependentUpon))
 			{
-				if (((ProjectItem)fileProjectItem).ItemType == ItemType.Compile)
+				if (fileProjectItem.ItemType == ItemType.Compile)
 				{
 					using AsynchronousWaitDialog asynchronousWaitDialog = AsynchronousWaitDialog.ShowWaitDialog("Updating Class Name", true);
 					asynchronousWaitDialog.TaskName = "Updating Class References";
@@ -91,10 +91,10 @@ internal class RecAndRepoRenameMonitor : AbstractCommand
 	{
 		if (fpi is FileProjectItem { IsRecording: true })
 		{
-			RecordTable recordTable = RecorderUtil.GetOrOpenRecordTable(((ProjectItem)fpi).FileName);
+			RecordTable recordTable = RecorderUtil.GetOrOpenRecordTable(fpi.FileName);
 			if (recordTable == null)
 			{
-				LoggingService.Error((object)("Can not find record table for file '" + ((ProjectItem)fpi).FileName + "'."));
+				LoggingService.Error((object)("Can not find record table for file '" + fpi.FileName + "'."));
 			}
 			else if (recordTable.GeneratedCodeClassName == oldClassName)
 			{
@@ -113,14 +113,14 @@ internal class RecAndRepoRenameMonitor : AbstractCommand
 			if (fpi.IsRecording || fpi.IsRepository)
 			{
 				List<ProjectItem> sourceProjectItems = new List<ProjectItem>();
-				ProjectService.GetAllRelatedCodeFiles(((ProjectItem)fpi).FileName, sourceProjectItems);
+				ProjectService.GetAllRelatedCodeFiles(fpi.FileName, sourceProjectItems);
 				list.AddRange(from f in sourceProjectItems
 					where f.ItemType == ItemType.Compile
 					select f.FileName);
 			}
-			else if (((ProjectItem)fpi).ItemType == ItemType.Compile)
+			else if (fpi.ItemType == ItemType.Compile)
 			{
-				list.Add(((ProjectItem)fpi).FileName);
+				list.Add(fpi.FileName);
 			}
 			foreach (string item in list)
 			{
@@ -170,9 +170,9 @@ internal class RecAndRepoRenameMonitor : AbstractCommand
 		{
 			return;
 		}
-		if (!AssertViewClosed(((ProjectItem)renamedItem).FileName))
+		if (!AssertViewClosed(renamedItem.FileName))
 		{
-			LoggingService.ErrorFormatted("Failed to update class name the view for the file is open. Filename [{0}]", new object[1] { ((ProjectItem)renamedItem).FileName });
+			LoggingService.ErrorFormatted("Failed to update class name the view for the file is open. Filename [{0}]", new object[1] { renamedItem.FileName });
 			return;
 		}
 		if (renamedItem.IsRecording)
@@ -198,36 +198,36 @@ internal class RecAndRepoRenameMonitor : AbstractCommand
 						codeGenComplete = delegate
 						{
 							recRepoCodeGenerator.CodeGenComplete -= codeGenComplete;
-							SetNewClassName(((ProjectItem)codeGenItem).FileName, e);
+							SetNewClassName(codeGenItem.FileName, e);
 						};
 						recRepoCodeGenerator.CodeGenComplete += codeGenComplete;
 						recRepoCodeGenerator.Enqueue(codeGenItem, false, true, default(bool?));
 					}
 					else
 					{
-						SetNewClassName(((ProjectItem)codeGenItem).FileName, e);
+						SetNewClassName(codeGenItem.FileName, e);
 					}
 					return;
 				}
 			}
 			if (repository)
 			{
-				recRepoCodeGenerator.Enqueue(FpiUtil.FindAllFileProjectItems(((ProjectItem)renamedItem).FileName).ToArray<FileProjectItem>(), false, false, default(bool?));
+				recRepoCodeGenerator.Enqueue(FpiUtil.FindAllFileProjectItems(renamedItem.FileName).ToArray<FileProjectItem>(), false, false, default(bool?));
 			}
 			else
 			{
 				recRepoCodeGenerator.Enqueue(recordingItem, false, false, default(bool?));
 			}
 		}
-		else if (string.IsNullOrEmpty(((ProjectItem)renamedItem).DependentUponID) && ((ProjectItem)renamedItem).ItemType == ItemType.Compile)
+		else if (string.IsNullOrEmpty(renamedItem.DependentUponID) && renamedItem.ItemType == ItemType.Compile)
 		{
-			ParseInformation parseInformation = ParserService.GetParseInformation(((ProjectItem)renamedItem).FileName);
+			ParseInformation parseInformation = ParserService.GetParseInformation(renamedItem.FileName);
 			if (parseInformation is { })
 			{
 				ICompilationUnit compilationUnit = parseInformation.CompilationUnit;
 				if (compilationUnit is { } && compilationUnit.Classes.Count > 0 && IsClassCodeRenameNeeded(e.SourceFile, renamedItem))
 				{
-					SetNewClassName(((ProjectItem)renamedItem).FileName, e);
+					SetNewClassName(renamedItem.FileName, e);
 				}
 			}
 		}
@@ -273,28 +273,28 @@ internal class RecAndRepoRenameMonitor : AbstractCommand
 		string repoId = RepositoryUtil.GetRepoId(ProjectService.FindFile(e.TargetFile));
 		foreach (FileProjectItem linkedItem in FpiUtil.FindAllLinkedRepositoryItems(repoId))
 		{
-			if (((ProjectItem)linkedItem).Project is null)
+			if (linkedItem.Project is null)
 			{
 				continue;
 			}
 			List<ProjectItem> sourceProjectItems = new List<ProjectItem>();
-			ProjectService.GetRelatedCodeFiles(((ProjectItem)linkedItem).Project, ((ProjectItem)linkedItem).FileName, sourceProjectItems);
-			if (((ProjectItem)linkedItem).FileName != e.TargetFile)
+			ProjectService.GetRelatedCodeFiles(linkedItem.Project, linkedItem.FileName, sourceProjectItems);
+			if (linkedItem.FileName != e.TargetFile)
 			{
-				((ProjectItem)linkedItem).FileName = e.TargetFile;
+				linkedItem.FileName = e.TargetFile;
 				LoggingService.Warn((object)"UpdateLinkedRepositoryItems: updated file project item directly.");
 			}
 			foreach (ProjectItem item in sourceProjectItems)
 			{
 				if (item is FileProjectItem codeItem)
 				{
-					string repositoryCodeFileName = RepositoryUtil.GetRepositoryCodeFileName(e.TargetFile, ((ProjectItem)linkedItem).Project);
-					string newCodeFileName = Path.Combine(Path.GetDirectoryName(((ProjectItem)codeItem).FileName), Path.GetFileNameWithoutExtension(repositoryCodeFileName) + Path.GetExtension(((ProjectItem)codeItem).FileName));
+					string repositoryCodeFileName = RepositoryUtil.GetRepositoryCodeFileName(e.TargetFile, linkedItem.Project);
+					string newCodeFileName = Path.Combine(Path.GetDirectoryName(codeItem.FileName), Path.GetFileNameWithoutExtension(repositoryCodeFileName) + Path.GetExtension(codeItem.FileName));
 					codeItem.DependentUpon = Path.GetFileName(e.TargetFile);
-					if (!codeItem.IsLink && File.Exists(((ProjectItem)codeItem).FileName))
+					if (!codeItem.IsLink && File.Exists(codeItem.FileName))
 					{
-						CodeGenUtil.GetFullPathForCodeFile(((ProjectItem)linkedItem).Project, repositoryCodeFileName, e.TargetFile);
-						ICSharpCode.SharpDevelop.FileService.RenameFile(((ProjectItem)codeItem).FileName, newCodeFileName, false);
+						CodeGenUtil.GetFullPathForCodeFile(linkedItem.Project, repositoryCodeFileName, e.TargetFile);
+						ICSharpCode.SharpDevelop.FileService.RenameFile(codeItem.FileName, newCodeFileName, false);
 					}
 				}
 			}

@@ -167,7 +167,7 @@ namespace Ranorex.Sharpdevelop
 		/// </summary>
 		public bool RemoveSource(FileProjectItem fpi)
 		{
-			return null == fpi || RemoveSource(((ProjectItem)fpi).IdGuid);
+			return null == fpi || RemoveSource(fpi.IdGuid);
 		}
 
 		/// <summary>

@@ -43,7 +43,7 @@ namespace Ranorex.Sharpdevelop
 
                         if (!monitor.CancellationToken.IsCancellationRequested)
                         {                          
-                            FpiUtil.FindAllPrimaryCodeFiles().ConvertAll(fpi => ((ProjectItem) fpi).FileName);
+                            FpiUtil.FindAllPrimaryCodeFiles().ConvertAll(fpi => fpi.FileName);
 
                             monitor.TaskName = "Collecting reference information.";
 
