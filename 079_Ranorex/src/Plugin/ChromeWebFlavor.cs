@@ -1,143 +1,262 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Ranorex;
 using Ranorex.Core;
-using System.Linq;
-using Ranorex.Core.Injection;
-using System.IO;
-using Ranorex.Plugin.ChromeIpc;
 using Ranorex.Core.WinApi;
-using System.Security.Cryptography.X509Certificates;
+using Ranorex.Libs.Extensions;
+using Ranorex.Plugin.ChromeIpc;
 
-namespace Ranorex.Plugin {
-	/// <summary>
-	/// Facility to find chrome plugin instances.
-	/// </summary>
-	public class ChromeWebDocumentRule : Ranorex.Core.LineageGlueRule {
-		private const string WebKitPopupMenuProxyWindowClassName = "WebKit2WebPopupMenuProxyWindowClass";
+namespace Ranorex.Plugin
+{
+    /// <summary>
+    /// The Chrome-specific web flavor.
+    /// </summary>
+    public class ChromeWebFlavor
+		: Flavor
+    {
+		#region Static members
+		
+	    private static readonly NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
 
-		/// <summary>
-		/// Creates a new instance of the <see cref="ChromeWebDocumentRule"/> class.
-		/// </summary>
-		public ChromeWebDocumentRule()
-			: base(
-				"chrome_web_documents",
-				"Creates the default top level web document for the chrome DOM.",
-				"win32",
-				"chromeweb",
-				Action.Replace
-			) {
-		}
+	    private static readonly ChromeWebFlavor instance = new ChromeWebFlavor();
+		
+		#region Flavor properties
 
 		/// <summary>
-		/// Executes a lineage glue rule.
+		/// Returns the singleton instance of <see cref="ChromeWebFlavor"/>.
 		/// </summary>
-		/// <param name="state">Structure that holds incoming and outgoing information for the glue rule execution.</param>
-		public override void Execute(GlueRuleExecutionState state) {
-			Win32FlavorElement wfe = state.SourceFlavorElement.AsEquivalentWin32FlavorElement();
-			if(wfe == null)
-				return;
+		public static ChromeWebFlavor Instance { get { return instance; } }
+ 
+		#endregion
 
-			var className = wfe.ClassName;
-			if (IsChromePopupCandidate(wfe)) {
-				state.AddElement(new ChromeDropDownFlavorElement(wfe));
-			} else if (IsChromeWidgetClass(className)) {
-				var isToplevel = IsTopLevelWindow(wfe);
-				var isPopup = IsPopupWindow(wfe);
+		#endregion
 
-				Win32.GetWindowThreadProcessId(wfe.Handle, out int processId);
-				if (IsChromePluginActive(processId)) {
-					// we must make sure that this element is not matched twice (as popup element and as document root element)
-					// and therefore we have to check if it's not a popup windows, not the Chrome_WidgetWin_1 class and has the
-					// parent window as source element.
-					if (!isPopup && className != "Chrome_WidgetWin_1" && !isToplevel) {
-						state.AddElement(null);
-						return;
-					}
-				}
+        /// <inheritdoc />
+        public override string UidAttributeName { get { return "id"; } }
 
-				// if there's no plugin but there's the chrome class, check if the ipc plugin is needed and display an appropriate warning
-				else if (Ranorex.Libs.RanorexEnvironment.IsRanorexApplication && wfe.ProcessName == "chrome") {
-					var limit = TechnologyLimitation.Build(
-						"ChromeAddon",
-						"Chrome",
-						string.Format(CoreResourcesLimitationWarnings.BrowserLimitation, "Chrome"))
-						.WizardInfo("chrome")
-						.Help(Core.Utils.Help.HelpKeywords.LimitationChrome)
-						.ProcessInfo(wfe.ProcessName, wfe.ProcessId)
-						.Create();
-					state.SourceElement.Limitations.Add(limit);
-				}
-			}
-		}
+        #region Constructor
+        
+        private ChromeWebFlavor()
+            : base("ChromeWeb", "The Google Chrome DOM flavor.")
+        {
+            Win32Flavor.Instance.GetChildLineageFromPointExtension += Win32_GetChildLineageFromPointExtension;
+            Win32Flavor.Instance.TopLevelRule.CreateMultiple -= TopLevelRule_CreateMultiple;
+            Win32Flavor.Instance.TopLevelRule.CreateMultiple += TopLevelRule_CreateMultiple;
+        }
 
-		internal static bool IsChromePluginActive(int browserProcessId) {
-			try {
-				var result = ChromeDom.GetChromeClientInterface(browserProcessId);
-				var windows = result.GetAllWindows();
-				return true;
-			} catch {
-				return false;
-			}
-		}
+        #endregion
 
-		private static bool IsChromePopupCandidate(Win32FlavorElement wfe) {
-			if(!IsTopLevelWindow(wfe))
-				return false;
+        #region Public constants
 
-			var className = wfe.ClassName;
-			var isWebKitPopupMenu = className == WebKitPopupMenuProxyWindowClassName;
-			var isChromioPopup = IsChromeWidgetClass(className) && IsPopupWindow(wfe);
+        /// <summary>
+        /// The <see cref="Flavor.ClassName"/> of a legacy Chrome target
+        /// that can be found from a given point.
+        /// Legacy refers to a deprecated Chrome window that contains the actual content
+        /// and was replaced with Chrome_WidgetWin_1 (see ChromeTargetClassName) in later
+        /// versions of Chrome.
+        /// Does not contain any web content itself and must be refined to a target with
+        /// one of the supported web flavors.
+        /// </summary>
+        public const string ChromeLegacyTargetClassName = "Chrome_RenderWidgetHostHWND";
 
-			return isWebKitPopupMenu || isChromioPopup;
-		}
+        /// <summary>
+        /// The <see cref="Flavor.ClassName"/> of a Chrome target.
+        /// Does not contain any web content itself and must be refined to a target with
+        /// one of the supported web flavors.
+        /// </summary>
+        public const string ChromeTargetClassName = "Chrome_WidgetWin_1";
 
-		private static bool IsChromeWidgetClass(string className) {
-			return className == "Chrome_WidgetWin_1" ||
-					(!string.IsNullOrEmpty(className) && className.StartsWith("Chrome_WidgetWin_", StringComparison.Ordinal));
-		}
+        /// <summary>
+        /// The <see cref="Flavor.ClassName"/> of a browser target that can be found from a given point.
+        /// Same as ChromeTargetClassName in versions 101 and higher.
+        /// </summary>
+        public const string ChromeTargetFromPointClassName = "Chrome_WidgetWin_1";
 
-		private static bool IsPopupWindow(Win32FlavorElement wfe) {
-			if((Win32.GetWindowStyle(wfe.Handle) & Win32.WS_POPUP) == 0)
-				return false;
+        /// <summary>
+        /// The process name of Google Chrome.
+        /// </summary>
+        public const string ChromeProcessName = "chrome";
 
-			return (Win32.GetWindowExtendedStyle(wfe.Handle) & Win32.WS_EX_NOACTIVATE) != 0;
-		}
+        /// <summary>
+        /// The process name of Microsoft Edge.
+        /// </summary>
+        public const string EdgeProcessName = "msedge";
 
-		private static bool IsTopLevelWindow(Win32FlavorElement wfe) {
-			return Win32.GetAncestor(wfe.Handle, Win32.GetAncestorFlag.GetParent) == Ranorex.Core.WinApi.Win32.GetDesktopWindow();
-		}
-	}
+        /// <summary>
+        /// The process name of Chromium.
+        /// </summary>
+        public const string ChromiumProcessName = "chromium";
 
-	/// <summary>
-	/// Addd msaa child elements to a chrome dropdown.
-	/// </summary>
-	public class ChromeWebDropDownMsaaRule : Ranorex.Core.LineageGlueRule {
-		/// <summary>
-		/// Creates a new instance of the <see cref="ChromeWebDropDownMsaaRule"/> class.
-		/// </summary>
-		public ChromeWebDropDownMsaaRule()
-			: base(
-				"chrome_web_dropdown_msaa_children",
-				"Creates MSAA child elements for Chrome dropdown popups.",
-				"chromeweb",
-				MsaaFlavor.Instance.Name,
-				Action.Create,
-				new[] { "chrome_web_child_elements" }, new string[0]) {
-		}
+        #endregion
 
-		/// <summary>
-		/// Executes a lineage glue rule.
-		/// </summary>
-		/// <param name="state">Structure that holds incoming and outgoing information for the glue rule execution.</param>
-		public override void Execute(GlueRuleExecutionState state) {
-			if(!(state.SourceFlavorElement is ChromeDropDownFlavorElement))
-				return;
+        private const string CreateDomErrorMessage = "Failed to create Chrome DOMs: ";
+        private const string DomErrorMessageDataString = "LoggingChromeWeb_Failed to create Chrome DOMs: ";
 
-			Win32FlavorElement wfe = state.SourceFlavorElement.AsEquivalentWin32FlavorElement();
-			if(wfe == null)
-				return;
+		#region Internal methods
+		
+        internal static string GetJavascriptCallWrapper(string code)
+        {
+            return "(function() {\r\n"
+                + code + "\r\n"
+                + "})()+''";
+        }
 
-			new MsaaWindowRule().Execute(state);
-		}
-	}
+        internal static LinkedList<FlavorElement> GetElementFromUid(string uidValue, ChromeWebDocumentFlavorElement parentDoc, ChromeWebFlavorElement parentFrame, out UidFindResult result)
+        {
+            return PluginOperations.GetElementFromUid(uidValue, parentDoc.Proxy, parentDoc, parentFrame, (pd, pe, pfe, eleId) => new ChromeWebFlavorElement(pd, pe, pfe, eleId, null), out result);
+        }
+
+        #endregion
+
+		#region Private methods
+
+		internal static IntPtr GetChildWindowByClassName(IntPtr parent, string className) { return GetChildWindowByClassName(parent, className, null); }
+        internal static IntPtr GetChildWindowByClassName(IntPtr parent, string className, Predicate<IntPtr> pred)
+        {
+            var pluginTargetHwnd = IntPtr.Zero;
+            Win32.EnumChildWindows(parent, delegate (IntPtr hwnd, object state)
+            {
+                if (Win32.GetClassName(hwnd) == className && (pred == null || pred(hwnd)))
+                {
+                    pluginTargetHwnd = hwnd;
+                    return false;
+                }
+
+                return true;
+            }, false);
+
+            return pluginTargetHwnd;
+        }
+
+        private static bool IsChromeWin32Window(IntPtr hwnd)
+        {
+            return Win32Window.MatchesEndingRootWindowText(hwnd, ChromeProcessName, EdgeProcessName, ChromiumProcessName) &&
+                Win32Window.MatchesAnyClassName(hwnd, ChromeTargetClassName);
+        }
+
+        #region Form generation
+
+        private static void CreateChromeDoms(IntPtr hwnd, IList<FlavorElement> flavorElements)
+        {
+            if (!IsChromeWin32Window(hwnd))
+            {
+                return;
+            }
+
+            Win32.GetWindowThreadProcessId(hwnd, out var pid);
+
+            try
+            {
+                var proxy = ChromeDom.GetChromeClientInterface(pid);
+
+                var matchedWindow = MatchStrategies.MatchWithStandardStrategies(proxy, hwnd).SingleOrDefault();
+                if (matchedWindow == null)
+                    return;
+                HwndToWindowId.Store(hwnd, matchedWindow.WindowId);
+                foreach (var flavorElement in TabsToFlavorElements(matchedWindow, hwnd, proxy))
+                {
+                    logger.Debug("Add dom for: " + hwnd.ToString());
+                    flavorElements.Add(flavorElement);
+                }
+            }
+            catch (Exception ex)
+            {
+                ChromeDom.InvalidateChromeClientInterface(pid);
+                logger.DebugOnce((NLog.LogMessageGenerator)(() => CreateDomErrorMessage + ex), DomErrorMessageDataString + "_" + pid + "_" + hwnd);
+                // Ignore occasional communication errors. Presumably, this happens when there
+                // are multiple, consecutive CreateDom calls on the same Chrome window. The
+                // second call presumably tries to access a pipe that has already been closed
+                // by the first call.
+            }
+        }
+
+        private static IList<ChromeWebDocumentFlavorElement> TabsToFlavorElements(BrowserWindow matchedWindow, IntPtr hwnd, IDom proxy)
+        {
+            var tabHwnd = Win32.GetAncestor(hwnd, Win32.GetAncestorFlag.GA_PARENT);
+            if (tabHwnd == Win32.GetDesktopWindow())
+            {
+                tabHwnd = hwnd;
+            }
+            return matchedWindow.Tabs.Select(t => new ChromeWebDocumentFlavorElement(proxy, tabHwnd, hwnd, t.WindowId, t.Index, t.Id, HwndToForm.GetFormForHwnd(hwnd))).ToList();
+        }
+        #endregion
+
+        #endregion
+
+        #region Event handling
+
+        void Win32_GetChildLineageFromPointExtension(object sender, Win32Flavor.GetChildLineageFromPointExtensionEventArgs e)
+        {
+            if (!Enabled)
+                return;
+
+            var lastElementClassName = e.FlavorElement.ClassName;
+
+            if (Enabled)
+            {
+                Win32.GetWindowThreadProcessId(e.FlavorElement.Handle, out var pid);
+                var active = ChromeWebDocumentRule.IsChromePluginActive(pid);
+
+                if (lastElementClassName == ChromeLegacyTargetClassName && active)
+                {
+                    // Eliminate Chrome-internal legacy render windows.
+                    // Allow popup windows (e.g. web-notifications)
+                    var popup = IsPopup(e.FlavorElement.Handle);
+                    var root = GetRoot(e.FlavorElement.Handle);
+                    if (!popup && !IsPopup(root))
+                    {
+                        e.AbortRefineMode = FindRefineMode.SearchAll;
+                        e.Abort = true;
+                    }
+                }
+
+                if (lastElementClassName == ChromeTargetFromPointClassName && active)
+                {
+                    PluginOperations.CreateDoms(
+                        CreateChromeDoms,
+                        (hwnd) =>Win32.GetClassName(hwnd) == ChromeTargetFromPointClassName,
+                        e);
+                }
+            }
+
+            IntPtr GetRoot(IntPtr i)
+            {
+                return Win32.GetAncestor(i, Win32.GetAncestorFlag.GA_ROOT);
+            }
+
+            bool IsPopup(IntPtr k)
+            {
+                const int WS_POPUP = unchecked((int)0x80000000);
+                return ((int)Win32.GetWindowStyle(k) & WS_POPUP) != 0;
+            }
+        }
+
+        // Support multiple chrome windows.
+        [ThreadStatic] static bool inCreateMultiple = false;
+        private bool TopLevelRule_CreateMultiple(IntPtr hwnd, IList<FlavorElement> flavorElements)
+        {
+            if (!Enabled)
+                return false;
+
+            lock (instance)
+            {
+                if (inCreateMultiple)
+                    return false;
+
+                inCreateMultiple = true;
+                try
+                {
+                    CreateChromeDoms(hwnd, flavorElements);
+                }
+                finally
+                {
+                    inCreateMultiple = false;
+                }
+                return true;
+            }
+        }
+
+        #endregion
+    }
 }
