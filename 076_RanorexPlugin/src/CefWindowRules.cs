@@ -501,8 +501,7 @@ namespace Ranorex.Plugin
             var url = debug_url
                      ?.ToString()
                      ?.Split('/');
-            var id = url?.Last()?.TrimEnd(']');
-            return id;
+            return url?.Last()?.TrimEnd(']');
         }
     }
 

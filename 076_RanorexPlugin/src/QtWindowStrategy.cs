@@ -36,8 +36,7 @@ namespace Ranorex.Plugin
             // The URL is taken from the parent element; without a url attribute this returns null.
             if (state.SourceElement.Parent.DynamicCapability.Attributes.ContainsKey("url"))
             {
-                var url = state.SourceElement.Parent.GetAttributeValueText("url");
-                return url;
+                return state.SourceElement.Parent.GetAttributeValueText("url");
             }
 
             return null;

@@ -38,8 +38,7 @@ namespace Ranorex.Integrations.ADO.ViewModels
 
         internal static ConfigureLocalTestDirectoryViewModel GetViewModel(string filePath)
         {
-            var viewModel = new ConfigureLocalTestDirectoryViewModel(filePath);
-            return viewModel;
+            return new ConfigureLocalTestDirectoryViewModel(filePath);
         }
     }
 }

@@ -45,8 +45,7 @@ namespace Ranorex.Integrations.ADO.ViewModels
 
         internal static SwitchAccountViewModel GetViewModel(string userName)
         {
-            var viewModel = new SwitchAccountViewModel(userName);
-            return viewModel;
+            return new SwitchAccountViewModel(userName);
         }
 
         public ICommand SwitchAccountCommand { get; }

@@ -17,8 +17,7 @@ namespace Ranorex.Dex.Common.Util
 		{
 			if (!fileSystem.Directory.Exists(executable.Directory))
 			{
-				IList<AbsoluteFilePath> files = new List<AbsoluteFilePath>();
-				return files;
+				return new List<AbsoluteFilePath>();
 			}
 
 			return FindTestSuiteFiles(fileSystem, executable.Directory);

@@ -10,8 +10,7 @@ namespace RexAssistant.Core.Services
         public string GetCurrentLocale()
         {
             // This is the IDE's UI language code as SharpDevelop reports it.
-            string lang = ResourceService.Language;
-            return lang;
+            return ResourceService.Language;
         }
     }
 }

@@ -142,8 +142,7 @@ namespace Ranorex.Plugin {
 		public override bool HasFocus {
 			get {
                 RefreshChromePluginWindow();
-                var result = Win32.GetFocus() == chromeTabHwnd;
-                return result;
+                return Win32.GetFocus() == chromeTabHwnd;
             }
 		}
 
@@ -155,8 +154,7 @@ namespace Ranorex.Plugin {
 			get {
 				try {
                     RefreshChromePluginWindow();
-                    var result = Win32.IsWindow(chromeTabHwnd) && GetTabInfo() != null;
-					return result;
+                    return Win32.IsWindow(chromeTabHwnd) && GetTabInfo() != null;
 				} catch(Exception) {
 					return false;
 				}
@@ -221,8 +219,7 @@ namespace Ranorex.Plugin {
 					else {
                         var info = GetTabInfo();
 						var borderWidth = (info.WindowWidth - info.Width) / 2;
-						var v = new Rectangle(info.WindowLeft + borderWidth, info.WindowTop + info.WindowHeight - info.Height - borderWidth, info.Width, info.Height);
-						return v;
+						return new Rectangle(info.WindowLeft + borderWidth, info.WindowTop + info.WindowHeight - info.Height - borderWidth, info.Width, info.Height);
 					}
 				}
 

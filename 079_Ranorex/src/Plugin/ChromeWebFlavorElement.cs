@@ -422,8 +422,7 @@ namespace Ranorex.Plugin
                 if (this.IsFrameElement)
                 {
                     var elemIdInFrame = new NpPtr(elemId.WndId, elemId.TabId, this.FrameElementFrameId, 0);
-                    var ret = Proxy.GetElementValue(elemIdInFrame, "#FRAMEOUTERHTML");
-                    return ret;
+                    return Proxy.GetElementValue(elemIdInFrame, "#FRAMEOUTERHTML");
                 }
                 return null;
             }
@@ -445,8 +444,7 @@ namespace Ranorex.Plugin
                     AssertArgumentTypes(new[] { typeof(string) }, args);
                     var javascriptCall = ChromeWebFlavor.GetJavascriptCallWrapper((string)args[0]);
 
-                    var ret = Proxy.ExecuteScript(-1, tabId, FrameElementFrameId, NpPtr.Empty, javascriptCall, new string[0]);
-                    return ret;
+                    return Proxy.ExecuteScript(-1, tabId, FrameElementFrameId, NpPtr.Empty, javascriptCall, new string[0]);
                 }
             }
             if (name == "select" && tag == "option")

@@ -107,8 +107,7 @@ namespace Ranorex.Dex.Client.Domain.Environment
 
         protected virtual string CreateName(TestProjectInfo project)
         {
-            var n = project.Name;
-            return n;
+            return project.Name;
         }
 
         protected virtual string CreateArguments(TestProjectInfo project)

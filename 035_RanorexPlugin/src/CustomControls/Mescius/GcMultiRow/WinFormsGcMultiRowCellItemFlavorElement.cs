@@ -288,8 +288,7 @@ public class WinFormsGcMultiRowCellItemFlavorElement(
         try
         {
             // A null result or any exception reads as an empty string, so the value is never null.
-            var result = Wfe.InvokeRemotely(RemotelyInvokedMethods.GcMultiRow.GetCellValue, BuildDataObject()) ?? string.Empty;
-            return result;
+            return Wfe.InvokeRemotely(RemotelyInvokedMethods.GcMultiRow.GetCellValue, BuildDataObject()) ?? string.Empty;
         }
         catch
         {
