@@ -27,17 +27,17 @@ namespace Ranorex.Plugin.CefHost
     {
         #region Nested Classes
 
-        internal interface IImageWuzzler
+        internal interface IScreenGrabber
         {
             Bitmap GetBitmapFromScreen(Rectangle bounds);
         }
-        internal interface ITabWuzzler
+        internal interface ITabColorizer
         {
             bool TryInsertDocumentColorization(ChromeDebugProtocolClient endpoint, Bitmap color);
             void RemoveDocumentColorization(ChromeDebugProtocolClient endpoint);
         }
 
-        private sealed class DesktopImageWuzzler : IImageWuzzler
+        private sealed class DesktopScreenGrabber : IScreenGrabber
         {
             public Bitmap GetBitmapFromScreen(Rectangle bounds)
             {
@@ -62,7 +62,7 @@ namespace Ranorex.Plugin.CefHost
             }
         }
 
-        private sealed class ChromeTabWuzzler : ITabWuzzler
+        private sealed class ChromeTabColorizer : ITabColorizer
         {
             /// <summary>
             /// Returns false without touching the page when there is no root node; the caller then
@@ -265,19 +265,19 @@ namespace Ranorex.Plugin.CefHost
 
         #region Private fields
 
-        private readonly IImageWuzzler imageWuzzler;
-        private readonly ITabWuzzler tabWuzzler;
+        private readonly IScreenGrabber screenGrabber;
+        private readonly ITabColorizer tabColorizer;
         #endregion
         #region Constructor
 
         public ByScreenshotStrategy()
-            : this(new DesktopImageWuzzler(), new ChromeTabWuzzler())
+            : this(new DesktopScreenGrabber(), new ChromeTabColorizer())
         {
         }
-        internal ByScreenshotStrategy(IImageWuzzler imageWuzzler, ITabWuzzler tabWuzzler)
+        internal ByScreenshotStrategy(IScreenGrabber screenGrabber, ITabColorizer tabColorizer)
         {
-            this.imageWuzzler = imageWuzzler;
-            this.tabWuzzler = tabWuzzler;
+            this.screenGrabber = screenGrabber;
+            this.tabColorizer = tabColorizer;
         }
         #endregion
 
@@ -339,7 +339,7 @@ namespace Ranorex.Plugin.CefHost
                 {
                     foreach(var t in colorizedTabs.Value.Keys)
                     {
-                        tabWuzzler.RemoveDocumentColorization(t);
+                        tabColorizer.RemoveDocumentColorization(t);
                     }
                 }
             }
@@ -392,7 +392,7 @@ namespace Ranorex.Plugin.CefHost
             ChromeDebugProtocolClient matchingEndpoint = null;
             var markerBounds = new Rectangle(windowInfo.Bounds.X + MarkerXPos,
                                                 windowInfo.Bounds.Y + MarkerYPos, 2, 2);
-            using(var bm = imageWuzzler.GetBitmapFromScreen(markerBounds))
+            using(var bm = screenGrabber.GetBitmapFromScreen(markerBounds))
             {
                 TraceSaveImageToDisk(bm, $"-snap-{markerBounds.Top},{markerBounds.Left}");
                 LogNewTabToColorDict("Captured: ", bm);
@@ -429,7 +429,7 @@ namespace Ranorex.Plugin.CefHost
                 var tabMarker = TabMarker.Create();
                 try
                 {
-                    if(!tabWuzzler.TryInsertDocumentColorization(endpoint, tabMarker.Bitmap))
+                    if(!tabColorizer.TryInsertDocumentColorization(endpoint, tabMarker.Bitmap))
                     {
                         continue;
                     }
