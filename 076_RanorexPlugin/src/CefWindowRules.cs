@@ -109,7 +109,7 @@ namespace Ranorex.Plugin
                 // A failed tab-info call or a bad regex lands in the catch below, so the document
                 // is kept instead of being hidden.
                 url = cefFlavorElement.Proxy.GetTabInfo().Success.Url;
-                if (CefConfiguration.DomCaseInsensitiveRegexBlackList.Any(r => Regex.IsMatch(url, (string)r,
+                if (CefConfiguration.DomCaseInsensitiveRegexBlackList.Any(r => Regex.IsMatch(url, r,
                         RegexOptions.IgnoreCase)))
                 {
                     return true;

@@ -471,7 +471,7 @@ namespace Ranorex.Integrations.Jira.Tasks
             // Each transition's Data must hold a "to" dictionary with a "name" entry. If either
             // key is missing, a cast or lookup exception is thrown instead of returning null.
             var transition = transitions
-                .FirstOrDefault(t => ((Dictionary<string, object>)((Dictionary<string, object>)t.Data)["to"])["name"]
+                .FirstOrDefault(t => ((Dictionary<string, object>)t.Data["to"])["name"]
                                          .Equals(transitionName.Value));
 
             if (transition == null)

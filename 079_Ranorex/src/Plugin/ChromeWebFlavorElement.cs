@@ -516,7 +516,7 @@ namespace Ranorex.Plugin
         public override IList<LinkedList<FlavorElement>> GetChildLineagesFromPath(RxPath path, int startIndex, bool findSingle, out int consumedSteps)
         {
             return PluginOperations.GetChildLineagesFromPath(parentDocument, Proxy,
-                (pd, pe, pfe, eleId) => new ChromeWebFlavorElement((ChromeWebDocumentFlavorElement)pd, pe, pfe, eleId, null),
+                (pd, pe, pfe, eleId) => new ChromeWebFlavorElement(pd, pe, pfe, eleId, null),
                 IsFrameElement ? this : parentFrameElement, //pfe parameter
                 path, startIndex, findSingle, out consumedSteps);
         }
