@@ -1,5 +1,5 @@
 // Stand-in for the video server SDK's actions (not served): an action is its text, "Name(arg, ...)"; its byte form is
-// that text in UTF-8. Only the members the customer library (088) calls.
+// that text in UTF-8. Only the members the customer library (FensaVio) calls.
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -1,5 +1,5 @@
 // Stand-in of the IDE framework fork's .NET Framework detection (ICSharpCode.SharpDevelop, not served; a sibling of
-// part 091's MsBuild16Detection): reads the installed .NET Framework 4 release from the registry.
+// ICSharpCode.SharpDevelop's MsBuild16Detection): reads the installed .NET Framework 4 release from the registry.
 using Microsoft.Win32;
 
 namespace ICSharpCode.SharpDevelop

@@ -1,5 +1,5 @@
 // Stand-in for an issue tracker's server (the Jira REST API, version 2), which cannot be had here. It listens on
-// 127.0.0.1 (a free port) and serves only the calls the integration (008) makes: projects and their issue types and
+// 127.0.0.1 (a free port) and serves only the calls the integration (Ranorex.Integrations.Jira) makes: projects and their issue types and
 // statuses, create metadata, JQL field data, search, create, update, transitions, attachments, user search and the
 // signed-in user. Issues are kept in memory; every request must carry the Basic credentials it was started with.
 // Its workflow lets an issue move between any two of its statuses; the first status is the one new issues get.

@@ -1,4 +1,4 @@
-// Stand-in for a mobile device: the automation service on an Android/iOS device that the mobile plug-in (080) finds by
+// Stand-in for a mobile device: the automation service on an Android/iOS device that the mobile plug-in (Ranorex.Plugin.Mobile) finds by
 // UDP discovery and talks XML-RPC to over TCP. Its service listens on 127.0.0.1 (a free port); discovery broadcasts
 // are answered from 127.0.0.1, to senders on this machine only. It answers the calls of the plug-in's discovery and
 // connect path: the discovery request (device info), Syn, GetAppList, GetActiveApp and an empty UI tree. Every other

@@ -1,5 +1,5 @@
 // Stand-in for the code-intelligence host's workspace (not served): a Roslyn workspace that the host's project
-// system fills; the members the server plug-in (018) calls.
+// system fills; the members the server plug-in (Ranorex.Rox.Plugin) calls.
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,4 +1,4 @@
-// Stand-in for the assistant's chat proxy (074's chat service, an outside server that cannot be had here). It listens
+// Stand-in for the assistant's chat proxy (RexAssistant.Core's chat service, an outside server that cannot be had here). It listens
 // on 127.0.0.1 (a free port) and serves the calls of the assistant's client: health, default prompts, chat (whole
 // answer, and streamed as server-sent events), clearing a session's history, and trial activation. The answer is
 // worked out from the message and the session's earlier messages (no language model stands behind it). Chat calls

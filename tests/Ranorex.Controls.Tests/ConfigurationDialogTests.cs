@@ -12,7 +12,7 @@ namespace Ranorex.Controls.Tests
     using Button = System.Windows.Forms.Button;
 
     /// <summary>
-    /// The settings dialog as the settings program (057) runs it: on a configuration, without a licence (no default
+    /// The settings dialog as the settings program (Settings) runs it: on a configuration, without a licence (no default
     /// plug-ins loaded), OK applies the dialog's values to the configuration and saves the user settings.
     /// </summary>
     public class ConfigurationDialogTests : IDisposable

@@ -24,7 +24,7 @@ using Xunit;
 namespace Ranorex.Dex.Client.Tests
 {
     /// <summary>
-    /// The agent program's models as its BootStrapper wires them (072 models, 033 network module), with the
+    /// The agent program's models as its BootStrapper wires them (Ranorex.Dex.Client.Agent.Logic models, Ranorex.Dex.Components.Network module), with the
     /// program's data folder under a temporary folder and free loopback ports in its config file; the panel's
     /// view models talk to that agent.
     /// </summary>

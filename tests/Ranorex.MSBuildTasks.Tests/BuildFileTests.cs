@@ -13,7 +13,7 @@ namespace Ranorex.MSBuildTasks.Tests
 
     /// <summary>
     /// A test project, its import of the build file written as the IDE add-in writes it, built once with
-    /// <c>dotnet msbuild</c> from the folder the environment variable names (046's output).
+    /// <c>dotnet msbuild</c> from the folder the environment variable names (Ranorex.MSBuildTasks's output).
     /// </summary>
     public sealed class BuiltTestProject : IDisposable
     {

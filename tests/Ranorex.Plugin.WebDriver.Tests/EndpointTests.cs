@@ -12,7 +12,7 @@ using Xunit;
 namespace Ranorex.Plugin.WebDriver.Tests
 {
     /// <summary>
-    /// The plug-in's driver layer against a WebDriver endpoint on 127.0.0.1: the suite's own WebDriver server (012),
+    /// The plug-in's driver layer against a WebDriver endpoint on 127.0.0.1: the suite's own WebDriver server (RanorexDriver),
     /// built as its launcher builds it (the launcher's licence-checked setup is not run).
     /// </summary>
     public class EndpointTests : IDisposable
