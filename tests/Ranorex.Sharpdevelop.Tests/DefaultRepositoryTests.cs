@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using ICSharpCode.SharpDevelop.Project;
 using Xunit;
 
@@ -41,6 +42,8 @@ namespace Ranorex.Sharpdevelop.Tests
                 "  <codegen classname=\"CalcTestsRepository\" namespace=\"CalcTests\" />\n</repository>\n");
 
             var item = RepositoryUtil.GetOrAddDefaultRepository(project);
+            for (int i = 0; i < 600 && RecRepoCodeGenerator.Instance.Busy; i++)
+                Thread.Sleep(100);
 
             Assert.Equal(Path.Combine(project.Directory, "CalcTestsRepository.rxrep"), item.FileName);
             Assert.True(item.IsRepository);

@@ -15,6 +15,7 @@ namespace ICSharpCode.SharpDevelop.Project
         Microsoft.Build.Construction.ProjectRootElement msbuildProjectFile;
         XNamespace ns;
         readonly List<ProjectItem> items = new List<ProjectItem>();
+        readonly object saveLock = new object();
 
         public MSBuildBasedProject(Solution parentSolution, string fileName, string name)
         {
@@ -261,16 +262,20 @@ namespace ICSharpCode.SharpDevelop.Project
             Properties.Where(p => p.Name.LocalName == name).ToList().ForEach(p => p.Remove());
         }
 
+        /// <summary>One save at a time, as the host's UI thread runs them: here the add-in's code generation saves from its worker.</summary>
         public virtual void Save()
         {
-            document.Root.Elements(ns + "ItemGroup").Remove();
-            foreach (var group in items.GroupBy(i => i.ItemType.ItemName))
+            lock (saveLock)
             {
-                document.Root.Add(new XElement(ns + "ItemGroup", group.Select(i =>
-                    new XElement(ns + group.Key, new XAttribute("Include", i.Include),
-                        i.MetadataNames.Select(m => new XElement(ns + m, i.GetMetadata(m)))))));
+                document.Root.Elements(ns + "ItemGroup").Remove();
+                foreach (var group in items.GroupBy(i => i.ItemType.ItemName))
+                {
+                    document.Root.Add(new XElement(ns + "ItemGroup", group.Select(i =>
+                        new XElement(ns + group.Key, new XAttribute("Include", i.Include),
+                            i.MetadataNames.Select(m => new XElement(ns + m, i.GetMetadata(m)))))));
+                }
+                document.Save(FileName);
             }
-            document.Save(FileName);
         }
     }
 }
