@@ -1,10 +1,13 @@
 using System;
+using System.Drawing;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using Newtonsoft.Json.Linq;
+using Ranorex.SharedWeb.ObroNix;
+using RanorexDriver.Interfaces;
 using RanorexDriverLauncher.Utils;
 using HttpServer = Ranorex.SharedWeb.ObroNix.Http.HttpServer;
 using Xunit;
@@ -105,6 +108,40 @@ namespace RanorexDriver.Tests
             Assert.Equal(HttpStatusCode.InternalServerError, status);
             Assert.Equal("session not created", (string)reply["value"]["error"]);
             Assert.True((bool)Send(HttpMethod.Get, "status").Item2["value"]["ready"]);
+        }
+
+        [Fact]
+        public void WindowRectKeepsWhatTheClientLeavesOut()
+        {
+            // the session's window: an application window at 10,20 sized 300x200
+            var window = DispatchProxy.Create<IWebDriverImpl, Window>();
+            ServiceContainer.Register<IWebDriverImplFactory>(new WebDriverImplFactory(s => window));
+            var sid = (string)Send(HttpMethod.Post, "session", Capabilities("Ranorex")).Item2["value"]["sessionId"];
+
+            // size only, the position left out
+            var (status, _) = Send(HttpMethod.Post, "session/" + sid + "/window/rect", new { width = 800, height = 600 });
+            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.Equal(new Rectangle(10, 20, 800, 600), ((Window)window).Rect);
+
+            // position only, the size sent as null
+            (status, _) = Send(HttpMethod.Post, "session/" + sid + "/window/rect", new { x = 50, y = 60, width = (int?)null, height = (int?)null });
+            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.Equal(new Rectangle(50, 60, 800, 600), ((Window)window).Rect);
+            Assert.Equal(800, (int)Send(HttpMethod.Get, "session/" + sid + "/window/rect").Item2["value"]["width"]);
+        }
+
+        public class Window : DispatchProxy
+        {
+            public Rectangle Rect = new Rectangle(10, 20, 300, 200);
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                if (method.Name == nameof(IWebDriverImpl.GetWindowRect))
+                    return Rect;
+                if (method.Name == nameof(IWebDriverImpl.SetWindowRect))
+                    Rect = (Rectangle)args[0];
+                return null;
+            }
         }
     }
 }

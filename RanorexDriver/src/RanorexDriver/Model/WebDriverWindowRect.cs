@@ -6,22 +6,22 @@ namespace RanorexDriver.Model
     public class WebDriverWindowRect
     {
         [JsonProperty("x")]
-        public int X { get; set; }
+        public int? X { get; set; }
 
         [JsonProperty("y")]
-        public int Y { get; set; }
+        public int? Y { get; set; }
 
         [JsonProperty("width")]
-        public int Width { get; set; }
+        public int? Width { get; set; }
 
         [JsonProperty("height")]
-        public int Height { get; set; }
+        public int? Height { get; set; }
 
         /// <summary>
-        /// Values pass through unchecked, so a zero or negative size reaches the Rectangle
-        /// unchanged.
+        /// A field the client leaves out or sends as null keeps its current value. Values pass
+        /// through unchecked, so a zero or negative size reaches the Rectangle unchanged.
         /// </summary>
-        public Rectangle ToRectangle()
-            => new Rectangle(X, Y, Width, Height);
+        public Rectangle ToRectangle(Rectangle current)
+            => new Rectangle(X ?? current.X, Y ?? current.Y, Width ?? current.Width, Height ?? current.Height);
     }
 }

@@ -216,7 +216,7 @@ namespace RanorexDriver.Server
 		{
 			return Wd.TryWithSession((s) =>
 			{
-				s.Impl.SetWindowRect(rect.ToRectangle());
+				s.Impl.SetWindowRect(rect.ToRectangle(s.Impl.GetWindowRect()));
 				return null;
 			}, sid);
 		}
