@@ -3,8 +3,11 @@ using System.IO;
 using Ranorex.Common.IO;
 using Ranorex.Core;
 using Ranorex.Core.CmdLine;
+using Ranorex.Libs.SourceControl.Logic.Merging.TreeMerge;
+using Ranorex.Libs.Xml;
 using Ranorex.Tools.Logic.Merging;
 using Ranorex.Tools.Utils.Input;
+using Ranorex.Tools.ViewModels.Implementations.Runtime.Utils;
 using Xunit;
 
 namespace Ranorex.MagicMerger.Tests
@@ -50,6 +53,9 @@ namespace Ranorex.MagicMerger.Tests
 
         // what the program logs when it refuses a silent merge
         Exception failure;
+
+        // the conflict that the merge left to the user
+        MergeConflict<XmlNode> conflict;
 
         public SilentMergeTests()
         {
@@ -108,6 +114,19 @@ namespace Ranorex.MagicMerger.Tests
         }
 
         [Fact]
+        public void ConflictInTheTestSuiteHierarchyIsShownAsSuch()
+        {
+            string WithHierarchy(string mode) => string.Format(Suite, "", "").Replace("</testsuitedoc>",
+                "\t<testsuitehierarchy id=\"b6a1f6a0-0000-4000-8000-000000000009\" mode=\"" + mode + "\" />\n</testsuitedoc>");
+
+            var exitCode = RunSilentMerge(".rxtst", WithHierarchy("flat"), WithHierarchy("tree"), WithHierarchy("list"));
+
+            Assert.Equal(1, exitCode);
+            Assert.Equal("testsuitehierarchy", conflict.RelatedLeftNode.Name);
+            Assert.Equal(ConflictedNodeTypeCategory.Ts_TestSuiteHierarchy, ConflictedNodeInfo.FromNode(conflict.RelatedLeftNode).Value.NodeTypeCategory);
+        }
+
+        [Fact]
         public void UnknownFileTypeIsRefusedWithItsMessage()
         {
             const string Settings = @"<?xml version=""1.0"" encoding=""utf-8""?>
@@ -145,7 +164,7 @@ namespace Ranorex.MagicMerger.Tests
             {
                 var result = new MergerLogicXml(new FileSystemService()).MergeFiles(
                     input,
-                    _ => throw new Exception("Non trivial merge issue encountered"),
+                    c => { conflict = c; throw new Exception("Non trivial merge issue encountered"); },
                     value => { },
                     _ => { });
                 if (result.MergeError.HasValue)

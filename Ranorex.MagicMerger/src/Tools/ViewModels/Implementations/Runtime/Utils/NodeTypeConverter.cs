@@ -106,7 +106,7 @@ namespace Ranorex.Tools.ViewModels.Implementations.Runtime.Utils
             CreateTuple( n => n.Name == "lastknowncolumns", ConflictedNodeTypeCategory.Ts_Datasource ),
             CreateTuple( n => n.Name == "query", ConflictedNodeTypeCategory.Ts_Datasource ),
             CreateTuple( n => n.Name == "var", ConflictedNodeTypeCategory.Ts_Parameter ),
-            CreateTuple( n => n.Name == "testsuitehierarchy", ConflictedNodeTypeCategory.Repo_AppFolder )
+            CreateTuple( n => n.Name == "testsuitehierarchy", ConflictedNodeTypeCategory.Ts_TestSuiteHierarchy )
          };
 
       /// <summary>
