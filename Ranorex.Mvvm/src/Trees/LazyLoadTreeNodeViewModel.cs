@@ -31,7 +31,10 @@ namespace Ranorex.Mvvm.Trees
                 {
                     // Removes the placeholder before the real children are added.
                     children.Clear();
-                    children.AddRange(loadChildren(Data).Select(c => new LazyLoadTreeNodeViewModel<T>(c, loadChildren)));
+                    foreach (var c in loadChildren(Data))
+                    {
+                        AddChild(new LazyLoadTreeNodeViewModel<T>(c, loadChildren));
+                    }
                     loaded = true;
                 }
 
