@@ -171,8 +171,8 @@ namespace Ranorex.Plugin.CustomControls.Mescius.GcMultiRow
                     Wfe.Handle,
                     assemblyName,
                     GcMultiRowTypeName,
-                    "HitTestCell",
-                    new object[] { screenLocation.X, screenLocation.Y },
+                    "GetCellTypeInfo",
+                    new object[] { scope, primaryIndex, secondaryIndex },
                     DefaultTimeout));
 
                 var cellTypeName = string.Empty;
