@@ -7,7 +7,7 @@ namespace Interop.SAPFEWSELib {
 		BMP = 0,
 		JPEG = 1,
 		PNG = 2,
-		GIF = 2,
+		GIF = 3,
 	}
 	#endregion // GuiImageType end
 } // end of namespace Interop.SAPFEWSELib
