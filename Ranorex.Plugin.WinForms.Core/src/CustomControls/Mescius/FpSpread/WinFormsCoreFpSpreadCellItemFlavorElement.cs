@@ -97,8 +97,8 @@ namespace Ranorex.Plugin.CustomControls.Mescius.FpSpread
 
         /// <summary>
         /// "select" activates the cell. For checkbox cells it then writes the negated current value
-        /// back, toggling the box. Any value but true, such as the empty string of a failed read,
-        /// counts as unchecked. Other action names do nothing.
+        /// back, toggling the box. The value is read as the cell's text: any text but "True", such
+        /// as the empty string of a failed read, counts as unchecked. Other action names do nothing.
         /// </summary>
         public override Object InvokeAction(Element element, String name, Object[] args)
         {
@@ -108,7 +108,7 @@ namespace Ranorex.Plugin.CustomControls.Mescius.FpSpread
                 if (IsCellCheckbox)
                 {
                     var cellValue = GetCellValue();
-                    SetCellValue("value", !(cellValue is true));
+                    SetCellValue("value", !String.Equals(Convert.ToString(cellValue), Boolean.TrueString, StringComparison.OrdinalIgnoreCase));
                 }
             }
             return null;

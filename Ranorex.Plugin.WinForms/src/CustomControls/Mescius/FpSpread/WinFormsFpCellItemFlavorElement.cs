@@ -138,9 +138,9 @@ namespace Ranorex.Plugin.CustomControls.Mescius.FpSpread
         if (IsCellCheckbox)
         {
           var value = GetCellValue();
-          // GetCellValue returns an empty string on failure; anything but true counts as
-          // unchecked.
-          SetCellValue("value", !(value is true));
+          // GetCellValue returns the cell's text, or an empty string on failure; anything but
+          // "True" counts as unchecked.
+          SetCellValue("value", !string.Equals(Convert.ToString(value), bool.TrueString, StringComparison.OrdinalIgnoreCase));
         }
       }
 

@@ -186,7 +186,7 @@ public class WinFormsGcMultiRowCellItemFlavorElement(
             if (IsCellCheckbox)
             {
                 var nextValue = GetCellValue();
-                SetCellValue("value", !(nextValue is true));
+                SetCellValue("value", !string.Equals(Convert.ToString(nextValue), bool.TrueString, StringComparison.OrdinalIgnoreCase));
             }
 
             return SelectCell();

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Ranorex.Core;
 using Ranorex.Core.Contracts;
+using Ranorex.Libs.WinForms;
 using Ranorex.Plugin;
 using Ranorex.Plugin.CustomControls.Mescius.GcMultiRow;
 using Ranorex.Plugin.WinForms.Core;
@@ -14,7 +15,7 @@ using Xunit;
 
 namespace Ranorex.DesktopPlugins.Tests
 {
-    public class WinFormsCoreGcMultiRowTests
+    public class GcMultiRowTests
     {
         public class TextBoxCell
         {
@@ -76,6 +77,58 @@ namespace Ranorex.DesktopPlugins.Tests
             public Task<Res<WinFormsResultInfo<bool>, WinFormsError>> Select(IntPtr handle, IndexStore store, bool select) { throw new NotSupportedException(); }
             public Task<Res<WinFormsResultInfo<object>, WinFormsError>> GetSpecialValue(IntPtr handle, string propertyName, WinFormsArgumentInfo argumentInfo, IndexStore store) { throw new NotSupportedException(); }
             public Task<Res<WinFormsResultInfo<Unit>, WinFormsError>> SetSpecialValue(IntPtr handle, WinFormsArgumentInfo argumentInfo, IndexStore store) { throw new NotSupportedException(); }
+        }
+
+        // the application's side of the Windows Forms plug-in's channel: the delegate runs at the grid
+        class GridProxy : IControlProxy
+        {
+            readonly Grid grid;
+
+            public GridProxy(Grid grid) { this.grid = grid; }
+
+            public InvokeResult InvokeRemotely(Delegate deleg, object inputData, int timeout) { return new InvokeResult(deleg.DynamicInvoke(grid, inputData), false); }
+
+            public event IControlProxy.HandleChangedHandler HandleChanged { add { } remove { } }
+            public string GetClassName() { throw new NotSupportedException(); }
+            public string GetComponentName() { throw new NotSupportedException(); }
+            public SerializableIntPtr SerializableHandle { get { return grid.Handle; } }
+            public string ControlTypeName { get { return grid.GetType().FullName; } }
+            public InvokeResult GetValue(BindingFlags bindingAttr, string propertyName) { throw new NotSupportedException(); }
+            public InvokeResult SetValue(BindingFlags bindingAttr, string propertyName, object value) { throw new NotSupportedException(); }
+            public InvokeResult InvokeMethod(BindingFlags bindingAttr, string name, object[] args, int timeout) { throw new NotSupportedException(); }
+            public string[] GetAssemblyNamesAndPaths() { return new string[0]; }
+            public string[] GetRecentFailInfos() { return new string[0]; }
+            public void AddAssemblyLookup(string assemblyName, string assemblyPath) { }
+        }
+
+        [Fact]
+        public void SelectingACheckBoxCellTicksItOrClearsIt()
+        {
+            var grid = new Grid();
+            var row = new Row();
+            var checkBox = new CheckBoxCell { Value = true };
+            row.Cells.Add(new TextBoxCell { Value = "Apple" });
+            row.Cells.Add(checkBox);
+            grid.Rows.Add(row);
+
+            try
+            {
+                using (FlavorElement.__ForTestingOnly__DisableFlavorCheck())
+                {
+                    var cell = new WinFormsGcMultiRowCellItemFlavorElement(new WinFormsFlavorElement(grid.Handle, new GridProxy(grid)),
+                        "data", 0, 1, -1, -1, "CheckBoxCell", typeof(CheckBoxCell).FullName, null, null);
+
+                    cell.InvokeAction(null, "select", null);
+                    Assert.Equal(false, checkBox.Value);
+
+                    cell.InvokeAction(null, "select", null);
+                    Assert.Equal(true, checkBox.Value);
+                }
+            }
+            finally
+            {
+                grid.Dispose();
+            }
         }
 
         [Fact]
