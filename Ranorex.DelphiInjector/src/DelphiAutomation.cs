@@ -361,14 +361,13 @@ namespace Ranorex.DelphiInjector {
                         var commaSeparatedValuesPtr     = IntPtr.Zero;
 
                         var interopValues               = new List<InteropValue>();
-                        // Each value is added to the list before TranslateValue fills it;
-                        // InteropValue is copied into the list, so the translated fields do not
-                        // reach the list entry.
+                        // Each value is filled by TranslateValue before it is added to the list;
+                        // InteropValue is copied into the list, so the copy holds the translated fields.
                         for (int i = 0; i < parameters.Length; ++i)
                         {
                             var interopValue = new InteropValue();
-                            interopValues.Add(interopValue);
                             TranslateValue(parameters[i], ref interopValue);
+                            interopValues.Add(interopValue);
                         }
 
                         // The scope owns the parameter block and frees it when the using block
