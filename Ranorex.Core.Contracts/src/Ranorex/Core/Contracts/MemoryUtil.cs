@@ -16,7 +16,7 @@ namespace Ranorex.Core.Contracts
 
 			using (var ms = new MemoryStream(data))
 			{
-				var formatter = new BinaryFormatter();
+				var formatter = new BinaryFormatter { Binder = new AutomationValueBinder() };
 				try
 				{
                     result = formatter.Deserialize(ms);
