@@ -319,7 +319,7 @@ namespace Ranorex.Libs
                         }
 
                         object obj = null;
-                        TryDeserializeFromBytes(bytes, out obj);
+                        TryDeserializeFromBytes(bytes, targetType, out obj);
                         //Deserialize may convert well to Icon type 
                         return obj;
                     }
@@ -360,7 +360,7 @@ namespace Ranorex.Libs
                         }
 
                         object serializedValue;
-                        if (!TryDeserializeFromBase64(value, out serializedValue))
+                        if (!TryDeserializeFromBase64(value, targetType, out serializedValue))
                         {
                             CoreTypes.TryThrowRxException("Failed to convert string value '" + value + "' to type '" + targetType + "'.", null);
                         }
@@ -629,7 +629,7 @@ namespace Ranorex.Libs
             }
         }
 
-        private static bool TryDeserializeFromBytes(byte[] data, out object value)
+        private static bool TryDeserializeFromBytes(byte[] data, Type targetType, out object value)
         {
             if (data == null)
             {
@@ -638,7 +638,7 @@ namespace Ranorex.Libs
             }
             try
             {
-                var formatter = new BinaryFormatter();
+                var formatter = new BinaryFormatter { Binder = new TargetTypeSerializationBinder(targetType) };
                 using (var ms = new MemoryStream(data))
                 {
                     value = formatter.Deserialize(ms);
@@ -653,7 +653,7 @@ namespace Ranorex.Libs
             }
         }
 
-        private static bool TryDeserializeFromBase64(string serializedValue, out object value)
+        private static bool TryDeserializeFromBase64(string serializedValue, Type targetType, out object value)
         {
             if (string.IsNullOrEmpty(serializedValue))
             {
@@ -662,7 +662,7 @@ namespace Ranorex.Libs
             }
             try
             {
-                return TryDeserializeFromBytes(Convert.FromBase64String(serializedValue), out value);
+                return TryDeserializeFromBytes(Convert.FromBase64String(serializedValue), targetType, out value);
             }
             catch (Exception ex)
             {
