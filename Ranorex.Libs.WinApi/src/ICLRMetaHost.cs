@@ -14,10 +14,9 @@ namespace Ranorex.Libs.WinApi
     public interface ICLRMetaHost
     {
         /// <summary>
-        /// With PreserveSig, a failing HRESULT is not thrown, and the method returns null instead.
+        /// The runtime interface is the native out parameter; a failing HRESULT is thrown as a COMException.
         /// </summary>
         [return: MarshalAs(UnmanagedType.Interface)]
-        [PreserveSig]
         object GetRuntime(string version,
                           in Guid iid);
 
@@ -34,9 +33,10 @@ namespace Ranorex.Libs.WinApi
         IEnumUnknown EnumerateLoadedRuntimes([In]  IntPtr hndProcess);
 
         void RequestRuntimeLoadedNotification
-            ([In]  [MarshalAs(UnmanagedType.Interface)]  ICLRMetaHost pCallbackFunction);
+            ([In]  IntPtr pCallbackFunction);
 
-        void QueryLegacyV2RuntimeBinding([In]  ref Guid riid);
+        [return: MarshalAs(UnmanagedType.Interface)]
+        object QueryLegacyV2RuntimeBinding([In]  ref Guid riid);
 
         /// <summary>
         /// This ends the whole process, not just the runtime.
