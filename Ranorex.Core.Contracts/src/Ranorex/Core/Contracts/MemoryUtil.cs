@@ -31,7 +31,7 @@ namespace Ranorex.Core.Contracts
 
 		internal static bool IsHandleValid(IntPtr handle)
 		{
-			return handle.ToInt32() > 0;
+			return handle.ToInt64() > 0;
 		}
 
 		internal static byte[] Serialize(object data)
