@@ -40,6 +40,20 @@ namespace Ranorex.Plugin.FirefoxMsgHost.Tests
         }
 
         [Fact]
+        public void WebSocketUpgradeIsTakenFromTheExtensionButNotFromAWebPage()
+        {
+            // the host's WebSocket server asks its handler with the request's Origin header (Mono's HttpListener has no
+            // WebSocket upgrade, so the handler is asked here as the server asks it)
+            var handler = Activator.CreateInstance(typeof(MsgService).GetNestedType("MsgHostWebSocketHandler", BindingFlags.NonPublic), MsgService.Instance);
+            var canAccept = handler.GetType().GetMethod("CanAccept");
+            Func<string, bool> accepts = origin => (bool)canAccept.Invoke(handler, new object[] { null, null, origin, "127.0.0.1:8789", "/" });
+
+            Assert.True(accepts("moz-extension://0b9d3f1c-5a7e-4b2e-9a41-2f6c1d8e7a55"));
+            Assert.False(accepts("https://www.example.com"));
+            Assert.False(accepts(null));
+        }
+
+        [Fact]
         public void WorkerRegistersTheManifestBesideThisHostForTheExtension()
         {
             var util = Type.GetType("Ranorex.Core.Instrumentation.Workers.FirefoxUtil, Ranorex.Core");

@@ -364,8 +364,10 @@ namespace Ranorex.Plugin
                 string origin, string host, string uri)
             {
                 // perform only protocol stuff here, no application upgrades.
-                // therefore accept all web socket upgrades independent on what protocol they want
-                return true;
+                // therefore accept the web socket upgrades of the browser extension (web pages cannot send its origin),
+                // independent on what protocol they want
+                return origin != null && (origin.StartsWith("moz-extension://", StringComparison.OrdinalIgnoreCase)
+                    || origin.StartsWith("chrome-extension://", StringComparison.OrdinalIgnoreCase));
             }
 
             /// <summary>
