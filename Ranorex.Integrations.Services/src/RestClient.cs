@@ -404,6 +404,9 @@ namespace Ranorex.Integrations.Services
             request.Method = method;
             request.ContentType = "application/json";
             request.KeepAlive = false;
+            // The Authorization header must be added before GetRequestStream, because headers
+            // cannot change once the request is started.
+            request.Headers.Add("Authorization", "Basic " + credentials.Value);
 
             if (body != null)
             {
@@ -414,10 +417,6 @@ namespace Ranorex.Integrations.Services
                     content.Serialize(writer, body);
                 }
             }
-
-            // The Authorization header must be added before GetResponseAsync, because headers
-            // cannot change once the request is sent.
-            request.Headers.Add("Authorization", "Basic " + credentials.Value);
 
             using (var response = await request.GetResponseAsync().ConfigureAwait(false))
             {
