@@ -21,6 +21,7 @@ namespace Ranorex.Dex.Components.Domain {
         private DateTimeOffset lastEventTime;
         private IEnumerable<JobData> jobs;
         private PauseStatus lastStatus;
+        private volatile bool running;
         public Action<IList<IRemoteLogEntry>> OnNewEntries = delegate { };
         public Action<PauseStatus> OnNewStatus = delegate { };
         public RemoteActivityLog(IRemoteAgentApi api, IEnumerable<JobData> jobs) {
@@ -28,16 +29,16 @@ namespace Ranorex.Dex.Components.Domain {
             this.jobs = jobs;
             this.lastEventTime = time.UtcNow;
             lastStatus = PauseStatus.NotPaused;
-            // AutoReset is off and the handler restarts the timer in finally, so polls never
-            // overlap even when a request is slow.
+            // AutoReset is off and the handler restarts the timer in finally unless Stop or Dispose
+            // came meanwhile, so polls never overlap even when a request is slow.
             t = new Timer(1000) {
                 AutoReset = false,
             };
             t.Elapsed += T_Elapsed;
         }
 
-        public void Start() => t.Start();
-        public void Stop() => t.Stop();
+        public void Start() { running = true; t.Start(); }
+        public void Stop() { running = false; t.Stop(); }
 
         private async void T_Elapsed(object sender, ElapsedEventArgs e) {
             try {
@@ -71,11 +72,14 @@ namespace Ranorex.Dex.Components.Domain {
                 // error would not reach a caller.
                 BackgroundTasks.Failed(e_, "RemoteActivityLog could not fetch entires.");
             } finally {
-                t.Start();
+                if (running) {
+                    t.Start();
+                }
             }
         }
 
         public void Dispose() {
+            running = false;
             t.Stop();
             t.Close();
         }
