@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -86,6 +87,25 @@ namespace Ranorex.Dex.Client.Tests
 
             Assert.Equal($"No valid agent found at 'localhost:{apiPort}'.", manageAgents.EnterServerUrl.ServerProbeStatus);
             Assert.False(manageAgents.CommandAddManually.CanExecute(null));
+        }
+
+        [Fact]
+        public async Task ManageAgents_KeepsCertificateChecks_WhenProbingAnAddress()
+        {
+            var config = new PanelConfig();
+            var networkUtil = ApiFactory.Create(new UserId(BaseServices.Network, config.UserIdFormat))
+                .CreateNetworkUtil(config.ApiPort, config.DiscoveryPort);
+            var manageAgents = new ManageAgentsViewModel(networkUtil, config);
+
+            manageAgents.EnterServerUrl.ServerUrl = $"localhost:{apiPort}";
+            for (var i = 0; i < 300 && manageAgents.EnterServerUrl.ServerProbeStatus == Localization.Panel.InfoConnectingTo; i++)
+            {
+                await Task.Delay(100);
+            }
+
+            // the process's other connections still refuse a certificate that does not verify
+            var check = ServicePointManager.ServerCertificateValidationCallback;
+            Assert.True(check == null || !check(this, null, null, SslPolicyErrors.RemoteCertificateChainErrors));
         }
 
         [Fact]

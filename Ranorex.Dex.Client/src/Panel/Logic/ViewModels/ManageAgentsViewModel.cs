@@ -218,11 +218,8 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
 
         private async Task<Opt<NetworkEndpointInfo>> ProbeServer(Uri uri, CancellationToken token)
         {
-            // Note: For communication we do not want to verify SSL certificates at all (for optional certificate usage)
-            // => https://stackoverflow.com/a/2140364
             ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
             ServicePointManager.Expect100Continue = true;
-            ServicePointManager.ServerCertificateValidationCallback += (sender, certificate, chain, sslPolicyErrors) => true;
 
             // try http first and fall back to https
             var edu = new UriBuilder(uri) { Scheme = "http" };
