@@ -145,13 +145,13 @@ namespace Ranorex.Dex.Components.Network
             try
             {
                 var builder = new UriBuilder(iru);
-                builder.Scheme = "http";
+                builder.Scheme = "https";
 
                 var agentWebApi = new ValidateAgentWebApi(userId, builder.Uri);
                 var otext = await agentWebApi.ValidateAsync();
                 if (!otext.HasValue)
                 {
-                    builder.Scheme = "https";
+                    builder.Scheme = "http";
                     var req = new ValidateAgentWebApi(userId, builder.Uri);
                     otext = await req.ValidateAsync();
                 }

@@ -406,17 +406,17 @@ internal sealed class DiscoveryRequestCore
   /// </summary>
   private async Task<Opt<NetworkEndpointInfo>> ValidateAgentEndpointAsync(Uri iru)
   {
-    // Try http first, then https
+    // Try https first, then http
     try
     {
       var uriBuilder = new UriBuilder(iru);
-      uriBuilder.Scheme = "http";
+      uriBuilder.Scheme = "https";
 
       var result = await new ValidateAgentWebApi(userId, uriBuilder.Uri).ValidateAsync();
       if (!result.HasValue)
       {
         // The same builder is reused so the URI returned matches the scheme that passed.
-        uriBuilder.Scheme = "https";
+        uriBuilder.Scheme = "http";
         result = await new ValidateAgentWebApi(userId, uriBuilder.Uri).ValidateAsync();
       }
 

@@ -109,6 +109,43 @@ namespace Ranorex.Dex.Client.Tests
         }
 
         [Fact]
+        public async Task ManageAgentsAndDiscovery_AskAnAddressOverHttpsFirst()
+        {
+            var config = new PanelConfig();
+            var userId = new UserId(BaseServices.Network, config.UserIdFormat);
+            var manageAgents = new ManageAgentsViewModel(ApiFactory.Create(userId).CreateNetworkUtil(config.ApiPort, config.DiscoveryPort), config);
+            Assert.Equal(0x16, await FirstByteSentTo(() => manageAgents.EnterServerUrl.ServerUrl = $"localhost:{apiPort}"));
+
+            // a discovered agent's address, validated as discovery validates it
+            var discovery = typeof(ApiFactory).Assembly.GetType("Ranorex.Dex.Components.Network.DiscoveryRequestCore");
+            var request = Activator.CreateInstance(discovery, userId, new SyncAction<NetworkEndpointInfo>(),
+                (Func<IPEndPoint, Task<Opt<NetworkEndpointInfo>>>)(e => Task.FromResult(Opt<NetworkEndpointInfo>.None)), config.DiscoveryPort);
+            var validate = discovery.GetMethod("ValidateAgentEndpointAsync", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal(0x16, await FirstByteSentTo(() => validate.Invoke(request, new object[] { new Uri($"http://127.0.0.1:{apiPort}/api/") })));
+        }
+
+        /// <summary>
+        /// The first byte that a probe sends to the address: 0x16 starts a TLS handshake, a plain HTTP request starts with its method.
+        /// </summary>
+        private async Task<int> FirstByteSentTo(Action probe)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, apiPort);
+            listener.Start();
+            try
+            {
+                probe();
+                using (var client = await listener.AcceptTcpClientAsync().WaitAsync(TimeSpan.FromSeconds(30)))
+                {
+                    return client.GetStream().ReadByte();
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public async Task AgentExecutor_RunsTestExecutableOnAgent_UntilTheWindowsProcessStart()
         {
             await StartAgentProgramAsync();

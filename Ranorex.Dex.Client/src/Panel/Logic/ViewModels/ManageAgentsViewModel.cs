@@ -221,13 +221,13 @@ namespace Ranorex.Dex.Client.Panel.Logic.ViewModels
             ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
             ServicePointManager.Expect100Continue = true;
 
-            // try http first and fall back to https
-            var edu = new UriBuilder(uri) { Scheme = "http" };
+            // try https first and fall back to http
+            var edu = new UriBuilder(uri) { Scheme = "https" };
             var opt = await networkUtil.ValidateAgentEndpointAsync(edu.Uri);
 
             if (!opt.HasValue)
             {
-                edu.Scheme = "https";
+                edu.Scheme = "http";
                 opt = await networkUtil.ValidateAgentEndpointAsync(edu.Uri);
             }
 
