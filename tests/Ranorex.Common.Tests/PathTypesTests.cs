@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Newtonsoft.Json;
 using Ranorex.Common.Types;
 using Xunit;
@@ -30,6 +31,17 @@ namespace Ranorex.Common.Tests
 
 			Assert.Equal(name, back);
 			Assert.Equal(".rxlog", back.Extension.Value);
+		}
+
+		[Fact]
+		public void RelativeDirPathsDifferingOnlyInCaseAreOneHashKey()
+		{
+			var lower = RelativeDirPath.FromString("reports/run");
+			var upper = RelativeDirPath.FromString("Reports/RUN");
+
+			Assert.Equal(lower, upper);
+			Assert.Single(new HashSet<RelativeDirPath> { lower, upper });
+			Assert.Contains(upper, new HashSet<RelativeDirPath> { lower });
 		}
 
 		[Fact]

@@ -35,8 +35,8 @@ namespace Ranorex.Common.Types
         internal static readonly string Parent;
         internal static readonly string[] RelDirStarts;
         /// <summary>
-        /// Stored as CIString, so equality follows CIString's comparison, while ordering and
-        /// hashing below use the plain string.
+        /// Stored as CIString, so equality and hashing follow CIString's comparison, while
+        /// ordering below uses the plain string.
         /// </summary>
         private readonly CIString value;
 
@@ -260,9 +260,8 @@ namespace Ranorex.Common.Types
         /// </returns>
         public override int GetHashCode()
         {
-            // Hashes the raw string while equality goes through CIString, so the hash matches
-            // equality only as far as CIString compares like the raw string.
-            return Value.GetHashCode();
+            // Hashes the CIString that equality compares, so paths differing only in case hash alike.
+            return value.GetHashCode();
         }
 
         /// <summary>
