@@ -247,9 +247,8 @@ namespace Ranorex.Common.Process
         }
 
         /// <summary>
-        /// Errors from Start are thrown synchronously rather than faulting the task. Continuations
-        /// that run inline during SetResult can see p before it is disposed; later ones see it
-        /// disposed.
+        /// Errors from Start are thrown synchronously rather than faulting the task. The exited
+        /// process is handed over undisposed, so its exit code can still be read.
         /// </summary>
         private Task<IProcess> StartAsyncInternal(ProcessStartInfo startInfo)
         {
@@ -264,7 +263,6 @@ namespace Ranorex.Common.Process
             p.Exited += (sender, args) =>
             {
                 tcs.SetResult(new Process(p));
-                p.Dispose();
             };
             if (!p.Start())
             {
