@@ -132,7 +132,10 @@ namespace Ranorex.Core.Data
                 IsReloadDataRequired = false;
             }
 
-            connector.StoreData(cols, rows);
+            if (rows != null)
+            {
+                connector.StoreData(cols, rows);
+            }
         }
 
         /// <summary>
