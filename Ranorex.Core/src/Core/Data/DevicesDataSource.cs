@@ -63,7 +63,7 @@ namespace Ranorex.Core.Data {
 		public List<string> Excluded { get; set; }
 
 		/// <summary>
-		/// Implements LoadData for the device data source. Adds one row for each known device that is not excluded.
+		/// Implements LoadData for the device data source. Adds one row for each known device of an included platform that is not excluded.
 		/// </summary>
 		/// <param name="columns">columns to load</param>
 		/// <param name="rows">rows to load</param>
@@ -73,6 +73,8 @@ namespace Ranorex.Core.Data {
 
 			foreach (var device in RemoteServiceLocator.Service.AllKnownEndpoints) {
 				if (Excluded.Contains(device.RemoteInfo.DisplayName)) continue;
+				var platform = device.RemoteInfo.Platform.MobilePlatform;
+				if (!(Android && platform == RemotePlatform.Android) && !(Ios && platform == RemotePlatform.Ios)) continue;
 				rows.Add(new Row(new[] {device.RemoteInfo.DisplayName}));
 			}
 		}
