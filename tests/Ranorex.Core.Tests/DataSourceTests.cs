@@ -46,6 +46,17 @@ namespace Ranorex.Core.Tests
             }
         }
 
+        [Fact]
+        public void VariablesOfOneModuleAreNotAmbiguousButAnotherInstanceOfItIs()
+        {
+            var x = new ModuleVarItem("x", "id-x", "module", "Login", "Login.cs", "Login");
+            var y = new ModuleVarItem("y", "id-y", "module", "Login", "Login.cs", "Login");
+            var otherInstanceOfX = new ModuleVarItem("x", "id-x2", "module2", "Login", "Login.cs", "Login");
+
+            Assert.False(new ModuleVarItemList { x, y }.IsAmbiguousModuleVariableName(x));
+            Assert.True(new ModuleVarItemList { otherInstanceOfX, y }.IsAmbiguousModuleVariableName(x));
+        }
+
         static Remoting.IRemoteEndpoint Endpoint(string displayName, RemotePlatform platform)
         {
             var platformInfo = Platform.FromRemotePlatfrom(platform);

@@ -503,7 +503,7 @@ namespace Ranorex.Core.Data {
 
 			if (this.moduleVarNameMap.TryGetValue(moduleVariableId.Name, out idVar) &&
 				this.moduleVarModuleNameMap.TryGetValue(moduleVariableId.ModuleName, out nameVar)) {
-				if (moduleVariableId.Id != nameVar.Id || moduleVariableId.Id != idVar.Id) {
+				if (moduleVariableId.Id != nameVar.Id && moduleVariableId.Id != idVar.Id) {
 					return true;
 				}
 			}
