@@ -45,6 +45,15 @@ namespace Ranorex.Common.Tests
 		}
 
 		[Fact]
+		public void RelativeDirPathKeepsTheDotOfAHiddenDirectory()
+		{
+			Assert.Equal(RelativeDirPath.FromString("./.git"), RelativeDirPath.FromString(".git"));
+			Assert.Equal(RelativeDirPath.FromString("./..x"), RelativeDirPath.FromString("..x"));
+			Assert.Equal(RelativeDirPath.CurrentDir, RelativeDirPath.FromString("."));
+			Assert.Equal(RelativeDirPath.ParentDir, RelativeDirPath.FromString(".."));
+		}
+
+		[Fact]
 		public void PortAcceptsOnlyTheValidRange()
 		{
 			Assert.Equal(8081, new Port(8081).Value);

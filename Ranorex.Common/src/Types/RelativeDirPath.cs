@@ -291,16 +291,16 @@ namespace Ranorex.Common.Types
         }
 
         /// <summary>
-        /// Adds a leading ".\" or "..\" unless one is already there. "..x" becomes "..\x", ".x"
-        /// becomes ".\x", and "x" becomes ".\x".
+        /// Adds a leading ".\" or "..\" unless one is already there. ".." becomes "..\", "."
+        /// becomes ".\", "x" becomes ".\x", and ".x" becomes ".\.x".
         /// </summary>
         private static string EnsureHasLocalDirSpec(string s)
         {
             if (s.StartsWith(Current) || s.StartsWith(Parent))
                 return s;
-            if (s.StartsWith(@".."))
+            if (s == @"..")
                 return Parent + s.Substring("..".Length);
-            if (s.StartsWith("."))
+            if (s == ".")
                 return Current + s.Substring(".".Length);
             return Current + s;
         }
