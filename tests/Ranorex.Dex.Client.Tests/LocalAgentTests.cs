@@ -115,6 +115,11 @@ namespace Ranorex.Dex.Client.Tests
             var userId = new UserId(BaseServices.Network, config.UserIdFormat);
             var manageAgents = new ManageAgentsViewModel(ApiFactory.Create(userId).CreateNetworkUtil(config.ApiPort, config.DiscoveryPort), config);
             Assert.Equal(0x16, await FirstByteSentTo(() => manageAgents.EnterServerUrl.ServerUrl = $"localhost:{apiPort}"));
+            // its fallback over http is done before the next listener takes the port
+            for (var i = 0; i < 300 && manageAgents.EnterServerUrl.ServerProbeStatus == Localization.Panel.InfoConnectingTo; i++)
+            {
+                await Task.Delay(100);
+            }
 
             // a discovered agent's address, validated as discovery validates it
             var discovery = typeof(ApiFactory).Assembly.GetType("Ranorex.Dex.Components.Network.DiscoveryRequestCore");
