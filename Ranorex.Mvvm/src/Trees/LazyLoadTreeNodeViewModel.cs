@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using Ranorex.Common.Extensions;
 using Ranorex.Common.Validation;
 
 namespace Ranorex.Mvvm.Trees
