@@ -80,10 +80,7 @@ namespace Ranorex.Dex.Client.Tests
             var manageAgents = new ManageAgentsViewModel(networkUtil, config);
 
             manageAgents.EnterServerUrl.ServerUrl = $"localhost:{apiPort}";
-            for (var i = 0; i < 300 && manageAgents.EnterServerUrl.ServerProbeStatus == Localization.Panel.InfoConnectingTo; i++)
-            {
-                await Task.Delay(100);
-            }
+            await WaitForTheProbeToEnd(manageAgents);
 
             Assert.Equal($"No valid agent found at 'localhost:{apiPort}'.", manageAgents.EnterServerUrl.ServerProbeStatus);
             Assert.False(manageAgents.CommandAddManually.CanExecute(null));
@@ -98,10 +95,7 @@ namespace Ranorex.Dex.Client.Tests
             var manageAgents = new ManageAgentsViewModel(networkUtil, config);
 
             manageAgents.EnterServerUrl.ServerUrl = $"localhost:{apiPort}";
-            for (var i = 0; i < 300 && manageAgents.EnterServerUrl.ServerProbeStatus == Localization.Panel.InfoConnectingTo; i++)
-            {
-                await Task.Delay(100);
-            }
+            await WaitForTheProbeToEnd(manageAgents);
 
             // the process's other connections still refuse a certificate that does not verify
             var check = ServicePointManager.ServerCertificateValidationCallback;
@@ -116,10 +110,7 @@ namespace Ranorex.Dex.Client.Tests
             var manageAgents = new ManageAgentsViewModel(ApiFactory.Create(userId).CreateNetworkUtil(config.ApiPort, config.DiscoveryPort), config);
             Assert.Equal(0x16, await FirstByteSentTo(() => manageAgents.EnterServerUrl.ServerUrl = $"localhost:{apiPort}"));
             // its fallback over http is done before the next listener takes the port
-            for (var i = 0; i < 300 && manageAgents.EnterServerUrl.ServerProbeStatus == Localization.Panel.InfoConnectingTo; i++)
-            {
-                await Task.Delay(100);
-            }
+            await WaitForTheProbeToEnd(manageAgents);
 
             // a discovered agent's address, validated as discovery validates it
             var discovery = typeof(ApiFactory).Assembly.GetType("Ranorex.Dex.Components.Network.DiscoveryRequestCore");
@@ -127,6 +118,17 @@ namespace Ranorex.Dex.Client.Tests
                 (Func<IPEndPoint, Task<Opt<NetworkEndpointInfo>>>)(e => Task.FromResult(Opt<NetworkEndpointInfo>.None)), config.DiscoveryPort);
             var validate = discovery.GetMethod("ValidateAgentEndpointAsync", BindingFlags.NonPublic | BindingFlags.Instance);
             Assert.Equal(0x16, await FirstByteSentTo(() => validate.Invoke(request, new object[] { new Uri($"http://127.0.0.1:{apiPort}/api/") })));
+        }
+
+        /// <summary>
+        /// Waits (up to 30 s) while the entered address is still being probed.
+        /// </summary>
+        private static async Task WaitForTheProbeToEnd(ManageAgentsViewModel manageAgents)
+        {
+            for (var i = 0; i < 300 && manageAgents.EnterServerUrl.ServerProbeStatus == Localization.Panel.InfoConnectingTo; i++)
+            {
+                await Task.Delay(100);
+            }
         }
 
         /// <summary>
