@@ -80,7 +80,7 @@ namespace Ranorex.Controls
 			get { return currentKey; }
 			set
 			{
-				currentKey = value;
+				currentKey = givenKey = value;
 				UpdateText();
 			}
 		}
@@ -165,10 +165,14 @@ namespace Ranorex.Controls
 			EventArgs e
 		)
 		{
+			CurrentKey = givenKey;
+			if (edSvc != null)
+				edSvc.CloseDropDown();
 			CloseClicked(this, EventArgs.Empty);
 		}
 
 		private readonly System.Windows.Forms.Design.IWindowsFormsEditorService edSvc;
 		Keys currentKey;
+		Keys givenKey;
 	}
 }

@@ -11,7 +11,8 @@ namespace Ranorex.Controls.Tests
     using Form = System.Windows.Forms.Form;
 
     /// <summary>
-    /// The key sequence editor of the property grids, with its assistant dropped down in a window as the grid does.
+    /// The key sequence and key stroke editors of the property grids, with their assistant dropped down in a window as
+    /// the grid does.
     /// </summary>
     public class KeySequenceEditorTests
     {
@@ -36,6 +37,28 @@ namespace Ranorex.Controls.Tests
             });
 
             Assert.Equal("abc", new KeySequenceEditor().EditValue(null, dropDown, "abc"));
+        }
+
+        [Fact]
+        public void ClosingTheKeyStrokeAssistantKeepsTheKey()
+        {
+            var dropDown = new DropDownService(assistant =>
+            {
+                using (var form = new Form())
+                {
+                    form.Controls.Add(assistant);
+                    form.Show();
+                    Find<TextBox>(assistant, "textBoxKey").Focus();
+                    Application.DoEvents();
+                    Keyboard.OnKeyDown(new KeyEventArgs(Keys.X, 0, false, System.DateTime.Now, null));
+                    Application.DoEvents();
+                    Assert.Equal(Keys.X, ((KeyStrokeAssistant)assistant).CurrentKey);
+
+                    Find<Button>(assistant, "buttonClose").PerformClick();
+                }
+            });
+
+            Assert.Equal(Keys.A, new KeyStrokeEditor().EditValue(null, dropDown, Keys.A));
         }
 
         static T Find<T>(Control parent, string name) where T : Control
