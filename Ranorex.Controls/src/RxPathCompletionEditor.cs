@@ -402,14 +402,15 @@ namespace Ranorex.Controls
                                 List<string> allistedAttributes = new List<string>();
 
                                 string name = null;
-                                // The scan runs down to token 0 without stopping, so name ends up
-                                // as the token before the earliest '[' in the list.
+                                // The scan stops at the nearest '[' before the cursor, so name is
+                                // the token before the predicate being completed.
                                 for(int i = index; i >= 0; i--)
                                 {
                                     if (tokens[i].Type == Core.Path.PathTokenType.LBracket)
                                     {
                                         if (i > 0)
                                             name = tokens[i - 1].Text;
+                                        break;
                                     }
                                 }
 
