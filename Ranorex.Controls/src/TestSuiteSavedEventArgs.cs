@@ -15,6 +15,6 @@ namespace Ranorex.Controls
             FileName = fileName;
         }
 
-        private string FileName {get;set;}
+        public string FileName {get; private set;}
     }
 }

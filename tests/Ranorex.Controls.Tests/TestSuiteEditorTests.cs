@@ -97,7 +97,10 @@ namespace Ranorex.Controls.Tests
                 var login = Assert.Single(shown, t => t.Name == "Login");
 
                 login.Name = "Logon";
+                string savedName = null;
+                editor.TestSuiteSaved += (sender, e) => savedName = e.FileName;
                 Assert.NotNull(editor.SaveTestSuiteFile(false, null, false));
+                Assert.Equal(file, savedName);
             }
 
             var saved = File.ReadAllText(file);
