@@ -163,7 +163,6 @@ namespace Ranorex.Controls.Instrumentation
                 return;
             }
 
-            this.isFetchingApps = false;
             var state = (FetchAppsState)ctx.State;
 
             this.comboBoxAppId.Items.Clear();
@@ -177,6 +176,7 @@ namespace Ranorex.Controls.Instrumentation
             // was added.
             this.comboBoxAppId.SelectedIndex = state.FetchedApps.Length > 0 ? 0 : -1;
 
+            this.isFetchingApps = false;
             this.UpdateUIFromState();
         }
 
