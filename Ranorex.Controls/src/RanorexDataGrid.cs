@@ -828,8 +828,8 @@ namespace Ranorex.Controls
         /// <summary>
         /// Called when a column has been removed
         /// </summary>
-        /// <param name="index">Index of the removed column</param>
-        protected virtual void OnRxColumnRemoved(int index)
+        /// <param name="column">The removed column</param>
+        protected virtual void OnRxColumnRemoved(DataGridViewColumn column)
         {
             // if the primary key column has been removed, remove all rows and hide the add row.
             if (EditableColumns && Columns.Count == 1)
@@ -843,7 +843,7 @@ namespace Ranorex.Controls
 
             if (RxColumnRemoved != null)
             {
-                RxColumnRemoved.Invoke(this, new DataGridViewColumnEventArgs(Columns[index]));
+                RxColumnRemoved.Invoke(this, new DataGridViewColumnEventArgs(column));
             }
 
             OnRxDataGridChanged();
@@ -1416,7 +1416,7 @@ namespace Ranorex.Controls
 
                         Columns.RemoveAt(dragDropSourceIndex);
 
-                        OnRxColumnRemoved(dragDropSourceIndex);
+                        OnRxColumnRemoved(dragCol);
 
                         Columns.Insert(index, new DataGridViewColumn(dragCol.CellTemplate));
                         Columns[index].HeaderCell = dragCol.HeaderCell;
@@ -2349,7 +2349,7 @@ namespace Ranorex.Controls
                     int index = col.Index;
                     Columns.RemoveAt(index);
 
-                    OnRxColumnRemoved(index);
+                    OnRxColumnRemoved(col);
                 }
             }
         }
