@@ -89,9 +89,9 @@ namespace Ranorex.Dex.Components.Network
 
     public async Task<TResponse> GetAsync<TResponse>(Uri uri)
     {
-      var httpClient = clientCreator();
+      using var httpClient = clientCreator();
 
-      var response = await httpClient.GetAsync(uri);
+      using var response = await httpClient.GetAsync(uri);
 
       response.WhenFailedThrowException();
 
@@ -104,9 +104,9 @@ namespace Ranorex.Dex.Components.Network
     {
       try
       {
-        var httpClient = clientCreator();
+        using var httpClient = clientCreator();
 
-        var response = await httpClient.GetAsync(uri, cancellation);
+        using var response = await httpClient.GetAsync(uri, cancellation);
 
         response.WhenFailedThrowException();
 
