@@ -114,12 +114,12 @@ namespace Ranorex.Dex.Components.Network
 
         return Deserialize<TResponse>(responseString);
       }
-      catch (AggregateException e)
+      catch (Exception e)
       {
         // A cancelled request returns default(TResponse) instead of throwing; any other
-        // AggregateException is rethrown.
+        // exception is rethrown.
         if (cancellation.IsCancellationRequested 
-            || e.InnerExceptions[0] is TaskCanceledException)
+            || e is TaskCanceledException)
           return default(TResponse);
         throw;
       }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Ranorex.Dex.Common.Types;
 using Ranorex.Dex.Common.Util;
@@ -41,6 +42,17 @@ namespace Ranorex.Dex.Tests
             var end = reader.ReadLineAsync();
             Assert.Same(end, await Task.WhenAny(end, Task.Delay(TimeSpan.FromSeconds(10))));
             Assert.Null(await end);
+        }
+
+        [Fact]
+        public async Task Get_ReturnsDefault_WhenCancelledWhileWaiting()
+        {
+            using var cancel = new CancellationTokenSource();
+            var get = new WebApi(userId, uri).Get<string>(uri, cancel.Token);
+            using var server = await listener.AcceptTcpClientAsync();
+            await ReadRequestAsync(server);
+            cancel.Cancel();
+            Assert.Null(await get);
         }
 
         private static async Task<StreamReader> ReadRequestAsync(TcpClient server)
