@@ -140,7 +140,7 @@ namespace Ranorex.Dex.Client.Panel.Views
       {
         btnDelete.IsEnabled = true;
         ctxBtnDelete.IsEnabled = true;
-        btnDownload.IsEnabled = true;
+        btnDownload.IsEnabled = jobsCount == 1;
       }
     }
 
