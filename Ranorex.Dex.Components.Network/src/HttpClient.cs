@@ -219,7 +219,7 @@ namespace Ranorex.Dex.Components.Network
       // full tick precision.
       const string format = @"yyyy\-MM\-dd HH\:mm\:ss\.fffffff";
       // Always sent as UTC, whatever the offset of newerThan.
-      var utcDate = newerThan.UtcDateTime.ToString(format);
+      var utcDate = newerThan.UtcDateTime.ToString(format, CultureInfo.InvariantCulture);
       return await this.GetAsync<System.Collections.Generic.IList<RemoteLogEntry>>(CU("log?newerThanUtc={0}", utcDate));
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -53,6 +54,19 @@ namespace Ranorex.Dex.Tests
             await ReadRequestAsync(server);
             cancel.Cancel();
             Assert.Null(await get);
+        }
+
+        [Fact]
+        public async Task LogRequest_SendsTheGregorianDate_UnderAThaiCulture()
+        {
+            var api = ApiFactory.Create(userId).CreateAgentApi(new CreateAgentApiOptions(uri));
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            _ = api.GetNewLogEntriesAsync(new DateTimeOffset(2026, 1, 2, 3, 4, 5, TimeSpan.Zero));
+            CultureInfo.CurrentCulture = culture;
+            using var server = await listener.AcceptTcpClientAsync();
+            var requestLine = await new StreamReader(server.GetStream(), Encoding.ASCII).ReadLineAsync();
+            Assert.Contains("newerThanUtc=2026-01-02%2003:04:05.0000000 ", requestLine);
         }
 
         private static async Task<StreamReader> ReadRequestAsync(TcpClient server)
