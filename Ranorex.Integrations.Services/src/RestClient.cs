@@ -230,7 +230,7 @@ namespace Ranorex.Integrations.Services
 
                 // Add closing boundary
                 streamWriter.WriteLine("--" + formDataBoundary + "--");
-                streamWriter.Flush();
+                streamWriter.Close();
 
                 // The response is requested only to confirm success; its body is ignored, and HTTP
                 // errors surface as WebException.
