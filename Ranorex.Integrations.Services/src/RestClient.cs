@@ -395,6 +395,14 @@ namespace Ranorex.Integrations.Services
         {
             url = new Uri(baseUri, url);
 
+            if (body != null && method == "GET")
+            {
+                // A GET request carries no body, so the body's entries go into the query string.
+                urlParams = (urlParams ?? Enumerable.Empty<KeyValuePair<string, string>>()).Concat(body.Select(pair =>
+                    new KeyValuePair<string, string>(pair.Key, pair.Value as string ?? JsonConvert.SerializeObject(pair.Value))));
+                body = null;
+            }
+
             if (urlParams != null && urlParams.Any())
             {
                 url = new Uri(url, "?" + ToUrlParamString(urlParams));
