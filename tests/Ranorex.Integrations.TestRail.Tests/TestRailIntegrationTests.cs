@@ -233,6 +233,16 @@ namespace Ranorex.Integrations.TestRail.Tests
             });
         }
 
+        [Fact]
+        public async Task WithBusyRetry_A429OnTheLastAttemptFailsWithTheClientError()
+        {
+            var tooMany = new ClientException("Too many requests", "429", "{\"error\": \"429 Too Many Requests\"}",
+                new System.Collections.Generic.Dictionary<string, System.Collections.Generic.IEnumerable<string>> { ["Retry-After"] = new[] { "1" } }, null);
+            Func<Task<ResultResponse>> addResult = () => Task.FromException<ResultResponse>(tooMany);
+
+            Assert.Same(tooMany, await Assert.ThrowsAsync<ClientException>(() => addResult.WithBusyRetry()));
+        }
+
         private static SynchronizationWizardViewModel NewWizard() =>
             new SynchronizationWizardViewModel(
                 Libs.Services.Locator.GetInstance<ISynchronizationLogicFactory>(),

@@ -40,8 +40,8 @@ namespace Ranorex.Integrations.TestRail.Core.Extensions
 
         /// <summary>
         /// Runs the request and retries only on ClientException. The loop condition checks
-        /// --retryCount, so retryCount 0 gives one attempt and 2 gives up to three. If every
-        /// attempt is used up by retries, the result is null rather than an exception.
+        /// --retryCount, so retryCount 0 gives one attempt and 2 gives up to three. The client
+        /// error of the last attempt is rethrown.
         /// </summary>
         public static async Task<TResult> WithBusyRetry<TResult>(this Func<Task<TResult>> taskFunc, int retryCount = 0, TimeSpan? retryTimeOut = null)
             where TResult : class, IClientResponse
@@ -61,7 +61,7 @@ namespace Ranorex.Integrations.TestRail.Core.Extensions
                 }
                 catch (ClientException ce)
                 {
-                    if (!forbiddenRetry)
+                    if (!forbiddenRetry && retryCount > 0)
                     {
                         // This is a text match on the response body, not on the status code.
                         if (ce.Response.IndexOf("429") >= 0)
