@@ -234,6 +234,33 @@ namespace Ranorex.Integrations.TestRail.Tests
         }
 
         [Fact]
+        public void SynchronizationWizard_AProjectThatCannotBeFetchedShowsTheError()
+        {
+            var api = TestRailApiWrapper.Create(server.BaseUri, User, Secure(Password));
+            foreach (var name in new[] { "Shop", "Tools" })
+            {
+                var project = api.AddProjectAsync(new Project { Name = name, Suite_mode = 3 }).Result;
+                api.AddSuiteAsync(new TestRailProjectId(project.Id.Value), new Suite { Name = "Smoke" }).Wait();
+            }
+            UiThread.Run(async () =>
+            {
+                var wizard = NewWizard();
+                await wizard.MoveNextCommand.ExecuteAsync();
+                await SignIn((WizardConnectViewModel)wizard.CurrentPage, Password);
+                var import = await MoveToImportAsync(wizard);
+
+                // the project is deleted on the server after the list was loaded, then chosen
+                server.Projects.RemoveAll(p => (string)p["name"] == "Tools");
+                import.SelectedProject = import.Projects.Single(p => p.Caption == "Tools");
+                for (var i = 0; i < 100 && !import.ErrorViewModel.HasError; i++)
+                {
+                    await Task.Delay(50);
+                }
+                Assert.True(import.ErrorViewModel.HasError);
+            });
+        }
+
+        [Fact]
         public async Task WithBusyRetry_A429OnTheLastAttemptFailsWithTheClientError()
         {
             var tooMany = new ClientException("Too many requests", "429", "{\"error\": \"429 Too Many Requests\"}",

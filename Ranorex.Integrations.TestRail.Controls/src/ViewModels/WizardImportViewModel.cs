@@ -162,7 +162,20 @@ namespace Ranorex.Integrations.TestRail.Controls.ViewModels
                     {
                         SetActivityIndicator(false);
                     }
-                }).ContinueWith(task => { _ = task.Exception; OnPropertyChanged(nameof(IsMoveNextValid)); }, TaskScheduler.FromCurrentSynchronizationContext());
+                }).ContinueWith(task =>
+                {
+                    if (task.Exception?.InnerException is Core.RestApi.ClientException clientException)
+                    {
+                        SynchronizationWizardErrorHelper.ShowRestClientError(ErrorViewModel, clientException);
+                        OnPropertyChanged(nameof(ErrorViewModel));
+                    }
+                    else if (task.Exception != null)
+                    {
+                        SynchronizationWizardErrorHelper.ShowUnknownError(ErrorViewModel, task.Exception.InnerException);
+                        OnPropertyChanged(nameof(ErrorViewModel));
+                    }
+                    OnPropertyChanged(nameof(IsMoveNextValid));
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
 
