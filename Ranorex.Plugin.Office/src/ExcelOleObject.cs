@@ -39,9 +39,9 @@ namespace Ranorex {
 		/// Attribute path 'progid' (getter only)<br/>
 		/// <see cref="Adapter.GetAttributeValue{TValue}(string)"/>
 		/// </summary>
-		public virtual Int32 ProgId {
+		public virtual String ProgId {
 			get {
-				return GetAttributeValue<Int32>("progid");
+				return GetAttributeValue<String>("progid");
 			}
 		}
 		

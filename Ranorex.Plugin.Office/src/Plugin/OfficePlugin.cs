@@ -332,7 +332,7 @@ namespace Ranorex.Plugin {
 
                                   new AttributeDescriptor[] {
                                       new AttributeDescriptor("ObjectName", "Gets the Name", typeof(string), 110, true),
-                                      new AttributeDescriptor("ProgId", "Gets the ProgId", typeof(int), 95, true),
+                                      new AttributeDescriptor("ProgId", "Gets the ProgId", typeof(string), 95, true),
                                       new AttributeDescriptor("OleType", "Gets the OLE Object Type", typeof(string), 9, true),
                                       new AttributeDescriptor("SourceName", "Gets the Source Name", typeof(string), 8, true)
                                   },
