@@ -197,12 +197,10 @@ namespace Ranorex.Plugin.CustomControls.Mescius.FpSpread
     {
       try
       {
-        // The write always targets active sheet cells, whatever scope this element was created
-        // with.
         Wfe.InvokeRemotely(RemotelyInvokedMethods.FpSpread.SetCellValue,
           new SetCellValueMethodArgs()
           {
-            Scope = WinForms.ScopeType.ActiveSheetCells,
+            Scope = Scope,
             RowIndex = scopeRowIndex,
             ColumnIndex = scopeColumnIndex,
             Name = name,
