@@ -138,6 +138,36 @@ namespace Ranorex.Plugin.Mobile.Tests
 			client.Abort();
 		}
 
+		[Fact]
+		public void IosUsbChannelWhoseServiceIsNotReachableSaysSoOnUse()
+		{
+			var closed = new TcpListener(IPAddress.Loopback, 0);
+			closed.Start();
+			var port = ((IPEndPoint)closed.LocalEndpoint).Port;
+			closed.Stop();
+			var info = new EndpointInformation("iPhone", "127.0.0.1", device.DiscoveryPort, port, true, false, Platform.GetIOSDefault(), RemoteConnectionType.Usb);
+			var network = new DeviceLogicChannel(new XmlRpcProtocolChannel(new TcpNetworkChannel("127.0.0.1", port, TcpNetworkChannel.DefaultEncoding)));
+			var attached = System.Reflection.DispatchProxy.Create<Ranorex.Plugin.Mobile.PlatformComponents.Tools.IToolRunner, AttachedViaUsb>();
+
+			// the path service's interface is internal to the core, so the channel is made as ChannelFactory makes it, by reflection
+			var factory = new Ranorex.Plugin.Mobile.PlatformComponents.RxEnvironment.Implementation.PathServiceFactory();
+			var paths = factory.GetType().GetMethod("Create", Type.EmptyTypes).Invoke(factory, null);
+			using (var channel = (IDeviceLogicChannel)Activator.CreateInstance(typeof(IosUsbDeviceLogicChannel), network, attached, info, paths))
+			{
+				// the device is still attached via USB, so the failed connect is waited out
+				channel.Connect(ShortTimeout);
+
+				var e = Assert.Throws<InvalidOperationException>(() => channel.StartApplication(new AppInformation("com.example.demo", "Demo", 0, "3.0.0"), true, ""));
+				Assert.Equal(MobileResources.ExcIosServiceNotReachable, e.Message);
+			}
+		}
+
+		public class AttachedViaUsb : System.Reflection.DispatchProxy
+		{
+			protected override object Invoke(System.Reflection.MethodInfo targetMethod, object[] args) =>
+				targetMethod.Name == "IsDeviceConnectedViaUsb" ? (object)true : throw new NotSupportedException(targetMethod.Name);
+		}
+
 		EndpointInformation Discover()
 		{
 			return new DeviceDiscoveryClient(IPAddress.Loopback, device.DiscoveryPort)

@@ -85,6 +85,7 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
 
         public TimeSpan StartApplication(AppInformation app, bool resetInitialState, string url)
         {
+            if (NetworkChannel == null) throw new InvalidOperationException(MobileResources.ExcIosServiceNotReachable);
             return NetworkChannel.StartApplication(app, resetInitialState, url);
         }
 
@@ -103,16 +104,19 @@ namespace Ranorex.Plugin.Mobile.Device.Channels
 
         public List<string> GetLogOutput()
         {
+            if (NetworkChannel == null) throw new InvalidOperationException(MobileResources.ExcIosServiceNotReachable);
             return NetworkChannel.GetLogOutput();
         }
 
         public void CloseApplication(string platformAppName)
         {
+            if (NetworkChannel == null) throw new InvalidOperationException(MobileResources.ExcIosServiceNotReachable);
             NetworkChannel.CloseApplication(platformAppName);
         }
 
         public T InvokeAction<T>(string name, params object[] arguments) where T : class
         {
+            if (NetworkChannel == null) throw new InvalidOperationException(MobileResources.ExcIosServiceNotReachable);
             return NetworkChannel.InvokeAction<T>(name, arguments);
         }
 
