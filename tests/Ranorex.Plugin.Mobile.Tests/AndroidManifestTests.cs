@@ -62,6 +62,25 @@ namespace Ranorex.Plugin.Mobile.Tests
             Assert.Equal(2, types.Count(t => t == 0x0101));
         }
 
+        [Fact]
+        public void Utf8StringPoolKeepsNonAsciiAndLongStrings()
+        {
+            var name = "." + new string('M', 150);
+            var decoder = new AxmlDecode();
+            decoder.TextDecode(System.Text.Encoding.UTF8.GetBytes(
+                Manifest.Replace("\"App\"", "\"Café\"").Replace("\".Main\"", "\"" + name + "\"")));
+            // as read from a binary manifest whose string pool is UTF-8
+            decoder.AxmlStringsUtf8Encoding = true;
+
+            byte[] binary;
+            using (var encoder = new AxmlEncode())
+                binary = encoder.BinaryEncoder(decoder).ToArray();
+            var doc = new AxmlDecode().BinaryDecode(binary);
+
+            Assert.Equal("Café", doc.SelectSingleNode("/manifest/application").Attributes["android:label"].Value);
+            Assert.Equal(name, doc.SelectSingleNode("/manifest/application/activity").Attributes["android:name"].Value);
+        }
+
         private void WriteBinary(string fileName)
         {
             var manifest = new AndroidManifest(null, new InstrumentationFeatureFlags("-nores"));

@@ -334,8 +334,8 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
                 /*
                  * Strings are written either in UTF-8 or in UTF-16. In UTF-16 every
                  * character and the two byte length prefix take two bytes each. In UTF-8
-                 * three extra bytes are appended, two for the size and a zero byte
-                 * at the end.
+                 * the string's bytes get its length in characters and its length in bytes
+                 * (one byte each, two from 0x80 on) and a zero byte at the end.
                  */
                 if (!(this.decoded.AxmlStringsUtf8Encoding))
                 {
@@ -343,7 +343,8 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
                 }
                 else
                 {
-                    iSLength++;
+                    int iByteCount = Encoding.UTF8.GetByteCount(s);
+                    iSLength = (uint)((s.Length > 0x7f ? 2 : 1) + (iByteCount > 0x7f ? 2 : 1) + iByteCount + 1);
                 }
                 header.size += iSLength;
             }
@@ -382,7 +383,8 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
                 }
                 else
                 {
-                    iSLength++;
+                    int iByteCount = Encoding.UTF8.GetByteCount(s);
+                    iSLength = (uint)((s.Length > 0x7f ? 2 : 1) + (iByteCount > 0x7f ? 2 : 1) + iByteCount + 1);
                 }
                 iStringOffset += iSLength;
             }
@@ -394,9 +396,12 @@ namespace Ranorex.Plugin.Mobile.Tools.Android.Instrumentation
                 /* Support UTF8 encoding of string size. */
                 if (this.decoded.AxmlStringsUtf8Encoding)
                 {
+                    byte[] bytes = Encoding.UTF8.GetBytes(s);
                     int iLengthSize = AxmlDef.Uint8EncodeLength(out byte[] result, iSLength);
-                    stringsBuffer.Write(result, 0, iLengthSize);
-                    stringsBuffer.Write(Encoding.UTF8.GetBytes(s), 0, s.Length);
+                    stringsBuffer.Write(result, 0, iLengthSize / 2);
+                    iLengthSize = AxmlDef.Uint8EncodeLength(out result, (uint)bytes.Length);
+                    stringsBuffer.Write(result, iLengthSize / 2, iLengthSize / 2);
+                    stringsBuffer.Write(bytes, 0, bytes.Length);
                     stringsBuffer.Write(new byte[1], 0, 1);
                 }
                 else
