@@ -683,7 +683,7 @@ namespace Ranorex.Core.Repository
         attrValue = unk.Element.GetAttributeValue(name);
 
         var validatedValue = Validate.ConvertToSameObject(value, ref attrValue);
-        if(containsAction) {
+        if(containsAction && !(validatedValue is Regex)) {
           validatedValue = new Regex(Regex.Escape(ValueConverter.ToString(validatedValue)));
         }
 
