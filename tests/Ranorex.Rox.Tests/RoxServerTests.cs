@@ -78,7 +78,7 @@ namespace Demo
 
                 var used = await server.SendRequestAsync<RepoItemsResponse>("/usedrepoitems",
                     new GetUsedRepoItemsRequest(repoFile, progress));
-                Assert.Equal(new[] { Folder, ButtonOK, ButtonCancel }.Select(Guid.Parse).OrderBy(g => g), used.RepoItems.OrderBy(g => g));
+                Assert.Equal(new[] { Folder, ButtonOK }.Select(Guid.Parse).OrderBy(g => g), used.RepoItems.OrderBy(g => g));
                 lock (steps) Assert.Contains(8, steps);
             }
             finally

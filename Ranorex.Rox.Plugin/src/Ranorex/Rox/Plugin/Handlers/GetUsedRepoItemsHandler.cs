@@ -51,10 +51,11 @@ namespace Ranorex.Rox.Plugin.Handlers
 			var progress = new StreamRequestProgress (Console.Out, request, allItemCount);
 
 			ISet<CodeItemInfo> repoItems = currentRepoItemsTask.Result;
+			var usedRepoItems = await workspace.GetReferencedRepoItemsAsync();
 
-			// Every repo item is tagged Used here, so all repo item ids of the file are returned,
-			// once each; screenshots are left out.
-			IEnumerable<Guid> usedItemIds = GetUsedItemIds (repoItems.Select (ri => (ri, CodeItemStatus.Used)));
+			// A repo item is tagged Used when a reference matches its id, so only the referenced
+			// repo item ids of the file are returned, once each; screenshots are left out.
+			IEnumerable<Guid> usedItemIds = GetUsedItemIds (repoItems.Select (ri => (ri, usedRepoItems.Any (u => Equals (u.RanorexId, ri.RanorexId)) ? CodeItemStatus.Used : CodeItemStatus.Unused)));
 
 			return new RepoItemsResponse (usedItemIds, Enumerable.Empty<Guid>());
 		}
