@@ -375,8 +375,8 @@ namespace FensaVio {
             bool success = false;
 
             // load the setup if not done yet
-            if (_registry == null)
-                ReadSetupFromServer();
+            if (_registry == null && !ReadSetupFromServer())
+                throw new Exception(Properties.Resources.Error_NotConnected);
 
             var dlgt = new GSetConfigurationObject(_registry);
 
@@ -413,8 +413,8 @@ namespace FensaVio {
             int count = 0;
             if (framerate > 0)
             {
-                if (_registry == null)
-                    ReadSetupFromServer();
+                if (_registry == null && !ReadSetupFromServer())
+                    throw new Exception(Properties.Resources.Error_NotConnected);
 
                 List<Guid> mediaChannelsGuids = new List<Guid>();
                 _registry.GetMediaChannels(out mediaChannelsGuids);
@@ -445,8 +445,8 @@ namespace FensaVio {
             if (globalNumber > 0)
             {
                 // load the setup if not done yet
-                if (_registry == null)
-                    ReadSetupFromServer();
+                if (_registry == null && !ReadSetupFromServer())
+                    throw new Exception(Properties.Resources.Error_NotConnected);
 
                 GSetConfigurationObject dlgt = new GSetConfigurationObject(_registry);
                 List<Guid> timeRangeGuids = new List<Guid>();
@@ -485,8 +485,8 @@ namespace FensaVio {
             if (globalNumber > 0)
             {
                 // load the setup if not done yet
-                if (_registry == null)
-                    ReadSetupFromServer();
+                if (_registry == null && !ReadSetupFromServer())
+                    throw new Exception(Properties.Resources.Error_NotConnected);
 
                 GSetConfigurationObject dlgt = new GSetConfigurationObject(_registry);
                 List<Guid> timeRangeGuids = new List<Guid>();
@@ -532,8 +532,8 @@ namespace FensaVio {
             if (globalNumber > 0)
             {
                 // load the setup if not done yet
-                if (_registry == null)
-                    ReadSetupFromServer();
+                if (_registry == null && !ReadSetupFromServer())
+                    throw new Exception(Properties.Resources.Error_NotConnected);
 
                 GSetConfigurationObject dlgt = new GSetConfigurationObject(_registry);
                 List<Guid> timeRangeGuids = new List<Guid>();
@@ -560,8 +560,8 @@ namespace FensaVio {
             int count = 0;
             if (framerate > 0)
             {
-                if (_registry == null)
-                    ReadSetupFromServer();
+                if (_registry == null && !ReadSetupFromServer())
+                    throw new Exception(Properties.Resources.Error_NotConnected);
 
                 List<Guid> mediaChannelsGuids = new List<Guid>();
                 _registry.GetMediaChannels(out mediaChannelsGuids);
@@ -590,8 +590,8 @@ namespace FensaVio {
             if (globalNumber > 0)
             {
                 // load the setup if not done yet
-                if (_registry == null)
-                    ReadSetupFromServer();
+                if (_registry == null && !ReadSetupFromServer())
+                    throw new Exception(Properties.Resources.Error_NotConnected);
 
                 GSetConfigurationObject dlgt = new GSetConfigurationObject(_registry);
                 List<Guid> timeRangeGuids = new List<Guid>();
@@ -633,8 +633,8 @@ namespace FensaVio {
             if (globalNumber > 0)
             {
                 // load the setup if not done yet
-                if (_registry == null)
-                    ReadSetupFromServer();
+                if (_registry == null && !ReadSetupFromServer())
+                    throw new Exception(Properties.Resources.Error_NotConnected);
 
                 GSetConfigurationObject dlgt = new GSetConfigurationObject(_registry);
                 List<Guid> timeRangeGuids = new List<Guid>();
@@ -678,8 +678,8 @@ namespace FensaVio {
             if (globalNumber > 0)
             {
                 // load the setup if not done yet
-                if (_registry == null)
-                    ReadSetupFromServer();
+                if (_registry == null && !ReadSetupFromServer())
+                    throw new Exception(Properties.Resources.Error_NotConnected);
 
                 GSetConfigurationObject dlgt = new GSetConfigurationObject(_registry);
                 List<Guid> timeRangeGuids = new List<Guid>();
@@ -719,8 +719,8 @@ namespace FensaVio {
             int count = 0;
 
             // load the setup if not done yet
-            if (_registry == null)
-                ReadSetupFromServer();
+            if (_registry == null && !ReadSetupFromServer())
+                throw new Exception(Properties.Resources.Error_NotConnected);
 
             List<Guid> hwNodeList = new List<Guid>();
             _registry.GetHardwareModules(out hwNodeList);
@@ -763,8 +763,8 @@ namespace FensaVio {
         {
             bool success = false;
             // load the setup if not done yet
-            if (_registry == null)
-                ReadSetupFromServer();
+            if (_registry == null && !ReadSetupFromServer())
+                throw new Exception(Properties.Resources.Error_NotConnected);
 
             GSetConfigurationObject dlgt = new GSetConfigurationObject(_registry);
             MediaChannelInfoStruct mediaChannelInfo = dlgt.MediaChannels.FirstOrDefault(x => x.GlobalNumber == globalNumberChannel);
@@ -814,8 +814,8 @@ namespace FensaVio {
             bool write = false;
 
             // load the setup if not done yet
-            if (_registry == null)
-                ReadSetupFromServer();
+            if (_registry == null && !ReadSetupFromServer())
+                throw new Exception(Properties.Resources.Error_NotConnected);
 
             // Refreshes the MediaChannels list from the current registry so global numbers resolve
             // against the setup being edited.
@@ -880,8 +880,8 @@ namespace FensaVio {
             int eventCount = 0;
 
             // load the setup if not done yet
-            if (_registry == null)
-                ReadSetupFromServer();
+            if (_registry == null && !ReadSetupFromServer())
+                throw new Exception(Properties.Resources.Error_NotConnected);
 
             FillMediaChannelsList(ref _registry);
 
