@@ -493,6 +493,7 @@ namespace FensaVio.PLCAutomation
             }
             else
             {
+                _collectPerformanceValueTimer.Stop();
                 if (_ActivateRanorexOutput)
                     Report.Failure(String.Format("{0}: {1}", ToString(), Properties.Resources.Error_NotConnected));
                 throw new Exception(Properties.Resources.Error_NotConnected);
