@@ -402,12 +402,14 @@ namespace Ranorex.Controls
                                 List<string> allistedAttributes = new List<string>();
 
                                 string name = null;
-                                // The scan stops at the nearest '[' before the cursor, so name is
-                                // the token before the predicate being completed.
+                                // The scan stops at the nearest '[' before the cursor that follows an
+                                // element, so name is the element of the predicate being completed.
                                 for(int i = index; i >= 0; i--)
                                 {
                                     if (tokens[i].Type == Core.Path.PathTokenType.LBracket)
                                     {
+                                        if (i > 0 && tokens[i - 1].Type == Core.Path.PathTokenType.RBracket)
+                                            continue;
                                         if (i > 0)
                                             name = tokens[i - 1].Text;
                                         break;
