@@ -25,6 +25,7 @@ namespace GRemovalTool
         bool _RunOnce;
         bool _RestartDevice;
         bool _CommandlineParameterSet;
+        bool _ProductArgumentTaken;
         /// <summary>
         /// -1 means stop the outer loop (exit requested or run finished), 99 means services
         /// remained or restart failed, 0 means run another pass.
@@ -78,8 +79,8 @@ namespace GRemovalTool
                 MessageOutput("Console Clear not possible");
             }
             
-            // Arguments are re-parsed on every pass, so flags such as -p repeat their effect each
-            // time the loop restarts.
+            // Arguments are re-parsed on every pass, but -p counts on the first pass only: later
+            // passes ask for the product, so the same product is not removed again and again.
             productInfo = CallStartParams(productInfo);
 
             if (!_CommandlineParameterSet)
@@ -328,10 +329,11 @@ namespace GRemovalTool
             }
 
             //Checks Commandline arguments
+            _CommandlineParameterSet = false;
             string[] arguments = System.Environment.GetCommandLineArgs(); ;
             for (int i = 0; i < arguments.Length; i++)
             {
-                if (arguments[i] == "-p" && i + 1 < arguments.Length && int.TryParse(arguments[i + 1], out parsedProductID))
+                if (!_ProductArgumentTaken && arguments[i] == "-p" && i + 1 < arguments.Length && int.TryParse(arguments[i + 1], out parsedProductID))
                 {
                     // -p is only taken when it is followed by a number.
                     switch (arguments[i + 1])
@@ -416,6 +418,7 @@ namespace GRemovalTool
                 }
             }
 
+            _ProductArgumentTaken = true;
             if (foundExistingProduct)
             {
                 _CommandlineParameterSet = true;
