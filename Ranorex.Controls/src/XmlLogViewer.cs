@@ -190,8 +190,9 @@ static void ValidationEventHandler (object sender, ValidationEventArgs args)
 void WB_DocumentCompleted (object sender, WebBrowserDocumentCompletedEventArgs e)
 {
 	try {
-		OnNavigated (e.Url);
+		// the refresh flag is cleared first, so a refreshed report gets its link handlers too
 		OnCompleted (e.Url);
+		OnNavigated (e.Url);
 		EnableJavascriptButtons (WB.Document);
 		CheckLicense ();
 	} catch {
